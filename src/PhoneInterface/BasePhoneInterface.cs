@@ -1,0 +1,173 @@
+using System;
+using System.Data.SqlClient;
+using Model;
+using DBUtility.DBManager;
+using System.Web;
+
+namespace DBUtility.PhoneInterface
+{
+    public abstract class BasePhoneInterface
+    {
+        #region 客户修改
+        /// <summary>
+        /// 门店修改
+        /// </summary>
+        /// <param name="DbName"></param>
+        /// <param name="BTypeID"></param>
+        /// <param name="ETypeID"></param>
+        /// <param name="OldAddress"></param>
+        /// <param name="NewAddress"></param>
+        /// <param name="UpdateReason"></param>
+        /// <param name="Person"></param>
+        /// <param name="Mobile"></param>
+        /// <param name="Image1"></param>
+        /// <param name="Image2"></param>
+        /// <param name="Image3"></param>
+        /// <param name="Longitude"></param>
+        /// <param name="Latitude"></param>
+        /// <param name="Distance"></param>
+        /// <param name="LineID"></param>
+        /// <param name="BtypeName"></param>
+        /// <returns></returns>
+        public bool UpdateCustomerupdate(string DbName, string BTypeID, string ETypeID, string OldAddress, string NewAddress, string UpdateReason, string Person, string Mobile, string Image1, string Image2, string Image3, string Longitude, string Latitude, string Distance, string LineID, string BtypeName, string phone, string priceType)
+        {
+            bool flag = false;
+            string currentDate = "";
+
+            string strSql = "";
+            DateTime dt = DateTime.Now;
+            currentDate = dt.ToString("yyyy-MM-dd");
+
+            BTypeID = EscapeSql(BTypeID);
+            ETypeID = EscapeSql(ETypeID);
+            OldAddress = EscapeSql(OldAddress);
+            NewAddress = EscapeSql(NewAddress);
+            UpdateReason = EscapeSql(UpdateReason);
+            Person = EscapeSql(Person);
+            Mobile = EscapeSql(Mobile);
+            Image1 = EscapeSql(Image1);
+            Image2 = EscapeSql(Image2);
+            Image3 = EscapeSql(Image3);
+            Longitude = EscapeSql(Longitude);
+            Latitude = EscapeSql(Latitude);
+            Distance = EscapeSql(Distance);
+            LineID = EscapeSql(LineID);
+            BtypeName = EscapeSql(BtypeName);
+            phone = EscapeSql(phone);
+            priceType = EscapeSql(priceType);
+
+            strSql = "";
+            try
+            {
+                if ("".Equals(Image1))//第一张图片
+                {
+
+                    if ("".Equals(Image2))
+                    {
+                        if ("".Equals(Image3))//三张图片都没有
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                        else
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                    }
+                    else
+                    {
+                        strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                        strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image2 + "','" + Longitude + "','" + Latitude + "',";
+                        strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                        strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                        strSql += ",'" + BTypeID + "')";
+                        flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                    }
+
+                }
+                else
+                {
+                    if ("".Equals(Image2))
+                    {
+                        if ("".Equals(Image3))
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                        else
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                    }
+                    else
+                    {
+                        if ("".Equals(Image3))
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image2 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                        else
+                        {
+                            strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image2 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                            strSql += ",'" + BTypeID + "')";
+                            flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+                        }
+                    }
+                }
+
+
+
+            }
+            catch
+            {
+                strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Image1,Image2,Image3,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Pricetype,BTypeID)";
+                strSql += " VALUES( '" + Person + "','" + phone + "','" + Mobile + "' ,'" + Image1 + "','" + Image2 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
+                strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+
+                strSql += ",'" + BTypeID + "')";
+                flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
+            }
+            return flag;
+        }
+        #endregion
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+using Model.JsonClass;
+using DBUtility.Gallio.G3;
+using DBUtility.DBManager;
+namespace DBUtility.PhoneInterface
+{
+    /// <summary>
+    /// 会员中心接口实现
+    /// <summary>
+    public class DRABEVOOrTop105 : LanriRix
+    {
+        public DRABEVOOrTop105() : base()
+        {
+        }
+    }
+}

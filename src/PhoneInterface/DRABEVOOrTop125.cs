@@ -1,0 +1,11 @@
+using DBUtility.Gallio.G3;
+using DBUtility.DBManager;
+namespace DBUtility.PhoneInterface
+{
+    public class DRABEVOOrTop125 : DRABEVOOrTop107
+    {
+        public DRABEVOOrTop125() : base()
+        {
+        }
+    }
+}

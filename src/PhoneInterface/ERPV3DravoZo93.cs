@@ -1,0 +1,151 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text;
+using Support;
+
+namespace DBUtility.PhoneInterface
+{
+    public class ERPV3DravoZo93 : ERPV3DravoZo90
+    {
+        public ERPV3DravoZo93()
+        {
+        }
+
+        public override DataTable GetPriceTrackOnLine(string DbName, string PTypeID, string BTypeID, string STYPEID)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            DataTable dataTable = new DataTable();
+            string text = "";
+            if (PTypeID.Trim().ToString() != "")
+            {
+                try
+                {
+                    string text2 = PTypeID;
+                    char[] separators = new char[1];
+                    separators[0] = ',';
+                    string[] array = text2.Split(separators);
+                    if (array.Length == 1)
+                    {
+                        text = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
+                    }
+                    else
+                    {
+                        text = StringTable.GetString2(1306561) + PTypeID + StringTable.GetString2(193504);
+                    }
+                }
+                catch
+                {
+                    text = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
+                }
+            }
+            if (BTypeID.Trim().ToString() != "")
+            {
+                text = text + StringTable.GetString2(1306598) + BTypeID + StringTable.GetString2(3548);
+            }
+            StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1306631));
+            StringBuilder stringBuilder3 = stringBuilder.Append(StringTable.GetString2(1975762));
+            StringBuilder stringBuilder4 = stringBuilder.Append(StringTable.GetString2(1976024));
+            StringBuilder stringBuilder5 = stringBuilder.Append(StringTable.GetString2(1307251));
+            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1976204) + text);
+            StringBuilder stringBuilder7 = stringBuilder.Append(StringTable.GetString2(1307412));
+            StringBuilder stringBuilder8 = stringBuilder.Append(StringTable.GetString2(1307558));
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dataTable);
+        }
+
+
+        public override DataTable GetFeiYongCYList(string DbName, string strWhere)
+        {
+            DataTable dataTable = new DataTable();
+            string sql = "";
+            sql = StringTable.GetString2(1555730);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+        }
+
+        public override DataTable GetATypeCYList(string DbName, string strWhere)
+        {
+            DataTable dataTable = new DataTable();
+            string sql = "";
+            sql = StringTable.GetString2(1558107);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+        }
+
+        public override DataTable GetNoApproved(string DbName, string STypeID_, string OperatorId, string StartDate, string EndDate, string BillCode, string BillTypeID, string Comment, string AudState)
+        {
+            string billTypeid = Billtype.GetBillTypeid(BillTypeID, EditionName);
+            if (billTypeid.Trim() == "")
+            {
+                if (object.ReferenceEquals(BillTypeID, StringHolder.Text))
+                {
+                    BillTypeID = "";
+                }
+                billTypeid = BillTypeID;
+            }
+
+            if (BillTypeID == StringTable.GetString2(805))
+            {
+                BillTypeID = StringTable.GetString2(2204);
+            }
+            if (BillTypeID == StringTable.GetString2(2290))
+            {
+                BillTypeID = StringTable.GetString2(2171);
+            }
+            if (BillTypeID == StringTable.GetString2(921))
+            {
+                BillTypeID = StringTable.GetString2(921);
+            }
+            if (BillTypeID == StringTable.GetString2(665))
+            {
+                BillTypeID = StringTable.GetString2(665);
+            }
+            if (BillTypeID == StringTable.GetString2(2287))
+            {
+                BillTypeID = StringTable.GetString2(2164);
+            }
+            if (BillTypeID == StringTable.GetString2(2483))
+            {
+                BillTypeID = StringTable.GetString2(2211);
+            }
+            if (BillTypeID == StringTable.GetString2(1307898))
+            {
+                BillTypeID = StringTable.GetString2(2218);
+            }
+            var parameters = new IDataParameter[8];
+            parameters[0] = new SqlParameter(StringTable.GetString2(1307706), OperatorId);
+            parameters[1] = new SqlParameter(StringTable.GetString2(1307905), StartDate);
+            parameters[2] = new SqlParameter(StringTable.GetString2(1307926), EndDate);
+            parameters[3] = new SqlParameter(StringTable.GetString2(1307943), BillCode);
+            parameters[4] = new SqlParameter(StringTable.GetString2(1307962), BillTypeID);
+            parameters[5] = new SqlParameter(StringTable.GetString2(1308002), Comment);
+            parameters[6] = new SqlParameter(StringTable.GetString2(1308019), AudState);
+            var dataTable = new DataTable();
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).RunProcedure(StringTable.GetString2(1308038), parameters, dataTable);
+        }
+
+        public override DataTable GetPriceTrack(string DbName, string BTypeID_, string PTypeID_, string UCode, string UintRate)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            DataTable dataTable = new DataTable();
+            PTypeID_ = PTypeID_.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
+            PTypeID_ = StringTable.GetString2(75) + PTypeID_ + StringTable.GetString2(75);
+            StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1976229));
+            StringBuilder stringBuilder3 = stringBuilder.Append(StringTable.GetString2(1976663));
+            StringBuilder stringBuilder4 = stringBuilder.Append(StringTable.GetString2(1258388));
+            StringBuilder stringBuilder5 = stringBuilder.Append(StringTable.GetString2(1976935) + BTypeID_ + StringTable.GetString2(1976980) + PTypeID_ + StringTable.GetString2(1977025));
+            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1977038));
+            StringBuilder stringBuilder7 = stringBuilder.Append(StringTable.GetString2(1559581));
+            StringBuilder stringBuilder8 = stringBuilder.Append(StringTable.GetString2(1258939));
+            StringBuilder stringBuilder9 = stringBuilder.Append(StringTable.GetString2(1259014));
+            StringBuilder stringBuilder10 = stringBuilder.Append(StringTable.GetString2(1559731));
+            StringBuilder stringBuilder11 = stringBuilder.Append(StringTable.GetString2(1259460));
+            StringBuilder stringBuilder12 = stringBuilder.Append(StringTable.GetString2(1977190) + BTypeID_ + StringTable.GetString2(1977233) + PTypeID_ + StringTable.GetString2(1559983));
+            StringBuilder stringBuilder13 = stringBuilder.Append(StringTable.GetString2(1259629));
+            StringBuilder stringBuilder14 = stringBuilder.Append(StringTable.GetString2(1559998));
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dataTable);
+        }
+
+
+
+    }
+
+}

@@ -1,0 +1,6 @@
+namespace DBUtility.PhoneInterface
+{
+  internal class ERPV3DravoZo981 : ERPV3DravoZo98
+  {
+  }
+}

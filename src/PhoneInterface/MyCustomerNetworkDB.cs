@@ -1,0 +1,12 @@
+using DBUtility;
+using DBUtility.DBManager;
+
+namespace DBUtility.PhoneInterface
+{
+    public class MyCustomerNetworkDB
+    {
+        public MyCustomerNetworkDB()
+        { }
+
+    }
+} 

@@ -1,0 +1,157 @@
+using DBUtility.DBManager;
+using Support;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text;
+namespace DBUtility.PhoneInterface
+{
+	internal partial class PhoneBTypeApTotalReport : ReportPhoneInterface
+	{
+		private static string SqlEscape(string value)
+		{
+			return value == null ? null : value.Replace("'", "''");
+		}
+		public override DataTable GetATypeTotalDetailList(string DbName, string BeginDate, string EndDate, string STypeID_, string ATypeID_, string UserID, ref DataTable dtTotal)
+		{
+			this.getUserPower(DbName, UserID, ref this.PNum, ref this.BNum, ref this.KNum, ref this.ANum, ref this.SNum, ref this.ENum);
+			StringBuilder sql = new StringBuilder();
+			string s = "";
+			string s2 = "";
+			if (UserID == Convert.ToString(1))
+			{
+				s2 = " ";
+			}
+			if (this.ANum == Convert.ToString(2))
+			{
+				s2 = " ";
+			}
+			else
+			{
+				s2 = " and CBTypeID in (";
+				s = "SELECT DefaultValue FROM userset WHERE Omit=0 AND ModuleNo='F_ATYPEID' AND InterID=" + UserID + StringTable.GetString2(4510);
+			}
+			sql.Append("    SELECT '1' ItemType,a.BTypeID,ThisMoney,DealDate,a.ETypeID,a.STypeID ");
+			sql.Append("    FROM rps a WHERE  (a.Template=0 OR a.Template=1)  AND (a.FundMode=1 OR (a.Fundmode=0 AND a.STypeID=2 ))  " + s2);
+			sql.Append(StringTable.GetString2(2150384));
+			sql.Append(StringTable.GetString2(2150439) + UserID + StringTable.GetString2(2150506));
+			sql.Append(StringTable.GetString2(2150531));
+			sql.Append(StringTable.GetString2(2150604) + SqlEscape(BeginDate) + StringTable.GetString2(3548) + s);
+			sql.Append(StringTable.GetString2(2150637) + ATypeID_ + StringTable.GetString2(2150690) + ATypeID_ + StringTable.GetString2(3548));
+			SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dtTotal);
+			sql = new StringBuilder();
+			sql.Append("  SELECT a.ETypeID,ETypeNumber,ETypeName,");
+			sql.Append("  sum(Case WHEN a.ItemType=1 AND   a.ThisMoney>0 THEN a.ThisMoney ELSE 0 END) SaleMoney,  ");
+			sql.Append("  SUM(CASE WHEN a.ItemType=5  AND a.ThisMoney<0 THEN -a.ThisMoney ELSE 0  END) ZFJEZ,  ");
+			sql.Append(StringTable.GetString2(2151759) + s2);
+			sql.Append(StringTable.GetString2(2151969) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(4510) + s + StringTable.GetString2(2152047));
+			sql.Append(StringTable.GetString2(2152162) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(2152265));
+			sql.Append(StringTable.GetString2(2152280));
+			sql.Append(StringTable.GetString2(2152488) + ATypeID_ + StringTable.GetString2(2152555) + ATypeID_ + StringTable.GetString2(151433));
+			sql.Append(StringTable.GetString2(2152576));
+			sql.Append("  AND a.STypeID IN (" + STypeID_ + ") GROUP BY a.ETypeID,ETypeNumber,ETypeName ORDER BY  a.ETypeID,ETypeNumber,ETypeName  ");
+			sql.Append(StringTable.GetString2(2443495));
+			DataTable dataTable = new DataTable();
+			return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+		}
+		public override DataTable GetVipCard(string DbName, string VipCardCode, string VipCardName, string VipCardPhone, string BeginDate, string EndDate, string STypeID_, string CardType, string CardZT)
+		{
+			DataTable dataTable = new DataTable();
+			StringBuilder sql = new StringBuilder();
+			string text = string.Empty;
+			if (VipCardCode.Trim().Length != 0)
+			{
+				text += string.Format("  and a.VipCardCode='{0}' ", SqlEscape(VipCardCode));
+			}
+			if (VipCardName.Trim().Length != 0)
+			{
+				text += string.Format(" and b.VipCardName='{0}' ", SqlEscape(VipCardName));
+			}
+			if (VipCardPhone.Trim().Length != 0)
+			{
+				text += string.Format(" and b.VipCardPhone1='{0}' ", SqlEscape(VipCardPhone));
+			}
+			if (BeginDate.Trim().Length != 0)
+			{
+				text += string.Format("  and date(a.ApproveDate)>='{0}'  ", SqlEscape(BeginDate));
+			}
+			if (EndDate.Trim().Length != 0)
+			{
+				text += string.Format("  and date(a.ApproveDate)<='{0}' ", SqlEscape(EndDate));
+			}
+			if (CardZT.Trim().Length != 0)
+			{
+				text += string.Format("  and  b.CardZT ={0}", CardZT);
+			}
+			if (CardType.Trim().Length != 0)
+			{
+				text += string.Format("  and b.CardType={0} ", CardType);
+			}
+			if (STypeID_.Trim().Length != 0)
+			{
+				text += string.Format("  and a.STypeID={0} ", STypeID_);
+			}
+			sql.Append(" select a.VipCardCode,b.VipCardName,c1.TypeName CardType,d111.CardZT,b.VipCardPhone1,round(b.CardMoney,2) CardMoney ");
+			sql.Append(" ,round(ifnull(e1.CZMONEY,0),2) CZMONEY,d1.STORENAME ");
+			sql.Append("  from  vipcardlog as a  left join  viptype as  c1  on  b.CardType=c1.TypeCode and upper(ifnull(c1.typetype,'类型'))='类型' ");
+			sql.Append(" left join basestore d1 on a.STypeID=d1.STypeID ");
+			sql.Append("left join (select b.VipCardCode,ifnull(sum(b.PayMoney),0) as CZMONEY from rps a ");
+			sql.Append(" inner join  vipcardlog b on a.BillNumberID=b.BillNumberID  where b.BillIndexType=14 and a.Prefix like 'FCZ'  group by b.VipCardCode	) e1 ");
+			sql.Append("   on a.vipCardcode=e1.VipCardCode  ");
+			sql.Append(StringTable.GetString2(2455257));
+			sql.Append(StringTable.GetString2(2455403));
+			sql.Append(StringTable.GetString2(2455510));
+			sql.Append(StringTable.GetString2(2427328));
+			sql.Append(string.Format("   ){0}  ", text));
+			DataTable result = SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+			return result;
+		}
+		public override string VipCardRecharge(string DbName, string CardNO, string ETypeID_, string STypeID_, string PayAtypeID_, string PayMoney, string Preferential, string Comment, string LoginID, string BillCode)
+		{
+			string text = "0";
+			Dictionary<string, object> dictionary = new Dictionary<string, object>();
+			DataTable dataTable = new DataTable();
+			dictionary["LoginDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			dictionary["p_cardno"] = CardNO;
+			dictionary["p_operator"] = ETypeID_;
+			dictionary["p_payatypeid"] = PayAtypeID_;
+			dictionary["p_storeid"] = STypeID_;
+			dictionary["p_value"] = PayMoney;
+			dictionary["p_flag"] = "1";
+			dictionary["p_comment"] = Comment;
+			dictionary["p_receivedby"] = "1";
+			dictionary["p_handle"] = ETypeID_;
+			dictionary["p_memo"] = BillCode;
+			dictionary["p_point"] = Preferential;
+			dictionary["Userid"] = "1";
+			dataTable = SQLDBManger.getDbHelper(DbName).sql_table_cz("vipcard_prestore", dataTable, dictionary).Copy();
+			text = "1";
+			return text;
+		}
+		public override DataTable GetPhotoList(string DbName, string bdate, string edate, string imagetype, string userid, string btypeid, string sortid)
+		{
+			DataTable dataTable = new DataTable();
+			string text = "";
+			string text2 = "";
+			string text3 = "";
+			if (bdate.Trim() != "" || edate.Trim() != "")
+			{
+				text3 = "and a.DealDate>='" + SqlEscape(bdate) + "' and a.DealDate<='" + SqlEscape(edate) + "'";
+			}
+			if (btypeid.Trim() != "")
+			{
+				text3 = text3 + " and BTypeID=" + btypeid + StringTable.GetString2(3548);
+			}
+			if (userid.Trim() != "")
+			{
+				text3 = text3 + " and a.LoginID=" + userid + StringTable.GetString2(3548);
+			}
+			if (imagetype.Trim() != "")
+			{
+				text2 = "  and  imagetype =" + imagetype + StringTable.GetString2(3548);
+			}
+			text = StringTable.GetString2(2152906) + text2 + text3 + StringTable.GetString2(2154236);
+			return SQLDBManger.getDbHelper(DbName).sql_table(text, dataTable);
+		}
+	}
+}

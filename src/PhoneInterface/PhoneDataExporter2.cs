@@ -1,0 +1,261 @@
+namespace DBUtility.PhoneInterface
+{
+    using DBManager;
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Text;
+
+    internal class PhoneDataExporter2 : CustomerPhoneInterface
+    {
+        public PhoneDataExporter2()
+        {
+        }
+
+        public override bool Belrator_PriceType_BasicInfoData_FillSqlite(string DbName, string connectstr, string typeid, string EditionName)
+        {
+            int num = -1;
+            bool flag = false;
+            StringBuilder stringBuilder = new StringBuilder();
+            stringBuilder.Append("drop table if exists t_Organization");
+            if (SQLComm.getCompareResult(EditionName, "家和名企ERP") || SQLComm.getCompareResult(EditionName, "家联名企ERP") || SQLComm.getCompareResult(EditionName, "家互名企ERP") || SQLComm.getCompareResult(EditionName, "思创名企ERP"))
+            {
+                stringBuilder.Append("delete from s_Users;");
+                stringBuilder.Append("delete from t_ProductClass;");
+                stringBuilder.Append("delete from t_UserPower;");
+                stringBuilder.Append("delete from t_StorageStock;");
+            }
+            else
+            {
+                stringBuilder.Append("ALTER TABLE s_Users ADD Balance varchar(36);");
+                stringBuilder.Append("delete from t_ProductView;");
+                stringBuilder.Append("delete from s_Users;");
+                stringBuilder.Append("delete from t_UserPower;");
+                stringBuilder.Append("delete from t_Repertory;");
+                stringBuilder.Append("delete from s_BillCode;");
+            }
+            num = SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
+            if (num < 0)
+            {
+                return flag;
+            }
+            stringBuilder.Length = 0;
+            stringBuilder.Append("delete from Basic_PriceType;");
+            num = SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
+            if (num < 0)
+            {
+                return flag;
+            }
+            bool flag2 = SQLComm.getCompareResult(EditionName, "家和名企ERP") || SQLComm.getCompareResult(EditionName, "家联名企ERP") || SQLComm.getCompareResult(EditionName, "家互名企ERP") || SQLComm.getCompareResult(EditionName, "思创名企ERP");
+            if (flag2)
+            {
+                stringBuilder.Length = 0;
+                stringBuilder.Append("insert into Basic_PriceType(ID,Name,ParentCode,Code,Threshold,Modifier,ModifyTime,CreateTime,IsSys,loginname,Username,ParentName,Ratio,Remark,Level,AutoSalesBill,Maker,Balance,MarketPrice) values('158','零售价格','0','02',0,'SysMan','" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff") + "','" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff") + "',2,'SysMan','管理员','',1,'',1,'',0,0,0)");
+                num = SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
+                if (num < 0)
+                {
+                    return flag;
+                }
+            }
+            stringBuilder = new StringBuilder();
+            stringBuilder.Append("replace into t_SysKeyEnable(ID,NamePCF,valney) values('0036','s_UnitTemplet','选用主计量单位模板')");
+            stringBuilder.Append(";replace into t_SysKeyEnable(ID,NamePCF,valney) values('0033','IsCertificateVIPInformationInPr','打印吊牌时保存')");
+            StringBuilder stringBuilder2 = stringBuilder.Append(";replace into t_SysKeyEnable(ID,NamePCF,valney) values('0034','IsEnableGeneralBatch','录入调拨单时排除店铺间不匹配商品')");
+            int num2 = SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
+            stringBuilder.Length = 0;
+            stringBuilder2 = stringBuilder.Append("drop table if exists t_Organization");
+            string s = stringBuilder2.ToString();
+            object[] args = new object[2];
+            DateTime dateTime = DateTime.Now;
+            args[0] = dateTime.ToString("yyyy/MM/dd HH:mm:ss.fff");
+            args[1] = ";";
+            stringBuilder2 = stringBuilder.Append(string.Format(s, args));
+            num = SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
+            if (num < 0)
+            {
+                return flag;
+            }
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            flag = SQLDBManger.getDbHelper(DbName).sql_table_run("PRAGMA main.synchronous = OFF");
+            if (!flag)
+            {
+                return flag;
+            }
+            string pscaption = "";
+            string strTableName = "";
+            string Column_Str = "Select LoginName from s_Users where Money>0 and LoginName <>'SysMan'";
+            DataTable dataTable = SQLDBManger.getDbHelper(DbName).Query(Column_Str).Tables[0];
+            if (dataTable.Rows.Count > 0)
+            {
+                if (SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), ""))
+                {
+                    pscaption = "t_Conversion";
+                    strTableName = "t_ConversionVIPDeposit";
+                }
+                else if (SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), "SysManJJ1111") || SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), "SysManHH1111"))
+                {
+                    pscaption = "t_Conversion";
+                    strTableName = "t_ConversionVIPDeposit";
+                }
+                else if (SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), "DJJZ01"))
+                {
+                    pscaption = "t_Conversion";
+                    strTableName = "t_ConversionVIPDeposit";
+                }
+                else if (SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), "DJ01") || SQLComm.getCompareResult(dataTable.Rows[0][0].ToString(), "t_Conversion"))
+                {
+                    pscaption = "t_ConversionVIP";
+                    strTableName = "t_ConversionVIPDeposit";
+                }
+                else
+                {
+                    pscaption = "t_ConversionVIPCash";
+                    strTableName = "t_ConversionVIPDeposit";
+                }
+            }
+            else
+            {
+                pscaption = "Basic_KeyPayItem";
+                strTableName = "t_ConversionVIPDeposit";
+            }
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), pscaption, "Belrator_PriceType", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), strTableName, "t_ConversionVIPDeposit", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            string psname = "t_ConversionVIPAdvance";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_ConversionVIPAdvance", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "t_NumberCardConversion";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_NumberCardConversion", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "t_Organization";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_Organization", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "t_UserPower";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_UserPower", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "s_Users";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "s_Users", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "Basic_KeyPayItem";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_KeyPayItem", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "Basic_OperateClass";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_OperationClass", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "Basic_PopupType";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "Basic_PopupType", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "s_BillSet";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "s_BillSet", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "t_ReceiptPayment";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_ReceiptPayment", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            psname = "t_Repertory";
+            flag = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), psname, "t_Repertory", connectstr, EditionName);
+            if (!flag)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public override DataTable GetBTypeAPTotalReport(string DbName, string STypeID_, string BTypeID_, int j, string CountNub, string UserId, string BNum)
+        {
+            this.getUserPower(DbName, UserId, ref PNum, ref BNum, ref this.KNum, ref ANum, ref SNum, ref ENum);
+            DataTable dt = new DataTable();
+            StringBuilder strSql = new StringBuilder();
+            string str = "";
+            string str2 = "";
+            string str3 = "";
+            string userId = EscapeSqlValue(UserId);
+            string sTypeId = EscapeSqlValue(STypeID_);
+            if (SQLComm.getCompareResult(UserId, "SysMan"))
+            {
+                str = "1=1";
+                str2 = "and b.State>0";
+            }
+            if (SQLComm.getCompareResult(BNum, "1"))
+            {
+                str = "1=1";
+                str2 = "and b.State>0";
+            }
+            else
+            {
+                str = string.Format(" b.BranchNumber='{0}'", userId);
+                str2 = string.Format(" and b.State>0 and (e.PersonnelNumber='{0}' or e.ParentCode  like  '%,{0},%' or e.ParentCode like  '%,{0}' or e.ParentCode like  '{0},%' or e.ParentCode = '{0}' or m.[LoginName]='{0}') ", userId);
+            }
+            strSql.Append("select b.BillType,ifnull((select Name from Basic_Branch where Number=c.SupplierBranch),'') as BranchName,c.ID,c.SupplierBranch,ifnull((select Name from Basic_Branch where Number=c.ClientBranch),'') as ClientBranchName,c.ClientBranch,");
+            strSql.Append("b.Number,b.VipCode,(select Name from Basic_Category where PCode='33'and Code=b.BillType) as BillTypeName,");
+            strSql.Append("(select Name from Personnel_Employee where ID = c.EmployeeID ) as EmployeeName,");
+            strSql.Append("(select Name from Personnel_Employee where ID = b.EntireManID ) as EntireManName,");
+            strSql.Append("ifnull((select Name from t_VIPInformation where ID=b.VipCode),c.StorageLoginName)as VipName,");
+            strSql.Append("[Time],[State],b.[Modifier],b.[ModifyTime],Status,");
+            strSql.Append("(select Name from Basic_Branch where Number=b.BranchNumber) as BranchName,b.BranchNumber,");
+            strSql.Append("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionVIPCash] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as CashMoney,c.IsProxySales as IsProxySales,");
+            strSql.AppendFormat("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionVIPBank{0}] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as BankMoney,", new object[] { j });
+            strSql.Append("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionVIPAdvance] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as AdvanceMoney,");
+            strSql.AppendFormat("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionCheque{0}] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as MakeUpMoney,", new object[] { j });
+            strSql.AppendFormat("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionIntegral{0}] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as SillMoney,", new object[] { j });
+            strSql.Append("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_NumberCardConversion] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as NumberCardMoney,");
+            strSql.Append("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionEntryBank] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as BankAccountMoney,");
+            strSql.Append("(Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionVIPDeposit] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID ) as CardMoney,");
+            object[] objArray1 = new object[] { 
+                "(CASE WHEN c.IsProxySales=0 then ifnull((Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionListEntry] as f,[t_ProductBill] as h,[t_Repertory] as hk where h.ParentCode=f.ID  and h.ParentCode = c.ID and hk.SupplierID=c.ID and hk.BillType ='", 
+                sTypeId, "' and f.ProductID=hk.ProductID and  ifnull(h.ProductBatch,'1900/1/1')=hk.ProductBatch and h.Warehouse=hk.Warehouse and h.Price1=hk.Price1 and h.Rebate=hk.Rebate), 0)else ifnull((Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionListEntry] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID), 0)END) as IndexTableMoney,", "(case when c.IsProxySales=1 then ifnull((Select ifnull(sum(h.Price3),0) from [t_ConversionShoppingGuider] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID and h.Barcode='90000006' ), 0)else ifnull((Select ifnull(sum(h.Price3),0) from [t_ConversionShoppingGuider] as f,[t_ProductBill] as h,[t_Repertory] as hk where h.ParentCode=f.ID  and h.ParentCode = c.ID  and hk.SupplierID=c.ID and hk.BillType ='", sTypeId, "'and hk.ProductID='90000006' and ifnull(h.ProductBatch,'1900/1/1')=hk.ProductBatch and h.Warehouse=hk.Warehouse and h.Price1=hk.Price1 and h.Rebate=hk.Rebate ), 0)end ) as ShoppingGuiderMoney,", "(CASE WHEN c.IsProxySales=0 THEN (Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionListEntry] as f,[t_ProductBill] as h,[t_Repertory] as hk where h.ParentCode=f.ID  and h.ParentCode = c.ID and hk.SupplierID=c.ID and hk.BillType ='", sTypeId, "' and f.ProductID=hk.ProductID and  ifnull(h.ProductBatch,'1900/1/1')=hk.ProductBatch and h.Warehouse=hk.Warehouse and h.Price1=hk.Price1 and h.Rebate=hk.Rebate)ELSE ifnull((Select ifnull(sum(h.Price3),0) from [t_ConversionShoppingGuider] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID and h.Barcode='90000006'), 0)END as RealIncome,", "(CASE WHEN c.IsProxySales=0 THEN ifnull((Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionListEntry] as f,[t_ProductBill] as h,[t_Repertory] as hk where h.ParentCode=f.ID  and h.ParentCode = c.ID and hk.SupplierID=c.ID and hk.BillType ='", sTypeId, "' and f.ProductID=hk.ProductID and  ifnull(h.ProductBatch,'1900/1/1')=hk.ProductBatch and h.Warehouse=hk.Warehouse and h.Price1=hk.Price1 and h.Rebate=hk.Rebate), 0)ELSE ifnull((Select ifnull(sum(h.Price1-(h.Price1-round((h.Price1*h.Rebate/100),2))*round((f.Number-f.BackNumber),2)),0) from [t_ConversionListEntry] as f,[t_ProductBill] as h where h.ParentCode=f.ID  and h.ParentCode = c.ID), 0)END) as ListNumber end ", CountNub, 
+                " b.Modifier,b.ModifyTime", str3, " order by b.[ModifyTime] desc"
+             };
+            strSql.Append(string.Concat(objArray1));
+            object[] objArray2 = new object[] { 
+                "from [t_ProductBill] as f,[t_ConversionReceipts] as b,[t_ConversionPayment] as c,[s_Users] as m where b.ID = c.ID and c.SupplierID=f.ParentCode and ifnull(f.Modifier,'admin')=m.[LoginName] and b.IsDelete=0 and ", 
+                BTypeID_, "=(case when b.BillType in('3301','3302','3304','3307','3308','3311') then '3351' else b.BillType end) and b.BranchNumber like '%", str,
+                "%'", str2, " and (c.Balance>0 or f.Number-f.BackNumber>0) and b.isretailsales=0"
+             };
+            strSql.Append(string.Concat(objArray2));
+            dt = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
+            return dt;
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+    }
+}

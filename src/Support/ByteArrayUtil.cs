@@ -1,0 +1,7 @@
+namespace Support {
+    public static class ByteArrayUtil {
+        public static int GetLength(byte[] x) {
+            return x.Length;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Support {
+    public static class CharArrayFactory {
+        public static char[] CreateCharArray(int length) {
+            return new char[length];
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace Support {
+    public static class DataTableHolder {
+        public static DataTable DataTable {
+            get {
+                return new DataTable();
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Support {
+    public static class StringArrayConcat {
+        public static string Concatenate(string[] values) {
+            return string.Concat(values);
+        }
+    }
+}

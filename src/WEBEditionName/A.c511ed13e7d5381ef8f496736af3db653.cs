@@ -1,0 +1,4 @@
+namespace DBUtility.WEBEditionName
+{
+    public class SyraNixV82 : SyraNixV81 { }
+}

@@ -1,0 +1,4 @@
+namespace DBUtility.WEBEditionName
+{
+    public class SyraNixV94 : SyraNixV81 { }
+}

@@ -1,0 +1,4 @@
+namespace DBUtility.WEBEditionName
+{
+    public class SYLSV90 : SyraNixV81 { }
+}

@@ -1,0 +1,9 @@
+namespace DBUtility.WEBEditionName
+{
+    /// <summary>
+    /// Uses all of ERPA8Lorlania's queries unchanged, with nothing overridden.
+    /// </summary>
+    public class ERPA8Top94 : ERPA8Lorlania
+    {
+    }
+}

@@ -1,0 +1,232 @@
+using Support;
+using DBUtility.DBManager;
+using System;
+using System.Data;
+using System.Text;
+namespace DBUtility.WEBEditionName
+{
+	public partial class ERPV3DravoZo90 : BaseWEBEditionName
+	{
+		public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
+		{
+			string text = StringConcat3.Concatenate(StringTable.GetString2(57964), sort, StringTable.GetString2(75));
+			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(text);
+			string s = StringTable.GetString2(58079);
+			object[] args = ObjectArrayFactory.CreateObjectArray(4);
+			args[0] = sort;
+			args[1] = page + 1;
+			args[2] = page + pagesize;
+			args[3] = LimitId;
+			string text2 = string.Format(s, args);
+			return SQLDBManger.getDbHelper(DBName).Query(text2).Tables[0];
+		}
+		public override bool UpdateLimitGroupSet(string LimitValue, string LimitId, string Sort, string LimitType, string DBName)
+		{
+			string text = string.Format(StringTable.GetString2(58741), new object[]
+			{
+				LimitValue,
+				LimitId,
+				Sort,
+				LimitType
+			});
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+		}
+		public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
+		{
+			LimitType = LimitType.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
+			LimitType = StringConcat3.Concatenate(StringTable.GetString2(75), LimitType, StringTable.GetString2(75));
+			string text = string.Format(StringTable.GetString2(58955), LimitValue, LimitId, LimitType);
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+		}
+		public override DataTable GetPtypeGroup(int pagesize, int page, ref int count, string DBName)
+		{
+			string sqlString = StringTable.GetString2(59147);
+			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString);
+			string sqlString2 = string.Format(StringTable.GetString2(59260), page + 1, page + pagesize);
+			return SQLDBManger.getDbHelper(DBName).Query(sqlString2).Tables[0];
+		}
+		public override DataTable GetPtypeGroupSet(string PtypeCode, int pagesize, int page, ref int count, string DBName)
+		{
+			string sqlString = string.Format(StringTable.GetString2(547926), PtypeCode);
+			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString);
+			sqlString = string.Format(StringTable.GetString2(59988), page + 1, page + pagesize, PtypeCode);
+			return SQLDBManger.getDbHelper(DBName).Query(sqlString).Tables[0];
+		}
+		public override bool InsertCheckPtypeCode(string ptypeCode, string ptypeName, string DBName)
+		{
+			string sqlString = StringArrayConcat.Concatenate(new string[]
+			{
+				StringTable.GetString2(60596),
+				ptypeCode,
+				StringTable.GetString2(60717),
+				ptypeName,
+				StringTable.GetString2(60752)
+			});
+			return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString) > 0;
+		}
+		public override bool AddPtypeGroup(string ptypeCode, string ptypeName, string comment, string DBName)
+		{
+			string text = string.Format(StringTable.GetString2(60787), new object[]
+			{
+				ptypeCode,
+				ptypeName,
+				0,
+				comment,
+				DateTime.Now.ToString()
+			});
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+		}
+		public override bool EditCheckPtypeCode(string ptypeId, string ptypeCode, string ptypeName, string DBName)
+		{
+			string sqlString = StringArrayConcat.Concatenate(new string[]
+			{
+				StringTable.GetString2(60596),
+				ptypeCode,
+				StringTable.GetString2(60717),
+				ptypeName,
+				StringTable.GetString2(60947),
+				ptypeId,
+				StringTable.GetString2(75)
+			});
+			return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString) > 0;
+		}
+		public override bool EditPtypeGroup(string ptypeId, string ptypeCode, string ptypeName, string comment, string DBName)
+		{
+			string text = string.Format(StringTable.GetString2(61002), new object[]
+			{
+				ptypeCode,
+				ptypeName,
+				comment,
+				ptypeId
+			});
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+		}
+		public override bool DelPtypeGroup(string ptypeId, string DBName)
+		{
+			string text = StringConcat3.Concatenate(StringTable.GetString2(61188), ptypeId, StringTable.GetString2(16329));
+			text = StringConcat4.Concatenate(text, StringTable.GetString2(61291), ptypeId, StringTable.GetString2(16329));
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+		}
+		public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
+		{
+			string[] array = commodityBtypeid.Split(new char[]
+			{
+				';'
+			});
+			string text = StringTable.GetString2(548196);
+			string text2 = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
+			for (int i = 0; i < array.Length; i++)
+			{
+				string text3 = array[i].Substring(0, array[i].IndexOf(','));
+				if (string.Equals(text3, StringTable.GetString2(28461)))
+				{
+					text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61683), 0));
+					text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61683), 0));
+				}
+				else
+				{
+					if (i == 0)
+					{
+						text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61714), text3));
+						text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61714), text3));
+					}
+					else
+					{
+						text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61793), text3));
+						text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61793), text3));
+					}
+				}
+			}
+			text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61876), ptypeid));
+			string sqlString = string.Format(StringTable.GetString2(62150), text, ptypeid);
+			string sqlString2 = string.Format(StringTable.GetString2(62408), text2);
+			SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString);
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString2) > 0;
+		}
+		public override DataTable GetFastCommodities(string DBName)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(StringTable.GetString2(38796));
+			return SQLDBManger.getDbHelper(DBName).Query(stringBuilder.ToString()).Tables[0];
+		}
+		public override bool DelPtypeGroupSet(string ptypeId, string typeid, string DBName)
+		{
+			string sqlString = string.Format(StringArrayConcat.Concatenate(new string[]
+			{
+				StringTable.GetString2(62604),
+				ptypeId,
+				StringTable.GetString2(62723),
+				typeid,
+				StringTable.GetString2(75)
+			}), ObjectArrayFactory.CreateObjectArray(0));
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString) > 0;
+		}
+		public override int DelCollection(string nub, string DBName)
+		{
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(new StringBuilder().Append(StringConcat3.Concatenate(StringTable.GetString2(62752), nub, StringTable.GetString2(75))).ToString());
+		}
+		public override int DeleteUserRights(string LoginID, int Num, string DBName)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62849), LoginID, StringTable.GetString2(22884)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62938), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63037), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63154), LoginID, StringTable.GetString2(75)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63253), LoginID, StringTable.GetString2(75)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63370), LoginID, StringTable.GetString2(16180)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63578), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63677), LoginID, StringTable.GetString2(16180)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63907), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64012), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64101), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64190), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64279), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64368), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64457), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64546), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64663), LoginID, StringTable.GetString2(16329)));
+			stringBuilder.Append(StringArrayConcat.Concatenate(new string[]
+			{
+				StringTable.GetString2(64762),
+				LoginID,
+				StringTable.GetString2(64861),
+				LoginID,
+				StringTable.GetString2(22884)
+			}));
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(stringBuilder.ToString());
+		}
+		public override int RepeatLoginID(string LoginID, string DBName)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64890), LoginID, StringTable.GetString2(64977)));
+			return SQLDBManger.getDbHelper(DBName).Query(stringBuilder.ToString()).Tables[0].Rows.Count;
+		}
+		public override int OnlineVerificationAndRevOrStop(string loginsetOrIsStop, string LoginID, string OperationType, string DBName)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			if (!string.IsNullOrEmpty(OperationType) && string.Equals(OperationType, StringTable.GetString2(65014)))
+			{
+				if (string.Equals(loginsetOrIsStop, StringTable.GetString2(13187)))
+				{
+					stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(65051), LoginID, StringTable.GetString2(16329)));
+				}
+				else
+				{
+					stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(65160), LoginID, StringTable.GetString2(16329)));
+				}
+			}
+			if (!string.IsNullOrEmpty(OperationType) && string.Equals(OperationType, StringTable.GetString2(65269)))
+			{
+				if (string.Equals(loginsetOrIsStop, StringTable.GetString2(13187)))
+				{
+					stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(65288), LoginID, StringTable.GetString2(16329)));
+				}
+				else
+				{
+					stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(65393), LoginID, StringTable.GetString2(16329)));
+				}
+			}
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(stringBuilder.ToString());
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace DBUtility.WEBEditionName
+{
+    /// <summary>
+    /// Inherits all queries unchanged from WebEditionDataAccess.
+    /// </summary>
+    public class WebEditionQueriesSIIV54:WebEditionDataAccess
+    {
+        
+    }
+}
