@@ -7,7 +7,7 @@ namespace DBUtility
     /// results come from StringTable.GetString2 by index, so the mapping is only as correct as that
     /// table; changing an index here changes which text is compared or returned, not a label.
     /// </summary>
-    public class Billtype
+    public partial class Billtype
     {
         /// <summary>
         /// Returns the template id for the pair, or "" when the edition matches no group or the

@@ -9,7 +9,7 @@ namespace DBUtility
     /// Static helper that rewrites the bill type name column of a receipt table in place. Which
     /// code-to-name table applies depends on the receipt edition.
     /// </summary>
-    public class Billtype
+    public partial class Billtype
     {/// <summary>
         /// 根据回执联版本的不同取回执联单据类型对应的名称
         /// </summary>

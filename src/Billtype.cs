@@ -5,7 +5,7 @@ namespace DBUtility {
     /// Stateless holder for the edition-to-edition code mapping; the instance constructor does
     /// nothing and callers need only the static method.
     /// </summary>
-    public class Billtype {
+    public partial class Billtype {
         public Billtype() { }
 
         /// <summary>

@@ -7,5 +7,11 @@ namespace Support {
                 return new DataTable();
             }
         }
+
+        public static DataTable Empty {
+            get {
+                return new DataTable();
+            }
+        }
     }
 }

@@ -1,0 +1,72 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// Starts the SQL Server stand-in (stubs/sqlserver) at the port that the test settings name,
+    /// for the tests of one collection, and stops it after them.
+    /// </summary>
+    public sealed class SqlServerStub : IDisposable
+    {
+        private readonly Process process;
+
+        public static string RepositoryRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "DBUtility.csproj")))
+                {
+                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+                }
+                return dir;
+            }
+        }
+
+        public SqlServerStub()
+        {
+            string dataSource = new SqlConnectionStringBuilder(ConfigurationManager.AppSettings["ConnectionDBString"]).DataSource;
+            int port = int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1));
+            process = Process.Start(new ProcessStartInfo("node", "stubs/sqlserver/server.js --port " + port)
+            {
+                WorkingDirectory = RepositoryRoot,
+                UseShellExecute = false,
+            });
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            throw new InvalidOperationException("the SQL Server stand-in did not start");
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+            }
+        }
+    }
+
+    [CollectionDefinition("Database")]
+    public class DatabaseCollection : ICollectionFixture<SqlServerStub>
+    {
+    }
+}
