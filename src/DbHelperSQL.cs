@@ -220,9 +220,16 @@ namespace DBUtility
             return Run(SQLString, cmd => cmd.ExecuteNonQuery());
         }
 
-        public int ExecuteSql(string SQLString)
+        /// <summary>
+        /// 执行SQL语句 with its parameters, 返回影响的记录数
+        /// </summary>
+        public int ExecuteSql(string SQLString, params SqlParameter[] cmdParms)
         {
-            return ExcueNoQuery(SQLString);
+            return Run(SQLString, cmd =>
+            {
+                AddParameters(cmd, cmdParms);
+                return cmd.ExecuteNonQuery();
+            });
         }
 
         /// <summary>

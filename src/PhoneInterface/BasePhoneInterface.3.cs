@@ -307,6 +307,7 @@ namespace DBUtility.PhoneInterface
             return value == null ? null : value.Replace("'", "''");
         }
         // 计算直线距离
+        private const double EARTH_RADIUS = 6378.137;//地球半径(千米)
         private static double rad(double d)
         {
             return d * Math.PI / 180.0;
@@ -434,6 +435,58 @@ namespace DBUtility.PhoneInterface
                 errmsg = "[{\"errno\":2020,\"errmsg\":\"失败\",\"extdata\":[{}]}]";//失败
             }
             return errmsg;
+        }
+        /// <summary>
+        /// 增加计划主表: one visit plan header; the number of rows written.
+        /// </summary>
+        public int AddBelrator_EmBaiCusPlan(string DbName, Model.Belrator_EmBaiCusPlan model)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("insert into Belrator_EmBaiCusPlan(");
+            strSql.Append("Billid,Name,ETypeid,ETypeName,BillDate,Comment,Deleted,Isstop)");
+            strSql.Append(" values (");
+            strSql.Append("@Billid,@Name,@ETypeid,@ETypeName,@BillDate,@Comment,@Deleted,@Isstop)");
+            SqlParameter[] parameters = new SqlParameter[] {
+                new SqlParameter("@Billid", SqlDbType.VarChar),
+                new SqlParameter("@Name", SqlDbType.VarChar),
+                new SqlParameter("@ETypeid", SqlDbType.VarChar),
+                new SqlParameter("@ETypeName", SqlDbType.VarChar),
+                new SqlParameter("@BillDate", SqlDbType.VarChar),
+                new SqlParameter("@Comment", SqlDbType.VarChar),
+                new SqlParameter("@Deleted", SqlDbType.VarChar),
+                new SqlParameter("@Isstop", SqlDbType.VarChar) };
+            parameters[0].Value = (object)model.Billid ?? DBNull.Value;
+            parameters[1].Value = (object)model.Name ?? DBNull.Value;
+            parameters[2].Value = (object)model.ETypeid ?? DBNull.Value;
+            parameters[3].Value = (object)model.ETypeName ?? DBNull.Value;
+            parameters[4].Value = (object)model.BillDate ?? DBNull.Value;
+            parameters[5].Value = (object)model.Comment ?? DBNull.Value;
+            parameters[6].Value = (object)model.Deleted ?? DBNull.Value;
+            parameters[7].Value = (object)model.Isstop ?? DBNull.Value;
+            return DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql.ToString(), parameters);
+        }
+        /// <summary>
+        /// 增加计划子表: one customer of a visit plan; the number of rows written.
+        /// </summary>
+        public int AddBelrator_EmBaiCusPlan_list(string DbName, Model.Belrator_EmBaiCusPlan_list model)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("insert into Belrator_EmBaiCusPlan_list(");
+            strSql.Append("Billid,Customerid,CustomerName,Comment,Sort)");
+            strSql.Append(" values (");
+            strSql.Append("@Billid,@Customerid,@CustomerName,@Comment,@Sort)");
+            SqlParameter[] parameters = new SqlParameter[] {
+                new SqlParameter("@Billid", SqlDbType.VarChar),
+                new SqlParameter("@Customerid", SqlDbType.VarChar),
+                new SqlParameter("@CustomerName", SqlDbType.VarChar),
+                new SqlParameter("@Comment", SqlDbType.VarChar),
+                new SqlParameter("@Sort", SqlDbType.VarChar) };
+            parameters[0].Value = (object)model.Billid ?? DBNull.Value;
+            parameters[1].Value = (object)model.Customerid ?? DBNull.Value;
+            parameters[2].Value = (object)model.CustomerName ?? DBNull.Value;
+            parameters[3].Value = (object)model.Comment ?? DBNull.Value;
+            parameters[4].Value = (object)model.Sort ?? DBNull.Value;
+            return DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql.ToString(), parameters);
         }
         #endregion
 

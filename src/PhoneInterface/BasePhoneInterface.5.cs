@@ -8,11 +8,6 @@ namespace DBUtility.PhoneInterface
 {
     public abstract partial class BasePhoneInterface
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public string UpdateDelarsPassword(string DbName,string userid, string oldpwd, string newpwd)
         {
             string msg = "";

@@ -208,7 +208,7 @@ namespace DBUtility.PhoneInterface
 
         }
         //生成流水号
-        private string GenerateId()
+        protected string GenerateId()
         {
             long i = 1;
             foreach (byte b in Guid.NewGuid().ToByteArray())
@@ -216,11 +216,6 @@ namespace DBUtility.PhoneInterface
             string str = string.Format("{0:x}", i - DateTime.Now.Ticks);
             return str;
 
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         //插入Belrator_Operation
@@ -363,6 +358,36 @@ namespace DBUtility.PhoneInterface
                 SNum = ds.Tables[4].Rows[0][0].ToString();
                 ENum = ds.Tables[5].Rows[0][0].ToString();
             }
+        }
+        /// <summary>
+        /// 是否系统管理员: the login names the editions treat as the administrator.
+        /// </summary>
+        public bool isAdmin(string UserId)
+        {
+            return string.Equals(UserId, "admin") || string.Equals(UserId, "系统管理员");
+        }
+        /// <summary>
+        /// 获取操作权限: the values the user is allowed for one operation (ModularID, e.g. "But34"),
+        /// from Belrator_UserLimit, as a quoted, comma-separated list for an "in (...)" clause;
+        /// "''" when there is none.
+        /// </summary>
+        public string GetOpePower(string DbName, string UserId, string ModularID)
+        {
+            string strSql = "select LimitID from Belrator_UserLimit where UserID=@UserID and ModularID=@ModularID and StateValue=1";
+            System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
+            parameters["UserID"] = (object)UserId ?? DBNull.Value;
+            parameters["ModularID"] = (object)ModularID ?? DBNull.Value;
+            DataTable dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql, new DataTable(), parameters);
+            StringBuilder power = new StringBuilder();
+            foreach (DataRow row in dt.Rows)
+            {
+                if (power.Length > 0)
+                {
+                    power.Append(",");
+                }
+                power.Append("'" + EscapeSql(row[0].ToString()) + "'");
+            }
+            return power.Length > 0 ? power.ToString() : "''";
         }
         /// <summary>
         /// 获取销售订单列表

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
 using Model;
 using DBUtility.DBManager;
@@ -6,9 +8,81 @@ using System.Web;
 
 namespace DBUtility.PhoneInterface
 {
-    public abstract class BasePhoneInterface
+    public abstract partial class BasePhoneInterface
     {
+        #region 权限
+        /// <summary>
+        /// 权限标志: filled by getUserPower (ref) and read by the editions' reports. One instance
+        /// serves every request of its edition, so they hold the values of the last call.
+        /// </summary>
+        protected string PNum = "";
+        protected string BNum = "";
+        protected string KNum = "";
+        protected string ANum = "";
+        protected string SNum = "";
+        protected string ENum = "";
+        #endregion
+
+        /// <summary>
+        /// 版本名称: the name the edition is made under, i.e. the class name that
+        /// PhoneInterfaceManger.getPhoneInterfaceVersion(editionname) creates.
+        /// </summary>
+        public string EditionName
+        {
+            get { return GetType().Name; }
+        }
+
+        #region 单据类型
+        // Bill types that the editions' switch statements take as case labels. Their text is not in
+        // the repository, so each carries its own name.
+        public const string Sing = "Sing";
+        public const string Mod = "Mod";
+        public const string Stock = "Stock";
+        public const string Err = "Err";
+        #endregion
+
+        #region SQL模板
+        // SQL templates that editions start their statements with (the argument names the table
+        // alias). Their text is not in the repository: declared, empty.
+        public string WoolList(string alias)
+        {
+            return "";
+        }
+
+        public string StockList(string alias)
+        {
+            return "";
+        }
+
+        public string StockEmployeeList(string alias)
+        {
+            return "";
+        }
+
+        public string BType(string alias)
+        {
+            return "";
+        }
+        #endregion
+
         #region 客户修改
+        /// <summary>
+        /// 客户是否存在: whether the customer is already in the customer table
+        /// (t_b_businesshandbook, by TypeId). Callers then record a change (UpdateCustomerupdate)
+        /// instead of a new customer.
+        /// </summary>
+        /// <param name="DbName"></param>
+        /// <param name="BTypeID"></param>
+        /// <returns></returns>
+        public bool UpdateCustomerifexists(string DbName, string BTypeID)
+        {
+            string strSql = "select count(id) from t_b_businesshandbook where TypeId=@TypeId";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters["TypeId"] = (object)BTypeID ?? DBNull.Value;
+            DataTable dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql, new DataTable(), parameters);
+            return dt.Rows.Count > 0 && Convert.ToInt32(dt.Rows[0][0]) > 0;
+        }
+
         /// <summary>
         /// 门店修改
         /// </summary>

@@ -16,7 +16,7 @@ namespace DBUtility.PhoneInterface
         /// <returns>DataTable</returns>
         public override DataTable GetStockARTotalReport(string DbName, string stypeid, string KTypeID_, string Loginid)
         {
-            getUserPower(DbName, Loginid, out PNum, out BNum, out KNum, out ANum, out SNum, out ENum);
+            getUserPower(DbName, Loginid, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
             StringBuilder strSql = new StringBuilder();
             string loginSql = Loginid == null ? null : Loginid.Replace("'", "''");
             string kTypeSql = KTypeID_ == null ? null : KTypeID_.Replace("'", "''");

@@ -175,7 +175,7 @@ namespace DBUtility.PhoneInterface
         {
             // Fills the PNum, KNum and related permission fields for this login. The fields are
             // read below to narrow the product and warehouse filters.
-            getUserPower(DbName, LoginId, out PNum, out BNum, out KNum, out ANum, out SNum, out ENum);
+            getUserPower(DbName, LoginId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
             StringBuilder sb = new StringBuilder();
             string KWNums = "";
             string KWNums1 = "";

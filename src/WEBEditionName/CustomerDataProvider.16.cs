@@ -10,7 +10,7 @@ using System.Text;
 
 namespace DBUtility.WEBEditionName
 {
-    public partial class CustomerDataProvider : DBUtility.BaseWEBEditionName
+    public partial class CustomerDataProvider : DBUtility.WEBEditionName.BaseWEBEditionName
     {
         public override DataTable GetPhotosById(string BillId, string typename, string DBName)
         {

@@ -1,12 +1,12 @@
 using System;
 using System.Data;
-using Model.WEBEditionName;
+using DBUtility.WEBEditionName;
 using DBUtility.DBManager;
 using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public partial class CustomerDataProvider:Model.WEBEditionName.BaseWEBEditionName
+    public partial class CustomerDataProvider:DBUtility.WEBEditionName.BaseWEBEditionName
     {
 
         #region 代理商管理区域

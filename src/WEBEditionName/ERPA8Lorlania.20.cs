@@ -14,7 +14,7 @@ namespace DBUtility.WEBEditionName
         /// <summary>
         /// （有条件）获取单据列表(按收银/制单员id)
         /// </summary>
-        public override DataTable GetBillListData(string btypeid, string loginid, int pageSize, int pIndex, out int recordCount, string DBName)
+        public override DataTable GetBillListData(string btypeid, string loginid, int pageSize, int pIndex, ref int recordCount, string DBName)
         {
             string strWhere = "";
             //1（有条件 商贸专用）类型ID
@@ -194,7 +194,7 @@ namespace DBUtility.WEBEditionName
         /// <summary>
         /// 预警表
         /// </summary>
-        public override DataTable GetPtypeStock(string StartTime, string EndTime, string cusid, string empid, int pageSize, int page, out int count, string DBName)
+        public override DataTable GetPtypeStock(string StartTime, string EndTime, string cusid, string empid, int pageSize, int page, ref int count, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
             string strWhere = "";

@@ -16,7 +16,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="pagesize">页大小</param>
         /// <param name="page">页</param>
         /// <param name="count">总数</param>
-        public override DataTable GetKaoQianCountList(string month, string employeeid, int pagesize, int page, out  int count,string DBName)
+        public override DataTable GetKaoQianCountList(string month, string employeeid, int pagesize, int page, ref  int count,string DBName)
         {
 
             DataTable kaoQintable = new DataTable();

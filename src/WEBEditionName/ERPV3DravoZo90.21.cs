@@ -17,7 +17,7 @@ namespace DBUtility.WEBEditionName
             return value == null ? null : value.Replace("'", "''");
         }
 
-        public override DataTable GetBillListData(string btypeid, string loginid, int pageSize, int pIndex, out int recordCount,string DBName)
+        public override DataTable GetBillListData(string btypeid, string loginid, int pageSize, int pIndex, ref int recordCount,string DBName)
         {
             string strWhere = "";
             if (!string.IsNullOrEmpty(btypeid))
@@ -164,7 +164,7 @@ namespace DBUtility.WEBEditionName
         }
 
         #region 零售库存统计报表
-        public override DataTable GetPtypeStock(string StartTime, string EndTime, string cusid, string empid, int pageSize, int page, out int count, string DBName)
+        public override DataTable GetPtypeStock(string StartTime, string EndTime, string cusid, string empid, int pageSize, int page, ref int count, string DBName)
         {
             System.Text.StringBuilder strSql2 = new System.Text.StringBuilder();
             string strWhere = "";

@@ -12,7 +12,7 @@ namespace DBUtility.WEBEditionName
         /// 获取本店基本信息
         /// </summary>
         public override DataTable GetContent(string loginId, string cusname, string nub, int pageSize,
-            int page, out int count, string DBName)
+            int page, ref int count, string DBName)
         {
             string stroff = "";
 
@@ -46,7 +46,7 @@ namespace DBUtility.WEBEditionName
         /// 获取会员消费卡统计
         /// </summary>
         public override DataTable GetCustomerCard(string begindate, string enddate, string btypeid, string loginid,
-            int pageSize, int page, out int count, string DBName)
+            int pageSize, int page, ref int count, string DBName)
         {
             string stroff = "";
             if (!string.IsNullOrEmpty(btypeid))
@@ -116,7 +116,7 @@ namespace DBUtility.WEBEditionName
         /// <summary>
         ///  获取会员消费卡统计
         /// </summary>
-        public override DataTable GetCustomerCardStat(string contion, out DataTable dtTitle, string DBName)
+        public override DataTable GetCustomerCardStat(string contion, ref DataTable dtTitle, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
             string tableName = SQLDBManger.getDbHelper(DBName).sqltoname("FICBANKGROUP", 0);
@@ -273,7 +273,7 @@ namespace DBUtility.WEBEditionName
         /// 获取单据详情列表
         /// </summary>
         public override DataTable GetDetails(string billnumberid,
-            int pageSize, int page, out int count, string DBName)
+            int pageSize, int page, ref int count, string DBName)
         {
             string strsql = string.Concat(new object[] { @"SELECT * FROM dbo.BILL_DATAVIEW where interid2 in (
             SELECT TOP ", pageSize, " c.interid2 FROM ( SELECT TOP ", page, @"  interid2 from dbo.BILL_DATAVIEW where BillNumberID=",
@@ -301,7 +301,7 @@ namespace DBUtility.WEBEditionName
         /// 获取业务单据列表
         /// </summary>
         public override DataTable GetBillListData(string btypeid, string loginid,
-            int pageSize, int pIndex, out int recordCount, string DBName)
+            int pageSize, int pIndex, ref int recordCount, string DBName)
         {
             string stroff = "";
             if (!string.IsNullOrEmpty(btypeid))

@@ -21,7 +21,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="enddate">結束日期</param>
         /// <param name="DBName">資料庫名稱</param>
         /// <returns></returns>
-        public override DataTable GetViewCusBaiFangList(int page, int pagesize, out int count, string userid, string begindate, string enddate, string DBName)
+        public override DataTable GetViewCusBaiFangList(int page, int pagesize, ref int count, string userid, string begindate, string enddate, string DBName)
         {
             string where = string.Empty;
             string where_nh = string.Empty;
@@ -86,7 +86,7 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
         /// <param name="enddate">結束時間</param>
         /// <param name="DBName">系統資料庫</param>
         /// <returns></returns>
-        public override DataTable GetVisitDetailList(int page, int pagesize, out int count, string state, string billid, string billdate, string enddate, string DBName)
+        public override DataTable GetVisitDetailList(int page, int pagesize, ref int count, string state, string billid, string billdate, string enddate, string DBName)
         {
             if (string.Equals(state, "1"))
             {
@@ -225,7 +225,7 @@ order by createDateTime
         /// <param name="type">類型</param>
         /// <param name="DBName">資料庫</param>
         /// <returns></returns>
-        public override DataTable GetBelratorUser(int page, int pagesize, out int count, string type, string DBName)
+        public override DataTable GetBelratorUser(int page, int pagesize, ref int count, string type, string DBName)
         {
             string where = string.Empty;
             if (string.Equals(type, "1"))
@@ -271,7 +271,7 @@ order by createDateTime
         /// <param name="loginid">登錄人</param>
         /// <param name="DBName">資料庫</param>
         /// <returns></returns>
-        public override DataTable GetData(int page, int pagesize, out int count, string loginid, string DBName)
+        public override DataTable GetData(int page, int pagesize, ref int count, string loginid, string DBName)
         {
             string sql1 = string.Format(@"select count(1111) from 
                                     sysfunctions
@@ -327,7 +327,7 @@ order by createDateTime
         /// <param name="date">日期</param>
         /// <param name="endDate">結束日期</param>
         /// <returns></returns>
-        public override DataTable GetCallPlanningList(int page, int pagesize, out int count, string loginid, string date, string endDate, string DBName)
+        public override DataTable GetCallPlanningList(int page, int pagesize, ref int count, string loginid, string date, string endDate, string DBName)
         {
             StringBuilder str = new StringBuilder();
             if (!string.IsNullOrEmpty(loginid))

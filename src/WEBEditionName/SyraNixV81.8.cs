@@ -70,7 +70,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="count"></param>
         /// <param name="DBName">餐厅数据库缓存</param>
         /// <returns></returns>
-        public override DataTable GetAutoCheckInList(int page, int pagesize, out int count, string DBName)
+        public override DataTable GetAutoCheckInList(int page, int pagesize, ref int count, string DBName)
         {
             string str_sql = @"select count(0) from [DataTransaction].dbo.vwcountpeople";
             count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(str_sql).ToString());
@@ -205,7 +205,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="pagesize"></param>
         /// <param name="count"></param>
         /// <returns></returns>
-        public override DataTable GetNewAutoCheckInPersonList(int page, int pagesize, out int count, string @where, string DBName)
+        public override DataTable GetNewAutoCheckInPersonList(int page, int pagesize, ref int count, string @where, string DBName)
         {
             string str_sql = "SELECT ROW_NUMBER() OVER( order by h.recdate,h.icode desc) rn FROM [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID left join [dbo].syssendnumber y on h.Num=y.num where " + @where;
             count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(str_sql).ToString());

@@ -31,7 +31,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="page">当前页</param>
         /// <param name="count">总数</param>
         /// <returns></returns>
-        public override DataTable GetKaoQianCountList(String month, String employeeid, Int32 pagesize, Int32 page, out Int32 count,String DBName)
+        public override DataTable GetKaoQianCountList(String month, String employeeid, Int32 pagesize, Int32 page, ref Int32 count,String DBName)
         {
             DataTable dt = new DataTable();
             DataTable dtnew = new DataTable();

@@ -23,7 +23,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="counts"></param>
         /// <param name="DBName"></param>
         /// <returns></returns>
-        public override DataTable GetPromoGive(string ptypeId, string strDateLD, string endDateLD, string strDateCX, string endDateCX, int pageSize, int page, out int counts, string DBName)
+        public override DataTable GetPromoGive(string ptypeId, string strDateLD, string endDateLD, string strDateCX, string endDateCX, int pageSize, int page, ref int counts, string DBName)
         {
             // Each filter is appended only when its value is non-empty, so an empty argument
             // leaves that condition out and every promotion matches on it.
@@ -197,7 +197,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="order"></param>
         /// <param name="DBName"></param>
         /// <returns></returns>
-        public override DataTable GetPunchListByUser(string aLoginID, string aStrDate, string aEndDate, string aType, int pageSize, int page, out int recordCount, string order, string DBName)
+        public override DataTable GetPunchListByUser(string aLoginID, string aStrDate, string aEndDate, string aType, int pageSize, int page, ref int recordCount, string order, string DBName)
         {
             //当月
             string enddate = (!string.IsNullOrEmpty(aStrDate) ? aStrDate : DateTime.Now.ToShortDateString()) + "";

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using System.Data.SqlClient;
-using Model.WEBEditionName;
+using DBUtility.WEBEditionName;
 using DBUtility.DBManager;
 using BaseHash.WEBEditionName;
 

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace DBUtility.PhoneInterface
+{
+    public class PhoneInterfaceManger
+    {
+        /// <summary>
+        /// 新增客户未成功: the customer id AddBtype gives back when the insert did not make a customer.
+        /// </summary>
+        public const string ReturnShare = "0";
+
+        /// <summary>
+        /// 没有图片: what images gives back when the product has no picture.
+        /// </summary>
+        public const string ReturnEdition = "0";
+
+        static object objs = new object();
+
+        public static Dictionary<string, object> operClassesDict = new Dictionary<string, object>(); // 保持多个Operator对象
+        /// <summary>
+        /// 创建操作对象
+        /// </summary>
+        public static BasePhoneInterface getPhoneInterfaceVersion(string editionname)
+        {
+            if (!operClassesDict.Keys.Contains(editionname))
+            {
+                Assembly assem = Assembly.GetExecutingAssembly();
+                BasePhoneInterface baseObj = (BasePhoneInterface)assem.CreateInstance(("DBUtility.PhoneInterface." + editionname) ?? "");
+                lock (objs)
+                {
+                    if (!operClassesDict.Keys.Contains(editionname))
+                    {
+                        operClassesDict.Add(editionname, baseObj);
+                    }
+                }
+                return baseObj;
+            }
+            object operClassesObj = new object();
+            operClassesDict.TryGetValue(editionname, out operClassesObj);
+            return (BasePhoneInterface)operClassesObj;
+        }
+    }
+}
