@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Xunit;
 
@@ -19,15 +20,18 @@ namespace DBUtility.Tests
 
         public static string RepositoryRoot
         {
-            get
+            get { return Root(); }
+        }
+
+        private static string Root([CallerFilePath] string thisFile = "")
+        {
+            // Beside this source file; else above the test assembly (a build that maps paths).
+            string dir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", ".."));
+            for (string up = AppDomain.CurrentDomain.BaseDirectory; !File.Exists(Path.Combine(dir, "DBUtility.csproj")); up = Path.GetDirectoryName(up))
             {
-                string dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "DBUtility.csproj")))
-                {
-                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-                }
-                return dir;
+                dir = up;
             }
+            return dir;
         }
 
         public SqlServerStub()
