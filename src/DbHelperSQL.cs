@@ -189,8 +189,8 @@ namespace DBUtility
         }
 
         /// <summary>
-        /// 获取字符串: the named column of the first row, "null" when there is no row or the
-        /// statement fails.
+        /// 获取字符串: the named column of the first row, "" when there is no row or the statement
+        /// fails (callers test the answer against "", the registration check among them).
         /// </summary>
         public string sqltoname(string SQLString, int a)
         {
@@ -200,13 +200,13 @@ namespace DBUtility
                 {
                     using (SqlDataReader reader = cmd.ExecuteReader())
                     {
-                        return reader.Read() ? reader[a].ToString() : "null";
+                        return reader.Read() ? reader[a].ToString() : "";
                     }
                 });
             }
             catch (SqlException)
             {
-                return "null";
+                return "";
             }
         }
         #endregion

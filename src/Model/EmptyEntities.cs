@@ -24,12 +24,48 @@ namespace Model
     {
     }
 
+    /// <summary>
+    /// The columns that its loader's query names (RalmevelBtype.GetAllCYCusLodeList), which
+    /// SetGetList fills, as text.
+    /// </summary>
     public class Belrator_BtypeCusLode
     {
+        public string id { get; set; }
+        public string fatherid { get; set; }
+        public string brightest { get; set; }
+        public string number { get; set; }
+        public string type { get; set; }
+        public string title { get; set; }
+        public string subtitle { get; set; }
+        public string bodys { get; set; }
+        public string bigimg { get; set; }
+        public string smallimg { get; set; }
+        public string smallimg2 { get; set; }
+        public string otherlink { get; set; }
+        public string recordVersion { get; set; }
+        public string flag { get; set; }
     }
 
+    /// <summary>
+    /// The columns that its loader's query names (RalmevelBtype.GetAllCYLodeList), which
+    /// SetGetList fills, as text.
+    /// </summary>
     public class Belrator_BtypeLode
     {
+        public string id { get; set; }
+        public string fatherid { get; set; }
+        public string brightest { get; set; }
+        public string number { get; set; }
+        public string type { get; set; }
+        public string title { get; set; }
+        public string subtitle { get; set; }
+        public string bodys { get; set; }
+        public string bigimg { get; set; }
+        public string smallimg { get; set; }
+        public string smallimg2 { get; set; }
+        public string otherlink { get; set; }
+        public string recordVersion { get; set; }
+        public string flag { get; set; }
     }
 
     public class Belrator_CustomerSetType

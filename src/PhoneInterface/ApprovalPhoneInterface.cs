@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DBUtility.Gallio.G3;
 using DBUtility.DBManager;
 using Model.JsonClass;
 using Newtonsoft.Json;

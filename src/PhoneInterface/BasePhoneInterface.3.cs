@@ -280,15 +280,15 @@ namespace DBUtility.PhoneInterface
         public string[] GetDstance(string DbName, Model.Belrator_Signing model)
         {
             string[] strdistance = new string[] { "0","0"};
-            string strSql = "select distance,distancrsum from Belrator_Signing where time>'";
+            string strSql = "select distance,distancrsum,longitude,latitude from Belrator_Signing where time>'";
             DateTime time1 = Convert.ToDateTime(model.Time);
             string strsql1 = string.Concat(strSql, time1.ToString("yyyy-MM-dd"), "'");
             DataTable table = DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql1).Tables[0];
             if (table.Rows.Count > 0)
             {
-                 strdistance[0] = GetDistance(double.Parse(table.Rows[0]["longitude"].ToString()),
-                     double.Parse(table.Rows[0]["latitude"].ToString()),
-                    double.Parse(model.longitude), double.Parse(model.latitude)).ToString();
+                 strdistance[0] = GetDistance(double.Parse(table.Rows[0]["latitude"].ToString()),
+                     double.Parse(table.Rows[0]["longitude"].ToString()),
+                    double.Parse(model.latitude), double.Parse(model.longitude)).ToString();
                 if (table.Rows[0]["distancrsum"].ToString() == "")
                 {
                     table.Rows[0]["distancrsum"] = "0";

@@ -351,12 +351,12 @@ namespace DBUtility.PhoneInterface
                 System.Text.StringBuilder strSql7 = strSql.Append("union all select '未审核单据',count(*) as 未审核单据 from Belrator_Bill where BillTypeId=200 and IfCheck=0 and UserID='" + EscapeSql(loginID) + "' ");
 
                 DataSet ds = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql.ToString());
-                PNum = ds.Tables[0].Rows[0][0].ToString();
-                BNum = ds.Tables[1].Rows[0][0].ToString();
-                KNum = ds.Tables[2].Rows[0][0].ToString();
-                ANum = ds.Tables[3].Rows[0][0].ToString();
-                SNum = ds.Tables[4].Rows[0][0].ToString();
-                ENum = ds.Tables[5].Rows[0][0].ToString();
+                PNum = ds.Tables[0].Rows[0][1].ToString();
+                BNum = ds.Tables[0].Rows[1][1].ToString();
+                KNum = ds.Tables[0].Rows[2][1].ToString();
+                ANum = ds.Tables[0].Rows[3][1].ToString();
+                SNum = ds.Tables[0].Rows[4][1].ToString();
+                ENum = ds.Tables[0].Rows[5][1].ToString();
             }
         }
         /// <summary>

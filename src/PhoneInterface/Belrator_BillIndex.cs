@@ -143,7 +143,7 @@ namespace DBUtility.PhoneInterface
         /// <summary>
         /// 录入开票主表
         /// </summary>
-        public int Insert_BillIndex(string DbName, Model.Belrator_BillIndex model, List<Belrator_BillIndex_List> modelList, string EditionName)
+        public int Insert_BillIndex(string DbName, Model.Belrator_BillIndex model, List<Model.Belrator_BillIndex_List> modelList, string EditionName)
         {
 
             #region 删除验货表
@@ -601,6 +601,45 @@ namespace DBUtility.PhoneInterface
         private static string SqlQuote(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// The value as a quoted SQL literal, NULL for null. Insert_BillIndex hands its statements
+        /// to ExecuteSqlTran as text, so the values are written into the text.
+        /// </summary>
+        private static string SqlLiteral(string value)
+        {
+            return value == null ? "NULL" : "N'" + SqlQuote(value) + "'";
+        }
+
+        /// <summary>
+        /// The insert of the bill's header row into Belrator_BillIndex (Num is the table's own key).
+        /// </summary>
+        private static string BillindexSql(Model.Belrator_BillIndex model)
+        {
+            string[] values = { model.BillNumberID, model.LoginId, model.LoginName, model.UserTypeID, model.UserFullName, model.LoginDate, model.BillDate, model.BillType, model.BillTypeID, model.BTypeID_, model.KTypeID_, model.KTypeID2_, model.ETypeID_, model.DTypeID_, model.PreferenceMoney, model.PayATypeID_, model.PayATypeName, model.PayMoney, model.PriceTrack, model.Comment, model.State };
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("insert into Belrator_BillIndex (BillNumberID,LoginId,LoginName,UserTypeID,UserFullName,LoginDate,BillDate,BillType,BillTypeid,BTypeID,KTypeID,KTypeID2,ETypeID,DTypeid,PreferenceMoney,PayATypeID,PayATypeName,PayMoney,PriceTrack,Remarks,State) values (");
+            strSql.Append(string.Join(",", Array.ConvertAll(values, SqlLiteral)));
+            strSql.Append(")");
+            return strSql.ToString();
+        }
+
+        /// <summary>
+        /// The inserts of the bill's detail lines into Belrator_BillIndex_List, one statement a
+        /// line; "" when there is no line.
+        /// </summary>
+        private static string BillindexListSql(List<Model.Belrator_BillIndex_List> modelList)
+        {
+            StringBuilder strSql = new StringBuilder();
+            foreach (Model.Belrator_BillIndex_List item in modelList ?? new List<Model.Belrator_BillIndex_List>())
+            {
+                string[] values = { item.BillNumberID, item.DetailRowID, item.DetailType_, item.PTypeID_, item.PTypeName, item.KTypeID_, item.KTypeID2_, item.UnitID_, item.UintNum, item.UintName, item.UintRate, item.PDAQty, item.PDAPrice, item.PDADiscount, item.PDADistPrice, item.Comment };
+                strSql.Append("insert into Belrator_BillIndex_List (BillNumberID,DetailRowID,DetailType_,PTypeID_,PTypeName,KTypeID_,KTypeID2_,UnitID_,UintNum,UintName,UintRate,PDAQty,PDAPrice,PDADiscount,PDADistPrice,Comment) values (");
+                strSql.Append(string.Join(",", Array.ConvertAll(values, SqlLiteral)));
+                strSql.Append(");");
+            }
+            return strSql.ToString();
         }
 	}
 }

@@ -5,6 +5,14 @@ namespace DBUtility.PhoneInterface
 {
 	public partial class Belrator_Register
 	{
+		/// <summary>
+		/// The key that the binding stamp of the phone's user table is encrypted with, and the
+		/// software number of the users it stamps. Their text is not in the repository (licence
+		/// values), so they are empty and the stamp can't be made.
+		/// </summary>
+		public const string Key = "";
+		public const string NotSoftware = "";
+
 		private static string SqlEscape(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
@@ -465,6 +473,26 @@ namespace DBUtility.PhoneInterface
 			}
 			string sql = "select * from RegisterID where isstop=0 and " + where;
 			return SQLDBManger.getDbHelper("HH_NetFrame").Query(sql).Tables[0];
+		}
+
+		/// <summary>
+		/// The MAC address of this machine's first working network adapter (not the loopback),
+		/// as hex digits; "" when it has none.
+		/// </summary>
+		public string GetPCMACaddress()
+		{
+			foreach (System.Net.NetworkInformation.NetworkInterface adapter in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+			{
+				if (adapter.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up && adapter.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback)
+				{
+					string mac = adapter.GetPhysicalAddress().ToString();
+					if (mac.Length > 0)
+					{
+						return mac;
+					}
+				}
+			}
+			return "";
 		}
 
 		public string GetPCMACaddress(string virtualname)

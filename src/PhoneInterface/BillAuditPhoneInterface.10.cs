@@ -302,14 +302,5 @@ namespace DBUtility.PhoneInterface
             #endregion
         }
 
-        /// <summary>
-        /// Doubles every single quote so the value can sit inside a quoted SQL literal; for example
-        /// O'Brien becomes O''Brien. A null input stays null, and string.Format then writes it as
-        /// an empty string.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

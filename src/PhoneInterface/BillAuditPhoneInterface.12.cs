@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using DBUtility.Helper;
 using System.Data;
 using DBUtility.DBManager;
 using System.Data.SqlClient;

@@ -187,11 +187,6 @@ namespace DBUtility.PhoneInterface
             return dt;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string RequireDigits(string value, string name)
         {
             if (string.IsNullOrEmpty(value) || !value.All(c => c >= '0' && c <= '9'))

@@ -41,7 +41,7 @@ namespace DBUtility.PhoneInterface
         }
         public override bool IsAudit(string DbName, string STypeID_, string OperatorId, string BillNumberId, string BillType)
         {
-            string Billtype = CRM.BaseHash.Billtype.GetBillTypeid(BillType, this.EditionName);
+            string Billtype = DBUtility.Billtype.GetBillTypeid(BillType, this.EditionName);
             if (Billtype.Trim() == "")
             {
                 Billtype = BillType;

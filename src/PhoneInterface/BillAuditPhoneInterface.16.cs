@@ -6,17 +6,13 @@ using Newtonsoft.Json;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
-using Models;
-using BaseHash;
 using DBUtility.DBManager;
 
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
-using ICSharpCode.SharpZipLib.Checksums;
 using System.Web.Hosting;
 using Aspose.Cells;
 using System.Data.OleDb;
-using ExcelHelper;
 
 namespace DBUtility.PhoneInterface
 {
@@ -371,16 +367,6 @@ namespace DBUtility.PhoneInterface
             strsql += "order by FBusName , fiDate desc";
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql).Tables[0];
 
-        }
-
-        /// <summary>
-        /// Doubles every single quote so a value can sit inside a '...' SQL literal without ending
-        /// it, for example O'Neil becomes O''Neil. A null input comes back as null, and no other
-        /// character is changed.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         #endregion

@@ -13,13 +13,8 @@ using Support;
 
 namespace DBUtility.PhoneInterface
 {
-    class BillAuditPhoneInterface : BasePhoneInterface
+    partial class BillAuditPhoneInterface : BasePhoneInterface
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override DataTable JsonGetWeifang(string DbName, string ename, string bdate, string edate)
         {
             ename = EscapeSql(ename);

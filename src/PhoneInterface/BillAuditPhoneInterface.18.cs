@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace DBUtility.PhoneInterface
 {
-    class BillAuditPhoneInterface : BasePhoneInterface
+    partial class BillAuditPhoneInterface : BasePhoneInterface
     {
         public override System.Data.DataTable GetCustomerList(string DBName, string loginid, string parid, string usercode, string fullname, string tel, string py)
         {

@@ -15,7 +15,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Security.Cryptography;
 using DBUtility.PhoneInterface;
-using BaseHash;
 
 namespace DBUtility.PhoneInterface
 {

@@ -5,19 +5,14 @@ using System.Text;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
 using System.Windows.Forms;
-using DBHelperOracle;
 using Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Linq;
-using DBUtility.XMLHelper;
-using DBUtility.MyCustomerDateflowclassData;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
-using DBUtility.Common;
 
 using Aspose.Cells;
-using BaseHash;
 namespace DBUtility.PhoneInterface
 {
     internal partial class BillAuditPhoneInterface : BasePhoneInterface

@@ -235,10 +235,6 @@ namespace DBUtility.PhoneInterface
             return Dt;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
-        }
         #endregion
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Model.BasicInfo;
 using System.Web;
 using System.Web.SessionState;
 using System.Text;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using DBUtility.DBManager;
 using Model;
-using BaseHash;
 using Aspose.Cells;
 using ICSharpCode.SharpZipLib.Zip;
 

@@ -5,8 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using DBUtility.PhoneInterface;
 using DBUtility.DBManager; 
-using Model.PhoneModel;
-using DBUtility.LogManage;
 namespace DBUtility.PhoneInterface
 {
     partial class BillAuditPhoneInterface : BasePhoneInterface
@@ -72,11 +70,6 @@ namespace DBUtility.PhoneInterface
             strSQL.Append(" and isnull(S0.KTypeID,'')='" + EscapeSqlValue(KTypeID_) + "' and isnull(S0.DTypeID,'')='" + EscapeSqlValue(DTypeID_) + "' and isnull(S0.ETypeID,'')='" + EscapeSqlValue(ETypeID) + "' and (isnull(S0.BTypeID,'')='" + EscapeSqlValue(BTypeID_) + "' or " + j + "=0) and (isnull(S0.nCustomer,'')='" + EscapeSqlValue(BTypeID_) + "' or " + j + "=0) ");
             strSQL.Append(" ) A0 where (isnull(A0.nCustomer,'')='" + EscapeSqlValue(BTypeID_) + "' or '" + EscapeSqlValue(BTypeID_) + "'='') group by A0.nCustomer,A0.BillIndexType,A0.BillDate,A0.BillSortCode,A0.BillCode,A0.BillExplain,A0.IntendDate,A0.BillCheck,A0.KTypeID,A0.PTypeID,A0.ETypeID" + s6);
             return SQLDBManger.getDbHelper(DbName).sql_table(strSQL.ToString(), rTable1);
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

@@ -4,13 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Model.JsonClass;
-using Model.OtherEntry;
 using Newtonsoft.Json;
 using Model;
 using System.Drawing;
 using System.IO;
 using System.Web;
-using BaseHash;
 using DBUtility.DBManager;
 
 namespace DBUtility.PhoneInterface

@@ -6,17 +6,7 @@ using System.Globalization;
 using DBUtility;
 using DBUtility.DBManager;
 using Model.JsonClass;
-using Model.JsonClass.ReturnData;
-using Model.JsonClass.TableData;
 using Newtonsoft.Json;
-using Model.JsonClass.ReturnData.OrderFunction;
-using Model.JsonClass.RetrunData.WholesaleCRM;
-using Model.JsonClass.ReturnData.SysFunction;
-using Model.JsonClass.ReturnData.ErrorInfo;
-using Model.JsonClass.ReturnData.StaffManage;
-using Model.JsonClass.RetrunData.WholesaleCRM.SuppliersFollowUps;
-using Model.JsonClass.ReturnData.Report.Client.SMS;
-using Model.JsonClass.ReturnData.Report.Purchase;
 namespace DBUtility.PhoneInterface
 {
     internal class CMBNETV135 : BillAuditPhoneInterface

@@ -1,4 +1,3 @@
-using BaseHash;
 using DBUtility.DBManager;
 using Model;
 using Support;

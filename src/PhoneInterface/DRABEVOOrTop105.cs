@@ -1,5 +1,4 @@
 using Model.JsonClass;
-using DBUtility.Gallio.G3;
 using DBUtility.DBManager;
 namespace DBUtility.PhoneInterface
 {

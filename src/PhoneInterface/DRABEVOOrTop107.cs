@@ -2,7 +2,6 @@ namespace DBUtility.PhoneInterface
 {
     using DBUtility;
     using DBUtility.DBManager;
-    using InStoreTally_store;
     using System;
     using System.Collections.Generic;
     using System.Data;

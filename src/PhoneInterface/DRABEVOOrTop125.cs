@@ -1,4 +1,3 @@
-using DBUtility.Gallio.G3;
 using DBUtility.DBManager;
 namespace DBUtility.PhoneInterface
 {

@@ -1,5 +1,4 @@
 using DBUtility.DBManager;
-using DBUtility.Gallio.G3;
 using Model.JsonClass;
 using Newtonsoft.Json;
 using Support;

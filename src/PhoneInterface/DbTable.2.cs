@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using DBUtility.DBManager;
-using DBUtility.Log;
 using System.Text;
 using System.Data.SQLite;
 using DBUtility;

@@ -2,12 +2,9 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using Microsoft.ApplicationBlocks.Data;
 using Model;
 using DBUtility.DBManager;
 using System.Data.SQLite;
-using DBUtility.CodeRule;
-using DBUtility.DbHelp;
 using System.Xml.Serialization;
 using System.Web;
 using Support;
@@ -18,7 +15,7 @@ namespace DBUtility.PhoneInterface
     /// Copies server data into the local SQLite store of a phone or tablet. Each method returns
     /// false as soon as one table copy fails.
     /// </summary>
-    public static class DbTable
+    public static partial class DbTable
     {
         /// <summary>
         /// 从服务器读取经销商数据至手机平板端

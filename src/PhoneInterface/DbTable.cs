@@ -11,6 +11,15 @@ namespace DBUtility.PhoneInterface
     public static partial class DbTable
     {
         /// <summary>
+        /// Creates the empty SQLite file of the full export in place of any old one; the export
+        /// fills its tables. Returns true when the file exists.
+        /// </summary>
+        public static bool CreateSqliteDb(string SqliteFileData)
+        {
+            return DbHelperSQLite.CreateFile(SqliteFileData);
+        }
+
+        /// <summary>
         /// Creates the file, then runs all table scripts against it in one call; returns true only
         /// if the file was created and the script result is not negative.
         /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using DBUtility.DBManager;
-using Model.Tables;
 using System.Data;
 using Support;
 
@@ -384,15 +383,6 @@ namespace DBUtility.PhoneInterface
             }
 
             return SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
-        }
-
-        /// <summary>
-        /// Single quotes are doubled so a value cannot end the SQL string literal early. A null
-        /// value is returned as null, and string.Concat treats it as an empty string.
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -330,19 +330,5 @@ namespace DBUtility.PhoneInterface
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmdText).Tables[0];
         }
-
-        /// <summary>
-        /// Doubles each single quote so the value stays inside its SQL literal. For example,
-        /// O'Brien becomes O''Brien. Null is returned as null, and string concatenation then
-        /// inserts nothing.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            if (value == null)
-            {
-                return null;
-            }
-            return value.Replace("'", "''");
-        }
     }
 }

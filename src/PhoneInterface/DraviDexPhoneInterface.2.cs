@@ -5,7 +5,6 @@ using System.Data;
 using DBUtility.DBManager;
 using System.Text;
 using System.Data.SqlClient;
-using DBUtility.CommonClass;
 
 namespace DBUtility.PhoneInterface
 {
@@ -269,11 +268,6 @@ namespace DBUtility.PhoneInterface
 
 
             return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dt);
-        }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

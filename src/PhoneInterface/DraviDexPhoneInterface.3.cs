@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Data;
 using DBUtility.DBManager;
 using Model;
-using DBUtility.Tools;
 using System.Data.SQLite;
 
 namespace DBUtility.PhoneInterface

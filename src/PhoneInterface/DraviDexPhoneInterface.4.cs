@@ -278,10 +278,5 @@ namespace DBUtility.PhoneInterface
 
             return SQLDBManger.getDbHelper(DbName).sql_table(sqlString.ToString(), Dt);
         }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -4,8 +4,6 @@ using System.Text;
 using System.Data;
 using DBUtility.DBManager;
 using System.Data.SqlClient;
-using DBUtility.Log;
-using DBUtility.kingdeeNet;
 
 namespace DBUtility.PhoneInterface
 {

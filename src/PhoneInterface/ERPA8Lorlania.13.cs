@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
-using DBUtility.StringtoSql;
 using DBUtility.DBManager;
 using System.Data.OleDb;
 using System.Text.RegularExpressions;
@@ -119,7 +118,7 @@ namespace DBUtility.PhoneInterface
         /// </summary>
         public override DataTable GetNoApproved(string DbName, string STypeID_, string OperatorId, string StartDate, string EndDate, string BillCode, string BillTypeID, string Comment, string AudState)
         {
-            string billtypeID = Model.Billtype.GetBillTypeid(BillTypeID, Model.Billtype.EditionName);
+            string billtypeID = Billtype.GetBillTypeid(BillTypeID, EditionName);
             //销售
             if (billtypeID.Trim() == "")
             {

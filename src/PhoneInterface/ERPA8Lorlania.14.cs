@@ -6,7 +6,7 @@ using System.Text;
 
 namespace DBUtility.PhoneInterface
 {
-    public class ERPA8Lorlania : BasePhoneInterface
+    public partial class ERPA8Lorlania : BasePhoneInterface
     {
         #region 采购统计-供应商采购货品统计
         public override DataTable GetProcurementGoodsStat(string DbName, string BeginDate, string EndDate, string PTypeID_, string BTypeID_, string ETypeID, string KTypeID_, string STypeID_, string DTypeID_, int j, string UserId)

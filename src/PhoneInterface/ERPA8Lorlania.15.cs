@@ -4,7 +4,6 @@ using System;
 using System.Text;
 using Model;
 using System.Data;
-using BaseHash;
 using DBUtility.DBManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

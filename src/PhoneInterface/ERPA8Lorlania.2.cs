@@ -267,14 +267,6 @@ namespace DBUtility.PhoneInterface
             return "0";
         }
 
-        private static string SqlEscape(string value)
-        {
-            // Doubles single quotes so a value can sit inside a quoted SQL literal. Null passes
-            // through as null, and C# concatenation turns it into an empty string, so a missing
-            // field is written as ''.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static bool IsInFolder(string folder, string file)
         {
             // A separator is appended before the prefix test so that a sibling folder sharing the

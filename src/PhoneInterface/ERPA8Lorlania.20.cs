@@ -6,7 +6,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.PhoneInterface
 {
-    public class ERPA8Lorlania: BasePhoneInterface
+    public partial class ERPA8Lorlania: BasePhoneInterface
     {
         private static string SqlText(string value)
         {

@@ -3,11 +3,7 @@ using System.Data;
 using System.Text;
 using DBUtility.DBManager;
 using System.Linq;
-using DBUtility.KisUtility;
-using DBUtility.Report;
 using Model;
-using DBUtility.NetFrameWeb;
-using DBUtility.OA;
 using System.Web;
 using Newtonsoft.Json;
 using System.Web.UI;
@@ -189,14 +185,6 @@ namespace DBUtility.PhoneInterface
 
 
             return SQLDBManger.getDbHelper(DbName).sql_table(sbldr.ToString(), dt2);
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubles each single quote so a value spliced between quotes in the SQL text stays
-            // one literal; for example, O'Neil becomes O''Neil. A null argument comes back as
-            // null.
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

@@ -2,17 +2,13 @@ using System;
 using System.Data;
 using System.Text;
 using DBUtility.DBManager;
-using Helper;
 using Model;
-using DBUtility.SyncAccess;
 using System.Data.SQLite;
-using BaseHash;
 using Aspose.Cells;
 using System.Net.Sockets;
 using System.Timers;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using Model.Phone;
 namespace DBUtility.PhoneInterface
 {
     public partial class ERPA8Lorlania : BasePhoneInterface
@@ -306,15 +302,6 @@ namespace DBUtility.PhoneInterface
             string[] sqlArray ={"exec _Cjiti '",EscapeSqlLiteral(ename),"','",EscapeSqlLiteral(bdate),"','",EscapeSqlLiteral(edate),"'"};
             string strSql = string.Concat(sqlArray);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
-        }
-
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a T-SQL '...' literal. Null is passed
-        /// through unchanged.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -319,16 +319,6 @@ namespace DBUtility.PhoneInterface
         #endregion
 
         /// <summary>
-        /// Doubles each single quote so a value cannot end the quoted SQL literal it is placed in,
-        /// e.g. O'Neil becomes O''Neil. Null is returned as null, and concatenating null into the
-        /// SQL gives an empty literal ''.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Keeps only digits, commas and whitespace, because the result goes into the SQL unquoted,
         /// e.g. "12, 3a;" becomes "12, 3". Null stays null.
         /// </summary>

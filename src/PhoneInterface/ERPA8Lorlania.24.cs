@@ -336,15 +336,5 @@ namespace DBUtility.PhoneInterface
             }
             return SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
         }
-
-        /// <summary>
-        /// Doubles each single quote so the value can sit inside a '...' literal; for example,
-        /// O'Neil becomes O''Neil. A null input returns null, and when that null is concatenated
-        /// into SQL it adds nothing, so the literal becomes ''.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

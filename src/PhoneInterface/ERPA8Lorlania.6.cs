@@ -5,10 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using DBUtility.DBManager;
-using Tool;
-using ClassHr;
-using CYSDPM;
-using DBUtility.Models;
 using System.Xml.Serialization;
 using zlib;
 

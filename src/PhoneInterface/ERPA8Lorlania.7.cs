@@ -8,7 +8,7 @@ namespace DBUtility.PhoneInterface
     /// <summary>
     /// A8-90用户专用类
     /// </summary>
-    public class ERPA8Lorlania : BasePhoneInterface
+    public partial class ERPA8Lorlania : BasePhoneInterface
     {
         /// <summary>
         /// 获取费用列表

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Text;
 using DBUtility.DBManager;
 using System;
-using SQLExeHelpe;
 using System.Web;
-using HHU_Product.HHUDatasourceCommon;
 using Support;
 
 namespace DBUtility.PhoneInterface
 {
-    public class ERPA8Lorlania : BasePhoneInterface
+    public partial class ERPA8Lorlania : BasePhoneInterface
     {
         /// <summary>
         /// Clears and prepares local tables, records the sync time, runs the edition setup script,

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Model.PhoneInterface;
 using System.Data;
 
 namespace DBUtility.PhoneInterface
@@ -114,15 +113,6 @@ namespace DBUtility.PhoneInterface
             }
             
             return dt;
-        }
-
-        /// <summary>
-        /// Doubles single quotes so a value stays inside its SQL string literal. Null passes
-        /// through as null.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

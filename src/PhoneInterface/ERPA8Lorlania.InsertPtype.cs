@@ -127,8 +127,8 @@ namespace DBUtility.PhoneInterface
 
 						// Queries the unit again because its FItemID is only known after the
 						// insert. If the query still finds nothing, no unit statement is added.
-						string sql2 = StringTable.GetString2(1287996) + EscapeSqlLiteral(jindan.Unit1) + StringTable.GetString2(16329);
-						DataTable dt2 = (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName)).Query(sql2).Tables[0];
+						sql2 = StringTable.GetString2(1287996) + EscapeSqlLiteral(jindan.Unit1) + StringTable.GetString2(16329);
+						dt2 = (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName)).Query(sql2).Tables[0];
 						if (dt2.Rows.Count > 0)
 						{
 							sql1 = StringTable.GetString2(1288089) + tranid + StringTable.GetString2(5383) + (dt2.Rows[0]["FItemID"]).ToString() + StringTable.GetString2(1287831);
@@ -325,15 +325,6 @@ namespace DBUtility.PhoneInterface
 			var fullFolder = System.IO.Path.GetFullPath(folder).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
 			var fullPath = System.IO.Path.GetFullPath(path);
 			return fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
-		}
-
-		/// <summary>
-		/// Doubles single quotes so the text stays inside a quoted SQL literal. For example, O'Neil
-		/// becomes O''Neil. Null is passed through unchanged.
-		/// </summary>
-		private static string EscapeSqlLiteral(string text)
-		{
-			return text == null ? null : text.Replace("'", "''");
 		}
 	}
 }

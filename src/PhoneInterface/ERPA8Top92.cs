@@ -5,7 +5,6 @@ using System.Text;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
 using Newtonsoft.Json;
-using DBUtility.Model;
 
 namespace DBUtility.PhoneInterface
 {

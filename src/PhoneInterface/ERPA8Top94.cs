@@ -8,7 +8,6 @@ using System.IO;
 using Model;
 using Newtonsoft.Json.Linq;
 using DBUtility.DBManager;
-using BaseHash;
 using System.Drawing;
 using Newtonsoft.Json;
 using System.Data.SQLite;
@@ -35,7 +34,7 @@ namespace DBUtility.PhoneInterface
             #region 插入货品资料
             //新增
             DataTable dtBtype = new DataTable();
-            JsonClass.InsertP PtypeJsv = (JsonClass.InsertP)JsonConvert.DeserializeObject(BelratorValue, typeof(JsonClass.InsertP)); //反序列化
+            Model.JsonClass.InsertP PtypeJsv = (Model.JsonClass.InsertP)JsonConvert.DeserializeObject(BelratorValue, typeof(Model.JsonClass.InsertP)); //反序列化
             var InsertJson = new Dictionary<string, object>();
             InsertJson.Add("CreatePTypeBarcode", ""); //预设条码生成
             InsertJson.Add("UpdatePTypeBarcode", "");//预设条码修改

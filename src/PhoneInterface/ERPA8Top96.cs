@@ -8,7 +8,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Model;
 using Model.JsonClass;
-using DBUtility.BaseHash;
 using System.Drawing;
 using System.Globalization;
 using DBUtility.DBManager;
@@ -32,7 +31,7 @@ namespace DBUtility.PhoneInterface
             Dictionary<string, object> paramaters = new Dictionary<string, object>();
             DataTable dt = new DataTable();
 
-            JsonClass.InsertP data = (JsonClass.InsertP)Newtonsoft.Json.JsonConvert.DeserializeObject(BelratorValue, typeof(JsonClass.InsertP));
+            Model.JsonClass.InsertP data = (Model.JsonClass.InsertP)Newtonsoft.Json.JsonConvert.DeserializeObject(BelratorValue, typeof(Model.JsonClass.InsertP));
 
 
 

@@ -8,12 +8,9 @@ using System.Globalization;
 using System.Runtime.Remoting;
 
 using DBUtility;
-using DBUtility.DBManager.InterfaceDB;
 using DBUtility.DBManager;
 using System.Data.Common;
 using System.Data.Sql;
-using DBUtility.DBManager.Defines;
-using DBUtility.XMLDataOpr;
 
 namespace DBUtility.PhoneInterface
 {

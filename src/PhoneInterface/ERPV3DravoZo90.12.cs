@@ -5,7 +5,7 @@ namespace DBUtility.PhoneInterface
     using System.Data;
     using System.Text;
 
-    public class ERPV3DravoZo90 : BasePhoneInterface
+    public partial class ERPV3DravoZo90 : BasePhoneInterface
     {
         /// <summary>
         ///浏览价格轨迹-财务版

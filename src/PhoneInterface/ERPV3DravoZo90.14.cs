@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using DBUtility.DBManager;
-using Model.PhoneInterface;
 using Newtonsoft.Json;
 
 namespace DBUtility.PhoneInterface

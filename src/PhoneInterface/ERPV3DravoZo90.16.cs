@@ -6,13 +6,11 @@ using System.Xml.Serialization;
 
 using Model;
 using DBUtility;
-using DBUtility.FTPManager;
 using DBUtility.DBManager;
-using ERPModel;
 
 namespace DBUtility.PhoneInterface
 {
-    public class ERPV3DravoZo90 : BasePhoneInterface
+    public partial class ERPV3DravoZo90 : BasePhoneInterface
     {
         #region 报表
 

@@ -206,12 +206,5 @@ namespace DBUtility.PhoneInterface
                 " and Deptid <> 'PS000008' order by DeptName";
             return SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubles each single quote so the value stays inside one T-SQL string literal. A null
-            // value becomes an empty literal rather than throwing.
-            return value == null ? "" : value.Replace("'", "''");
-        }
     }
 }

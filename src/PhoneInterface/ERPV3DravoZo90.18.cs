@@ -231,10 +231,5 @@ WHERE a.BTypeId=0";
         }
 
         #endregion
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

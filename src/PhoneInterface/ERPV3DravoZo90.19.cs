@@ -5,7 +5,7 @@ namespace DBUtility.PhoneInterface
     using System.Data;
     using Support;
 
-    public class ERPV3DravoZo90 : BasePhoneInterface
+    public partial class ERPV3DravoZo90 : BasePhoneInterface
     {
         public override DataTable GetCustomerList(string DBName, string loginid, string parid, string usercode, string fullname, string tel, string py)
         {
@@ -217,15 +217,6 @@ namespace DBUtility.PhoneInterface
                 editionSQL = string.Concat(StringTable.GetString2(1555314), left);
             }
             return SQLDBManger.getDbHelper(DBName).Query(editionSQL).Tables[0];
-        }
-
-        private static string SqlEscape(string value)
-        {
-            if (value == null)
-            {
-                return null;
-            }
-            return value.Replace("'", "''");
         }
     }
 }

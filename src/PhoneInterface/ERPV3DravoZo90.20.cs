@@ -1,7 +1,6 @@
 using System;
 using System.Data; 
 using DBUtility.DBManager;
-using BaseHash;
 using Model.JsonClass;
 using Support;
 

@@ -1,6 +1,5 @@
 using Model;
 using Model.JsonClass;
-using Model.JsonParam;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -9,14 +9,11 @@ using DBUtility.DBManager;
 using System.Collections;
 using System.Collections.Generic;
 using Aspose.Cells;
-using BaseHash;
 using System.Security.Cryptography;
 using System.Reflection;
-using Model.PhoneInterface;
 using System.Reflection.Emit;
 using Model;
 using System.IO.Compression;
-using Ini;
 
 namespace DBUtility.PhoneInterface
 {
@@ -66,11 +63,6 @@ namespace DBUtility.PhoneInterface
                 }
             }
             return result;
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         //获取成本表

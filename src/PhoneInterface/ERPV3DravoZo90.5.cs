@@ -298,12 +298,5 @@ namespace DBUtility.PhoneInterface
             }
             return tbBtype;
         }
-
-        private static string EscapeSqlText(string value)
-        {
-            // Doubles each single quote so the value stays inside a SQL string literal; for
-            // example O'Neil becomes O''Neil. Null passes through as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
    }
 }

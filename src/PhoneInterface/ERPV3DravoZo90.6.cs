@@ -391,10 +391,5 @@ namespace DBUtility.PhoneInterface
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
 
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -315,10 +315,5 @@ namespace DBUtility.PhoneInterface
             }
             return AccountMon;
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -252,15 +252,5 @@ namespace DBUtility.PhoneInterface
             }
             return SQLDBManger.getDbHelper(DbName).sql_table(sQL.ToString(), dataTable);
         }
-
-        /// <summary>
-        /// This doubles each single quote, so a value placed inside a quoted SQL literal cannot end
-        /// the literal early. For example, O'Neil becomes O''Neil. A null value stays null, and
-        /// string.Concat then adds it as empty text.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -4,14 +4,12 @@ using System.Text;
 using System.Data.SQLite;
 using DBUtility.DBManager;
 using DBUtility;
-using DBUtility.FileExport;
 using Newtonsoft.Json;
-using DBUtility.Json;
 using System.IO.Compression;
 using Support;
 namespace DBUtility.PhoneInterface
 {
-    public class ERPV3DravoZo90 : BasePhoneInterface
+    public partial class ERPV3DravoZo90 : BasePhoneInterface
     {
         //VisitProduct SQLite文件结构
         public override bool Belrator_PriceType_BasicInfoData_FillSqlite(string DbName, string connectstr, string typeid, string EditionName)

@@ -178,7 +178,7 @@ namespace DBUtility.PhoneInterface
 					}
 				}
 				DataTable dataTable9 = new DataTable();
-				dataTable9 = this.ToDataTable(updateP.ImageList);
+				dataTable9 = ToDataTable(updateP.ImageList);
 				int num = dataTable9.Rows.Count;
 				for (int i = 0; i < dataTable9.Rows.Count; i++)
 				{
@@ -246,11 +246,6 @@ namespace DBUtility.PhoneInterface
 			{
 			}
 			return "OK";
-		}
-
-		private static string EscapeSqlValue(string value)
-		{
-			return value == null ? null : value.Replace("'", "''");
 		}
 
 		private static bool IsPlainFileName(string name)

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using DBUtility.DBManager;
-using Maticsoft.DBUtility;
-using Utility;
 
 namespace DBUtility.PhoneInterface
 {

@@ -1,7 +1,5 @@
 using DBUtility.DBManager;
-using Helper;
 using System.Data.SqlClient;
-using TClass;
 
 namespace DBUtility.PhoneInterface
 {

@@ -11,7 +11,14 @@ using DBUtility.DBManager;
 namespace DBUtility.PhoneInterface
 {
     public partial class LanriRix : BasePhoneInterface
-    {//取拆分单列表
+    {
+        /// <summary>
+        /// 管理员的用户ID: the login that sees every supplier and stock type (LanriRix.3 checks the
+        /// same login as "admin").
+        /// </summary>
+        private const string SETTING_UserAdminID = "admin";
+
+        //取拆分单列表
         public override DataTable GetSplit(string DbName, string STYPEID_, string OperatorId, string BillNumberId, string BillIndexType, string jj)
         {
             string IndexType = Billtype.GetBillTypeid(BillIndexType, EditionName);

@@ -3,10 +3,7 @@ using System;
 using System.Data;
 using System.Text;
 using Model;
-using Model.Table;
 using System.Web;
-using DBUtility.SQLHelper;
-using BaseHash;
 using Support;
 
 namespace DBUtility.PhoneInterface

@@ -425,10 +425,5 @@ and FunctionId=1011", loginid);//1011=商品零售价表
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -8,7 +8,7 @@ namespace DBUtility.PhoneInterface
     /// Answers the phone client's list queries from SQL Server. Every list except departments is
     /// cut down by the same three permission flags, which are read fresh on each call.
     /// </summary>
-    public class LanriRix: BasePhoneInterface
+    public partial class LanriRix: BasePhoneInterface
     {
         //获得物品列表   
         public override DataTable GetStockList(string DBName, string loginid, string parid)

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using Model.JsonClass;
-using HttpModel;
 using System.Drawing;
 using ICSharpCode.SharpZipLib.Zip;
 
@@ -318,13 +317,6 @@ namespace DBUtility.PhoneInterface
            dt.Dispose();
            // Only the "OK" path reaches this line, so the product GUID is returned.
            return ProductName.ToString().Trim() == "OK" ? ProductGuid : ProductName;
-       }
-
-       private static string EscapeSqlText(string value)
-       {
-           // Null passes through unchanged, so callers placing the result in a literal get an
-           // empty value.
-           return value == null ? null : value.Replace("'", "''");
        }
 
        private static string RemoveInvalidFileNameChars(string name)

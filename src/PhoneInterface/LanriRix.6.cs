@@ -174,12 +174,5 @@ namespace DBUtility.PhoneInterface
             return dt;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles single quotes so the value cannot end the SQL string literal it is spliced
-            // into; null passes through unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
     }
 }

@@ -1,4 +1,3 @@
-using DBModel.Systems;
 using System;
 using System.Data;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
-using BaseHash;
 using System.Data.SQLite;
 using Support;
 

@@ -233,12 +233,6 @@ namespace DBUtility.PhoneInterface
             // throws, so the caller cannot tell success from failure by the return value.
             return "e6cc058186a0452baa446178b8e5c502"; 
         }
-        private static string EscapeSql(string text)
-        {
-            // Doubling single quotes keeps the value inside its quoted SQL literal. Null passes
-            // through and concatenates as an empty string.
-            return text == null ? null : text.Replace("'", "''");
-        }
         public static DataTable ToDataTable(IList list)
         {
             DataTable result = new DataTable();

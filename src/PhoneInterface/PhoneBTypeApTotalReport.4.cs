@@ -10,7 +10,7 @@ namespace DBUtility.PhoneInterface
     /// <summary>
     /// MD类接口
     /// </summary>
-    class PhoneBTypeApTotalReport : ReportPhoneInterface
+    partial class PhoneBTypeApTotalReport : ReportPhoneInterface
     {
         #region 基本资料
      

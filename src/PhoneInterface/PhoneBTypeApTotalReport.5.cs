@@ -13,11 +13,6 @@ namespace DBUtility.PhoneInterface
 {
     internal partial class PhoneBTypeApTotalReport : ReportPhoneInterface
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 前置成交明细表
         public override DataTable GetFZSaleDetailReport(string DbName, string SortID, string STypeID_, string BeginDate,
             string EndDate, string KTypeID_, string PTypeID_, string ETypeID, string BTypeID_, string UserId, string PNum,

@@ -1,7 +1,5 @@
 using DBUtility.DBManager;
 using Model;
-using Model.Phone;
-using Model.SalesManage;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -14,7 +12,6 @@ using System.Runtime;
 using System.Runtime.Serialization.Json;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
-using Model.Print;
 using DBUtility;
 
 namespace DBUtility.PhoneInterface

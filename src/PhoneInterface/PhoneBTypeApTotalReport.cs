@@ -3,13 +3,11 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Data.SQLite;
 using DBUtility.DBManager;
-using DBUtility.PhoneDBV2;
-using DBUtility.Xml;
 using Support;
 
 namespace DBUtility.PhoneInterface
 {
-    internal class PhoneBTypeApTotalReport : ReportPhoneInterface
+    internal partial class PhoneBTypeApTotalReport : ReportPhoneInterface
     {
         public PhoneBTypeApTotalReport()
         {

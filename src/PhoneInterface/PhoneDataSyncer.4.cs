@@ -7,7 +7,7 @@ using Support;
 
 namespace DBUtility.PhoneInterface
 {
-    class PhoneDataSyncer : ReportPhoneInterface
+    partial class PhoneDataSyncer : ReportPhoneInterface
     {
         /// <summary>
         /// Builds and runs the period query for one area and end date on the database named by

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.IO;
-using DBUtility.Sqllite;
-using DBUtility.DB_Interface;
 using Model;
 using Support;
 

@@ -5,15 +5,12 @@ using System.Data;
 using System.Data.SqlClient;
 using DBUtility;
 using DBUtility.DBManager;
-using DBUtility.Models;
 using System.Web.Script.Serialization;
 using System.Data.SQLite;
 using System.Drawing.Imaging;
 using ICSharpCode.SharpZipLib.Zip;
 using zlib;
-using DBUtility.LevelToExcel;
 using Aspose.Cells;
-using BaseHash.WCF.PhoneInterface;
 using Support;
 namespace DBUtility.PhoneInterface
 {

@@ -1,5 +1,4 @@
 using DBUtility.DBManager;
-using Helper;
 using System.Data.SqlClient;
 
 namespace DBUtility.PhoneInterface

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Data;
-using DBUtility.SQLiteHelp;
 using System.IO;
 using DBUtility.DBManager;
 using System.Security.Cryptography;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Text;
 using DBUtility;
 using DBUtility.DBManager;
-using pubout;
 using Model;
 
 namespace DBUtility.PhoneInterface
@@ -150,7 +149,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" left join System_Employee te on t.EmployeeID=te.EmployeeID ");
             // The where clause starts with a constant true condition so that each collected filter
             // can begin with " and ".
-            strSql.Append(" # where 1=1 " + whereStr);
+            strSql.Append(" where 1=1 " + whereStr);
 
             return SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
         }

@@ -249,12 +249,5 @@ namespace DBUtility.PhoneInterface
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(),dt);
         }
-
-        private static string EscapeSqlText(string value)
-        {
-            // Single quotes are doubled so the value stays inside its SQL string literal: a'b
-            // becomes a''b. A null input is returned as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

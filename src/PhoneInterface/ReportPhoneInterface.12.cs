@@ -240,10 +240,5 @@ namespace DBUtility.PhoneInterface
             System.Data.DataTable dt = new System.Data.DataTable();
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
         }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Data;
 using System.Linq;
-using DBUtility.Function;
 using DBUtility.DBManager;
 using Model;
 namespace DBUtility.PhoneInterface

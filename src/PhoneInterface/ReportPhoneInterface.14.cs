@@ -118,11 +118,6 @@ namespace DBUtility.PhoneInterface
                 return "传输失败，请重试!";
             }
         }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion
 
         //-------------------报表统计领取

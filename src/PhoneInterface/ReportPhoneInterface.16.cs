@@ -6,7 +6,7 @@ using Support;
 
 namespace DBUtility.PhoneInterface
 {
-   internal class ReportPhoneInterface:BasePhoneInterface
+   internal partial class ReportPhoneInterface:BasePhoneInterface
     {
         //销售出库单商品明细报表
         //NotZreo     是否不包含零 是 1 否 0

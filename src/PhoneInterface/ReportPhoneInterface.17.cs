@@ -1,12 +1,10 @@
 using DBUtility.DBManager;
 using Model;
-using Model.PhoneInterface;
 using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
-using BaseHash;
 using Support;
 
 namespace DBUtility.PhoneInterface

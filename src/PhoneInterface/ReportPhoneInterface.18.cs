@@ -6,10 +6,6 @@ namespace DBUtility.PhoneInterface
 {
     internal partial class ReportPhoneInterface : BasePhoneInterface
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         public override DataTable GetStockList(string DBName, string loginid, string parid)
         {
             string text = "";

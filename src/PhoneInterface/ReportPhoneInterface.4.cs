@@ -6,13 +6,8 @@ using System.Data;
 using DBUtility.DBManager;
 namespace DBUtility.PhoneInterface
 {
-	internal class ReportPhoneInterface : BasePhoneInterface
+	internal partial class ReportPhoneInterface : BasePhoneInterface
 	{
-		private static string EscapeSql(string value)
-		{
-			return value == null ? null : value.Replace("'", "''");
-		}
-
 		private static bool IsInsideFolder(string path, string folder)
 		{
 			string fullPath = global::System.IO.Path.GetFullPath(path);

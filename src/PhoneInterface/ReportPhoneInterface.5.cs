@@ -8,7 +8,7 @@ using Support;
 
 namespace DBUtility.PhoneInterface
 {
-    class ReportPhoneInterface : BasePhoneInterface
+    partial class ReportPhoneInterface : BasePhoneInterface
     {
         /// <summary>
         /// 获取排行榜或明细报表
@@ -143,11 +143,6 @@ namespace DBUtility.PhoneInterface
             DataTable o = new DataTable();
             o = SQLDBManger.getDbHelper(DbName).sql_table(loadSql.ToString(), o);
             return o;
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -8,13 +8,8 @@ using System.Linq;
 
 namespace DBUtility.PhoneInterface
 {
-    class ReportPhoneInterface : BasePhoneInterface
+    partial class ReportPhoneInterface : BasePhoneInterface
     {
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string SqlLiteral(string value)
         {
             return "'" + SqlText(value == null ? "" : value.Trim()) + "'";

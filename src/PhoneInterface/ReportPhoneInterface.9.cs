@@ -172,10 +172,5 @@ namespace DBUtility.PhoneInterface
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql, dt);
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -14,7 +14,6 @@ using Newtonsoft.Json;
 using System.Net.NetworkInformation;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
-using BaseHash;
 
 namespace DBUtility.PhoneInterface
 {

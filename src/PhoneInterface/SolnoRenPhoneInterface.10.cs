@@ -172,12 +172,5 @@ namespace DBUtility.PhoneInterface
             dt = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
             return dt;
         }
-
-        private static string SqlText(string value)
-        {
-            if (value == null)
-                return value;
-            return value.Replace("'", "''");
-        }
     }
 }

@@ -346,10 +346,6 @@ namespace DBUtility.PhoneInterface
         /// This doubles single quotes so a value stays inside its SQL string literal. Null returns
         /// null, which concatenates as an empty string.
         /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// This splits on commas, trims spaces and then outer single quotes from each item, escapes

@@ -6,7 +6,6 @@ using System.Text;
 using DBUtility;
 using DBUtility.DBManager;
 using Model;
-using DBUtility.SQLiteDBManager;
 using Support;
 namespace DBUtility.PhoneInterface
 {
@@ -101,11 +100,6 @@ namespace DBUtility.PhoneInterface
             DataTable dt = new DataTable();
             string Sql = StringTable.GetString2(2299945) + EscapeSqlLiteral(ename) + StringTable.GetString2(1539754) + EscapeSqlLiteral(bdate) + StringTable.GetString2(1539817) + EscapeSqlLiteral(edate) + StringTable.GetString2(75);
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

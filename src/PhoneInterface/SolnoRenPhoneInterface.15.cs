@@ -160,10 +160,5 @@ namespace DBUtility.PhoneInterface
             dt = SQLDBManger.getDbHelper(DbName).Query(sql.ToString()).Tables[0];
             return dt;
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

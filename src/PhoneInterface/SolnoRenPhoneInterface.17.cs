@@ -3,17 +3,11 @@ using System.Data;
 using System.Data.SQLite;
 using System.Text;
 using DBUtility.DBManager;
-using Model.SQLite;
 
 namespace DBUtility.PhoneInterface
 {
-    internal class SolnoRenPhoneInterface : BasePhoneInterface
+    internal partial class SolnoRenPhoneInterface : BasePhoneInterface
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override DataTable GetFZStockAreaReportList(string DbName, string LoginID, string STypeID_, string KTypeID_, string PTypeID_, int j, ref DataTable kdt, ref DataTable dts)
         {
             getUserPower(DbName, LoginID, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);

@@ -394,9 +394,5 @@ where {0}", where);
         /// into; O'Neil becomes O''Neil. A null input returns null, which string.Format turns into
         /// an empty literal ''.
         /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

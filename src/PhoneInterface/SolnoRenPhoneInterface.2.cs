@@ -16,13 +16,8 @@ using Aspose.Cells;
 
 namespace DBUtility.PhoneInterface
 {
-    class SolnoRenPhoneInterface : BasePhoneInterface
+    partial class SolnoRenPhoneInterface : BasePhoneInterface
     {
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override string UpdatePtypeFZ(string DbName, string BelratorValue)
         {
             string sqlstr = "";

@@ -483,10 +483,5 @@ namespace DBUtility.PhoneInterface
                 return guid;
             }
         }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

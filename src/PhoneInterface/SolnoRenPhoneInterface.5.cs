@@ -165,10 +165,5 @@ namespace DBUtility.PhoneInterface
 
             return dt;
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return (value ?? "").Replace("'", "''");
-        }
     }
 }

@@ -219,10 +219,5 @@ namespace DBUtility.PhoneInterface
         /// it, e.g. O'Neil becomes O''Neil. Null passes through as null, so callers that
         /// concatenate it get an empty piece.
         /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Only quotes are changed; other characters are kept as they are.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -8,7 +8,6 @@ using System.Text;
 using Newtonsoft.Json;
 using Model.JsonClass;
 using DBUtility.DBManager;
-using SQLInterface;
 
 namespace DBUtility.PhoneInterface
 {

@@ -10,7 +10,7 @@ namespace DBUtility.PhoneInterface
     /// <summary>
     /// 手机端接口
     /// </summary>
-    public class SqlPhoneInterface : BasePhoneInterface
+    public partial class SqlPhoneInterface : BasePhoneInterface
     {
         //外部类型查看
         public override DataTable GetWeiBTypeVisitList(string DbName, string LoginID, string ConditionType, string Condition)
@@ -261,11 +261,6 @@ namespace DBUtility.PhoneInterface
 
             string sql = string.Concat(AA);
             return SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
-        }
-
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         private static string SqlIdList(string value)

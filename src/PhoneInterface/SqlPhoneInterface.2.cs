@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 
 namespace DBUtility.PhoneInterface
 {
-    public class SqlPhoneInterface : BasePhoneInterface
+    public partial class SqlPhoneInterface : BasePhoneInterface
     {
         private static string SqlEscape(string value)
         {

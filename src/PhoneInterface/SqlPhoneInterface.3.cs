@@ -6,8 +6,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
-using DBUtility.Util;
-using DBUtility.Publicdefined;
 using Newtonsoft.Json;
 
 namespace DBUtility.PhoneInterface

@@ -2,17 +2,11 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
-using BaseHash;
 using Support;
 namespace DBUtility.PhoneInterface
 {
     public partial class SqlPhoneInterface : BasePhoneInterface
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override DataTable GetFeiYongCYList(string DbName, string strWhere)
         {
             DataTable dt = new DataTable() ;

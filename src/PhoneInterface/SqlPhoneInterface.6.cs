@@ -1,6 +1,5 @@
 using DBUtility.DBManager;
 using Model;
-using Model.RBACModel;
 using Support;
 using System;
 using System.Data;

@@ -2,10 +2,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using DBUtility.DBManager;
-using Model.Phone;
-using Model.Print;
-using BaseHash;
-using DBUtility.Dal;
 using ICSharpCode.SharpZipLib.Zip;
 using Support;
 

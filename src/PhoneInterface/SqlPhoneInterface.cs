@@ -5,7 +5,6 @@ using System.Text;
 using System.Data;
 using DBUtility.PhoneInterface;
 using DBUtility.DBManager;
-using DBUtility.PublicPassage;
 using Model.JsonClass;
 
 
@@ -13,6 +12,13 @@ namespace DBUtility.PhoneInterface
 {
     public partial class SqlPhoneInterface : BasePhoneInterface
     {
+        /// <summary>
+        /// SQL templates of GetMonthSaleInfo and GetTodaySaleInfo. Their text is hidden (not in the
+        /// repository), so each is an empty string.
+        /// </summary>
+        private static readonly string MonthSaleSql = "";
+        private static readonly string TodaySaleSql = "";
+
         /// <summary>
         /// 库位货物统计
         /// </summary>
@@ -347,16 +353,6 @@ namespace DBUtility.PhoneInterface
             dic["EndDate"] = BeginDate;
             dttemp = SQLDBManger.getDbHelper(DbName).sql_table_erp(TodaySaleSql, dttemp, dic).Copy();
             return dttemp;
-        }
-
-        /// <summary>
-        /// Doubles every single quote so the value cannot close the surrounding SQL string literal.
-        /// For example, O'Neil becomes O''Neil. A null input is returned as null, and concatenating
-        /// null into the query in C# adds nothing.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
         }
 
     }

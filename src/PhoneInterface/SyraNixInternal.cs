@@ -4,9 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using DBUtility.DBManager;
-using BaseHash;
 using Newtonsoft.Json;
-using Model.PhoneOrder;
 namespace DBUtility.PhoneInterface
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using DBUtility.DBManager;
-using Model.PhoneInterface;
 using System.Data;
 
 namespace DBUtility.PhoneInterface

@@ -1,5 +1,4 @@
 using DBUtility.DBManager;
-using Model.PhoneInterface;
 using System;
 using System.Data;
 using System.Linq;

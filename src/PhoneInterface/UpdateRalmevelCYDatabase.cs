@@ -3,7 +3,6 @@ using System.Web;
 using DBUtility;
 using Model;
 using System.Data;
-using BaseHash;
 
 namespace DBUtility.PhoneInterface
 {

@@ -459,7 +459,7 @@ namespace DBUtility.PhoneInterface
                 int nub;
                 if (int.TryParse(nubcount, out nub))
                 {
-                    wherestr = string.Format(@"({0}){1}", nub, @" desc");
+                    wherestr = string.Format(@"({0})", nub);
                 }
             }
 

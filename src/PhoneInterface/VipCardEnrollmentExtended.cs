@@ -1,5 +1,4 @@
 using DBUtility.DBManager;
-using Helper;
 using Model;
 using System;
 using System.Collections.Generic;

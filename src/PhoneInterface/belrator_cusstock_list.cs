@@ -247,7 +247,7 @@ namespace DBUtility.PhoneInterface
 		{
 			StringBuilder strSql=new StringBuilder();
 			strSql.Append("SELECT * FROM ( ");
-			strSql.Append(" ROW_NUMBER() OVER (");
+			strSql.Append(" SELECT ROW_NUMBER() OVER (");
 			if (!string.IsNullOrEmpty(orderby.Trim()))
 			{
 				strSql.Append("order by T." + orderby );

@@ -297,11 +297,6 @@ namespace DBUtility.WEBEditionName
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql) > 0 ? true : false;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private sealed class SettingsRecord
         {
             public string DefaultStock;

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionRepository : BaseWEBEditionName
+    public partial class WebEditionRepository : BaseWEBEditionName
     {
         public override bool IsOrStopBranch(string EditionName)
         {
@@ -165,11 +165,6 @@ namespace DBUtility.WEBEditionName
                 strSql.Append("select * from(select * from RG_PERMISSION00U where ismem=1 and 1=1 " + strwhere + strtangx + "  ) t order by permissionid");
             }
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
-        }
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

@@ -11,7 +11,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// 终端版接口数据层
     /// </summary>
-    public class CustomerDataProvider : DBUtility.WEBEditionName.BaseWEBEditionName
+    public partial class CustomerDataProvider : DBUtility.WEBEditionName.BaseWEBEditionName
     {
         /// <summary>
         /// 获取终端签到排名
@@ -379,14 +379,6 @@ namespace DBUtility.WEBEditionName
                                                 where sortID = {5} and customerid = {6} and lodeid = {7} ", sort, lodeid, lodeid, num, sort, sort, num, lodeid));
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

@@ -12,16 +12,6 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class CustomerDataProvider : BaseWEBEditionName
     {
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string QuoteSqlName(string value)
-        {
-            return string.IsNullOrEmpty(value) ? value : "[" + value.Replace("]", "]]") + "]";
-        }
-
         #region 高级区域查询
         /// <summary>
         /// 单区域查询

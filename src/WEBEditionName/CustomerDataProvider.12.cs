@@ -8,11 +8,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class CustomerDataProvider : BaseWEBEditionName
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override DataTable GetCallPlanningList( int page, int pagesize,ref int count, string loginid, string date, string endDate, string DBName)
         {
             StringBuilder sb = new StringBuilder();

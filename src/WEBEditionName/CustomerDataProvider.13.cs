@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using DBUtility.DBHelper.SQLServer;
 
 namespace DBUtility.WEBEditionName
 {
@@ -309,14 +308,6 @@ namespace DBUtility.WEBEditionName
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
         #endregion
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 
 }

@@ -554,7 +554,7 @@ namespace DBUtility.WEBEditionName
             // empty or the id is shorter than three characters.
             int di = int.Parse(id.Substring(3)) + 1;
             if (di < 10) id = "0" + di;
-            BigUsercode = "QPT" + di;
+            BigUsercode = "QPT" + (di < 10 ? id : di.ToString());
             // A new type is inserted with isstop '1' and num '2'.
             string strsql = string.Format("insert into T_QP_acceptance_Type(TypeId,TypeName,Type,ParentType,isstop,num) values('{0}','{1}','0','-1','1','2')", BigUsercode, EscapeSqlLiteral(typename));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql) > 0 ? true : false;
@@ -602,16 +602,6 @@ namespace DBUtility.WEBEditionName
         {
             string sql = string.Format("delete T_QP_acceptance_ImageType where BillId='{0}' and typeid='{1}'", EscapeSqlLiteral(BillId), EscapeSqlLiteral(typeid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0 ? true : false;
-        }
-
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling single quotes keeps the value inside a single-quoted SQL literal. null is
-            // returned unchanged.
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

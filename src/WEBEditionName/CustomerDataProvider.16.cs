@@ -465,15 +465,5 @@ namespace DBUtility.WEBEditionName
             // True only when a row with this OID was updated.
             return ix > 0 ? true : false;
         }
-
-        /// <summary>
-        /// Doubles each single quote so the value stays inside the quoted SQL literal it is placed
-        /// in. A null input returns null, and concatenating null in C# gives an empty string, so
-        /// the literal becomes ''.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -26,7 +26,7 @@ namespace DBUtility.WEBEditionName
             string date = "";
             if (!string.IsNullOrEmpty(virualname))
             {
-                date = StringTable.GetString2(193704) + EscapeSqlText(virualname) + StringTable.GetString2(75);
+                date = StringTable.GetString2(193704) + EscapeSqlTextAndBackslash(virualname) + StringTable.GetString2(75);
             }
             else
             {
@@ -37,7 +37,7 @@ namespace DBUtility.WEBEditionName
             bool flag = false;
 
 
-            string str = StringTable.GetString2(193812) + EscapeSqlText(uniqueid) + StringTable.GetString2(193954) + date;
+            string str = StringTable.GetString2(193812) + EscapeSqlTextAndBackslash(uniqueid) + StringTable.GetString2(193954) + date;
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
 
 
@@ -50,19 +50,19 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    sb.Append(StringTable.GetString2(193989) + EscapeSqlText(type)
-                        + StringTable.GetString2(13943) + EscapeSqlText(uniqueid)
-                        + StringTable.GetString2(13943) + EscapeSqlText(pcid)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Cusercode)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Company)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Sheng)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Shi)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Person)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Tel)
-                        + StringTable.GetString2(13943) + EscapeSqlText(Usercount)
-                        + StringTable.GetString2(13943) + EscapeSqlText(PayFor)
-                        + StringTable.GetString2(13943) + EscapeSqlText(banben)
-                        + StringTable.GetString2(194319) + EscapeSqlText(virualname)
+                    sb.Append(StringTable.GetString2(193989) + EscapeSqlTextAndBackslash(type)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(uniqueid)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(pcid)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Cusercode)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Company)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Sheng)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Shi)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Person)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Tel)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(Usercount)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(PayFor)
+                        + StringTable.GetString2(13943) + EscapeSqlTextAndBackslash(banben)
+                        + StringTable.GetString2(194319) + EscapeSqlTextAndBackslash(virualname)
                         + StringTable.GetString2(22528));
                     flag = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(sb.ToString()) > 0 ? true : false;
                 }
@@ -91,7 +91,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(name))
             {
-                condition = string.Format("and a.`Full_Name` like '%{0}%'", EscapeSqlText(name));
+                condition = string.Format("and a.`Full_Name` like '%{0}%'", EscapeSqlTextAndBackslash(name));
             }
 
             string str = string.Format("SELECT a.`BTypeId`,a.`Full_Name`,a.`NumberId`,b.`FullName` as TypeName,case when (c.clophone is null or c.clophone='') then a.phone else c.clophone end as phone, a.ClosingDate,a.country,a.bank,a.postcode,a.faxno,a.email,a.tax,a.account,a.website,a.address,a.deliveryaddress,a.linkman,(select count(billnumberid)from `contact` d where d.BTypeId=a.BTypeId and d.isDelete=0) as countnum FROM `base_btype` a LEFT JOIN basetype b ON a.`pid`=b.`ParentId` left join `base_linkman` c on a.`NumberId`=c.`KeyID` and c.`Flag`=0 WHERE   a.`is_Used`=1 and a.isDelete=0 {0} limit {1},{2}", condition, page + 1, page + pagesize);
@@ -109,7 +109,7 @@ namespace DBUtility.WEBEditionName
 				}
                 else
                 {
-                    condition = condition + string.Format(" and a.`pid`='{0}'", EscapeSqlText(parid));
+                    condition = condition + string.Format(" and a.`pid`='{0}'", EscapeSqlTextAndBackslash(parid));
                 }
             }
 
@@ -136,7 +136,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(name))
             {
-                condition = string.Format("and a.`Full_Name` like '%{0}%'", EscapeSqlText(name));
+                condition = string.Format("and a.`Full_Name` like '%{0}%'", EscapeSqlTextAndBackslash(name));
             }
             string str = string.Format("SELECT count(*) FROM `base_btype` a LEFT JOIN basetype b ON a.`pid`=b.`ParentId` WHERE  a.`is_Used`=1 and a.isDelete=0 {0}", condition);
 
@@ -154,7 +154,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetCustomerBack(int pagesize, int page, string parid, string DBName)
         {
-            string str = string.Format("SELECT `LoginID`,`UserName`,`Certificate` FROM `customer_back` WHERE `ParID`='{0}' limit {1},{2}", EscapeSqlText(parid), page + 1, page + pagesize);
+            string str = string.Format("SELECT `LoginID`,`UserName`,`Certificate` FROM `customer_back` WHERE `ParID`='{0}' limit {1},{2}", EscapeSqlTextAndBackslash(parid), page + 1, page + pagesize);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(str).Tables[0];
         }
         #endregion
@@ -166,7 +166,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int GetCustomerCountBack(string parid, string DBName)
         {
-            string str = string.Format("SELECT count(*) FROM `customer_back` WHERE `ParID`='{0}'", EscapeSqlText(parid));
+            string str = string.Format("SELECT count(*) FROM `customer_back` WHERE `ParID`='{0}'", EscapeSqlTextAndBackslash(parid));
             return Convert.ToInt32(DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(str));
         }
         #endregion
@@ -208,7 +208,7 @@ namespace DBUtility.WEBEditionName
         /// <returns>成功失败</returns>
         public override bool AddTrade(string tradeName, string DBName)
         {
-            string verifyName = string.Format("select * from basetype where `IsType`=17 and `FullName`='{0}'", EscapeSqlText(tradeName));
+            string verifyName = string.Format("select * from basetype where `IsType`=17 and `FullName`='{0}'", EscapeSqlTextAndBackslash(tradeName));
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(verifyName).Tables[0];
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -224,7 +224,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string str = string.Format("insert into basetype(`FullName`,parentid,`IsType`) value('{0}','01',17)", EscapeSqlText(tradeName));
+                string str = string.Format("insert into basetype(`FullName`,parentid,`IsType`) value('{0}','01',17)", EscapeSqlTextAndBackslash(tradeName));
                 if (DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str) > 0)
                 {
                     return true;
@@ -255,15 +255,15 @@ namespace DBUtility.WEBEditionName
             string condition = "";
             if (!string.IsNullOrEmpty(loginId))
             {
-                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlText(loginId));
+                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlTextAndBackslash(loginId));
             }
             if (!string.IsNullOrEmpty(cusname))
             {
-                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlText(cusname));
+                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlTextAndBackslash(cusname));
             }
             if (!string.IsNullOrEmpty(nub))
             {
-                condition = string.Format("{0} and FNnunber='{1}'", condition, EscapeSqlText(nub));
+                condition = string.Format("{0} and FNnunber='{1}'", condition, EscapeSqlTextAndBackslash(nub));
             }
             string str = string.Format("select * from filepath  order by `Number` desc LIMIT {0},{1} {2}", page + 1, page + pageSize, condition);
             string countStr = "select count(*) from filepath" + condition;
@@ -284,15 +284,15 @@ namespace DBUtility.WEBEditionName
             string condition = "";
             if (!string.IsNullOrEmpty(loginId))
             {
-                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlText(loginId));
+                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlTextAndBackslash(loginId));
             }
             if (!string.IsNullOrEmpty(cusname))
             {
-                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlText(cusname));
+                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlTextAndBackslash(cusname));
             }
             if (!string.IsNullOrEmpty(nub))
             {
-                condition = string.Format("{0} and FNnunber='{1}'", condition, EscapeSqlText(nub));
+                condition = string.Format("{0} and FNnunber='{1}'", condition, EscapeSqlTextAndBackslash(nub));
             }
             string str = string.Format("select * from filepath {0}", condition);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(str).Tables[0];
@@ -328,15 +328,15 @@ namespace DBUtility.WEBEditionName
             string condition = "";
             if (!string.IsNullOrEmpty(loginId))
             {
-                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlText(loginId));
+                condition = string.Format("{0} and LoginID='{1}'", condition, EscapeSqlTextAndBackslash(loginId));
             }
             if (!string.IsNullOrEmpty(cusname))
             {
-                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlText(cusname));
+                condition = string.Format("{0} and FCompanyName='{1}'", condition, EscapeSqlTextAndBackslash(cusname));
             }
             if (!string.IsNullOrEmpty(nub))
             {
-                condition = string.Format("{0} and NoticeId='{1}'", condition, EscapeSqlText(nub));
+                condition = string.Format("{0} and NoticeId='{1}'", condition, EscapeSqlTextAndBackslash(nub));
             }
             string countStr = "select count(*) from noticeaffiche " + condition;
             DataTable dtCount = DBManager.SQLDBManger.getDbHelper(DBName).Query(countStr).Tables[0];
@@ -361,19 +361,19 @@ namespace DBUtility.WEBEditionName
             string condition = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                condition = string.Format("{0} and a.btypeid='{1}'", condition, EscapeSqlText(btypeid));
+                condition = string.Format("{0} and a.btypeid='{1}'", condition, EscapeSqlTextAndBackslash(btypeid));
             }
             if (!string.IsNullOrEmpty(loginid))
             {
-                condition = string.Format("{0} and a.usercode='{1}'", condition, EscapeSqlText(loginid));
+                condition = string.Format("{0} and a.usercode='{1}'", condition, EscapeSqlTextAndBackslash(loginid));
             }
             if (!string.IsNullOrEmpty(begindate))
             {
-                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')>='{1}'", condition, EscapeSqlText(begindate));
+                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')>='{1}'", condition, EscapeSqlTextAndBackslash(begindate));
             }
             if (!string.IsNullOrEmpty(enddate))
             {
-                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')<='{1}'", condition, EscapeSqlText(enddate));
+                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')<='{1}'", condition, EscapeSqlTextAndBackslash(enddate));
             }
 
             string str = string.Format(StringTable.GetString2(207831), pageSize, page, condition);
@@ -432,19 +432,19 @@ namespace DBUtility.WEBEditionName
             string condition = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                condition = string.Format("{0} and a.btypeid='{1}'", condition, EscapeSqlText(btypeid));
+                condition = string.Format("{0} and a.btypeid='{1}'", condition, EscapeSqlTextAndBackslash(btypeid));
             }
             if (!string.IsNullOrEmpty(loginid))
             {
-                condition = string.Format("{0} and a.usercode='{1}'", condition, EscapeSqlText(loginid));
+                condition = string.Format("{0} and a.usercode='{1}'", condition, EscapeSqlTextAndBackslash(loginid));
             }
             if (!string.IsNullOrEmpty(begindate))
             {
-                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')>='{1}'", condition, EscapeSqlText(begindate));
+                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')>='{1}'", condition, EscapeSqlTextAndBackslash(begindate));
             }
             if (!string.IsNullOrEmpty(enddate))
             {
-                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')<='{1}'", condition, EscapeSqlText(enddate));
+                condition = string.Format("{0} and DATE_FORMAT(a.`SaleDate`,'%Y-%m-%d')<='{1}'", condition, EscapeSqlTextAndBackslash(enddate));
             }
 
             string str = string.Format("SELECT IFNULL(a.cashid,0) AS isCard,a.BTypeId,SUM(a.`Discount`) AS Discount,SUM(a.`DiscountMoney`) AS DiscountMoney,SUM(a.`CutMoney`) AS CutMoney,SUM(a.`ChangeMoney`) AS ChangeMoney FROM `draworder` a WHERE a.`isDelete`=0  {0} GROUP by a.cashid,a.BTypeId ORDER BY a.cashid DESC", condition);
@@ -466,11 +466,11 @@ namespace DBUtility.WEBEditionName
         {
             string str = StringTable.GetString2(184542) + pageSize
                 + StringTable.GetString2(212319) + page
-                + StringTable.GetString2(212531) + EscapeSqlText(billnumberid)
-                + StringTable.GetString2(212671) + EscapeSqlText(billnumberid)
+                + StringTable.GetString2(212531) + EscapeSqlTextAndBackslash(billnumberid)
+                + StringTable.GetString2(212671) + EscapeSqlTextAndBackslash(billnumberid)
                 + StringTable.GetString2(3548);
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(str).Tables[0];
-            string strcount = StringTable.GetString2(212718) + EscapeSqlText(billnumberid) + StringTable.GetString2(3548);
+            string strcount = StringTable.GetString2(212718) + EscapeSqlTextAndBackslash(billnumberid) + StringTable.GetString2(3548);
             DataTable dtCounts = DBManager.SQLDBManger.getDbHelper(DBName).Query(strcount).Tables[0];
             count=int.Parse(dtCounts.Rows[0][0].ToString());
 
@@ -481,7 +481,7 @@ namespace DBUtility.WEBEditionName
         #endregion
         #endregion
 
-        private static string EscapeSqlText(string value)
+        private static string EscapeSqlTextAndBackslash(string value)
         {
             return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
@@ -496,7 +496,7 @@ namespace DBUtility.WEBEditionName
                 {
                     item = item.Substring(1, item.Length - 2);
                 }
-                items[i] = "'" + EscapeSqlText(item) + "'";
+                items[i] = "'" + EscapeSqlTextAndBackslash(item) + "'";
             }
             return string.Join(",", items);
         }

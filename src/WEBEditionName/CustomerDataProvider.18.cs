@@ -3,13 +3,7 @@ using System.Data;
 using System.Text;
 using System.Data.SQLite;
 using DBUtility.DBManager;
-using Model.SysStock;
-using Model.Billentry.BaseModel;
 using Model;
-using DBUtility.C;
-using DBUtility.P;
-using DBUtility.SysSetBack;
-using DBUtility.agent;
 using Support;
 
 namespace DBUtility.WEBEditionName

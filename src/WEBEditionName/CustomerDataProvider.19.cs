@@ -335,12 +335,5 @@ namespace DBUtility.WEBEditionName
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
         }
-
-        private static string EscapeSql(string value)
-        {
-            // Doubling single quotes keeps a value inside its '...' literal. Null passes through
-            // as null, so string.Format then writes it as empty text.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

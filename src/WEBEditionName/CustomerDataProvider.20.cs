@@ -490,10 +490,5 @@ isAssign varchar(50) default '0,0' null)");
             }
             return true;
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -394,10 +394,5 @@ select billNumberID,'{1}','{2}','{3}' from qn_promo where isnull(sWOGID,'')='{0}
                 return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql);
             }
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -76,7 +76,7 @@ namespace DBUtility.WEBEditionName
         {
             // Both keys go in as numeric literals. A non-numeric key becomes NULL, "= NULL"
             // matches no rows under default null comparison, and the method then returns false.
-            string sql = string.Format(@"delete from promoptype_list where pttypeid= {0} and ptsebillnumberid = {1}", ToSqlNumber(typeid), ToSqlNumber(billnumberid));
+            string sql = string.Format(@"delete from promoptype_list where pttypeid= {0} and ptsebillnumberid = {1}", ToSqlNumberOrNull(typeid), ToSqlNumberOrNull(billnumberid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -87,7 +87,7 @@ namespace DBUtility.WEBEditionName
             string where = string.Empty;
             if (!String.IsNullOrEmpty(ptypeId))
             {
-                where = where + string.Format(@" and ptypeid = {0} ", ToSqlNumber(ptypeId));
+                where = where + string.Format(@" and ptypeid = {0} ", ToSqlNumberOrNull(ptypeId));
             }
             // Dates are compared after casting the stored value to date, so both ends of each
             // range are inclusive whole days.
@@ -138,22 +138,22 @@ namespace DBUtility.WEBEditionName
         {
             // Without this check the literal NULL would reach the subtraction, and ptLargess -
             // NULL would set the quantity to NULL.
-            if (ToSqlNumber(pqty) == "NULL")
+            if (ToSqlNumberOrNull(pqty) == "NULL")
                 return false;
             // Subtracts from the current value, so repeated calls keep lowering it. Every row
             // sharing the bill number is changed, and the method reports true if the helper
             // reports any affected rows.
-            string strSql = string.Format(@"update Promoptype_List set ptLargess = ptLargess - {0} where ptbillnumberid = {1}", ToSqlNumber(pqty), ToSqlNumber(billNumberID));
+            string strSql = string.Format(@"update Promoptype_List set ptLargess = ptLargess - {0} where ptbillnumberid = {1}", ToSqlNumberOrNull(pqty), ToSqlNumberOrNull(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
         }
 
         public override bool SetQty(string qty, string DBName)
         {
-            if (ToSqlNumber(qty) == "NULL")
+            if (ToSqlNumberOrNull(qty) == "NULL")
                 return false;
             // Writes the same quantity into every ptype row whose ptid equals its own ptptype, not
             // just a single item.
-            string sql = string.Format(@"update ptype set ptqty = {0} where ptid = ptptype", ToSqlNumber(qty));
+            string sql = string.Format(@"update ptype set ptqty = {0} where ptid = ptptype", ToSqlNumberOrNull(qty));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -190,7 +190,7 @@ namespace DBUtility.WEBEditionName
         {
             // The edit deletes the existing offer row first, then re-inserts it under the same
             // tAutoID, so the row is replaced rather than updated.
-            string sqlDel = String.Format(@"DELETE FROM  tSpecialOffer where tAutoID = {0}", ToSqlNumber(billnumberId));
+            string sqlDel = String.Format(@"DELETE FROM  tSpecialOffer where tAutoID = {0}", ToSqlNumberOrNull(billnumberId));
             int id = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlDel);
 
             bool r1 = SavePromoRule_list(billnumberId, DBName);
@@ -446,15 +446,6 @@ namespace DBUtility.WEBEditionName
         #endregion
 
         /// <summary>
-        /// Doubles single quotes so the value can sit inside '...'. Null is passed through, and
-        /// string.Format renders it as empty text.
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Wraps a column name in brackets and doubles any closing bracket, so "a]b" becomes
         /// [a]]b]. Null stays null.
         /// </summary>
@@ -470,7 +461,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         private static string ToSqlValue(string value)
         {
-            string number = ToSqlNumber(value);
+            string number = ToSqlNumberOrNull(value);
             if (number != "NULL")
                 return number;
             return "'" + EscapeSqlText(value ?? string.Empty) + "'";
@@ -483,7 +474,7 @@ namespace DBUtility.WEBEditionName
         /// "1,000" gives "NULL" because thousands separators are not allowed, and null gives
         /// "NULL".
         /// </summary>
-        private static string ToSqlNumber(string value)
+        private static string ToSqlNumberOrNull(string value)
         {
             decimal number;
             if (value != null && decimal.TryParse(value.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))

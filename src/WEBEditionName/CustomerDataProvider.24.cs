@@ -162,10 +162,5 @@ namespace DBUtility.WEBEditionName
             }
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(selectsql).Tables[0];
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -292,10 +292,5 @@ namespace DBUtility.WEBEditionName
             }
             return SQLDBManger.getDbHelper(DBName).Query(text).Tables[0];
         }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -134,7 +134,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
             }
-            string sqlstr = string.Format(@" select * from QPInvInfo where 1=1 {0}  ", wherestr);
+            string sqlstr = string.Format(@" select * from QPInvInfo where 1=1 {0}{1}  ", wherestr, wherestr.StartsWith(" and (") ? ")" : "");
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sqlstr).Tables[0];
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -455,11 +455,6 @@ namespace DBUtility.WEBEditionName
             string sqlIsHave = string.Format(@"select * from sys.objects  where name='DealersData'");
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sqlIsHave).Tables[0];
             return dt.Rows.Count > 0 ? true : false;
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         private static bool IsSqlIdentifier(string name)

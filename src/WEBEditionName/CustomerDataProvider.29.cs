@@ -11,7 +11,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// 制单查看打印图片
     /// </summary>
-    public class CustomerDataProvider : BaseWEBEditionName
+    public partial class CustomerDataProvider : BaseWEBEditionName
     {
         /// <summary>
         /// 获取客户单据制单图片数据

@@ -10,17 +10,8 @@ using System.Collections.Generic;
 using DBUtility.DBManager;
 namespace DBUtility.WEBEditionName
 {
-    public class CustomerDataProvider:BaseWEBEditionName
+    public partial class CustomerDataProvider:BaseWEBEditionName
     {
-        /// <summary>
-        /// This only doubles single quotes so a value can sit inside a '...' literal. Null passes
-        /// through as null, and string concatenation then turns it into an empty string.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// 获取图片
         /// </summary>

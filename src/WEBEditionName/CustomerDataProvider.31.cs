@@ -10,11 +10,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class CustomerDataProvider : BaseWEBEditionName
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// 根据职位查询图片
         /// </summary>

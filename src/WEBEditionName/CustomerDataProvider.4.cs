@@ -2,12 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
-using DBUtility.Common;
-using LOGInfo;
-using CalcEstimateUtility;
-using CalcEstimateUtilityOTHER;
 using System.Web;
-using ZipUtility;
 using Newtonsoft.Json;
 using Support;
 

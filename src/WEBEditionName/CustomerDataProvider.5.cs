@@ -13,7 +13,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class CustomerDataProvider : BaseWEBEditionName
+    public partial class CustomerDataProvider : BaseWEBEditionName
     {
         private static string SqlEscape(string value)
         {

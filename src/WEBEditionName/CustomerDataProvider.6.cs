@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Model;
 using DBUtility;
 using DBUtility.DBManager;
-using DBUtility.HelperFactory;
 
 namespace DBUtility.WEBEditionName
 {

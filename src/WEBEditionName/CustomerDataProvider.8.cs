@@ -295,10 +295,5 @@ namespace DBUtility.WEBEditionName
             strSelect = strSelect + "select count(A.btypeid)  from (SELECT ROW_NUMBER() Over (Order By WL.btypeid) as ROWNUMBER, WL.TYPEID, WL.BTypeName ,WL.BTypeID,WL.biztype, WL.btype_parid,Erp_BaseType_Btype_Parent.btype_par_value, Erp_BaseType_Btype_Parent.PartypeID,isnull(WL.BTypeState,0) as BTypeState,isnull(WL.ApplyMallState,0) as ApplyMallState FROM dbo.Erp_BaseType_Btype AS WL Left JOIN  Erp_BaseType_Btype_Parent ON WL.btype_parid = Erp_BaseType_Btype_Parent.TYPEID " + strFrom + ") as A";
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(strSelect));
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

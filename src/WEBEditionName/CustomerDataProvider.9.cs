@@ -275,13 +275,5 @@ namespace DBUtility.WEBEditionName
             // stays null, and string.Format then writes it as empty.
             return value == null ? null : value.Replace("'", "''");
         }
-
-        private static string ToSqlNumber(string value)
-        {
-            // Parsing with the invariant culture accepts only '.' as the decimal point, whatever
-            // the server locale, and writes the number back the same way. Input that is not a
-            // number throws FormatException, and null throws ArgumentNullException.
-            return decimal.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
-        }
     }
 }

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Text;
 using DBUtility.DBManager;
 using System.Data.SqlTypes;
-using Model.WEBEditionName.ERPWEB;
-using BaseHash;
 namespace DBUtility.WEBEditionName
 {
     public partial class ERPA8Lorlania : BaseWEBEditionName

@@ -445,9 +445,5 @@ update blodelist set sort=case when sort=" + numValue + @" then " + sortValue + 
 
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

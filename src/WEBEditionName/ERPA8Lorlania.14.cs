@@ -12,10 +12,6 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class ERPA8Lorlania : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         #region ===【提取外勤调度】
         public override DataTable GetLodeCusListByLodeid(string where, string billid, string DBName)

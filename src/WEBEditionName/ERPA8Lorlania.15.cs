@@ -7,10 +7,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class ERPA8Lorlania : BaseWEBEditionName
     {
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public override DataTable GetPtypeList(string aSel, string aCondition, string parid, string DBName)
         {

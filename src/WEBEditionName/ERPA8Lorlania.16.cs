@@ -7,7 +7,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPA8Lorlania : BaseWEBEditionName
+    public partial class ERPA8Lorlania : BaseWEBEditionName
     {
         /// <summary>
         /// 月度统计查询

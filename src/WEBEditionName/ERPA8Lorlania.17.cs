@@ -424,10 +424,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0 ? true : false;
         }
 
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
     }
 }

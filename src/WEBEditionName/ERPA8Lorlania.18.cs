@@ -11,10 +11,6 @@ namespace DBUtility.WEBEditionName
 {
      public partial class ERPA8Lorlania : BaseWEBEditionName
     {
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         #region PC照片清理
 

@@ -80,13 +80,6 @@ namespace DBUtility.WEBEditionName
             #endregion
         }
 
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 获取tableset中未隐藏的菜单(tableset专用)

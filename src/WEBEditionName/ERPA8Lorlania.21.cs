@@ -440,12 +440,6 @@ KaoqinoverTime2='" + EscapeSqlValue(KaoqinoverTime2) + @"',Kaoqincompanyaddress=
 
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Single quotes are doubled so a value such as O'Neil stays inside its SQL string
-            // literal. Null is passed through as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         private static string QuoteIdentifier(string name)
         {

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using Model;
 using System.Web;
 using DBUtility.DBManager;
-using BaseHash;
 
 namespace DBUtility.WEBEditionName
 {
@@ -500,15 +499,6 @@ namespace DBUtility.WEBEditionName
                 return true;
             }
 
-        }
-        /// <summary>
-        /// 转义SQL字符串值中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

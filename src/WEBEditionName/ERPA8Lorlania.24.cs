@@ -439,9 +439,5 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

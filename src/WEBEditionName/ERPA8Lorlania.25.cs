@@ -536,14 +536,6 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a '...' literal, for example O'Brien
-        /// becomes O''Brien. null is returned as null.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// Brackets a column name and doubles any "]", so "a]b" becomes "[a]]b]".

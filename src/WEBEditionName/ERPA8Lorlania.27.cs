@@ -6,7 +6,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPA8Lorlania : BaseWEBEditionName
+    public partial class ERPA8Lorlania : BaseWEBEditionName
     {
         /// <summary>
         /// Builds one SQL statement from the user's role and the requested type code, runs it
@@ -166,10 +166,5 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).sql_table(sSql, datatable);
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Only quotes are doubled. Other characters are left unchanged.
-            return value == null ? value : value.Replace("'", "''");
-        }
     }
 }

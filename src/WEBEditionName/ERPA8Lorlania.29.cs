@@ -4,7 +4,7 @@ using System.Text;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPA8Lorlania : BaseWEBEditionName
+    public partial class ERPA8Lorlania : BaseWEBEditionName
     {
         private static string SqlValue(string value)
         {

@@ -2,7 +2,6 @@ namespace DBUtility.WEBEditionName
 {
     #region Using
     using DBUtility.DBManager;
-    using DBUtility.WEBEditionClass;
     using Model;
    
     using System;
@@ -319,10 +318,6 @@ FROM svr_image1) S WHERE 1=1", contion);
             return SQLDBManger.getDbHelper(DbName).Query(SqlStr).Tables[0];
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         private static string ToSqlInteger(string value)
         {

@@ -325,15 +325,5 @@ namespace DBUtility.WEBEditionName
             return modelList;
         }
 
-        /// <summary>
-        /// SQL 字符串值转义
-        /// </summary>
-        private static string SqlValue(string value)
-        {
-            // Doubles each single quote so the value stays inside a quoted T-SQL literal, e.g.
-            // ab'c becomes ab''c. A null input returns null, and concatenating null adds nothing
-            // to the query text.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -289,12 +289,5 @@ WHERE YEAR({0})=YEAR(GETDATE()) AND CUSID='{1}' AND PAGETYPE='BD' GROUP BY A.IN_
             return SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles each single quote so a value can sit inside a quoted SQL literal, as in
-            // O'Brien becoming O''Brien. A null input comes back as null rather than an empty
-            // string.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using Model;
 using DBUtility.DBManager;
-using BaseHash;
 
 namespace DBUtility.WEBEditionName
 {

@@ -6,7 +6,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPA8Lorlania : DBUtility.WEBEditionName.BaseWEBEditionName
+    public partial class ERPA8Lorlania : DBUtility.WEBEditionName.BaseWEBEditionName
     {
         /// <summary>
         /// 获取账套数据

@@ -10,10 +10,6 @@ using Aspose.Cells;
 using DBUtility;
 using Model;
 using DBUtility.DBManager;
-using DBUtility.FileHelper;
-using DBUtility.HttpHelper;
-using DBUtility.HttpHelper.ApiHelper;
-using BaseHash;
 using Support;
 
 namespace DBUtility.WEBEditionName
@@ -321,12 +317,5 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
-        /// <summary>
-        /// 转义SQL字符串值中的单引号
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -11,12 +11,6 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class ERPA8Lorlania : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            // A null stays null, and each single quote is doubled so the value can sit inside a
-            // quoted SQL literal.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         //获取用户权限设置
         public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)

@@ -9,10 +9,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class ERPA8Lorlania : BaseWEBEditionName
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public override DataTable GetModifyCustomerList(string uploadliginid, string shnehezt, string uploadzt, string stardate, string enddate, string customerId, string loginUser,string DBName) 
         {

@@ -6,10 +6,8 @@ using DBUtility;
 using DBUtility.DBManager;
 using Aspose.Cells;
 using System.Text;
-using Model.Port;
 using System.Security.Cryptography;
 using Model;
-using Model.Authority;
 
 namespace DBUtility.WEBEditionName
 {

@@ -210,12 +210,6 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles single quotes so the value stays inside a quoted SQL literal. Null is passed
-            // through unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// Throws on null or non-numeric input instead of embedding it. The invariant culture keeps

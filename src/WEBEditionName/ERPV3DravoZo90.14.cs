@@ -359,9 +359,5 @@ WHERE c.customerid in(select customerid from cusCallPlanning where lode='" + Esc
             return Cg;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

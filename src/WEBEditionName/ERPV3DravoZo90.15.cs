@@ -11,7 +11,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// 三期top90
     /// </summary>
-    public class ERPV3DravoZo90:BaseWEBEditionName
+    public partial class ERPV3DravoZo90:BaseWEBEditionName
     {
         /// <summary>
         /// 获取地图上的客户数据

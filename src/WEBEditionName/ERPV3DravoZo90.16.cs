@@ -6,10 +6,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         #region "基础资料"
 

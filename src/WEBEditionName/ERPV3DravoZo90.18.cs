@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading;
 using DBUtility.DBManager;
 using System.Data;
-using Model.EditionView;
 
 namespace DBUtility.WEBEditionName
 {
@@ -671,13 +670,5 @@ where 4
        }
         #endregion
 
-       /// <summary>
-       /// Single quotes are doubled so the value can sit inside a quoted SQL literal. A null value
-       /// is passed through as null.
-       /// </summary>
-       private static string EscapeSqlValue(string value)
-       {
-           return value == null ? null : value.Replace("'", "''");
-       }
     }
 }

@@ -9,13 +9,9 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
 
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public override DataTable GetPhotosById(string BillId, string typename,string DBName)
         {

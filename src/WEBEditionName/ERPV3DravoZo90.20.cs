@@ -432,7 +432,7 @@ Select*from #sqlToName4");
             {
                 sqlq = string.Concat(sqlq, " and CONVERT(varchar(20),RQ,23)<='", EscapeSqlText(enddate), "'");
             }
-            string sql = string.Format(@"SELECT BillNumberID,BillNumberName,ShenPi,BZ,LZ,JSZH,QTZJ,LXR,QX,DH,DZ,DZQX,EMAIL,NSRSBH,KHYH,KHZH,RQ,AddUser,YUser FROM Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID {0}", sqlq);
+            string sql = string.Format(@"SELECT BillNumberID,BillNumberName,ShenPi,BZ,LZ,JSZH,QTZJ,LXR,QX,DH,DZ,DZQX,EMAIL,NSRSBH,KHYH,KHZH,RQ,AddUser,YUser FROM Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID where 1=1 {0}", sqlq);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -452,9 +452,5 @@ Select*from #sqlToName4");
             return dt;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -7,15 +7,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles each single quote so the value stays inside one T-SQL '...' literal, e.g. O'Neil
-        /// becomes O''Neil. Null comes back as null. This only helps where the result is placed
-        /// between quotes.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public override DataTable GetBillListData(string btypeid, string loginid, int pageSize, int pIndex, ref int recordCount,string DBName)
         {

@@ -8,7 +8,6 @@ using DBUtility;
 using Model;
 using Aspose.Cells;
 using System.Web;
-using BaseHash;
 using ICSharpCode.SharpZipLib.Zip;
 using Support;
 namespace DBUtility.WEBEditionName
@@ -297,9 +296,5 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -16,12 +16,6 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSql(string value)
-        {
-            // Doubling single quotes keeps the value inside its SQL string literal. A null passes
-            // through as null, and string.Format renders it as empty text.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 促销单新增时导入

@@ -546,13 +546,6 @@ namespace DBUtility.WEBEditionName
             return true;
         }
         /// <summary>
-        /// 转义字符串常量中的单引号
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-        /// <summary>
         /// 以方括号引用列名
         /// </summary>
         private static string SqlName(string name)

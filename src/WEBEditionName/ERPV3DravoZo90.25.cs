@@ -427,16 +427,5 @@ namespace DBUtility.WEBEditionName
 
        }
 
-       /// <summary>
-       /// 转义SQL字符串中的单引号
-       /// </summary>
-       /// <param name="value"></param>
-       /// <returns></returns>
-       private static string EscapeSqlLiteral(string value)
-       {
-           // Doubles every single quote so a value can sit inside a '...' literal built with
-           // string.Format; a null input stays null and then formats as an empty string.
-           return value == null ? null : value.Replace("'", "''");
-       }
    }
 }

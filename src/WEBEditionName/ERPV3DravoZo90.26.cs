@@ -142,10 +142,10 @@ namespace DBUtility.WEBEditionName
 
         public override bool SetPromoptype_List(string typeid, string fieldValue, string fieldName, string fieldValue2, string fieldName2, string DBName)
         {
-             string sql = string.Format(@" update rsPtype_List set {1}='{2}' where typeid='{0}' and kindid=8", SqlText(typeid), SqlName(fieldName), SqlText(fieldValue));
+             string sql = string.Format(@" update rsPtype_List set {1}='{2}' where typeid='{0}' and kindid=8", SqlText(typeid), SqlColumnName(fieldName), SqlText(fieldValue));
                 if (!string.IsNullOrEmpty(fieldValue2))
                 {
-                    sql += string.Format(@" update rsPtype_List set {1}='{2}' where typeid='{0}' and kindid=8", SqlText(typeid), SqlName(fieldName2), SqlText(fieldValue2));
+                    sql += string.Format(@" update rsPtype_List set {1}='{2}' where typeid='{0}' and kindid=8", SqlText(typeid), SqlColumnName(fieldName2), SqlText(fieldValue2));
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
@@ -466,10 +466,6 @@ overTime,ReportID,CreateTime,Whencreate,Whendel,ReportTitnum,handlednum,CircleCr
             return dt;
         }
 
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         private static string SqlTextList(string value)
         {
@@ -485,7 +481,7 @@ overTime,ReportID,CreateTime,Whencreate,Whendel,ReportTitnum,handlednum,CircleCr
             return string.Join(",", items);
         }
 
-        private static string SqlName(string value)
+        private static string SqlColumnName(string value)
         {
             if (value == null)
             {

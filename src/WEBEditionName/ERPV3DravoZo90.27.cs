@@ -6,7 +6,6 @@ using DBUtility.DBManager;
 using System.Data;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
-using DBUtility.Serialization;
 using Aspose.Cells;
 using Support;
 namespace DBUtility.WEBEditionName
@@ -14,17 +13,8 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// ERPV3-DravoZo90版本
     /// </summary>
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         /// <summary>
         /// 判断是否停用
         /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using DBUtility.BaseClass;
 
 namespace DBUtility.WEBEditionName
 {
@@ -92,10 +91,6 @@ namespace DBUtility.WEBEditionName
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sqlCondition).Tables[0];
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion
     }
 }

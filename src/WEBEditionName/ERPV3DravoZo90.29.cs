@@ -7,7 +7,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// ERP-V3标准自定义T90功能
     /// </summary>
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Maticsoft.BLL;
 using System;
 using System.Data;
 using System.Linq;

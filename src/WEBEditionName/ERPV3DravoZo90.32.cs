@@ -328,15 +328,6 @@ namespace DBUtility.WEBEditionName
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
         }
 
-        /// <summary>
-        /// 转义SQL字符串常量中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 将列名包装为带方括号的SQL标识符

@@ -377,14 +377,5 @@ namespace DBUtility.WEBEditionName
             return list;
         }
 
-        /// <summary>
-        /// Doubles each single quote so the value stays inside one quoted SQL string literal; for
-        /// example O'Neil becomes O''Neil. A null value is returned as null rather than as an empty
-        /// string.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

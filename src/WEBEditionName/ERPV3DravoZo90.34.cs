@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using Model;
 using DBUtility.DBManager;
-using BaseHash;
 using Support;
 
 namespace DBUtility.WEBEditionName
@@ -312,10 +311,5 @@ namespace DBUtility.WEBEditionName
 
         }
 
-        private static string SqlText(string value)
-        {
-            if (value == null) return null;
-            return value.Replace("'", "''");
-        }
     }
 }

@@ -9,7 +9,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// ERPV3有图三代我的上线产品98
     /// </summary>
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
         /// <summary>
         /// 转义SQL字符串中的单引号

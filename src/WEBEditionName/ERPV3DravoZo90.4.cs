@@ -34,7 +34,7 @@ namespace DBUtility.WEBEditionName
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string ToSqlNumber(string value)
+        private static string ToSqlInteger(string value)
         {
             return long.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
         }
@@ -74,7 +74,7 @@ namespace DBUtility.WEBEditionName
             string pzcode= "";
             string pzname= "";
             if (ParId != "")
-                strFilter = StringTable.GetString2(38897) + ToSqlNumber(ParId) + StringTable.GetString2(75);
+                strFilter = StringTable.GetString2(38897) + ToSqlInteger(ParId) + StringTable.GetString2(75);
             if (ParId == "")
             {
                 strFilter = " (ParId=12 or ParId=1)";
@@ -161,7 +161,7 @@ namespace DBUtility.WEBEditionName
             string bcode = "";
             string bname = "";
             if (ParId != "")
-                strFilter = StringTable.GetString2(40343) + ToSqlNumber(ParId) + StringTable.GetString2(75);
+                strFilter = StringTable.GetString2(40343) + ToSqlInteger(ParId) + StringTable.GetString2(75);
             if (ParId == "")
             {
                 strFilter = " (ParId=9)";

@@ -6,7 +6,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
         /// <summary>
         /// 根据角色查询Wlt_Warehouse自定义

@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPV3DravoZo90 : BaseWEBEditionName
+    public partial class ERPV3DravoZo90 : BaseWEBEditionName
     {
         /// <summary>
         /// Builds and runs a query for the units the user may see. The query depends on whether the
@@ -237,14 +237,5 @@ namespace DBUtility.WEBEditionName
 
         }
 
-        /// <summary>
-        /// Doubles every single quote so that the value stays inside one quoted SQL literal when it
-        /// is concatenated into the text. A null input returns null. For example, O'Neil becomes
-        /// O''Neil.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -7,14 +7,9 @@ using System.Security.Cryptography;
 
 using System.Net.Sockets;
 using DBUtility.DBManager;
-using ZLIB;
 using System.Data.SQLite;
 
-using DBUtility.result;
-using DBUtility.FtpNet;
 
-using MyComm.pub;
-using MyComm.FtpFileDeal;
 
 
 
@@ -27,7 +22,6 @@ using DBUtility.WEBEditionName;
 using System.Web;
 using System.Data.OleDb;
 
-using BaseHash;
 
 using System.Timers;
 
@@ -292,9 +286,5 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

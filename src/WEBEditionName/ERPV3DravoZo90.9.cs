@@ -11,10 +11,8 @@ using DBUtility;
 using System.Text;
 using System.Data.SqlClient;
 #endregion
-using DBUtility.BaseDAL;
 using Model;
 using DBUtility.DBManager;
-using DBUtility.MemCachedStorage;
 
 namespace DBUtility.WEBEditionName
 {

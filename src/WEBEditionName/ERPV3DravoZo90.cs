@@ -3,14 +3,12 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
-using DBUtility.SQLCEHelper;
-using DBUtility.ODBCHelp;
 using DBUtility.DBManager;
 
 
 namespace DBUtility.WEBEditionName
 {
-    public class ERPV3DravoZo90:BaseWEBEditionName
+    public partial class ERPV3DravoZo90:BaseWEBEditionName
     {
 
         #region 教学版ERPV2底层DLL文件
@@ -86,11 +84,9 @@ namespace DBUtility.WEBEditionName
         public override int OpenMessageRights(string loginid, string DBName)
         {
             int i = 0;
-            // This query still holds the {0} placeholder, and the text is passed on without
-            // string.Format.
             StringBuilder strsql = new StringBuilder("SELECT COUNT(*) AS 是否开通权限  FROM [dbo].[MS016_人员档案] AS A LEFT JOIN [dbo].[MGW01_部门组] AS B ON A.[MS016_员工部门编码] =B. [MW0_部门组编码] LEFT JOIN [dbo].[MS018_岗位] AS C ON A.[MS016_岗位编号] =C.[MS018_岗位编号] WHERE  ([MW0_部门组名]='开发部' OR MS018_岗位编号 IN(2,6,13) ) and MS016_员工状态=1 and  MS016_员工编号='{0}'");
 
-            string Tempsqlstr = strsql.ToString();
+            string Tempsqlstr = string.Format(strsql.ToString(), EscapeSql(loginid));
             // The result of sqltoname is compared as a string. Only the exact text "1" counts as
             // granted.
             String dbname = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).sqltoname(Tempsqlstr, 0);

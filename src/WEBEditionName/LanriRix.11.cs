@@ -7,7 +7,7 @@ using DBUtility.DBManager;
 using Support;
 namespace DBUtility.WEBEditionName
 {
-    public class LanriRix : BaseWEBEditionName
+    public partial class LanriRix : BaseWEBEditionName
     {
         #region
 

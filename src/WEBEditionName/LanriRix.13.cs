@@ -2,12 +2,10 @@ using DBUtility.DBManager;
 using System;
 using System.Linq;
 using System.Data;
-using DBUtility.SQLDbutil;
 using System.Linq.Expressions;
-using Model.BaseArchiving.BasicsWEBSelect;
 namespace DBUtility.WEBEditionName
 {
-    public class LanriRix : BaseWEBEditionName
+    public partial class LanriRix : BaseWEBEditionName
     {
         /// <summary> 
         ///  界面配置 
@@ -294,10 +292,6 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
             string check_bill_sql = string.Format(@"select e.EName,t.PeopleType AS PType,t.ENo  from BasicEmployeePeopleType  t inner join
                                                   BasicEmployee e on t.ENo=e.ENo {0}", strParam);
             return SQLDBManger.getDbHelper(DBName).Query(check_bill_sql).Tables[0];
-        }
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

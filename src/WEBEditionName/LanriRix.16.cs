@@ -8,16 +8,8 @@ using System.Threading;
 
 namespace DBUtility.WEBEditionName
 {
-    public class LanriRix : BaseWEBEditionName
+    public partial class LanriRix : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a SQL string literal. Null passes
-        /// through unchanged.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         /// <summary>
         /// Counts the working days in the current month. A date counts when its weekday appears in
         /// the rule string and it is not a holiday. A date listed as an overtime day adds one more.

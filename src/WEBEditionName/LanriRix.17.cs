@@ -8,16 +8,6 @@ namespace DBUtility.WEBEditionName
     public partial class LanriRix : BaseWEBEditionName
     {
         /// <summary>
-        /// Doubles each single quote so the value stays inside one T-SQL string literal, e.g.
-        /// O'Brien becomes O''Brien. Null stays null, and string.Format turns null into an empty
-        /// string.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Lists order photo bills. count gets the row count of the filtered detail join, and the
         /// return value is one page of distinct bills, newest BillId first. Each call also rewrites
         /// the photo plugin's MetaData row.

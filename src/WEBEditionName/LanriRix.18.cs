@@ -453,13 +453,5 @@ namespace DBUtility.WEBEditionName
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strData).Tables[0];
             return dt;
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles every single quote so the value cannot close the quoted T-SQL literal it is
-            // placed in. A null input comes back as null, and string.Format or concatenation then
-            // writes nothing between the quotes.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

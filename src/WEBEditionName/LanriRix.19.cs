@@ -473,11 +473,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql);
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string QuoteSqlValue(string value)
         {
             return string.Concat("'", EscapeSqlValue(value ?? string.Empty), "'");

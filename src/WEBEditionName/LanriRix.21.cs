@@ -5,7 +5,6 @@ using System.Text;
 using System.Data;
 using System.Web;
 using System.Security.Cryptography;
-using BaseHash;
 using DBUtility.WEBEditionName;
 using Model;
 
@@ -13,15 +12,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class LanriRix : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles every single quote so a value can sit inside a '...' SQL literal. A null stays
-        /// null, and string.Concat and string.Format then write it as an empty string.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override bool SaveAttendanceData(string KaoqinWeeks, string KaoqinBeginTime, string KaoqinEndTime,
             string KaoqinLAteTime, string KaoqinLAteTime2, string KaoqinoverTime, string KaoqinoverTime2, string Kaoqincompanyaddress, string kaoqincompanylat, string Kaoqinrange, string ifPhoto, string DBName)
         {

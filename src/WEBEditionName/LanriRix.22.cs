@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using DBUtility.DBManager;
 using System.Data;
 using System.Data.SQLite;
-using Model.WEBEdition;
 using System.Data.OleDb;
 
 namespace DBUtility.WEBEditionName
@@ -13,11 +12,6 @@ namespace DBUtility.WEBEditionName
     public partial class LanriRix : BaseWEBEditionName
     {
      
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string QuoteSqlIdentifier(string name)
         {
             return name == null ? null : "[" + name.Replace("]", "]]") + "]";

@@ -9,11 +9,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class LanriRix : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
         /// <summary>满足类型条件，带出不符合条件的员工</summary>
         public bool GetNoEmployee(string btypeid, string billNid, string DBName)
         {

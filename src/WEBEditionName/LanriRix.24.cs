@@ -415,16 +415,6 @@ namespace DBUtility.WEBEditionName
             return dt1;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string QuoteSqlIdentifier(string name)
-        {
-            return name == null ? null : "[" + name.Replace("]", "]]") + "]";
-        }
-
 
     }
 }

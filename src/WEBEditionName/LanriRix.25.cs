@@ -361,15 +361,5 @@ rgh_username,FINANCE_ID,nancname from T_UserPowerOR where clientid = '{0}') ", E
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strQuery.ToString());
         }
 
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Null passes through unchanged. Otherwise each quote is doubled, so O'Neil becomes
-            // O''Neil. This only protects values that are placed inside quotes.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
     }
 }

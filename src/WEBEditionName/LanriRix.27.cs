@@ -282,10 +282,5 @@ namespace DBUtility.WEBEditionName
             int num = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
             return num > 0;
         }
-
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -112,11 +112,6 @@ namespace DBUtility.WEBEditionName
             return b > 0 ? true : false;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 自定义拍照存档
 
         public override DataTable GetDataByCus(string contion, string DbName)

@@ -198,17 +198,5 @@ namespace DBUtility.WEBEditionName
             }
             return SQLDBManger.getDbHelper(DBName).Query(commandText).Tables[0];
         }
-
-        /// <summary>
-        /// Every caller-supplied value placed into SQL text in this class goes through this helper,
-        /// while the fixed fragments from StringTable are added as they are.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote keeps the value inside a SQL string literal, so a quote
-            // in an id or name cannot end the literal early; null passes through unchanged, and
-            // string.Concat then adds nothing for it.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

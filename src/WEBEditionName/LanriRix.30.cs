@@ -13,17 +13,8 @@ namespace DBUtility.WEBEditionName
     /// rows into local tables, marks project events as synchronised and returns the photos grouped
     /// by record date.
     /// </summary>
-    public class LanriRix : BaseWEBEditionName
+    public partial class LanriRix : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles single quotes so a value can sit inside a quoted SQL literal. A null value
-        /// becomes an empty literal.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return (value ?? "").Replace("'", "''");
-        }
-
         #region 按人员
         /// <summary>
         /// 按人员

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Web;
 using DBUtility;
 using DBUtility.DBManager;
-using BaseHash;
 using Model;
 using Aspose.Cells;
 
@@ -342,15 +341,6 @@ namespace DBUtility.WEBEditionName
                 // No settings row means high-definition mode is treated as off.
                 return false;
             }
-        }
-
-        /// <summary>
-        /// Doubles single quotes so a value can sit inside a '...' SQL literal. For example, O'Neil
-        /// becomes O''Neil. Null stays null and is concatenated as an empty string.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

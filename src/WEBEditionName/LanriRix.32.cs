@@ -218,13 +218,6 @@ namespace DBUtility.WEBEditionName
             return DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql) > 0;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Only single quotes are doubled for use inside '...' literals; null passes through
-            // unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private sealed class EditionSettings
         {
             public string DefaultStock;

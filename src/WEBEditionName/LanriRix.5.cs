@@ -7,7 +7,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-	public class LanriRix : BaseWEBEditionName
+	public partial class LanriRix : BaseWEBEditionName
 	{
 		private static string SqlText(string value)
 		{

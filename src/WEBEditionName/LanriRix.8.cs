@@ -374,15 +374,5 @@ VALUES  ( '" + EscapeSqlLiteral(dt_46255.Rows[i]["btype_code"].ToString()) + "',
             , wheresql, pagesize, page );
             return SQLDBManger.getDbHelper(DBName).Query(getsql).Tables[0];
         }
-
-        /// <summary>
-        /// Doubles each single quote so a value can sit inside a '...' SQL literal, e.g. O'Neil
-        /// becomes O''Neil. Null passes through as null and joins the query text as an empty
-        /// string.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -16,19 +16,6 @@ namespace DBUtility.WEBEditionName
     public partial class LanriRix : BaseWEBEditionName
     {
         /// <summary>
-        /// Doubles every single quote so the value cannot end the SQL literal it is placed in. A
-        /// null is returned as null, and string concatenation then adds nothing.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            if (value == null)
-            {
-                return null;
-            }
-            return value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Strips one pair of surrounding single quotes, undoes doubled quotes inside them, then
         /// re-escapes and re-quotes. This lets an already-quoted value pass through once, not
         /// nested. For example, "'ab'" becomes 'ab' and "O'Neil" becomes 'O''Neil'. A null becomes

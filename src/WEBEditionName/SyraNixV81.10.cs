@@ -3,11 +3,7 @@ using System.Linq;
 using System.Text;
 using DBUtility.DBManager;
 using System.Data;
-using DBUtility.Models;
-using DBUtility.SYSModels;
 using Newtonsoft.Json;
-using DBUtility.DBHelper;
-using DBUtility.Utility;
 using System.Collections.Concurrent;
 using System.Globalization;
 

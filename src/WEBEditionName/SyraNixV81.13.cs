@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Data;
 using DBUtility;
-using DBUtility.Code;
 namespace DBUtility.WEBEditionName
 {
     public partial class SyraNixV81 : BaseWEBEditionName
@@ -367,10 +366,6 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion
     }
 }

@@ -27,7 +27,7 @@ namespace DBUtility.WEBEditionName {
                 }
             }
             strCustomerId = strCustomerId.Remove(strCustomerId.Length - 2, 2);
-            strsql.Append("SELECT CSTMTMP.* FROM (SELECT ohpdetail.pid 商品编码,hpdetmemo.ctmcid2 客户编码,hpdetmemo.prntid1 单据编码,  " + strCustomerId + " FROM ohpdetail LEFT JOIN hpdetmemo ON ohpdetail.orgbid=hpdetmemo.orgbid and ohpdetail.odid=hpdetmemo.memoid  WHERE ohpdetail.FID=" + SqlNumber(billid) + " AND COALESCE(hpdetmemo.ctmcid2,'') <> '') CSTMTMP ");
+            strsql.Append("SELECT CSTMTMP.* FROM (SELECT ohpdetail.pid 商品编码,hpdetmemo.ctmcid2 客户编码,hpdetmemo.prntid1 单据编码,  " + strCustomerId + " FROM ohpdetail LEFT JOIN hpdetmemo ON ohpdetail.orgbid=hpdetmemo.orgbid and ohpdetail.odid=hpdetmemo.memoid  WHERE ohpdetail.FID=" + SqlDecimal(billid) + " AND COALESCE(hpdetmemo.ctmcid2,'') <> '') CSTMTMP ");
             return SQLDBManger.getDbHelper(DBName).Query(strsql.ToString()).Tables[0];
         }
         public override int DelNoSaveSimpleCallPlanning(string count, string issave, string DBName) {
@@ -137,7 +137,7 @@ namespace DBUtility.WEBEditionName {
             string strid = string.Empty;
             if (!string.IsNullOrEmpty(parid)) {
                 if (parid.Length > 0) {
-                    strid = "  and ptid = " + SqlNumber(parid) + " ";
+                    strid = "  and ptid = " + SqlDecimal(parid) + " ";
                 }
             } else
                 strid = " and ptid = (SELECT TOP 1 HXTTYPE.PTID FROM HXTTYPE ORDER BY HXTTYPE.MINDEX) ";
@@ -155,10 +155,7 @@ namespace DBUtility.WEBEditionName {
                                             ORDER BY HFMEMO.threeid,HPSORT.SORT,pu,pecol1", strid);
             return SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
         }
-        private static string EscapeSql(string value) {
-            return value == null ? null : value.Replace("'", "''");
-        }
-        private static string SqlNumber(string value) {
+        private static string SqlDecimal(string value) {
             return decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
         }
     }

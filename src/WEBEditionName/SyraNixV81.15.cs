@@ -6,11 +6,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class SyraNixV81 : BaseWEBEditionName
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override DataTable GetStore(string selType, string nameORcode, int pagesize, int page, string parid,
             string DBName)
         {

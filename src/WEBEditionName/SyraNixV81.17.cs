@@ -65,11 +65,6 @@ namespace DBUtility.WEBEditionName
             return days;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override bool ifdate(string weeks, string DBName) 
         {
             bool flag = false;

@@ -13,15 +13,6 @@ namespace DBUtility.WEBEditionName
     public partial class SyraNixV81:BaseWEBEditionName
     {
         /// <summary>
-        /// Doubles each single quote so the value can sit inside a quoted SQL literal: O'Neil
-        /// becomes O''Neil. Null stays null.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Splits a comma list, trims each item, strips one pair of surrounding single quotes and
         /// undoubles the quotes inside, then quotes and escapes it again. So "a, 'b''c'" becomes
         /// 'a','b''c'. An empty string yields '' and a null list throws.

@@ -420,15 +420,5 @@ namespace DBUtility.WEBEditionName
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             return dt;
         }
-
-        /// <summary>
-        /// Doubles each single quote so a value stays inside its '...' literal, so O'Brien becomes
-        /// O''Brien. Null passes through as null, and string.Format then renders it as an empty
-        /// string, so a null argument ends up as '' in the SQL text.
-        /// </summary>
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

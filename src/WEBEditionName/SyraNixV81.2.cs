@@ -437,11 +437,6 @@ namespace DBUtility.WEBEditionName
 
         #endregion
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string ToSqlNumber(string value)
         {
             long number;

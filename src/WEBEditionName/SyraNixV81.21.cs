@@ -21,22 +21,22 @@ namespace DBUtility.WEBEditionName
             string str_where = "";
             if (!string.IsNullOrEmpty(StartTime))
             {
-                // Every filter value passes through EscapeSqlValue, so it reaches the SQL text as
+                // Every filter value passes through QuoteSqlValue, so it reaches the SQL text as
                 // a quoted string literal.
-                str_where = string.Concat(str_where, "addtime>= ", EscapeSqlValue(StartTime), "");
+                str_where = string.Concat(str_where, " and addtime>= ", QuoteSqlValue(StartTime), "");
             }
             if (!string.IsNullOrEmpty(EndTime))
             {
-                str_where = string.Concat(str_where, "addtime<= ", EscapeSqlValue(EndTime), "");
+                str_where = string.Concat(str_where, " and addtime<= ", QuoteSqlValue(EndTime), "");
             }
             if (!string.IsNullOrEmpty(cusid))
             {
-                str_where = string.Concat(str_where, "cusid like ", EscapeSqlValue(cusid), "");
+                str_where = string.Concat(str_where, " and cusid like ", QuoteSqlValue(cusid), "");
 
             }
             if (!string.IsNullOrEmpty(empid))
             {
-                str_where = string.Concat(str_where, "empid like ", EscapeSqlValue(empid), "");
+                str_where = string.Concat(str_where, " and empid like ", QuoteSqlValue(empid), "");
             }
             strSql.Append("SELECT  id ,cusName ,ptypeName, pspec, pUnits, stock_qty, begPrice, sellPrice, stock_sum as stock_sum1, outprice, warn_stock, sell_qty, profit, ptypeid ,plate_code,plate_num,");
             // summoney sums sellPrice minus outprice over every v_stocklist row with the same
@@ -87,7 +87,7 @@ namespace DBUtility.WEBEditionName
         //根据品种Id获取品种配置
         public override DataTable GetPtypeById(string typeId, string DBName)
         {
-            string sql = string.Format("select * from Ptype_Extend where ptype_id={0}", EscapeSqlValue(typeId));
+            string sql = string.Format("select * from Ptype_Extend where ptype_id={0}", QuoteSqlValue(typeId));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -107,7 +107,7 @@ namespace DBUtility.WEBEditionName
         {
             // Makes sure the customer has a Customer_Extend row. The first existing row's id is
             // reused; otherwise a new row is inserted with a generated id.
-            string sql = string.Format("select * from Customer_Extend where btype_id={0}", EscapeSqlValue(btypeid));
+            string sql = string.Format("select * from Customer_Extend where btype_id={0}", QuoteSqlValue(btypeid));
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             string cusExtendId = string.Empty;
             if (dt.Rows.Count > 0)
@@ -117,13 +117,13 @@ namespace DBUtility.WEBEditionName
             else
             {
                 cusExtendId = GenerateId();
-                sql = string.Concat("INSERT INTO Customer_Extend(id,btype_id)VALUES(", cusExtendId, ",", EscapeSqlValue(btypeid), ")");
+                sql = string.Concat("INSERT INTO Customer_Extend(id,btype_id)VALUES(", cusExtendId, ",", QuoteSqlValue(btypeid), ")");
                 int i = DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
             }
             string btypeStr = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                btypeStr = string.Concat("btypeid=", EscapeSqlValue(btypeid), "");
+                btypeStr = string.Concat("btypeid=", QuoteSqlValue(btypeid), "");
             }
             string plexp = string.Empty;
             string sqlstr = string.Empty;
@@ -156,16 +156,16 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            plexp = string.Concat(plexp, string.Format("Customer_Ptype.ptype_id = {0}", EscapeSqlValue(str)));
+                            plexp = string.Concat(plexp, string.Format("Customer_Ptype.ptype_id = {0}", QuoteSqlValue(str)));
                         }
                         else
                         {
-                            plexp = string.Concat(plexp, string.Format("Customer_Ptype.ptype_id = {0}", EscapeSqlValue(str)));
+                            plexp = string.Concat(plexp, string.Format("Customer_Ptype.ptype_id = {0}", QuoteSqlValue(str)));
                         }
                     }
                 }
 
-                string psql = string.Format("select * from Customer_Ptype where {0} and btypeid = {1}", plexp, EscapeSqlValue(btypeid));
+                string psql = string.Format("select * from Customer_Ptype where {0} and btypeid = {1}", plexp, QuoteSqlValue(btypeid));
                 DataTable paletypedt = DBManager.SQLDBManger.getDbHelper(DBName).Query(psql).Tables[0];
                 // Inserts run only when the customer already has Customer_Ptype rows for the
                 // listed products. All the statements go to the database in one batch.
@@ -203,20 +203,20 @@ namespace DBUtility.WEBEditionName
             string str_where = "";
             if (!string.IsNullOrEmpty(StartTime))
             {
-                str_where = string.Concat(str_where, "addtime>= ", EscapeSqlValue(StartTime), "");
+                str_where = string.Concat(str_where, " and addtime>= ", QuoteSqlValue(StartTime), "");
             }
             if (!string.IsNullOrEmpty(EndTime))
             {
-                str_where = string.Concat(str_where, "addtime<= ", EscapeSqlValue(EndTime), "");
+                str_where = string.Concat(str_where, " and addtime<= ", QuoteSqlValue(EndTime), "");
             }
             if (!string.IsNullOrEmpty(cusid))
             {
-                str_where = string.Concat(str_where, "cusid like ", EscapeSqlValue(cusid), "");
+                str_where = string.Concat(str_where, " and cusid like ", QuoteSqlValue(cusid), "");
 
             }
             if (!string.IsNullOrEmpty(empid))
             {
-                str_where = string.Concat(str_where, "empid like ", EscapeSqlValue(empid), "");
+                str_where = string.Concat(str_where, " and empid like ", QuoteSqlValue(empid), "");
             }
             // The Chinese column aliases become the spreadsheet headers. Callers that pick columns
             // by name depend on these exact strings.
@@ -238,7 +238,7 @@ namespace DBUtility.WEBEditionName
         /// Wraps a value in single quotes and doubles any quote inside it, so O'Neil becomes
         /// 'O''Neil'. A null input gives null, not a quoted literal.
         /// </summary>
-        private static string EscapeSqlValue(string value)
+        private static string QuoteSqlValue(string value)
         {
             return value == null ? null : string.Concat("'", value.Replace("'", "''"), "'");
         }

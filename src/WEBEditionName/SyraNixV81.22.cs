@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using DBUtility.DBManager;
 using System.Data;
-using Model.BasicData;
 namespace DBUtility.WEBEditionName
 {
    public partial class SyraNixV81 : BaseWEBEditionName
@@ -432,13 +431,6 @@ where a.BillKindType=12 and a.billcode is not null and a.isactive = 0 and q.iscl
             {
                 return false;
             }
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling single quotes keeps the value inside its quoted SQL literal; null stays
-            // null, which string concatenation turns into an empty string.
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -12,11 +12,6 @@ namespace DBUtility.WEBEditionName
             return (value == null) ? string.Empty : value.ToString().Replace("'", "''");
         }
 
-        private static string SqlName(string name)
-        {
-            return (name == null) ? string.Empty : name.Replace("]", "]]");
-        }
-
         public override bool DelPromoBtypeByID(string btypeid, string billnumberId, string DBName)
         {
             return (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(string.Format("delete from promoBtype where  Btypeid='{0}' and Ma_id='{1}'", SqlText(btypeid), SqlText(billnumberId))) > 0);
@@ -291,10 +286,10 @@ namespace DBUtility.WEBEditionName
 
         public override bool SetPromoptype(string typeid, string fieldValue, string fieldName, string fieldValue2, string fieldName2, string billNumberID, string DBName)
         {
-            string sql = string.Format("UPDATE [promoStock] SET [{1}] = '{2}'  WHERE [typeid]='{0}' and Ma_id='{3}'", new object[] { SqlText(typeid), SqlName(fieldName), SqlText(fieldValue), SqlText(billNumberID) });
+            string sql = string.Format("UPDATE [promoStock] SET [{1}] = '{2}'  WHERE [typeid]='{0}' and Ma_id='{3}'", new object[] { SqlText(typeid), EscapeSqlName(fieldName), SqlText(fieldValue), SqlText(billNumberID) });
             if (!string.IsNullOrEmpty(fieldValue2))
             {
-                sql = sql + string.Format("UPDATE [promoStock] SET [{1}] = '{2}'  WHERE [typeid]='{0}' and Ma_id='{3}'", new object[] { SqlText(typeid), SqlName(fieldName2), SqlText(fieldValue2), SqlText(billNumberID) });
+                sql = sql + string.Format("UPDATE [promoStock] SET [{1}] = '{2}'  WHERE [typeid]='{0}' and Ma_id='{3}'", new object[] { SqlText(typeid), EscapeSqlName(fieldName2), SqlText(fieldValue2), SqlText(billNumberID) });
             }
             return (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0);
         }

@@ -360,11 +360,6 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
 
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string QuoteSqlName(string name)
         {
             if (string.IsNullOrEmpty(name))

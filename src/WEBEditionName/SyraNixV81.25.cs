@@ -337,14 +337,5 @@ case cardarrivetype when '3' then '' else '' end as 等到类型 from (select * 
             strSql.Append(@"update t_label set IS_STOP='1' where label_id='" + EscapeSqlValue(loginid) + "'");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
-
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a single-quoted SQL literal. Null
-        /// passes through unchanged.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

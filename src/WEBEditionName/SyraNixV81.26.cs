@@ -153,10 +153,5 @@ namespace DBUtility.WEBEditionName
             }
             return SQLDBManger.getDbHelper(DBName).Query(Query).Tables[0];
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
     }
 }

@@ -9,7 +9,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class SyraNixV81 : BaseWEBEditionName
+    public partial class SyraNixV81 : BaseWEBEditionName
     {
         private static string SqlEscape(string value)
         {

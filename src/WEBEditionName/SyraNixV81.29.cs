@@ -1,19 +1,12 @@
 using System;
 using System.Linq;
 
-using Type_CX;
 using System.Data;
 using DBUtility.DBManager;
-using DBUtility.Loger;
 namespace DBUtility.WEBEditionName
 {
-    public class SyraNixV81 : BaseWEBEditionName
+    public partial class SyraNixV81 : BaseWEBEditionName
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         //获得经销商数据
         public override DataTable GetDealersData(string VirualName, string DbName)
         {

@@ -5,7 +5,6 @@ using System.Text;
 using DBUtility.DBManager;
 using System.Data;
 using Aspose.Cells;
-using BaseHash;
 using System.Data.SQLite;
 
 namespace DBUtility.WEBEditionName

@@ -336,15 +336,5 @@ namespace DBUtility.WEBEditionName
 
 
         }
-
-        /// <summary>
-        /// Doubles each single quote so the value stays inside the quoted SQL literal it is
-        /// concatenated into. A null value becomes an empty string, so callers never pass null on
-        /// to the query text.
-        /// </summary>
-        private static string SqlEscape(string value)
-        {
-            return (value ?? "").Replace("'", "''");
-        }
     }
 }

@@ -13,7 +13,7 @@ namespace DBUtility.WEBEditionName
     /// Data access for progress photos on a SQLite store; each public method opens its own helper
     /// through SQLDBManger for the given DbName.
     /// </summary>
-    public class SyraNixV81 : BaseWEBEditionName
+    public partial class SyraNixV81 : BaseWEBEditionName
     {
 
 
@@ -334,13 +334,6 @@ namespace DBUtility.WEBEditionName
             // Tables[0] expects the query to return at least one result set and would throw if
             // none came back.
             return SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubles each single quote so a value can sit inside a '...' SQL literal; null passes
-            // through as null, which concatenates as an empty string.
-            return value == null ? null : value.Replace("'", "''");
         }
 
     }

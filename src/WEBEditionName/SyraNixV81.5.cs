@@ -317,16 +317,5 @@ namespace DBUtility.WEBEditionName
                 return 0;
         }
         #endregion
-
-        /// <summary>
-        /// 转义单引号
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            // A null value becomes an empty string, and each single quote is doubled so it stays
-            // inside a quoted SQL literal. For example, O'Neil becomes O''Neil. Only quotes are
-            // handled, so this should be used only for values placed inside quotes.
-            return (value ?? "").Replace("'", "''");
-        }
     }
 }

@@ -254,7 +254,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
         {
-            string sortTable = QuoteSqlIdentifier(sort);
+            string sortTable = QuoteSqlObjectName(sort);
             string sqlcount = "SELECT COUNT(*) FROM " + sortTable + " ";
             //计算count  
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlcount);
@@ -359,7 +359,7 @@ namespace DBUtility.WEBEditionName
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string QuoteSqlIdentifier(string name)
+        private static string QuoteSqlObjectName(string name)
         {
             return string.Join(".", name.Split('.').Select(p => "[" + p.Trim().TrimStart('[').TrimEnd(']').Replace("]", "]]") + "]"));
         }

@@ -7,20 +7,11 @@ using Model;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Data.SQLite;
 using System.Data.SqlClient;
-using BaseHash;
 
 namespace DBUtility.WEBEditionName
 {
     public partial class SyraNixV81 : BaseWEBEditionName
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// 加工客户资料查询
         /// </summary>

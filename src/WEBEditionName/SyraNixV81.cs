@@ -9,7 +9,7 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// SyraNixV81 证书系统
     /// </summary>
-    public class SyraNixV81 : BaseWEBEditionName
+    public partial class SyraNixV81 : BaseWEBEditionName
     {
         public SyraNixV81()
         {

@@ -9,7 +9,7 @@ using Model;
 using System.Linq.Expressions;
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         #region 采集箱
 
@@ -467,10 +467,5 @@ WHERE   1 = 1 and (" + wheres.ToString() + ")");
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
         #endregion 客户线路方案设计
-
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -19,15 +19,6 @@ namespace DBUtility.WEBEditionName
     public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-        /// <summary>
         /// 设置单号显示值
         /// </summary>
         /// <param name="type"></param>

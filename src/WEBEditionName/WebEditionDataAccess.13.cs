@@ -9,18 +9,8 @@ namespace DBUtility.WEBEditionName
     /// <summary>
     /// 服装网络零售商
     /// </summary>
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles each single quote so the value stays inside the quoted SQL literal it is
-        /// concatenated into. A null stays null, and string concatenation then adds nothing between
-        /// the quotes.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 考勤相关设置
 
         public override bool SaveAttendanceData(string KaoqinWeeks, string KaoqinBeginTime, string KaoqinEndTime, string KaoqinLAteTime,
@@ -30,10 +20,10 @@ namespace DBUtility.WEBEditionName
             string sqlParam = @"SELECT id from CA_Setting";
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sqlParam).Tables[0];
             string sql = string.Empty;
-            // The branch depends on the id of the first row read back being exactly the text "1".
-            // If CA_Setting has no rows, Rows[0] throws, so at least one row must exist before
-            // this call.
-            if (dt.Rows[0][0].ToString() == "1")
+            // The settings row has id 1: when the first row read back is that row it is updated,
+            // otherwise a settings row is inserted. If CA_Setting has no rows, Rows[0] throws, so
+            // at least one row must exist before this call.
+            if (dt.Rows[0][0].ToString() != "1")
             {
                 // The column list and the values list must stay in the same order. KaoqinBeginTime
                 // is near the end of both lists, not at the start, so a new column has to go into

@@ -6,7 +6,7 @@ using DBUtility.DBManager;
 using Support;
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         #region 计划登记
         public bool GetPeriodPromotion(string btypeid, string billNid, string DBName)

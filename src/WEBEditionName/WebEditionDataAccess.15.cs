@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
-using DBUtility.MenuRefresh;
 using System.Security.Cryptography;
 using System.Xml.Linq;
 using DBUtility;
-using DBUtility.ExcelProcess;
 using System.Xml.XPath;
 using Newtonsoft.Json.Linq;
 
@@ -432,15 +430,9 @@ namespace DBUtility.WEBEditionName
         }
         #endregion
 
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string EscapeSqlName(string name)
         {
             return name == null ? null : name.Replace("]", "]]");
         }
-
     }
 }

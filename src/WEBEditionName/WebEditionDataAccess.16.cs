@@ -14,16 +14,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class WebEditionDataAccess : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles every single quote so a value stays inside its SQL string literal; for example
-        /// O'Brien becomes O''Brien. Null comes back as null, which the string concatenations below
-        /// treat as empty.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public override int InsertDealerUsers(DataTable dt, string DBName)
         {
             StringBuilder strSql = new StringBuilder();

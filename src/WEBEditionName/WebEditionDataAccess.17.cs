@@ -9,8 +9,6 @@ using System.Drawing.Imaging;
 using System.Web;
 using Model;
 using Newtonsoft.Json;
-using DBUtility.JsonHelper;
-using BaseHash;
 
 namespace DBUtility.WEBEditionName
 {

@@ -8,17 +8,8 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubles single quotes so the value can sit inside a quoted SQL literal. Null stays null,
-        /// and concatenating null into the SQL gives an empty literal.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 客戶端基础方法
 
         #region //步骤1、删除远程库中该登录用户信息

@@ -13,15 +13,6 @@ namespace DBUtility.WEBEditionName
     public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         /// <summary>
-        /// Doubles each single quote so the value can sit inside a quoted SQL literal. A null input
-        /// returns null, which Concat then treats as an empty string.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Builds one entry per voucher category from images of the given type, counted into a
         /// temporary table. The period is the current year when dateType is "year", otherwise the
         /// current month.
@@ -330,8 +321,5 @@ namespace DBUtility.WEBEditionName
             DataTable SpBuilder = new DataTable(); //在这里将值返回
             return SpBuilder;
         }
-        
-        
-
     }
 }

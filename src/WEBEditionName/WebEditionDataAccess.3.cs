@@ -8,12 +8,11 @@ using ICSharpCode.SharpZipLib.Zip;//引用到SharpZip类
 using Aspose.Cells;
 using System.Data.SQLite;
 using Newtonsoft.Json;
-using BaseHash;
 using System.Data.SqlClient;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         
         /// <summary>

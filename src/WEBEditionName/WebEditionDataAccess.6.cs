@@ -6,7 +6,7 @@ using System.Text;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         /// <summary>
         /// 得到功能号的数据表

@@ -8,18 +8,8 @@ using System.Data.SqlClient;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
-        /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// 获取用户权限类型
         /// </summary>
@@ -395,6 +385,5 @@ AND commodityBtypeid = '" + EscapeSql(typeid) + "'";
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
-
     }
 }

@@ -5,7 +5,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess : BaseWEBEditionName
+    public partial class WebEditionDataAccess : BaseWEBEditionName
     {
         public WebEditionDataAccess()
         { }
@@ -181,7 +181,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                     if (indexnum == "1")
                     {
                         StringBuilder Msql = new StringBuilder();
-                        Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                        Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                         ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                     }
                     else if (indexnum == "2")
@@ -205,7 +205,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                     if (indexnum == "1")
                     {
                         StringBuilder Msql = new StringBuilder();
-                        Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                        Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                         ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                     }
                     else if (indexnum == "2")
@@ -218,7 +218,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                     if (indexnum == "1")
                     {
                         StringBuilder Msql = new StringBuilder();
-                        Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                        Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                         ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                     }
                     else if (indexnum == "2")
@@ -236,7 +236,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                 if (imagenum == 1)
                 {
                     StringBuilder Msql = new StringBuilder();
-                    Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                    Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                     ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                 }
                 else if (imagenum == 2)
@@ -244,7 +244,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                     if (indexnum == "1")
                     {
                         StringBuilder Msql = new StringBuilder();
-                        Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                        Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                         ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                     }
                     else if (indexnum == "2")
@@ -257,7 +257,7 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
                     if (indexnum == "1")
                     {
                         StringBuilder Msql = new StringBuilder();
-                        Msql.Append(@string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
+                        Msql.Append(string.Format(@"insert into dbo.productselfphoto (photoid ,photo )values(' ')"));
                         ifresult = SQLDBManger.getDbHelper(DBName).WriteImage(Msql.ToString(), imageBytes);
                     }
                     else if (indexnum == "2")
@@ -381,10 +381,10 @@ values('" + EscapeSql(ptypeid) + "'" + "," + "'" + EscapeSql(nub) + "'" + ")"));
             //如果商品ID为空，则不加条件筛选
             if (!(string.Equals(ptypeid.ToString().Trim(), "")))
             {
-                whsql.Append(@string.Format(@" and ptypeid = '{0}' and nub = '1'", EscapeSql(ptypeid)));
+                whsql.Append(string.Format(@" and ptypeid = '{0}' and nub = '1'", EscapeSql(ptypeid)));
             }
             StringBuilder sb = new StringBuilder();
-            sb.Append(@string.Format(@"select * from dbo.p24photoes where 1=1 {0}", whsql));
+            sb.Append(string.Format(@"select * from dbo.p24photoes where 1=1 {0}", whsql));
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
     }

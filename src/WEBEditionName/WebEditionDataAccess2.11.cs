@@ -6,7 +6,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         public override DataTable GetViewCusBaiFangList(int page, int pagesize, ref int count, string userid, string begindate, string enddate,string DBName)
         {
@@ -328,11 +328,6 @@ LEFT JOIN usermatchright M ON M.interid=R.Interid WHERE M.usercode='{1}')R WHERE
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string QuoteSqlList(string list)
         {
             if (list == null)
@@ -349,6 +344,5 @@ LEFT JOIN usermatchright M ON M.interid=R.Interid WHERE M.usercode='{1}')R WHERE
                 return "'" + EscapeSql(v) + "'";
             }).ToArray());
         }
-
     }
 }

@@ -261,10 +261,5 @@ namespace DBUtility.WEBEditionName
             sb.Append("   order by CustomerName  ");
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

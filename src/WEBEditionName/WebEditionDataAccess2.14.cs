@@ -11,14 +11,8 @@ namespace DBUtility.WEBEditionName
     /// 针对区分版本
     /// 个性化类
     /// </summary>
-   public class WebEditionDataAccess2: BaseWEBEditionName
+   public partial class WebEditionDataAccess2: BaseWEBEditionName
    {
-
-       private static string EscapeSql(string value)
-       {
-           return value == null ? null : value.Replace("'", "''");
-       }
-
        public override DataTable GetStore(string selType, string nameORcode, int pagesize, int page, string parid, string DBName)
        {
            string str = "";
@@ -224,6 +218,5 @@ namespace DBUtility.WEBEditionName
            }
            return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
        }
-
    }
 }

@@ -422,13 +422,6 @@ select @bcwxjs=BCWXJS,@KUANG=nullif(KUANG,''),@YCQYC=nullif(YCQYC,''),@BCZTQRYDA
             return SQLDBManger.getDbHelper(DBName).Query(cmdText).Tables[0];
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubles single quotes so the value can sit inside a '...' literal, for example
-            // O'Neil becomes O''Neil. Null is returned as null.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string BuildInList(string values)
         {
             // Items are trimmed and empties dropped. An item already wrapped in quotes is

@@ -12,18 +12,6 @@ namespace DBUtility.WEBEditionName
     public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         /// <summary>
-        /// 转义SQL字符串中的单引号
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote keeps the value inside its SQL literal. Null passes
-            // through as null, and String.Format writes null as nothing.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// 图像查询
         /// </summary>
         /// <param name="bdate"></param>
@@ -414,7 +402,5 @@ namespace DBUtility.WEBEditionName
             string strsql = "select * from RALMEVEL_USER_REGSTER where " + vname + " ";
             return SQLDBManger.getDbHelper(DbName).Query(strsql).Tables[0];
         }
-
-
     }
 }

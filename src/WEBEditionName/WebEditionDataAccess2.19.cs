@@ -370,11 +370,5 @@ on h.num =a.num ORDER BY h.addtime desc").Tables[0];
         #endregion
 
         #endregion
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
     }
 }

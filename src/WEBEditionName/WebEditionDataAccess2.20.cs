@@ -5,7 +5,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         public override DataTable GetPtypeStock(string StartTime, string EndTime, string cusid, string empid, int pageSize, int page, ref int count, string DBName)
         {
@@ -283,10 +283,5 @@ namespace DBUtility.WEBEditionName
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sqlStr2.ToString()).Tables[0];
         }
         #endregion
-
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -5,21 +5,11 @@ using System.Data;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
 using Model;
-using BaseHash;
 
 namespace DBUtility.WEBEditionName
 {
     public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
-        /// <summary>
-        /// Doubling single quotes lets a value sit inside a quoted T-SQL literal. Null passes
-        /// through, so concatenation turns it into an empty literal.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 修改对应商品的报警设置数据
         /// <summary>
         /// 修改对应商品的报警设置数据

@@ -15,11 +15,6 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static readonly string[] PromoPtypeColumns = { "serid", "typeid", "contactno", "pricelevel", "discount", "hantime", "productid", "weekday", "isvalid" };
 
         private static bool IsPromoPtypeColumn(string name)

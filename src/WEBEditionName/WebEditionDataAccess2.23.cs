@@ -562,13 +562,6 @@ namespace DBUtility.WEBEditionName
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlstr) > 0;
         }
 
-        private static string EscapeSqlValue(string value)
-        {
-            // Null passes through unchanged, and string.Format then writes it as an empty string.
-            // Only single quotes are doubled.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string QuoteSqlIdentifier(string name)
         {
             // Null is treated as an empty name, and surrounding spaces are removed before the name

@@ -514,12 +514,5 @@ namespace DBUtility.WEBEditionName
             // for that batch.
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Null passes through as null. Otherwise single quotes are doubled for a T-SQL
-            // literal, so "O'Neil" becomes "O''Neil". Nothing else is altered.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -8,7 +8,7 @@ using Support;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         /// <summary>
         /// Each entry in customerid has the form "key,flag", and entries are separated by ';'. A
@@ -334,15 +334,6 @@ namespace DBUtility.WEBEditionName
         }
 
         /// <summary>
-        /// Doubles single quotes so the value can sit inside a '...' SQL literal. For example,
-        /// O'Neil becomes O''Neil. A null value stays null.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Accepts only a comma-separated list whose items are either quoted strings (with doubled
         /// inner quotes) or signed digits and dots, with spaces allowed around items. It returns
         /// the input unchanged and throws ArgumentException for anything else. For example, "1,
@@ -391,7 +382,5 @@ namespace DBUtility.WEBEditionName
                 i++;
             }
         }
-
-
     }
 }

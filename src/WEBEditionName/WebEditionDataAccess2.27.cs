@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Web;
 using System.Data;
-using Model.PhoneModel;
 using Model;
 using DBUtility;
 using DBUtility.DBManager;
@@ -281,10 +280,5 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
         }
         #endregion
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -12,7 +12,7 @@ namespace DBUtility.WEBEditionName
     /// Data access for the web edition: builds per-view photo lists for a customer or employee
     /// record by staging rows in Belrator_paixu and Belrator_uploadbillorder and reading them back.
     /// </summary>
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         /// <summary>
         /// Every value spliced into SQL text goes through EscapeSqlValue, which doubles single
@@ -315,15 +315,6 @@ namespace DBUtility.WEBEditionName
             back = (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0) ? true : false;
 
             return list;
-        }
-
-        /// <summary>
-        /// A null value returns null, and concatenating null into the SQL text yields an empty
-        /// literal ''.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -10,13 +10,6 @@ namespace DBUtility.WEBEditionName
 {
   public partial class WebEditionDataAccess2 : BaseWEBEditionName
   {
-    private static string EscapeSql(string value)
-    {
-      // Doubles each single quote so a value can sit inside a quoted SQL literal, e.g. O'Brien
-      // becomes O''Brien; null is passed through as null.
-      return value == null ? null : value.Replace("'", "''");
-    }
-
     /// <summary>
     /// 获取图片
     /// </summary>
@@ -562,6 +555,5 @@ namespace DBUtility.WEBEditionName
       });
       return SQLDBManger.getDbHelper(DbName).Query(stStrsql).Tables[0];
     }
-
   }
 }

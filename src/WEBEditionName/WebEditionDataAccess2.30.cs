@@ -9,7 +9,7 @@ namespace DBUtility.WEBEditionName
     /// Data access for the web edition; every query runs against the database named by the DbName
     /// argument through SQLDBManger.getDbHelper.
     /// </summary>
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         /// <summary>
         /// Filters ImageManager by StockID when choosetype is "1" and by HouseID for any other
@@ -335,13 +335,6 @@ namespace DBUtility.WEBEditionName
         {
             string strSql = string.Concat("select BillID from EmployeeTemp where BillNumber='", SqlText(billid), "'");
             return (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSql) > 0);
-        }
-
-        private static string SqlText(string value)
-        {
-            // Doubles single quotes so the value can sit inside a '...' literal; null passes
-            // through as null.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>

@@ -221,12 +221,5 @@ namespace DBUtility.WEBEditionName
             else
                 return 0;
         }
-
-        private static string EscapeSql(string value)
-        {
-            // Doubling single quotes keeps values inside the quoted SQL literals they are
-            // concatenated into. Null passes through as null, and concatenation then yields ''.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

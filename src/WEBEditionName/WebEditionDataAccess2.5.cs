@@ -6,7 +6,7 @@ using DBUtility;
 using DBUtility.DBManager;
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionDataAccess2 : BaseWEBEditionName
+    public partial class WebEditionDataAccess2 : BaseWEBEditionName
     {
         /// <summary>
         /// Returns the warehouse rows one user may see; a non-empty ParId narrows them to that
@@ -344,15 +344,5 @@ namespace DBUtility.WEBEditionName
             }
             return 0;
         }
-
-        /// <summary>
-        /// Doubles single quotes so a value stays inside its quoted SQL literal; for example O'Neil
-        /// becomes O''Neil, and null passes through as null.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
     }
 }

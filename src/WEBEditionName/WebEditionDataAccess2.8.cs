@@ -310,11 +310,5 @@ namespace DBUtility.WEBEditionName
         {
             return value == null ? null : value.Replace("'", "''");
         }
-
-        private static string ToSqlNumber(string value)
-        {
-            long number;
-            return long.TryParse(value, out number) ? number.ToString(System.Globalization.CultureInfo.InvariantCulture) : "NULL";
-        }
     }
 }

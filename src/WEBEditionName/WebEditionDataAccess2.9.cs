@@ -6,8 +6,6 @@ using DBUtility.DBManager;
 using Model;
 using DBUtility;
 using Aspose.Cells;
-using BaseHash;
-using Common;
 using System.Web;
 using System.Data.SqlClient;
 using System.Globalization;

@@ -8,7 +8,7 @@ using System.Text;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionRepository:BaseWEBEditionName
+    public partial class WebEditionRepository:BaseWEBEditionName
     {
         /// <summary>
         /// 获取网银签章记录

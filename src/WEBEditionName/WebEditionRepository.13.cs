@@ -366,10 +366,5 @@ INNER JOIN tdRatingSorts as d ON c.categoryid=d.id WHERE  a.BillID='{0}' ORDER B
             StringBuilder sbSql = new StringBuilder("");
             return SQLDBManger.getDbHelper(DBName).Query(sbSql.ToString()).Tables[0];
         }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

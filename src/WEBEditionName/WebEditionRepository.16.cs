@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text;
-using DBUtility.DBHelpMSS;
 using DBUtility;
 using System.Data.Common;
 using System.Data.OleDb;

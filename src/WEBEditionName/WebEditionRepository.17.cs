@@ -12,11 +12,6 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class WebEditionRepository : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region//计算有效工作天数
         /// <summary>
         /// 计算有效工作天数

@@ -70,7 +70,7 @@ namespace DBUtility.WEBEditionName
             string strWhere = "";
             if (!string.IsNullOrEmpty(parid))
             {
-                strWhere = string.Format(" IDCode in({0}) ", ToSqlInList(parid));
+                strWhere = string.Format(" IDCode in({0}) ", ToCustomerSqlInList(parid));
             }
             else
             {
@@ -106,7 +106,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    strWhere = strWhere + string.Format(" and IDCode in({0}) ", ToSqlInList(parid));
+                    strWhere = strWhere + string.Format(" and IDCode in({0}) ", ToCustomerSqlInList(parid));
                 }
             }
             string strSql = string.Format(@"SELECT * FROM(SELECT ID as columnID,ID,(select name + CASE WHEN isnull(DepartMent, '') != '' THEN '【' + DepartMent + '】' ELSE ''END from [Administrators] with(nolock) where ID = DocumentClientMateriel.IDCode ) as IDCode,UniqueID,Company,Province,City,PayFor,Person,Tel,UserCount,Banben,Per_Money,Per_FirstPayMoney,Per_Care,ClientMaterielID,ROW_NUMBER() OVER(ORDER BY ActualDate DESC) as rowNumber FROM DocumentClientMateriel Where 1=1 and Isnull(IsDelete,0)=0 {0} )t1  ORDER BY ID DESC ", strWhere);
@@ -122,7 +122,7 @@ namespace DBUtility.WEBEditionName
             string strWhere = "";
             if (!string.IsNullOrEmpty(parid))
             {
-                strWhere = string.Format(" IDCode in({0}) ", ToSqlInList(parid));
+                strWhere = string.Format(" IDCode in({0}) ", ToCustomerSqlInList(parid));
             }
             else
             {
@@ -149,7 +149,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetCustomerBack(int pagesize, int page, string parid, string DBName)
         {
-            string strSql = string.Format(@"SELECT * FROM(SELECT ID as columnID,ID,(select name + CASE WHEN isnull(DepartMent, '') != '' THEN '【' + DepartMent + '】' ELSE ''END from [Administrators] with(nolock) where ID = DocumentClientMateriel.IDCode ) as IDCode,UniqueID,Company,Province,City,PayFor,Person,Tel,UserCount,Banben,Per_Money,Per_FirstPayMoney,Per_Care,ROW_NUMBER() OVER(ORDER BY ActualDate DESC) as rowNumber FROM DocumentClientMateriel Where Banben <>'7.0'  or IDCode in({0}) )t1 WHERE rowNumber between {1} and {2}  and Isnull(IsDelete,0)=0 ORDER BY ID DESC ", ToSqlInList(parid), page + 1, page + pagesize);
+            string strSql = string.Format(@"SELECT * FROM(SELECT ID as columnID,ID,(select name + CASE WHEN isnull(DepartMent, '') != '' THEN '【' + DepartMent + '】' ELSE ''END from [Administrators] with(nolock) where ID = DocumentClientMateriel.IDCode ) as IDCode,UniqueID,Company,Province,City,PayFor,Person,Tel,UserCount,Banben,Per_Money,Per_FirstPayMoney,Per_Care,ROW_NUMBER() OVER(ORDER BY ActualDate DESC) as rowNumber FROM DocumentClientMateriel Where Banben <>'7.0'  or IDCode in({0}) )t1 WHERE rowNumber between {1} and {2}  and Isnull(IsDelete,0)=0 ORDER BY ID DESC ", ToCustomerSqlInList(parid), page + 1, page + pagesize);
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
 
@@ -160,7 +160,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int GetCustomerCountBack(string parid, string DBName)
         {
-            string strSql = string.Format("SELECT COUNT(ID) FROM DocumentClientMateriel Where Banben <>'7.0' or IDCode in({0})  and Isnull(IsDelete,0)=0  ", ToSqlInList(parid));
+            string strSql = string.Format("SELECT COUNT(ID) FROM DocumentClientMateriel Where Banben <>'7.0' or IDCode in({0})  and Isnull(IsDelete,0)=0  ", ToCustomerSqlInList(parid));
             return System.Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql));
         }
         #endregion
@@ -511,7 +511,7 @@ Where 1=1 " + "and A_Sale.billnumberid='" + EscapeCustomerSqlValue(billnumberid)
             return value == null ? value : value.Replace("'", "''");
         }
 
-        private static string ToSqlInList(string values)
+        private static string ToCustomerSqlInList(string values)
         {
             if (values == null) return values;
             List<string> items = new List<string>();

@@ -314,11 +314,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string ToSqlInList(string values)
         {
             return string.Join(",", (values ?? "").Split(',')

@@ -228,11 +228,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string ToSqlInteger(string value)
         {
             return long.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using DBUtility.DBManager;
 using DBUtility;
 using System.Security.Cryptography;
-using BaseHash;
 using Newtonsoft.Json;
 using Aspose.Cells;
 using Model;
@@ -351,13 +350,5 @@ namespace DBUtility.WEBEditionName
 
         }
         #endregion
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling each single quote keeps a value inside its quoted SQL literal, e.g. O'Brien
-            // becomes O''Brien. Null passes through as null, so callers that concatenate it get an
-            // empty value in the literal.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

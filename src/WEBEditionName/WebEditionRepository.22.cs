@@ -386,11 +386,6 @@ and b.PtypeId=d.Id and e.BillNumberId = f.Id and b.BarCode = e.Barcode and b.STy
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(cmdText) > 0;
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string EscapeSqlQuoted(object value)
         {
             return Convert.ToString(value).Replace("\"", "\"\"");

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using Model;
 using System.Data.SqlClient;
-using BaseHash;
 using Support;
 
 namespace DBUtility.WEBEditionName
@@ -374,21 +373,6 @@ namespace DBUtility.WEBEditionName
         {
             string strSql = string.Format("DELETE FROM Promo_P_List WHERE PromoGoodsID='{0}' AND BillNumberID='{1}'", EscapeSqlValue(typeid), EscapeSqlValue(billnumberid));
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
-        }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string QuoteSqlIdentifier(string name)
-        {
-            string n = (name ?? string.Empty).Trim();
-            if (n.Length >= 2 && n.StartsWith("[") && n.EndsWith("]"))
-            {
-                n = n.Substring(1, n.Length - 2).Replace("]]", "]");
-            }
-            return "[" + n.Replace("]", "]]") + "]";
         }
         #endregion
     }

@@ -432,15 +432,6 @@ WHERE   1=1 {2}) x  order by band_date,user_id ", strDate, strCount, strUser, ba
         #endregion
 
         /// <summary>
-        /// Doubling single quotes keeps a value inside its quoted literal, so O'Neil becomes
-        /// O''Neil; null stays null and string.Format renders it as empty text.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Wraps a name in brackets and doubles any ], so a]b becomes [a]]b].
         /// </summary>
         private static string QuoteSqlIdentifier(string name)

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data.SqlClient;
 using DBUtility.WEBEditionName;
 using DBUtility.DBManager;
-using BaseHash.WEBEditionName;
 
 namespace DBUtility.WEBEditionName
 {
@@ -273,11 +272,6 @@ WHERE    PTYPE=3 AND PARLEVEL=0 AND PSTATE =1 ORDER BY PID DESC,ORDERSN");
 
         }
 
-
-        private static string SqlLiteral(string value)
-        {
-            return "'" + (value ?? "").Replace("'", "''") + "'";
-        }
 
         //公告管理
         public override DataTable DealersNoticesList(int page, int pagesize, ref int count, string begindate, string enddate, string title, string DBName)

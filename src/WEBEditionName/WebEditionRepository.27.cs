@@ -6,7 +6,7 @@ using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
 {
-    public class WebEditionRepository : BaseWEBEditionName
+    public partial class WebEditionRepository : BaseWEBEditionName
     {
         public override int UpdateNotice(string delimage,
             string noticeid, string title, string begindate, string enddate, string content,string loginid, string imageBytes,string DBName)
@@ -460,15 +460,6 @@ values('{0}','{1}','{2}','{3}','{4}','{5}','{6}')", EscapeSql(billnumberId), Esc
                 return true;
             }
             return false;
-        }
-
-        /// <summary>
-        /// Doubling each single quote keeps the value inside its '...' literal. A null value stays
-        /// null, and string concatenation then writes it as an empty string.
-        /// </summary>
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
 
         private static string EscapeSqlList(string value)

@@ -175,10 +175,5 @@ namespace DBUtility.WEBEditionName
             string cmdText = StringTable.GetString2(345902);
             return SQLDBManger.getDbHelper(DbName).Query(cmdText).Tables[0];
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -7,7 +7,6 @@ using System.Data;
 using System.Text;
 using DBUtility.DBManager;
 using Model;
-using BaseHash;
 namespace DBUtility.WEBEditionName
 {
     /// <summary>
@@ -302,16 +301,6 @@ namespace DBUtility.WEBEditionName
 
 
         #endregion
-
-        /// <summary>
-        /// Doubles each single quote so the value stays inside a T-SQL string literal; for example,
-        /// O'Neil becomes O''Neil. A null passes through as null, and string concatenation then
-        /// treats it as empty.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
     }
 }

@@ -425,13 +425,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sqlString) > 0 ? true : false;
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote keeps the value inside its SQL string literal. For
-            // example, O'Neil becomes O''Neil. Null is returned unchanged.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private sealed class SettingsRecord
         {
             public string DefaultStock;

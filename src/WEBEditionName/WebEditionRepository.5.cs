@@ -264,16 +264,5 @@ namespace DBUtility.WEBEditionName
             return result ? 1 : 0;
         }
         #endregion
-
-        /// <summary>
-        /// Every caller-supplied value spliced into the query text passes through here; the
-        /// fragments from StringTable are concatenated unescaped.
-        /// </summary>
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Doubling each single quote keeps a value inside a T-SQL string literal; null comes
-            // back as null, so string concatenation then treats it as empty.
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

@@ -9,11 +9,6 @@ namespace DBUtility.WEBEditionName
 {
     public partial class WebEditionRepository : BaseWEBEditionName
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 权限的常规设置
         /// <summary>
         /// 获取员工人员的权限数据集

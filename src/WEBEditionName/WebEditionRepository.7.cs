@@ -286,13 +286,6 @@ namespace DBUtility.WEBEditionName
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            // Single quotes are doubled so a value stays inside its quoted literal. A null value
-            // stays null, and string.Format turns null into an empty string.
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         private static string ToSqlLiteralList(string values)
         {
             // Splits on commas, drops empty items and trims each one, then quotes it. For example,

@@ -10,6 +10,9 @@ const std = alasql.stdfn, lib = alasql.stdlib;
 
 // ---- functions alasql lacks or has with other semantics (stdfn lookup is case-insensitive) ----
 lib.ISNULL = lib.IFNULL; // alasql's ISNULL is NULLIF
+// LTRIM/RTRIM of T-SQL take numbers too (as text, RTrim(LTrim(IsNull(n,0)))); alasql's take strings only
+lib.LTRIM = (s) => `((y) => y == null ? y : String(y).replace(/^[ ]+/, ''))(${s})`;
+lib.RTRIM = (s) => `((y) => y == null ? y : String(y).replace(/[ ]+$/, ''))(${s})`;
 const isNull = (v) => v === undefined || v === null;
 std.CHARINDEX = (sub, s, start) => (isNull(sub) || isNull(s) ? null : String(s).indexOf(String(sub), Math.max((start || 1) - 1, 0)) + 1);
 std.LEFT_ = (s, n) => (isNull(s) ? null : String(s).substr(0, Math.max(n, 0)));
@@ -22,6 +25,21 @@ std.OBJECT_ID = (n) => {
   const id = String(n).replace(/^.*\.\.?|[\[\]]/g, '').replace(/^#/, 'tmp__').toLowerCase();
   const db = alasql.databases[alasql.useid];
   return db && (db.tables[id] || (db.views || {})[id]) ? 1 : null;
+};
+// MAX/MIN of T-SQL take strings too (and dates, kept as strings here); alasql's take numbers only
+const extreme = (gt) => function (v, s, stage) {
+  if (stage === 1) return isNull(v) ? null : v;
+  if (stage === 3) return s;
+  if (isNull(v)) return s;
+  if (isNull(s)) return v;
+  const after = typeof v === 'number' && typeof s === 'number' ? v > s : String(v) > String(s);
+  return after === gt ? v : s;
+};
+alasql.aggr.MAXS_ = alasql.aggr.maxs_ = extreme(true); // names are looked up lower-cased (casesensitive = false)
+alasql.aggr.MINS_ = alasql.aggr.mins_ = extreme(false);
+// CAST/CONVERT of an aggregate (cast(sum(q) as float)): alasql looks for aggregates in functions and CASE, not in CONVERT
+alasql.yy.Convert.prototype.findAggregator = function (query) {
+  if (this.expression && this.expression.findAggregator) this.expression.findAggregator(query);
 };
 std.NEWID = () => require('crypto').randomUUID().toUpperCase();
 std.DATEPART_ = (part, d) => {
@@ -113,6 +131,12 @@ class SqlError extends Error {
   constructor(number, message, cls = 16) { super(message); this.number = number; this.cls = cls; }
 }
 
+// words alasql reserves that T-SQL takes as column names after a dot (b.Total, t.Top): the shim brackets them
+const RESERVED = new Set(Object.values(alasql.parser.terminals_).filter((w) => {
+  if (!/^[A-Z_]+$/.test(w)) return false;
+  try { alasql.parse('select b.' + w + ' from t b'); return false; } catch (e) { return true; }
+}));
+
 // ---- text shims ----
 // Split into code and literal pieces; literals are replaced by placeholders while the shims run.
 function shim(sql, paramNames) {
@@ -137,7 +161,8 @@ function shim(sql, paramNames) {
     } else { out += ch; i++; }
   }
   out = out
-    .replace(/\b(?:[\w\u0002\u0003]+\s*\.\s*)?dbo\s*\.\s*/gi, '')  // [db.]dbo.T -> T
+    .replace(/(?:(?<![\w\u0002\u0003])[\w\u0002\u0003]+\s*\.\s*)?\bdbo\s*\.\s*/gi, '')  // [db.]dbo.T -> T
+    .replace(/(?<![\w\u0002\u0003.])[\w\u0002\u0003]+\s*\.\s*\.\s*/g, '') // db..T -> T
     .replace(/\bwith\s*\(\s*nolock\s*\)|\(\s*nolock\s*\)/gi, '')
     .replace(/\b(non)?clustered\b/gi, '')
     .replace(/\)\s*on\s*\u0002\d+\u0003\s*(textimage_on\s*\u0002\d+\u0003)?/gi, (m) => (/\[primary\]/i.test(lits[+m.match(/\d+/)[0]]) ? ') ' : m))
@@ -145,13 +170,32 @@ function shim(sql, paramNames) {
     .replace(/\b(commit|rollback)(?:\s+(?:tran|transaction|work)\b)?/gi, '$1 TRANSACTION')
     .replace(/@@identity\b/gi, 'SCOPE_IDENTITY()')
     .replace(/@@rowcount\b/gi, 'ROWCOUNT_()')
+    .replace(/([\w\u0003])\s*\.\s*([A-Za-z_]\w*)\b/g, (m, a, w) => (RESERVED.has(w.toUpperCase()) ? a + '.[' + w.toLowerCase() + ']' : m))
+    .replace(/\btop\s*\(\s*([\d\s+\-*\/().]+?)\s*\)(?=\s)/gi, (m, e) => 'top ' + Math.max(Math.floor(Function('return (' + e + ')')()), 0)) // TOP (n*(p-1))
     .replace(/\bleft\s*\(/gi, 'LEFT_(').replace(/\bright\s*\(/gi, 'RIGHT_(')
+    .replace(/\bdelete\s+(?!from\b)([\w\u0002\u0003]+)(?![\w\u0002\u0003.])(?!\s+from\b)/gi, 'delete from $1') // DELETE T -> DELETE FROM T
+    .replace(/(?<![\w\u0002@#$.[])(row|temp|count)(?![\w\u0003\]])(?!\s*\()/gi, (m, n) => '[' + n.toLowerCase() + ']') // keywords of alasql, plain names in T-SQL
+    .replace(/\b(max|min)\s*\(/gi, (m, f) => f.toUpperCase() + 'S_(')
     .replace(/\bdatepart\s*\(\s*(\w+)\s*,/gi, "DATEPART_('$1',")
     .replace(/\bset\s+(nocount|ansi_nulls|ansi_warnings|quoted_identifier|xact_abort|arithabort|concat_null_yields_null|dateformat|language|textsize|lock_timeout|deadlock_priority)\s+[\w-]+\s*;?/gi, ' ')
     .replace(/\bset\s+transaction\s+isolation\s+level\s+(read\s+(un)?committed|repeatable\s+read|serializable|snapshot)\s*;?/gi, ' ')
+    // PRINT only sends a message: dropped, up to the statement that follows it on the line
+    .replace(/\bprint\b[^;\n]*?(?=\b(?:select|insert|update|delete|if|while|declare|set|exec|execute|drop|create|truncate)\b|;|\n|$)/gi, ' ')
     .replace(/@(\w+)/g, (m, n) => (paramNames && paramNames.has(n.toLowerCase()) ? '$' + n.toLowerCase() : m))
     // non-ASCII (e.g. Chinese) bare identifiers -> [..]
     .replace(/(?<![\w\u0080-\uffff$@])\w*[\u0080-\uffff][\w\u0080-\uffff]*/g, (m) => '[' + m + ']');
+  // ... nor between statements on one line ("update … where …' update …"): add one before an INSERT, UPDATE,
+  // DELETE or IF that follows a finished statement on the line (not the statement an IF runs)
+  out = out.replace(/[^\n]+/g, (line) => {
+    let res = '', from = 0, seg = 0;
+    for (const m of line.matchAll(/\b(insert|update|delete|if)\b/gi)) {
+      const before = line.slice(seg, m.index).trim();
+      const split = before && !/^if\b/i.test(before) &&
+        !/(;|,|\(|[=<>+\-*\/.[]|\b(else|begin|then|as|union|all|exists|in|and|or|not|from|where|on|join|by|select|into|values|set|when|is|with|distinct|top|for|of|after|instead|table))$/i.test(before);
+      if (split || /^if\b/i.test(before)) { res += line.slice(from, m.index) + (split ? ';' : ''); from = seg = m.index; }
+    }
+    return res + line.slice(from);
+  });
   // T-SQL needs no ';' between statements, alasql does: add one at a line end when the next line starts a statement
   const lines = out.split('\n');
   for (let i = 1, prev = 0; i < lines.length; i++) {
@@ -219,7 +263,28 @@ function runText(state, text, params, results) {
     log('parse error:', e.message, '\n  in:', sql);
     throw new SqlError(102, `Incorrect syntax near '${near}'.`);
   }
-  for (const st of ast.statements) if (st) execStmt(st, db, p, results, spell, sql);
+  for (const st of ast.statements) if (st) { if (FILED.some((n) => st instanceof alasql.yy[n])) fileSubqueries(st); execStmt(st, db, p, results, spell, sql); }
+}
+
+// alasql files the subqueries of IN / NOT IN / ANY / ALL and of scalar (SELECT …) under the SELECT the parser
+// happens to close next, so a statement with two of them ("a in (…) and b in (…)") matches nothing: file each
+// under the statement or SELECT it sits in, numbered there as alasql's code reads the numbers
+const FILED = ['Select', 'Insert', 'Update', 'Delete'];
+function fileSubqueries(owner) {
+  const queries = [], seen = new Set();
+  (function walk(o, parent) {
+    if (!o || typeof o !== 'object' || seen.has(o)) return;
+    seen.add(o);
+    if (o !== owner && o instanceof alasql.yy.Select) {
+      if (parent instanceof alasql.yy.Op && parent.right === o && (parent.op === 'IN' || parent.op === 'NOT IN' || parent.allsome)) {
+        queries.push(o); parent.queriesidx = queries.length - 1;
+      } else if ('queriesidx' in o) { queries.push(o); o.queriesidx = queries.length; }
+      fileSubqueries(o);
+      return;
+    }
+    for (const k of Object.keys(o)) if (k !== 'queries' && k !== 'exists') walk(o[k], o);
+  })(owner, null);
+  if (queries.length) owner.queries = queries; else delete owner.queries;
 }
 
 function execStmt(st, db, p, results, spell, sql) {
@@ -245,7 +310,11 @@ function execStmt(st, db, p, results, spell, sql) {
     return;
   }
   if (name === 'Select') st.modifier = 'RECORDSET';
+  if (name === 'WithSelect') st.select.modifier = 'RECORDSET';
   overOrder(st, new Set());
+  unionByPosition(st, new Set());
+  if (name === 'Insert') insertByPosition(st);
+  topZero(st, new Set());
   if (name === 'Select' && st.into instanceof alasql.yy.Table && !db.tables[st.into.tableid]) return selectInto(st, db, p, results, spell);
   let r;
   try {
@@ -254,7 +323,7 @@ function execStmt(st, db, p, results, spell, sql) {
   } catch (e) { throw mapError(e, st, db, spell); }
   if (name === 'CreateTable' && /^tmp__/.test(st.table.tableid)) current.temps.add(db.databaseid + '\u0000' + st.table.tableid);
   if (name === 'CreateTable') Object.assign(names[db.databaseid], Object.fromEntries(Object.entries(spell).filter(([k]) => !(k in names[db.databaseid]))));
-  if (name === 'Select' && r && r.data) {
+  if ((name === 'Select' || name === 'WithSelect') && r && r.data) {
     results.push(rowsResult(r, spell, names[db.databaseid]));
     current.lastRowCount = r.data.length;
   } else if (name === 'Insert' || name === 'Update' || name === 'Delete') {
@@ -270,7 +339,7 @@ function execStmt(st, db, p, results, spell, sql) {
   } else results.push({ kind: 'done' });
 }
 
-const STMTS = ['Select', 'Insert', 'Update', 'Delete', 'If', 'BeginEnd', 'CreateTable', 'DropTable', 'BeginTransaction', 'CommitTransaction', 'RollbackTransaction'];
+const STMTS = ['Select', 'WithSelect', 'Insert', 'Update', 'Delete', 'If', 'BeginEnd', 'CreateTable', 'DropTable', 'BeginTransaction', 'CommitTransaction', 'RollbackTransaction'];
 const stmtName = (st) => STMTS.find((n) => st instanceof alasql.yy[n]) || '';
 
 // stored values follow the declared column type: dates as 'YYYY-MM-DD HH:MM:SS.fff', numbers as numbers
@@ -308,6 +377,27 @@ function dropTemps(state) {
   if (state.temps) state.temps.clear();
 }
 
+// SELECT … UNION [ALL] SELECT …: T-SQL lines the later SELECTs' columns up with the first's by position, alasql by
+// their names, so name them as the first SELECT's columns
+function unionByPosition(o, seen) {
+  if (!o || typeof o !== 'object' || seen.has(o)) return;
+  seen.add(o);
+  if (o instanceof alasql.yy.Select && o.columns) {
+    const names = o.columns.map((c) => c.as || c.columnid);
+    const next = (q) => q.union || q.unionall || q.except || q.intersect;
+    if (names.every((n) => n !== undefined && n !== '*'))
+      for (let q = next(o); q && q.columns; q = next(q)) if (q.columns.length === names.length) q.columns.forEach((c, i) => { c.as = names[i]; });
+  }
+  for (const k of Object.keys(o)) if (k !== 'params') unionByPosition(o[k], seen);
+}
+
+// INSERT INTO T (a, b) SELECT x, y: T-SQL fills the columns by position, alasql by the selected names, so name them as the columns
+function insertByPosition(st) {
+  const cols = st.select && st.select.columns;
+  if (!st.columns || !cols || cols.length !== st.columns.length || cols.some((c) => c.columnid === '*')) return;
+  cols.forEach((c, i) => { c.as = st.columns[i].columnid; });
+}
+
 // ROW_NUMBER() OVER (PARTITION BY p ORDER BY o): alasql numbers rows in the select's own order, so sort that select by (p, o)
 function overOrder(o, seen) {
   if (!o || typeof o !== 'object' || seen.has(o)) return;
@@ -317,6 +407,14 @@ function overOrder(o, seen) {
     if (rn) o.order = [...(rn.over.partition || []).map((p) => new alasql.yy.OrderExpression({ expression: p, direction: 'ASC' })), ...rn.over.order];
   }
   for (const k of Object.keys(o)) if (k !== 'params') overOrder(o[k], seen);
+}
+
+// TOP 0 gives no rows (alasql takes a 0 limit as none)
+function topZero(o, seen) {
+  if (!o || typeof o !== 'object' || seen.has(o)) return;
+  seen.add(o);
+  if (o instanceof alasql.yy.Select && o.top && o.top.value === 0 && !o.percent) o.where = alasql.parse('select 1 where 1=0').statements[0].where;
+  for (const k of Object.keys(o)) if (k !== 'params') topZero(o[k], seen);
 }
 
 function mapError(e, st, db, spell) {

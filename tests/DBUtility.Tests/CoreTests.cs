@@ -76,7 +76,7 @@ namespace DBUtility.Tests
             Assert.Equal("手机", rows.Rows[0]["Name"]);
             Assert.Equal(1000.5m, Convert.ToDecimal(rows.Rows[0]["Price"]));
             Assert.Equal("耳机", db.sqltoname("select Name from Goods where Id = 2", 0));
-            Assert.Equal("null", db.sqltoname("select Name from Goods where Id = 3", 0));
+            Assert.Equal("", db.sqltoname("select Name from Goods where Id = 3", 0));
             Assert.Equal(2, Convert.ToInt32(db.GetFirstCell("select count(*) from Goods")));
             Assert.Null(db.GetSingle("select Name from Goods where Id = 3"));
             Assert.True(db.GetCounts("select 1 from Goods where Id = 1"));

@@ -34,11 +34,15 @@ namespace DBUtility.Tests
             return dir;
         }
 
-        public SqlServerStub()
+        public SqlServerStub() : this(ConfigurationManager.AppSettings["ConnectionDBString"])
         {
-            string dataSource = new SqlConnectionStringBuilder(ConfigurationManager.AppSettings["ConnectionDBString"]).DataSource;
+        }
+
+        internal SqlServerStub(string connectionString, params string[] sqlFiles)
+        {
+            string dataSource = new SqlConnectionStringBuilder(connectionString).DataSource;
             int port = int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1));
-            process = Process.Start(new ProcessStartInfo("node", "stubs/sqlserver/server.js --port " + port)
+            process = Process.Start(new ProcessStartInfo("node", "stubs/sqlserver/server.js --port " + port + " " + string.Join(" ", sqlFiles))
             {
                 WorkingDirectory = RepositoryRoot,
                 UseShellExecute = false,

@@ -1,0 +1,528 @@
+using System;
+using System.Data;
+using System.Linq;
+using DBUtility.DBManager;
+using DBUtility.PhoneInterface;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// The phone editions ERPA8Lorlania, ERPV3DravoZo90, LanriRix, DraviDexPhoneInterface and the
+    /// editions built on them: each job goes PhoneInterfaceManger → the edition → DbHelperSQL → the
+    /// SQL Server stand-in, on tables each test creates in a database of its own.
+    /// </summary>
+    internal static class PcErp
+    {
+        public static BasePhoneInterface Edition(string name)
+        {
+            return PhoneInterfaceManger.getPhoneInterfaceVersion(name);
+        }
+
+        /// <summary>The database, after running the statements that set up its tables and rows.</summary>
+        public static DbHelperSQL Db(string name, params string[] statements)
+        {
+            DbHelperSQL db = SQLDBManger.getDbHelper(name);
+            foreach (string statement in statements)
+            {
+                db.ExcueNoQuery(statement);
+            }
+            return db;
+        }
+
+        public static string[] Column(DataTable dt, string column)
+        {
+            return dt.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
+        }
+    }
+
+    public class PcErpEditionFactory
+    {
+        [Theory]
+        [InlineData("ERPA8Lorlania")]
+        [InlineData("ERPA8Top91")]
+        [InlineData("ERPA8Top92")]
+        [InlineData("ERPA8Top93")]
+        [InlineData("ERPA8Top94")]
+        [InlineData("ERPA8Top95")]
+        [InlineData("ERPA8Top96")]
+        [InlineData("ERPA8Top97")]
+        [InlineData("ERPA8Top98")]
+        [InlineData("ERPA8Top981")]
+        [InlineData("ERPV3DravoZo90")]
+        [InlineData("ERPV3DravoZo91")]
+        [InlineData("ERPV3DravoZo92")]
+        [InlineData("ERPV3DravoZo93")]
+        [InlineData("ERPV3DravoZo94")]
+        [InlineData("ERPV3DravoZo95")]
+        [InlineData("ERPV3DravoZo96")]
+        [InlineData("ERPV3DravoZo97")]
+        [InlineData("ERPV3DravoZo98")]
+        [InlineData("ERPV3DravoZo981")]
+        [InlineData("ErpPhoneService")]
+        [InlineData("LanriRix")]
+        [InlineData("ApprovalPhoneInterface")]
+        [InlineData("PhoneUserHandler")]
+        [InlineData("DRABEVOOrTop102")]
+        [InlineData("DRABEVOOrTop103")]
+        [InlineData("DRABEVOOrTop105")]
+        [InlineData("DRABEVOOrTop106")]
+        [InlineData("DRABEVOOrTop107")]
+        [InlineData("DRABEVOOrTop110")]
+        [InlineData("DRABEVOOrTop120")]
+        [InlineData("DRABEVOOrTop125")]
+        [InlineData("DRABEVOOrTop126")]
+        [InlineData("DraviDexPhoneInterface")]
+        public void TheFactoryMakesEachEditionByItsName(string edition)
+        {
+            BasePhoneInterface made = PcErp.Edition(edition);
+
+            Assert.Equal(edition, made.GetType().Name);
+            Assert.Equal(edition, made.EditionName);
+            Assert.Same(made, PcErp.Edition(edition));
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpCustomerJobs
+    {
+        // P5: DraviDex looks the customer up by code or name; a known customer gives its id back and
+        // is linked to the visit route (its change request goes to the root's UpdateCustomerupdate).
+        [Fact]
+        public void AddBtypeOfAKnownCustomerGivesItsIdAndLinksTheRoute()
+        {
+            DbHelperSQL db = PcErp.Db("pc_addbtype",
+                "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
+                "insert into ET_BType values (7, N'C007', N'城南超市', '5')",
+                "create table t_b_businesshandbook (id int, TypeId nvarchar(20))",
+                "insert into t_b_businesshandbook values (1, '7')",
+                "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(20), Contacts nvarchar(20), Telephone nvarchar(20), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Longitude nvarchar(20), Latitude nvarchar(20), Distance nvarchar(20), LineID nvarchar(20), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(20), UpdateReason nvarchar(50), AddDate nvarchar(20), Pricetype nvarchar(20), BTypeID nvarchar(20))",
+                "create table t_r_coustmerupdate (ubtypeid nvarchar(20), ubserverid nvarchar(20), hostname nvarchar(20), uploadstatus nvarchar(10), loginid nvarchar(20))");
+
+            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype", "DraviDexPhoneInterface", "0", "C007", "城南超市", "南京路1号", "王五", "13900000000", "", "", "", "", "", "", "", "", "", "", "", "L1", "u1", "");
+
+            Assert.Equal("7", id);
+            DataTable route = db.Query("select ubtypeid, ubserverid, loginid from t_r_coustmerupdate").Tables[0];
+            Assert.Equal(new[] { "7" }, PcErp.Column(route, "ubtypeid"));
+            Assert.Equal("L1", route.Rows[0]["ubserverid"]);
+        }
+
+        [Fact]
+        public void AddBtypeOfAnUnknownCustomerAnswersFullname()
+        {
+            PcErp.Db("pc_addbtype_new",
+                "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
+                "insert into ET_BType values (7, N'C007', N'城南超市', '4')");
+
+            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_new", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
+
+            Assert.Equal("fullname", id);
+        }
+
+        // P7: the customer picker lists a parent and its children; a search by code replaces the
+        // parent filter and must match code, name and spelling.
+        [Fact]
+        public void GetCustomerListSearchByCodeReplacesTheParentFilter()
+        {
+            PcErp.Db("pc_customers",
+                "create table HR_Employee (EmployeeID nvarchar(10), EmpIDType nvarchar(5), ForbidStat nvarchar(5))",
+                "create table HR_EmpContact (EmployeeID nvarchar(10), ContactID nvarchar(10), ForbidStat int)",
+                "create table HR_EmpStockCondition (EmployeeID nvarchar(10), ConditionName nvarchar(50), ForbidStat nvarchar(5))",
+                "create table Base_Contact (ContactID nvarchar(10), ContactCode nvarchar(10), ContactName nvarchar(20), MainTel nvarchar(20), Address nvarchar(50), PY nvarchar(10), Parid nvarchar(10), ForbidStat nvarchar(5))",
+                "insert into Base_Contact values ('G1', '01', N'华东区', '', '', 'HDQ', '0', '1')",
+                "insert into Base_Contact values ('C1', '0101', N'城南超市', '021-1', N'南京路', 'CNCS', 'G1', '1')",
+                "insert into Base_Contact values ('C2', '0102', N'城北超市', '021-2', N'北京路', 'CBCS', 'G1', '0')",
+                "insert into Base_Contact values ('C3', '0201', N'江北超市', '025-1', N'中山路', 'JBCS', 'G2', '1')");
+            BasePhoneInterface edition = PcErp.Edition("DraviDexPhoneInterface");
+
+            DataTable underG1 = edition.GetCustomerList("pc_customers", "u1", "G1", "", "", "", "");
+            DataTable byCode = edition.GetCustomerList("pc_customers", "u1", "G1", "0201", "江北超市", "", "JBCS");
+
+            Assert.Equal(new[] { "01", "0101" }, PcErp.Column(underG1, "ContactCode"));
+            Assert.Equal("华东区", underG1.Rows[1]["ParOrgName"]);
+            Assert.Equal(new[] { "C3" }, PcErp.Column(byCode, "ContactID"));
+        }
+
+        // P7: a department and its direct children, enabled ones only.
+        [Fact]
+        public void GetDepartmentListGivesTheDepartmentAndItsChildren()
+        {
+            PcErp.Db("pc_dept",
+                "create table Base_Department (DepartmentID nvarchar(10), ParID nvarchar(10), DepartmentCode nvarchar(10), DepartmentName nvarchar(20), ForbidStat int)",
+                "insert into Base_Department values ('D1', '0', '01', N'销售部', 1)",
+                "insert into Base_Department values ('D2', 'D1', '0101', N'一组', 1)",
+                "insert into Base_Department values ('D3', 'D1', '0102', N'二组', 0)",
+                "insert into Base_Department values ('D4', 'D2', '010101', N'小组', 1)");
+
+            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetDepartmentList("pc_dept", "u1", "D1");
+
+            Assert.Equal(new[] { "01", "0101" }, PcErp.Column(dt, "DepartmentCode").OrderBy(c => c).ToArray());
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpProductJobs
+    {
+        // P8: the product's first picture as Base64, or the "no picture" answer.
+        [Fact]
+        public void ImagesGivesThePictureAsBase64()
+        {
+            DbHelperSQL db = PcErp.Db("pc_images",
+                "create table at_tbPTypeImages (ETypeId nvarchar(10), ImageType int, deflag int, Picture image)");
+            byte[] picture = { 1, 2, 3, 250 };
+            db.Writre("insert into at_tbPTypeImages (ETypeId, ImageType, deflag, Picture) values ('P1', 0, 0, @Picture)", picture);
+
+            BasePhoneInterface edition = PcErp.Edition("DraviDexPhoneInterface");
+
+            Assert.Equal(Convert.ToBase64String(picture), edition.images("pc_images", "P1"));
+            Assert.Equal("没有图片", edition.images("pc_images", "P2"));
+        }
+
+        // P9: a changed product from the phone (JSON): name, codes and prices are written; with no
+        // units and no pictures nothing else is touched.
+        [Fact]
+        public void UpdatePtypeWritesTheProductsNameAndPrices()
+        {
+            DbHelperSQL db = PcErp.Db("pc_updateptype",
+                "create table pType (PtypeID nvarchar(10), Description nvarchar(50), FullName nvarchar(50), NamePY nvarchar(20), Barcode nvarchar(20), UseCode nvarchar(20), Standard nvarchar(20), Type nvarchar(20), Area nvarchar(20), SalePrice1 decimal(18,2), SalePrice2 decimal(18,2), SalePrice3 decimal(18,2), SalePrice4 decimal(18,2), SalePrice5 decimal(18,2), SalePrice6 decimal(18,2), SalePrice7 decimal(18,2), SalePrice8 decimal(18,2), SalePrice9 decimal(18,2), SalePrice10 decimal(18,2), RetailPrice decimal(18,2), TopSalePrice decimal(18,2), LowSalePrice decimal(18,2))",
+                "insert into pType (PtypeID, FullName, SalePrice1, RetailPrice) values ('P1', N'旧名', 1, 1)",
+                "insert into pType (PtypeID, FullName, SalePrice1, RetailPrice) values ('P2', N'别的', 1, 1)");
+            string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A01\",\"FullName\":\"新手机\",\"NamePy\":\"XSJ\",\"Standard\":\"6寸\",\"Type\":\"X1\",\"Area\":\"深圳\",\"Comment\":\"O'Neil\",\"Barcode\":\"690\","
+                + "\"Unit1\":\"\",\"Unit2\":\"\",\"Unit3\":\"\",\"SalePrice1\":\"1999\",\"SalePrice2\":\"1899\",\"SalePrice3\":\"0\",\"SalePrice4\":\"0\",\"SalePrice5\":\"0\",\"SalePrice6\":\"0\",\"SalePrice7\":\"0\",\"SalePrice8\":\"0\",\"SalePrice9\":\"0\",\"SalePrice10\":\"0\","
+                + "\"RetailPrice\":\" 2099 \",\"TopSalePrice\":\"2199\",\"LowSalePrice\":\"1799\",\"ImageList\":[]}";
+
+            Assert.Equal("OK", PcErp.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype", json));
+
+            DataRow p1 = db.Query("select * from pType where PtypeID = 'P1'").Tables[0].Rows[0];
+            Assert.Equal("新手机", p1["FullName"]);
+            Assert.Equal("O'Neil", p1["Description"]);
+            Assert.Equal("A01", p1["UseCode"]);
+            Assert.Equal(1999m, Convert.ToDecimal(p1["SalePrice1"]));
+            Assert.Equal(2099m, Convert.ToDecimal(p1["RetailPrice"]));
+            Assert.Equal("别的", db.Query("select FullName from pType where PtypeID = 'P2'").Tables[0].Rows[0][0]);
+        }
+
+        // P11: the price kinds of a product: every kind reads its own price column.
+        [Fact]
+        public void GetPriceTrackOnLineListsThePriceKinds()
+        {
+            PcErp.Db("pc_pricetrack",
+                "create table PType (PTypeID nvarchar(10), FName nvarchar(20), FNumber nvarchar(10), ShortCode nvarchar(10), CostPrice decimal(18,2), BatchPrice decimal(18,2), StandardPrice decimal(18,2), Agio1Price decimal(18,2), Agio2Price decimal(18,2), Agio3Price decimal(18,2), Agio4Price decimal(18,2), Agio5Price decimal(18,2))",
+                "insert into PType values ('P1', N'手机', 'N1', 'sj', 10, 9, 12, 8, 7, 6, 5, 4)",
+                "insert into PType values ('P2', N'无码', 'N2', '', 1, 1, 1, 1, 1, 1, 1, 1)");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack", "P1", "", "");
+
+            Assert.Equal(new[] { "销售价格", "批发价格", "加盟价格", "特约价格", "会员一", "频道价格", "预付价格" }, PcErp.Column(dt, "BtypePrice"));
+            Assert.Equal(new[] { 10m, 9m, 8m, 7m, 6m, 5m, 4m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["StandardPrice"])).ToArray());
+            Assert.Equal(new[] { 9m, 12m, 12m, 12m, 12m, 12m, 12m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["PreferentialPrice"])).ToArray());
+        }
+
+        // P12: a serial number in one warehouse.
+        [Fact]
+        public void GetSerialFindsTheSerialInTheWarehouse()
+        {
+            PcErp.Db("pc_serial",
+                "create table PBase01 (ID int, VarcharID nvarchar(30), KTypeID nvarchar(10))",
+                "insert into PBase01 values (1, 'SN001', 'K1')",
+                "insert into PBase01 values (2, 'SN001', 'K2')");
+
+            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetSerial("pc_serial", "", "K2", "SN001");
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("2", dt.Rows[0]["ID"].ToString());
+            Assert.Equal("SN001", dt.Rows[0]["SerialNo"]);
+        }
+
+        // P13: stock totals in base units; a unit without a rate counts 1, a type filter takes the
+        // type and the types below it.
+        [Fact]
+        public void GetStockGoodsNumberSumsStockInBaseUnits()
+        {
+            PcErp.Db("pc_stocknum",
+                "create table HHPC_Stock (P_TypeID nvarchar(10), K_TypeID nvarchar(10), U_TypeID nvarchar(10), S_ALLQty int, S_CYQty int, S_HPQty int, S_PGQty int, S_BFQty int, S_ZSQty int, S_ZGQty int, S_XSQty int, S_YCQty int)",
+                "create table HHPC_GoodUnit (PTypeID nvarchar(10), TypeID nvarchar(10), ConvertRate int)",
+                "create table HHPC_bt_Type (TypeID nvarchar(10), TypeTable nvarchar(5), TypeIDPath nvarchar(20))",
+                "insert into HHPC_bt_Type values ('P1', 'PT', '0001')",
+                "insert into HHPC_bt_Type values ('P2', 'PT', '000100')",
+                "insert into HHPC_bt_Type values ('P3', 'PT', '0002')",
+                "insert into HHPC_GoodUnit values ('P1', 'BOX', 12)",
+                "insert into HHPC_Stock values ('P1', 'K1', 'BOX', 2, 0, 0, 0, 0, 0, 0, 0, 0)",
+                "insert into HHPC_Stock values ('P2', 'K1', 'PCS', 5, 0, 0, 0, 0, 0, 0, 0, 0)",
+                "insert into HHPC_Stock values ('P3', 'K1', 'PCS', 100, 0, 0, 0, 0, 0, 0, 0, 0)",
+                "insert into HHPC_Stock values ('P1', 'K2', 'PCS', 1000, 0, 0, 0, 0, 0, 0, 0, 0)");
+
+            DataTable dt = PcErp.Edition("LanriRix").GetStockGoodsNumber("pc_stocknum", "K1", "0001");
+
+            Assert.Equal(29m, Convert.ToDecimal(dt.Rows[0]["S_ALLQty"]));
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpBillJobs
+    {
+        // P14: a contract bill counts as taken once its state is past 1 (types 1700/2500), or any
+        // state other than 1 for other bill types.
+        [Fact]
+        public void IfztExistsFollowsTheBillType()
+        {
+            PcErp.Db("pc_ifzt",
+                "create table tb_contractbill (vchcode int, estate int)",
+                "insert into tb_contractbill values (10, 0)",
+                "insert into tb_contractbill values (11, 2)");
+            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+
+            Assert.False(edition.ifztExists("pc_ifzt", "1700", "10"));
+            Assert.True(edition.ifztExists("pc_ifzt", "1700", "11"));
+            Assert.True(edition.ifztExists("pc_ifzt", "11", "10"));
+            Assert.False(edition.ifztExists("pc_ifzt", "1700", "not a number"));
+        }
+
+        // P16: whether the e-mail belongs to a person who may audit.
+        [Fact]
+        public void GetIfAuditAsksThePersonTable()
+        {
+            PcErp.Db("pc_ifaudit",
+                "create table Person (PersonID int, EMail nvarchar(50))",
+                "insert into Person values (1, 'a@x.cn')");
+            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+
+            Assert.True(edition.GetIfAudit("pc_ifaudit", "a@x.cn"));
+            Assert.False(edition.GetIfAudit("pc_ifaudit", "b@x.cn"));
+        }
+
+        // P17: the attachments of one bill.
+        [Fact]
+        public void GetBillLookFujinListsTheBillsAttachments()
+        {
+            PcErp.Db("pc_fujin",
+                "create table PhotoStreamA (BillNumberID nvarchar(20), PhotoPath nvarchar(100), Top_Title nvarchar(20), PhotoTopUrl nvarchar(100))",
+                "insert into PhotoStreamA values ('B1', '/p/1.jpg', N'门头', '/t/1.jpg')",
+                "insert into PhotoStreamA values ('B2', '/p/2.jpg', N'货架', '/t/2.jpg')");
+
+            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetBillLookFujin("pc_fujin", "B1");
+
+            Assert.Equal(new[] { "/p/1.jpg" }, PcErp.Column(dt, "Body"));
+            Assert.Equal("门头", dt.Rows[0]["Top_Title"]);
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpReportJobs
+    {
+        // P18: sales detail lines in the period and of the product, customer, warehouse and
+        // salesperson the caller's conditions name.
+        [Fact]
+        public void GetSaleDetailReportListsTheSalesLines()
+        {
+            PaDb.RightsTables("pc_saledetail");
+            PcErp.Db("pc_saledetail",
+                "create table v3_SaleDetail (BILLID int, FeeID int, BillCode nvarchar(20), BillDate nvarchar(10), BillTag int, BillTagName nvarchar(10), BTypeID int, BTypeName nvarchar(20), CorrespondID int, CorrespondName nvarchar(20), TotalQty int, TotalAmount decimal(18,2), PTypeID int, PTypeName nvarchar(20), Material nvarchar(10), Sid int, ETypeID int, ETypeName nvarchar(20), MTypeNameTree nvarchar(20), Flag int, KTypeID int, KTypeName nvarchar(20), ServiceStaff nvarchar(10), Qty int, Amount decimal(18,2), Price decimal(18,2), Remark nvarchar(20), Supplier nvarchar(20), SReturnQty int, SAmount decimal(18,2), Source nvarchar(10))",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (1, 'XS-1', '2024-05-02', 3, 5, 7, 1, 1, 2, 200)",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (2, 'XS-2', '2024-06-02', 3, 5, 7, 1, 1, 1, 100)",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (3, 'XS-3', '2024-05-03', 3, 6, 7, 1, 0, 1, 100)",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (4, 'XS-4', '2024-05-04', 3, 5, 7, 1, 2, 1, 100)");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail", "", "", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
+
+            Assert.Equal(new[] { "XS-1" }, PcErp.Column(dt, "BillCode"));
+            Assert.Equal("1", dt.Rows[0]["PFlag"].ToString());
+        }
+
+        // P19: what a partner still owes on posted sales bills less what it paid on account: the
+        // payables of the bills and the quantity shipped on them.
+        [Fact]
+        public void GetBTypeAPTotalLinerReportSumsPayablesLessPayments()
+        {
+            PaDb.RightsTables("pc_aptotal");
+            PcErp.Db("pc_aptotal",
+                "create table icstockbill (fruitbatchmanage int, BillType int, AllPayables decimal(18,2), allCollection decimal(18,2), WHID int, ReturnType int, Paytype int, ismixed int, VchInterID int, status int, ToAccountID int)",
+                "create table HSstockbill (BatchNumber int, BillType int, billID int)",
+                "create table icstockbillentry (InterID int, EntryID int, Buysl decimal(18,2), WarehShipsl decimal(18,2), discounttaxamount decimal(18,2))",
+                "create table ETLBillInfo (billID int, PfromID int, BTypeID nvarchar(10))",
+                "insert into icstockbill values (1, 2713, 100, 40, 1, 0, 1, 0, 0, 1, 0)",
+                "insert into icstockbill values (2, 2714, 0, 20, 1, 0, 1, 0, 0, 1, 667)",
+                "insert into icstockbill values (3, 2713, 500, 0, 1, 0, 1, 0, 0, 0, 0)",
+                "insert into HSstockbill values (1, 2713, 10)",
+                "insert into HSstockbill values (2, 2713, 11)",
+                "insert into HSstockbill values (3, 2713, 12)",
+                "insert into icstockbillentry values (1, 2, 0, 5, 60)",
+                "insert into ETLBillInfo values (10, 667, 'B1')",
+                "insert into ETLBillInfo values (11, 667, 'B1')",
+                "insert into ETLBillInfo values (12, 667, 'B1')");
+
+            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetBTypeAPTotalLinerReport("pc_aptotal", "", "B1", 0, "0", "");
+
+            Assert.Equal(40m, Convert.ToDecimal(dt.Rows[0]["APTotal"]));
+            Assert.Equal(5m, Convert.ToDecimal(dt.Rows[0]["WarehShipsl"]));
+        }
+
+        // P20: the cost lines of the edition's products, with names looked up and the price type's
+        // name (无 when the parameter is missing), newest first.
+        [Fact]
+        public void GetCostReportListsTheCostLinesWithTheirNames()
+        {
+            PaDb.RightsTables("pc_cost");
+            PcErp.Db("pc_cost",
+                "create table hhpc_ptype (B_TypeID nvarchar(10), S_TypeID nvarchar(10), P_TypeID nvarchar(10), K_TypeID nvarchar(10), C_TypeID nvarchar(10), A_TypeID nvarchar(10), OprNO nvarchar(10), OprTime datetime, Updater nvarchar(10), UpdateTime datetime, O_TypeID nvarchar(10), GatherBType int)",
+                "create table HHKC_Power (UserID nvarchar(10), RealName nvarchar(20))",
+                "create table HHKC_Login (UserCode nvarchar(10), FullName nvarchar(20))",
+                "create table HHPC_BT_Type (TypeTable nvarchar(5), TypeID nvarchar(10), TypeName nvarchar(20))",
+                "create table HHPC_BT_Parameter (RepType int, Resv1 nvarchar(30), Resv2 int, RepTypeName nvarchar(20))",
+                "insert into HHKC_Power values ('u9', N'赵六')",
+                "insert into HHPC_BT_Type values ('KC', 'K1', N'总仓')",
+                "insert into HHPC_BT_Type values ('BT', 'B1', N'城南超市')",
+                "insert into hhpc_ptype (B_TypeID, S_TypeID, K_TypeID, OprNO, OprTime, Updater, GatherBType) values ('B1', 'S1', 'K1', 'F-1', '2024-05-01', 'u9', 0)",
+                "insert into hhpc_ptype (B_TypeID, S_TypeID, K_TypeID, OprNO, OprTime, Updater, GatherBType) values ('B1', 'S1', 'K1', 'F-2', '2024-05-03', 'u9', 0)",
+                "insert into hhpc_ptype (B_TypeID, S_TypeID, K_TypeID, OprNO, OprTime, Updater, GatherBType) values ('B1', 'S1', 'K1', 'F-3', '2024-05-04', 'u9', 1)");
+
+            DataTable dt = PcErp.Edition("LanriRix").GetCostReport("pc_cost", "", "", "", "", "", "admin");
+
+            Assert.Equal(new[] { "F-2", "F-1" }, PcErp.Column(dt, "OprNO"));
+            Assert.Equal("赵六", dt.Rows[0]["Updaters"]);
+            Assert.Equal("总仓", dt.Rows[0]["KTypeName"]);
+            Assert.Equal("城南超市", dt.Rows[0]["BTypeName"]);
+            Assert.Equal("B1", dt.Rows[0]["B_TypeID"]);
+            Assert.Equal("无", dt.Rows[0]["ETypeName"]);
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpVipJobs
+    {
+        // P27: a VIP card's purchases, each marked whether its receipt and its payment are handled.
+        [Fact]
+        public void GetVipCardConsumptionMarksTheHandledPurchases()
+        {
+            PcErp.Db("pc_vipuse",
+                "create table VIP_XFJL (VipCardCode nvarchar(10), UserName nvarchar(20), SendDate datetime, BillAmount decimal(18,2), BillNumber nvarchar(10))",
+                "create table VIP_XFJL_SKD (VipCardCode nvarchar(10), BillSkdNumber nvarchar(10), arpId int)",
+                "create table VIP_XFJL_XSD (VipCardCode nvarchar(10), BillNumber nvarchar(10), payid int)",
+                "insert into VIP_XFJL values ('V1', N'张三', '2024-05-02', 100, 'X1')",
+                "insert into VIP_XFJL values ('V1', N'张三', '2024-05-09', 50, 'X2')",
+                "insert into VIP_XFJL values ('V2', N'李四', '2024-05-09', 70, 'X3')",
+                "insert into VIP_XFJL_SKD values ('V1', 'X1', 11)",
+                "insert into VIP_XFJL_XSD values ('V1', 'X2', 21)");
+
+            DataTable dt = PcErp.Edition("LanriRix").GetVipCardConsumption("pc_vipuse", "V1", "u1", "2024-05-01", "2024-05-31", "", "", "");
+
+            Assert.Equal(new[] { "100.00", "50.00" }, dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).Select(r => Convert.ToDecimal(r["BillAmount"]).ToString("0.00")).ToArray());
+            DataRow first = dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).First();
+            DataRow second = dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).Last();
+            Assert.Equal(new[] { "已处理", "未处理" }, new[] { first["shouji"].ToString(), first["ChuLi"].ToString() });
+            Assert.Equal(new[] { "未处理", "已处理" }, new[] { second["shouji"].ToString(), second["ChuLi"].ToString() });
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpVisitJobs
+    {
+        // P22: this month's settled receipts of the salesperson and the people below them; with no
+        // name, of everybody.
+        [Fact]
+        public void GetXuyifangSumsTheMonthsReceipts()
+        {
+            PcErp.Db("pc_xuyifang",
+                "create table EStructure (ECode nvarchar(10), EName nvarchar(20), LevelID nvarchar(20), Estuff nvarchar(10))",
+                "insert into EStructure values ('E1', N'张三', '01', 'S1')",
+                "insert into EStructure values ('E2', N'李四', '0101', 'S2')",
+                "insert into EStructure values ('E3', N'王五', '02', 'S3')",
+                "create table Receipt (Maker nvarchar(10), Money decimal(18,2), Settle nvarchar(5), MakeTime datetime)",
+                "insert into Receipt values ('E1', 100, '1', '2024-05-03')",
+                "insert into Receipt values ('E2', 50, '2', '2024-05-20')",
+                "insert into Receipt values ('E3', 70, '1', '2024-05-20')",
+                "insert into Receipt values ('E1', 30, '1', '2024-04-30')",
+                "insert into Receipt values ('E1', 10, '4', '2024-05-04')",
+                "create table StockServe (ContractID int, Number int, Estuff nvarchar(10))",
+                "create table Contract (ContractID int, SignTime datetime)");
+
+            BasePhoneInterface edition = PcErp.Edition("ERPA8Lorlania");
+
+            Assert.Equal(150m, Convert.ToDecimal(edition.GetXuyifang("张三", "2024-05-31", "pc_xuyifang").Rows[0]["ReceipMoney"]));
+            Assert.Equal(220m, Convert.ToDecimal(edition.GetXuyifang("", "2024-05-31", "pc_xuyifang").Rows[0]["ReceipMoney"]));
+        }
+
+        // P23: the sign-in statistics view that the sign type picks, filtered and in its order.
+        [Fact]
+        public void GetListBySignTypeReadsTheViewOfTheSignType()
+        {
+            PcErp.Db("pc_signtype",
+                "create table vw_StatViewStockTotalDetail2 (BNum nvarchar(10), KNum int, Qty int)",
+                "insert into vw_StatViewStockTotalDetail2 values ('B2', 1, 5)",
+                "insert into vw_StatViewStockTotalDetail2 values ('B1', 1, 6)",
+                "insert into vw_StatViewStockTotalDetail2 values ('B1', 2, 7)",
+                "create table vw_StatViewAgeTtl2 (BNum nvarchar(10), KNum int, Qty int)");
+
+            DataSet ds = PcErp.Edition("ERPA8Lorlania").GetListBySignType("pc_signtype", "Qty > 5", "2");
+
+            Assert.Equal(new[] { "7", "6" }, PcErp.Column(ds.Tables[0], "Qty"));
+        }
+
+        // P24: the notes on one customer, up to a state.
+        [Fact]
+        public void LookBTypeNoteListsTheCustomersNotes()
+        {
+            PcErp.Db("pc_note",
+                "create table SELReplyTable (OrderID int, Createtime datetime, CreationID nvarchar(10), Comments nvarchar(50), State int, Bounder int, OrderTime datetime)",
+                "create table T000001 (EmployeeId nvarchar(10), EmployeeName nvarchar(20))",
+                "insert into T000001 values ('E1', N'张三')",
+                "insert into SELReplyTable values (1, '2024-05-01', 'E1', N'缺货', 1, 9, '2024-05-01')",
+                "insert into SELReplyTable values (2, '2024-05-02', 'E1', N'已补货', 3, 9, '2024-05-02')",
+                "insert into SELReplyTable values (3, '2024-05-02', 'E1', N'别家', 1, 8, '2024-05-02')");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "", "", "2", "");
+
+            Assert.Equal(new[] { "缺货" }, PcErp.Column(dt, "Comments"));
+            Assert.Equal("张三", dt.Rows[0]["EmployeeName"]);
+        }
+
+        // P25: the shop photos of a customer in a period and of the given types, newest first.
+        [Fact]
+        public void GetPhotoListFiltersThePhotos()
+        {
+            PcErp.Db("pc_photos",
+                "create table Shop_ShopImageBox (Id int, scusid nvarchar(10), CreateBy nvarchar(10), imagetype int, createstamp datetime)",
+                "insert into Shop_ShopImageBox values (1, 'C1', 'u1', 1, '2024-05-01')",
+                "insert into Shop_ShopImageBox values (2, 'C1', 'u1', 2, '2024-05-03')",
+                "insert into Shop_ShopImageBox values (3, 'C1', 'u1', 3, '2024-05-02')",
+                "insert into Shop_ShopImageBox values (4, 'C2', 'u1', 1, '2024-05-02')",
+                "insert into Shop_ShopImageBox values (5, 'C1', 'u1', 1, '2024-06-02')");
+
+            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos", "2024-05-01", "2024-05-31", "1,2", "u1", "C1", "");
+
+            Assert.Equal(new[] { "2", "1" }, PcErp.Column(dt, "Id"));
+        }
+    }
+
+    [Collection("Database")]
+    public class PcErpSyncJobs
+    {
+        // P30: the products of the incremental sync, by the caller's condition.
+        [Fact]
+        public void GetPTypeCYListTakesTheCallersCondition()
+        {
+            PcErp.Db("pc_ptypecy",
+                "create table PTypeCy (PTypeID int, Pnum nvarchar(10), Pname nvarchar(20), KTypeID int)",
+                "insert into PTypeCy values (1, 'P1', N'手机', 1)",
+                "insert into PTypeCy values (2, 'P2', N'耳机', 2)");
+
+            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetPTypeCYList("pc_ptypecy", "KTypeID = 2");
+
+            Assert.Equal(new[] { "P2" }, PcErp.Column(dt, "Pnum"));
+        }
+
+        // P31: the server time the ERP keeps in its system values; a fixed time when it is empty.
+        [Fact]
+        public void GetTimesReadsTheErpSystemValue()
+        {
+            DbHelperSQL db = PcErp.Db("pc_times",
+                "create table IFCSystemValue (FunctionId_ int, SystemParaID_ int, Interfacevalue nvarchar(30))",
+                "insert into IFCSystemValue values (507, 105, '2024-05-06')");
+            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+
+            Assert.Equal("2024-05-06", edition.GetTimes("pc_times"));
+            db.ExcueNoQuery("update IFCSystemValue set Interfacevalue = ''");
+            Assert.Equal("4009-12-12 12:12:12", edition.GetTimes("pc_times"));
+        }
+    }
+}

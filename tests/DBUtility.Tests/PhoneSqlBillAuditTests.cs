@@ -1,0 +1,634 @@
+using System;
+using System.Data;
+using System.Linq;
+using DBUtility.DBManager;
+using DBUtility.PhoneInterface;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// Shared steps of the P-A family's tests: the edition comes from the factory as the start
+    /// makes it, and each test's tables are made through the project's own helper.
+    /// </summary>
+    internal static class PaDb
+    {
+        public static BasePhoneInterface Edition(string name)
+        {
+            BasePhoneInterface phone = PhoneInterfaceManger.getPhoneInterfaceVersion(name);
+            Assert.NotNull(phone);
+            return phone;
+        }
+
+        public static void Run(string db, params string[] statements)
+        {
+            foreach (string sql in statements)
+            {
+                SQLDBManger.getDbHelper(db).ExcueNoQuery(sql);
+            }
+        }
+
+        public static DataTable Rows(string db, string sql)
+        {
+            return SQLDBManger.getDbHelper(db).Query(sql).Tables[0];
+        }
+
+        /// <summary>
+        /// The tables of the open bills that BasePhoneInterface.getUserPower counts for the rights
+        /// the reports read.
+        /// </summary>
+        public static void RightsTables(string db)
+        {
+            Run(db,
+                "create table Belrator_Bill (BillTypeId int, IfCheck int, UserID nvarchar(10))",
+                "create table Belrator_OpenBill (BillTypeId int, IfCheck int, LockTime nvarchar(20), UserID nvarchar(10), UserID_lock nvarchar(10))");
+        }
+    }
+
+    /// <summary>
+    /// Jobs of SqlPhoneInterface and the editions built on it (SyraNixV81 …).
+    /// </summary>
+    [Collection("Database")]
+    public class PaSqlPhoneJobs
+    {
+        // P14
+        [Fact]
+        public void IfztExistsCountsTheSheetNumbersOfTheBillCode()
+        {
+            PaDb.Run("pa_ifzt",
+                "create table CK_SellProduct (BillCode_ nvarchar(30), GcBillNumber_ nvarchar(30))",
+                "create table CK_SellProductSheetNumber (BinSaleBillNumber_ nvarchar(30), Statue_ int)",
+                "insert into CK_SellProduct values ('XS-1', 'GC-1')",
+                "insert into CK_SellProductSheetNumber values ('GC-1', 1)",
+                "insert into CK_SellProductSheetNumber values ('XS-2', 1)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.True(phone.ifztExists("pa_ifzt", "236", "XS-1"));
+            Assert.False(phone.ifztExists("pa_ifzt", "236", "XS-2"));
+        }
+
+        [Fact]
+        public void IfztExistsOfOtherBillTypesTakesTheCodeAsTheSheetNumber()
+        {
+            PaDb.Run("pa_ifzt2",
+                "create table CK_SellProduct (BillCode_ nvarchar(30), GcBillNumber_ nvarchar(30))",
+                "create table CK_SellProductSheetNumber (BinSaleBillNumber_ nvarchar(30), Statue_ int)",
+                "insert into CK_SellProductSheetNumber values ('GC-1', 1)",
+                "insert into CK_SellProductSheetNumber values ('GC-2', 0)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.True(phone.ifztExists("pa_ifzt2", "11", "GC-1"));
+            Assert.False(phone.ifztExists("pa_ifzt2", "11", "GC-2"));
+        }
+
+        // P12
+        [Fact]
+        public void GetSerialCountsTheStockEntriesOfTheSerialInTheStore()
+        {
+            PaDb.Run("pa_serial",
+                "create table Goods (PTypeID int)",
+                "create table GoodsEntries (EntryID int, PTypeID int, Balance int, Serial nvarchar(30), KTypeID int)",
+                "insert into Goods values (7)",
+                "insert into GoodsEntries values (1, 7, 1, 'SN-1', 3)",
+                "insert into GoodsEntries values (2, 7, 0, 'SN-1', 3)",
+                "insert into GoodsEntries values (3, 7, 1, 'SN-1', 4)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetSerial("pa_serial", "", "3", "SN-1");
+
+            Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["Balance"]));
+        }
+
+        // P8
+        [Fact]
+        public void ImagesGivesTheThumbnailAsBase64OrNull()
+        {
+            PaDb.Run("pa_images", "create table Goods (PTypeID int, Thumbnail image)");
+            SQLDBManger.getDbHelper("pa_images").Writre("insert into Goods (PTypeID, Thumbnail) values (5, @Thumbnail)", new byte[] { 1, 2, 3 });
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.Equal("AQID", phone.images("pa_images", "5"));
+            Assert.Equal("null", phone.images("pa_images", "6"));
+        }
+
+        // P17
+        [Fact]
+        public void TodayDataaSumsTheProfitOfEachKindInThePeriod()
+        {
+            PaDb.Run("pa_today",
+                "create table StockAccrualsFifo (FAtid nvarchar(5), SaleOrderCode nvarchar(20), InvoiceCode nvarchar(20), OperatCode nvarchar(20), LocalTaxMoney decimal(18,2), CreateTime datetime)",
+                "insert into StockAccrualsFifo values ('7', '', 'FP-1', '', 10, '2024-03-02')",
+                "insert into StockAccrualsFifo values ('7', '', 'FP-2', '', 5, '2024-03-03')",
+                "insert into StockAccrualsFifo values ('7', '', '', '', 4, '2024-03-03')",
+                "insert into StockAccrualsFifo values ('25', '', '', '', 3, '2024-03-03')",
+                "insert into StockAccrualsFifo values ('7', '', 'FP-3', '', 100, '2024-04-01')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataRow row = phone.TodayDataa("pa_today", "", "2024-03-01", "2024-03-31").Rows[0];
+
+            Assert.Equal(15m, Convert.ToDecimal(row["billProffit"]));
+            Assert.Equal(4m, Convert.ToDecimal(row["cashProffit"]));
+            Assert.Equal(3m, Convert.ToDecimal(row["otherOutProffit"]));
+        }
+
+        // P23
+        [Fact]
+        public void GetBtypeSignDataListsTheBillsOfOpenPeriodsWithTheirSource()
+        {
+            PaDb.Run("pa_sign",
+                "create table tbStorageR (ID int, Comment nvarchar(30), BillDate datetime, PeriodID int, bPlatform int, btpyeid nvarchar(10))",
+                "create table tbPeriodDForKind (PeriodID int, IsCreate int)",
+                "insert into tbPeriodDForKind values (1, 1)",
+                "insert into tbPeriodDForKind values (2, 0)",
+                "insert into tbStorageR values (10, N'签到', '2024-05-06 09:30:00', 1, 1, 'B1')",
+                "insert into tbStorageR values (11, N'拜访', '2024-05-07 10:00:00', 1, 0, 'B2')",
+                "insert into tbStorageR values (12, N'未开', '2024-05-07 10:00:00', 2, 0, 'B1')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetBtypeSignData("pa_sign", "2024-05-01", "2024-05-31", "", "B1", "");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("电脑", row["XD"]);
+            Assert.Equal(10, Convert.ToInt32(row["BillNumberId"]));
+            Assert.Equal("2024-05-06", row["DDate"]);
+        }
+
+        // P25
+        [Fact]
+        public void GetPhotoListBuildsThePathsOfTheCustomersPhotos()
+        {
+            PaDb.Run("pa_photo",
+                "create table Gallery (ID int, path nvarchar(50), sort nvarchar(5), rdate datetime, Btypeid nvarchar(10), userid nvarchar(10), rbillid nvarchar(10))",
+                "insert into Gallery values (1, '/img/', 'a', '2024-05-06', 'B1', 'U1', 'T1')",
+                "insert into Gallery values (2, '/img/', 'b', '2024-05-07', 'B1', 'U1', 'T1')",
+                "insert into Gallery values (3, '/img/', 'a', '2024-05-07', 'B2', 'U1', 'T1')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetPhotoList("pa_photo", "", "", "T1", "", "B1", "");
+
+            Assert.Equal(new[] { "/img/2_b.jpg", "/img/1_a.jpg" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["path"]));
+        }
+
+        // P22
+        [Fact]
+        public void JsonGetWeifangCountsTheCheckedOrdersPerLoginAndDay()
+        {
+            PaDb.Run("pa_weifang",
+                "create table Users (LoginID nvarchar(10), allowlogins int, workdate datetime, UserID nvarchar(10))",
+                "create table SaleOrderMain (LoginID nvarchar(10), TroubleTime datetime, ISBusType nvarchar(2), State nvarchar(10), UserID nvarchar(10))",
+                "insert into SaleOrderMain values ('L1', '2024-05-06 09:00:00', 'A', N'已审核', 'E1')",
+                "insert into SaleOrderMain values ('L1', '2024-05-06 15:00:00', 'A', N'已审核', 'E1')",
+                "insert into SaleOrderMain values ('L2', '2024-05-07 15:00:00', 'A', N'已审核', 'E1')",
+                "insert into SaleOrderMain values ('L2', '2024-05-07 16:00:00', 'A', N'草拟', 'E1')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.JsonGetWeifang("pa_weifang", "E1", "2024-05-01", "2024-05-31");
+
+            Assert.Equal(new[] { "L1 2024-05-06 2", "L2 2024-05-07 1" },
+                dt.Rows.Cast<DataRow>().Select(r => r["LoginID"] + " " + r["tm"] + " " + r["shu"]).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void JsonGetWeifangLeavesOutTheLoginsOnDuty()
+        {
+            PaDb.Run("pa_weifang2",
+                "create table Users (LoginID nvarchar(10), allowlogins int, workdate datetime, UserID nvarchar(10))",
+                "create table SaleOrderMain (LoginID nvarchar(10), TroubleTime datetime, ISBusType nvarchar(2), State nvarchar(10), UserID nvarchar(10))",
+                "insert into Users values ('L1', 1, '2024-05-06', 'E1')",
+                "insert into SaleOrderMain values ('L1', '2024-05-06 09:00:00', 'A', N'已审核', 'E1')",
+                "insert into SaleOrderMain values ('L2', '2024-05-07 15:00:00', 'A', N'已审核', 'E1')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.JsonGetWeifang("pa_weifang2", "E1", "2024-05-01", "2024-05-31");
+
+            Assert.Equal("L2", Assert.Single(dt.Rows.Cast<DataRow>())["LoginID"]);
+        }
+
+        // P13
+        [Fact]
+        public void GetStockARTotalReportTotalsTheStockOfTheWarehouses()
+        {
+            PaDb.RightsTables("pa_stock");
+            PaDb.Run("pa_stock",
+                "create table pos_View_StockWithPrice (KTypeID int, STypeID int, BillTypeID int, StockQty float, CKPrices float, LSPrices float)",
+                "create table pos_K_Type (ID int)",
+                "create table sys_Stype (ID int)",
+                "create table sys_UserPower (userid nvarchar(10), KTypeID int, STypeID int, type int)",
+                "insert into pos_K_Type values (1)",
+                "insert into pos_K_Type values (2)",
+                "insert into sys_Stype values (1)",
+                "insert into sys_UserPower values ('U1', 2, 1, 0)",
+                "insert into pos_View_StockWithPrice values (1, 1, 11, 10, 2, 3)",
+                "insert into pos_View_StockWithPrice values (2, 1, 11, 5, 4, 6)",
+                "insert into pos_View_StockWithPrice values (2, 1, 14502, 100, 1, 1)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataRow admin = phone.GetStockARTotalReport("pa_stock", "", "", "admin").Rows[0];
+            DataRow user = phone.GetStockARTotalReport("pa_stock", "", "", "U1").Rows[0];
+
+            Assert.Equal(15d, Convert.ToDouble(admin["StockQty"]));
+            Assert.Equal("40", admin["CKPricesTotal"]);
+            Assert.Equal("60", admin["LSPricesTotal"]);
+            Assert.Equal(5d, Convert.ToDouble(user["StockQty"]));
+        }
+
+        // P27
+        [Fact]
+        public void GetVipCardListsTheActiveCardsThatMatch()
+        {
+            PaDb.Run("pa_vip",
+                "create table IC_Card (ID int, number nvarchar(20), PreNumber nvarchar(20), phone nvarchar(20), Name nvarchar(20), sex int, birthday nvarchar(20), KaHao nvarchar(20), typeid int, Flag int)",
+                "create table IC_Card_Type (id int, TypeName nvarchar(20))",
+                "create table PS_Sale_Cash (id int, VipCode nvarchar(20), STypeID int)",
+                "create table PS_Sale_Cash_Detail (billid int, PTypeID int, SubTotal_Receivables decimal(18,2))",
+                "create table Pos_P_Type (ID int, BrandID int)",
+                "create table Pos_P_Brand (id int)",
+                "create table sys_Stype (id int, CycleFrequency int, GetDataTables int)",
+                "create table PS_Sale_Cash_CheckOut (VipCode nvarchar(20), STypeID int, CheckoutCash decimal(18,2), CheckoutPre decimal(18,2), CheckoutCredit decimal(18,2))",
+                "create table IC_CardCharge (CardID int, Amount decimal(18,2))",
+                "insert into IC_Card_Type values (1, N'金卡')",
+                "insert into IC_Card values (1, 'V001', '', '13800000001', N'张三', 1, '1990-01-01', 'K1', 1, 1)",
+                "insert into IC_Card values (2, 'V002', '', '13800000002', N'李四', 0, '1991-01-01', 'K2', 1, 0)",
+                "insert into IC_Card values (3, 'V003', '', '13900000003', N'王五', 0, '1992-01-01', 'K3', 2, 1)",
+                "insert into sys_Stype values (1, 1, 1)",
+                "insert into Pos_P_Type values (9, 0)",
+                "insert into PS_Sale_Cash values (100, 'V001', 1)",
+                "insert into PS_Sale_Cash_Detail values (100, 9, 30)",
+                "insert into PS_Sale_Cash_Detail values (100, 9, 12.5)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetVipCard("pa_vip", "", "", "138", "", "", "", "", "");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("V001", row["number"]);
+            Assert.Equal("男", row["Sex"]);
+            Assert.Equal("金卡", row["CardType"]);
+            Assert.Equal(42.5m, Convert.ToDecimal(row["xiaofei"]));
+        }
+        // P18
+        [Fact]
+        public void SyraNixV81GetSaleTotalReportTotalsTheSalesOfEachProduct()
+        {
+            PaDb.Run("pa_saletotal",
+                "create table PTypeView (xid int, xcode nvarchar(10), xname nvarchar(20))",
+                "create table datatable (ptypeid int, xnumber int, amount decimal(18,2), ccnumber int, beizhu nvarchar(10), execution int, area nvarchar(5), status int, cguid nvarchar(5), online int, xdate datetime, flag int)",
+                "insert into PTypeView values (1, 'P01', N'笔')",
+                "insert into datatable values (1, 5, 50, 1, N'已回', 0, '', 0, '', 0, '2024-05-06', 0)",
+                "insert into datatable values (1, 3, 30, 0, N'未回', 0, '', 0, '', 0, '2024-05-07', 0)",
+                "insert into datatable values (1, 2, 20, 0, '', 0, '', 0, '', 0, '2024-05-07', 1)",
+                "insert into datatable values (1, 9, 90, 0, '', 0, '', 0, '', 0, '2024-06-01', 0)");
+            BasePhoneInterface phone = PaDb.Edition("SyraNixV81");
+
+            DataTable dt = phone.GetSaleTotalReport("pa_saletotal", "2", "2024-05-01", "2024-05-31");
+
+            Assert.Equal(4, dt.Rows.Count);
+            DataRow sold = dt.Rows[0];
+            Assert.Equal("P01", sold["PTypeCode"]);
+            Assert.Equal(8, Convert.ToInt32(sold["TotalNumber"]));
+            Assert.Equal(80m, Convert.ToDecimal(sold["TotalAmount"]));
+            Assert.Equal(5, Convert.ToInt32(sold["TotalHuiNumber"]));
+            Assert.Equal(10, Convert.ToInt32(sold["AllTotalNumber"]));
+        }
+    }
+    /// <summary>
+    /// Jobs of BillAuditPhoneInterface and the editions built on it (BTypePhoneInterface,
+    /// CMBNETV135 …), and of PhoneBillAuditService's ProductionPhoneInterface.
+    /// </summary>
+    [Collection("Database")]
+    public class PaBillAuditJobs
+    {
+        // P7
+        [Fact]
+        public void GetDepartmentListListsTheDepartmentsUnderTheParent()
+        {
+            PaDb.Run("pa_dept",
+                "create table dictionary_search_employeetype (spreadid int, supplyid int, itemcode nvarchar(10), itemname nvarchar(20), parid int, deptid int)",
+                "insert into dictionary_search_employeetype values (11, 901, 'D1', N'销售部', 5, 0)",
+                "insert into dictionary_search_employeetype values (12, 902, 'D2', N'财务部', 5, 1)",
+                "insert into dictionary_search_employeetype values (13, 903, 'D3', N'仓库', 6, 0)");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            DataTable dt = phone.GetDepartmentList("pa_dept", "1", "5");
+
+            Assert.Equal(new[] { "11 D1 销售部", "12 D2 财务部", "901 D1 销售部" },
+                dt.Rows.Cast<DataRow>().Select(r => r["typeid"] + " " + r["typename"]).OrderBy(x => x));
+            Assert.Equal(3, Convert.ToInt32(dt.Rows[0]["datalength"]));
+        }
+
+        [Fact]
+        public void GetDepartmentListRefusesAParentThatIsNoNumber()
+        {
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            Assert.Throws<FormatException>(() => phone.GetDepartmentList("pa_dept_bad", "1", "5 or 1=1"));
+        }
+
+        // P9
+        [Fact]
+        public void UpdatePtypeWritesTheProductAndItsUnitPrices()
+        {
+            PaDb.Run("pa_updptype",
+                "create table Product_Type (PtypeID int, FullName nvarchar(30), Comment nvarchar(30), NamePy nvarchar(30), UserCode nvarchar(30), Standard nvarchar(30), F_103 nvarchar(30), F_105 nvarchar(30))",
+                "create table Product_Type_Unit (PtypeID int, Unit nvarchar(10), SalePrice1 decimal(18,2), SalePrice2 decimal(18,2), SalePrice3 decimal(18,2), SalePrice4 decimal(18,2), RealPrice decimal(18,2), RetailPrice decimal(18,2))",
+                "insert into Product_Type values (8, N'旧名', '', '', 'P8', '', '', '')",
+                "insert into Product_Type values (9, N'别的', '', '', 'P9', '', '', '')",
+                "insert into Product_Type_Unit values (8, N'个', 1, 1, 1, 1, 1, 1)");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            string json = "{\"PtypeID\":\"8\",\"FullName\":\"新名\",\"Comment\":\"O'K\",\"NamePy\":\"xm\",\"UserCode\":\"P8\",\"Standard\":\"500ml\",\"Type\":\"饮料\",\"Area\":\"华东\","
+                + "\"Unit1\":\"箱\",\"SalePrice1\":\"12.5\",\"SalePrice2\":\"\",\"SalePrice3\":\"11\",\"SalePrice4\":\"9\",\"RetailPrice\":\"15\",\"ImageList\":[]}";
+
+            Assert.Equal("ok", phone.UpdatePtype("pa_updptype", json));
+
+            DataTable p = PaDb.Rows("pa_updptype", "select FullName, Comment, Standard, F_103 from Product_Type where PtypeID = 8");
+            Assert.Equal("新名 O'K 500ml 饮料", string.Join(" ", p.Rows[0].ItemArray));
+            Assert.Equal("别的", PaDb.Rows("pa_updptype", "select FullName from Product_Type where PtypeID = 9").Rows[0][0]);
+            DataRow u = PaDb.Rows("pa_updptype", "select * from Product_Type_Unit").Rows[0];
+            Assert.Equal("箱", u["Unit"]);
+            Assert.Equal(12.5m, Convert.ToDecimal(u["SalePrice1"]));
+            Assert.Equal(0m, Convert.ToDecimal(u["SalePrice2"]));
+            Assert.Equal(9m, Convert.ToDecimal(u["RealPrice"]));
+            Assert.Equal(15m, Convert.ToDecimal(u["RetailPrice"]));
+        }
+
+        // P11
+        [Fact]
+        public void BTypePhoneInterfaceGetPriceTrackOnLineGivesThePricesWithTheirReplies()
+        {
+            PaDb.Run("pa_pricetrack",
+                "create table PriceTrackDetail (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), Price decimal(18,2))",
+                "create table PriceTrack (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), CreateTime datetime, Price decimal(18,2))",
+                "insert into PriceTrackDetail values ('P1', 'B1', 'E1', 10.5)",
+                "insert into PriceTrackDetail values ('P2', 'B1', 'E1', 8)",
+                "insert into PriceTrack values ('P1', 'B1', 'E1', '2024-05-01', 10)",
+                "insert into PriceTrack values ('P1', 'B1', 'E1', '2024-05-03', 11)",
+                "insert into PriceTrack values ('P1', 'B2', 'E1', '2024-05-03', 12)");
+            BasePhoneInterface phone = PaDb.Edition("BTypePhoneInterface");
+
+            DataTable dt = phone.GetPriceTrackOnLine("pa_pricetrack", "P1", "B1", "");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal(10.5m, Convert.ToDecimal(row["Price"]));
+            Assert.Equal(2, Convert.ToInt32(row["ReplyCount"]));
+        }
+
+        // P16
+        [Fact]
+        public void IsAuditPassesABillThatNoApprovalWaitsFor()
+        {
+            PaDb.Run("pa_isaudit",
+                "create table t_SaleByPhone (OperatorID int, OperatorIDB int, FOptionModel nvarchar(5))",
+                "create table t_BillApproveIDList (ID int, Name nvarchar(10), BillType nvarchar(20), BillNumber int)",
+                "create table Sale (FID int, ParentID int, Status int, FOptionModel nvarchar(5))",
+                "insert into Sale values (31, 0, 0, 'A')");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            Assert.True(phone.IsAudit("pa_isaudit", "", "3", "31", "Sale"));
+        }
+
+        [Fact]
+        public void IsAnditsRefusesAnOperatorThatIsNoNumber()
+        {
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            ArgumentException e = Assert.Throws<ArgumentException>(() => phone.IsAndits("pa_isandits", "", "1 or 1=1", "B-1", "615"));
+            Assert.Equal("OperatorId", e.ParamName);
+        }
+
+        // P19
+        [Fact]
+        public void CMBNETV135GetBTypeAPTotalReportGivesWhatTheCustomerOwes()
+        {
+            PaDb.RightsTables("pa_aptotal");
+            PaDb.Run("pa_aptotal",
+                "create table T_PreReceive (BTypeID int, ATypeID int, UsedCredit decimal(18,2))",
+                "create table Z_HXSeparate (UsedCredit decimal(18,2), [Type] int, CancelID int, ATypeID int, BTypeID int, Sort int, BillTypeID int)",
+                "create table T_Client (BTypeID int)",
+                "create table T_BillType (BillTypeID int)",
+                "insert into T_Client values (200)",
+                "insert into T_BillType values (11)",
+                "insert into T_PreReceive values (100, 200, 60)",
+                "insert into T_PreReceive values (100, 200, 40)",
+                "insert into T_PreReceive values (300, 100, 5)",
+                "insert into T_PreReceive values (300, 400, 7)",
+                "insert into Z_HXSeparate values (30, 3, 0, 200, 100, 1, 11)",
+                "insert into Z_HXSeparate values (50, 3, 1, 200, 100, 1, 11)",
+                "insert into Z_HXSeparate values (20, 4, 0, 100, 0, 1, 11)");
+            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+
+            DataTable dt = phone.GetBTypeAPTotalReport("pa_aptotal", "", "100", 1, "", "admin", "9");
+
+            Assert.Equal(new[] { "300 100 15", "100 200 110" },
+                dt.Rows.Cast<DataRow>().Select(r => r["BTypeID"] + " " + r["ATypeID"] + " " + Convert.ToDecimal(r["oughtPrice"]).ToString("0.##")));
+        }
+
+        [Fact]
+        public void CMBNETV135GetBTypeAPTotalReportCountsForAUserOnlyTheCustomersTheUserSees()
+        {
+            PaDb.RightsTables("pa_aptotal_user");
+            PaDb.Run("pa_aptotal_user",
+                "create table T_PreReceive (BTypeID int, ATypeID int, UsedCredit decimal(18,2))",
+                "create table Z_HXSeparate (UsedCredit decimal(18,2), [Type] int, CancelID int, ATypeID int, BTypeID int, Sort int, BillTypeID int)",
+                "create table t_sheetpolicy (BTypeID int, BillTypeID int, ihadsee int, menu_code nvarchar(10), userid int)",
+                "insert into t_sheetpolicy values (200, null, 1, '2012', 7)",
+                "insert into t_sheetpolicy values (null, 11, 1, '2033', 7)",
+                "insert into t_sheetpolicy values (500, null, 1, '2012', 8)",
+                "insert into t_sheetpolicy values (600, null, 0, '2012', 7)",
+                "insert into T_PreReceive values (100, 200, 100)",
+                "insert into Z_HXSeparate values (30, 3, 0, 200, 100, 1, 11)",
+                "insert into Z_HXSeparate values (40, 3, 0, 500, 100, 1, 11)",
+                "insert into Z_HXSeparate values (50, 3, 0, 600, 100, 1, 11)");
+            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+
+            DataTable dt = phone.GetBTypeAPTotalReport("pa_aptotal_user", "", "100", 1, "", "7", "9");
+
+            Assert.Equal(130m, Convert.ToDecimal(Assert.Single(dt.Rows.Cast<DataRow>())["oughtPrice"]));
+        }
+
+        [Fact]
+        public void CMBNETV135GetBTypeAPTotalReportRefusesACustomerThatIsNoNumber()
+        {
+            PaDb.RightsTables("pa_aptotal_bad");
+            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+
+            Assert.Throws<FormatException>(() => phone.GetBTypeAPTotalReport("pa_aptotal_bad", "", "100 or 1=1", 1, "", "admin", "9"));
+        }
+
+        // P20
+        [Fact]
+        public void GetATypeTotalDetailListListsTheSalesOfTheAccountsTheUserMaySee()
+        {
+            PaDb.RightsTables("pa_atype");
+            PaDb.Run("pa_atype",
+                "create table t_Ck_Sale (HappenDate datetime, qty int, STypeID int, ATypeID int, [Total] decimal(18,2), Money decimal(18,2), VchCode nvarchar(10), PTypeID int, KTypeID int)",
+                "create table t_Ic_HisPrice (PTypeID int, KTypeID int, HisPurPrice decimal(18,2))",
+                "create table t_Base_Product (TypeID int)",
+                "create table t_Power_AType (ATypeId int, UserId nvarchar(10))",
+                "insert into t_Power_AType values (1, 'U1')",
+                "insert into t_Ic_HisPrice values (5, 1, 10)",
+                "insert into t_Ck_Sale values ('2024-05-06', 2, 1, 1, 30, 40, 'V1', 5, 1)",
+                "insert into t_Ck_Sale values ('2024-05-07', 1, 1, 2, 99, 99, 'V2', 5, 1)",
+                "insert into t_Ck_Sale values ('2024-06-07', 1, 1, 1, 99, 99, 'V3', 5, 1)");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            DataTable total = new DataTable();
+
+            DataTable dt = phone.GetATypeTotalDetailList("pa_atype", "2024-05-01", "2024-05-31", "", "1,2", "U1", ref total);
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("V1", row["VchCode"]);
+            Assert.Equal(20m, Convert.ToDecimal(row["PurPrice"]));
+            Assert.Equal(15m, Convert.ToDecimal(row["CashPrice"]));
+            Assert.Equal(20m, Convert.ToDecimal(row["RetailPrice"]));
+        }
+
+        // P21
+        [Fact]
+        public void GetProcurementSupplierStatSumsTheCheckedPurchaseBills()
+        {
+            PaDb.RightsTables("pa_procure");
+            PaDb.Run("pa_procure",
+                "create table ucBill (nBillID int, nCustomer nvarchar(10), BillIndexType int, BillDate nvarchar(10), BillSortCode nvarchar(10), BillCode nvarchar(10), BillExplain nvarchar(20), IntendDate nvarchar(10), BillCheck nvarchar(2), KTypeID nvarchar(10), PTypeID nvarchar(10), ETypeID nvarchar(10), DTypeID nvarchar(10), BTypeID nvarchar(10), Empid nvarchar(10))",
+                "create table ucBillBody (nBillID int, UNP decimal(18,2), COUNTQTY decimal(18,2))",
+                "create table uBillSort (nTypeID int, bReceipt int)",
+                "insert into uBillSort values (34, 0)",
+                "insert into uBillSort values (35, 1)",
+                "insert into ucBill (nBillID, nCustomer, BillIndexType, BillDate, BillCode, BillCheck) values (1, 'C1', 34, '2024-05-06', 'CG-1', 'Y')",
+                "insert into ucBill (nBillID, nCustomer, BillIndexType, BillDate, BillCode, BillCheck) values (2, 'C1', 34, '2024-05-06', 'CG-2', 'S')",
+                "insert into ucBill (nBillID, nCustomer, BillIndexType, BillDate, BillCode, BillCheck) values (3, 'C1', 35, '2024-05-06', 'CG-3', 'Y')",
+                "insert into ucBillBody values (1, 5, 3)",
+                "insert into ucBillBody values (1, 2, 10)",
+                "insert into ucBillBody values (2, 1, 1)",
+                "insert into ucBillBody values (3, 1, 1)");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            DataTable dt = phone.GetProcurementSupplierStat("pa_procure", "", "2024-05-01", "2024-05-31", "", "", "", "", "", 0, "admin");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("CG-1", row["BillCode"]);
+            Assert.Equal("√ 审核通过", row["BillCheck"]);
+            Assert.Equal(7m, Convert.ToDecimal(row["G1"]));
+            Assert.Equal(35m, Convert.ToDecimal(row["G2"]));
+        }
+
+        // P28
+        [Fact]
+        public void GetProductionBillListListsTheTasksInTheDates()
+        {
+            PaDb.Run("pa_prod",
+                "create table Task (BillCode nvarchar(10), BillDate nvarchar(10), Type nvarchar(10), TNumber nvarchar(10), EmployeeID int, ScanBar nvarchar(10), WTypeID nvarchar(10), PTypeID nvarchar(10), Comment nvarchar(20), ST int)",
+                "create table System_Employee (EmployeeID int, EmployeeName nvarchar(10))",
+                "insert into System_Employee values (1, N'王工')",
+                "insert into Task values ('T-1', '2024-05-06', N'裁剪', 'N1', 1, 'S1', 'W1', 'P1', '', 0)",
+                "insert into Task values ('T-2', '2024-05-07', N'缝制', 'N2', 1, 'S2', 'W2', 'P1', '', 0)",
+                "insert into Task values ('T-3', '2024-06-01', N'裁剪', 'N3', 1, 'S3', 'W1', 'P1', '', 0)");
+            BasePhoneInterface phone = PaDb.Edition("ProductionPhoneInterface");
+
+            DataTable dt = phone.GetProductionBillList("pa_prod", "1", "2024-05-01", "2024-05-31", "", "W1", "", "", "");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("T-1", row["BillCode"]);
+            Assert.Equal("王工", row["TaskEmployeeName"]);
+        }
+    }
+
+    /// <summary>
+    /// Rules that live in the root BasePhoneInterface, through an edition the factory makes.
+    /// </summary>
+    [Collection("Database")]
+    public class PhoneRootRules
+    {
+        [Fact]
+        public void GetDistanceGivesMetresAlongTheEarth()
+        {
+            Assert.Equal(111319.5, BasePhoneInterface.GetDistance(39, 116, 40, 116), 1);
+            Assert.Equal(0d, BasePhoneInterface.GetDistance(39, 116, 39, 116));
+        }
+
+        [Fact]
+        public void GetDstanceAddsTheWayFromTodaysLastSignIn()
+        {
+            PaDb.Run("pa_dstance",
+                "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
+                "insert into Belrator_Signing values ('E1', '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', '116', '39', '0', '100')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            Model.Belrator_Signing model = new Model.Belrator_Signing { EmployeeID = "E1", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), longitude = "116", latitude = "40" };
+
+            string[] distance = phone.GetDstance("pa_dstance", model);
+
+            Assert.Equal(111319.5, double.Parse(distance[0]), 1);
+            Assert.Equal(111419.5, double.Parse(distance[1]), 1);
+        }
+
+        [Fact]
+        public void GetDstanceIsNothingBeforeTheFirstSignInOfTheDay()
+        {
+            PaDb.Run("pa_dstance0",
+                "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
+                "insert into Belrator_Signing values ('E1', '2020-01-01', '116', '39', '0', '100')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            Model.Belrator_Signing model = new Model.Belrator_Signing { EmployeeID = "E1", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), longitude = "116", latitude = "40" };
+
+            Assert.Equal(new[] { "0", "0" }, phone.GetDstance("pa_dstance0", model));
+        }
+
+        [Fact]
+        public void GetUserPowerReadsTheCountsOfTheUsersOpenBills()
+        {
+            PaDb.RightsTables("pa_power");
+            PaDb.Run("pa_power",
+                "insert into Belrator_Bill values (300, 0, 'U1')",
+                "insert into Belrator_Bill values (300, 0, 'U1')",
+                "insert into Belrator_Bill values (300, 1, 'U1')",
+                "insert into Belrator_Bill values (201, 0, 'U1')",
+                "insert into Belrator_Bill values (200, 0, 'U2')",
+                "insert into Belrator_OpenBill values (300, 0, '2024-01-01 10:00:00', 'U2', 'U1')",
+                "insert into Belrator_OpenBill values (300, 0, '1900-01-01 00:00:00', 'U1', '')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            string p = "", b = "", k = "", a = "", s = "", e = "";
+
+            phone.getUserPower("pa_power", "U1", ref p, ref b, ref k, ref a, ref s, ref e);
+
+            Assert.Equal("2 1 1 0 1 0", string.Join(" ", p, b, k, a, s, e));
+        }
+
+        [Fact]
+        public void ZtUniqueAnswersNothingWhenTheServerLacksTheDateFunction()
+        {
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.Equal("", phone.ZtUnique("pa_ztunique"));
+        }
+
+        [Fact]
+        public void UpdateCustomerifexistsLooksTheCustomerUpInTheHandbook()
+        {
+            PaDb.Run("pa_handbook",
+                "create table t_b_businesshandbook (id int, TypeId nvarchar(10))",
+                "insert into t_b_businesshandbook values (1, 'B1')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.True(phone.UpdateCustomerifexists("pa_handbook", "B1"));
+            Assert.False(phone.UpdateCustomerifexists("pa_handbook", "B2"));
+        }
+
+        // Only a request with two images fits the column list of its branch; every other one
+        // fails there and is stored by the fallback statement, which takes the contact as the name.
+        [Theory]
+        [InlineData("pa_custupd0", "", "", "", "联系人")]
+        [InlineData("pa_custupd1", "a.jpg", "", "", "联系人")]
+        [InlineData("pa_custupd2", "a.jpg", "b.jpg", "", "门店")]
+        [InlineData("pa_custupd3", "a.jpg", "b.jpg", "c.jpg", "联系人")]
+        public void UpdateCustomerupdateStoresTheChangeByTheImagesSent(string db, string image1, string image2, string image3, string storedName)
+        {
+            PaDb.Run(db,
+                "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(50), Contacts nvarchar(50), Telephone nvarchar(50), Longitude nvarchar(50), Latitude nvarchar(50), Distance nvarchar(50), LineID nvarchar(50), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(50), UpdateReason nvarchar(50), AddDate nvarchar(50), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Pricetype nvarchar(50), BTypeID nvarchar(50))");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            Assert.True(phone.UpdateCustomerupdate(db, "B1", "E1", "old", "new", "moved", "联系人", "139", image1, image2, image3, "116", "39", "5", "L1", "门店", "010", "2"));
+
+            DataRow row = Assert.Single(PaDb.Rows(db, "select * from S_CustomerUpdate").Rows.Cast<DataRow>());
+            Assert.Equal(storedName, row["CustomerName"]);
+            Assert.Equal("B1", row["BTypeID"]);
+            Assert.Equal("2", row["Pricetype"]);
+        }
+    }
+}

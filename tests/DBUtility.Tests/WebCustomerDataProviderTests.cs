@@ -1,0 +1,711 @@
+using System;
+using System.Data;
+using System.Linq;
+using DBUtility.DBManager;
+using DBUtility.WEBEditionName;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// The W-D family (CustomerDataProvider, WebEditionRepository and the classes of
+    /// BillRecordSyncer.cs) as the web start joins it: WEBEditionNameManger → the edition →
+    /// DbHelperSQL → the SQL Server stand-in.
+    /// </summary>
+    internal static class WdFamily
+    {
+        public static BaseWEBEditionName Edition(string name)
+        {
+            return WEBEditionNameManger.getPhoneInterfaceVersion(name);
+        }
+
+        /// <summary>
+        /// The database db with the given statements run in it.
+        /// </summary>
+        public static DbHelperSQL Db(string db, params string[] sql)
+        {
+            DbHelperSQL helper = SQLDBManger.getDbHelper(db);
+            foreach (string s in sql)
+            {
+                helper.ExcueNoQuery(s);
+            }
+            return helper;
+        }
+
+        public static string[] Column(DataTable dt, string name)
+        {
+            return dt.Rows.Cast<DataRow>().Select(r => r[name].ToString()).ToArray();
+        }
+    }
+
+    [Collection("Database")]
+    public class WdCustomerJobs
+    {
+        [Fact]
+        public void GetcustomerSelectPagesTheLiveCustomersOfTheParentAndCountsThem()
+        {
+            string db = "wd_customerselect";
+            WdFamily.Db(db,
+                "create table Erp_BaseType_Btype (TYPEID nvarchar(20), BTypeName nvarchar(50), BTypeID nvarchar(20), biztype int, btype_parid nvarchar(20), recordstate int, BTypeState int, ApplyMallState int)",
+                "create table Erp_BaseType_Btype_Parent (TYPEID nvarchar(20), btype_par_value nvarchar(50), PartypeID nvarchar(20))",
+                "insert into Erp_BaseType_Btype (TYPEID, BTypeName, BTypeID, btype_parid, recordstate, ApplyMallState) values ('t1', N'甲', 'B02', '01', 0, 1)",
+                "insert into Erp_BaseType_Btype values ('t2', N'乙', 'B01', 1, '01', 0, 1, 0)",
+                "insert into Erp_BaseType_Btype values ('t3', N'丙', 'B03', 1, '02', 0, 1, 0)",
+                "insert into Erp_BaseType_Btype values ('t4', N'丁', 'B04', 1, '01', 1, 1, 0)",
+                "insert into Erp_BaseType_Btype_Parent values ('01', N'批发', 'P1')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            DataTable page = edition.GetcustomerSelect("", "", 10, 0, "01", db);
+
+            Assert.Equal(new[] { "B01", "B02" }, WdFamily.Column(page, "BTypeID"));
+            Assert.Equal(new[] { "批发", "批发" }, WdFamily.Column(page, "btype_par_value"));
+            Assert.Equal("0", page.Rows[1]["BTypeState"].ToString());
+            Assert.Equal(new[] { "B02" }, WdFamily.Column(edition.GetcustomerSelect("", "", 1, 1, "01", db), "BTypeID"));
+            Assert.Equal(2, edition.GetcustomerSelect("", "", "01", db));
+            Assert.Equal(3, edition.GetcustomerSelect("", "", "", db));
+        }
+
+        [Fact]
+        public void CustomerCheckMarksTheChangeCheckedAndTheCheckedFilterListsIt()
+        {
+            string db = "wd_customercheck";
+            WdFamily.Db(db,
+                "create table Erp_BaseType_Btype (TYPEID nvarchar(20), BTypeName nvarchar(50), Code nvarchar(20), BTypeID nvarchar(20))",
+                "create table Erp_BaseType_Btype_Modify (ChangeID nvarchar(20), TypeID nvarchar(20), BTypeName nvarchar(50), PersonName nvarchar(20), PersonTel nvarchar(20), PersonPhone nvarchar(20), PersonAdress nvarchar(50), LinkCreditUrl nvarchar(50), LinkAuthUrl nvarchar(50), LinkAreaUrl nvarchar(50), CheckAdvise nvarchar(50), UploadLoginId nvarchar(20), UploadDate datetime, CheckPeopleId nvarchar(20), CheckTime datetime, ConfirmTime datetime)",
+                "insert into Erp_BaseType_Btype values ('t1', N'老店', 'C1', 'B1')",
+                "insert into Erp_BaseType_Btype_Modify (ChangeID, TypeID, BTypeName, UploadLoginId, UploadDate) values ('c1', 't1', N'新店', 'u1', '2024-05-01')",
+                "insert into Erp_BaseType_Btype_Modify (ChangeID, TypeID, BTypeName, UploadLoginId, UploadDate) values ('c2', 't1', N'新店二', 'u2', '2024-05-02')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.CustomerCheck("c1", "boss", db));
+            Assert.False(edition.CustomerCheck("nope", "boss", db));
+
+            DataTable check = edition.GetModifyCustomerList("", "1", "", "", "", "", "", db);
+            Assert.Equal(new[] { "c1" }, WdFamily.Column(check, "ChangeID"));
+            Assert.Equal("boss", check.Rows[0]["CheckPeopleId"]);
+            Assert.Equal("老店", check.Rows[0]["BTypeName"]);
+            Assert.Equal("新店", check.Rows[0]["mBTypeName"]);
+            Assert.Equal(new[] { "c2" }, WdFamily.Column(edition.GetModifyCustomerList("", "0", "", "", "", "", "", db), "ChangeID"));
+            Assert.Equal(new[] { "c2" }, WdFamily.Column(edition.GetModifyCustomerList("u2", "", "", "2024-05-02", "", "t1", "", db), "ChangeID"));
+        }
+
+        [Fact]
+        public void GetCusByLodeNumbersTheRouteOnceAndUpOrDownSwapsTwoStops()
+        {
+            string db = "wd_cusbylode";
+            WdFamily.Db(db,
+                "create table CUSTOMERS (CUSTOMERID nvarchar(20), LOGINID nvarchar(20), NUM int, OUTTIME nvarchar(20))",
+                "insert into CUSTOMERS (CUSTOMERID, LOGINID) values ('k1', 'u1')",
+                "insert into CUSTOMERS (CUSTOMERID, LOGINID) values ('k2', 'u1')",
+                "insert into CUSTOMERS (CUSTOMERID, LOGINID) values ('k3', 'u2')",
+                "create table CALLPLANNINGLINE (BILLID nvarchar(20), CUSTOMERID nvarchar(20), NUM int)",
+                "insert into CALLPLANNINGLINE values ('b1', 'k1', 1)",
+                "insert into CALLPLANNINGLINE values ('b1', 'k2', 2)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            DataTable route = edition.GetCusByLode("'u1'", db);
+
+            Assert.Equal(new[] { "k1", "k2" }, WdFamily.Column(route, "CUSTOMERID"));
+            Assert.Equal(new[] { "1", "2" }, WdFamily.Column(route, "NUM"));
+            Assert.Equal(new[] { "0", "0" }, WdFamily.Column(route, "qd"));
+
+            Assert.Equal(2, edition.UpOrDown("b1", 2, "k2", "k1", "UP", db));
+            DataTable line = WdFamily.Db(db).Query("select CUSTOMERID from CALLPLANNINGLINE order by NUM").Tables[0];
+            Assert.Equal(new[] { "k2", "k1" }, WdFamily.Column(line, "CUSTOMERID"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdBillRecordSyncJobs
+    {
+        private const string Tables =
+            "create table commbillinfotype (typeid nvarchar(20), isuse int, MainTableName nvarchar(50), StorageMainBillCode nvarchar(50), FirstColumn nvarchar(50), SourceTableName nvarchar(50), SourceBillCode nvarchar(50), BillTableName nvarchar(50), DetailTableName nvarchar(50), DetailBillCode nvarchar(50), BillTypeName nvarchar(50), CheckState nvarchar(20), datachangedate nvarchar(20), memo nvarchar(50), check8 nvarchar(20))";
+
+        [Fact]
+        public void PLTJDataCopiesTheSourceBillsAndRecordsTheBillType()
+        {
+            string db = "wd_pltjdata";
+            DbHelperSQL helper = WdFamily.Db(db, Tables,
+                "create table billtypeinfo (typeid nvarchar(20), MainTableName nvarchar(50), DetailTableName nvarchar(50), StorageMainBillCode nvarchar(50), isuse int, remark8 nvarchar(10))",
+                "create table SrcBill (code nvarchar(20), billdate datetime, typeid nvarchar(20), isuse int)",
+                "create table DstBill (billcode nvarchar(20), userid nvarchar(20), billdate datetime, inputper int, memo nvarchar(50))",
+                "insert into commbillinfotype (typeid, isuse, MainTableName, StorageMainBillCode, FirstColumn, SourceTableName, SourceBillCode, BillTableName, DetailTableName, DetailBillCode, BillTypeName, CheckState) values ('11', 1, 'DstBill', 'billcode', 'code', 'SrcBill', 'code', 'SaleBill', 'SaleBillDetail', 'dcode', N'销售单', 'ok')",
+                "insert into SrcBill values ('S1', '2024-01-02', '11', 1)",
+                "insert into SrcBill values ('', '2024-01-03', '11', 1)",
+                "insert into SrcBill values ('S3', '2024-01-04', '12', 1)");
+            BaseWEBEditionName syncer = WdFamily.Edition("BillRecordSyncer");
+
+            Assert.True(syncer.PLTJData("11", db));
+
+            DataTable copied = helper.Query("select billcode, userid, inputper, memo from DstBill").Tables[0];
+            Assert.Equal(new[] { "S1" }, WdFamily.Column(copied, "billcode"));
+            Assert.Equal("000000", copied.Rows[0]["userid"]);
+            Assert.Equal("审核期初数据", copied.Rows[0]["memo"]);
+            DataTable type = helper.Query("select memo, check8, datachangedate from commbillinfotype").Tables[0];
+            Assert.Equal("销售单", type.Rows[0]["memo"]);
+            Assert.Equal("ok", type.Rows[0]["check8"]);
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), type.Rows[0]["datachangedate"]);
+            DataTable info = helper.Query("select typeid, DetailTableName, MainTableName from billtypeinfo").Tables[0];
+            Assert.Equal(new[] { "11|SaleBillDetail|SaleBill" }, info.Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1] + "|" + r[2]).ToArray());
+        }
+
+        [Fact]
+        public void PLTJDataUpdatesAKnownBillTypeAndIsFalseForAnUnusedType()
+        {
+            string db = "wd_pltjdata_known";
+            DbHelperSQL helper = WdFamily.Db(db, Tables,
+                "create table billtypeinfo (typeid nvarchar(20), MainTableName nvarchar(50), DetailTableName nvarchar(50), StorageMainBillCode nvarchar(50), isuse int, remark8 nvarchar(10))",
+                "create table SrcBill (code nvarchar(20), billdate datetime, typeid nvarchar(20), isuse int)",
+                "create table DstBill (billcode nvarchar(20), userid nvarchar(20), billdate datetime, inputper int, memo nvarchar(50))",
+                "insert into commbillinfotype (typeid, isuse, MainTableName, StorageMainBillCode, FirstColumn, SourceTableName, SourceBillCode, BillTableName, DetailTableName, DetailBillCode, BillTypeName, CheckState) values ('11', 1, 'DstBill', 'billcode', 'code', 'SrcBill', 'code', 'SaleBill', 'NewDetail', 'dcode', N'销售单', 'ok')",
+                "insert into commbillinfotype (typeid, isuse) values ('12', 0)",
+                "insert into billtypeinfo (typeid, MainTableName, DetailTableName, StorageMainBillCode, isuse) values ('11', 'SaleBill', 'OldDetail', 'x', 1)",
+                "insert into SrcBill values ('S1', '2024-01-02', '11', 1)");
+            BaseWEBEditionName syncer = WdFamily.Edition("ExtendedBillRecordSyncer");
+
+            Assert.True(syncer.PLTJData("11", db));
+            DataTable info = helper.Query("select DetailTableName, StorageMainBillCode from billtypeinfo").Tables[0];
+            Assert.Equal(new[] { "NewDetail" }, WdFamily.Column(info, "DetailTableName"));
+            Assert.Equal("dcode", info.Rows[0]["StorageMainBillCode"]);
+
+            Assert.False(syncer.PLTJData("12", db));
+            Assert.False(syncer.PLTJData("11", "wd_pltjdata_missing"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdPromotionImportJobs
+    {
+        private static DbHelperSQL Erp(string db)
+        {
+            return WdFamily.Db(db,
+                "create table ErpOriginalDocumentInfo (berpbillcode nvarchar(20), btypeid nvarchar(20), type nvarchar(10), remark3 nvarchar(10), remark8 nvarchar(10), modelid nvarchar(10))",
+                "create table ErpOriginalDocumentDetail (berpbillcode nvarchar(20), rowguid nvarchar(40), ptypeid nvarchar(20), btypeid nvarchar(20), remark2 nvarchar(10), remark8 nvarchar(10))",
+                "create table ErpOriginalDocumentMain (berpbillcode nvarchar(20), sequencecode nvarchar(40), billstate nvarchar(10), process nvarchar(10), remark5 nvarchar(10), senddate nvarchar(30))",
+                "create table TempCustomerInfo (remark1 nvarchar(40))",
+                "create table TempProductInfo (remark1 nvarchar(40))",
+                "create table TempChangeProjectInfo (remark1 nvarchar(40))",
+                "create table TempChangeEmployeeInfo (remark1 nvarchar(40))",
+                "create table PromotionByPeriods (rowguid nvarchar(40), berpbillcode nvarchar(40), userid nvarchar(20), billdate datetime, inputper nvarchar(20), datatransdate nvarchar(40), begindate nvarchar(40), enddate2 nvarchar(40), groupcount nvarchar(10), groupids nvarchar(40), maketype nvarchar(10), makecodes nvarchar(40), makecount nvarchar(10), calc int, isselparamcustomer int)",
+                "create table PromotionByGroup (rowguid nvarchar(40), parentguid nvarchar(40), calc nvarchar(40), makecode nvarchar(10), groupname nvarchar(40), pttypeids nvarchar(40), promotiontypeids nvarchar(40), ptypecodes nvarchar(40), started int, isenable int, memo nvarchar(40))",
+                "create table TempCalculatePromotionByPeriodsItem (billrowguid nvarchar(40), service_rowguid nvarchar(40), ptypecode nvarchar(20), customercode nvarchar(20), employeecode nvarchar(20), remark3 nvarchar(10), state int, senddate nvarchar(30))",
+                "create table TempUpdateSuccessErpOriginalDocument (rowguid nvarchar(40), berpbillcode nvarchar(20), mbtypeid nvarchar(40), billstate nvarchar(10), senddate nvarchar(30))");
+        }
+
+        [Fact]
+        public void ImportPeriodPromotionDataMakesAPeriodPromotionPerErpDocument()
+        {
+            string db = "wd_importperiod";
+            DbHelperSQL helper = Erp(db);
+            WdFamily.Db(db,
+                "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E1', 'C1', '1011', N'进')",
+                "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3, remark8) values ('E2', 'C2', '1011', N'进', '1')",
+                "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r1', 'P1', 'C1')",
+                "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r2', 'P2', 'C1')",
+                "insert into ErpOriginalDocumentMain (berpbillcode) values ('E1')");
+            BaseWEBEditionName importer = WdFamily.Edition("PromotionImporter");
+
+            Assert.True(importer.ImportPeriodPromotionData("", "", "", "", "boss", db));
+
+            DataTable period = helper.Query("select rowguid, berpbillcode, userid, inputper, maketype from PromotionByPeriods").Tables[0];
+            Assert.Equal(1, period.Rows.Count);
+            string id = period.Rows[0]["rowguid"].ToString();
+            Assert.Equal("OS-PRO" + DateTime.Now.ToString("yyyyMMdd") + "00001", period.Rows[0]["berpbillcode"]);
+            Assert.Equal("C1", period.Rows[0]["userid"]);
+            Assert.Equal("boss", period.Rows[0]["inputper"]);
+            Assert.Equal(new[] { "客户自动提取促销" }, WdFamily.Column(helper.Query("select groupname from PromotionByGroup where parentguid = '" + id + "'").Tables[0], "groupname"));
+            DataTable items = helper.Query("select ptypecode, customercode, state from TempCalculatePromotionByPeriodsItem where billrowguid = '" + id + "' order by ptypecode").Tables[0];
+            Assert.Equal(new[] { "P1", "P2" }, WdFamily.Column(items, "ptypecode"));
+            Assert.Equal(new[] { "C1", "C1" }, WdFamily.Column(items, "customercode"));
+            Assert.Equal(id, helper.GetFirstCell("select sequencecode from ErpOriginalDocumentMain where berpbillcode = 'E1'"));
+            Assert.Equal(new[] { "1", "1" }, WdFamily.Column(helper.Query("select remark8 from ErpOriginalDocumentDetail").Tables[0], "remark8"));
+        }
+
+        [Fact]
+        public void ImportPeriodPromotionDataDropsAPromotionWithoutLinesAndIsFalseWithoutDocuments()
+        {
+            string db = "wd_importperiod_empty";
+            DbHelperSQL helper = Erp(db);
+            WdFamily.Db(db,
+                "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E1', 'C1', '1011', N'进')",
+                "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E2', 'C2', '1012', N'退')");
+            BaseWEBEditionName importer = WdFamily.Edition("GroupPromotionImporter");
+
+            Assert.True(importer.ImportPeriodPromotionData("", "", "", "1011,0", "boss", db));
+            Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from PromotionByPeriods")));
+            Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from PromotionByGroup")));
+
+            Assert.False(importer.ImportPeriodPromotionData("", "", "", "1099,1", "boss", db));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdProductAndReportJobs
+    {
+        [Fact]
+        public void GetBranchPagesTheBranchesUnderTheParentAndFindsThemByCode()
+        {
+            string db = "wd_getbranch";
+            WdFamily.Db(db,
+                "create table f_Branch (fInt int, cCode nvarchar(20), cName nvarchar(50), cPtypeID nvarchar(20))",
+                "insert into f_Branch values (2, 'B02', N'东城店', 'p')",
+                "insert into f_Branch values (1, 'B01', N'西城店', 'p')",
+                "insert into f_Branch values (3, 'B03', N'南城店', 'p')",
+                "insert into f_Branch values (4, 'X01', N'别处', 'q')");
+            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+
+            Assert.Equal(new[] { "B01", "B02" }, WdFamily.Column(edition.GetBranch("", "", 2, 0, "p", db), "cCode"));
+            Assert.Equal(new[] { "B03" }, WdFamily.Column(edition.GetBranch("", "", 2, 2, "p", db), "cCode"));
+            Assert.Equal(new[] { "X01" }, WdFamily.Column(edition.GetBranch("cCode", "X", 10, 0, "p", db), "cCode"));
+        }
+
+        [Fact]
+        public void AddPtypeGroupAddsTheGroupAndEditCheckPtypeCodeFindsItsCodeOnAnotherGroup()
+        {
+            string db = "wd_ptypegroup";
+            WdFamily.Db(db, "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PTypeCode nvarchar(20), PTypeName nvarchar(50), Sort int, Comment nvarchar(50), UpdateTime datetime)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.AddPtypeGroup("G1", "饮料", "冷柜", db));
+
+            DataTable group = WdFamily.Db(db).Query("select PtypeId, PTypeCode, PTypeName, Sort, Comment from Belrator_PtypeGroup").Tables[0];
+            Assert.Equal("饮料", group.Rows[0]["PTypeName"]);
+            Assert.Equal("0", group.Rows[0]["Sort"].ToString());
+            string id = group.Rows[0]["PtypeId"].ToString();
+            Assert.True(edition.EditCheckPtypeCode("99", "G1", "其他", db));
+            Assert.False(edition.EditCheckPtypeCode(id, "G1", "饮料", db));
+        }
+
+        [Fact]
+        public void UpdatePtypeAlarmSetValueSetsTheAmountsTheTypeNamesAndCheckCusPtypeAlarmSetReadsThem()
+        {
+            string db = "wd_alarmset";
+            WdFamily.Db(db,
+                "create table t_SetCusMinUnitQty (billnumberid nvarchar(20), BTypeId nvarchar(20), stamount nvarchar(10), stamount3 nvarchar(10))",
+                "insert into t_SetCusMinUnitQty values ('n1', 'C1', '0', '0')",
+                "insert into t_SetCusMinUnitQty values ('n2', 'C2', '0', '0')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "5", "7", "1", "n1", db));
+            Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C2", "9", "", "3", "n2", db));
+            Assert.Equal(0, edition.UpdatePtypeAlarmSetValue("C1", "6", "", "2", "n2", db));
+
+            DataTable c1 = edition.CheckCusPtypeAlarmSet("C1", db);
+            Assert.Equal("5", c1.Rows[0]["stamount"]);
+            Assert.Equal("7", c1.Rows[0]["stamount3"]);
+            DataTable c2 = edition.CheckCusPtypeAlarmSet("C2", db);
+            Assert.Equal("0", c2.Rows[0]["stamount"]);
+            Assert.Equal("9", c2.Rows[0]["stamount3"]);
+        }
+
+        [Fact]
+        public void GetExcelCustomerCardReadsTheSaleDetailsInTheFilters()
+        {
+            string db = "wd_excelcustomercard";
+            WdFamily.Db(db,
+                "create table A_SaleDetail (FWorkType nvarchar(10), FProductID nvarchar(10), FchkErrID nvarchar(10), FsaleProductAmont decimal(18,2), FSaleOrder nvarchar(10), FSaleOrderID nvarchar(10), DocumentDate datetime, BTypeId nvarchar(10), OperationManid nvarchar(10))",
+                "insert into A_SaleDetail values ('w', 'P1', '', 10, 'o1', '1', '2024-03-01', 'C1', 'u1')",
+                "insert into A_SaleDetail values ('w', 'P2', '', 20, 'o2', '2', '2024-03-09', 'C1', 'u1')",
+                "insert into A_SaleDetail values ('w', 'P3', '', 30, 'o3', '3', '2024-03-02', 'C2', 'u1')");
+            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+
+            DataTable card = edition.GetExcelCustomerCard("2024-03-01", "2024-03-05", "C1", "u1", db);
+
+            Assert.Equal(new[] { "P1" }, WdFamily.Column(card, "FProductID"));
+            Assert.Equal(3, edition.GetExcelCustomerCard("", "", "", "", db).Rows.Count);
+        }
+
+        [Fact]
+        public void PricePrioritySetMoveSwapsTwoPricesAndNeedsAllFourValues()
+        {
+            string db = "wd_pricepriority";
+            WdFamily.Db(db,
+                "create table PricePriorityInfo (DefPriceID nvarchar(10), PricePriority nvarchar(10))",
+                "insert into PricePriorityInfo values ('retail', '2')",
+                "insert into PricePriorityInfo values ('whole', '1')");
+            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+
+            Assert.False(edition.PricePrioritySetMove("retail", "", "whole", "1", db));
+            Assert.True(edition.PricePrioritySetMove("retail", "2", "whole", "1", db));
+
+            DataTable order = WdFamily.Db(db).Query("select DefPriceID from PricePriorityInfo order by PricePriority").Tables[0];
+            Assert.Equal(new[] { "retail", "whole" }, WdFamily.Column(order, "DefPriceID"));
+        }
+
+        [Fact]
+        public void IsCheckReportClearsTheCheckOfTheBill()
+        {
+            string db = "wd_ischeckreport";
+            WdFamily.Db(db,
+                "create table CWinterFaceConnect (Y_FBILLNO nvarchar(20), isCheck int)",
+                "insert into CWinterFaceConnect values ('B1', 1)",
+                "insert into CWinterFaceConnect values ('B2', 1)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.IsCheckReport("B1", db));
+            Assert.False(edition.IsCheckReport("B9", db));
+            Assert.Equal(new[] { "0", "1" }, WdFamily.Column(WdFamily.Db(db).Query("select isCheck from CWinterFaceConnect order by Y_FBILLNO").Tables[0], "isCheck"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdSettingJobs
+    {
+        [Fact]
+        public void TabSetMoveSwapsTheSortOfTwoBillTypes()
+        {
+            string db = "wd_tabsetmove";
+            WdFamily.Db(db,
+                "create table M_BillType (BillNum nvarchar(10), Sort int)",
+                "insert into M_BillType values ('11', 2)",
+                "insert into M_BillType values ('45', 1)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.TabSetMove("11", "2", "45", "1", db));
+            Assert.False(edition.TabSetMove("11", "", "45", "1", db));
+
+            Assert.Equal(new[] { "11", "45" }, WdFamily.Column(WdFamily.Db(db).Query("select BillNum from M_BillType order by Sort").Tables[0], "BillNum"));
+        }
+
+        [Fact]
+        public void IsOrStopBranchTellsTheEditionsWithBranches()
+        {
+            Assert.True(WdFamily.Edition("WebEditionRepository").IsOrStopBranch("IMP_long"));
+            Assert.False(WdFamily.Edition("WebEditionRepository").IsOrStopBranch("ErpV40超市"));
+            Assert.True(WdFamily.Edition("CustomerDataProvider").IsOrStopBranch("ErpV40超市"));
+            Assert.False(WdFamily.Edition("CustomerDataProvider").IsOrStopBranch("IMP_long"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdOrderAndPromotionJobs
+    {
+        [Fact]
+        public void IntoHttpBillTakesTheCustomersLiveItemsIntoTheWebOrder()
+        {
+            string db = "wd_intohttpbill";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table QPInvInfo (Ptypeid int, cInvCode nvarchar(20), LoginID nvarchar(20), iExpirMonth int, BeginDate datetime, EndDate datetime, cBTCode nvarchar(20))",
+                "create table QPHttpBillList (BillNumberId nvarchar(20), Ptypeid int, Cinvcode nvarchar(20), LoginID nvarchar(20), bSelect int, iPrice decimal(18,2), iQuantity decimal(18,2), iExpirMonth int, LastTime nvarchar(20))",
+                "insert into QPInvInfo values (1, 'I1', 'u1', 0, '2024-03-01', '2024-03-31', 'C1')",
+                "insert into QPInvInfo values (2, 'I2', 'u1', 3, '2024-03-01', '2024-03-31', 'C1')",
+                "insert into QPInvInfo values (3, 'I3', 'u1', 0, '2024-04-01', '2024-04-30', 'C1')",
+                "insert into QPInvInfo values (4, 'I4', 'u1', 0, '2024-03-01', '2024-03-31', 'C2')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.False(edition.IntoHttpBill("2024-03-05", "", "", "H1", db));
+            Assert.True(edition.IntoHttpBill("2024-03-05", "", "C1", "H1", db));
+
+            DataTable lines = helper.Query("select BillNumberId, Cinvcode, LoginID, LastTime from QPHttpBillList").Tables[0];
+            Assert.Equal(new[] { "I1" }, WdFamily.Column(lines, "Cinvcode"));
+            Assert.Equal("H1", lines.Rows[0]["BillNumberId"]);
+            Assert.Equal("2024-03-05", lines.Rows[0]["LastTime"]);
+        }
+
+        [Fact]
+        public void CopyHttpbillCopiesTheChosenItemsIntoTheTemporaryList()
+        {
+            string db = "wd_copyhttpbill";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table QPInvInfo (Ptypeid nvarchar(10), cInvCode nvarchar(20))",
+                "create table QPHToBillListTemp (BillNumberId nvarchar(20), Cinvcode nvarchar(50), Ptypeid int, PriceStr nvarchar(50), QuantityStr nvarchar(50), CommentStr nvarchar(50), bSelectStr nvarchar(50), CountBack int, LastTime nvarchar(30), HtBillID nvarchar(20))",
+                "insert into QPInvInfo values ('1', 'I1')",
+                "insert into QPInvInfo values ('2', 'I2')",
+                "insert into QPInvInfo values ('3', 'I3')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.CopyHttpbill("1,a;3,c", "H1", db));
+
+            DataTable temp = helper.Query("select BillNumberId, Cinvcode from QPHToBillListTemp order by Cinvcode").Tables[0];
+            Assert.Equal(new[] { "I1", "I3" }, WdFamily.Column(temp, "Cinvcode"));
+            Assert.Equal(new[] { "H1", "H1" }, WdFamily.Column(temp, "BillNumberId"));
+        }
+
+        [Fact]
+        public void ClearPromoEmptiesThePosPromotionTables()
+        {
+            string db = "wd_clearpromo";
+            string[] tables = { PubConstant.ClearPromo_pos_promoRule_list, PubConstant.ClearPromo_pos_promoRule, PubConstant.ClearPromo_pos_promoMagBet, PubConstant.ClearPromo_pos_promo, PubConstant.ClearPromo_pos_promoUse };
+            DbHelperSQL helper = WdFamily.Db(db, tables.SelectMany(t => new[] { "create table " + t + " (id int)", "insert into " + t + " values (1)" }).ToArray());
+
+            Assert.True(WdFamily.Edition("CustomerDataProvider").ClearPromo(db));
+
+            Assert.All(tables, t => Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from " + t))));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdAttendanceAndVisitJobs
+    {
+        [Fact]
+        public void SaveAttendanceDataAddsTheSettingsOnceAndThenUpdatesThem()
+        {
+            string db = "wd_saveattendance";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table jcKaoqin (kaoqinWeeks nvarchar(20), KaoqinEndTime nvarchar(10), KaoqinLAteTime nvarchar(10), KaoqinLAteTime2 nvarchar(10), KaoqinoverTime nvarchar(10), KaoqinoverTime2 nvarchar(10), Kaoqincompanyaddress nvarchar(50), kaoqincompanylat nvarchar(50), KaoqinBeginTime nvarchar(10), billdate nvarchar(20), kaoqinrange nvarchar(10), ifphoto nvarchar(5))");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.SaveAttendanceData("1,2,3,4,5", "08:30", "17:30", "10", "20", "30", "60", "人民路1号", "30.1,120.2", "200", "1", db));
+            Assert.True(edition.SaveAttendanceData("1,2,3,4,5,6", "09:00", "18:00", "10", "20", "30", "60", "人民路2号", "30.1,120.2", "300", "0", db));
+
+            DataTable set = helper.Query("select kaoqinWeeks, KaoqinBeginTime, KaoqinEndTime, Kaoqincompanyaddress, kaoqinrange, ifphoto from jcKaoqin").Tables[0];
+            Assert.Equal(1, set.Rows.Count);
+            Assert.Equal("1,2,3,4,5,6", set.Rows[0]["kaoqinWeeks"]);
+            Assert.Equal("09:00", set.Rows[0]["KaoqinBeginTime"]);
+            Assert.Equal("18:00", set.Rows[0]["KaoqinEndTime"]);
+            Assert.Equal("人民路2号", set.Rows[0]["Kaoqincompanyaddress"]);
+            Assert.Equal("300", set.Rows[0]["kaoqinrange"]);
+        }
+
+        [Fact]
+        public void IfdateTellsWhetherTheDayIsAFixedHoliday()
+        {
+            string db = "wd_ifdate";
+            WdFamily.Db(db,
+                "create table AttPbFixHoliday (Id int, BeginDate datetime, EndDate datetime)",
+                "insert into AttPbFixHoliday values (1, '2024-05-01', '2024-05-05')");
+            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+
+            Assert.True(edition.ifdate("2024-05-02", db));
+            Assert.False(edition.ifdate("2024-05-08", db));
+        }
+
+        [Fact]
+        public void DelCallPlanningCustomerRenumbersTheRouteAndDropsAnEmptyPlan()
+        {
+            string db = "wd_delcallplanning";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table CALLPLANNING (BILLID nvarchar(20))",
+                "create table CALLPLANNINGLINE (BILLID nvarchar(20), CUSTOMERID nvarchar(20), NUM int)",
+                "insert into CALLPLANNING values ('b1')",
+                "insert into CALLPLANNINGLINE values ('b1', 'k1', 1)",
+                "insert into CALLPLANNINGLINE values ('b1', 'k2', 2)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(1, edition.DelCallPlanningCustomer("b1", "k1", "1", db));
+            DataTable line = helper.Query("select CUSTOMERID, NUM from CALLPLANNINGLINE").Tables[0];
+            Assert.Equal(new[] { "k2" }, WdFamily.Column(line, "CUSTOMERID"));
+            Assert.Equal("1", line.Rows[0]["NUM"].ToString());
+            Assert.Equal(1, Convert.ToInt32(helper.GetFirstCell("select count(*) from CALLPLANNING")));
+
+            Assert.Equal(1, edition.DelCallPlanningCustomer("b1", "k2", "1", db));
+            Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from CALLPLANNING")));
+        }
+
+        [Fact]
+        public void AddImgTypeAddsTheNextNumberedTypeAndImageTypeListsAllButMonitoring()
+        {
+            string db = "wd_addimgtype";
+            WdFamily.Db(db,
+                "create table T_QP_acceptance_Type (TypeId nvarchar(20), TypeName nvarchar(20), Type nvarchar(5), ParentType nvarchar(5), isstop nvarchar(5), num nvarchar(5))",
+                "insert into T_QP_acceptance_Type values ('QPT05', N'门头', '0', '-1', '1', '1')",
+                "insert into T_QP_acceptance_Type values ('Monitoring', N'监控', '0', '-1', '1', '0')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.AddImgType("货架", db));
+
+            DataTable types = edition.ImageType(db);
+            Assert.Equal(new[] { "QPT05", "QPT06" }, WdFamily.Column(types, "TypeId"));
+            Assert.Equal("货架", types.Rows[1]["TypeName"]);
+        }
+
+        [Fact]
+        public void DeleteCommoditiesPhotoesDeletesThePhotoAndMovesTheNextOneUp()
+        {
+            string db = "wd_deletephotoes";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table PType_PType (pTypeId int, PhotoIndex int)",
+                "create table pType (pTypeId int, gaolemb nvarchar(50), dizhi2 nvarchar(50), dizhi3 nvarchar(50))",
+                "insert into PType_PType values (7, 1)",
+                "insert into PType_PType values (7, 2)",
+                "insert into pType values (7, 'a.jpg', 'b.jpg', '')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(1, edition.DeleteCommoditiesPhotoes("7", "1", db));
+
+            Assert.Equal(new[] { "2" }, WdFamily.Column(helper.Query("select PhotoIndex from PType_PType").Tables[0], "PhotoIndex"));
+            Assert.Equal("b.jpg", helper.GetFirstCell("select gaolemb from pType where pTypeId = 7"));
+            Assert.Throws<ArgumentException>(() => edition.DeleteCommoditiesPhotoes("7 or 1=1", "1", db));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdUserAndRightsJobs
+    {
+        [Fact]
+        public void GetEmployeeListListsTheWorkingEmployeesOrFindsOneByBarcode()
+        {
+            string db = "wd_employeelist";
+            WdFamily.Db(db,
+                "create table 员工表 (GUID nvarchar(40), NameID nvarchar(20), YGCodeNO nvarchar(20), LeaveOffice int, YGdeleted int, YGFlag int)",
+                "insert into 员工表 values ('76F40C66-8AD2-46BB-8C39-6810EE459653', 'admin', '000', 0, 0, 0)",
+                "insert into 员工表 values ('g2', 'e02', '222', 0, 0, 0)",
+                "insert into 员工表 values ('g1', 'e01', '111', 0, 0, 0)",
+                "insert into 员工表 values ('g3', 'e03', '333', 1, 0, 0)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(new[] { "e01", "e02" }, WdFamily.Column(edition.GetEmployeeList("", "", "", db), "NameID"));
+            Assert.Equal(new[] { "e02" }, WdFamily.Column(edition.GetEmployeeList("条码", "222", "", db), "NameID"));
+        }
+
+        [Fact]
+        public void GetTijiaoReadsWhetherTheRegistrationIsMultiUser()
+        {
+            string db = "wd_gettijiao";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table Software_obriVo (scismulti nvarchar(5), delleaveorrestore nvarchar(5))",
+                "insert into Software_obriVo values ('1', 'x')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal("", edition.GetTijiao(db));
+            helper.ExcueNoQuery("insert into Software_obriVo (scismulti) values ('0')");
+            Assert.Equal("0", edition.GetTijiao(db));
+        }
+
+        [Fact]
+        public void UpdateRegisterDataWritesTheCustomerOfTheVirtualAccountUnlessTheMachineIsRegistered()
+        {
+            string db = "wd_updateregister";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table Software_obriVo (softwaretype nvarchar(10), uniqueid nvarchar(20), pcid nvarchar(20), scIsMulti nvarchar(5), scOrgName nvarchar(50), scArea nvarchar(20), scAreaFinest nvarchar(20), scPerson nvarchar(20), scPersonMan nvarchar(20), scNumNew nvarchar(10), scNumNewall nvarchar(10), scNowNew nvarchar(10), scEditdate datetime, delleaveorrestore nvarchar(5), VirtualName nvarchar(20))",
+                "insert into Software_obriVo (uniqueid, scIsMulti, scOrgName, VirtualName) values ('U1', '0', N'老公司', 'v1')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.UpdateRegisterData("web", "U1", "pc", "1", "新公司", "浙江", "杭州", "李", "138", "5", "100", "8.0", "v1", db));
+            Assert.Equal("老公司", helper.GetFirstCell("select scOrgName from Software_obriVo"));
+
+            Assert.True(edition.UpdateRegisterData("web", "U2", "pc", "1", "新公司", "浙江", "杭州", "李", "138", "5", "100", "8.0", "v1", db));
+            DataTable row = helper.Query("select uniqueid, scIsMulti, scOrgName, scArea from Software_obriVo").Tables[0];
+            Assert.Equal("U2", row.Rows[0]["uniqueid"]);
+            Assert.Equal("新公司", row.Rows[0]["scOrgName"]);
+            Assert.Equal("浙江", row.Rows[0]["scArea"]);
+        }
+
+        [Fact]
+        public void DealerLoginSetAndDealerIsStopSetTheDealersGroupAndState()
+        {
+            string db = "wd_dealerloginset";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table ly_login (loginname nvarchar(20), loginset nvarchar(20), isstop nvarchar(20))",
+                "insert into ly_login values ('d1', '', '')",
+                "insert into ly_login values ('d2', '', '')");
+            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+
+            Assert.Equal(1, edition.DealerLoginSet("d1", "整体监督组", db));
+            Assert.Equal(1, edition.DealerIsStop("d1", "整体监督组", db));
+
+            DataTable d1 = helper.Query("select loginset, isstop from ly_login where loginname = 'd1'").Tables[0];
+            Assert.Equal("整体监督组", d1.Rows[0]["loginset"]);
+            Assert.Equal("停用账户", d1.Rows[0]["isstop"]);
+            Assert.Equal("", helper.GetFirstCell("select loginset from ly_login where loginname = 'd2'"));
+        }
+
+        [Fact]
+        public void CopyBasicRightsGivesTheUserTheBasicRightsOfAnother()
+        {
+            string db = "wd_copybasicrights";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table Users_Rights (AID int, LoginId nvarchar(20), Statu int, AddTime datetime)",
+                "insert into Users_Rights values (11, 'u1', 1, '2024-01-01')",
+                "insert into Users_Rights values (15, 'u1', 0, '2024-01-01')",
+                "insert into Users_Rights values (16, 'u1', 1, '2024-01-01')",
+                "insert into Users_Rights values (15, 'u2', 1, '2024-01-01')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            edition.CopyBasicRights("u2", "u1", db);
+
+            DataTable rights = helper.Query("select AID from Users_Rights where LoginId = 'u2' order by AID").Tables[0];
+            Assert.Equal(new[] { "1", "11", "16" }, WdFamily.Column(rights, "AID"));
+        }
+
+        [Fact]
+        public void UpdateLimitGroupSetListSetsTheOptionOfTheGroupsTypes()
+        {
+            string db = "wd_limitgroupset";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table Belrator_UserLimitType (LimitId int, LimitType int, check_option int)",
+                "insert into Belrator_UserLimitType values (5, 1, 0)",
+                "insert into Belrator_UserLimitType values (5, 2, 0)",
+                "insert into Belrator_UserLimitType values (5, 3, 0)",
+                "insert into Belrator_UserLimitType values (6, 2, 0)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.UpdateLimitGroupSetList("1", "5", "2;3", db));
+            Assert.False(edition.UpdateLimitGroupSetList("1", "9", "2", db));
+
+            DataTable set = helper.Query("select LimitId, LimitType from Belrator_UserLimitType where check_option = 1 order by LimitType").Tables[0];
+            Assert.Equal(new[] { "2", "3" }, WdFamily.Column(set, "LimitType"));
+            Assert.Equal(new[] { "5", "5" }, WdFamily.Column(set, "LimitId"));
+        }
+
+        [Fact]
+        public void AddFastSetRightsGroupTakesOnlyNumbers()
+        {
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Contains("TypeID=0))", edition.AddFastSetRightsGroup("3", "1", "7"));
+            Assert.Contains("TypeID=2))", edition.AddFastSetRightsGroup("3", "2", "7"));
+            Assert.Throws<ArgumentException>(() => edition.AddFastSetRightsGroup("3 or 1=1", "1", "7"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WdNoticeAndTagJobs
+    {
+        [Fact]
+        public void NewNoticeAddsTheDealersNoticeAndGetNoticeByIdReadsANotice()
+        {
+            string db = "wd_newnotice";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table Dealers_Notice (NoticeID nvarchar(20), NoticePubLoginId nvarchar(20), NoticeCreateTime nvarchar(20), NoticeBeginDate nvarchar(20), NoticeEndDate nvarchar(20), NoticeTitle nvarchar(50), NoticeContent nvarchar(200), NoticeVoice nvarchar(50), NoticeAddTime nvarchar(20))",
+                "create table notice (noticeid nvarchar(20), title nvarchar(50))",
+                "insert into notice values ('n9', N'放假')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(1, edition.NewNotice("n1", "新品", "2024-06-01", "2024-06-30", "2024-05-30", "O'Neil 的新品", "u1", "", db));
+
+            DataTable notice = helper.Query("select NoticeTitle, NoticeContent, NoticePubLoginId, NoticeAddTime from Dealers_Notice where NoticeID = 'n1'").Tables[0];
+            Assert.Equal("新品", notice.Rows[0]["NoticeTitle"]);
+            Assert.Equal("O'Neil 的新品", notice.Rows[0]["NoticeContent"]);
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), notice.Rows[0]["NoticeAddTime"]);
+            Assert.Equal(new[] { "放假" }, WdFamily.Column(edition.GetNoticeById("n9", db), "title"));
+        }
+
+        [Fact]
+        public void UpdateTagsAddsATagTextOnModifyAndRenamesTheClassOtherwise()
+        {
+            string db = "wd_updatetags";
+            DbHelperSQL helper = WdFamily.Db(db,
+                "create table AssistTypeText (ClassID nvarchar(20), FDEFINE2 nvarchar(20), FDEFINE3 nvarchar(50))",
+                "create table ClassTypeAll (id int, Name nvarchar(20), SearchKeywords nvarchar(50), creator nvarchar(20), modifiedTime nvarchar(30))",
+                "insert into ClassTypeAll (id, Name) values (4, N'旧')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(1, edition.UpdateTags("Modify", "T1", "热销", "夏季", db));
+            Assert.Equal(1, edition.UpdateTags("Rename", "4", "新", "关键字", db));
+
+            Assert.Equal("热销", helper.GetFirstCell("select FDEFINE2 from AssistTypeText where ClassID = 'T1'"));
+            DataTable cls = helper.Query("select Name, SearchKeywords from ClassTypeAll where id = 4").Tables[0];
+            Assert.Equal("新", cls.Rows[0]["Name"]);
+            Assert.Equal("关键字", cls.Rows[0]["SearchKeywords"]);
+        }
+
+        [Fact]
+        public void GetCollectionInfoListListsTheStaffOfTheCheckedCollections()
+        {
+            string db = "wd_collectioninfo";
+            WdFamily.Db(db,
+                "create table Sh_T_InvCollectionSh (StaffID int, RecStatus int, Checker int)",
+                "create table QP_T_UserInfo (InterID int, FullName nvarchar(20), LoginName nvarchar(20), UserCode nvarchar(20))",
+                "insert into QP_T_UserInfo values (1, N'张三', 'zs', 'c1')",
+                "insert into QP_T_UserInfo values (2, N'李四', 'ls', 'c2')",
+                "insert into Sh_T_InvCollectionSh values (1, 1, 3)",
+                "insert into Sh_T_InvCollectionSh values (2, 1, 0)",
+                "insert into Sh_T_InvCollectionSh values (2, 0, 3)");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(new[] { "张三" }, WdFamily.Column(edition.GetCollectionInfoList("", "", "", db), "FullName"));
+            Assert.Empty(edition.GetCollectionInfoList("", "ls", "", db).Rows);
+        }
+    }
+}

@@ -1,0 +1,556 @@
+using System;
+using System.Data;
+using DBUtility.DBManager;
+using DBUtility.WEBEditionName;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// The web editions ERPV3DravoZo90 and ERPA8Lorlania (W-B), each reached as the start reaches
+    /// it: WEBEditionNameManger by name → the edition → DbHelperSQL → the SQL Server stand-in.
+    /// One test per job of JOBS.md whose SQL is readable, on table data each test makes itself.
+    /// </summary>
+    internal static class WebErpDb
+    {
+        public static BaseWEBEditionName Edition(string name)
+        {
+            return WEBEditionNameManger.getPhoneInterfaceVersion(name);
+        }
+
+        public static DbHelperSQL Db(string name, params string[] statements)
+        {
+            DbHelperSQL db = SQLDBManger.getDbHelper(name);
+            foreach (string sql in statements)
+            {
+                db.ExcueNoQuery(sql);
+            }
+            return db;
+        }
+
+        public static DataTable Rows(DbHelperSQL db, string sql)
+        {
+            return db.Query(sql).Tables[0];
+        }
+    }
+
+    [Collection("Database")]
+    public class WebErpV3DravoZo90Jobs
+    {
+        private static readonly BaseWEBEditionName V3 = WebErpDb.Edition("ERPV3DravoZo90");
+
+        private const string BType = "create table BType (BTypeId nvarchar(10), Pid nvarchar(10), BName nvarchar(50), BNumber nvarchar(20), btypeclass int, IsSale int)";
+
+        [Fact]
+        public void W1_GetcustomerSelectPagesTheCustomersThatAreTheirOwnParentOrNotForSale()
+        {
+            WebErpDb.Db("wb_getcustomerselect", BType,
+                "insert into BType values ('1', '1', N'华东商行', 'C001', 2, 1)",
+                "insert into BType values ('2', '1', N'华南商行', 'C002', 2, 1)",
+                "insert into BType values ('3', '1', N'华北商行', 'C003', 2, 0)",
+                "insert into BType values ('4', '4', N'西部总店', 'C004', 1, 1)");
+
+            Assert.Equal(2, V3.GetcustomerSelect("", "", "", "wb_getcustomerselect"));
+            DataTable page = V3.GetcustomerSelect("", "", 10, 0, "", "wb_getcustomerselect");
+            Assert.Equal(new[] { "C001", "C003" }, new[] { page.Rows[0]["BNumber"].ToString(), page.Rows[1]["BNumber"].ToString() });
+            // page is a row offset: offset 1 with one row a page gives the second customer.
+            DataTable second = V3.GetcustomerSelect("", "", 1, 1, "", "wb_getcustomerselect");
+            Assert.Equal("C003", second.Rows[0]["BNumber"].ToString());
+        }
+
+        [Fact]
+        public void W2_AddTradeAddsANewTradeName()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_addtrade",
+                "create table Y_WLUNameList (WLUNameListIndex int identity(1,1), WLUNameListName nvarchar(50), Isdel int, paixu int)");
+
+            Assert.True(V3.AddTrade("五金", "wb_addtrade"));
+
+            DataTable rows = WebErpDb.Rows(db, "select WLUNameListName, Isdel from Y_WLUNameList");
+            Assert.Single(rows.Rows);
+            Assert.Equal("五金", rows.Rows[0]["WLUNameListName"].ToString());
+            Assert.Equal("0", rows.Rows[0]["Isdel"].ToString());
+        }
+
+        [Fact]
+        public void W4_GetTreeTabelRunsTheTreeQueryItIsGiven()
+        {
+            WebErpDb.Db("wb_gettreetabel",
+                "create table Department (code nvarchar(10), parid nvarchar(10), name nvarchar(20))",
+                "insert into Department values ('01', '0', N'总部')",
+                "insert into Department values ('0101', '01', N'销售部')");
+
+            DataTable tree = V3.GetTreeTabel("wb_gettreetabel", "select code, name from Department where parid = '01'");
+
+            Assert.Single(tree.Rows);
+            Assert.Equal("销售部", tree.Rows[0]["name"].ToString());
+        }
+
+        [Fact]
+        public void W7_GetExcelCustomerCardListsTheCardsOfTheCustomerInTheDateRange()
+        {
+            WebErpDb.Db("wb_getexcelcustomercard",
+                "create table Y_BillKind (Y_ID nvarchar(10), Y_CusName nvarchar(50))",
+                "create table Y_BillKindBZ (BillNumberID nvarchar(10), BillNumberName nvarchar(50), ShenPi nvarchar(10), BZ nvarchar(10), LZ nvarchar(10), JSZH nvarchar(10), QTZJ nvarchar(10), LXR nvarchar(10), QX nvarchar(10), DH nvarchar(20), DZ nvarchar(50), DZQX nvarchar(10), EMAIL nvarchar(50), NSRSBH nvarchar(20), KHYH nvarchar(20), KHZH nvarchar(20), RQ datetime, AddUser nvarchar(20), YUser nvarchar(20), AddUserID nvarchar(10))",
+                "insert into Y_BillKind values ('11', N'华东商行')",
+                "insert into Y_BillKindBZ (BillNumberID, BillNumberName, DH, RQ, AddUser, AddUserID) values ('11', N'华东商行', '021-1', '2024-03-05 10:00:00', N'张三', 'U1')",
+                "insert into Y_BillKindBZ (BillNumberID, BillNumberName, DH, RQ, AddUser, AddUserID) values ('11', N'华东商行', '021-2', '2024-05-05 10:00:00', N'张三', 'U1')",
+                "insert into Y_BillKindBZ (BillNumberID, BillNumberName, DH, RQ, AddUser, AddUserID) values ('12', N'华南商行', '020-1', '2024-03-06 10:00:00', N'李四', 'U2')");
+
+            DataTable cards = V3.GetExcelCustomerCard("2024-03-01", "2024-03-31", "11", "", "wb_getexcelcustomercard");
+
+            Assert.Single(cards.Rows);
+            Assert.Equal("021-1", cards.Rows[0]["DH"].ToString());
+        }
+
+        [Fact]
+        public void W8_PricePrioritySetMoveSwapsTwoPricesInTheOrder()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_priceprioritysetmove",
+                "create table Price (pricekey nvarchar(20), Sort int)",
+                "insert into Price values ('retail', 2)",
+                "insert into Price values ('wholesale', 1)");
+
+            Assert.True(V3.PricePrioritySetMove("retail", "2", "wholesale", "1", "wb_priceprioritysetmove"));
+
+            DataTable rows = WebErpDb.Rows(db, "select pricekey from Price order by Sort");
+            Assert.Equal("retail", rows.Rows[0]["pricekey"].ToString());
+            Assert.Equal("wholesale", rows.Rows[1]["pricekey"].ToString());
+        }
+
+        [Fact]
+        public void W11_ClearPromoEmptiesThePromotionMaps()
+        {
+            string[] tables = { "ERP_KXRP_GiftVoucher", "ERP_KXRP_Ptype_Map", "ERP_KXRP_Btype_Map", "ERP_KXRP_Stock_Map", "ERP_KXRP_Etype_Map" };
+            DbHelperSQL db = WebErpDb.Db("wb_clearpromo");
+            foreach (string table in tables)
+            {
+                db.ExcueNoQuery("create table " + table + " (BillNumberID nvarchar(20), TypeId nvarchar(20))");
+                db.ExcueNoQuery("insert into " + table + " values ('P1', 'T1')");
+            }
+
+            Assert.True(V3.ClearPromo("wb_clearpromo"));
+
+            foreach (string table in tables)
+            {
+                Assert.Equal(0, Convert.ToInt32(db.GetFirstCell("select count(*) from " + table)));
+            }
+        }
+
+        [Fact]
+        public void W12_GetMaxBIllcodeGivesTheLatestCodeOfTheType()
+        {
+            WebErpDb.Db("wb_getmaxbillcode",
+                "create table BillCodeRec (id int, BillCode nvarchar(30))",
+                "insert into BillCodeRec values (1, 'QTCX2024010100001')",
+                "insert into BillCodeRec values (2, 'QTCX2024010200001')",
+                "insert into BillCodeRec values (3, 'XS2024010300001')");
+
+            DataTable code = V3.GetMaxBIllcode("QTCX", "wb_getmaxbillcode");
+
+            Assert.Equal("QTCX2024010200001", code.Rows[0]["BillCode"].ToString());
+        }
+
+        [Fact]
+        public void W13_PLTJDataCopiesThePendingChangeIntoTheCustomerAndApprovesIt()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_pltjdata",
+                "create table NewDataID (BtypeId nvarchar(10), Pid nvarchar(10), BName nvarchar(50), InfoType nvarchar(10), Bnumber nvarchar(20), Color nvarchar(10), Attn nvarchar(20), Phone nvarchar(20), Tel nvarchar(20), Tel2 nvarchar(20), Address nvarchar(50), sh int, AppState int, appDate nvarchar(20))",
+                "create table BType (BtypeId nvarchar(10), BName nvarchar(50), InfoType nvarchar(10), AttN nvarchar(20), packingattn nvarchar(20), Phone nvarchar(20), Tel nvarchar(20), Tel2 nvarchar(20), Address nvarchar(50))",
+                "create table a_Btype (BtypeId nvarchar(10), Bnumber nvarchar(20), Pid nvarchar(10), Color nvarchar(10))",
+                "insert into NewDataID values ('5', '1', N'华东新店', 'A', 'C005', 'red', N'王五', '139', '021-5', '', N'南京路1号', 0, 0, null)",
+                "insert into BType (BtypeId, BName, InfoType, AttN, Phone) values ('5', N'华东店', 'B', N'赵六', '138')");
+
+            Assert.True(V3.PLTJData("5", "wb_pltjdata"));
+
+            DataTable customer = WebErpDb.Rows(db, "select BName, InfoType, AttN, packingattn, Phone, Address from BType where BtypeId = '5'");
+            Assert.Equal("华东新店", customer.Rows[0]["BName"].ToString());
+            Assert.Equal("王五", customer.Rows[0]["AttN"].ToString());
+            Assert.Equal("王五", customer.Rows[0]["packingattn"].ToString());
+            Assert.Equal("南京路1号", customer.Rows[0]["Address"].ToString());
+            DataTable change = WebErpDb.Rows(db, "select sh, AppState from NewDataID where BtypeId = '5'");
+            Assert.Equal("1", change.Rows[0]["sh"].ToString());
+            Assert.Equal("1", change.Rows[0]["AppState"].ToString());
+            Assert.Equal("C005", db.GetFirstCell("select Bnumber from a_Btype where BtypeId = '5' and Pid = '1'"));
+        }
+
+        [Fact]
+        public void W15_SaveHolidayKeepsOneRowPerDateAndType()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_saveholiday",
+                "create table Holiday (KaoqinDate nvarchar(10), Type nvarchar(10), CreateDate nvarchar(10))",
+                "insert into Holiday values ('2024-10-01', '1', '2024-09-01')");
+
+            V3.SaveHoliday("2024-10-01", "1", "wb_saveholiday");
+
+            DataTable rows = WebErpDb.Rows(db, "select CreateDate from Holiday where KaoqinDate = '2024-10-01' and Type = '1'");
+            Assert.Single(rows.Rows);
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), rows.Rows[0]["CreateDate"].ToString());
+        }
+
+        [Fact]
+        public void W17_AddImgTypeAddsTheTypeWithTheNextCode()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_addimgtype",
+                "create table picture_type (cusercode nvarchar(10), cusername nvarchar(20), isstop int)",
+                "insert into picture_type values ('RIG11', N'门头', 0)",
+                "insert into picture_type values ('RIG12', N'货架', 0)");
+
+            Assert.True(V3.AddImgType("陈列", "wb_addimgtype"));
+
+            Assert.Equal("陈列", db.GetFirstCell("select cusername from picture_type where cusercode = 'RIG13'"));
+        }
+
+        [Fact]
+        public void W18_DeleteCommoditiesPhotoesDeletesThePictureAndClearsTheOneLeft()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_deletecommoditiesphotoes",
+                "create table tPType_Picture (PTypeID nvarchar(10), PicOrder nvarchar(2), PicAddress nvarchar(50), OriginalUrl nvarchar(50))",
+                "insert into tPType_Picture values ('P1', '1', 'a.jpg', 'a0.jpg')",
+                "insert into tPType_Picture values ('P1', '2', 'b.jpg', '')",
+                "insert into tPType_Picture values ('P2', '1', 'c.jpg', '')");
+
+            Assert.Equal(1, V3.DeleteCommoditiesPhotoes("P1", "2", "wb_deletecommoditiesphotoes"));
+
+            DataTable rows = WebErpDb.Rows(db, "select PTypeID, PicOrder, PicAddress from tPType_Picture order by PTypeID");
+            Assert.Equal(2, rows.Rows.Count);
+            Assert.Equal(new[] { "P1", "1", "" }, new[] { rows.Rows[0]["PTypeID"].ToString(), rows.Rows[0]["PicOrder"].ToString(), rows.Rows[0]["PicAddress"].ToString() });
+            Assert.Equal("c.jpg", rows.Rows[1]["PicAddress"].ToString());
+        }
+
+        [Fact]
+        public void W20_GetTijiaoGivesTheStateOfTheLatestRegistration()
+        {
+            WebErpDb.Db("wb_gettijiao",
+                "create table RegisterSoftware (RegState nvarchar(2), RegisterId int)",
+                "insert into RegisterSoftware values ('1', 1)",
+                "insert into RegisterSoftware values ('3', 2)");
+
+            Assert.Equal("3", V3.GetTijiao("wb_gettijiao"));
+        }
+
+        [Fact]
+        public void W21_DealerIsStopStopsTheDealersLogin()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_dealerisstop",
+                "create table T_ERPV3DravoZo90User (select_login_name int, select_login int, select_login_stop int)",
+                "insert into T_ERPV3DravoZo90User values (7, 1, 1)",
+                "insert into T_ERPV3DravoZo90User values (8, 1, 1)");
+
+            Assert.Equal(1, V3.DealerIsStop("7", "0", "wb_dealerisstop"));
+
+            Assert.Equal(0, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = 7")));
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = 8")));
+        }
+
+        [Fact]
+        public void W22_CopyBasicRightsGivesTheUserTheRightsOfTheOther()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_copybasicrights",
+                "create table dmbuserauthority (logpeopleid nvarchar(10), approver nvarchar(10), updatedate nvarchar(20), actiondate nvarchar(20), code nvarchar(10), itemname nvarchar(20), userid nvarchar(10))",
+                "insert into dmbuserauthority values ('U1', 'U1', '', '', 'A01', N'销售单', 'U1')",
+                "insert into dmbuserauthority values ('U1', 'U1', '', '', 'A02', N'退货单', 'U1')");
+
+            Assert.Equal(2, V3.CopyBasicRights("U2", "U1", "wb_copybasicrights"));
+
+            DataTable rows = WebErpDb.Rows(db, "select code, logpeopleid, updatedate from dmbuserauthority where userid = 'U2' order by code");
+            Assert.Equal(2, rows.Rows.Count);
+            Assert.Equal("A01", rows.Rows[0]["code"].ToString());
+            Assert.Equal("U2", rows.Rows[0]["logpeopleid"].ToString());
+            Assert.Equal(14, rows.Rows[0]["updatedate"].ToString().Length);
+        }
+
+        [Fact]
+        public void W24_NewNoticeSavesTheNotice()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_newnotice",
+                "create table dmnoticesdealer (noticeid nvarchar(10), logpeopleid nvarchar(10), createtime nvarchar(20), begindate nvarchar(20), enddate nvarchar(20), title nvarchar(50), content nvarchar(200), imageBytes nvarchar(50), updatedate nvarchar(20))");
+
+            Assert.Equal(1, V3.NewNotice("N1", "国庆放假", "2024-10-01", "2024-10-07", "2024-09-20", "十月一日至七日放假", "U1", "", "wb_newnotice"));
+
+            DataTable rows = WebErpDb.Rows(db, "select title, begindate, logpeopleid from dmnoticesdealer where noticeid = 'N1'");
+            Assert.Equal("国庆放假", rows.Rows[0]["title"].ToString());
+            Assert.Equal("2024-10-01", rows.Rows[0]["begindate"].ToString());
+            Assert.Equal("U1", rows.Rows[0]["logpeopleid"].ToString());
+        }
+
+        [Fact]
+        public void W25_UpdateTagsAddsATagWithUpdAndRenamesItOtherwise()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_updatetags",
+                "create table UserClass (UserClassID nvarchar(10), ClassName nvarchar(20), Comment nvarchar(50), SeatID nvarchar(2))");
+
+            Assert.Equal(1, V3.UpdateTags("upd", "7", "VIP", "常客", "wb_updatetags"));
+            Assert.Equal(1, V3.UpdateTags("edit", "7", "金卡", "常客", "wb_updatetags"));
+
+            DataTable rows = WebErpDb.Rows(db, "select ClassName, SeatID from UserClass where UserClassID = '7'");
+            Assert.Single(rows.Rows);
+            Assert.Equal("金卡", rows.Rows[0]["ClassName"].ToString());
+            Assert.Equal("2", rows.Rows[0]["SeatID"].ToString());
+        }
+
+        [Fact]
+        public void W26_TabSetMoveSwapsTwoFields()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_tabsetmove",
+                "create table Customfield (FDataName nvarchar(20), FDataSort nvarchar(5))",
+                "insert into Customfield values ('Phone', '5')",
+                "insert into Customfield values ('Address', '4')");
+
+            Assert.True(V3.TabSetMove("Phone", "5", "Address", "4", "wb_tabsetmove"));
+
+            Assert.Equal("4", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Phone'"));
+            Assert.Equal("5", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Address'"));
+        }
+    }
+
+    [Collection("Database")]
+    public class WebErpA8LorlaniaJobs
+    {
+        private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
+
+        [Fact]
+        public void W3_GetCusByLodeNumbersTheUnsortedRouteAndListsIt()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_getcusbylode",
+                "create table BTH_EmployeeRefCUS (EtypeID nvarchar(10), CustomerID nvarchar(10), Sort nvarchar(5))",
+                "insert into BTH_EmployeeRefCUS values ('E01', 'C1', null)",
+                "insert into BTH_EmployeeRefCUS values ('E01', 'C2', null)",
+                "insert into BTH_EmployeeRefCUS values ('E02', 'C9', null)");
+
+            DataTable route = A8.GetCusByLode("E01", "wb_getcusbylode");
+
+            Assert.Equal(2, route.Rows.Count);
+            Assert.Equal(new[] { "C1", "1" }, new[] { route.Rows[0]["CustomerID"].ToString(), route.Rows[0]["Sort"].ToString() });
+            Assert.Equal(new[] { "C2", "2" }, new[] { route.Rows[1]["CustomerID"].ToString(), route.Rows[1]["Sort"].ToString() });
+            Assert.Equal(DBNull.Value, db.GetFirstCell("select Sort from BTH_EmployeeRefCUS where EtypeID = 'E02'"));
+        }
+
+        [Fact]
+        public void W5_AddPtypeGroupAddsAGroupThatEditCheckPtypeCodeFindsForOtherRows()
+        {
+            WebErpDb.Db("wb_addptypegroup",
+                "create table t_BelratorCommodityMeasureTypeGroup (tid int identity(1,1), PtypeCode nvarchar(10), PtypeName nvarchar(20), PrimaryFlag nvarchar(2), Comment nvarchar(50), TraceTime nvarchar(30))");
+
+            Assert.True(A8.AddPtypeGroup("G01", "饮料", "", "wb_addptypegroup"));
+
+            Assert.True(A8.EditCheckPtypeCode("9", "G01", "饮料", "wb_addptypegroup"));
+            Assert.False(A8.EditCheckPtypeCode("1", "G01", "饮料", "wb_addptypegroup"));
+        }
+
+        [Fact]
+        public void W6_UpdatePtypeAlarmSetValueSetsBothValuesWithB()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_updateptypealarmsetvalue",
+                "create table Cuspalarmset (btypeid nvarchar(10), billnumberid nvarchar(10), fieldvalue nvarchar(10), fieldvalue2 nvarchar(10))",
+                "insert into Cuspalarmset values ('B1', 'N1', '1', '9')",
+                "insert into Cuspalarmset values ('B1', 'N2', '1', '9')");
+
+            Assert.Equal(1, A8.UpdatePtypeAlarmSetValue("B1", "5", "50", "B", "N1", "wb_updateptypealarmsetvalue"));
+
+            DataTable rows = WebErpDb.Rows(db, "select billnumberid, fieldvalue, fieldvalue2 from Cuspalarmset order by billnumberid");
+            Assert.Equal(new[] { "5", "50" }, new[] { rows.Rows[0]["fieldvalue"].ToString(), rows.Rows[0]["fieldvalue2"].ToString() });
+            Assert.Equal(new[] { "1", "9" }, new[] { rows.Rows[1]["fieldvalue"].ToString(), rows.Rows[1]["fieldvalue2"].ToString() });
+        }
+
+        [Fact]
+        public void W9_IsCheckReportMarksTheReportChecked()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_ischeckreport",
+                "create table h_p_Udem (UDEID nvarchar(10), shr nvarchar(2))",
+                "insert into h_p_Udem values ('R1', N'假')");
+
+            Assert.True(A8.IsCheckReport("R1", "wb_ischeckreport"));
+            Assert.False(A8.IsCheckReport("R2", "wb_ischeckreport"));
+
+            Assert.Equal("真", db.GetFirstCell("select shr from h_p_Udem where UDEID = 'R1'"));
+        }
+
+        [Fact]
+        public void W10_BoolHttpBillBtypeTellsWhetherTheWebOrderHasACustomer()
+        {
+            WebErpDb.Db("wb_boolhttpbillbtype",
+                "create table httpbill (cbillnumberid nvarchar(10), cbtypeid int)",
+                "insert into httpbill values ('H1', 12)",
+                "insert into httpbill values ('H2', 0)");
+
+            Assert.True(A8.BoolHttpBillBtype("H1", "wb_boolhttpbillbtype"));
+            Assert.False(A8.BoolHttpBillBtype("H2", "wb_boolhttpbillbtype"));
+            Assert.False(A8.BoolHttpBillBtype("H3", "wb_boolhttpbillbtype"));
+        }
+
+        [Fact]
+        public void W14_GetAutoCheckInListCountsAndPagesTheCheckInItems()
+        {
+            WebErpDb.Db("wb_getautocheckinlist",
+                "create table ITEM (ITEMID int, ITEMTYPEID int, ITEMNAME nvarchar(20))",
+                "insert into ITEM values (3, 400, N'晚班')",
+                "insert into ITEM values (1, 400, N'早班')",
+                "insert into ITEM values (2, 400, N'中班')",
+                "insert into ITEM values (4, 100, N'商品')");
+            int count = 0;
+
+            DataTable page = A8.GetAutoCheckInList(1, 2, ref count, "wb_getautocheckinlist");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "中班", "晚班" }, new[] { page.Rows[0]["ITEMNAME"].ToString(), page.Rows[1]["ITEMNAME"].ToString() });
+        }
+
+        [Fact]
+        public void W23_AddFastSetRightsGroupGivesTheSqlThatSetsTheUsersLimit()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_addfastsetrightsgroup",
+                "create table sLimitTable (loginid nvarchar(10), limitType nvarchar(10), limitname nvarchar(20))",
+                "insert into sLimitTable values ('U1', 'SPrice', '')",
+                "insert into sLimitTable values ('U1', 'Stock', '')",
+                "insert into sLimitTable values ('U2', 'Stock', '')");
+
+            string sql = WebErpDb.Edition("ERPV3DravoZo90").AddFastSetRightsGroup("U1", "Stock", "仓管");
+
+            Assert.Equal(1, db.ExcueNoQuery(sql));
+            Assert.Equal("仓管", db.GetFirstCell("select limitname from sLimitTable where loginid = 'U1' and limitType = 'Stock'"));
+            Assert.Equal("", db.GetFirstCell("select limitname from sLimitTable where loginid = 'U2'"));
+        }
+
+        [Fact]
+        public void W16_GetCallPlanningListCountsAndPagesTheEmployeesPlans()
+        {
+            WebErpDb.Db("wb_getcallplanninglist",
+                "create table LAN_CUSTOMERPLANNING (BillID nvarchar(10), Date nvarchar(10), TotCoun int, BaiCoun int, Sort int, EtypeID nvarchar(10))",
+                "insert into LAN_CUSTOMERPLANNING values ('P1', '2024-03-01', 5, 3, 1, 'E01')",
+                "insert into LAN_CUSTOMERPLANNING values ('P2', '2024-03-02', 4, 4, 2, 'E01')",
+                "insert into LAN_CUSTOMERPLANNING values ('P3', '2024-03-02', 6, 0, 3, 'E02')");
+            int count = 0;
+
+            DataTable plans = A8.GetCallPlanningList(0, 10, ref count, "E01", "", "", "wb_getcallplanninglist");
+
+            Assert.Equal(2, count);
+            Assert.Equal(2, plans.Rows.Count);
+            Assert.Equal("P2", plans.Rows[0]["billid"].ToString());
+            // The 'TotCoun/BaiCoun' column, fourth of the page (the stand-in keeps no name with a '/').
+            Assert.Equal("5/3", plans.Rows[1][3].ToString());
+        }
+
+        [Fact]
+        public void W19_NewOrUpdateUserRegistersTheWebUser()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_neworupdateuser",
+                "create table web_user (LoginID nvarchar(10), UserID nvarchar(20), UserName nvarchar(20), Accounts nvarchar(20), Groups nvarchar(20), PassWord nvarchar(20), WebSub nvarchar(20), LoginName nvarchar(20), GroupsEft nvarchar(20), RegTime nvarchar(20), Comment nvarchar(50), PTState nvarchar(2))",
+                "create table sys_loginper (LoginID nvarchar(20), CType nvarchar(2))",
+                "create table sys_isper (LoginID nvarchar(20), CType nvarchar(20), CTime nvarchar(20))");
+
+            Assert.Equal(3, A8.NewOrUpdateUser("注册", 1, "zhang", "张三", "pw", "A01,G01", "1", "", "wb_neworupdateuser"));
+
+            DataTable user = WebErpDb.Rows(db, "select UserID, UserName, Accounts, Groups, PTState from web_user");
+            Assert.Equal(new[] { "zhang", "张三", "A01", "G01", "0" }, new[] { user.Rows[0]["UserID"].ToString(), user.Rows[0]["UserName"].ToString(), user.Rows[0]["Accounts"].ToString(), user.Rows[0]["Groups"].ToString(), user.Rows[0]["PTState"].ToString() });
+            Assert.Equal("0", db.GetFirstCell("select CType from sys_loginper where LoginID = 'zhang'"));
+        }
+
+        [Fact]
+        public void W27_GetCrossTableTurnsTheTypesIntoColumns()
+        {
+            DataTable punches = new DataTable();
+            punches.Columns.Add("员工编号");
+            punches.Columns.Add("姓名");
+            punches.Columns.Add("类型");
+            punches.Rows.Add("E01", "上班", "08:55");
+            punches.Rows.Add("E01", "下班", "18:02");
+            punches.Rows.Add("E02", "上班", "09:10");
+
+            DataTable cross = A8.GetCrossTable(punches, "员工编号", "姓名", "类型");
+
+            Assert.Equal(2, cross.Rows.Count);
+            Assert.Equal("18:02", cross.Rows[0]["下班"].ToString());
+            Assert.Equal("", cross.Rows[1]["下班"].ToString());
+        }
+    }
+
+    /// <summary>
+    /// The rules and branches the jobs above rest on, and the joining of the family's classes.
+    /// </summary>
+    [Collection("Database")]
+    public class WebErpEditionRules
+    {
+        [Fact]
+        public void EveryClassOfTheFamilyIsCreatedByItsOwnName()
+        {
+            string[] names = { "ERPV3DravoZo90", "ERPV3DravoZo91", "ERPV3DravoZo92", "ERPV3DravoZo93", "ERPV3DravoZo94", "ERPV3DravoZo95", "ERPV3DravoZo96", "ERPV3DravoZo97", "ERPV3DravoZo98", "ERPV3DravoZo981",
+                "ERPA8Lorlania", "ERPA8Top91", "ERPA8Top92", "ERPA8Top94", "ERPA8Top95", "ERPA8Top96", "ERPA8Top97", "ERPA8Top98", "ERPA8Top981" };
+            foreach (string name in names)
+            {
+                Assert.Equal("DBUtility.WEBEditionName." + name, WebErpDb.Edition(name).GetType().FullName);
+            }
+        }
+
+        [Fact]
+        public void GetcustomerSelectByNameReplacesTheParentFilter()
+        {
+            WebErpDb.Db("wb_getcustomerselect_name",
+                "create table BType (BTypeId nvarchar(10), Pid nvarchar(10), BName nvarchar(50), BNumber nvarchar(20), btypeclass int, IsSale int)",
+                "insert into BType values ('1', '1', N'华东商行', 'C001', 2, 1)",
+                "insert into BType values ('2', '9', N'华东二店', 'C002', 2, 0)",
+                "insert into BType values ('3', '9', N'华南商行', 'C003', 2, 0)");
+            BaseWEBEditionName v3 = WebErpDb.Edition("ERPV3DravoZo90");
+
+            Assert.Equal(2, v3.GetcustomerSelect("", "", "9", "wb_getcustomerselect_name"));
+            Assert.Equal(2, v3.GetcustomerSelect("1", "华东", "9", "wb_getcustomerselect_name"));
+            Assert.Equal(1, v3.GetcustomerSelect("2", "C003", "9", "wb_getcustomerselect_name"));
+        }
+
+        [Fact]
+        public void AddTradeRestoresADeletedTradeAndRefusesAnActiveOne()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_addtrade_again",
+                "create table Y_WLUNameList (WLUNameListIndex int, WLUNameListName nvarchar(50), Isdel int, paixu int)",
+                "insert into Y_WLUNameList values (1, N'五金', 1, 0)",
+                "insert into Y_WLUNameList values (2, N'建材', 0, 0)");
+            BaseWEBEditionName v3 = WebErpDb.Edition("ERPV3DravoZo90");
+
+            Assert.True(v3.AddTrade("五金", "wb_addtrade_again"));
+            Assert.False(v3.AddTrade("建材", "wb_addtrade_again"));
+
+            Assert.Equal(0, Convert.ToInt32(db.GetFirstCell("select Isdel from Y_WLUNameList where WLUNameListIndex = 1")));
+            Assert.Equal(2, Convert.ToInt32(db.GetFirstCell("select count(*) from Y_WLUNameList")));
+        }
+
+        [Fact]
+        public void UpdatePtypeAlarmSetValueWithNSetsOnlyTheFirstValue()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_updateptypealarmsetvalue_n",
+                "create table Cuspalarmset (btypeid nvarchar(10), billnumberid nvarchar(10), fieldvalue nvarchar(10), fieldvalue2 nvarchar(10))",
+                "insert into Cuspalarmset values ('B1', 'N1', '1', '9')");
+
+            Assert.Equal(1, WebErpDb.Edition("ERPA8Lorlania").UpdatePtypeAlarmSetValue("B1", "5", "50", "N", "N1", "wb_updateptypealarmsetvalue_n"));
+
+            DataTable rows = WebErpDb.Rows(db, "select fieldvalue, fieldvalue2 from Cuspalarmset");
+            Assert.Equal(new[] { "5", "9" }, new[] { rows.Rows[0]["fieldvalue"].ToString(), rows.Rows[0]["fieldvalue2"].ToString() });
+        }
+
+        [Fact]
+        public void TabSetMoveWithAValueMissingWritesNothing()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_tabsetmove_empty",
+                "create table Customfield (FDataName nvarchar(20), FDataSort nvarchar(5))",
+                "insert into Customfield values ('Phone', '5')");
+
+            Assert.False(WebErpDb.Edition("ERPV3DravoZo90").TabSetMove("Phone", "5", "", "4", "wb_tabsetmove_empty"));
+
+            Assert.Equal("5", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Phone'"));
+        }
+
+        [Fact]
+        public void TheSubclassEditionsRunTheQueriesOfTheirRoot()
+        {
+            DbHelperSQL db = WebErpDb.Db("wb_subclass",
+                "create table h_p_Udem (UDEID nvarchar(10), shr nvarchar(2))",
+                "insert into h_p_Udem values ('R1', N'假')",
+                "create table Holiday (KaoqinDate nvarchar(10), Type nvarchar(10), CreateDate nvarchar(10))");
+
+            Assert.True(WebErpDb.Edition("ERPA8Top98").IsCheckReport("R1", "wb_subclass"));
+            WebErpDb.Edition("ERPV3DravoZo981").SaveHoliday("2024-05-01", "2", "wb_subclass");
+
+            Assert.Equal("真", db.GetFirstCell("select shr from h_p_Udem where UDEID = 'R1'"));
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select count(*) from Holiday where KaoqinDate = '2024-05-01'")));
+        }
+    }
+}

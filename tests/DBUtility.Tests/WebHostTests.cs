@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DBUtility.Tests
+{
+    /// <summary>
+    /// The start as the README runs it: the self-host over web/ with its web.config, and the SQL
+    /// Server stand-in at the port that web.config names.
+    /// </summary>
+    public sealed class WebHost : IDisposable
+    {
+        private const int Port = 8089;
+        private readonly SqlServerStub database;
+        private readonly Process host;
+
+        public WebHost()
+        {
+            string root = SqlServerStub.RepositoryRoot;
+            string seed = Path.Combine(Path.GetTempPath(), "webhost_seed.sql");
+            File.WriteAllText(seed, "USE yfp\nGO\ncreate table BasicInformation (Id int)\ninsert into BasicInformation values (1)\nGO\n");
+            XElement setting = XDocument.Load(Path.Combine(root, "web", "web.config")).Descendants("add")
+                .First(e => (string)e.Attribute("key") == "ConnectionDBString");
+            database = new SqlServerStub(setting.Attribute("value").Value, seed);
+            host = Process.Start(new ProcessStartInfo("mono", "web/bin/DBUtility.Host.exe " + Port + " web")
+            {
+                WorkingDirectory = root,
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            host.StandardOutput.ReadLine();
+        }
+
+        public JObject Get(string handlerAndQuery)
+        {
+            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                return JObject.Parse(client.DownloadString("http://127.0.0.1:" + Port + "/" + handlerAndQuery));
+            }
+        }
+
+        public void Dispose()
+        {
+            host.Kill();
+            database.Dispose();
+        }
+    }
+
+    public class WebHostTests : IClassFixture<WebHost>
+    {
+        private readonly WebHost web;
+
+        public WebHostTests(WebHost web)
+        {
+            this.web = web;
+        }
+
+        [Fact]
+        public void PhoneHandlerCallsTheMethodAndAnswersItsResultAsJson()
+        {
+            JObject answer = web.Get("Phone.ashx?class=GetDBtime&method=GetTimess&DbName=yfp");
+            Assert.Equal(DateTime.Now.Year, DateTime.Parse((string)answer["result"]).Year);
+        }
+
+        [Fact]
+        public void UnknownClassOrMethodGetsAnErrorAnswer()
+        {
+            Assert.Equal("unknown method: NoSuchMethod", (string)web.Get("Phone.ashx?class=GetDBtime&method=NoSuchMethod&DbName=yfp")["error"]);
+            Assert.Equal("unknown class: NoSuchEdition", (string)web.Get("Web.ashx?class=NoSuchEdition&method=GetCustomer")["error"]);
+        }
+    }
+}
