@@ -3,9 +3,7 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using Xunit;
 
 namespace DBUtility.Tests
@@ -46,22 +44,17 @@ namespace DBUtility.Tests
             {
                 WorkingDirectory = RepositoryRoot,
                 UseShellExecute = false,
+                RedirectStandardOutput = true,
             });
-            for (int i = 0; i < 100; i++)
+            // It says "listening 127.0.0.1:port" once it is ready, and ends at once if the port is taken.
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening"))
             {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port))
-                    {
-                        return;
-                    }
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
             }
-            throw new InvalidOperationException("the SQL Server stand-in did not start");
+            if (line == null)
+            {
+                throw new InvalidOperationException("the SQL Server stand-in did not start on port " + port);
+            }
         }
 
         public void Dispose()

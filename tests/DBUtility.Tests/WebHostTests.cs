@@ -24,7 +24,8 @@ namespace DBUtility.Tests
         {
             string root = SqlServerStub.RepositoryRoot;
             string seed = Path.Combine(Path.GetTempPath(), "webhost_seed.sql");
-            File.WriteAllText(seed, "USE yfp\nGO\ncreate table BasicInformation (Id int)\ninsert into BasicInformation values (1)\nGO\n");
+            File.WriteAllText(seed, "USE yfp\nGO\ncreate table S_user (LoginID nvarchar(20), UserName nvarchar(20), PassWord nvarchar(20))\n"
+                + "insert into S_user values (N'wang', N'王五', N'secret')\nGO\n");
             XElement setting = XDocument.Load(Path.Combine(root, "web", "web.config")).Descendants("add")
                 .First(e => (string)e.Attribute("key") == "ConnectionDBString");
             database = new SqlServerStub(setting.Attribute("value").Value, seed);
@@ -62,10 +63,10 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void PhoneHandlerCallsTheMethodAndAnswersItsResultAsJson()
+        public void PhoneHandlerAnswersTheLoginOfTheFirstPhoneEditionAsJson()
         {
-            JObject answer = web.Get("Phone.ashx?class=GetDBtime&method=GetTimess&DbName=yfp");
-            Assert.Equal(DateTime.Now.Year, DateTime.Parse((string)answer["result"]).Year);
+            Assert.True((bool)web.Get("Phone.ashx?class=SqlPhoneInterface&method=GetDelarsLogin&DbName=yfp&UserID=%E7%8E%8B%E4%BA%94&PassWord=secret")["result"]);
+            Assert.False((bool)web.Get("Phone.ashx?class=SqlPhoneInterface&method=GetDelarsLogin&DbName=yfp&UserID=wang&PassWord=wrong")["result"]);
         }
 
         [Fact]
