@@ -625,24 +625,9 @@ namespace DBUtility.PhoneInterface
         ///  获取MAC地址
         /// </summary>
         /// <returns></returns>
-        /// <summary>
-        /// The MAC address of this machine's first working network adapter (not the loopback),
-        /// as hex digits; "" when it has none.
-        /// </summary>
         public string GetPCMACaddress()
         {
-            foreach (System.Net.NetworkInformation.NetworkInterface adapter in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
-            {
-                if (adapter.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up && adapter.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback)
-                {
-                    string mac = adapter.GetPhysicalAddress().ToString();
-                    if (mac.Length > 0)
-                    {
-                        return mac;
-                    }
-                }
-            }
-            return "";
+            return new Belrator_Register().GetPCMACaddress();
         }
 
         public string GetPCMACaddress(string virtualname)
