@@ -51,9 +51,7 @@ namespace DBUtility.Tests
     {
         private static DbHelperSQL Db(string name)
         {
-            DbHelperSQL db = SQLDBManger.getDbHelper(name);
-            db.ExcueNoQuery("create table Goods (Id int, Name nvarchar(50), Price decimal(18,2), Img image)");
-            return db;
+            return TestDb.Run(name, "create table Goods (Id int, Name nvarchar(50), Price decimal(18,2), Img image)");
         }
 
         [Fact]
@@ -123,8 +121,10 @@ namespace DBUtility.Tests
             DbHelperSQL db = Db("core_params");
             var parameters = new System.Collections.Generic.Dictionary<string, object> { { "Id", 7 }, { "@Name", "路由器" } };
             Assert.True(db.sql_table_runfzz("insert into Goods (Id, Name) values (@Id, @Name)", parameters));
-            DataTable dt = db.sql_table_cm("select Name from Goods where Id = @Id", new DataTable(), parameters);
+            Assert.Equal(1, db.ExecuteSql("update Goods set Price = @Price where Id = @Id", new SqlParameter("@Price", 12.5m), new SqlParameter("@Id", 7)));
+            DataTable dt = db.sql_table_cm("select Name, Price from Goods where Id = @Id", new DataTable(), parameters);
             Assert.Equal("路由器", dt.Rows[0][0]);
+            Assert.Equal(12.5m, Convert.ToDecimal(dt.Rows[0][1]));
         }
     }
 

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using DBUtility.DBManager;
 using DBUtility.PhoneInterface;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
@@ -18,16 +17,6 @@ namespace DBUtility.Tests
     /// </summary>
     internal static class PdDb
     {
-        public static DbHelperSQL Run(string db, params string[] statements)
-        {
-            DbHelperSQL helper = SQLDBManger.getDbHelper(db);
-            foreach (string statement in statements)
-            {
-                helper.ExcueNoQuery(statement);
-            }
-            return helper;
-        }
-
         /// <summary>
         /// The folder of the phone's data files: the LocalPgsqlDb / fileurl setting less its
         /// "Data Source=" prefix.
@@ -46,7 +35,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetLoginIsTrueOnlyForTheUsersOwnPassword()
         {
-            PdDb.Run("pd_login",
+            TestDb.Run("pd_login",
                 "create table HH_Employee (userid varchar(20), code varchar(20), Password varchar(20), status int)",
                 "insert into HH_Employee values ('wang', 'wang', 'secret', 1)");
             LoginIF login = new LoginIF();
@@ -58,7 +47,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePasswordChangesItWhenTheOldOneMatches()
         {
-            DbHelperSQL db = PdDb.Run("pd_password",
+            DbHelperSQL db = TestDb.Run("pd_password",
                 "create table HH_Employee (userid varchar(20), code varchar(20), Password varchar(20), status int)",
                 "insert into HH_Employee values ('li', 'li', 'old', 1)");
 
@@ -69,7 +58,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePasswordRefusesAWrongOldPasswordAndAnUnknownUser()
         {
-            DbHelperSQL db = PdDb.Run("pd_password2",
+            DbHelperSQL db = TestDb.Run("pd_password2",
                 "create table HH_Employee (userid varchar(20), code varchar(20), Password varchar(20), status int)",
                 "insert into HH_Employee values ('li', 'li', 'old', 1)");
             LoginIF login = new LoginIF();
@@ -89,7 +78,7 @@ namespace DBUtility.Tests
         [Fact]
         public void BelratorDataRefusesAPhoneBoundToAUserWhoHasLeft()
         {
-            PdDb.Run("pd_bound",
+            TestDb.Run("pd_bound",
                 "create table Belrator_UseUser (GUID varchar(40), LoginId varchar(20), imie varchar(20), isstop int)",
                 "insert into Belrator_UseUser values ('g1', 'wang', '860001', 0)",
                 "create table Belrator_UseUserInfo (Tel varchar(20), IfIN varchar(2))",
@@ -103,7 +92,7 @@ namespace DBUtility.Tests
         [Fact]
         public void NewBelratorDataRefusesALostPhone()
         {
-            PdDb.Run("pd_lost",
+            TestDb.Run("pd_lost",
                 "create table register (imie varchar(20), isstop varchar(2), MODIFYDT varchar(30), IIDDDD varchar(20))",
                 "insert into register values ('860002', '0', null, '1')");
 
@@ -115,7 +104,7 @@ namespace DBUtility.Tests
         [Fact]
         public void BelratorVirtualDataRefusesWhenTheTrialIsOver()
         {
-            PdDb.Run("Pub_TelLogin",
+            TestDb.Run("Pub_TelLogin",
                 "create table SYS_CONFIG (CODE varchar(20), USERACCOUNT varchar(10), VIRTUALNAME varchar(20))",
                 "insert into SYS_CONFIG values ('admin', '5', 'pd_trial')",
                 "create table INFO_PHONELOGIN (IFISSTOP varchar(2), virtualname varchar(20), PHONENUM varchar(20), ifdelect varchar(2), ifhave int)",
@@ -143,7 +132,7 @@ namespace DBUtility.Tests
         [Fact]
         public void InsertBillIndexWritesTheHeaderAndItsLines()
         {
-            DbHelperSQL db = PdDb.Run("pd_billindex",
+            DbHelperSQL db = TestDb.Run("pd_billindex",
                 "create table YanhuoBillIndex (Num int)",
                 "insert into YanhuoBillIndex values (7)",
                 "create table Belrator_Bill_Info (Num int, BillNumberID varchar(20))",
@@ -170,7 +159,7 @@ namespace DBUtility.Tests
         [Fact]
         public void PostingCallsThePostingProcedureForTheVouchersBillOnly()
         {
-            PdDb.Run("pd_posting",
+            TestDb.Run("pd_posting",
                 "create table STock_v_page_BillQuery (vchcode varchar(20), BillNumberID varchar(20), To_BillNumberID varchar(20))",
                 "insert into STock_v_page_BillQuery values ('V1', '501', '601')");
             SubmitBill submit = new SubmitBill();
@@ -183,7 +172,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IsSubmitBillDependsOnTheCheckProcedureExceptForTypesWhoseResultIsDropped()
         {
-            PdDb.Run("pd_submit", "create table Nothing (Id int)");
+            TestDb.Run("pd_submit", "create table Nothing (Id int)");
             SubmitBill submit = new SubmitBill();
 
             // The stand-in holds no stored procedure, so every check procedure fails.
@@ -195,7 +184,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateBillStoresTheSignatureImageOfTheBill()
         {
-            DbHelperSQL db = PdDb.Run("pd_sign",
+            DbHelperSQL db = TestDb.Run("pd_sign",
                 "create table Belrator_BillIndex (BillNumberID varchar(20), Aduit2 image)",
                 "insert into Belrator_BillIndex values ('B7', null)",
                 "insert into Belrator_BillIndex values ('B8', null)");
@@ -214,7 +203,7 @@ namespace DBUtility.Tests
         public void SubmitUserKaoQinRecordsTheSignOutWithItsPlace()
         {
             string today = DateTime.Now.ToString("yyyy-MM-dd");
-            DbHelperSQL db = PdDb.Run("pd_kaoqin",
+            DbHelperSQL db = TestDb.Run("pd_kaoqin",
                 "create table Belrator_UserKaoQin (ID int identity(1,1), UserID varchar(20), [Datetime] varchar(20), [Time] varchar(30), SingnType varchar(2), signtype varchar(2), SignTime varchar(20), State varchar(2), Longitude varchar(20), Latitude varchar(20), Address varchar(50), Distance varchar(20), Image1 varchar(50), Image2 varchar(50), Image3 varchar(50), SAY varchar(50), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
                 "create table BelratorWeek (weeksday varchar(60), dates varchar(2), WorkStartTime varchar(30), WorkEndTime varchar(30))",
                 "insert into BelratorWeek values ('周日周一周二周三周四周五周六', '0', '2020-01-01 09:00:00', '2020-01-01 18:00:00')",
@@ -234,7 +223,7 @@ namespace DBUtility.Tests
         public void SubmitUserKaoQinRefusesAUserWithoutTheRightToSignIn()
         {
             string today = DateTime.Now.ToString("yyyy-MM-dd");
-            DbHelperSQL db = PdDb.Run("pd_kaoqin2",
+            DbHelperSQL db = TestDb.Run("pd_kaoqin2",
                 "create table Belrator_UserKaoQin (UserID varchar(20), [Datetime] varchar(20), signtype varchar(2), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
                 "create table BelratorWeek (weeksday varchar(60), dates varchar(2))",
                 "insert into BelratorWeek values ('周日周一周二周三周四周五周六', '0')",
@@ -250,7 +239,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDealersNoticeListsTheUsersCurrentNoticesNewestFirst()
         {
-            PdDb.Run("pd_notice",
+            TestDb.Run("pd_notice",
                 "create table DSMSNotice (NoticeID varchar(10), LoginID varchar(20), LoginName varchar(20), CreateTime datetime, BeginDate varchar(20), EndDate varchar(20), NoticeTitle varchar(50), NoticeContent varchar(200), Priority varchar(2), Image varchar(50), Comment varchar(50), DSStatus int)",
                 "insert into DSMSNotice values ('1', 'd01', 'Shop', '2024-03-01 08:00:00', '2024-03-01', '2024-03-31', 'Spring', 'Sale', '1', null, 'c', 1)",
                 "insert into DSMSNotice values ('2', 'd01', 'Shop', '2024-03-05 08:00:00', '2024-03-02', '2024-03-20', 'Phones', 'New', '2', 'a.png', null, 1)",
@@ -268,7 +257,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPTypeImageGivesTheProductsLatestPictures()
         {
-            PdDb.Run("pd_pic",
+            TestDb.Run("pd_pic",
                 "create table BelratorPriceType_RalmevelPic (wltpic_barcode varchar(20), wltpic_pic varchar(50), wltpic_times int)",
                 "insert into BelratorPriceType_RalmevelPic values ('690', 'a.jpg', 1)",
                 "insert into BelratorPriceType_RalmevelPic values ('690', 'b.jpg', 3)",
@@ -283,7 +272,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetTimesGivesTheServerTimeOnlyOnceTheUpdateFileExists()
         {
-            PdDb.Run("pd_time", "create table BasicInformation (Id int)", "insert into BasicInformation values (1)");
+            TestDb.Run("pd_time", "create table BasicInformation (Id int)", "insert into BasicInformation values (1)");
             string marker = Path.Combine(PdDb.DataFolder("fileurl"), "pd_timeSupdate.xml");
             File.Delete(marker);
             GetDBtime time = new GetDBtime();
@@ -296,7 +285,7 @@ namespace DBUtility.Tests
         [Fact]
         public void NewTestZTKnowsTheAccountSetsThatHaveACostCode()
         {
-            PdDb.Run("SQLServerTest",
+            TestDb.Run("SQLServerTest",
                 "create table Base_Storage (ID int, Code varchar(20), Name varchar(20), costcode varchar(20), CreateDate datetime)",
                 "insert into Base_Storage values (1, 'ZT01', 'Xiamen', 'C01', '2024-01-01')",
                 "insert into Base_Storage values (2, 'ZT02', 'Fuzhou', null, '2024-01-01')",
@@ -318,7 +307,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateRalmevelPicDatabasesWritesTheAttachmentsToAZippedSQLiteFile()
         {
-            PdDb.Run("pd_export",
+            TestDb.Run("pd_export",
                 "create table tb_Attach (AttachUID varchar(40), Attachname varchar(50), ProcID varchar(20), ProcNode varchar(20), SpecCode varchar(20), ReserveValue varchar(20), AttachType varchar(20), Flag int, Remark varchar(50), AttachFrom varchar(20), AttachRange varchar(20), IsEncrypt int, IsPack int, OriFileName varchar(50), newFileName varchar(50), FileRelativePath varchar(100), Text1 varchar(20), Text2 varchar(20), Text3 varchar(20), OrgCode varchar(20), FileCreateDate datetime, DateCreated datetime, CreateUserID varchar(20), FileSize int, AttachData image, ImageCode varchar(20))",
                 "insert into tb_Attach (AttachUID, Attachname, ProcID, OriFileName, FileSize) values ('u1', 'front.jpg', '2015v2.1.7', 'f1.jpg', 10)",
                 "insert into tb_Attach (AttachUID, Attachname, ProcID, OriFileName, FileSize) values ('u2', 'back.jpg', '2015v2.1.8', 'f2.jpg', 20)",
@@ -344,7 +333,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateRalmevelDatabasesClearsTheBasicInfoWhenThePriceTypesAreUnchanged()
         {
-            DbHelperSQL db = PdDb.Run("pd_same",
+            DbHelperSQL db = TestDb.Run("pd_same",
                 "create table PhoneBasicInfo (PwltBasicinfo_updatetime datetime, PwltBasicinfo_barcode varchar(20))",
                 "create table PhonePriceType (PpriceType_max varchar(30), PpriceType_keyid varchar(5), PpriceType_editions varchar(5))",
                 "insert into PhonePriceType values ('10000000000000000000', '2', '0')");
@@ -356,7 +345,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetRalmevelCYDatabaseSendsTheRowsNewerThanThePhonesVersion()
         {
-            PdDb.Run("pd_sync",
+            TestDb.Run("pd_sync",
                 "create table Belrator_BType (id int, fatherid int, brightest int, number int, bitype int, title varchar(50), subtitle varchar(50), bodys varchar(50), bigimg varchar(50), smallimg varchar(50), smallimg2 varchar(50), otherlink varchar(50), recordVersion int, flag int, feetypeid int, bitypeid int)",
                 "insert into Belrator_BType values (1, 5, 0, 1, 2, 'Route A', '', '', '', '', '', '', 10, 1, 0, 123)",
                 "insert into Belrator_BType values (2, 5, 0, 2, 2, 'Route B', '', '', '', '', '', '', 12, 1, 0, 123)",

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using DBUtility.DBManager;
 using DBUtility.PhoneInterface;
 using Xunit;
 
@@ -17,22 +16,6 @@ namespace DBUtility.Tests
         public static BasePhoneInterface Edition(string name)
         {
             return PhoneInterfaceManger.getPhoneInterfaceVersion(name);
-        }
-
-        /// <summary>The database, after running the statements that set up its tables and rows.</summary>
-        public static DbHelperSQL Db(string name, params string[] statements)
-        {
-            DbHelperSQL db = SQLDBManger.getDbHelper(name);
-            foreach (string statement in statements)
-            {
-                db.ExcueNoQuery(statement);
-            }
-            return db;
-        }
-
-        public static string[] Column(DataTable dt, string column)
-        {
-            return dt.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
         }
     }
 
@@ -91,7 +74,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddBtypeOfAKnownCustomerGivesItsIdAndLinksTheRoute()
         {
-            DbHelperSQL db = PcErp.Db("pc_addbtype",
+            DbHelperSQL db = TestDb.Run("pc_addbtype",
                 "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
                 "insert into ET_BType values (7, N'C007', N'城南超市', '5')",
                 "create table t_b_businesshandbook (id int, TypeId nvarchar(20))",
@@ -103,14 +86,14 @@ namespace DBUtility.Tests
 
             Assert.Equal("7", id);
             DataTable route = db.Query("select ubtypeid, ubserverid, loginid from t_r_coustmerupdate").Tables[0];
-            Assert.Equal(new[] { "7" }, PcErp.Column(route, "ubtypeid"));
+            Assert.Equal(new[] { "7" }, TestDb.Column(route, "ubtypeid"));
             Assert.Equal("L1", route.Rows[0]["ubserverid"]);
         }
 
         [Fact]
         public void AddBtypeOfAnUnknownCustomerAnswersFullname()
         {
-            PcErp.Db("pc_addbtype_new",
+            TestDb.Run("pc_addbtype_new",
                 "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
                 "insert into ET_BType values (7, N'C007', N'城南超市', '4')");
 
@@ -124,7 +107,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCustomerListSearchByCodeReplacesTheParentFilter()
         {
-            PcErp.Db("pc_customers",
+            TestDb.Run("pc_customers",
                 "create table HR_Employee (EmployeeID nvarchar(10), EmpIDType nvarchar(5), ForbidStat nvarchar(5))",
                 "create table HR_EmpContact (EmployeeID nvarchar(10), ContactID nvarchar(10), ForbidStat int)",
                 "create table HR_EmpStockCondition (EmployeeID nvarchar(10), ConditionName nvarchar(50), ForbidStat nvarchar(5))",
@@ -138,16 +121,16 @@ namespace DBUtility.Tests
             DataTable underG1 = edition.GetCustomerList("pc_customers", "u1", "G1", "", "", "", "");
             DataTable byCode = edition.GetCustomerList("pc_customers", "u1", "G1", "0201", "江北超市", "", "JBCS");
 
-            Assert.Equal(new[] { "01", "0101" }, PcErp.Column(underG1, "ContactCode"));
+            Assert.Equal(new[] { "01", "0101" }, TestDb.Column(underG1, "ContactCode"));
             Assert.Equal("华东区", underG1.Rows[1]["ParOrgName"]);
-            Assert.Equal(new[] { "C3" }, PcErp.Column(byCode, "ContactID"));
+            Assert.Equal(new[] { "C3" }, TestDb.Column(byCode, "ContactID"));
         }
 
         // P7: a department and its direct children, enabled ones only.
         [Fact]
         public void GetDepartmentListGivesTheDepartmentAndItsChildren()
         {
-            PcErp.Db("pc_dept",
+            TestDb.Run("pc_dept",
                 "create table Base_Department (DepartmentID nvarchar(10), ParID nvarchar(10), DepartmentCode nvarchar(10), DepartmentName nvarchar(20), ForbidStat int)",
                 "insert into Base_Department values ('D1', '0', '01', N'销售部', 1)",
                 "insert into Base_Department values ('D2', 'D1', '0101', N'一组', 1)",
@@ -156,7 +139,7 @@ namespace DBUtility.Tests
 
             DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetDepartmentList("pc_dept", "u1", "D1");
 
-            Assert.Equal(new[] { "01", "0101" }, PcErp.Column(dt, "DepartmentCode").OrderBy(c => c).ToArray());
+            Assert.Equal(new[] { "01", "0101" }, TestDb.Column(dt, "DepartmentCode").OrderBy(c => c).ToArray());
         }
     }
 
@@ -167,7 +150,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ImagesGivesThePictureAsBase64()
         {
-            DbHelperSQL db = PcErp.Db("pc_images",
+            DbHelperSQL db = TestDb.Run("pc_images",
                 "create table at_tbPTypeImages (ETypeId nvarchar(10), ImageType int, deflag int, Picture image)");
             byte[] picture = { 1, 2, 3, 250 };
             db.Writre("insert into at_tbPTypeImages (ETypeId, ImageType, deflag, Picture) values ('P1', 0, 0, @Picture)", picture);
@@ -183,7 +166,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePtypeWritesTheProductsNameAndPrices()
         {
-            DbHelperSQL db = PcErp.Db("pc_updateptype",
+            DbHelperSQL db = TestDb.Run("pc_updateptype",
                 "create table pType (PtypeID nvarchar(10), Description nvarchar(50), FullName nvarchar(50), NamePY nvarchar(20), Barcode nvarchar(20), UseCode nvarchar(20), Standard nvarchar(20), Type nvarchar(20), Area nvarchar(20), SalePrice1 decimal(18,2), SalePrice2 decimal(18,2), SalePrice3 decimal(18,2), SalePrice4 decimal(18,2), SalePrice5 decimal(18,2), SalePrice6 decimal(18,2), SalePrice7 decimal(18,2), SalePrice8 decimal(18,2), SalePrice9 decimal(18,2), SalePrice10 decimal(18,2), RetailPrice decimal(18,2), TopSalePrice decimal(18,2), LowSalePrice decimal(18,2))",
                 "insert into pType (PtypeID, FullName, SalePrice1, RetailPrice) values ('P1', N'旧名', 1, 1)",
                 "insert into pType (PtypeID, FullName, SalePrice1, RetailPrice) values ('P2', N'别的', 1, 1)");
@@ -206,14 +189,14 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPriceTrackOnLineListsThePriceKinds()
         {
-            PcErp.Db("pc_pricetrack",
+            TestDb.Run("pc_pricetrack",
                 "create table PType (PTypeID nvarchar(10), FName nvarchar(20), FNumber nvarchar(10), ShortCode nvarchar(10), CostPrice decimal(18,2), BatchPrice decimal(18,2), StandardPrice decimal(18,2), Agio1Price decimal(18,2), Agio2Price decimal(18,2), Agio3Price decimal(18,2), Agio4Price decimal(18,2), Agio5Price decimal(18,2))",
                 "insert into PType values ('P1', N'手机', 'N1', 'sj', 10, 9, 12, 8, 7, 6, 5, 4)",
                 "insert into PType values ('P2', N'无码', 'N2', '', 1, 1, 1, 1, 1, 1, 1, 1)");
 
             DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack", "P1", "", "");
 
-            Assert.Equal(new[] { "销售价格", "批发价格", "加盟价格", "特约价格", "会员一", "频道价格", "预付价格" }, PcErp.Column(dt, "BtypePrice"));
+            Assert.Equal(new[] { "销售价格", "批发价格", "加盟价格", "特约价格", "会员一", "频道价格", "预付价格" }, TestDb.Column(dt, "BtypePrice"));
             Assert.Equal(new[] { 10m, 9m, 8m, 7m, 6m, 5m, 4m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["StandardPrice"])).ToArray());
             Assert.Equal(new[] { 9m, 12m, 12m, 12m, 12m, 12m, 12m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["PreferentialPrice"])).ToArray());
         }
@@ -222,7 +205,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetSerialFindsTheSerialInTheWarehouse()
         {
-            PcErp.Db("pc_serial",
+            TestDb.Run("pc_serial",
                 "create table PBase01 (ID int, VarcharID nvarchar(30), KTypeID nvarchar(10))",
                 "insert into PBase01 values (1, 'SN001', 'K1')",
                 "insert into PBase01 values (2, 'SN001', 'K2')");
@@ -239,7 +222,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetStockGoodsNumberSumsStockInBaseUnits()
         {
-            PcErp.Db("pc_stocknum",
+            TestDb.Run("pc_stocknum",
                 "create table HHPC_Stock (P_TypeID nvarchar(10), K_TypeID nvarchar(10), U_TypeID nvarchar(10), S_ALLQty int, S_CYQty int, S_HPQty int, S_PGQty int, S_BFQty int, S_ZSQty int, S_ZGQty int, S_XSQty int, S_YCQty int)",
                 "create table HHPC_GoodUnit (PTypeID nvarchar(10), TypeID nvarchar(10), ConvertRate int)",
                 "create table HHPC_bt_Type (TypeID nvarchar(10), TypeTable nvarchar(5), TypeIDPath nvarchar(20))",
@@ -266,7 +249,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IfztExistsFollowsTheBillType()
         {
-            PcErp.Db("pc_ifzt",
+            TestDb.Run("pc_ifzt",
                 "create table tb_contractbill (vchcode int, estate int)",
                 "insert into tb_contractbill values (10, 0)",
                 "insert into tb_contractbill values (11, 2)");
@@ -282,7 +265,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetIfAuditAsksThePersonTable()
         {
-            PcErp.Db("pc_ifaudit",
+            TestDb.Run("pc_ifaudit",
                 "create table Person (PersonID int, EMail nvarchar(50))",
                 "insert into Person values (1, 'a@x.cn')");
             BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
@@ -295,14 +278,14 @@ namespace DBUtility.Tests
         [Fact]
         public void GetBillLookFujinListsTheBillsAttachments()
         {
-            PcErp.Db("pc_fujin",
+            TestDb.Run("pc_fujin",
                 "create table PhotoStreamA (BillNumberID nvarchar(20), PhotoPath nvarchar(100), Top_Title nvarchar(20), PhotoTopUrl nvarchar(100))",
                 "insert into PhotoStreamA values ('B1', '/p/1.jpg', N'门头', '/t/1.jpg')",
                 "insert into PhotoStreamA values ('B2', '/p/2.jpg', N'货架', '/t/2.jpg')");
 
             DataTable dt = PcErp.Edition("ERPA8Lorlania").GetBillLookFujin("pc_fujin", "B1");
 
-            Assert.Equal(new[] { "/p/1.jpg" }, PcErp.Column(dt, "Body"));
+            Assert.Equal(new[] { "/p/1.jpg" }, TestDb.Column(dt, "Body"));
             Assert.Equal("门头", dt.Rows[0]["Top_Title"]);
         }
     }
@@ -315,8 +298,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetSaleDetailReportListsTheSalesLines()
         {
-            PaDb.RightsTables("pc_saledetail");
-            PcErp.Db("pc_saledetail",
+            TestDb.RightsTables("pc_saledetail");
+            TestDb.Run("pc_saledetail",
                 "create table v3_SaleDetail (BILLID int, FeeID int, BillCode nvarchar(20), BillDate nvarchar(10), BillTag int, BillTagName nvarchar(10), BTypeID int, BTypeName nvarchar(20), CorrespondID int, CorrespondName nvarchar(20), TotalQty int, TotalAmount decimal(18,2), PTypeID int, PTypeName nvarchar(20), Material nvarchar(10), Sid int, ETypeID int, ETypeName nvarchar(20), MTypeNameTree nvarchar(20), Flag int, KTypeID int, KTypeName nvarchar(20), ServiceStaff nvarchar(10), Qty int, Amount decimal(18,2), Price decimal(18,2), Remark nvarchar(20), Supplier nvarchar(20), SReturnQty int, SAmount decimal(18,2), Source nvarchar(10))",
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (1, 'XS-1', '2024-05-02', 3, 5, 7, 1, 1, 2, 200)",
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (2, 'XS-2', '2024-06-02', 3, 5, 7, 1, 1, 1, 100)",
@@ -325,7 +308,7 @@ namespace DBUtility.Tests
 
             DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail", "", "", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
 
-            Assert.Equal(new[] { "XS-1" }, PcErp.Column(dt, "BillCode"));
+            Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
             Assert.Equal("1", dt.Rows[0]["PFlag"].ToString());
         }
 
@@ -334,8 +317,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetBTypeAPTotalLinerReportSumsPayablesLessPayments()
         {
-            PaDb.RightsTables("pc_aptotal");
-            PcErp.Db("pc_aptotal",
+            TestDb.RightsTables("pc_aptotal");
+            TestDb.Run("pc_aptotal",
                 "create table icstockbill (fruitbatchmanage int, BillType int, AllPayables decimal(18,2), allCollection decimal(18,2), WHID int, ReturnType int, Paytype int, ismixed int, VchInterID int, status int, ToAccountID int)",
                 "create table HSstockbill (BatchNumber int, BillType int, billID int)",
                 "create table icstockbillentry (InterID int, EntryID int, Buysl decimal(18,2), WarehShipsl decimal(18,2), discounttaxamount decimal(18,2))",
@@ -362,8 +345,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCostReportListsTheCostLinesWithTheirNames()
         {
-            PaDb.RightsTables("pc_cost");
-            PcErp.Db("pc_cost",
+            TestDb.RightsTables("pc_cost");
+            TestDb.Run("pc_cost",
                 "create table hhpc_ptype (B_TypeID nvarchar(10), S_TypeID nvarchar(10), P_TypeID nvarchar(10), K_TypeID nvarchar(10), C_TypeID nvarchar(10), A_TypeID nvarchar(10), OprNO nvarchar(10), OprTime datetime, Updater nvarchar(10), UpdateTime datetime, O_TypeID nvarchar(10), GatherBType int)",
                 "create table HHKC_Power (UserID nvarchar(10), RealName nvarchar(20))",
                 "create table HHKC_Login (UserCode nvarchar(10), FullName nvarchar(20))",
@@ -378,7 +361,7 @@ namespace DBUtility.Tests
 
             DataTable dt = PcErp.Edition("LanriRix").GetCostReport("pc_cost", "", "", "", "", "", "admin");
 
-            Assert.Equal(new[] { "F-2", "F-1" }, PcErp.Column(dt, "OprNO"));
+            Assert.Equal(new[] { "F-2", "F-1" }, TestDb.Column(dt, "OprNO"));
             Assert.Equal("赵六", dt.Rows[0]["Updaters"]);
             Assert.Equal("总仓", dt.Rows[0]["KTypeName"]);
             Assert.Equal("城南超市", dt.Rows[0]["BTypeName"]);
@@ -394,7 +377,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetVipCardConsumptionMarksTheHandledPurchases()
         {
-            PcErp.Db("pc_vipuse",
+            TestDb.Run("pc_vipuse",
                 "create table VIP_XFJL (VipCardCode nvarchar(10), UserName nvarchar(20), SendDate datetime, BillAmount decimal(18,2), BillNumber nvarchar(10))",
                 "create table VIP_XFJL_SKD (VipCardCode nvarchar(10), BillSkdNumber nvarchar(10), arpId int)",
                 "create table VIP_XFJL_XSD (VipCardCode nvarchar(10), BillNumber nvarchar(10), payid int)",
@@ -422,7 +405,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetXuyifangSumsTheMonthsReceipts()
         {
-            PcErp.Db("pc_xuyifang",
+            TestDb.Run("pc_xuyifang",
                 "create table EStructure (ECode nvarchar(10), EName nvarchar(20), LevelID nvarchar(20), Estuff nvarchar(10))",
                 "insert into EStructure values ('E1', N'张三', '01', 'S1')",
                 "insert into EStructure values ('E2', N'李四', '0101', 'S2')",
@@ -446,7 +429,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetListBySignTypeReadsTheViewOfTheSignType()
         {
-            PcErp.Db("pc_signtype",
+            TestDb.Run("pc_signtype",
                 "create table vw_StatViewStockTotalDetail2 (BNum nvarchar(10), KNum int, Qty int)",
                 "insert into vw_StatViewStockTotalDetail2 values ('B2', 1, 5)",
                 "insert into vw_StatViewStockTotalDetail2 values ('B1', 1, 6)",
@@ -455,14 +438,14 @@ namespace DBUtility.Tests
 
             DataSet ds = PcErp.Edition("ERPA8Lorlania").GetListBySignType("pc_signtype", "Qty > 5", "2");
 
-            Assert.Equal(new[] { "7", "6" }, PcErp.Column(ds.Tables[0], "Qty"));
+            Assert.Equal(new[] { "7", "6" }, TestDb.Column(ds.Tables[0], "Qty"));
         }
 
         // P24: the notes on one customer, up to a state.
         [Fact]
         public void LookBTypeNoteListsTheCustomersNotes()
         {
-            PcErp.Db("pc_note",
+            TestDb.Run("pc_note",
                 "create table SELReplyTable (OrderID int, Createtime datetime, CreationID nvarchar(10), Comments nvarchar(50), State int, Bounder int, OrderTime datetime)",
                 "create table T000001 (EmployeeId nvarchar(10), EmployeeName nvarchar(20))",
                 "insert into T000001 values ('E1', N'张三')",
@@ -472,7 +455,7 @@ namespace DBUtility.Tests
 
             DataTable dt = PcErp.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "", "", "2", "");
 
-            Assert.Equal(new[] { "缺货" }, PcErp.Column(dt, "Comments"));
+            Assert.Equal(new[] { "缺货" }, TestDb.Column(dt, "Comments"));
             Assert.Equal("张三", dt.Rows[0]["EmployeeName"]);
         }
 
@@ -480,7 +463,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPhotoListFiltersThePhotos()
         {
-            PcErp.Db("pc_photos",
+            TestDb.Run("pc_photos",
                 "create table Shop_ShopImageBox (Id int, scusid nvarchar(10), CreateBy nvarchar(10), imagetype int, createstamp datetime)",
                 "insert into Shop_ShopImageBox values (1, 'C1', 'u1', 1, '2024-05-01')",
                 "insert into Shop_ShopImageBox values (2, 'C1', 'u1', 2, '2024-05-03')",
@@ -490,7 +473,7 @@ namespace DBUtility.Tests
 
             DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos", "2024-05-01", "2024-05-31", "1,2", "u1", "C1", "");
 
-            Assert.Equal(new[] { "2", "1" }, PcErp.Column(dt, "Id"));
+            Assert.Equal(new[] { "2", "1" }, TestDb.Column(dt, "Id"));
         }
     }
 
@@ -501,21 +484,21 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPTypeCYListTakesTheCallersCondition()
         {
-            PcErp.Db("pc_ptypecy",
+            TestDb.Run("pc_ptypecy",
                 "create table PTypeCy (PTypeID int, Pnum nvarchar(10), Pname nvarchar(20), KTypeID int)",
                 "insert into PTypeCy values (1, 'P1', N'手机', 1)",
                 "insert into PTypeCy values (2, 'P2', N'耳机', 2)");
 
             DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetPTypeCYList("pc_ptypecy", "KTypeID = 2");
 
-            Assert.Equal(new[] { "P2" }, PcErp.Column(dt, "Pnum"));
+            Assert.Equal(new[] { "P2" }, TestDb.Column(dt, "Pnum"));
         }
 
         // P31: the server time the ERP keeps in its system values; a fixed time when it is empty.
         [Fact]
         public void GetTimesReadsTheErpSystemValue()
         {
-            DbHelperSQL db = PcErp.Db("pc_times",
+            DbHelperSQL db = TestDb.Run("pc_times",
                 "create table IFCSystemValue (FunctionId_ int, SystemParaID_ int, Interfacevalue nvarchar(30))",
                 "insert into IFCSystemValue values (507, 105, '2024-05-06')");
             BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");

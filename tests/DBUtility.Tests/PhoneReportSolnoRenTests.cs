@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using DBUtility.DBManager;
 using DBUtility.PhoneInterface;
 using Xunit;
 
@@ -21,28 +20,10 @@ namespace DBUtility.Tests
             return edition;
         }
 
-        public static DbHelperSQL Db(string name, params string[] sql)
-        {
-            DbHelperSQL db = SQLDBManger.getDbHelper(name);
-            foreach (string statement in sql)
-            {
-                db.ExcueNoQuery(statement);
-            }
-            return db;
-        }
-
-        /// <summary>
-        /// The bill tables that BasePhoneInterface.getUserPower counts a user's rights from.
-        /// </summary>
-        public static readonly string[] Rights =
-        {
-            "create table Belrator_Bill (BillTypeId int, IfCheck int, UserID nvarchar(10))",
-            "create table Belrator_OpenBill (BillTypeId int, IfCheck int, LockTime nvarchar(20), UserID nvarchar(10), UserID_lock nvarchar(10))",
-        };
-
+        /// <summary>The values of one column, as text without the padding of char columns.</summary>
         public static string[] Column(DataTable table, string column)
         {
-            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column]).Trim()).ToArray();
+            return TestDb.Column(table, column).Select(v => v.Trim()).ToArray();
         }
     }
 
@@ -56,7 +37,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P7_GetCustomerListGivesTheUsersCustomersWhenRightsAreRestricted()
         {
-            PbSetup.Db("pb_customers", Settings, SelectTypes, Customers,
+            TestDb.Run("pb_customers", Settings, SelectTypes, Customers,
                 "create table Sys_CustomerRelationUser (Customer_ID varchar(10), CompanyUser varchar(20))",
                 "insert into Sys_Setting values ('321', '3', '1')",
                 "insert into Sys_Customer values ('1', '1', 'C01', N'东方超市', 'DFCS', '0', 'True'), ('2', '2', 'C02', N'西城商店', 'XCSD', '0', 'True'), ('3', '3', 'C03', N'南门批发', 'NMPF', '0', 'False')",
@@ -70,7 +51,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P7_GetCustomerListSearchesCodeNameAndSpellWhenRightsAreOpen()
         {
-            PbSetup.Db("pb_customers_open", Settings, SelectTypes, Customers,
+            TestDb.Run("pb_customers_open", Settings, SelectTypes, Customers,
                 "insert into Sys_Setting values ('321', '3', '0')",
                 "insert into Sys_Customer values ('1', '1', 'C01', N'东方超市', 'DFCS', '0', 'True'), ('2', '2', 'C02', N'东方商店', 'DFSD', '0', 'True'), ('3', '3', 'C11', N'东方批发', 'DFPF', '0', 'True')");
 
@@ -82,7 +63,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P9_UpdatePtypeRenamesTheProductAndSetsItsBarcode()
         {
-            DbHelperSQL db = PbSetup.Db("pb_updateptype",
+            DbHelperSQL db = TestDb.Run("pb_updateptype",
                 "create table PType (PTypeID varchar(10), UserCode varchar(20), FullName nvarchar(50), Barcode varchar(20), BTypeID varchar(10), isStop int)",
                 "insert into PType values ('P1', 'A01', N'旧名', '', '', 0), ('P2', 'A02', N'别的', '', '', 0)");
             string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A01\",\"FullName\":\"新名\",\"Barcode\":\"6901\",\"Img\":\"\"}";
@@ -97,7 +78,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P9_UpdatePtypeRefusesAStyleCodeThatAnotherProductHas()
         {
-            DbHelperSQL db = PbSetup.Db("pb_updateptype_clash",
+            DbHelperSQL db = TestDb.Run("pb_updateptype_clash",
                 "create table PType (PTypeID varchar(10), UserCode varchar(20), FullName nvarchar(50), Barcode varchar(20), BTypeID varchar(10), isStop int)",
                 "insert into PType values ('P1', 'A01', N'旧名', '', '', 0), ('P2', 'A02', N'别的', '', '', 0)");
             string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A02\",\"FullName\":\"新名\",\"Barcode\":\"\",\"Img\":\"\"}";
@@ -111,7 +92,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P14_IfztExistsCountsSaleOrdersForBillsAndInvoicesForOtherTypes()
         {
-            PbSetup.Db("pb_ifzt",
+            TestDb.Run("pb_ifzt",
                 "create table st_saleorder (csodefine8 varchar(20))",
                 "create table ICASTSOTOGENERALBILL (csodefine8 varchar(20))",
                 "insert into st_saleorder values ('V1')",
@@ -129,8 +110,8 @@ namespace DBUtility.Tests
         {
             // No open bills: getUserPower gives PNum and BNum "0", so only the user's mapped products
             // and customers are listed.
-            PbSetup.Db("pb_fzsale", PbSetup.Rights);
-            PbSetup.Db("pb_fzsale",
+            TestDb.RightsTables("pb_fzsale");
+            TestDb.Run("pb_fzsale",
                 "create table VchKC (VchCode int, VchType int, VchDate varchar(10), VchNum varchar(10), Boxes int, Writer int, Maker varchar(10), Remark varchar(10), STypeID varchar(5), KTypeID varchar(5), BTypeID varchar(5), ETypeID varchar(5))",
                 "create table VchSale (VchCode int, PTypeID varchar(5), SizeID int, ColorID int, Qty int, Price decimal(18,2), Amt decimal(18,2))",
                 "create table VchRetail (VchCode int, VchType int, VchDate varchar(10), VchNum varchar(10), Boxes int, Writer int, Maker varchar(10), Remark varchar(10), PTypeID varchar(5), SizeID int, ColorID int, Qty int, Price decimal(18,2), Amt decimal(18,2), STypeID varchar(5), KTypeID varchar(5), BTypeID varchar(5), ETypeID varchar(5))",
@@ -159,7 +140,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P19_GetDealersBTypeAPTotalReportGivesWhatTheDealerHasStillToReceive()
         {
-            PbSetup.Db("pb_dealers",
+            TestDb.Run("pb_dealers",
                 "create table View_Dealers_Report (ETypeID int, ETypeID_ int, STypeID_ varchar(10), BTypeID_ varchar(10), lxje decimal(18,2), yfje decimal(18,2), ye decimal(18,2))",
                 "create table ESUser (ETypeid int, UserID varchar(10))",
                 "create table B_PosCustomer (BTypeID varchar(10), ETypeID int, [Total] decimal(18,2), PrivilegeAmount decimal(18,2), CashAmount decimal(18,2), BankAmount decimal(18,2), CouponAmount decimal(18,2), AliPay decimal(18,2), WxPay decimal(18,2))",
@@ -183,7 +164,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P22_GetXuyifangListsTheUsersAndTheDepartmentsFeeBillsOfTheDay()
         {
-            PbSetup.Db("pb_xuyifang",
+            TestDb.Run("pb_xuyifang",
                 "create table T_BB_AwaitPayFee (FDate datetime, FBillerID int, FDept int)",
                 "create table T_Base_User (FItemID int, FLinkID varchar(10))",
                 "create table T_Base_Emp (FNumber varchar(10), FDeptID int)",
@@ -199,7 +180,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P23_GetListBySignTypeAllListsTheBillsNewestFirst()
         {
-            PbSetup.Db("pb_signtype",
+            TestDb.Run("pb_signtype",
                 "create table v_ProductionAuditBillCount (BillCode varchar(20), BillDate varchar(20))",
                 "insert into v_ProductionAuditBillCount values ('B1', '2024-01-02'), ('B2', '2024-03-01'), ('B3', '2024-02-01')");
 
@@ -213,7 +194,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P25_GetPhotoListFiltersByDateAndUserAndNamesTheEmployee()
         {
-            PbSetup.Db("pb_photos",
+            TestDb.Run("pb_photos",
                 "create table PhotoRecord (STypeID_ varchar(10), MetailPath_ varchar(50), BillDate datetime, PhotoPath varchar(50), UserID_ varchar(10), UserID varchar(10), PersonName nvarchar(20), BTypeID varchar(10))",
                 "create table Personnel (BillID varchar(10), UserName nvarchar(20))",
                 "insert into PhotoRecord values ('S1', 'm1', '2024-05-02 10:00:00', 'a.jpg', '7', 'u7', N'记录人', 'T1'), ('S1', 'm2', '2024-05-03 09:00:00', 'b.jpg', '0', 'u7', N'店员', 'T1'), ('S1', 'm3', '2024-06-01 09:00:00', 'c.jpg', '7', 'u7', N'记录人', 'T1'), ('S1', 'm4', '2024-05-02 11:00:00', 'd.jpg', '7', 'u8', N'他人', 'T1')",
@@ -229,7 +210,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P27_InsertVipCardGivesTheIdOfTheCardItFindsByNumberAndName()
         {
-            PbSetup.Db("pb_insertvip",
+            TestDb.Run("pb_insertvip",
                 "create table VIPCard (ID varchar(36), CardNo varchar(20), Names nvarchar(20), Photo image)",
                 "insert into VIPCard (ID, CardNo, Names) values ('7F1C', 'V001', N'王五')");
             BasePhoneInterface edition = PbSetup.Edition("PhoneBTypeApTotalReport");
@@ -241,7 +222,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P30_GetBTypeCYListGivesTheDealersOrderedBySpell()
         {
-            PbSetup.Db("pb_btypecy",
+            TestDb.Run("pb_btypecy",
                 "create table v_fzbtypedealers2 (BTypeId varchar(10), UnitName nvarchar(20), FullName nvarchar(50), Number varchar(10), SimpleSpell varchar(10), Image1 varchar(10), LineName nvarchar(10), Address nvarchar(20), LinkMan nvarchar(10), LinkMan1 nvarchar(10), LinkMobile1 varchar(20), IsStop int)",
                 "insert into v_fzbtypedealers2 values ('B1', null, N'西城', 'N1', 'XC', '', '', '', '', '', '', 0), ('B2', N'东', N'东城', 'N2', 'DC', '', '', '', '', '', '', 0), ('B3', '', N'北城', 'N3', 'BC', '', '', '', '', '', '', 1)");
 
@@ -258,7 +239,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P8_GetPtypeListGivesTheProductsInUse()
         {
-            PbSetup.Db("pb_ptypelist",
+            TestDb.Run("pb_ptypelist",
                 "create table T_Sys_Power_Setting (Power_ID int, Power_Set int, User_Id varchar(10), FMAdd_Flag varchar(5))",
                 "create table T_BAS_Stock_Product_Info (PTypeID varchar(10), PTypeParentID varchar(10), PTypeCode varchar(10), PTypeName nvarchar(20), PYCode varchar(10), PTypeModel varchar(10), IsDeleted int, UseState int)",
                 "insert into T_BAS_Stock_Product_Info values ('P1', '0', 'A1', N'手机', 'SJ', 'M1', 0, 1), ('P2', '0', 'A2', N'耳机', 'EJ', 'M2', 1, 1), ('P3', '0', 'A3', N'充电器', 'CDQ', 'M3', 0, 10), ('P4', '0', 'A4', N'手表', 'SB', 'M4', 0, 0)");
@@ -271,7 +252,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P11_GetPriceTrackOnLineGivesTheCustomersPricesOfTheListedProducts()
         {
-            PbSetup.Db("pb_pricetrack",
+            TestDb.Run("pb_pricetrack",
                 "create table PriceCommon (BTypeID varchar(10), PTypeID varchar(10), SaleSPrice1 decimal(18,2), SaleSPrice2 decimal(18,2), SaleSPrice3 decimal(18,2), SaleSPrice4 decimal(18,2), SaleSPrice5 decimal(18,2), SaleSPrice6 decimal(18,2), SaleSPrice7 decimal(18,2), SaleSPrice8 decimal(18,2), SaleSPrice9 decimal(18,2), SaleSPrice10 decimal(18,2))",
                 "insert into PriceCommon values ('B1', 'P1', 10, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B1', 'P2', 20, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B1', 'P3', 30, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B2', 'P1', 11, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
 
@@ -283,7 +264,7 @@ namespace DBUtility.Tests
         [Fact]
         public void P27_GetVipCardRechargeListsTheCardsTopUpsInTheDateRange()
         {
-            PbSetup.Db("pb_recharge",
+            TestDb.Run("pb_recharge",
                 "create table View_VipCardAccount (VIPCardCode varchar(10), Date varchar(10), PayAtypeID int, Payment_D int, Qty int, Money decimal(18,2), PrefMoney decimal(18,2))",
                 "create table View_VipCardInfo (VIPCardCode varchar(10), VipCardName nvarchar(20), VipCardPhone varchar(20), ETypeID int, STypeID int, Date varchar(10), AddMoney decimal(18,2), SumMoney_D decimal(18,2), SumMoney decimal(18,2), SumPrefMoney decimal(18,2), Points int)",
                 "create table PaymentType (PayAtypeID int, PayAtypeName nvarchar(10))",
@@ -310,7 +291,7 @@ namespace DBUtility.Tests
         {
             // The edition rebuilds its sync tables with DROP/CREATE TABLE through ExecuteSql and goes
             // on only while that gives a count of 0 or more; SQL Server gives -1 for such statements.
-            DbHelperSQL db = PbSetup.Db("pb_fillsqlite",
+            DbHelperSQL db = TestDb.Run("pb_fillsqlite",
                 "create table h_T_SMS_edition (FIsTongbu int)",
                 "insert into h_T_SMS_edition values (0)",
                 "create table v_BasicInfo_Release (FNumber varchar(10), FName nvarchar(20), FSelect int)",
@@ -330,7 +311,7 @@ namespace DBUtility.Tests
     {
         private static void Bills(string db)
         {
-            PbSetup.Db(db,
+            TestDb.Run(db,
                 "create table t_USER (FCode varchar(10), FName nvarchar(20), FOrdinal int)",
                 "create table t_WXBillMain (FID int, FCode varchar(20), FDate varchar(10), FCreatedate varchar(10), FAuditDatetime varchar(20), FEtypeID_ int, FKtypeID_ int, FKtypeID2_ int, FPuserID_ varchar(10), FAuditor_ varchar(10), FSFlag int, FDelFlag_ varchar(1), FstateID int, FPreMemo nvarchar(20), FAmount decimal(18,2))",
                 "create table t_WXType (FID int, FName nvarchar(20))",

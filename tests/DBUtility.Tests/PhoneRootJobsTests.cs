@@ -25,7 +25,7 @@ namespace DBUtility.Tests
 
         public static void SetPoint(string virtualName, int isshow, int ifdel, string translate, string registration, string forbid, string copies)
         {
-            PaDb.Run(Registry,
+            TestDb.Run(Registry,
                 "if object_id('S_SetPoint') is null create table S_SetPoint (virual_name nvarchar(20), isshow int, Ifdel int, translate_isnew nvarchar(10), registration nvarchar(20), forbid nvarchar(20), CompanyName nvarchar(20), ServiceCopyNums nvarchar(10))",
                 string.Format("insert into S_SetPoint values ('{0}', {1}, {2}, '{3}', '{4}', '{5}', N'公司', '{6}')", virtualName, isshow, ifdel, translate, registration, forbid, copies));
         }
@@ -35,25 +35,25 @@ namespace DBUtility.Tests
         /// </summary>
         public static void AccountSet(string db, string virtualName, int phones)
         {
-            PaDb.Run("",
+            TestDb.Run("",
                 "if object_id('SystemUrl') is null create table SystemUrl (Code nvarchar(20), DbFileName nvarchar(20))",
                 "insert into SystemUrl values ('" + db + "', '" + virtualName + "')");
             PhoneBaoMing(db);
-            PaDb.Run(db, "create table phone (autoid int)");
+            TestDb.Run(db, "create table phone (autoid int)");
             for (int i = 0; i < phones; i++)
             {
-                PaDb.Run(db, "insert into phone values (" + (i + 1) + ")");
+                TestDb.Run(db, "insert into phone values (" + (i + 1) + ")");
             }
         }
 
         public static void PhoneBaoMing(string db)
         {
-            PaDb.Run(db, "create table PhoneBaoMing (Guid nvarchar(40), Loginid nvarchar(10), UserName nvarchar(10), IMEI nvarchar(20), PhoneType nvarchar(10), PhoneTel nvarchar(20), UsePeople nvarchar(10), Ifstop nvarchar(40), Ifdel int, LastbaomingTime datetime)");
+            TestDb.Run(db, "create table PhoneBaoMing (Guid nvarchar(40), Loginid nvarchar(10), UserName nvarchar(10), IMEI nvarchar(20), PhoneType nvarchar(10), PhoneTel nvarchar(20), UsePeople nvarchar(10), Ifstop nvarchar(40), Ifdel int, LastbaomingTime datetime)");
         }
 
         public static DataRow[] Rows(string db, string sql)
         {
-            return PaDb.Rows(db, sql).Rows.Cast<DataRow>().ToArray();
+            return TestDb.Rows(db, sql).Rows.Cast<DataRow>().ToArray();
         }
     }
 
@@ -79,7 +79,7 @@ namespace DBUtility.Tests
         public void IfbangRebindsTheBoundPhoneToTheNewUser()
         {
             PhoneRootDb.PhoneBaoMing("root_ifbang");
-            PaDb.Run("root_ifbang", "insert into PhoneBaoMing (Guid, Loginid, IMEI, Ifdel) values ('G1', 'L1', '860001', 0)");
+            TestDb.Run("root_ifbang", "insert into PhoneBaoMing (Guid, Loginid, IMEI, Ifdel) values ('G1', 'L1', '860001', 0)");
 
             Assert.True(PhoneRootDb.Phone.ifbang("root_ifbang", "G2", "0", "860001", "L2", "Wang", "Wang", "MI", "139"));
 
@@ -121,7 +121,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetZhuceCountCountsThePhones()
         {
-            PaDb.Run("root_zhuce", "create table phone (autoid int)", "insert into phone values (1)", "insert into phone values (2)");
+            TestDb.Run("root_zhuce", "create table phone (autoid int)", "insert into phone values (1)", "insert into phone values (2)");
 
             Assert.Equal("2", PhoneRootDb.Phone.GetZhuceCount("root_zhuce"));
         }
@@ -130,7 +130,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDelarsLoginTakesTheUserNameWithTheRightPasswordOnly()
         {
-            PaDb.Run("root_login",
+            TestDb.Run("root_login",
                 "create table S_user (LoginID nvarchar(10), UserName nvarchar(10), PassWord nvarchar(20))",
                 "insert into S_user values ('L1', N'李', 'pw1')");
             BasePhoneInterface phone = PhoneRootDb.Phone;
@@ -142,7 +142,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateDelarsPasswordSetsTheNewPassword()
         {
-            PaDb.Run("root_pwd",
+            TestDb.Run("root_pwd",
                 "create table S_user (LoginID nvarchar(10), PassWord nvarchar(20))",
                 "insert into S_user values ('L1', 'old')",
                 "insert into S_user values ('L2', 'old')");
@@ -156,7 +156,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetUserLimitListListsTheActiveLimitsThatMatch()
         {
-            PaDb.Run("root_limit",
+            TestDb.Run("root_limit",
                 "create table Belrator_UserLimit (LimitID nvarchar(10), ModularID nvarchar(10), UserType nvarchar(20), UserID nvarchar(10), LoginTime datetime, StateValue int, AddTime datetime)",
                 "insert into Belrator_UserLimit values ('YC', 'M1', 'PBMS_Report', 'P1', null, 1, null)",
                 "insert into Belrator_UserLimit values ('XS', 'M2', 'PBMS_Report', 'P1', null, 0, null)",
@@ -171,7 +171,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetListWeChatAnswers0000WhenThePersonsLimitIsYC()
         {
-            PaDb.Run("root_wechat",
+            TestDb.Run("root_wechat",
                 "create table qt_OA_Personnel (PersonnelID nvarchar(10), Number nvarchar(10))",
                 "create table Belrator_UserLimit (LimitID nvarchar(10), ModularID nvarchar(10), UserType nvarchar(20), UserID nvarchar(10), LoginTime datetime, StateValue int, AddTime datetime)",
                 "insert into qt_OA_Personnel values ('P1', '1234')",
@@ -183,7 +183,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetALLListWeChatListsTheReportLimitsOfThePerson()
         {
-            PaDb.Run("root_wechatall",
+            TestDb.Run("root_wechatall",
                 "create table qt_OA_Personnel (PersonnelID nvarchar(10), Number nvarchar(10))",
                 "create table Belrator_UserLimit (LimitID nvarchar(10), ModularID nvarchar(10), UserType nvarchar(20), UserID nvarchar(10), LoginTime datetime, StateValue int, AddTime datetime)",
                 "insert into qt_OA_Personnel values ('P1', '1234')",
@@ -199,7 +199,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetUserListFindsTheUserOfTheWeChatLogin()
         {
-            PaDb.Run("root_userlist",
+            TestDb.Run("root_userlist",
                 "create table Belrator_User (LoginID nvarchar(10), UserName nvarchar(10))",
                 "insert into Belrator_User values ('W1', N'王')",
                 "insert into Belrator_User values ('W2', N'李')");
@@ -213,7 +213,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPtypeCollectionListsTheFavouritesThatMatch()
         {
-            PaDb.Run("root_collect",
+            TestDb.Run("root_collect",
                 "create table Belrator_PtypeCollection (NoteID nvarchar(10), LoginID nvarchar(10), PtypeID nvarchar(10), BtypeBarCode nvarchar(10), BtypeID nvarchar(10), Attachment nvarchar(20), Comment nvarchar(20))",
                 "insert into Belrator_PtypeCollection values ('N1', 'L1', 'P1', '', 'B1', 'a.jpg', '')",
                 "insert into Belrator_PtypeCollection values ('N2', 'L2', 'P2', '', 'B1', 'b.jpg', '')");
@@ -227,7 +227,7 @@ namespace DBUtility.Tests
         [Fact]
         public void DeleteBelrator_PtypeCollectionDropsTheFavouritesOfTheLogin()
         {
-            PaDb.Run("root_collectdel",
+            TestDb.Run("root_collectdel",
                 "create table Belrator_PtypeCollection (NoteID nvarchar(10), LoginID nvarchar(10))",
                 "insert into Belrator_PtypeCollection values ('N1', 'L1')",
                 "insert into Belrator_PtypeCollection values ('N2', 'L1')",
@@ -242,7 +242,7 @@ namespace DBUtility.Tests
         [Fact]
         public void VisitPlanStoresThePlanAndItsCustomers()
         {
-            PaDb.Run("root_visitplan",
+            TestDb.Run("root_visitplan",
                 "create table Belrator_EmBaiCusPlan (Billid nvarchar(10), Name nvarchar(20), ETypeid nvarchar(10), ETypeName nvarchar(10), BillDate nvarchar(20), Comment nvarchar(20), Deleted nvarchar(5), Isstop nvarchar(5))",
                 "create table Belrator_EmBaiCusPlan_list (Billid nvarchar(10), Customerid nvarchar(10), CustomerName nvarchar(20), Comment nvarchar(20), Sort nvarchar(5))");
             List<VisitPlan> customers = new List<VisitPlan>
@@ -264,7 +264,7 @@ namespace DBUtility.Tests
         [Fact]
         public void TodayExistsFindsTheEmployeesSignInOfTheDay()
         {
-            PaDb.Run("root_today",
+            TestDb.Run("root_today",
                 "create table Belrator_Signing (id int, EmployeeID nvarchar(10), Time datetime)",
                 "insert into Belrator_Signing values (1, 'E1', '" + DateTime.Today.AddHours(8).ToString("yyyy-MM-dd HH:mm:ss") + "')",
                 "insert into Belrator_Signing values (2, 'E2', '" + DateTime.Today.AddDays(-1).AddHours(8).ToString("yyyy-MM-dd HH:mm:ss") + "')");
@@ -278,7 +278,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddBtypeSignClosesTheLastSignInAtAnotherCustomer()
         {
-            PaDb.Run("root_btypesign",
+            TestDb.Run("root_btypesign",
                 "create table Belrator_Signing (id int, EmployeeID nvarchar(10), btypeId nvarchar(20), Time nvarchar(20), endTime datetime, Remarks nvarchar(5))",
                 "insert into Belrator_Signing values (1, 'E1', 'B2', '', null, '')",
                 "insert into Belrator_Signing values (2, 'E1', 'B3', '', null, '')",
@@ -295,7 +295,7 @@ namespace DBUtility.Tests
         [Fact]
         public void InsertDataStoresTheNoteOfTheCustomer()
         {
-            PaDb.Run("root_note",
+            TestDb.Run("root_note",
                 "create table Belrator_Operation (NoteID nvarchar(40), LoginID nvarchar(10), BtypeId nvarchar(10), OperDate datetime, Content nvarchar(50), Comment nvarchar(50))");
 
             Assert.True(PhoneRootDb.Phone.InsertData("root_note", "L1", "B1", "补货", "周五前"));
@@ -308,7 +308,7 @@ namespace DBUtility.Tests
         [Fact]
         public void FinishDataMarksTheNoteDone()
         {
-            PaDb.Run("root_finish",
+            TestDb.Run("root_finish",
                 "create table Finish (NoteID nvarchar(10), LoginID nvarchar(10), Date datetime, Comment nvarchar(50))",
                 "insert into Finish values ('N1', '', null, '')",
                 "insert into Finish values ('N2', '', null, '')");
@@ -323,7 +323,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UploadImageExistsFindsTheSignInPicturesOfTheBill()
         {
-            PaDb.Run("root_signimg",
+            TestDb.Run("root_signimg",
                 "create table BELRATOR_SignImg (id int, BillNumberID nvarchar(10))",
                 "insert into BELRATOR_SignImg values (1, 'Q1')");
             BasePhoneInterface phone = PhoneRootDb.Phone;
@@ -335,7 +335,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UploadImageDeleteDropsThePicturesOfTheBill()
         {
-            PaDb.Run("root_signimgdel",
+            TestDb.Run("root_signimgdel",
                 "create table BELRATOR_SignImg (id int, BillNumberID nvarchar(10))",
                 "insert into BELRATOR_SignImg values (1, 'Q1')",
                 "insert into BELRATOR_SignImg values (2, 'Q1')",
@@ -349,7 +349,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpLoadImagelistExistsFindsTheCustomersOfThePlan()
         {
-            PaDb.Run("root_planlist",
+            TestDb.Run("root_planlist",
                 "create table Belrator_EmBaiCusPlan_list (BillNumberID nvarchar(10), Customerid nvarchar(10))",
                 "insert into Belrator_EmBaiCusPlan_list values ('V1', 'B1')");
             BasePhoneInterface phone = PhoneRootDb.Phone;
@@ -361,7 +361,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpLoadImagelistDeleteDropsTheCustomersOfThePlan()
         {
-            PaDb.Run("root_planlistdel",
+            TestDb.Run("root_planlistdel",
                 "create table Belrator_EmBaiCusPlan_list (BillNumberID nvarchar(10), Customerid nvarchar(10))",
                 "insert into Belrator_EmBaiCusPlan_list values ('V1', 'B1')",
                 "insert into Belrator_EmBaiCusPlan_list values ('V2', 'B2')");
@@ -375,7 +375,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetImageTypeByIdReadsThePictureRecord()
         {
-            PaDb.Run("root_imgtype",
+            TestDb.Run("root_imgtype",
                 "create table BELRATOR_SignImg (id nvarchar(10), BillNumberID nvarchar(10), ImgType nvarchar(10))",
                 "insert into BELRATOR_SignImg values ('1', 'Q1', N'门头')",
                 "insert into BELRATOR_SignImg values ('2', 'Q1', N'货架')");
@@ -389,7 +389,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ManageNoticeGetListGivesTheNoticesWithTheirPeriodAndAuthor()
         {
-            PaDb.Run("root_notice",
+            TestDb.Run("root_notice",
                 "create table Belrator_Notice (Noticeid int, NoticeTitle nvarchar(20), NoticeContent nvarchar(50), NoticeContentStarTime datetime, NoticeContentEndTime datetime, Productline nvarchar(10), NoticeStarTime nvarchar(10), NoticeEndTime nvarchar(10), isFixedTime int, PromoteFixedTime nvarchar(10), PromoteSchedulingTime nvarchar(10), PromoteTimeStart nvarchar(10), PromoteTimeEnd nvarchar(10), KSNumber nvarchar(10))",
                 "create table Mobile_User (PKID nvarchar(10), UserName nvarchar(10))",
                 "insert into Mobile_User values ('K1', N'张')",
@@ -405,7 +405,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ManagePromotionGetListGivesThePromotionsWithTheirPeriodAndAuthor()
         {
-            PaDb.Run("root_promo",
+            TestDb.Run("root_promo",
                 "create table Belrator_ActionBoard (Boardid int, BoardTitle nvarchar(20), BoardContent nvarchar(50), BoardStarDate datetime, BoardEndDate datetime, TypeID nvarchar(10), BoardSchedulingStart nvarchar(10), BoardSchedulingEnd nvarchar(10), isFixedTime int, BoardRepeatDate nvarchar(10), BoardSchedulingTime nvarchar(10), TimeStart nvarchar(10), TimeEnd nvarchar(10), KSNumber nvarchar(10))",
                 "create table Mobile_User (PKID nvarchar(10), UserName nvarchar(10))",
                 "insert into Mobile_User values ('K1', N'张')",
@@ -420,7 +420,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ManageRecommendedGetListGivesTheRecommendationsThatMatch()
         {
-            PaDb.Run("root_recommend",
+            TestDb.Run("root_recommend",
                 "create table Belrator_Recommended (Recommendedid int, RecommendedTitle nvarchar(20), RecommendedContent nvarchar(50), BoardStarDate datetime, BoardEndDate datetime, TypeID nvarchar(10), BoardSchedulingStart nvarchar(10), BoardSchedulingEnd nvarchar(10), isFixedTime int, BoardRepeatDate nvarchar(10), BoardSchedulingTime nvarchar(10), TimeStart nvarchar(10), TimeEnd nvarchar(10), KSNumber nvarchar(10))",
                 "create table Mobile_User (PKID nvarchar(10), UserName nvarchar(10))",
                 "insert into Belrator_Recommended values (3, N'新品', N'夏装', '2024-07-01', '2024-07-31', 'T1', '', '', 0, '', '', '', '', 'K9')",
@@ -464,7 +464,7 @@ namespace DBUtility.Tests
         public void IfbangBindsAnewAPhoneWhoseBindingWasDeleted()
         {
             PhoneRootDb.PhoneBaoMing("root_ifbang_del");
-            PaDb.Run("root_ifbang_del", "insert into PhoneBaoMing (Guid, Loginid, IMEI, Ifdel) values ('G1', 'L1', '860001', 1)");
+            TestDb.Run("root_ifbang_del", "insert into PhoneBaoMing (Guid, Loginid, IMEI, Ifdel) values ('G1', 'L1', '860001', 1)");
 
             Assert.True(PhoneRootDb.Phone.ifbang("root_ifbang_del", "G2", "0", "860001", "L2", "Wang", "Wang", "MI", "139"));
 
@@ -484,7 +484,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateDelarsPasswordRefusesAWrongOldPassword()
         {
-            PaDb.Run("root_pwd_wrong",
+            TestDb.Run("root_pwd_wrong",
                 "create table S_user (LoginID nvarchar(10), PassWord nvarchar(20))",
                 "insert into S_user values ('L1', 'old')");
 
@@ -496,7 +496,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetListWeChatRefusesAnUnknownCode()
         {
-            PaDb.Run("root_wechat_bad",
+            TestDb.Run("root_wechat_bad",
                 "create table qt_OA_Personnel (PersonnelID nvarchar(10), Number nvarchar(10))",
                 "insert into qt_OA_Personnel values ('P1', '1234')");
 
@@ -506,7 +506,7 @@ namespace DBUtility.Tests
         [Fact]
         public void VisitPlanWithoutCustomersFailsButKeepsThePlanHead()
         {
-            PaDb.Run("root_visitplan0",
+            TestDb.Run("root_visitplan0",
                 "create table Belrator_EmBaiCusPlan (Billid nvarchar(10), Name nvarchar(20), ETypeid nvarchar(10), ETypeName nvarchar(10), BillDate nvarchar(20), Comment nvarchar(20), Deleted nvarchar(5), Isstop nvarchar(5))",
                 "create table Belrator_EmBaiCusPlan_list (Billid nvarchar(10), Customerid nvarchar(10), CustomerName nvarchar(20), Comment nvarchar(20), Sort nvarchar(5))");
 
@@ -519,7 +519,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddBTypeVisitRefusesAPlanTheUserHasInThePeriod()
         {
-            PaDb.Run("root_addvisit",
+            TestDb.Run("root_addvisit",
                 "create table Belrator_EmBaiCusPlan (Sort int, Billid nvarchar(10))",
                 "create table Belrator_EmBaiPlan (VisitType nvarchar(2), KSNumber nvarchar(10), BillDate nvarchar(20), AllowDateStart nvarchar(20), AllowDateEnd nvarchar(20))",
                 "insert into Belrator_EmBaiPlan values ('1', 'E1', '2024-05-08', '', '')");
@@ -531,7 +531,7 @@ namespace DBUtility.Tests
         [Fact]
         public void SavedataWithoutALongitudeWritesNothing()
         {
-            PaDb.Run("root_gps", "create table BELRATOR_GPSINFO (btypeid nvarchar(10), Longitude nvarchar(20), Latitude nvarchar(20), AddTime datetime)");
+            TestDb.Run("root_gps", "create table BELRATOR_GPSINFO (btypeid nvarchar(10), Longitude nvarchar(20), Latitude nvarchar(20), AddTime datetime)");
 
             Assert.True(PhoneRootDb.Phone.savedata("root_gps", "B1", "", "39.9"));
 

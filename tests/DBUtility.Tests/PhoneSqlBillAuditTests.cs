@@ -8,8 +8,8 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// Shared steps of the P-A family's tests: the edition comes from the factory as the start
-    /// makes it, and each test's tables are made through the project's own helper.
+    /// The P-A family's edition as the factory makes it for the start; each test's tables are made
+    /// through the project's own helper (TestDb).
     /// </summary>
     internal static class PaDb
     {
@@ -18,30 +18,6 @@ namespace DBUtility.Tests
             BasePhoneInterface phone = PhoneInterfaceManger.getPhoneInterfaceVersion(name);
             Assert.NotNull(phone);
             return phone;
-        }
-
-        public static void Run(string db, params string[] statements)
-        {
-            foreach (string sql in statements)
-            {
-                SQLDBManger.getDbHelper(db).ExcueNoQuery(sql);
-            }
-        }
-
-        public static DataTable Rows(string db, string sql)
-        {
-            return SQLDBManger.getDbHelper(db).Query(sql).Tables[0];
-        }
-
-        /// <summary>
-        /// The tables of the open bills that BasePhoneInterface.getUserPower counts for the rights
-        /// the reports read.
-        /// </summary>
-        public static void RightsTables(string db)
-        {
-            Run(db,
-                "create table Belrator_Bill (BillTypeId int, IfCheck int, UserID nvarchar(10))",
-                "create table Belrator_OpenBill (BillTypeId int, IfCheck int, LockTime nvarchar(20), UserID nvarchar(10), UserID_lock nvarchar(10))");
         }
     }
 
@@ -55,7 +31,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IfztExistsCountsTheSheetNumbersOfTheBillCode()
         {
-            PaDb.Run("pa_ifzt",
+            TestDb.Run("pa_ifzt",
                 "create table CK_SellProduct (BillCode_ nvarchar(30), GcBillNumber_ nvarchar(30))",
                 "create table CK_SellProductSheetNumber (BinSaleBillNumber_ nvarchar(30), Statue_ int)",
                 "insert into CK_SellProduct values ('XS-1', 'GC-1')",
@@ -70,7 +46,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IfztExistsOfOtherBillTypesTakesTheCodeAsTheSheetNumber()
         {
-            PaDb.Run("pa_ifzt2",
+            TestDb.Run("pa_ifzt2",
                 "create table CK_SellProduct (BillCode_ nvarchar(30), GcBillNumber_ nvarchar(30))",
                 "create table CK_SellProductSheetNumber (BinSaleBillNumber_ nvarchar(30), Statue_ int)",
                 "insert into CK_SellProductSheetNumber values ('GC-1', 1)",
@@ -85,7 +61,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetSerialCountsTheStockEntriesOfTheSerialInTheStore()
         {
-            PaDb.Run("pa_serial",
+            TestDb.Run("pa_serial",
                 "create table Goods (PTypeID int)",
                 "create table GoodsEntries (EntryID int, PTypeID int, Balance int, Serial nvarchar(30), KTypeID int)",
                 "insert into Goods values (7)",
@@ -103,7 +79,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ImagesGivesTheThumbnailAsBase64OrNull()
         {
-            PaDb.Run("pa_images", "create table Goods (PTypeID int, Thumbnail image)");
+            TestDb.Run("pa_images", "create table Goods (PTypeID int, Thumbnail image)");
             SQLDBManger.getDbHelper("pa_images").Writre("insert into Goods (PTypeID, Thumbnail) values (5, @Thumbnail)", new byte[] { 1, 2, 3 });
             BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
 
@@ -115,7 +91,7 @@ namespace DBUtility.Tests
         [Fact]
         public void TodayDataaSumsTheProfitOfEachKindInThePeriod()
         {
-            PaDb.Run("pa_today",
+            TestDb.Run("pa_today",
                 "create table StockAccrualsFifo (FAtid nvarchar(5), SaleOrderCode nvarchar(20), InvoiceCode nvarchar(20), OperatCode nvarchar(20), LocalTaxMoney decimal(18,2), CreateTime datetime)",
                 "insert into StockAccrualsFifo values ('7', '', 'FP-1', '', 10, '2024-03-02')",
                 "insert into StockAccrualsFifo values ('7', '', 'FP-2', '', 5, '2024-03-03')",
@@ -135,7 +111,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetBtypeSignDataListsTheBillsOfOpenPeriodsWithTheirSource()
         {
-            PaDb.Run("pa_sign",
+            TestDb.Run("pa_sign",
                 "create table tbStorageR (ID int, Comment nvarchar(30), BillDate datetime, PeriodID int, bPlatform int, btpyeid nvarchar(10))",
                 "create table tbPeriodDForKind (PeriodID int, IsCreate int)",
                 "insert into tbPeriodDForKind values (1, 1)",
@@ -157,7 +133,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPhotoListBuildsThePathsOfTheCustomersPhotos()
         {
-            PaDb.Run("pa_photo",
+            TestDb.Run("pa_photo",
                 "create table Gallery (ID int, path nvarchar(50), sort nvarchar(5), rdate datetime, Btypeid nvarchar(10), userid nvarchar(10), rbillid nvarchar(10))",
                 "insert into Gallery values (1, '/img/', 'a', '2024-05-06', 'B1', 'U1', 'T1')",
                 "insert into Gallery values (2, '/img/', 'b', '2024-05-07', 'B1', 'U1', 'T1')",
@@ -173,7 +149,7 @@ namespace DBUtility.Tests
         [Fact]
         public void JsonGetWeifangCountsTheCheckedOrdersPerLoginAndDay()
         {
-            PaDb.Run("pa_weifang",
+            TestDb.Run("pa_weifang",
                 "create table Users (LoginID nvarchar(10), allowlogins int, workdate datetime, UserID nvarchar(10))",
                 "create table SaleOrderMain (LoginID nvarchar(10), TroubleTime datetime, ISBusType nvarchar(2), State nvarchar(10), UserID nvarchar(10))",
                 "insert into SaleOrderMain values ('L1', '2024-05-06 09:00:00', 'A', N'已审核', 'E1')",
@@ -191,7 +167,7 @@ namespace DBUtility.Tests
         [Fact]
         public void JsonGetWeifangLeavesOutTheLoginsOnDuty()
         {
-            PaDb.Run("pa_weifang2",
+            TestDb.Run("pa_weifang2",
                 "create table Users (LoginID nvarchar(10), allowlogins int, workdate datetime, UserID nvarchar(10))",
                 "create table SaleOrderMain (LoginID nvarchar(10), TroubleTime datetime, ISBusType nvarchar(2), State nvarchar(10), UserID nvarchar(10))",
                 "insert into Users values ('L1', 1, '2024-05-06', 'E1')",
@@ -208,8 +184,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetStockARTotalReportTotalsTheStockOfTheWarehouses()
         {
-            PaDb.RightsTables("pa_stock");
-            PaDb.Run("pa_stock",
+            TestDb.RightsTables("pa_stock");
+            TestDb.Run("pa_stock",
                 "create table pos_View_StockWithPrice (KTypeID int, STypeID int, BillTypeID int, StockQty float, CKPrices float, LSPrices float)",
                 "create table pos_K_Type (ID int)",
                 "create table sys_Stype (ID int)",
@@ -236,7 +212,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetVipCardListsTheActiveCardsThatMatch()
         {
-            PaDb.Run("pa_vip",
+            TestDb.Run("pa_vip",
                 "create table IC_Card (ID int, number nvarchar(20), PreNumber nvarchar(20), phone nvarchar(20), Name nvarchar(20), sex int, birthday nvarchar(20), KaHao nvarchar(20), typeid int, Flag int)",
                 "create table IC_Card_Type (id int, TypeName nvarchar(20))",
                 "create table PS_Sale_Cash (id int, VipCode nvarchar(20), STypeID int)",
@@ -269,7 +245,7 @@ namespace DBUtility.Tests
         [Fact]
         public void SyraNixV81GetSaleTotalReportTotalsTheSalesOfEachProduct()
         {
-            PaDb.Run("pa_saletotal",
+            TestDb.Run("pa_saletotal",
                 "create table PTypeView (xid int, xcode nvarchar(10), xname nvarchar(20))",
                 "create table datatable (ptypeid int, xnumber int, amount decimal(18,2), ccnumber int, beizhu nvarchar(10), execution int, area nvarchar(5), status int, cguid nvarchar(5), online int, xdate datetime, flag int)",
                 "insert into PTypeView values (1, 'P01', N'笔')",
@@ -301,7 +277,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDepartmentListListsTheDepartmentsUnderTheParent()
         {
-            PaDb.Run("pa_dept",
+            TestDb.Run("pa_dept",
                 "create table dictionary_search_employeetype (spreadid int, supplyid int, itemcode nvarchar(10), itemname nvarchar(20), parid int, deptid int)",
                 "insert into dictionary_search_employeetype values (11, 901, 'D1', N'销售部', 5, 0)",
                 "insert into dictionary_search_employeetype values (12, 902, 'D2', N'财务部', 5, 1)",
@@ -327,7 +303,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePtypeWritesTheProductAndItsUnitPrices()
         {
-            PaDb.Run("pa_updptype",
+            TestDb.Run("pa_updptype",
                 "create table Product_Type (PtypeID int, FullName nvarchar(30), Comment nvarchar(30), NamePy nvarchar(30), UserCode nvarchar(30), Standard nvarchar(30), F_103 nvarchar(30), F_105 nvarchar(30))",
                 "create table Product_Type_Unit (PtypeID int, Unit nvarchar(10), SalePrice1 decimal(18,2), SalePrice2 decimal(18,2), SalePrice3 decimal(18,2), SalePrice4 decimal(18,2), RealPrice decimal(18,2), RetailPrice decimal(18,2))",
                 "insert into Product_Type values (8, N'旧名', '', '', 'P8', '', '', '')",
@@ -339,10 +315,10 @@ namespace DBUtility.Tests
 
             Assert.Equal("ok", phone.UpdatePtype("pa_updptype", json));
 
-            DataTable p = PaDb.Rows("pa_updptype", "select FullName, Comment, Standard, F_103 from Product_Type where PtypeID = 8");
+            DataTable p = TestDb.Rows("pa_updptype", "select FullName, Comment, Standard, F_103 from Product_Type where PtypeID = 8");
             Assert.Equal("新名 O'K 500ml 饮料", string.Join(" ", p.Rows[0].ItemArray));
-            Assert.Equal("别的", PaDb.Rows("pa_updptype", "select FullName from Product_Type where PtypeID = 9").Rows[0][0]);
-            DataRow u = PaDb.Rows("pa_updptype", "select * from Product_Type_Unit").Rows[0];
+            Assert.Equal("别的", TestDb.Rows("pa_updptype", "select FullName from Product_Type where PtypeID = 9").Rows[0][0]);
+            DataRow u = TestDb.Rows("pa_updptype", "select * from Product_Type_Unit").Rows[0];
             Assert.Equal("箱", u["Unit"]);
             Assert.Equal(12.5m, Convert.ToDecimal(u["SalePrice1"]));
             Assert.Equal(0m, Convert.ToDecimal(u["SalePrice2"]));
@@ -354,7 +330,7 @@ namespace DBUtility.Tests
         [Fact]
         public void BTypePhoneInterfaceGetPriceTrackOnLineGivesThePricesWithTheirReplies()
         {
-            PaDb.Run("pa_pricetrack",
+            TestDb.Run("pa_pricetrack",
                 "create table PriceTrackDetail (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), Price decimal(18,2))",
                 "create table PriceTrack (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), CreateTime datetime, Price decimal(18,2))",
                 "insert into PriceTrackDetail values ('P1', 'B1', 'E1', 10.5)",
@@ -375,7 +351,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IsAuditPassesABillThatNoApprovalWaitsFor()
         {
-            PaDb.Run("pa_isaudit",
+            TestDb.Run("pa_isaudit",
                 "create table t_SaleByPhone (OperatorID int, OperatorIDB int, FOptionModel nvarchar(5))",
                 "create table t_BillApproveIDList (ID int, Name nvarchar(10), BillType nvarchar(20), BillNumber int)",
                 "create table Sale (FID int, ParentID int, Status int, FOptionModel nvarchar(5))",
@@ -398,8 +374,8 @@ namespace DBUtility.Tests
         [Fact]
         public void CMBNETV135GetBTypeAPTotalReportGivesWhatTheCustomerOwes()
         {
-            PaDb.RightsTables("pa_aptotal");
-            PaDb.Run("pa_aptotal",
+            TestDb.RightsTables("pa_aptotal");
+            TestDb.Run("pa_aptotal",
                 "create table T_PreReceive (BTypeID int, ATypeID int, UsedCredit decimal(18,2))",
                 "create table Z_HXSeparate (UsedCredit decimal(18,2), [Type] int, CancelID int, ATypeID int, BTypeID int, Sort int, BillTypeID int)",
                 "create table T_Client (BTypeID int)",
@@ -424,8 +400,8 @@ namespace DBUtility.Tests
         [Fact]
         public void CMBNETV135GetBTypeAPTotalReportCountsForAUserOnlyTheCustomersTheUserSees()
         {
-            PaDb.RightsTables("pa_aptotal_user");
-            PaDb.Run("pa_aptotal_user",
+            TestDb.RightsTables("pa_aptotal_user");
+            TestDb.Run("pa_aptotal_user",
                 "create table T_PreReceive (BTypeID int, ATypeID int, UsedCredit decimal(18,2))",
                 "create table Z_HXSeparate (UsedCredit decimal(18,2), [Type] int, CancelID int, ATypeID int, BTypeID int, Sort int, BillTypeID int)",
                 "create table t_sheetpolicy (BTypeID int, BillTypeID int, ihadsee int, menu_code nvarchar(10), userid int)",
@@ -447,7 +423,7 @@ namespace DBUtility.Tests
         [Fact]
         public void CMBNETV135GetBTypeAPTotalReportRefusesACustomerThatIsNoNumber()
         {
-            PaDb.RightsTables("pa_aptotal_bad");
+            TestDb.RightsTables("pa_aptotal_bad");
             BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
 
             Assert.Throws<FormatException>(() => phone.GetBTypeAPTotalReport("pa_aptotal_bad", "", "100 or 1=1", 1, "", "admin", "9"));
@@ -457,8 +433,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetATypeTotalDetailListListsTheSalesOfTheAccountsTheUserMaySee()
         {
-            PaDb.RightsTables("pa_atype");
-            PaDb.Run("pa_atype",
+            TestDb.RightsTables("pa_atype");
+            TestDb.Run("pa_atype",
                 "create table t_Ck_Sale (HappenDate datetime, qty int, STypeID int, ATypeID int, [Total] decimal(18,2), Money decimal(18,2), VchCode nvarchar(10), PTypeID int, KTypeID int)",
                 "create table t_Ic_HisPrice (PTypeID int, KTypeID int, HisPurPrice decimal(18,2))",
                 "create table t_Base_Product (TypeID int)",
@@ -484,8 +460,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetProcurementSupplierStatSumsTheCheckedPurchaseBills()
         {
-            PaDb.RightsTables("pa_procure");
-            PaDb.Run("pa_procure",
+            TestDb.RightsTables("pa_procure");
+            TestDb.Run("pa_procure",
                 "create table ucBill (nBillID int, nCustomer nvarchar(10), BillIndexType int, BillDate nvarchar(10), BillSortCode nvarchar(10), BillCode nvarchar(10), BillExplain nvarchar(20), IntendDate nvarchar(10), BillCheck nvarchar(2), KTypeID nvarchar(10), PTypeID nvarchar(10), ETypeID nvarchar(10), DTypeID nvarchar(10), BTypeID nvarchar(10), Empid nvarchar(10))",
                 "create table ucBillBody (nBillID int, UNP decimal(18,2), COUNTQTY decimal(18,2))",
                 "create table uBillSort (nTypeID int, bReceipt int)",
@@ -513,7 +489,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetProductionBillListListsTheTasksInTheDates()
         {
-            PaDb.Run("pa_prod",
+            TestDb.Run("pa_prod",
                 "create table Task (BillCode nvarchar(10), BillDate nvarchar(10), Type nvarchar(10), TNumber nvarchar(10), EmployeeID int, ScanBar nvarchar(10), WTypeID nvarchar(10), PTypeID nvarchar(10), Comment nvarchar(20), ST int)",
                 "create table System_Employee (EmployeeID int, EmployeeName nvarchar(10))",
                 "insert into System_Employee values (1, N'王工')",
@@ -546,7 +522,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDstanceAddsTheWayFromTodaysLastSignIn()
         {
-            PaDb.Run("pa_dstance",
+            TestDb.Run("pa_dstance",
                 "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
                 "insert into Belrator_Signing values ('E1', '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', '116', '39', '0', '100')");
             BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
@@ -561,7 +537,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDstanceIsNothingBeforeTheFirstSignInOfTheDay()
         {
-            PaDb.Run("pa_dstance0",
+            TestDb.Run("pa_dstance0",
                 "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
                 "insert into Belrator_Signing values ('E1', '2020-01-01', '116', '39', '0', '100')");
             BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
@@ -573,8 +549,8 @@ namespace DBUtility.Tests
         [Fact]
         public void GetUserPowerReadsTheCountsOfTheUsersOpenBills()
         {
-            PaDb.RightsTables("pa_power");
-            PaDb.Run("pa_power",
+            TestDb.RightsTables("pa_power");
+            TestDb.Run("pa_power",
                 "insert into Belrator_Bill values (300, 0, 'U1')",
                 "insert into Belrator_Bill values (300, 0, 'U1')",
                 "insert into Belrator_Bill values (300, 1, 'U1')",
@@ -601,7 +577,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateCustomerifexistsLooksTheCustomerUpInTheHandbook()
         {
-            PaDb.Run("pa_handbook",
+            TestDb.Run("pa_handbook",
                 "create table t_b_businesshandbook (id int, TypeId nvarchar(10))",
                 "insert into t_b_businesshandbook values (1, 'B1')");
             BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
@@ -619,13 +595,13 @@ namespace DBUtility.Tests
         [InlineData("pa_custupd3", "a.jpg", "b.jpg", "c.jpg", "联系人")]
         public void UpdateCustomerupdateStoresTheChangeByTheImagesSent(string db, string image1, string image2, string image3, string storedName)
         {
-            PaDb.Run(db,
+            TestDb.Run(db,
                 "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(50), Contacts nvarchar(50), Telephone nvarchar(50), Longitude nvarchar(50), Latitude nvarchar(50), Distance nvarchar(50), LineID nvarchar(50), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(50), UpdateReason nvarchar(50), AddDate nvarchar(50), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Pricetype nvarchar(50), BTypeID nvarchar(50))");
             BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
 
             Assert.True(phone.UpdateCustomerupdate(db, "B1", "E1", "old", "new", "moved", "联系人", "139", image1, image2, image3, "116", "39", "5", "L1", "门店", "010", "2"));
 
-            DataRow row = Assert.Single(PaDb.Rows(db, "select * from S_CustomerUpdate").Rows.Cast<DataRow>());
+            DataRow row = Assert.Single(TestDb.Rows(db, "select * from S_CustomerUpdate").Rows.Cast<DataRow>());
             Assert.Equal(storedName, row["CustomerName"]);
             Assert.Equal("B1", row["BTypeID"]);
             Assert.Equal("2", row["Pricetype"]);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using DBUtility.DBManager;
 using DBUtility.WEBEditionName;
 using Xunit;
 
@@ -18,24 +17,6 @@ namespace DBUtility.Tests
         {
             return WEBEditionNameManger.getPhoneInterfaceVersion(name);
         }
-
-        /// <summary>
-        /// The database db with the given statements run in it.
-        /// </summary>
-        public static DbHelperSQL Db(string db, params string[] sql)
-        {
-            DbHelperSQL helper = SQLDBManger.getDbHelper(db);
-            foreach (string s in sql)
-            {
-                helper.ExcueNoQuery(s);
-            }
-            return helper;
-        }
-
-        public static string[] Column(DataTable dt, string name)
-        {
-            return dt.Rows.Cast<DataRow>().Select(r => r[name].ToString()).ToArray();
-        }
     }
 
     [Collection("Database")]
@@ -45,7 +26,7 @@ namespace DBUtility.Tests
         public void GetcustomerSelectPagesTheLiveCustomersOfTheParentAndCountsThem()
         {
             string db = "wd_customerselect";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table Erp_BaseType_Btype (TYPEID nvarchar(20), BTypeName nvarchar(50), BTypeID nvarchar(20), biztype int, btype_parid nvarchar(20), recordstate int, BTypeState int, ApplyMallState int)",
                 "create table Erp_BaseType_Btype_Parent (TYPEID nvarchar(20), btype_par_value nvarchar(50), PartypeID nvarchar(20))",
                 "insert into Erp_BaseType_Btype (TYPEID, BTypeName, BTypeID, btype_parid, recordstate, ApplyMallState) values ('t1', N'甲', 'B02', '01', 0, 1)",
@@ -57,10 +38,10 @@ namespace DBUtility.Tests
 
             DataTable page = edition.GetcustomerSelect("", "", 10, 0, "01", db);
 
-            Assert.Equal(new[] { "B01", "B02" }, WdFamily.Column(page, "BTypeID"));
-            Assert.Equal(new[] { "批发", "批发" }, WdFamily.Column(page, "btype_par_value"));
+            Assert.Equal(new[] { "B01", "B02" }, TestDb.Column(page, "BTypeID"));
+            Assert.Equal(new[] { "批发", "批发" }, TestDb.Column(page, "btype_par_value"));
             Assert.Equal("0", page.Rows[1]["BTypeState"].ToString());
-            Assert.Equal(new[] { "B02" }, WdFamily.Column(edition.GetcustomerSelect("", "", 1, 1, "01", db), "BTypeID"));
+            Assert.Equal(new[] { "B02" }, TestDb.Column(edition.GetcustomerSelect("", "", 1, 1, "01", db), "BTypeID"));
             Assert.Equal(2, edition.GetcustomerSelect("", "", "01", db));
             Assert.Equal(3, edition.GetcustomerSelect("", "", "", db));
         }
@@ -69,7 +50,7 @@ namespace DBUtility.Tests
         public void CustomerCheckMarksTheChangeCheckedAndTheCheckedFilterListsIt()
         {
             string db = "wd_customercheck";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table Erp_BaseType_Btype (TYPEID nvarchar(20), BTypeName nvarchar(50), Code nvarchar(20), BTypeID nvarchar(20))",
                 "create table Erp_BaseType_Btype_Modify (ChangeID nvarchar(20), TypeID nvarchar(20), BTypeName nvarchar(50), PersonName nvarchar(20), PersonTel nvarchar(20), PersonPhone nvarchar(20), PersonAdress nvarchar(50), LinkCreditUrl nvarchar(50), LinkAuthUrl nvarchar(50), LinkAreaUrl nvarchar(50), CheckAdvise nvarchar(50), UploadLoginId nvarchar(20), UploadDate datetime, CheckPeopleId nvarchar(20), CheckTime datetime, ConfirmTime datetime)",
                 "insert into Erp_BaseType_Btype values ('t1', N'老店', 'C1', 'B1')",
@@ -81,19 +62,19 @@ namespace DBUtility.Tests
             Assert.False(edition.CustomerCheck("nope", "boss", db));
 
             DataTable check = edition.GetModifyCustomerList("", "1", "", "", "", "", "", db);
-            Assert.Equal(new[] { "c1" }, WdFamily.Column(check, "ChangeID"));
+            Assert.Equal(new[] { "c1" }, TestDb.Column(check, "ChangeID"));
             Assert.Equal("boss", check.Rows[0]["CheckPeopleId"]);
             Assert.Equal("老店", check.Rows[0]["BTypeName"]);
             Assert.Equal("新店", check.Rows[0]["mBTypeName"]);
-            Assert.Equal(new[] { "c2" }, WdFamily.Column(edition.GetModifyCustomerList("", "0", "", "", "", "", "", db), "ChangeID"));
-            Assert.Equal(new[] { "c2" }, WdFamily.Column(edition.GetModifyCustomerList("u2", "", "", "2024-05-02", "", "t1", "", db), "ChangeID"));
+            Assert.Equal(new[] { "c2" }, TestDb.Column(edition.GetModifyCustomerList("", "0", "", "", "", "", "", db), "ChangeID"));
+            Assert.Equal(new[] { "c2" }, TestDb.Column(edition.GetModifyCustomerList("u2", "", "", "2024-05-02", "", "t1", "", db), "ChangeID"));
         }
 
         [Fact]
         public void GetCusByLodeNumbersTheRouteOnceAndUpOrDownSwapsTwoStops()
         {
             string db = "wd_cusbylode";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table CUSTOMERS (CUSTOMERID nvarchar(20), LOGINID nvarchar(20), NUM int, OUTTIME nvarchar(20))",
                 "insert into CUSTOMERS (CUSTOMERID, LOGINID) values ('k1', 'u1')",
                 "insert into CUSTOMERS (CUSTOMERID, LOGINID) values ('k2', 'u1')",
@@ -105,13 +86,13 @@ namespace DBUtility.Tests
 
             DataTable route = edition.GetCusByLode("'u1'", db);
 
-            Assert.Equal(new[] { "k1", "k2" }, WdFamily.Column(route, "CUSTOMERID"));
-            Assert.Equal(new[] { "1", "2" }, WdFamily.Column(route, "NUM"));
-            Assert.Equal(new[] { "0", "0" }, WdFamily.Column(route, "qd"));
+            Assert.Equal(new[] { "k1", "k2" }, TestDb.Column(route, "CUSTOMERID"));
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(route, "NUM"));
+            Assert.Equal(new[] { "0", "0" }, TestDb.Column(route, "qd"));
 
             Assert.Equal(2, edition.UpOrDown("b1", 2, "k2", "k1", "UP", db));
-            DataTable line = WdFamily.Db(db).Query("select CUSTOMERID from CALLPLANNINGLINE order by NUM").Tables[0];
-            Assert.Equal(new[] { "k2", "k1" }, WdFamily.Column(line, "CUSTOMERID"));
+            DataTable line = TestDb.Rows(db, "select CUSTOMERID from CALLPLANNINGLINE order by NUM");
+            Assert.Equal(new[] { "k2", "k1" }, TestDb.Column(line, "CUSTOMERID"));
         }
     }
 
@@ -125,7 +106,7 @@ namespace DBUtility.Tests
         public void PLTJDataCopiesTheSourceBillsAndRecordsTheBillType()
         {
             string db = "wd_pltjdata";
-            DbHelperSQL helper = WdFamily.Db(db, Tables,
+            DbHelperSQL helper = TestDb.Run(db, Tables,
                 "create table billtypeinfo (typeid nvarchar(20), MainTableName nvarchar(50), DetailTableName nvarchar(50), StorageMainBillCode nvarchar(50), isuse int, remark8 nvarchar(10))",
                 "create table SrcBill (code nvarchar(20), billdate datetime, typeid nvarchar(20), isuse int)",
                 "create table DstBill (billcode nvarchar(20), userid nvarchar(20), billdate datetime, inputper int, memo nvarchar(50))",
@@ -138,7 +119,7 @@ namespace DBUtility.Tests
             Assert.True(syncer.PLTJData("11", db));
 
             DataTable copied = helper.Query("select billcode, userid, inputper, memo from DstBill").Tables[0];
-            Assert.Equal(new[] { "S1" }, WdFamily.Column(copied, "billcode"));
+            Assert.Equal(new[] { "S1" }, TestDb.Column(copied, "billcode"));
             Assert.Equal("000000", copied.Rows[0]["userid"]);
             Assert.Equal("审核期初数据", copied.Rows[0]["memo"]);
             DataTable type = helper.Query("select memo, check8, datachangedate from commbillinfotype").Tables[0];
@@ -153,7 +134,7 @@ namespace DBUtility.Tests
         public void PLTJDataUpdatesAKnownBillTypeAndIsFalseForAnUnusedType()
         {
             string db = "wd_pltjdata_known";
-            DbHelperSQL helper = WdFamily.Db(db, Tables,
+            DbHelperSQL helper = TestDb.Run(db, Tables,
                 "create table billtypeinfo (typeid nvarchar(20), MainTableName nvarchar(50), DetailTableName nvarchar(50), StorageMainBillCode nvarchar(50), isuse int, remark8 nvarchar(10))",
                 "create table SrcBill (code nvarchar(20), billdate datetime, typeid nvarchar(20), isuse int)",
                 "create table DstBill (billcode nvarchar(20), userid nvarchar(20), billdate datetime, inputper int, memo nvarchar(50))",
@@ -165,7 +146,7 @@ namespace DBUtility.Tests
 
             Assert.True(syncer.PLTJData("11", db));
             DataTable info = helper.Query("select DetailTableName, StorageMainBillCode from billtypeinfo").Tables[0];
-            Assert.Equal(new[] { "NewDetail" }, WdFamily.Column(info, "DetailTableName"));
+            Assert.Equal(new[] { "NewDetail" }, TestDb.Column(info, "DetailTableName"));
             Assert.Equal("dcode", info.Rows[0]["StorageMainBillCode"]);
 
             Assert.False(syncer.PLTJData("12", db));
@@ -178,7 +159,7 @@ namespace DBUtility.Tests
     {
         private static DbHelperSQL Erp(string db)
         {
-            return WdFamily.Db(db,
+            return TestDb.Run(db,
                 "create table ErpOriginalDocumentInfo (berpbillcode nvarchar(20), btypeid nvarchar(20), type nvarchar(10), remark3 nvarchar(10), remark8 nvarchar(10), modelid nvarchar(10))",
                 "create table ErpOriginalDocumentDetail (berpbillcode nvarchar(20), rowguid nvarchar(40), ptypeid nvarchar(20), btypeid nvarchar(20), remark2 nvarchar(10), remark8 nvarchar(10))",
                 "create table ErpOriginalDocumentMain (berpbillcode nvarchar(20), sequencecode nvarchar(40), billstate nvarchar(10), process nvarchar(10), remark5 nvarchar(10), senddate nvarchar(30))",
@@ -197,7 +178,7 @@ namespace DBUtility.Tests
         {
             string db = "wd_importperiod";
             DbHelperSQL helper = Erp(db);
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E1', 'C1', '1011', N'进')",
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3, remark8) values ('E2', 'C2', '1011', N'进', '1')",
                 "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r1', 'P1', 'C1')",
@@ -213,12 +194,12 @@ namespace DBUtility.Tests
             Assert.Equal("OS-PRO" + DateTime.Now.ToString("yyyyMMdd") + "00001", period.Rows[0]["berpbillcode"]);
             Assert.Equal("C1", period.Rows[0]["userid"]);
             Assert.Equal("boss", period.Rows[0]["inputper"]);
-            Assert.Equal(new[] { "客户自动提取促销" }, WdFamily.Column(helper.Query("select groupname from PromotionByGroup where parentguid = '" + id + "'").Tables[0], "groupname"));
+            Assert.Equal(new[] { "客户自动提取促销" }, TestDb.Column(helper.Query("select groupname from PromotionByGroup where parentguid = '" + id + "'").Tables[0], "groupname"));
             DataTable items = helper.Query("select ptypecode, customercode, state from TempCalculatePromotionByPeriodsItem where billrowguid = '" + id + "' order by ptypecode").Tables[0];
-            Assert.Equal(new[] { "P1", "P2" }, WdFamily.Column(items, "ptypecode"));
-            Assert.Equal(new[] { "C1", "C1" }, WdFamily.Column(items, "customercode"));
+            Assert.Equal(new[] { "P1", "P2" }, TestDb.Column(items, "ptypecode"));
+            Assert.Equal(new[] { "C1", "C1" }, TestDb.Column(items, "customercode"));
             Assert.Equal(id, helper.GetFirstCell("select sequencecode from ErpOriginalDocumentMain where berpbillcode = 'E1'"));
-            Assert.Equal(new[] { "1", "1" }, WdFamily.Column(helper.Query("select remark8 from ErpOriginalDocumentDetail").Tables[0], "remark8"));
+            Assert.Equal(new[] { "1", "1" }, TestDb.Column(helper.Query("select remark8 from ErpOriginalDocumentDetail").Tables[0], "remark8"));
         }
 
         [Fact]
@@ -226,7 +207,7 @@ namespace DBUtility.Tests
         {
             string db = "wd_importperiod_empty";
             DbHelperSQL helper = Erp(db);
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E1', 'C1', '1011', N'进')",
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E2', 'C2', '1012', N'退')");
             BaseWEBEditionName importer = WdFamily.Edition("GroupPromotionImporter");
@@ -246,7 +227,7 @@ namespace DBUtility.Tests
         public void GetBranchPagesTheBranchesUnderTheParentAndFindsThemByCode()
         {
             string db = "wd_getbranch";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table f_Branch (fInt int, cCode nvarchar(20), cName nvarchar(50), cPtypeID nvarchar(20))",
                 "insert into f_Branch values (2, 'B02', N'东城店', 'p')",
                 "insert into f_Branch values (1, 'B01', N'西城店', 'p')",
@@ -254,21 +235,21 @@ namespace DBUtility.Tests
                 "insert into f_Branch values (4, 'X01', N'别处', 'q')");
             BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
 
-            Assert.Equal(new[] { "B01", "B02" }, WdFamily.Column(edition.GetBranch("", "", 2, 0, "p", db), "cCode"));
-            Assert.Equal(new[] { "B03" }, WdFamily.Column(edition.GetBranch("", "", 2, 2, "p", db), "cCode"));
-            Assert.Equal(new[] { "X01" }, WdFamily.Column(edition.GetBranch("cCode", "X", 10, 0, "p", db), "cCode"));
+            Assert.Equal(new[] { "B01", "B02" }, TestDb.Column(edition.GetBranch("", "", 2, 0, "p", db), "cCode"));
+            Assert.Equal(new[] { "B03" }, TestDb.Column(edition.GetBranch("", "", 2, 2, "p", db), "cCode"));
+            Assert.Equal(new[] { "X01" }, TestDb.Column(edition.GetBranch("cCode", "X", 10, 0, "p", db), "cCode"));
         }
 
         [Fact]
         public void AddPtypeGroupAddsTheGroupAndEditCheckPtypeCodeFindsItsCodeOnAnotherGroup()
         {
             string db = "wd_ptypegroup";
-            WdFamily.Db(db, "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PTypeCode nvarchar(20), PTypeName nvarchar(50), Sort int, Comment nvarchar(50), UpdateTime datetime)");
+            TestDb.Run(db, "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PTypeCode nvarchar(20), PTypeName nvarchar(50), Sort int, Comment nvarchar(50), UpdateTime datetime)");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
 
             Assert.True(edition.AddPtypeGroup("G1", "饮料", "冷柜", db));
 
-            DataTable group = WdFamily.Db(db).Query("select PtypeId, PTypeCode, PTypeName, Sort, Comment from Belrator_PtypeGroup").Tables[0];
+            DataTable group = TestDb.Rows(db, "select PtypeId, PTypeCode, PTypeName, Sort, Comment from Belrator_PtypeGroup");
             Assert.Equal("饮料", group.Rows[0]["PTypeName"]);
             Assert.Equal("0", group.Rows[0]["Sort"].ToString());
             string id = group.Rows[0]["PtypeId"].ToString();
@@ -280,7 +261,7 @@ namespace DBUtility.Tests
         public void UpdatePtypeAlarmSetValueSetsTheAmountsTheTypeNamesAndCheckCusPtypeAlarmSetReadsThem()
         {
             string db = "wd_alarmset";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table t_SetCusMinUnitQty (billnumberid nvarchar(20), BTypeId nvarchar(20), stamount nvarchar(10), stamount3 nvarchar(10))",
                 "insert into t_SetCusMinUnitQty values ('n1', 'C1', '0', '0')",
                 "insert into t_SetCusMinUnitQty values ('n2', 'C2', '0', '0')");
@@ -302,7 +283,7 @@ namespace DBUtility.Tests
         public void GetExcelCustomerCardReadsTheSaleDetailsInTheFilters()
         {
             string db = "wd_excelcustomercard";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table A_SaleDetail (FWorkType nvarchar(10), FProductID nvarchar(10), FchkErrID nvarchar(10), FsaleProductAmont decimal(18,2), FSaleOrder nvarchar(10), FSaleOrderID nvarchar(10), DocumentDate datetime, BTypeId nvarchar(10), OperationManid nvarchar(10))",
                 "insert into A_SaleDetail values ('w', 'P1', '', 10, 'o1', '1', '2024-03-01', 'C1', 'u1')",
                 "insert into A_SaleDetail values ('w', 'P2', '', 20, 'o2', '2', '2024-03-09', 'C1', 'u1')",
@@ -311,7 +292,7 @@ namespace DBUtility.Tests
 
             DataTable card = edition.GetExcelCustomerCard("2024-03-01", "2024-03-05", "C1", "u1", db);
 
-            Assert.Equal(new[] { "P1" }, WdFamily.Column(card, "FProductID"));
+            Assert.Equal(new[] { "P1" }, TestDb.Column(card, "FProductID"));
             Assert.Equal(3, edition.GetExcelCustomerCard("", "", "", "", db).Rows.Count);
         }
 
@@ -319,7 +300,7 @@ namespace DBUtility.Tests
         public void PricePrioritySetMoveSwapsTwoPricesAndNeedsAllFourValues()
         {
             string db = "wd_pricepriority";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table PricePriorityInfo (DefPriceID nvarchar(10), PricePriority nvarchar(10))",
                 "insert into PricePriorityInfo values ('retail', '2')",
                 "insert into PricePriorityInfo values ('whole', '1')");
@@ -328,15 +309,15 @@ namespace DBUtility.Tests
             Assert.False(edition.PricePrioritySetMove("retail", "", "whole", "1", db));
             Assert.True(edition.PricePrioritySetMove("retail", "2", "whole", "1", db));
 
-            DataTable order = WdFamily.Db(db).Query("select DefPriceID from PricePriorityInfo order by PricePriority").Tables[0];
-            Assert.Equal(new[] { "retail", "whole" }, WdFamily.Column(order, "DefPriceID"));
+            DataTable order = TestDb.Rows(db, "select DefPriceID from PricePriorityInfo order by PricePriority");
+            Assert.Equal(new[] { "retail", "whole" }, TestDb.Column(order, "DefPriceID"));
         }
 
         [Fact]
         public void IsCheckReportClearsTheCheckOfTheBill()
         {
             string db = "wd_ischeckreport";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table CWinterFaceConnect (Y_FBILLNO nvarchar(20), isCheck int)",
                 "insert into CWinterFaceConnect values ('B1', 1)",
                 "insert into CWinterFaceConnect values ('B2', 1)");
@@ -344,7 +325,7 @@ namespace DBUtility.Tests
 
             Assert.True(edition.IsCheckReport("B1", db));
             Assert.False(edition.IsCheckReport("B9", db));
-            Assert.Equal(new[] { "0", "1" }, WdFamily.Column(WdFamily.Db(db).Query("select isCheck from CWinterFaceConnect order by Y_FBILLNO").Tables[0], "isCheck"));
+            Assert.Equal(new[] { "0", "1" }, TestDb.Column(TestDb.Rows(db, "select isCheck from CWinterFaceConnect order by Y_FBILLNO"), "isCheck"));
         }
     }
 
@@ -355,7 +336,7 @@ namespace DBUtility.Tests
         public void TabSetMoveSwapsTheSortOfTwoBillTypes()
         {
             string db = "wd_tabsetmove";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table M_BillType (BillNum nvarchar(10), Sort int)",
                 "insert into M_BillType values ('11', 2)",
                 "insert into M_BillType values ('45', 1)");
@@ -364,7 +345,7 @@ namespace DBUtility.Tests
             Assert.True(edition.TabSetMove("11", "2", "45", "1", db));
             Assert.False(edition.TabSetMove("11", "", "45", "1", db));
 
-            Assert.Equal(new[] { "11", "45" }, WdFamily.Column(WdFamily.Db(db).Query("select BillNum from M_BillType order by Sort").Tables[0], "BillNum"));
+            Assert.Equal(new[] { "11", "45" }, TestDb.Column(TestDb.Rows(db, "select BillNum from M_BillType order by Sort"), "BillNum"));
         }
 
         [Fact]
@@ -384,7 +365,7 @@ namespace DBUtility.Tests
         public void IntoHttpBillTakesTheCustomersLiveItemsIntoTheWebOrder()
         {
             string db = "wd_intohttpbill";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table QPInvInfo (Ptypeid int, cInvCode nvarchar(20), LoginID nvarchar(20), iExpirMonth int, BeginDate datetime, EndDate datetime, cBTCode nvarchar(20))",
                 "create table QPHttpBillList (BillNumberId nvarchar(20), Ptypeid int, Cinvcode nvarchar(20), LoginID nvarchar(20), bSelect int, iPrice decimal(18,2), iQuantity decimal(18,2), iExpirMonth int, LastTime nvarchar(20))",
                 "insert into QPInvInfo values (1, 'I1', 'u1', 0, '2024-03-01', '2024-03-31', 'C1')",
@@ -397,7 +378,7 @@ namespace DBUtility.Tests
             Assert.True(edition.IntoHttpBill("2024-03-05", "", "C1", "H1", db));
 
             DataTable lines = helper.Query("select BillNumberId, Cinvcode, LoginID, LastTime from QPHttpBillList").Tables[0];
-            Assert.Equal(new[] { "I1" }, WdFamily.Column(lines, "Cinvcode"));
+            Assert.Equal(new[] { "I1" }, TestDb.Column(lines, "Cinvcode"));
             Assert.Equal("H1", lines.Rows[0]["BillNumberId"]);
             Assert.Equal("2024-03-05", lines.Rows[0]["LastTime"]);
         }
@@ -406,7 +387,7 @@ namespace DBUtility.Tests
         public void CopyHttpbillCopiesTheChosenItemsIntoTheTemporaryList()
         {
             string db = "wd_copyhttpbill";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table QPInvInfo (Ptypeid nvarchar(10), cInvCode nvarchar(20))",
                 "create table QPHToBillListTemp (BillNumberId nvarchar(20), Cinvcode nvarchar(50), Ptypeid int, PriceStr nvarchar(50), QuantityStr nvarchar(50), CommentStr nvarchar(50), bSelectStr nvarchar(50), CountBack int, LastTime nvarchar(30), HtBillID nvarchar(20))",
                 "insert into QPInvInfo values ('1', 'I1')",
@@ -417,8 +398,8 @@ namespace DBUtility.Tests
             Assert.True(edition.CopyHttpbill("1,a;3,c", "H1", db));
 
             DataTable temp = helper.Query("select BillNumberId, Cinvcode from QPHToBillListTemp order by Cinvcode").Tables[0];
-            Assert.Equal(new[] { "I1", "I3" }, WdFamily.Column(temp, "Cinvcode"));
-            Assert.Equal(new[] { "H1", "H1" }, WdFamily.Column(temp, "BillNumberId"));
+            Assert.Equal(new[] { "I1", "I3" }, TestDb.Column(temp, "Cinvcode"));
+            Assert.Equal(new[] { "H1", "H1" }, TestDb.Column(temp, "BillNumberId"));
         }
 
         [Fact]
@@ -426,7 +407,7 @@ namespace DBUtility.Tests
         {
             string db = "wd_clearpromo";
             string[] tables = { PubConstant.ClearPromo_pos_promoRule_list, PubConstant.ClearPromo_pos_promoRule, PubConstant.ClearPromo_pos_promoMagBet, PubConstant.ClearPromo_pos_promo, PubConstant.ClearPromo_pos_promoUse };
-            DbHelperSQL helper = WdFamily.Db(db, tables.SelectMany(t => new[] { "create table " + t + " (id int)", "insert into " + t + " values (1)" }).ToArray());
+            DbHelperSQL helper = TestDb.Run(db, tables.SelectMany(t => new[] { "create table " + t + " (id int)", "insert into " + t + " values (1)" }).ToArray());
 
             Assert.True(WdFamily.Edition("CustomerDataProvider").ClearPromo(db));
 
@@ -441,7 +422,7 @@ namespace DBUtility.Tests
         public void SaveAttendanceDataAddsTheSettingsOnceAndThenUpdatesThem()
         {
             string db = "wd_saveattendance";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table jcKaoqin (kaoqinWeeks nvarchar(20), KaoqinEndTime nvarchar(10), KaoqinLAteTime nvarchar(10), KaoqinLAteTime2 nvarchar(10), KaoqinoverTime nvarchar(10), KaoqinoverTime2 nvarchar(10), Kaoqincompanyaddress nvarchar(50), kaoqincompanylat nvarchar(50), KaoqinBeginTime nvarchar(10), billdate nvarchar(20), kaoqinrange nvarchar(10), ifphoto nvarchar(5))");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
 
@@ -461,7 +442,7 @@ namespace DBUtility.Tests
         public void IfdateTellsWhetherTheDayIsAFixedHoliday()
         {
             string db = "wd_ifdate";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table AttPbFixHoliday (Id int, BeginDate datetime, EndDate datetime)",
                 "insert into AttPbFixHoliday values (1, '2024-05-01', '2024-05-05')");
             BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
@@ -474,7 +455,7 @@ namespace DBUtility.Tests
         public void DelCallPlanningCustomerRenumbersTheRouteAndDropsAnEmptyPlan()
         {
             string db = "wd_delcallplanning";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table CALLPLANNING (BILLID nvarchar(20))",
                 "create table CALLPLANNINGLINE (BILLID nvarchar(20), CUSTOMERID nvarchar(20), NUM int)",
                 "insert into CALLPLANNING values ('b1')",
@@ -484,7 +465,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, edition.DelCallPlanningCustomer("b1", "k1", "1", db));
             DataTable line = helper.Query("select CUSTOMERID, NUM from CALLPLANNINGLINE").Tables[0];
-            Assert.Equal(new[] { "k2" }, WdFamily.Column(line, "CUSTOMERID"));
+            Assert.Equal(new[] { "k2" }, TestDb.Column(line, "CUSTOMERID"));
             Assert.Equal("1", line.Rows[0]["NUM"].ToString());
             Assert.Equal(1, Convert.ToInt32(helper.GetFirstCell("select count(*) from CALLPLANNING")));
 
@@ -496,7 +477,7 @@ namespace DBUtility.Tests
         public void AddImgTypeAddsTheNextNumberedTypeAndImageTypeListsAllButMonitoring()
         {
             string db = "wd_addimgtype";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table T_QP_acceptance_Type (TypeId nvarchar(20), TypeName nvarchar(20), Type nvarchar(5), ParentType nvarchar(5), isstop nvarchar(5), num nvarchar(5))",
                 "insert into T_QP_acceptance_Type values ('QPT05', N'门头', '0', '-1', '1', '1')",
                 "insert into T_QP_acceptance_Type values ('Monitoring', N'监控', '0', '-1', '1', '0')");
@@ -505,7 +486,7 @@ namespace DBUtility.Tests
             Assert.True(edition.AddImgType("货架", db));
 
             DataTable types = edition.ImageType(db);
-            Assert.Equal(new[] { "QPT05", "QPT06" }, WdFamily.Column(types, "TypeId"));
+            Assert.Equal(new[] { "QPT05", "QPT06" }, TestDb.Column(types, "TypeId"));
             Assert.Equal("货架", types.Rows[1]["TypeName"]);
         }
 
@@ -513,7 +494,7 @@ namespace DBUtility.Tests
         public void DeleteCommoditiesPhotoesDeletesThePhotoAndMovesTheNextOneUp()
         {
             string db = "wd_deletephotoes";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table PType_PType (pTypeId int, PhotoIndex int)",
                 "create table pType (pTypeId int, gaolemb nvarchar(50), dizhi2 nvarchar(50), dizhi3 nvarchar(50))",
                 "insert into PType_PType values (7, 1)",
@@ -523,7 +504,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, edition.DeleteCommoditiesPhotoes("7", "1", db));
 
-            Assert.Equal(new[] { "2" }, WdFamily.Column(helper.Query("select PhotoIndex from PType_PType").Tables[0], "PhotoIndex"));
+            Assert.Equal(new[] { "2" }, TestDb.Column(helper.Query("select PhotoIndex from PType_PType").Tables[0], "PhotoIndex"));
             Assert.Equal("b.jpg", helper.GetFirstCell("select gaolemb from pType where pTypeId = 7"));
             Assert.Throws<ArgumentException>(() => edition.DeleteCommoditiesPhotoes("7 or 1=1", "1", db));
         }
@@ -536,7 +517,7 @@ namespace DBUtility.Tests
         public void GetEmployeeListListsTheWorkingEmployeesOrFindsOneByBarcode()
         {
             string db = "wd_employeelist";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table 员工表 (GUID nvarchar(40), NameID nvarchar(20), YGCodeNO nvarchar(20), LeaveOffice int, YGdeleted int, YGFlag int)",
                 "insert into 员工表 values ('76F40C66-8AD2-46BB-8C39-6810EE459653', 'admin', '000', 0, 0, 0)",
                 "insert into 员工表 values ('g2', 'e02', '222', 0, 0, 0)",
@@ -544,15 +525,15 @@ namespace DBUtility.Tests
                 "insert into 员工表 values ('g3', 'e03', '333', 1, 0, 0)");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
 
-            Assert.Equal(new[] { "e01", "e02" }, WdFamily.Column(edition.GetEmployeeList("", "", "", db), "NameID"));
-            Assert.Equal(new[] { "e02" }, WdFamily.Column(edition.GetEmployeeList("条码", "222", "", db), "NameID"));
+            Assert.Equal(new[] { "e01", "e02" }, TestDb.Column(edition.GetEmployeeList("", "", "", db), "NameID"));
+            Assert.Equal(new[] { "e02" }, TestDb.Column(edition.GetEmployeeList("条码", "222", "", db), "NameID"));
         }
 
         [Fact]
         public void GetTijiaoReadsWhetherTheRegistrationIsMultiUser()
         {
             string db = "wd_gettijiao";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table Software_obriVo (scismulti nvarchar(5), delleaveorrestore nvarchar(5))",
                 "insert into Software_obriVo values ('1', 'x')");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
@@ -566,7 +547,7 @@ namespace DBUtility.Tests
         public void UpdateRegisterDataWritesTheCustomerOfTheVirtualAccountUnlessTheMachineIsRegistered()
         {
             string db = "wd_updateregister";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table Software_obriVo (softwaretype nvarchar(10), uniqueid nvarchar(20), pcid nvarchar(20), scIsMulti nvarchar(5), scOrgName nvarchar(50), scArea nvarchar(20), scAreaFinest nvarchar(20), scPerson nvarchar(20), scPersonMan nvarchar(20), scNumNew nvarchar(10), scNumNewall nvarchar(10), scNowNew nvarchar(10), scEditdate datetime, delleaveorrestore nvarchar(5), VirtualName nvarchar(20))",
                 "insert into Software_obriVo (uniqueid, scIsMulti, scOrgName, VirtualName) values ('U1', '0', N'老公司', 'v1')");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
@@ -585,7 +566,7 @@ namespace DBUtility.Tests
         public void DealerLoginSetAndDealerIsStopSetTheDealersGroupAndState()
         {
             string db = "wd_dealerloginset";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table ly_login (loginname nvarchar(20), loginset nvarchar(20), isstop nvarchar(20))",
                 "insert into ly_login values ('d1', '', '')",
                 "insert into ly_login values ('d2', '', '')");
@@ -604,7 +585,7 @@ namespace DBUtility.Tests
         public void CopyBasicRightsGivesTheUserTheBasicRightsOfAnother()
         {
             string db = "wd_copybasicrights";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table Users_Rights (AID int, LoginId nvarchar(20), Statu int, AddTime datetime)",
                 "insert into Users_Rights values (11, 'u1', 1, '2024-01-01')",
                 "insert into Users_Rights values (15, 'u1', 0, '2024-01-01')",
@@ -615,14 +596,14 @@ namespace DBUtility.Tests
             edition.CopyBasicRights("u2", "u1", db);
 
             DataTable rights = helper.Query("select AID from Users_Rights where LoginId = 'u2' order by AID").Tables[0];
-            Assert.Equal(new[] { "1", "11", "16" }, WdFamily.Column(rights, "AID"));
+            Assert.Equal(new[] { "1", "11", "16" }, TestDb.Column(rights, "AID"));
         }
 
         [Fact]
         public void UpdateLimitGroupSetListSetsTheOptionOfTheGroupsTypes()
         {
             string db = "wd_limitgroupset";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table Belrator_UserLimitType (LimitId int, LimitType int, check_option int)",
                 "insert into Belrator_UserLimitType values (5, 1, 0)",
                 "insert into Belrator_UserLimitType values (5, 2, 0)",
@@ -634,8 +615,8 @@ namespace DBUtility.Tests
             Assert.False(edition.UpdateLimitGroupSetList("1", "9", "2", db));
 
             DataTable set = helper.Query("select LimitId, LimitType from Belrator_UserLimitType where check_option = 1 order by LimitType").Tables[0];
-            Assert.Equal(new[] { "2", "3" }, WdFamily.Column(set, "LimitType"));
-            Assert.Equal(new[] { "5", "5" }, WdFamily.Column(set, "LimitId"));
+            Assert.Equal(new[] { "2", "3" }, TestDb.Column(set, "LimitType"));
+            Assert.Equal(new[] { "5", "5" }, TestDb.Column(set, "LimitId"));
         }
 
         [Fact]
@@ -656,7 +637,7 @@ namespace DBUtility.Tests
         public void NewNoticeAddsTheDealersNoticeAndGetNoticeByIdReadsANotice()
         {
             string db = "wd_newnotice";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table Dealers_Notice (NoticeID nvarchar(20), NoticePubLoginId nvarchar(20), NoticeCreateTime nvarchar(20), NoticeBeginDate nvarchar(20), NoticeEndDate nvarchar(20), NoticeTitle nvarchar(50), NoticeContent nvarchar(200), NoticeVoice nvarchar(50), NoticeAddTime nvarchar(20))",
                 "create table notice (noticeid nvarchar(20), title nvarchar(50))",
                 "insert into notice values ('n9', N'放假')");
@@ -668,14 +649,14 @@ namespace DBUtility.Tests
             Assert.Equal("新品", notice.Rows[0]["NoticeTitle"]);
             Assert.Equal("O'Neil 的新品", notice.Rows[0]["NoticeContent"]);
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), notice.Rows[0]["NoticeAddTime"]);
-            Assert.Equal(new[] { "放假" }, WdFamily.Column(edition.GetNoticeById("n9", db), "title"));
+            Assert.Equal(new[] { "放假" }, TestDb.Column(edition.GetNoticeById("n9", db), "title"));
         }
 
         [Fact]
         public void UpdateTagsAddsATagTextOnModifyAndRenamesTheClassOtherwise()
         {
             string db = "wd_updatetags";
-            DbHelperSQL helper = WdFamily.Db(db,
+            DbHelperSQL helper = TestDb.Run(db,
                 "create table AssistTypeText (ClassID nvarchar(20), FDEFINE2 nvarchar(20), FDEFINE3 nvarchar(50))",
                 "create table ClassTypeAll (id int, Name nvarchar(20), SearchKeywords nvarchar(50), creator nvarchar(20), modifiedTime nvarchar(30))",
                 "insert into ClassTypeAll (id, Name) values (4, N'旧')");
@@ -694,7 +675,7 @@ namespace DBUtility.Tests
         public void GetCollectionInfoListListsTheStaffOfTheCheckedCollections()
         {
             string db = "wd_collectioninfo";
-            WdFamily.Db(db,
+            TestDb.Run(db,
                 "create table Sh_T_InvCollectionSh (StaffID int, RecStatus int, Checker int)",
                 "create table QP_T_UserInfo (InterID int, FullName nvarchar(20), LoginName nvarchar(20), UserCode nvarchar(20))",
                 "insert into QP_T_UserInfo values (1, N'张三', 'zs', 'c1')",
@@ -704,7 +685,7 @@ namespace DBUtility.Tests
                 "insert into Sh_T_InvCollectionSh values (2, 0, 3)");
             BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
 
-            Assert.Equal(new[] { "张三" }, WdFamily.Column(edition.GetCollectionInfoList("", "", "", db), "FullName"));
+            Assert.Equal(new[] { "张三" }, TestDb.Column(edition.GetCollectionInfoList("", "", "", db), "FullName"));
             Assert.Empty(edition.GetCollectionInfoList("", "ls", "", db).Rows);
         }
     }

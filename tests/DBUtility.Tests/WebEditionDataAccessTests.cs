@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using DBUtility.DBManager;
 using DBUtility.WEBEditionName;
 using Xunit;
 
@@ -19,22 +18,6 @@ namespace DBUtility.Tests
             Assert.NotNull(edition);
             return edition;
         }
-
-        /// <summary>The database the test owns, with the tables and rows the statements make.</summary>
-        public static DbHelperSQL Make(string name, params string[] statements)
-        {
-            DbHelperSQL db = SQLDBManger.getDbHelper(name);
-            foreach (string sql in statements)
-            {
-                db.ExcueNoQuery(sql);
-            }
-            return db;
-        }
-
-        public static DataTable Rows(string name, string sql)
-        {
-            return SQLDBManger.getDbHelper(name).Query(sql).Tables[0];
-        }
     }
 
     [Collection("Database")]
@@ -44,7 +27,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetcustomerSelectCountsUndeletedCustomersByNameOrCode()
         {
-            WaDb.Make("wa_w1_select",
+            TestDb.Run("wa_w1_select",
                 "create table t_customer (sid int, f1 nvarchar(50), f3 nvarchar(20), parid nvarchar(20), tablename nvarchar(50), delmark int)",
                 "insert into t_customer values (1, N'华联超市', 'K001', 'P1', 't_branchbtype', 0)",
                 "insert into t_customer values (2, N'华润万家', 'K002', 'P1', 't_branchbtype', 0)",
@@ -60,13 +43,13 @@ namespace DBUtility.Tests
         [Fact]
         public void CustomerCheckStampsTheCheckerOnTheCustomer()
         {
-            WaDb.Make("wa_w2_check",
+            TestDb.Run("wa_w2_check",
                 "create table T_Customer (clientcode nvarchar(20), UploadLoginName nvarchar(20), modifyUserName nvarchar(20), modifyTime nvarchar(30), RecentlyModifiedBy nvarchar(20), CheckTime nvarchar(30))",
                 "insert into T_Customer (clientcode, UploadLoginName) values ('K001', 'zhang')",
                 "insert into T_Customer (clientcode, UploadLoginName) values ('K002', 'li')");
 
             Assert.True(WaDb.Edition("WebEditionQueriesSIIV30").CustomerCheck("K001", "wang", "wa_w2_check"));
-            DataTable rows = WaDb.Rows("wa_w2_check", "select clientcode, modifyUserName, RecentlyModifiedBy, CheckTime from T_Customer order by clientcode");
+            DataTable rows = TestDb.Rows("wa_w2_check", "select clientcode, modifyUserName, RecentlyModifiedBy, CheckTime from T_Customer order by clientcode");
             Assert.Equal("zhang", rows.Rows[0]["modifyUserName"]);
             Assert.Equal("wang", rows.Rows[0]["RecentlyModifiedBy"]);
             Assert.NotEqual(DBNull.Value, rows.Rows[0]["CheckTime"]);
@@ -77,7 +60,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetBranchPagesTheTopBranchesAndGetTreeTabelRunsTheGivenQuery()
         {
-            WaDb.Make("wa_w4_branch",
+            TestDb.Run("wa_w4_branch",
                 "create table OttypeTopO (OTypeID int, OCode nvarchar(20), OName nvarchar(50), OAPName nvarchar(50))",
                 "insert into OttypeTopO values (0, 'B02', N'华东分部', 'HDFB')",
                 "insert into OttypeTopO values (0, 'B01', N'总部', 'ZB')",
@@ -94,12 +77,12 @@ namespace DBUtility.Tests
         [Fact]
         public void AddPtypeGroupAddsTheGroupThatEditCheckPtypeCodeThenFinds()
         {
-            WaDb.Make("wa_w5_group",
+            TestDb.Run("wa_w5_group",
                 "create table Belrator_PtypeGroup (PtypeId nvarchar(20), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))");
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV80");
 
             Assert.True(edition.AddPtypeGroup("G01", "饮料", "夏季", "wa_w5_group"));
-            DataRow row = WaDb.Rows("wa_w5_group", "select PtypeCode, PtypeName, SupportPlatform, Comment from Belrator_PtypeGroup").Rows[0];
+            DataRow row = TestDb.Rows("wa_w5_group", "select PtypeCode, PtypeName, SupportPlatform, Comment from Belrator_PtypeGroup").Rows[0];
             Assert.Equal(new object[] { "G01", "饮料", "0", "夏季" }, row.ItemArray);
             Assert.True(edition.EditCheckPtypeCode("", "G01", "果汁", "wa_w5_group"));
             Assert.False(edition.EditCheckPtypeCode("", "G02", "果汁", "wa_w5_group"));
@@ -109,7 +92,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePtypeAlarmSetValueWritesTheFieldOfItsTypeAndCheckListsTheSet()
         {
-            WaDb.Make("wa_w6_alarm",
+            TestDb.Run("wa_w6_alarm",
                 "create table ptypeNub (numon nvarchar(20), numone nvarchar(20), BillNbr nvarchar(20), typeNub nvarchar(20), Dispatch nvarchar(20))",
                 "insert into ptypeNub (numon, numone, BillNbr) values ('C1', 'P1', 'N001')",
                 "insert into ptypeNub (numon, numone, BillNbr) values ('C1', '', 'N002')",
@@ -118,7 +101,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "12", "", "prepare", "P1", "wa_w6_alarm"));
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "3", "", "takestock", "P1", "wa_w6_alarm"));
-            DataRow row = WaDb.Rows("wa_w6_alarm", "select typeNub, Dispatch from ptypeNub where numon = 'C1' and numone = 'P1'").Rows[0];
+            DataRow row = TestDb.Rows("wa_w6_alarm", "select typeNub, Dispatch from ptypeNub where numon = 'C1' and numone = 'P1'").Rows[0];
             Assert.Equal("12", row["typeNub"]);
             Assert.Equal("3", row["Dispatch"]);
 
@@ -130,14 +113,14 @@ namespace DBUtility.Tests
         [Fact]
         public void PricePrioritySetMoveSwapsTheTwoSortsAndNeedsAllFourValues()
         {
-            WaDb.Make("wa_w8_priority",
+            TestDb.Run("wa_w8_priority",
                 "create table SYS_SETCOMBO (ID nvarchar(20), SORT nvarchar(10))",
                 "insert into SYS_SETCOMBO values ('P1', '2')",
                 "insert into SYS_SETCOMBO values ('P2', '1')");
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV87");
 
             Assert.True(edition.PricePrioritySetMove("P1", "2", "P2", "1", "wa_w8_priority"));
-            DataTable rows = WaDb.Rows("wa_w8_priority", "select ID, SORT from SYS_SETCOMBO order by ID");
+            DataTable rows = TestDb.Rows("wa_w8_priority", "select ID, SORT from SYS_SETCOMBO order by ID");
             Assert.Equal("1", rows.Rows[0]["SORT"]);
             Assert.Equal("2", rows.Rows[1]["SORT"]);
             Assert.False(edition.PricePrioritySetMove("P1", "", "P2", "1", "wa_w8_priority"));
@@ -147,7 +130,7 @@ namespace DBUtility.Tests
         [Fact]
         public void CopyHttpbillCopiesTheCustomersOfEverySiteAndBoolHttpBillBtypeFindsTheBill()
         {
-            WaDb.Make("wa_w10_http",
+            TestDb.Run("wa_w10_http",
                 "create table BTname (cid nvarchar(20), siteno nvarchar(10), fullflag int)",
                 "insert into BTname values ('C1', '1', 1)",
                 "insert into BTname values ('C2', '0', 1)",
@@ -159,7 +142,7 @@ namespace DBUtility.Tests
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesVariant66");
 
             Assert.True(edition.CopyHttpbill("10000,全部", "B1", "wa_w10_http"));
-            DataRow copied = WaDb.Rows("wa_w10_http", "select Billnumberid, Cbycustomeid from Http_BTname").Rows.Cast<DataRow>().Single();
+            DataRow copied = TestDb.Rows("wa_w10_http", "select Billnumberid, Cbycustomeid from Http_BTname").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "B1", "C1" }, copied.ItemArray);
             Assert.True(edition.BoolHttpBillBtype("B1", "wa_w10_http"));
             Assert.False(edition.BoolHttpBillBtype("B2", "wa_w10_http"));
@@ -169,7 +152,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetPromoGivePagesOneProductsPromotionsFromTheStartDate()
         {
-            WaDb.Make("wa_w11_promo",
+            TestDb.Run("wa_w11_promo",
                 "create table tb_promotype (ptypeid nvarchar(20), Ptypename nvarchar(50), Strdate datetime, enddate datetime, adddate datetime, Isstop int, operationid nvarchar(20), remark nvarchar(50), pqty int, [unit] nvarchar(10), [bathno] nvarchar(20), [enableqty] int)",
                 "insert into tb_promotype (ptypeid, Ptypename, Strdate, enddate, adddate) values ('P1', N'可乐', '2024-03-01', '2024-03-31', '2024-02-20')",
                 "insert into tb_promotype (ptypeid, Ptypename, Strdate, enddate, adddate) values ('P1', N'可乐', '2023-12-01', '2023-12-31', '2023-11-20')",
@@ -186,7 +169,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetMaxBIllcodeGivesTheHighestLiveCodeOfTheType()
         {
-            WaDb.Make("wa_w12_code",
+            TestDb.Run("wa_w12_code",
                 "create table Promo_BillNum (BillCode nvarchar(20), IsDelete nvarchar(10), billType nvarchar(10))",
                 "insert into Promo_BillNum values ('CX0003', 'false', '1')",
                 "insert into Promo_BillNum values ('CX0005', 'true', '1')",
@@ -202,13 +185,13 @@ namespace DBUtility.Tests
         [Fact]
         public void SaveAttendanceDataUpdatesTheSettingsRow()
         {
-            WaDb.Make("wa_w14_setting",
+            TestDb.Run("wa_w14_setting",
                 "create table CA_Setting (id int, KaoqinWeeks nvarchar(20), KaoqinBeginTime nvarchar(10), KaoqinEndTime nvarchar(10), KaoqinLAteTime nvarchar(10), KaoqinLAteTime2 nvarchar(10), KaoqinoverTime nvarchar(10), KaoqinoverTime2 nvarchar(10), Kaoqincompanyaddress nvarchar(50), kaoqincompanylat nvarchar(50), UpdateTime nvarchar(30), Kaoqinrange nvarchar(10), ifPhoto nvarchar(5), latitudeLongitude nvarchar(50))",
                 "insert into CA_Setting (id, KaoqinWeeks) values (1, '1,2,3')");
 
             Assert.True(WaDb.Edition("WebEditionQueriesVariant93").SaveAttendanceData("1,2,3,4,5", "08:30", "17:30", "5", "30", "18:00", "21:00", "人民路1号", "31.2,121.4", "500", "1", "wa_w14_setting"));
 
-            DataRow row = WaDb.Rows("wa_w14_setting", "select * from CA_Setting").Rows.Cast<DataRow>().Single();
+            DataRow row = TestDb.Rows("wa_w14_setting", "select * from CA_Setting").Rows.Cast<DataRow>().Single();
             Assert.Equal("1,2,3,4,5", row["KaoqinWeeks"]);
             Assert.Equal("08:30", row["KaoqinBeginTime"]);
             Assert.Equal("人民路1号", row["Kaoqincompanyaddress"]);
@@ -219,7 +202,7 @@ namespace DBUtility.Tests
         [Fact]
         public void PLImportEmploeeCopiesTheChosenEmployeesUnderANewLoginAndNamesThem()
         {
-            WaDb.Make("wa_w19_import",
+            TestDb.Run("wa_w19_import",
                 "create table Wl_Employee (id int, ename nvarchar(20), realname nvarchar(20), pwd nvarchar(20), loginname nvarchar(20), Remark nvarchar(20), opendate nvarchar(20))",
                 "insert into Wl_Employee (id, ename, realname, pwd, loginname) values (1001, 'zs', N'张三', '123', 'zs')",
                 "insert into Wl_Employee (id, ename, realname, pwd, loginname) values (1002, 'ls', N'李四', '456', 'ls')",
@@ -230,7 +213,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, count);
             Assert.Equal("张三", fullName);
-            DataRow copy = WaDb.Rows("wa_w19_import", "select realname, pwd, Remark from Wl_Employee where loginname = 'zs哈哈'").Rows.Cast<DataRow>().Single();
+            DataRow copy = TestDb.Rows("wa_w19_import", "select realname, pwd, Remark from Wl_Employee where loginname = 'zs哈哈'").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "张三", "123", "zs哈哈" }, copy.ItemArray);
         }
 
@@ -238,21 +221,21 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateRALMEVELPriceRightsAddsAndRemovesAUsersPriceType()
         {
-            WaDb.Make("wa_w22_price",
+            TestDb.Run("wa_w22_price",
                 "create table Wl_TypePricelimitusers (etypeid nvarchar(20), pricetypeid nvarchar(20), name nvarchar(20))");
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesVariant96");
 
             Assert.Equal(1, edition.UpdateRALMEVELPriceRights("E1", "PT1", "零售价", "add", "wa_w22_price"));
             Assert.Equal(1, edition.UpdateRALMEVELPriceRights("E1", "PT2", "批发价", "add", "wa_w22_price"));
             Assert.Equal(1, edition.UpdateRALMEVELPriceRights("E1", "PT1", "", "delete", "wa_w22_price"));
-            Assert.Equal("批发价", WaDb.Rows("wa_w22_price", "select name from Wl_TypePricelimitusers").Rows.Cast<DataRow>().Single()[0]);
+            Assert.Equal("批发价", TestDb.Rows("wa_w22_price", "select name from Wl_TypePricelimitusers").Rows.Cast<DataRow>().Single()[0]);
         }
 
         // W23 权限组设置
         [Fact]
         public void UpdateLimitGroupSetListSetsTheValueOfEachListedType()
         {
-            WaDb.Make("wa_w23_limit",
+            TestDb.Run("wa_w23_limit",
                 "create table Belrator_UserLimitGroupSet (LimitId nvarchar(20), LimitType nvarchar(20), LimitValue nvarchar(20))",
                 "insert into Belrator_UserLimitGroupSet values ('L1', 'price', '0')",
                 "insert into Belrator_UserLimitGroupSet values ('L1', 'stock', '0')",
@@ -261,7 +244,7 @@ namespace DBUtility.Tests
 
             Assert.True(WaDb.Edition("FZBANV30").UpdateLimitGroupSetList("1", "L1", "price,stock", "wa_w23_limit"));
 
-            DataTable rows = WaDb.Rows("wa_w23_limit", "select LimitId, LimitType from Belrator_UserLimitGroupSet where LimitValue = '1' order by LimitType");
+            DataTable rows = TestDb.Rows("wa_w23_limit", "select LimitId, LimitType from Belrator_UserLimitGroupSet where LimitValue = '1' order by LimitType");
             Assert.Equal(new[] { "L1:price", "L1:stock" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
@@ -269,7 +252,7 @@ namespace DBUtility.Tests
         [Fact]
         public void NewNoticeStoresTheNoticeAndGetNoticeByIdReadsOnlyLiveNotices()
         {
-            WaDb.Make("wa_w24_notice",
+            TestDb.Run("wa_w24_notice",
                 "create table Notice (noticeid nvarchar(20), name nvarchar(20), createtime nvarchar(30), begindate nvarchar(30), enddate nvarchar(30), title nvarchar(50), content nvarchar(200), NoticeImage nvarchar(200), submittime nvarchar(30), Remark nvarchar(20))",
                 "create table nt_notice (id int, noticeType nvarchar(10), imagebytes nvarchar(50), dbegin nvarchar(30), dend nvarchar(30), cname nvarchar(50), cmemo nvarchar(200), deleted int)",
                 "insert into nt_notice (id, cname, deleted) values (1, N'五一放假', 1)",
@@ -277,7 +260,7 @@ namespace DBUtility.Tests
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesPJ55");
 
             Assert.Equal(1, edition.NewNotice("N1", "五一放假", "2024-05-01", "2024-05-05", "2024-04-28", "放假五天", "admin", "", "wa_w24_notice"));
-            DataRow stored = WaDb.Rows("wa_w24_notice", "select noticeid, name, title, content from Notice").Rows[0];
+            DataRow stored = TestDb.Rows("wa_w24_notice", "select noticeid, name, title, content from Notice").Rows[0];
             Assert.Equal(new object[] { "N1", "admin", "五一放假", "放假五天" }, stored.ItemArray);
 
             Assert.Equal("五一放假", edition.GetNoticeById("1", "wa_w24_notice").Rows[0]["cname"]);
@@ -288,14 +271,14 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateTagsAddsATagOnOperationZeroAndRenamesItOtherwise()
         {
-            WaDb.Make("wa_w25_tags",
+            TestDb.Run("wa_w25_tags",
                 "create table Tb_ClassInfo (nub nvarchar(20), classname nvarchar(50), FComment nvarchar(50), fiscode nvarchar(5), lb int, ffgw nvarchar(30), iorder int, isview int, state int, times datetime, introduction nvarchar(50), levelnub int)");
             BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
 
             Assert.Equal(1, edition.UpdateTags("0", "T1", "新品", "", "wa_w25_tags"));
             Assert.Equal(1, edition.UpdateTags("1", "T1", "热销", "夏季", "wa_w25_tags"));
 
-            DataRow row = WaDb.Rows("wa_w25_tags", "select classname, FComment, ffgw from Tb_ClassInfo").Rows.Cast<DataRow>().Single();
+            DataRow row = TestDb.Rows("wa_w25_tags", "select classname, FComment, ffgw from Tb_ClassInfo").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "热销", "夏季", "ShopModelType_1" }, row.ItemArray);
         }
 
@@ -303,7 +286,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCollectionInfoListFiltersOnTheGivenFields()
         {
-            WaDb.Make("wa_w25_collect",
+            TestDb.Run("wa_w25_collect",
                 "create table Zendemex_User (fullname nvarchar(20), loginname nvarchar(20), usercode nvarchar(20))",
                 "insert into Zendemex_User values (N'张三', 'zs', 'U1')",
                 "insert into Zendemex_User values (N'李四', 'ls', 'U2')");
@@ -337,7 +320,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCustomerPagesTheEmployeesCustomersAndGetCustomerCountCountsThem()
         {
-            WaDb.Make("wa_w1_customer",
+            TestDb.Run("wa_w1_customer",
                 "create table base_customer (cp_id int, cp_name nvarchar(50), par_id int)",
                 "insert into base_customer values (1, N'华联超市', 5)",
                 "insert into base_customer values (2, N'华润万家', 5)",
@@ -356,7 +339,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCustomerCountByNameSpansEveryParidAndAWrongParidMatchesNothing()
         {
-            WaDb.Make("wa_w1_rules",
+            TestDb.Run("wa_w1_rules",
                 "create table base_customer (cp_id int, cp_name nvarchar(50), par_id int)",
                 "insert into base_customer values (1, N'华联超市', 5)",
                 "insert into base_customer values (3, N'大润发', 6)",
@@ -372,7 +355,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddTradeAddsReactivatesOrRefusesTheTrade()
         {
-            WaDb.Make("wa_w2_trade",
+            TestDb.Run("wa_w2_trade",
                 "create table vip_customer_class (Cla_ID int identity(1,1), cla_name nvarchar(50), Cla_State int default 0)",
                 "insert into vip_customer_class (cla_name, Cla_State) values (N'批发', 1)");
             BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess90");
@@ -381,7 +364,7 @@ namespace DBUtility.Tests
             Assert.False(edition.AddTrade("零售", "wa_w2_trade"));
             Assert.True(edition.AddTrade("批发", "wa_w2_trade"));
 
-            DataTable rows = WaDb.Rows("wa_w2_trade", "select cla_name, Cla_State from vip_customer_class order by Cla_ID");
+            DataTable rows = TestDb.Rows("wa_w2_trade", "select cla_name, Cla_State from vip_customer_class order by Cla_ID");
             Assert.Equal(new[] { "批发:0", "零售:0" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
@@ -389,7 +372,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpOrDownSwapsTwoCustomersOfThePlan()
         {
-            WaDb.Make("wa_w3_route",
+            TestDb.Run("wa_w3_route",
                 "create table CallPlanningDetail (billid nvarchar(20), customerid nvarchar(20), sort int)",
                 "insert into CallPlanningDetail values ('B1', 'C1', 1)",
                 "insert into CallPlanningDetail values ('B1', 'C2', 2)",
@@ -397,7 +380,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(2, WaDb.Edition("AltPhotoEditionAccess80").UpOrDown("B1", 2, "C2", "C1", "up", "wa_w3_route"));
 
-            DataTable rows = WaDb.Rows("wa_w3_route", "select billid, customerid, sort from CallPlanningDetail order by billid, sort");
+            DataTable rows = TestDb.Rows("wa_w3_route", "select billid, customerid, sort from CallPlanningDetail order by billid, sort");
             Assert.Equal(new[] { "B1:C2:1", "B1:C1:2", "B2:C1:1" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]).ToArray());
         }
 
@@ -405,7 +388,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetExcelPtypeStockSumsTheStockOfEachProductTypeInTheView()
         {
-            WaDb.Make("wa_w7_stock",
+            TestDb.Run("wa_w7_stock",
                 "create table jxc_ptype (id int, TypeID nvarchar(30), ptypename nvarchar(50), stocknum int, stocknum2 int, TypeSize nvarchar(20), itemcode nvarchar(20), matericode nvarchar(20), ggxh nvarchar(20), num decimal(18,2), rnum decimal(18,2), pihao nvarchar(20), picname nvarchar(50), keyno nvarchar(20), ylkkey nvarchar(20), gudingzichan nvarchar(20), UnitID int)",
                 "insert into jxc_ptype (id, TypeID, ptypename, stocknum, UnitID) values (1, 'T1', N'可乐', 3, 9)",
                 "insert into jxc_ptype (id, TypeID, ptypename, stocknum, UnitID) values (2, 'T1', N'可乐', 4, 9)",
@@ -427,7 +410,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetSaleReportPriceDetailListsTheBillLinesWithProductAndEmployee()
         {
-            WaDb.Make("wa_w8_detail",
+            TestDb.Run("wa_w8_detail",
                 "create table EmployeeTemp (Empid nvarchar(20), EmpCode nvarchar(20))",
                 "insert into EmployeeTemp values ('7', 'E7')",
                 "create table PXBill (BillDate nvarchar(20), BillNumber nvarchar(20), BillTypeID int, TypeID int, UserID int, Price decimal(18,2), Amount decimal(18,2), [Total] decimal(18,2), AuxPrice decimal(18,2))",
@@ -454,7 +437,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDataPagesTheEmployeesSurveysAndCountsThem()
         {
-            WaDb.Make("wa_w9_survey",
+            TestDb.Run("wa_w9_survey",
                 "create table bi_Customer_Survey (questioner_id int, par_id int, cus_name nvarchar(50), cus_nub int)",
                 "insert into bi_Customer_Survey values (1, 5, N'华联超市', 11)",
                 "insert into bi_Customer_Survey values (2, 5, N'华润万家', 12)",
@@ -474,7 +457,7 @@ namespace DBUtility.Tests
         [Fact]
         public void PLTJDataPushesTheUploadToTheCustomerAndMarksItDone()
         {
-            WaDb.Make("wa_w13_push",
+            TestDb.Run("wa_w13_push",
                 "create table pdaupload (cid nvarchar(20), pid nvarchar(20), uploadzt int, isdelete int, customerName nvarchar(50), ExtensionPersonnel nvarchar(20), CellPhone nvarchar(20), Telephone nvarchar(20), Adress nvarchar(50), pzt nvarchar(5), tjzt nvarchar(5), dh nvarchar(20), excetionid nvarchar(20))",
                 "insert into pdaupload values ('C1', 'E1', 0, 0, N'华联超市', N'张三', '13800000000', '021-1', N'人民路1号', '1', '1', 'D1', 'X1')",
                 "create table btype (id nvarchar(20), CustomerName nvarchar(50), ExtensionPersonnel nvarchar(20), CellPhone nvarchar(20), Telephone nvarchar(20), Adress nvarchar(50), modifydate nvarchar(30))",
@@ -483,24 +466,24 @@ namespace DBUtility.Tests
 
             Assert.True(WaDb.Edition("PhotoEditionAccess90").PLTJData("C1", "wa_w13_push"));
 
-            DataRow customer = WaDb.Rows("wa_w13_push", "select CustomerName, CellPhone, Adress from btype").Rows[0];
+            DataRow customer = TestDb.Rows("wa_w13_push", "select CustomerName, CellPhone, Adress from btype").Rows[0];
             Assert.Equal(new object[] { "华联超市", "13800000000", "人民路1号" }, customer.ItemArray);
-            Assert.Equal(2, Convert.ToInt32(WaDb.Rows("wa_w13_push", "select uploadzt from pdaupload").Rows[0][0]));
-            Assert.Equal("D1", WaDb.Rows("wa_w13_push", "select dh from employees where cid = 'C1' and pid = 'E1'").Rows[0][0]);
+            Assert.Equal(2, Convert.ToInt32(TestDb.Rows("wa_w13_push", "select uploadzt from pdaupload").Rows[0][0]));
+            Assert.Equal("D1", TestDb.Rows("wa_w13_push", "select dh from employees where cid = 'C1' and pid = 'E1'").Rows[0][0]);
         }
 
         // W14 考勤设置: the one settings row is inserted, then updated
         [Fact]
         public void SaveAttendanceDataInsertsTheSettingsRowThenUpdatesIt()
         {
-            WaDb.Make("wa_w14_attendance",
+            TestDb.Run("wa_w14_attendance",
                 "create table attendance (F_Id nvarchar(50), F_Weeks nvarchar(20), F_BeginTime nvarchar(10), F_EndTime nvarchar(10), F_LaterTime nvarchar(10), F_LaterTime2 nvarchar(10), F_OverTime nvarchar(10), F_OverTime2 nvarchar(10), F_CompanyAddress nvarchar(50), F_CompanyLat nvarchar(50), F_Range nvarchar(10), F_LastModifyTime nvarchar(30), F_If_photo nvarchar(5))");
             BaseWEBEditionName edition = WaDb.Edition("AltPhotoEditionAccess80");
 
             Assert.True(edition.SaveAttendanceData("1,2,3", "08:30", "17:30", "5", "30", "18:00", "21:00", "人民路1号", "31.2,121.4", "500", "1", "wa_w14_attendance"));
             Assert.True(edition.SaveAttendanceData("1,2,3,4,5", "09:00", "18:00", "5", "30", "18:30", "21:00", "人民路1号", "31.2,121.4", "300", "0", "wa_w14_attendance"));
 
-            DataRow row = WaDb.Rows("wa_w14_attendance", "select F_Weeks, F_BeginTime, F_EndTime, F_Range, F_If_photo from attendance").Rows.Cast<DataRow>().Single();
+            DataRow row = TestDb.Rows("wa_w14_attendance", "select F_Weeks, F_BeginTime, F_EndTime, F_Range, F_If_photo from attendance").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "1,2,3,4,5", "09:00", "18:00", "300", "0" }, row.ItemArray);
         }
 
@@ -508,7 +491,7 @@ namespace DBUtility.Tests
         [Fact]
         public void SaveHolidayAddsADayOnceAndIfdateFindsIt()
         {
-            WaDb.Make("wa_w15_holiday",
+            TestDb.Run("wa_w15_holiday",
                 "create table T_Holiday (KaoqinDate nvarchar(20), [type] nvarchar(10), addtime nvarchar(30))",
                 "create table t_attendancejiari (jiari datetime, fxrq nvarchar(20))",
                 "insert into t_attendancejiari values ('2024-05-01', 'x')");
@@ -516,7 +499,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, edition.SaveHoliday("2024-05-01", "0", "wa_w15_holiday"));
             edition.SaveHoliday("2024-05-01", "0", "wa_w15_holiday");
-            Assert.Single(WaDb.Rows("wa_w15_holiday", "select * from T_Holiday").Rows);
+            Assert.Single(TestDb.Rows("wa_w15_holiday", "select * from T_Holiday").Rows);
 
             Assert.True(edition.ifdate("2024-05-01", "wa_w15_holiday"));
             Assert.False(edition.ifdate("2024-05-02", "wa_w15_holiday"));
@@ -526,7 +509,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetCallPlanningListPagesTheUsersPlansNewestFirst()
         {
-            WaDb.Make("wa_w16_plan",
+            TestDb.Run("wa_w16_plan",
                 "create table V_userspectype (id int, datatype int, userCode nvarchar(20), dataDate nvarchar(20), datano nvarchar(20))",
                 "insert into V_userspectype values (1, 1012, 'U1', '2024-03-01', 'N1')",
                 "insert into V_userspectype values (2, 1012, 'U1', '2024-03-05', 'N2')",
@@ -545,21 +528,21 @@ namespace DBUtility.Tests
         [Fact]
         public void AddImgTypeNumbersTheNewTypeAfterTheHighest()
         {
-            WaDb.Make("wa_w17_imgtype",
+            TestDb.Run("wa_w17_imgtype",
                 "create table ST_ImgType (ISTATE int, Number nvarchar(20), TypeName nvarchar(50), TypeTableName nvarchar(50), ISVirtual int, isstop int)",
                 "insert into ST_ImgType values (0, 'IMG12', N'陈列', 'WudiTable', 0, 0)",
                 "insert into ST_ImgType values (0, 'IMG99', N'虚拟', 'WudiTable', 1, 0)");
 
             Assert.True(WaDb.Edition("PhotoEditionAccess80").AddImgType("门头照", "wa_w17_imgtype"));
 
-            Assert.Equal("IMG13", WaDb.Rows("wa_w17_imgtype", "select Number from ST_ImgType where TypeName = '门头照'").Rows[0][0]);
+            Assert.Equal("IMG13", TestDb.Rows("wa_w17_imgtype", "select Number from ST_ImgType where TypeName = '门头照'").Rows[0][0]);
         }
 
         // W18 主页图片
         [Fact]
         public void LoadMainImageDeletesTheDatabasesPicturesOfTheGivenNumber()
         {
-            WaDb.Make("wa_w18_logo",
+            TestDb.Run("wa_w18_logo",
                 "create table Picture (NavNo nvarchar(20), path nvarchar(50))",
                 "insert into Picture values ('2.0401.01', 'wa_w18_logo1.png')",
                 "insert into Picture values ('2.0401.01', 'wa_w18_logo2.png')",
@@ -567,17 +550,17 @@ namespace DBUtility.Tests
             BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess90");
 
             Assert.True(edition.LoadMainImage("wa_w18_logo", 1));
-            Assert.Equal(new[] { "wa_w18_logo2.png", "other.png" }, WaDb.Rows("wa_w18_logo", "select path from Picture").Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray());
+            Assert.Equal(new[] { "wa_w18_logo2.png", "other.png" }, TestDb.Rows("wa_w18_logo", "select path from Picture").Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray());
             Assert.False(edition.LoadMainImage("wa_w18_logo", 5));
             Assert.True(edition.LoadMainImage("wa_w18_logo", 0));
-            Assert.Equal("other.png", WaDb.Rows("wa_w18_logo", "select path from Picture").Rows.Cast<DataRow>().Single()[0]);
+            Assert.Equal("other.png", TestDb.Rows("wa_w18_logo", "select path from Picture").Rows.Cast<DataRow>().Single()[0]);
         }
 
         // W19 人员
         [Fact]
         public void GetPersonListListsTheAttendanceLogins()
         {
-            WaDb.Make("wa_w19_person",
+            TestDb.Run("wa_w19_person",
                 "create table ixledex_attendance (F_LoginId nvarchar(20), F_UserName nvarchar(20))",
                 "insert into ixledex_attendance values ('zs', N'张三')");
 
@@ -590,7 +573,7 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdateRegisterDataKeepsARegisteredMachineAndMovesTheDirectoryToANewOne()
         {
-            WaDb.Make("wa_w20_register",
+            TestDb.Run("wa_w20_register",
                 "create table PELTEZA_ClientInfo (uniqueid nvarchar(20), Deleted int, virname nvarchar(20), type nvarchar(10), pcid nvarchar(20), Cusercode nvarchar(20), Company nvarchar(50), Sheng nvarchar(20), Shi nvarchar(20), Person nvarchar(20), Tel nvarchar(20), Usercount nvarchar(10), PayFor nvarchar(10), banben nvarchar(20))",
                 "insert into PELTEZA_ClientInfo (uniqueid, Deleted, virname, Company) values ('U1', 0, 'shop', N'华联')",
                 "create table RALMEVEL_USER_REGSTER (cusercode nvarchar(20))",
@@ -598,10 +581,10 @@ namespace DBUtility.Tests
             BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
 
             Assert.True(edition.UpdateRegisterData("1", "U1", "PC9", "K9", "别家", "", "", "", "", "5", "", "", "shop", "wa_w20_register"));
-            Assert.Equal("华联", WaDb.Rows("wa_w20_register", "select Company from PELTEZA_ClientInfo").Rows[0][0]);
+            Assert.Equal("华联", TestDb.Rows("wa_w20_register", "select Company from PELTEZA_ClientInfo").Rows[0][0]);
 
             Assert.True(edition.UpdateRegisterData("1", "U2", "PC2", "K2", "华润", "上海", "上海", "李四", "021", "5", "1", "V8", "shop", "wa_w20_register"));
-            DataRow row = WaDb.Rows("wa_w20_register", "select uniqueid, pcid, Company, banben from PELTEZA_ClientInfo").Rows[0];
+            DataRow row = TestDb.Rows("wa_w20_register", "select uniqueid, pcid, Company, banben from PELTEZA_ClientInfo").Rows[0];
             Assert.Equal(new object[] { "U2", "PC2", "华润", "V8" }, row.ItemArray);
 
             Assert.Equal("ifnot", edition.GetTijiao("wa_w20_register"));
@@ -611,7 +594,7 @@ namespace DBUtility.Tests
         [Fact]
         public void DealerIsStopAndDealerLoginSetSetTheDealersFlags()
         {
-            WaDb.Make("wa_w21_dealer",
+            TestDb.Run("wa_w21_dealer",
                 "create table Eg_Enterprise (LoginId nvarchar(20), IsStop int, Handle_Value nvarchar(20))",
                 "insert into Eg_Enterprise values ('d1', 0, '0')",
                 "insert into Eg_Enterprise values ('d2', 0, '0')");
@@ -620,7 +603,7 @@ namespace DBUtility.Tests
             Assert.Equal(1, edition.DealerIsStop("d1", "true", "wa_w21_dealer"));
             Assert.Equal(1, edition.DealerLoginSet("d1", "true", "wa_w21_dealer"));
 
-            DataTable rows = WaDb.Rows("wa_w21_dealer", "select LoginId, IsStop, Handle_Value from Eg_Enterprise order by LoginId");
+            DataTable rows = TestDb.Rows("wa_w21_dealer", "select LoginId, IsStop, Handle_Value from Eg_Enterprise order by LoginId");
             Assert.Equal(new[] { "d1:1:1,2,3", "d2:0:0" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]).ToArray());
         }
 
@@ -628,7 +611,7 @@ namespace DBUtility.Tests
         [Fact]
         public void DelCollectionDeletesByProductAndRefusesAnythingButALiteral()
         {
-            WaDb.Make("wa_w25_delete",
+            TestDb.Run("wa_w25_delete",
                 "create table pggr (ptypeid int)",
                 "insert into pggr values (5)",
                 "insert into pggr values (6)");
@@ -636,21 +619,21 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, edition.DelCollection("5", "wa_w25_delete"));
             Assert.Throws<ArgumentException>(() => edition.DelCollection("6 or 1=1", "wa_w25_delete"));
-            Assert.Equal(6, Convert.ToInt32(WaDb.Rows("wa_w25_delete", "select ptypeid from pggr").Rows.Cast<DataRow>().Single()[0]));
+            Assert.Equal(6, Convert.ToInt32(TestDb.Rows("wa_w25_delete", "select ptypeid from pggr").Rows.Cast<DataRow>().Single()[0]));
         }
 
         // W26 设置
         [Fact]
         public void TabSetMoveSwapsTwoTabsAndNeedsAllFourValues()
         {
-            WaDb.Make("wa_w26_tabs",
+            TestDb.Run("wa_w26_tabs",
                 "create table T_TableName (num nvarchar(10), Sort int)",
                 "insert into T_TableName values ('A', 2)",
                 "insert into T_TableName values ('B', 1)");
             BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess80");
 
             Assert.True(edition.TabSetMove("A", "2", "B", "1", "wa_w26_tabs"));
-            Assert.Equal(new[] { "A:1", "B:2" }, WaDb.Rows("wa_w26_tabs", "select num, Sort from T_TableName order by num").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+            Assert.Equal(new[] { "A:1", "B:2" }, TestDb.Rows("wa_w26_tabs", "select num, Sort from T_TableName order by num").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
             Assert.False(edition.TabSetMove("", "2", "B", "1", "wa_w26_tabs"));
         }
 
@@ -658,7 +641,7 @@ namespace DBUtility.Tests
         [Fact]
         public void SaveUserConfigurationWritesTheGivenSettingsAndIsHighModleReadsHouseOpen()
         {
-            WaDb.Make("wa_w26_config",
+            TestDb.Run("wa_w26_config",
                 "create table Setting_Sys (DefaultStock nvarchar(20), UsePriceTrack nvarchar(10), IfNewDataUpdate nvarchar(10), DefaultPriceWay nvarchar(10), Defaultpriceset nvarchar(10), UserPower nvarchar(10), StockStandards nvarchar(10), IsDefaultPrice nvarchar(10))",
                 "insert into Setting_Sys (DefaultStock, UsePriceTrack) values ('S0', '0')",
                 "create table ConfigurationTable (ItemEN nvarchar(20), ItemValue nvarchar(10))",
@@ -667,7 +650,7 @@ namespace DBUtility.Tests
 
             Assert.True(edition.SaveUserConfiguration("S1", "", "", "", "P2", "", "", "", "wa_w26_config"));
 
-            DataRow row = WaDb.Rows("wa_w26_config", "select DefaultStock, UsePriceTrack, Defaultpriceset from Setting_Sys").Rows[0];
+            DataRow row = TestDb.Rows("wa_w26_config", "select DefaultStock, UsePriceTrack, Defaultpriceset from Setting_Sys").Rows[0];
             Assert.Equal(new object[] { "S1", "0", "P2" }, row.ItemArray);
             Assert.True(edition.isHighModle("wa_w26_config"));
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DBUtility.DBManager;
 using DBUtility.WEBEditionName;
 using Xunit;
 
@@ -17,21 +16,6 @@ namespace DBUtility.Tests
         {
             return WEBEditionNameManger.getPhoneInterfaceVersion(name);
         }
-
-        public static DbHelperSQL Db(string name, params string[] statements)
-        {
-            DbHelperSQL db = SQLDBManger.getDbHelper(name);
-            foreach (string sql in statements)
-            {
-                db.ExcueNoQuery(sql);
-            }
-            return db;
-        }
-
-        public static DataTable Rows(DbHelperSQL db, string sql)
-        {
-            return db.Query(sql).Tables[0];
-        }
     }
 
     [Collection("Database")]
@@ -44,7 +28,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W1_GetcustomerSelectPagesTheCustomersThatAreTheirOwnParentOrNotForSale()
         {
-            WebErpDb.Db("wb_getcustomerselect", BType,
+            TestDb.Run("wb_getcustomerselect", BType,
                 "insert into BType values ('1', '1', N'华东商行', 'C001', 2, 1)",
                 "insert into BType values ('2', '1', N'华南商行', 'C002', 2, 1)",
                 "insert into BType values ('3', '1', N'华北商行', 'C003', 2, 0)",
@@ -61,12 +45,12 @@ namespace DBUtility.Tests
         [Fact]
         public void W2_AddTradeAddsANewTradeName()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_addtrade",
+            DbHelperSQL db = TestDb.Run("wb_addtrade",
                 "create table Y_WLUNameList (WLUNameListIndex int identity(1,1), WLUNameListName nvarchar(50), Isdel int, paixu int)");
 
             Assert.True(V3.AddTrade("五金", "wb_addtrade"));
 
-            DataTable rows = WebErpDb.Rows(db, "select WLUNameListName, Isdel from Y_WLUNameList");
+            DataTable rows = TestDb.Rows(db, "select WLUNameListName, Isdel from Y_WLUNameList");
             Assert.Single(rows.Rows);
             Assert.Equal("五金", rows.Rows[0]["WLUNameListName"].ToString());
             Assert.Equal("0", rows.Rows[0]["Isdel"].ToString());
@@ -75,7 +59,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W4_GetTreeTabelRunsTheTreeQueryItIsGiven()
         {
-            WebErpDb.Db("wb_gettreetabel",
+            TestDb.Run("wb_gettreetabel",
                 "create table Department (code nvarchar(10), parid nvarchar(10), name nvarchar(20))",
                 "insert into Department values ('01', '0', N'总部')",
                 "insert into Department values ('0101', '01', N'销售部')");
@@ -89,7 +73,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W7_GetExcelCustomerCardListsTheCardsOfTheCustomerInTheDateRange()
         {
-            WebErpDb.Db("wb_getexcelcustomercard",
+            TestDb.Run("wb_getexcelcustomercard",
                 "create table Y_BillKind (Y_ID nvarchar(10), Y_CusName nvarchar(50))",
                 "create table Y_BillKindBZ (BillNumberID nvarchar(10), BillNumberName nvarchar(50), ShenPi nvarchar(10), BZ nvarchar(10), LZ nvarchar(10), JSZH nvarchar(10), QTZJ nvarchar(10), LXR nvarchar(10), QX nvarchar(10), DH nvarchar(20), DZ nvarchar(50), DZQX nvarchar(10), EMAIL nvarchar(50), NSRSBH nvarchar(20), KHYH nvarchar(20), KHZH nvarchar(20), RQ datetime, AddUser nvarchar(20), YUser nvarchar(20), AddUserID nvarchar(10))",
                 "insert into Y_BillKind values ('11', N'华东商行')",
@@ -106,14 +90,14 @@ namespace DBUtility.Tests
         [Fact]
         public void W8_PricePrioritySetMoveSwapsTwoPricesInTheOrder()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_priceprioritysetmove",
+            DbHelperSQL db = TestDb.Run("wb_priceprioritysetmove",
                 "create table Price (pricekey nvarchar(20), Sort int)",
                 "insert into Price values ('retail', 2)",
                 "insert into Price values ('wholesale', 1)");
 
             Assert.True(V3.PricePrioritySetMove("retail", "2", "wholesale", "1", "wb_priceprioritysetmove"));
 
-            DataTable rows = WebErpDb.Rows(db, "select pricekey from Price order by Sort");
+            DataTable rows = TestDb.Rows(db, "select pricekey from Price order by Sort");
             Assert.Equal("retail", rows.Rows[0]["pricekey"].ToString());
             Assert.Equal("wholesale", rows.Rows[1]["pricekey"].ToString());
         }
@@ -122,7 +106,7 @@ namespace DBUtility.Tests
         public void W11_ClearPromoEmptiesThePromotionMaps()
         {
             string[] tables = { "ERP_KXRP_GiftVoucher", "ERP_KXRP_Ptype_Map", "ERP_KXRP_Btype_Map", "ERP_KXRP_Stock_Map", "ERP_KXRP_Etype_Map" };
-            DbHelperSQL db = WebErpDb.Db("wb_clearpromo");
+            DbHelperSQL db = TestDb.Run("wb_clearpromo");
             foreach (string table in tables)
             {
                 db.ExcueNoQuery("create table " + table + " (BillNumberID nvarchar(20), TypeId nvarchar(20))");
@@ -140,7 +124,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W12_GetMaxBIllcodeGivesTheLatestCodeOfTheType()
         {
-            WebErpDb.Db("wb_getmaxbillcode",
+            TestDb.Run("wb_getmaxbillcode",
                 "create table BillCodeRec (id int, BillCode nvarchar(30))",
                 "insert into BillCodeRec values (1, 'QTCX2024010100001')",
                 "insert into BillCodeRec values (2, 'QTCX2024010200001')",
@@ -154,7 +138,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W13_PLTJDataCopiesThePendingChangeIntoTheCustomerAndApprovesIt()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_pltjdata",
+            DbHelperSQL db = TestDb.Run("wb_pltjdata",
                 "create table NewDataID (BtypeId nvarchar(10), Pid nvarchar(10), BName nvarchar(50), InfoType nvarchar(10), Bnumber nvarchar(20), Color nvarchar(10), Attn nvarchar(20), Phone nvarchar(20), Tel nvarchar(20), Tel2 nvarchar(20), Address nvarchar(50), sh int, AppState int, appDate nvarchar(20))",
                 "create table BType (BtypeId nvarchar(10), BName nvarchar(50), InfoType nvarchar(10), AttN nvarchar(20), packingattn nvarchar(20), Phone nvarchar(20), Tel nvarchar(20), Tel2 nvarchar(20), Address nvarchar(50))",
                 "create table a_Btype (BtypeId nvarchar(10), Bnumber nvarchar(20), Pid nvarchar(10), Color nvarchar(10))",
@@ -163,12 +147,12 @@ namespace DBUtility.Tests
 
             Assert.True(V3.PLTJData("5", "wb_pltjdata"));
 
-            DataTable customer = WebErpDb.Rows(db, "select BName, InfoType, AttN, packingattn, Phone, Address from BType where BtypeId = '5'");
+            DataTable customer = TestDb.Rows(db, "select BName, InfoType, AttN, packingattn, Phone, Address from BType where BtypeId = '5'");
             Assert.Equal("华东新店", customer.Rows[0]["BName"].ToString());
             Assert.Equal("王五", customer.Rows[0]["AttN"].ToString());
             Assert.Equal("王五", customer.Rows[0]["packingattn"].ToString());
             Assert.Equal("南京路1号", customer.Rows[0]["Address"].ToString());
-            DataTable change = WebErpDb.Rows(db, "select sh, AppState from NewDataID where BtypeId = '5'");
+            DataTable change = TestDb.Rows(db, "select sh, AppState from NewDataID where BtypeId = '5'");
             Assert.Equal("1", change.Rows[0]["sh"].ToString());
             Assert.Equal("1", change.Rows[0]["AppState"].ToString());
             Assert.Equal("C005", db.GetFirstCell("select Bnumber from a_Btype where BtypeId = '5' and Pid = '1'"));
@@ -177,13 +161,13 @@ namespace DBUtility.Tests
         [Fact]
         public void W15_SaveHolidayKeepsOneRowPerDateAndType()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_saveholiday",
+            DbHelperSQL db = TestDb.Run("wb_saveholiday",
                 "create table Holiday (KaoqinDate nvarchar(10), Type nvarchar(10), CreateDate nvarchar(10))",
                 "insert into Holiday values ('2024-10-01', '1', '2024-09-01')");
 
             V3.SaveHoliday("2024-10-01", "1", "wb_saveholiday");
 
-            DataTable rows = WebErpDb.Rows(db, "select CreateDate from Holiday where KaoqinDate = '2024-10-01' and Type = '1'");
+            DataTable rows = TestDb.Rows(db, "select CreateDate from Holiday where KaoqinDate = '2024-10-01' and Type = '1'");
             Assert.Single(rows.Rows);
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), rows.Rows[0]["CreateDate"].ToString());
         }
@@ -191,7 +175,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W17_AddImgTypeAddsTheTypeWithTheNextCode()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_addimgtype",
+            DbHelperSQL db = TestDb.Run("wb_addimgtype",
                 "create table picture_type (cusercode nvarchar(10), cusername nvarchar(20), isstop int)",
                 "insert into picture_type values ('RIG11', N'门头', 0)",
                 "insert into picture_type values ('RIG12', N'货架', 0)");
@@ -204,7 +188,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W18_DeleteCommoditiesPhotoesDeletesThePictureAndClearsTheOneLeft()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_deletecommoditiesphotoes",
+            DbHelperSQL db = TestDb.Run("wb_deletecommoditiesphotoes",
                 "create table tPType_Picture (PTypeID nvarchar(10), PicOrder nvarchar(2), PicAddress nvarchar(50), OriginalUrl nvarchar(50))",
                 "insert into tPType_Picture values ('P1', '1', 'a.jpg', 'a0.jpg')",
                 "insert into tPType_Picture values ('P1', '2', 'b.jpg', '')",
@@ -212,7 +196,7 @@ namespace DBUtility.Tests
 
             Assert.Equal(1, V3.DeleteCommoditiesPhotoes("P1", "2", "wb_deletecommoditiesphotoes"));
 
-            DataTable rows = WebErpDb.Rows(db, "select PTypeID, PicOrder, PicAddress from tPType_Picture order by PTypeID");
+            DataTable rows = TestDb.Rows(db, "select PTypeID, PicOrder, PicAddress from tPType_Picture order by PTypeID");
             Assert.Equal(2, rows.Rows.Count);
             Assert.Equal(new[] { "P1", "1", "" }, new[] { rows.Rows[0]["PTypeID"].ToString(), rows.Rows[0]["PicOrder"].ToString(), rows.Rows[0]["PicAddress"].ToString() });
             Assert.Equal("c.jpg", rows.Rows[1]["PicAddress"].ToString());
@@ -221,7 +205,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W20_GetTijiaoGivesTheStateOfTheLatestRegistration()
         {
-            WebErpDb.Db("wb_gettijiao",
+            TestDb.Run("wb_gettijiao",
                 "create table RegisterSoftware (RegState nvarchar(2), RegisterId int)",
                 "insert into RegisterSoftware values ('1', 1)",
                 "insert into RegisterSoftware values ('3', 2)");
@@ -232,7 +216,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W21_DealerIsStopStopsTheDealersLogin()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_dealerisstop",
+            DbHelperSQL db = TestDb.Run("wb_dealerisstop",
                 "create table T_ERPV3DravoZo90User (select_login_name int, select_login int, select_login_stop int)",
                 "insert into T_ERPV3DravoZo90User values (7, 1, 1)",
                 "insert into T_ERPV3DravoZo90User values (8, 1, 1)");
@@ -246,14 +230,14 @@ namespace DBUtility.Tests
         [Fact]
         public void W22_CopyBasicRightsGivesTheUserTheRightsOfTheOther()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_copybasicrights",
+            DbHelperSQL db = TestDb.Run("wb_copybasicrights",
                 "create table dmbuserauthority (logpeopleid nvarchar(10), approver nvarchar(10), updatedate nvarchar(20), actiondate nvarchar(20), code nvarchar(10), itemname nvarchar(20), userid nvarchar(10))",
                 "insert into dmbuserauthority values ('U1', 'U1', '', '', 'A01', N'销售单', 'U1')",
                 "insert into dmbuserauthority values ('U1', 'U1', '', '', 'A02', N'退货单', 'U1')");
 
             Assert.Equal(2, V3.CopyBasicRights("U2", "U1", "wb_copybasicrights"));
 
-            DataTable rows = WebErpDb.Rows(db, "select code, logpeopleid, updatedate from dmbuserauthority where userid = 'U2' order by code");
+            DataTable rows = TestDb.Rows(db, "select code, logpeopleid, updatedate from dmbuserauthority where userid = 'U2' order by code");
             Assert.Equal(2, rows.Rows.Count);
             Assert.Equal("A01", rows.Rows[0]["code"].ToString());
             Assert.Equal("U2", rows.Rows[0]["logpeopleid"].ToString());
@@ -263,12 +247,12 @@ namespace DBUtility.Tests
         [Fact]
         public void W24_NewNoticeSavesTheNotice()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_newnotice",
+            DbHelperSQL db = TestDb.Run("wb_newnotice",
                 "create table dmnoticesdealer (noticeid nvarchar(10), logpeopleid nvarchar(10), createtime nvarchar(20), begindate nvarchar(20), enddate nvarchar(20), title nvarchar(50), content nvarchar(200), imageBytes nvarchar(50), updatedate nvarchar(20))");
 
             Assert.Equal(1, V3.NewNotice("N1", "国庆放假", "2024-10-01", "2024-10-07", "2024-09-20", "十月一日至七日放假", "U1", "", "wb_newnotice"));
 
-            DataTable rows = WebErpDb.Rows(db, "select title, begindate, logpeopleid from dmnoticesdealer where noticeid = 'N1'");
+            DataTable rows = TestDb.Rows(db, "select title, begindate, logpeopleid from dmnoticesdealer where noticeid = 'N1'");
             Assert.Equal("国庆放假", rows.Rows[0]["title"].ToString());
             Assert.Equal("2024-10-01", rows.Rows[0]["begindate"].ToString());
             Assert.Equal("U1", rows.Rows[0]["logpeopleid"].ToString());
@@ -277,13 +261,13 @@ namespace DBUtility.Tests
         [Fact]
         public void W25_UpdateTagsAddsATagWithUpdAndRenamesItOtherwise()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_updatetags",
+            DbHelperSQL db = TestDb.Run("wb_updatetags",
                 "create table UserClass (UserClassID nvarchar(10), ClassName nvarchar(20), Comment nvarchar(50), SeatID nvarchar(2))");
 
             Assert.Equal(1, V3.UpdateTags("upd", "7", "VIP", "常客", "wb_updatetags"));
             Assert.Equal(1, V3.UpdateTags("edit", "7", "金卡", "常客", "wb_updatetags"));
 
-            DataTable rows = WebErpDb.Rows(db, "select ClassName, SeatID from UserClass where UserClassID = '7'");
+            DataTable rows = TestDb.Rows(db, "select ClassName, SeatID from UserClass where UserClassID = '7'");
             Assert.Single(rows.Rows);
             Assert.Equal("金卡", rows.Rows[0]["ClassName"].ToString());
             Assert.Equal("2", rows.Rows[0]["SeatID"].ToString());
@@ -292,7 +276,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W26_TabSetMoveSwapsTwoFields()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_tabsetmove",
+            DbHelperSQL db = TestDb.Run("wb_tabsetmove",
                 "create table Customfield (FDataName nvarchar(20), FDataSort nvarchar(5))",
                 "insert into Customfield values ('Phone', '5')",
                 "insert into Customfield values ('Address', '4')");
@@ -312,7 +296,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W3_GetCusByLodeNumbersTheUnsortedRouteAndListsIt()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_getcusbylode",
+            DbHelperSQL db = TestDb.Run("wb_getcusbylode",
                 "create table BTH_EmployeeRefCUS (EtypeID nvarchar(10), CustomerID nvarchar(10), Sort nvarchar(5))",
                 "insert into BTH_EmployeeRefCUS values ('E01', 'C1', null)",
                 "insert into BTH_EmployeeRefCUS values ('E01', 'C2', null)",
@@ -329,7 +313,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W5_AddPtypeGroupAddsAGroupThatEditCheckPtypeCodeFindsForOtherRows()
         {
-            WebErpDb.Db("wb_addptypegroup",
+            TestDb.Run("wb_addptypegroup",
                 "create table t_BelratorCommodityMeasureTypeGroup (tid int identity(1,1), PtypeCode nvarchar(10), PtypeName nvarchar(20), PrimaryFlag nvarchar(2), Comment nvarchar(50), TraceTime nvarchar(30))");
 
             Assert.True(A8.AddPtypeGroup("G01", "饮料", "", "wb_addptypegroup"));
@@ -341,14 +325,14 @@ namespace DBUtility.Tests
         [Fact]
         public void W6_UpdatePtypeAlarmSetValueSetsBothValuesWithB()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_updateptypealarmsetvalue",
+            DbHelperSQL db = TestDb.Run("wb_updateptypealarmsetvalue",
                 "create table Cuspalarmset (btypeid nvarchar(10), billnumberid nvarchar(10), fieldvalue nvarchar(10), fieldvalue2 nvarchar(10))",
                 "insert into Cuspalarmset values ('B1', 'N1', '1', '9')",
                 "insert into Cuspalarmset values ('B1', 'N2', '1', '9')");
 
             Assert.Equal(1, A8.UpdatePtypeAlarmSetValue("B1", "5", "50", "B", "N1", "wb_updateptypealarmsetvalue"));
 
-            DataTable rows = WebErpDb.Rows(db, "select billnumberid, fieldvalue, fieldvalue2 from Cuspalarmset order by billnumberid");
+            DataTable rows = TestDb.Rows(db, "select billnumberid, fieldvalue, fieldvalue2 from Cuspalarmset order by billnumberid");
             Assert.Equal(new[] { "5", "50" }, new[] { rows.Rows[0]["fieldvalue"].ToString(), rows.Rows[0]["fieldvalue2"].ToString() });
             Assert.Equal(new[] { "1", "9" }, new[] { rows.Rows[1]["fieldvalue"].ToString(), rows.Rows[1]["fieldvalue2"].ToString() });
         }
@@ -356,7 +340,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W9_IsCheckReportMarksTheReportChecked()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_ischeckreport",
+            DbHelperSQL db = TestDb.Run("wb_ischeckreport",
                 "create table h_p_Udem (UDEID nvarchar(10), shr nvarchar(2))",
                 "insert into h_p_Udem values ('R1', N'假')");
 
@@ -369,7 +353,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W10_BoolHttpBillBtypeTellsWhetherTheWebOrderHasACustomer()
         {
-            WebErpDb.Db("wb_boolhttpbillbtype",
+            TestDb.Run("wb_boolhttpbillbtype",
                 "create table httpbill (cbillnumberid nvarchar(10), cbtypeid int)",
                 "insert into httpbill values ('H1', 12)",
                 "insert into httpbill values ('H2', 0)");
@@ -382,7 +366,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W14_GetAutoCheckInListCountsAndPagesTheCheckInItems()
         {
-            WebErpDb.Db("wb_getautocheckinlist",
+            TestDb.Run("wb_getautocheckinlist",
                 "create table ITEM (ITEMID int, ITEMTYPEID int, ITEMNAME nvarchar(20))",
                 "insert into ITEM values (3, 400, N'晚班')",
                 "insert into ITEM values (1, 400, N'早班')",
@@ -399,7 +383,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W23_AddFastSetRightsGroupGivesTheSqlThatSetsTheUsersLimit()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_addfastsetrightsgroup",
+            DbHelperSQL db = TestDb.Run("wb_addfastsetrightsgroup",
                 "create table sLimitTable (loginid nvarchar(10), limitType nvarchar(10), limitname nvarchar(20))",
                 "insert into sLimitTable values ('U1', 'SPrice', '')",
                 "insert into sLimitTable values ('U1', 'Stock', '')",
@@ -415,7 +399,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W16_GetCallPlanningListCountsAndPagesTheEmployeesPlans()
         {
-            WebErpDb.Db("wb_getcallplanninglist",
+            TestDb.Run("wb_getcallplanninglist",
                 "create table LAN_CUSTOMERPLANNING (BillID nvarchar(10), Date nvarchar(10), TotCoun int, BaiCoun int, Sort int, EtypeID nvarchar(10))",
                 "insert into LAN_CUSTOMERPLANNING values ('P1', '2024-03-01', 5, 3, 1, 'E01')",
                 "insert into LAN_CUSTOMERPLANNING values ('P2', '2024-03-02', 4, 4, 2, 'E01')",
@@ -434,14 +418,14 @@ namespace DBUtility.Tests
         [Fact]
         public void W19_NewOrUpdateUserRegistersTheWebUser()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_neworupdateuser",
+            DbHelperSQL db = TestDb.Run("wb_neworupdateuser",
                 "create table web_user (LoginID nvarchar(10), UserID nvarchar(20), UserName nvarchar(20), Accounts nvarchar(20), Groups nvarchar(20), PassWord nvarchar(20), WebSub nvarchar(20), LoginName nvarchar(20), GroupsEft nvarchar(20), RegTime nvarchar(20), Comment nvarchar(50), PTState nvarchar(2))",
                 "create table sys_loginper (LoginID nvarchar(20), CType nvarchar(2))",
                 "create table sys_isper (LoginID nvarchar(20), CType nvarchar(20), CTime nvarchar(20))");
 
             Assert.Equal(3, A8.NewOrUpdateUser("注册", 1, "zhang", "张三", "pw", "A01,G01", "1", "", "wb_neworupdateuser"));
 
-            DataTable user = WebErpDb.Rows(db, "select UserID, UserName, Accounts, Groups, PTState from web_user");
+            DataTable user = TestDb.Rows(db, "select UserID, UserName, Accounts, Groups, PTState from web_user");
             Assert.Equal(new[] { "zhang", "张三", "A01", "G01", "0" }, new[] { user.Rows[0]["UserID"].ToString(), user.Rows[0]["UserName"].ToString(), user.Rows[0]["Accounts"].ToString(), user.Rows[0]["Groups"].ToString(), user.Rows[0]["PTState"].ToString() });
             Assert.Equal("0", db.GetFirstCell("select CType from sys_loginper where LoginID = 'zhang'"));
         }
@@ -485,7 +469,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetcustomerSelectByNameReplacesTheParentFilter()
         {
-            WebErpDb.Db("wb_getcustomerselect_name",
+            TestDb.Run("wb_getcustomerselect_name",
                 "create table BType (BTypeId nvarchar(10), Pid nvarchar(10), BName nvarchar(50), BNumber nvarchar(20), btypeclass int, IsSale int)",
                 "insert into BType values ('1', '1', N'华东商行', 'C001', 2, 1)",
                 "insert into BType values ('2', '9', N'华东二店', 'C002', 2, 0)",
@@ -500,7 +484,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddTradeRestoresADeletedTradeAndRefusesAnActiveOne()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_addtrade_again",
+            DbHelperSQL db = TestDb.Run("wb_addtrade_again",
                 "create table Y_WLUNameList (WLUNameListIndex int, WLUNameListName nvarchar(50), Isdel int, paixu int)",
                 "insert into Y_WLUNameList values (1, N'五金', 1, 0)",
                 "insert into Y_WLUNameList values (2, N'建材', 0, 0)");
@@ -516,20 +500,20 @@ namespace DBUtility.Tests
         [Fact]
         public void UpdatePtypeAlarmSetValueWithNSetsOnlyTheFirstValue()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_updateptypealarmsetvalue_n",
+            DbHelperSQL db = TestDb.Run("wb_updateptypealarmsetvalue_n",
                 "create table Cuspalarmset (btypeid nvarchar(10), billnumberid nvarchar(10), fieldvalue nvarchar(10), fieldvalue2 nvarchar(10))",
                 "insert into Cuspalarmset values ('B1', 'N1', '1', '9')");
 
             Assert.Equal(1, WebErpDb.Edition("ERPA8Lorlania").UpdatePtypeAlarmSetValue("B1", "5", "50", "N", "N1", "wb_updateptypealarmsetvalue_n"));
 
-            DataTable rows = WebErpDb.Rows(db, "select fieldvalue, fieldvalue2 from Cuspalarmset");
+            DataTable rows = TestDb.Rows(db, "select fieldvalue, fieldvalue2 from Cuspalarmset");
             Assert.Equal(new[] { "5", "9" }, new[] { rows.Rows[0]["fieldvalue"].ToString(), rows.Rows[0]["fieldvalue2"].ToString() });
         }
 
         [Fact]
         public void TabSetMoveWithAValueMissingWritesNothing()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_tabsetmove_empty",
+            DbHelperSQL db = TestDb.Run("wb_tabsetmove_empty",
                 "create table Customfield (FDataName nvarchar(20), FDataSort nvarchar(5))",
                 "insert into Customfield values ('Phone', '5')");
 
@@ -541,7 +525,7 @@ namespace DBUtility.Tests
         [Fact]
         public void TheSubclassEditionsRunTheQueriesOfTheirRoot()
         {
-            DbHelperSQL db = WebErpDb.Db("wb_subclass",
+            DbHelperSQL db = TestDb.Run("wb_subclass",
                 "create table h_p_Udem (UDEID nvarchar(10), shr nvarchar(2))",
                 "insert into h_p_Udem values ('R1', N'假')",
                 "create table Holiday (KaoqinDate nvarchar(10), Type nvarchar(10), CreateDate nvarchar(10))");
