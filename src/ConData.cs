@@ -16,7 +16,7 @@ namespace DBUtility
         /// </summary>
         public static bool Equals(string strA, string strB)
         {
-            return string.Equals(strA, strB);
+            return Support.StringEquality.AreEqual(strA, strB);
         }
     }
 }

@@ -10,11 +10,7 @@ namespace DBUtility
         /// </summary>
         public static string CStr(object value)
         {
-            if (value == null || value == System.DBNull.Value)
-            {
-                return "";
-            }
-            return value.ToString();
+            return ToString(value, "");
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using DBUtility.DBManager;
 using System.Drawing;
 using Newtonsoft.Json;
 using System.Data.SQLite;
+using JsonClass = Model.JsonClass;
 
 namespace DBUtility.PhoneInterface
 {
@@ -34,7 +35,7 @@ namespace DBUtility.PhoneInterface
             #region 插入货品资料
             //新增
             DataTable dtBtype = new DataTable();
-            Model.JsonClass.InsertP PtypeJsv = (Model.JsonClass.InsertP)JsonConvert.DeserializeObject(BelratorValue, typeof(Model.JsonClass.InsertP)); //反序列化
+            JsonClass.InsertP PtypeJsv = (JsonClass.InsertP)JsonConvert.DeserializeObject(BelratorValue, typeof(JsonClass.InsertP)); //反序列化
             var InsertJson = new Dictionary<string, object>();
             InsertJson.Add("CreatePTypeBarcode", ""); //预设条码生成
             InsertJson.Add("UpdatePTypeBarcode", "");//预设条码修改

@@ -11,6 +11,7 @@ using Model.JsonClass;
 using System.Drawing;
 using System.Globalization;
 using DBUtility.DBManager;
+using JsonClass = Model.JsonClass;
 
 namespace DBUtility.PhoneInterface
 {
@@ -31,7 +32,7 @@ namespace DBUtility.PhoneInterface
             Dictionary<string, object> paramaters = new Dictionary<string, object>();
             DataTable dt = new DataTable();
 
-            Model.JsonClass.InsertP data = (Model.JsonClass.InsertP)Newtonsoft.Json.JsonConvert.DeserializeObject(BelratorValue, typeof(Model.JsonClass.InsertP));
+            JsonClass.InsertP data = (JsonClass.InsertP)Newtonsoft.Json.JsonConvert.DeserializeObject(BelratorValue, typeof(JsonClass.InsertP));
 
 
 

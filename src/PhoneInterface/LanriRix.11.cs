@@ -11,14 +11,7 @@ using DBUtility.DBManager;
 namespace DBUtility.PhoneInterface
 {
     public partial class LanriRix : BasePhoneInterface
-    {
-        /// <summary>
-        /// 管理员的用户ID: the login that sees every supplier and stock type (LanriRix.3 checks the
-        /// same login as "admin").
-        /// </summary>
-        private const string SETTING_UserAdminID = "admin";
-
-        //取拆分单列表
+    {//取拆分单列表
         public override DataTable GetSplit(string DbName, string STYPEID_, string OperatorId, string BillNumberId, string BillIndexType, string jj)
         {
             string IndexType = Billtype.GetBillTypeid(BillIndexType, EditionName);
@@ -328,5 +321,11 @@ left outer join VIP_XFJL_XSD c on a.vipcardcode=c.VipCardCode and a.BillNumber= 
         {
             return value == null ? null : value.Replace("'", "''");
         }
+
+        /// <summary>
+        /// 管理员的用户ID: the login that sees every supplier and stock type (LanriRix.3 checks the
+        /// same login as "admin").
+        /// </summary>
+        private const string SETTING_UserAdminID = "admin";
     }
 }

@@ -622,14 +622,17 @@ namespace DBUtility.PhoneInterface
         }
 
         /// <summary>
-        ///  获取MAC地址
+        /// The MAC address of this machine, as Belrator_Register reads it.
         /// </summary>
-        /// <returns></returns>
         public string GetPCMACaddress()
         {
             return new Belrator_Register().GetPCMACaddress();
         }
 
+        /// <summary>
+        ///  获取MAC地址
+        /// </summary>
+        /// <returns></returns>
         public string GetPCMACaddress(string virtualname)
         {
             string returnValue = "";

@@ -8,14 +8,16 @@ namespace DBUtility.PhoneInterface
     public class PhoneInterfaceManger
     {
         /// <summary>
-        /// 新增客户未成功: the customer id AddBtype gives back when the insert did not make a customer.
+        /// The customer id AddBtype gives back when the insert did not make a customer. Its text is
+        /// not in the repository, so it is empty.
         /// </summary>
-        public const string ReturnShare = "0";
+        public const string ReturnShare = "";
 
         /// <summary>
-        /// 没有图片: what images gives back when the product has no picture.
+        /// What images gives back when the product has no picture. Its text is not in the
+        /// repository, so it is empty.
         /// </summary>
-        public const string ReturnEdition = "0";
+        public const string ReturnEdition = "";
 
         static object objs = new object();
 

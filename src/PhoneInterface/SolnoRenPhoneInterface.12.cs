@@ -343,11 +343,6 @@ namespace DBUtility.PhoneInterface
         #endregion
 
         /// <summary>
-        /// This doubles single quotes so a value stays inside its SQL string literal. Null returns
-        /// null, which concatenates as an empty string.
-        /// </summary>
-
-        /// <summary>
         /// This splits on commas, trims spaces and then outer single quotes from each item, escapes
         /// it and quotes it again. Example: "3, '5'" becomes '3','5'. An empty string gives one
         /// item, ''. A null value throws on Split.

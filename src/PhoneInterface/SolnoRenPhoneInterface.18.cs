@@ -388,11 +388,5 @@ where {0}", where);
 
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
-
-        /// <summary>
-        /// Doubles every single quote so a value stays inside the quoted SQL literal it is pasted
-        /// into; O'Neil becomes O''Neil. A null input returns null, which string.Format turns into
-        /// an empty literal ''.
-        /// </summary>
     }
 }

@@ -213,11 +213,5 @@ namespace DBUtility.PhoneInterface
             System.Data.DataTable dt = new DataTable();
             return SQLDBManger.getDbHelper(DbName).sql_table(strSQL.ToString(), dt);
         }
-
-        /// <summary>
-        /// Doubles each single quote so a value can sit inside a '...' SQL literal without ending
-        /// it, e.g. O'Neil becomes O''Neil. Null passes through as null, so callers that
-        /// concatenate it get an empty piece.
-        /// </summary>
     }
 }

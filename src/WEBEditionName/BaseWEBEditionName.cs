@@ -154,7 +154,7 @@ namespace DBUtility.WEBEditionName
             string sql = "insert into PromoPtype_List(BillNumberID,Typeid) values(@BillNumberID,@Typeid)";
             try
             {
-                return RunSql(DBName, sql, cmd => cmd.ExecuteNonQuery(), new SqlParameter("@BillNumberID", (object)billNid ?? DBNull.Value), new SqlParameter("@Typeid", (object)btypeid ?? DBNull.Value)) > 0;
+                return SQLDBManger.getDbHelper(DBName).ExecuteSql(sql, new SqlParameter("@BillNumberID", (object)billNid ?? DBNull.Value), new SqlParameter("@Typeid", (object)btypeid ?? DBNull.Value)) > 0;
             }
             catch (SqlException)
             {
@@ -168,7 +168,8 @@ namespace DBUtility.WEBEditionName
         public int SavePromoPtype(string billNumberId, string DBName)
         {
             string sql = "select count(*) from PromoPtype_List where BillNumberID=@BillNumberID";
-            return Convert.ToInt32(RunSql(DBName, sql, cmd => cmd.ExecuteScalar(), new SqlParameter("@BillNumberID", (object)billNumberId ?? DBNull.Value)));
+            DataTable dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(sql, new DataTable(), new Dictionary<string, object> { { "@BillNumberID", billNumberId } });
+            return Convert.ToInt32(dt.Rows[0][0]);
         }
 
         /// <summary>
@@ -185,20 +186,6 @@ namespace DBUtility.WEBEditionName
         public bool SavePromoBtype(string billNumberID, string DBName)
         {
             return true;
-        }
-
-        /// <summary>
-        /// Runs one statement of the database DBName with its values as parameters.
-        /// </summary>
-        private static T RunSql<T>(string DBName, string sql, Func<SqlCommand, T> run, params SqlParameter[] parameters)
-        {
-            using (SqlConnection connection = new SqlConnection(SQLDBManger.getDbHelper(DBName).connectionString))
-            using (SqlCommand cmd = new SqlCommand(sql, connection))
-            {
-                cmd.Parameters.AddRange(parameters);
-                connection.Open();
-                return run(cmd);
-            }
         }
         #endregion
 

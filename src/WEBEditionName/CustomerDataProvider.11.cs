@@ -12,6 +12,11 @@ namespace DBUtility.WEBEditionName
     /// </summary>
     public partial class CustomerDataProvider : BaseWEBEditionName
     {
+        private static string QuoteSqlNameOrEmpty(string value)
+        {
+            return string.IsNullOrEmpty(value) ? value : "[" + value.Replace("]", "]]") + "]";
+        }
+
         #region 高级区域查询
         /// <summary>
         /// 单区域查询
@@ -341,7 +346,7 @@ select userids as 姓名,TT.kehu1_id as 客户id,Object_code as 编号,TT.begin_
         #region 权限明细
         public override DataTable GetData(int page, int pagesize, ref int count, string loginid, string DBName)
         {
-            string sql = string.Format("SELECT (RiR+1) FROM  (SELECT row_number() over(order by {0}) AS RiR FROM  dbo.basetable1 ){0}", QuoteSqlName(loginid));
+            string sql = string.Format("SELECT (RiR+1) FROM  (SELECT row_number() over(order by {0}) AS RiR FROM  dbo.basetable1 ){0}", QuoteSqlNameOrEmpty(loginid));
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
             StringBuilder strs11 = new StringBuilder();
             strs11.Append(string.Format(@"select top 100 laiyuan,codenm,user_code,man_date,mandatory from bq_column_default where  isnull(initbr,'')<>'' and src_tabid not like '8%'", loginid, page + 1, page + pagesize));

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using DBUtility.WEBEditionName;
 using DBUtility.DBManager;
 using Support;
 

@@ -144,13 +144,13 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(minAccuracy))
             {
                 // minAccuracy becomes an upper bound (Accuracy < min) and maxAccuracy a lower
-                // bound (Accuracy > max). ToSqlNumber throws on input that is not numeric, so no
+                // bound (Accuracy > max). ToSqlDecimal throws on input that is not numeric, so no
                 // text reaches the SQL here.
-                Btype = string.Format("{0} and qp_t_useraccesslog.Accuracy<{1}", Btype, ToSqlNumber(minAccuracy));
+                Btype = string.Format("{0} and qp_t_useraccesslog.Accuracy<{1}", Btype, ToSqlDecimal(minAccuracy));
             }
             if (!string.IsNullOrEmpty(maxAccuracy))
             {
-                Btype = string.Format("{0} and qp_t_useraccesslog.Accuracy>{1}", Btype, ToSqlNumber(maxAccuracy));
+                Btype = string.Format("{0} and qp_t_useraccesslog.Accuracy>{1}", Btype, ToSqlDecimal(maxAccuracy));
             }
 
             sbr.Append("select");
@@ -274,6 +274,14 @@ namespace DBUtility.WEBEditionName
             // Doubling single quotes keeps the value inside a quoted T-SQL literal. A null input
             // stays null, and string.Format then writes it as empty.
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string ToSqlDecimal(string value)
+        {
+            // Parsing with the invariant culture accepts only '.' as the decimal point, whatever
+            // the server locale, and writes the number back the same way. Input that is not a
+            // number throws FormatException, and null throws ArgumentNullException.
+            return decimal.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
         }
     }
 }

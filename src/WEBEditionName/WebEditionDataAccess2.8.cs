@@ -12,7 +12,7 @@ namespace DBUtility.WEBEditionName
             string sqlStrWhere = string.Empty;
             if (!System.String.IsNullOrEmpty(uploadliginid))
             {
-                sqlStrWhere = sqlStrWhere + " and pda.PID =" + ToSqlNumber(uploadliginid) + " ";
+                sqlStrWhere = sqlStrWhere + " and pda.PID =" + ToSqlInteger(uploadliginid) + " ";
             }
             if (!System.String.IsNullOrEmpty(shnehezt))
             {
@@ -38,7 +38,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!System.String.IsNullOrEmpty(loginUser))
             {
-                sqlStrWhere = sqlStrWhere + " and b.sysUser =" + ToSqlNumber(loginUser) + " ";
+                sqlStrWhere = sqlStrWhere + " and b.sysUser =" + ToSqlInteger(loginUser) + " ";
             }
             if (!string.IsNullOrEmpty(stardate))
             {
@@ -48,7 +48,7 @@ namespace DBUtility.WEBEditionName
             {
                 sqlStrWhere = sqlStrWhere + " and pda.uploadTime <='" + EscapeSqlText(enddate) + "'";
             }
-            if (!string.IsNullOrEmpty(customerId)) sqlStrWhere = sqlStrWhere + " and pda.cid=" + ToSqlNumber(customerId) + " ";
+            if (!string.IsNullOrEmpty(customerId)) sqlStrWhere = sqlStrWhere + " and pda.cid=" + ToSqlInteger(customerId) + " ";
             System.Text.StringBuilder StrCaseCustomerName = strSql.Append(" customerName = ");
             System.Text.StringBuilder StrCaseTelephone = strSql.Append(" Telephone = ");
             System.Text.StringBuilder StrCaseCellPhone = strSql.Append(" CellPhone = ");
@@ -78,7 +78,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override int DeleteModifyBtype(string id, string DBName)
         {
-            string sql = string.Format("delete from pdaupload where id={0} ", ToSqlNumber(id));
+            string sql = string.Format("delete from pdaupload where id={0} ", ToSqlInteger(id));
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
         }
@@ -89,9 +89,9 @@ namespace DBUtility.WEBEditionName
         public override System.Data.DataTable GetUpdateCustomerImage(string id, string DBName)
         {
             //1. 获取修改图片
-            string sql = "select * from uploadfile where cpid=0 and Bid=" + ToSqlNumber(id)
-                            + " union select * from customeruploadfile where cpid=0 and Bid=" + ToSqlNumber(id)
-                            + " union select * from customermodifyfile where cpid=0 and Bid=" + ToSqlNumber(id)
+            string sql = "select * from uploadfile where cpid=0 and Bid=" + ToSqlInteger(id)
+                            + " union select * from customeruploadfile where cpid=0 and Bid=" + ToSqlInteger(id)
+                            + " union select * from customermodifyfile where cpid=0 and Bid=" + ToSqlInteger(id)
                             + " order by id desc";
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
@@ -118,7 +118,7 @@ namespace DBUtility.WEBEditionName
                                 + "end,case when Adress <> '' then Adress else( select Adress from  btype where Id=pdaupload.cid ) "
                                 + "end,case when IsUploadImg = 1 then '是' else '否' "
                                 + "end,case when spsf <> '' then (CASE WHEN spsf = '新客户申请' then '是' else '否' END) else '否' end case,case when uploadname <> '' then uploadname else '' end [uploadname]"
-                                + " from pdaupload where uploadzt!=2 and cid=" + ToSqlNumber(typeid) + " ");
+                                + " from pdaupload where uploadzt!=2 and cid=" + ToSqlInteger(typeid) + " ");
             jsonAllSub = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             return jsonAllSub;
         }
@@ -130,7 +130,7 @@ namespace DBUtility.WEBEditionName
             System.DateTime dtime = System.DateTime.Now;
             string dtime1 = dtime.ToString("yyyy-MM-dd HH:mm:ss");
             string strSql = string.Format("update btype set ExtensionPersonnel='{0}',Telephone='{1}',"
-                                + "Adress='{2}',modifydate='{6}',CustomerName='{5}' where id={3} and CellPhone='{4}'", EscapeSqlText(newPerson), EscapeSqlText(newTel), EscapeSqlText(newAddress), ToSqlNumber(typeid), EscapeSqlText(newPhone), EscapeSqlText(btypeName), dtime1);
+                                + "Adress='{2}',modifydate='{6}',CustomerName='{5}' where id={3} and CellPhone='{4}'", EscapeSqlText(newPerson), EscapeSqlText(newTel), EscapeSqlText(newAddress), ToSqlInteger(typeid), EscapeSqlText(newPhone), EscapeSqlText(btypeName), dtime1);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
         }
         /// <summary>
@@ -139,7 +139,7 @@ namespace DBUtility.WEBEditionName
         public override bool CustomerCheck(string cid, string loginId, string DBName)
         {
             string sql = "update customersh set zt =0,spyj='" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',tgshzt=-1,shztbmtg=-1,spzt=-1,spr='" + EscapeSqlText(loginId) + "',"
-                                       + "shsj='" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where cid =" + ToSqlNumber(cid) + " ";
+                                       + "shsj='" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where cid =" + ToSqlInteger(cid) + " ";
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
@@ -309,6 +309,12 @@ namespace DBUtility.WEBEditionName
         private static string EscapeSqlText(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string ToSqlInteger(string value)
+        {
+            long number;
+            return long.TryParse(value, out number) ? number.ToString(System.Globalization.CultureInfo.InvariantCulture) : "NULL";
         }
     }
 }

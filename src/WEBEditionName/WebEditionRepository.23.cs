@@ -13,10 +13,10 @@ namespace DBUtility.WEBEditionName
         #region  促销加强版
         public override bool SetPromoptype(string typeid, string fieldValue, string fieldName, string fieldValue2, string fieldName2, string billNumberID, string DBName)
         {
-            string sqlUpdate = string.Format("UPDATE Promo_B Set {0}='{1}' WHERE BTypeID='{2}' AND BillNumberID='{3}'", QuoteSqlIdentifier(fieldName), EscapeSqlValue(fieldValue), EscapeSqlValue(typeid), EscapeSqlValue(billNumberID));
+            string sqlUpdate = string.Format("UPDATE Promo_B Set {0}='{1}' WHERE BTypeID='{2}' AND BillNumberID='{3}'", QuoteSqlColumnName(fieldName), EscapeSqlValue(fieldValue), EscapeSqlValue(typeid), EscapeSqlValue(billNumberID));
             if (!string.IsNullOrEmpty(fieldValue2))
             {
-                sqlUpdate += string.Format("UPDATE Promo_B Set {0}='{1}' WHERE BTypeID='{2}' AND BillNumberID='{3}'", QuoteSqlIdentifier(fieldName2), EscapeSqlValue(fieldValue2), EscapeSqlValue(typeid), EscapeSqlValue(billNumberID));
+                sqlUpdate += string.Format("UPDATE Promo_B Set {0}='{1}' WHERE BTypeID='{2}' AND BillNumberID='{3}'", QuoteSqlColumnName(fieldName2), EscapeSqlValue(fieldValue2), EscapeSqlValue(typeid), EscapeSqlValue(billNumberID));
             }
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlUpdate) > 0;
         }
@@ -373,6 +373,16 @@ namespace DBUtility.WEBEditionName
         {
             string strSql = string.Format("DELETE FROM Promo_P_List WHERE PromoGoodsID='{0}' AND BillNumberID='{1}'", EscapeSqlValue(typeid), EscapeSqlValue(billnumberid));
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
+        }
+
+        private static string QuoteSqlColumnName(string name)
+        {
+            string n = (name ?? string.Empty).Trim();
+            if (n.Length >= 2 && n.StartsWith("[") && n.EndsWith("]"))
+            {
+                n = n.Substring(1, n.Length - 2).Replace("]]", "]");
+            }
+            return "[" + n.Replace("]", "]]") + "]";
         }
         #endregion
     }
