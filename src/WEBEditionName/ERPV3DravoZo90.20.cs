@@ -356,8 +356,8 @@ namespace DBUtility.WEBEditionName
             {
                 sqlq = string.Concat(sqlq, " and CONVERT(varchar(20),RQ,23)<='", EscapeSqlText(enddate), "'");
             }
-            string sql = string.Format(@"select * from (select row_number() over( Order by Y_BillKindBZ.RQ desc ) as rownum,Y_BillKindBZ.*,Y_BillKind.Y_CusName,(Select  Top 1 bkcsk.ContactPhone From  Y_BillKindChange as bkcsk Where Y_BillKindBZ.BillNumberID =bkcsk.BillNumberID  And Y_BillKindBZ.RQ > convert(varchar(10),bkcsk.Cs_Data,120) ) As ContactPhone from Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID {2})t where  rownum between {0} and {1}", pageSize, page, sqlq);
-            string sqlB = string.Concat(@"SELECT COUNT(*) FROM Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID", sqlq);
+            string sql = string.Format(@"select * from (select row_number() over( Order by Y_BillKindBZ.RQ desc ) as rownum,Y_BillKindBZ.*,Y_BillKind.Y_CusName,(Select  Top 1 bkcsk.ContactPhone From  Y_BillKindChange as bkcsk Where Y_BillKindBZ.BillNumberID =bkcsk.BillNumberID  And Y_BillKindBZ.RQ > convert(varchar(10),bkcsk.Cs_Data,120) ) As ContactPhone from Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID where 1=1 {2})t where  rownum between {0} and {1}", pageSize, page, sqlq);
+            string sqlB = string.Concat(@"SELECT COUNT(*) FROM Y_BillKindBZ left join Y_BillKind on Y_BillKindBZ.BillNumberID=Y_BillKind.Y_ID where 1=1", sqlq);
             DataTable dtB = DBManager.SQLDBManger.getDbHelper(DBName).Query(sqlB).Tables[0];
             count = int.Parse(dtB.Rows[0][0].ToString());
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
