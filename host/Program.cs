@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Web;
@@ -44,7 +45,11 @@ namespace DBUtility.Host
             while (true)
             {
                 HttpListenerContext context = listener.GetContext();
-                string answer = gateway.Process(context.Request.Url.AbsolutePath.TrimStart('/'), context.Request.Url.Query.TrimStart('?'));
+                // The listener reads the request line byte by byte into chars: give each byte of a
+                // non-ASCII value back to ASP.NET percent-encoded, so that it decodes the UTF-8 the client sent.
+                string raw = context.Request.RawUrl, query = raw.Contains("?") ? raw.Substring(raw.IndexOf('?') + 1) : "";
+                query = string.Concat(query.Select(c => c < 0x80 ? c.ToString() : "%" + ((int)c).ToString("X2")));
+                string answer = gateway.Process(context.Request.Url.AbsolutePath.TrimStart('/'), query);
                 byte[] body = Encoding.UTF8.GetBytes(answer);
                 context.Response.ContentType = "application/json; charset=utf-8";
                 context.Response.OutputStream.Write(body, 0, body.Length);

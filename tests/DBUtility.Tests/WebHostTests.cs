@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
@@ -46,6 +47,18 @@ namespace DBUtility.Tests
             }
         }
 
+        /// <summary>Sends the request line as curl does: non-ASCII characters as raw UTF-8 bytes.</summary>
+        public JObject GetRaw(string handlerAndQuery)
+        {
+            using (TcpClient client = new TcpClient("127.0.0.1", Port))
+            {
+                byte[] request = Encoding.UTF8.GetBytes("GET /" + handlerAndQuery + " HTTP/1.0\r\n\r\n");
+                client.GetStream().Write(request, 0, request.Length);
+                string response = new StreamReader(client.GetStream(), Encoding.UTF8).ReadToEnd();
+                return JObject.Parse(response.Substring(response.IndexOf("\r\n\r\n") + 4));
+            }
+        }
+
         public void Dispose()
         {
             host.Kill();
@@ -65,7 +78,7 @@ namespace DBUtility.Tests
         [Fact]
         public void PhoneHandlerAnswersTheLoginOfTheFirstPhoneEditionAsJson()
         {
-            Assert.True((bool)web.Get("Phone.ashx?class=SqlPhoneInterface&method=GetDelarsLogin&DbName=yfp&UserID=%E7%8E%8B%E4%BA%94&PassWord=secret")["result"]);
+            Assert.True((bool)web.GetRaw("Phone.ashx?class=SqlPhoneInterface&method=GetDelarsLogin&DbName=yfp&UserID=王五&PassWord=secret")["result"]);
             Assert.False((bool)web.Get("Phone.ashx?class=SqlPhoneInterface&method=GetDelarsLogin&DbName=yfp&UserID=wang&PassWord=wrong")["result"]);
         }
 
