@@ -37,6 +37,8 @@ const extreme = (gt) => function (v, s, stage) {
 };
 alasql.aggr.MAXS_ = alasql.aggr.maxs_ = extreme(true); // names are looked up lower-cased (casesensitive = false)
 alasql.aggr.MINS_ = alasql.aggr.mins_ = extreme(false);
+// SUM of T-SQL gives NULL over no rows (or only NULLs); alasql's gives 0 over no rows
+alasql.aggr.SUMS_ = alasql.aggr.sums_ = (v, s, stage) => (stage === 3 || isNull(v) ? s : isNull(s) ? +v : s + +v);
 // CAST/CONVERT of an aggregate (cast(sum(q) as float)): alasql looks for aggregates in functions and CASE, not in CONVERT
 alasql.yy.Convert.prototype.findAggregator = function (query) {
   if (this.expression && this.expression.findAggregator) this.expression.findAggregator(query);
@@ -148,7 +150,8 @@ function shim(sql, paramNames) {
     if (ch === "'") {
       let j = i + 1;
       for (;;) { j = sql.indexOf("'", j); if (j < 0) { j = sql.length; break; } if (sql[j + 1] === "'") j += 2; else { j++; break; } }
-      out += hold(sql.slice(i, j)); i = j;
+      // a column alias written as a literal (AS 'Name') is a name, looked up as bare names are (lower-cased)
+      out += hold(/\bas\s*$/i.test(out) ? '[' + sql.slice(i + 1, j - 1).toLowerCase() + ']' : sql.slice(i, j)); i = j;
     } else if (ch === '[' || ch === '"') {
       const close = ch === '[' ? ']' : '"';
       let j = sql.indexOf(close, i + 1); if (j < 0) j = sql.length;
@@ -175,7 +178,7 @@ function shim(sql, paramNames) {
     .replace(/\bleft\s*\(/gi, 'LEFT_(').replace(/\bright\s*\(/gi, 'RIGHT_(')
     .replace(/\bdelete\s+(?!from\b)([\w\u0002\u0003]+)(?![\w\u0002\u0003.])(?!\s+from\b)/gi, 'delete from $1') // DELETE T -> DELETE FROM T
     .replace(/(?<![\w\u0002@#$.[])(row|temp|count)(?![\w\u0003\]])(?!\s*\()/gi, (m, n) => '[' + n.toLowerCase() + ']') // keywords of alasql, plain names in T-SQL
-    .replace(/\b(max|min)\s*\(/gi, (m, f) => f.toUpperCase() + 'S_(')
+    .replace(/\b(max|min|sum)\s*\(/gi, (m, f) => f.toUpperCase() + 'S_(')
     .replace(/\bdatepart\s*\(\s*(\w+)\s*,/gi, "DATEPART_('$1',")
     .replace(/\bset\s+(nocount|ansi_nulls|ansi_warnings|quoted_identifier|xact_abort|arithabort|concat_null_yields_null|dateformat|language|textsize|lock_timeout|deadlock_priority)\s+[\w-]+\s*;?/gi, ' ')
     .replace(/\bset\s+transaction\s+isolation\s+level\s+(read\s+(un)?committed|repeatable\s+read|serializable|snapshot)\s*;?/gi, ' ')
@@ -351,6 +354,7 @@ function normalize(t, rows) {
     for (const r of rows) {
       const v = r[c.columnid];
       if (typeof v === 'boolean' && k === 'bit') r[c.columnid] = +v;
+      if (Number.isNaN(v)) r[c.columnid] = null; // alasql stores NULL as NaN in INSERT … VALUES without a column list
       if (typeof v !== 'string') continue;
       if (k === 'date') { const d = dateParts(v); if (d) r[c.columnid] = dateOnly ? fmtDate(d).slice(0, 10) : fmtDate(d); }
       else if (v.trim() !== '' && !isNaN(+v)) r[c.columnid] = +v;

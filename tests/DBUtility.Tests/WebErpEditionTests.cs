@@ -159,6 +159,22 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void W14_GetAutoCheckInListCountsAndPagesTheServicesBySort()
+        {
+            TestDb.Run("wb_v3getautocheckinlist",
+                "create table bridavik_VIP_Autocheckin_Service (ServerID int, ServerName nvarchar(20), Sort int)",
+                "insert into bridavik_VIP_Autocheckin_Service values (1, N'叫醒', 3)",
+                "insert into bridavik_VIP_Autocheckin_Service values (2, N'洗衣', 1)",
+                "insert into bridavik_VIP_Autocheckin_Service values (3, N'送餐', 2)");
+            int count = 0;
+
+            DataTable page = V3.GetAutoCheckInList(1, 2, ref count, "wb_v3getautocheckinlist");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "送餐", "叫醒" }, TestDb.Column(page, "ServerName"));
+        }
+
+        [Fact]
         public void W15_SaveHolidayKeepsOneRowPerDateAndType()
         {
             DbHelperSQL db = TestDb.Run("wb_saveholiday",
