@@ -113,7 +113,7 @@ namespace DBUtility.WEBEditionName
  
                     string strinser = string.Format(@" insert into PromotionByPeriods (rowguid,berpbillcode ,userid  ,billdate ,
  inputper ,datatransdate  ,begindate ,enddate2 ,groupcount ,groupids,maketype,makecodes,makecount,calc,isselparamcustomer) values
-('{0}','{1}','{2}',getdate(),'{3}','{7}','{8}','{9}','{11}','{12}','5','{13}','{11}',0,1)"
+('{0}','{1}','{2}',getdate(),'{3}','{4}','{5}','{6}','{7}','{8}','5','{10}','{11}',0,1)"
                     , insertid, GetNewBillCode(DBName), dt.Rows[i]["btypeid"].ToString().Replace("'", "''"), (LoginId ?? "").Replace("'", "''"), DateTime.Now.ToShortDateString().Replace("/", "-")
                    ,  begindate, enddate2, groupids.Split(',').Length, groupids, "0", "0", mydt.Rows.Count, "0", DateTime.Now);
 
@@ -195,7 +195,7 @@ where berpbillcode in (select berpbillcode from TempUpdateSuccessErpOriginalDocu
         /// </summary>
         public override DataTable GetMaxBIllcode(string type, string DBName)
         {
-            string strsql = "select max(b.BillCode) as BillCode from (select top 0 berpbillcode as BillCode  from ErpOriginalDocumentInfo where modelid<>'" + (type ?? "").Replace("'", "''") + "' union all select top 0  remark1 as BillCode  from TempCustomerInfo union all select top 0 remark1 as BillCode  from TempProductInfo union all select top 0 remark1 as BillCode from TempChangeProjectInfo union all select top 0 remark1 as BillCode from TempChangeEmployeeInfo) b";
+            string strsql = "select max(b.BillCode) as BillCode from (select berpbillcode as BillCode  from ErpOriginalDocumentInfo where modelid<>'" + (type ?? "").Replace("'", "''") + "' union all select  remark1 as BillCode  from TempCustomerInfo union all select remark1 as BillCode  from TempProductInfo union all select remark1 as BillCode from TempChangeProjectInfo union all select remark1 as BillCode from TempChangeEmployeeInfo) b";
             return SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
         }
     }

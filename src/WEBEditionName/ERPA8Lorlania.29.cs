@@ -370,7 +370,7 @@ namespace DBUtility.WEBEditionName
                 return false;
             }
             string strSql = string.Format(@"insert into httpbillptype(cnid,cptypeid,cbillnidsyid,dcreatetime,nprice,nqty)
-select distinct newid(),p.cptypeid,'{0}',dbilldate,nqty,nNetPrice from (
+select distinct newid(),p.cptypeid,'{0}',dbilldate,nNetPrice,nqty from (
 select isnull(cptypeid,'') as cptypeid,dbilldate,isnull(nqty,0) as nqty ,isnull(nNetPrice,0) as nNetPrice  from bill where 1=1 {1}
 )p where 1=1 and cptypeid is not null and cptypeid!='' and dbilldate>='{2}'", SqlValue(billNid), typestr, SqlValue(staDate));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0 ? true : false;

@@ -622,8 +622,9 @@ where 4
            // For example, RIG12 gives 13, and the type is inserted as RIG13.
            int num = int.Parse(codenum.Substring(3)) + 1;
            if (num < 10)
-               codenum = "RIG0" + num;
-           numcount = "RIG" + num;
+               numcount = "RIG0" + num;
+           else
+               numcount = "RIG" + num;
            string sql = string.Format(@" INSERT picture_type(cusercode,cusername,isstop)VALUES('{0}','{1}',0)",numcount,EscapeSqlValue(typename));
            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
        }

@@ -127,8 +127,7 @@ SELECT * from T1 where Rows between (@page-1) * @pagesize + 1 and @page * @pages
             // The new code is always "000" followed by the number, so 8 gives "0008" and 12 gives
             // "00012".
             strusercode = "000" + number;
-            // The code is written without quotes, so SQL Server receives it as a number literal.
-            string sqlstr = string.Format("insert into MetaData..OrderImestop(typeusercode,typename,isstop,phase)values({0},'{1}',0,'1')", strusercode, EscapeSqlLiteral(typename));
+            string sqlstr = string.Format("insert into MetaData..OrderImestop(typeusercode,typename,isstop,phase)values('{0}','{1}',0,'1')", strusercode, EscapeSqlLiteral(typename));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlstr) > 0;
         }
 

@@ -300,7 +300,7 @@ namespace DBUtility.WEBEditionName
 		public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId,string LimitType, string DBName)
 		{
 			string Str = LimitType.Replace("'", "''");
-			Str = ",'" + Str + ",'";
+			Str = "," + Str + ",";
 			string sql = string.Format("UPDATE Dt_LimitGroupSet_H SET LimitValue='{0}' WHERE LimitId='{1}' AND CHARINDEX(LimitType,'{2}')>0", SqlText(LimitValue), SqlText(LimitId), Str);
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql)>0;
 		}

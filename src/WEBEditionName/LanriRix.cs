@@ -223,7 +223,7 @@ namespace DBUtility.WEBEditionName
         {
 
             string strSlq = string.Format("SELECT * FROM [dbo].[each_label] WHERE 1=1  {0}", strWhere);
-            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(strSlq));
+            count = SQLDBManger.getDbHelper(DBName).Query(strSlq).Tables[0].Rows.Count;
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format("SELECT TOP {1} [label_nub] ,[label_name] ,[label_issort],[Comment] FROM  ( SELECT   ROW_NUMBER() OVER (ORDER BY label_nub desc) AS number,[label_nub] ,[label_name] ,[label_issort],[Comment] FROM [dbo].[each_label] WHERE 1=1 {0} ){1} WHERE number>{1}*({2}-1)", strWhere, pagesize, page));

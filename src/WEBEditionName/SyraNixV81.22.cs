@@ -63,7 +63,7 @@ namespace DBUtility.WEBEditionName
         {
             // Excludes rows whose type is '0' and returns at most one row; with no ORDER BY, which
             // matching row comes back is not fixed.
-            string strSql = string.Format(@"select top 1 Btype.Name as BName,Ptype.Number as PNumber,Ptype.Name as PName,Ptype.Spec,Unit.Name as UName,qtysx,qtyipsx,disentg,lastamt,percent,period,PriceCost.Price as PriceCost,isnull(Billmain.date,'') as tdate,CPT.billnumberid from 
+            string strSql = string.Format(@"select top 1 Btype.Name as BName,Ptype.Number as PNumber,Ptype.Name as PName,Ptype.Spec,Unit.Name as UName,qtysx,qtyipsx,disentg,lastamt,[percent],period,PriceCost.Price as PriceCost,isnull(Billmain.date,'') as tdate,CPT.billnumberid from 
 CusPtypeAlarmSet as CPT
 Left join Btype on Btype.ID=CPT.btypeid
 Left join Ptype on Ptype.ID=CPT.ptypeid
@@ -231,8 +231,8 @@ where CPT.type <> '0' and CPT.btypeid='{0}'", EscapeSqlLiteral(btypeid));
             // The old copy of the btypeid '0' rows is deleted before the insert, so running this
             // again replaces the rows rather than duplicating them.
             strSql.Append("delete from  CusPtypeAlarmSet where btypeid='0'  and type='3-门店延保服务';");
-            strSql.Append("INSERT INTO CusPtypeAlarmSet(uniqueidentifier,btypeid,ptypeid,qtysx,qtyipsx,disentg,lastamt,percent,period,synctime,type,bianceng,Lastdate)");
-            strSql.Append(" select id,'0',ptypeid,qtysx,qtyipsx,disentg,lastamt,percent,period,synctime,'3-门店延保服务','',getdate()");
+            strSql.Append("INSERT INTO CusPtypeAlarmSet(uniqueidentifier,btypeid,ptypeid,qtysx,qtyipsx,disentg,lastamt,[percent],period,synctime,type,bianceng,Lastdate)");
+            strSql.Append(" select id,'0',ptypeid,qtysx,qtyipsx,disentg,lastamt,[percent],period,synctime,'3-门店延保服务','',getdate()");
             strSql.Append(" from dbo.CusPtypeAlarmSet");
             // The subquery must return a single Btype row of type '客户'; more than one makes SQL
             // Server raise an error for "=".

@@ -183,15 +183,18 @@ namespace DBUtility.Tests
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3, remark8) values ('E2', 'C2', '1011', N'进', '1')",
                 "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r1', 'P1', 'C1')",
                 "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r2', 'P2', 'C1')",
-                "insert into ErpOriginalDocumentMain (berpbillcode) values ('E1')");
+                "insert into ErpOriginalDocumentMain (berpbillcode) values ('E1')",
+                "insert into TempCustomerInfo values ('KHDR" + DateTime.Now.ToString("yyyyMMdd") + "00007')");
             BaseWEBEditionName importer = WdFamily.Edition("PromotionImporter");
 
             Assert.True(importer.ImportPeriodPromotionData("", "", "", "", "boss", db));
 
-            DataTable period = helper.Query("select rowguid, berpbillcode, userid, inputper, maketype from PromotionByPeriods").Tables[0];
+            DataTable period = helper.Query("select rowguid, berpbillcode, userid, inputper, maketype, datatransdate, begindate, enddate2, groupcount, groupids, makecodes from PromotionByPeriods").Tables[0];
             Assert.Equal(1, period.Rows.Count);
             string id = period.Rows[0]["rowguid"].ToString();
-            Assert.Equal("OS-PRO" + DateTime.Now.ToString("yyyyMMdd") + "00001", period.Rows[0]["berpbillcode"]);
+            Assert.Equal("OS-PRO" + DateTime.Now.ToString("yyyyMMdd") + "00008", period.Rows[0]["berpbillcode"]);
+            Assert.Equal(new object[] { DateTime.Now.ToShortDateString().Replace("/", "-"), DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Today.AddYears(1).ToString("yyyy-MM-dd"), "1", "客户自动挂钩", "0" },
+                period.Rows[0].ItemArray.Skip(5).ToArray());
             Assert.Equal("C1", period.Rows[0]["userid"]);
             Assert.Equal("boss", period.Rows[0]["inputper"]);
             Assert.Equal(new[] { "客户自动提取促销" }, TestDb.Column(helper.Query("select groupname from PromotionByGroup where parentguid = '" + id + "'").Tables[0], "groupname"));

@@ -177,12 +177,14 @@ namespace DBUtility.Tests
         {
             DbHelperSQL db = TestDb.Run("wb_addimgtype",
                 "create table picture_type (cusercode nvarchar(10), cusername nvarchar(20), isstop int)",
-                "insert into picture_type values ('RIG11', N'门头', 0)",
-                "insert into picture_type values ('RIG12', N'货架', 0)");
+                "insert into picture_type values ('RIG03', N'门头', 0)",
+                "insert into picture_type values ('RIG08', N'货架', 0)");
 
             Assert.True(V3.AddImgType("陈列", "wb_addimgtype"));
+            Assert.True(V3.AddImgType("堆头", "wb_addimgtype"));
 
-            Assert.Equal("陈列", db.GetFirstCell("select cusername from picture_type where cusercode = 'RIG13'"));
+            Assert.Equal("陈列", db.GetFirstCell("select cusername from picture_type where cusercode = 'RIG09'"));
+            Assert.Equal("堆头", db.GetFirstCell("select cusername from picture_type where cusercode = 'RIG10'"));
         }
 
         [Fact]

@@ -379,7 +379,7 @@ namespace DBUtility.Tests
             Assert.True(Lanri.AddImgType("陈列", "wc_addimgtype"));
 
             DataTable dt = TestDb.Rows("wc_addimgtype", "select typeusercode, isstop from OrderImestop where typename = N'陈列'");
-            Assert.Equal("8", dt.Rows[0]["typeusercode"]);
+            Assert.Equal("0008", dt.Rows[0]["typeusercode"]);
             Assert.Equal(0, Convert.ToInt32(dt.Rows[0]["isstop"]));
         }
 
