@@ -143,7 +143,7 @@ namespace DBUtility.PhoneInterface
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
                             strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','','','','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -151,9 +151,9 @@ namespace DBUtility.PhoneInterface
                         else
                         {
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','','','" + Image3 + "','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -162,9 +162,9 @@ namespace DBUtility.PhoneInterface
                     else
                     {
                         strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                        strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image2 + "','" + Longitude + "','" + Latitude + "',";
+                        strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                         strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                        strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                        strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','','" + Image2 + "','','" + priceType + "'";
 
                         strSql += ",'" + BTypeID + "')";
                         flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -178,9 +178,9 @@ namespace DBUtility.PhoneInterface
                         if ("".Equals(Image3))
                         {
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + Image1 + "','','','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -188,9 +188,9 @@ namespace DBUtility.PhoneInterface
                         else
                         {
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + Image1 + "','','" + Image3 + "','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -201,9 +201,9 @@ namespace DBUtility.PhoneInterface
                         if ("".Equals(Image3))
                         {
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image2 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + Image1 + "','" + Image2 + "','','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -211,9 +211,9 @@ namespace DBUtility.PhoneInterface
                         else
                         {
                             strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Image1,Image2,Image3,Pricetype,BTypeID)";
-                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Image1 + "','" + Image2 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                            strSql += " VALUES( '" + BtypeName + "','" + phone + "','" + Person + "','" + Mobile + "','" + Longitude + "','" + Latitude + "',";
                             strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                            strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + Image1 + "','" + Image2 + "','" + Image3 + "','" + priceType + "'";
 
                             strSql += ",'" + BTypeID + "')";
                             flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;
@@ -227,9 +227,9 @@ namespace DBUtility.PhoneInterface
             catch
             {
                 strSql = " INSERT INTO dbo.S_CustomerUpdate( CustomerName,CustomerPhone,Contacts,Telephone,Image1,Image2,Image3,Longitude,Latitude,Distance,LineID,OldAddress,NewAddress,ETypeID,UpdateReason,AddDate,Pricetype,BTypeID)";
-                strSql += " VALUES( '" + Person + "','" + phone + "','" + Mobile + "' ,'" + Image1 + "','" + Image2 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
+                strSql += " VALUES( '','" + phone + "','" + Person + "','" + Mobile + "' ,'" + Image1 + "','" + Image2 + "','" + Image3 + "','" + Longitude + "','" + Latitude + "',";
                 strSql += " '" + Distance + "','" + LineID + "','" + OldAddress + "','" + NewAddress + "',";
-                strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + priceType + "'";
+                strSql += "'" + ETypeID + "','" + UpdateReason + "','" + currentDate + "','" + priceType + "'";
 
                 strSql += ",'" + BTypeID + "')";
                 flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql) > 0 ? true : false;

@@ -578,7 +578,7 @@ namespace DBUtility.PhoneInterface
             bool IfQian = false;
             string strsql = "select count(*) "
                         + " from Belrator_UserKaoQin where UserID='" + SqlText(login) + "' and datetime='" + SqlText(date) + "'"
-                        + " and signtype='"+SqlText(signtype)+"' ";
+                        + " and SingnType='"+SqlText(signtype)+"' ";
             DataTable dt =  DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql).Tables[0];
             if (dt.Rows.Count > 0)
             {

@@ -112,7 +112,7 @@ namespace DBUtility.PhoneInterface
 
                                         QueryString = "Delete from t_FileStream where FILENAME='" + EscapeSql(Ptypeid) + "' and F_105 = " + (int.Parse(dtImages.Rows[i]["FileName"].ToString().Trim()) - 1) + "";
                                         int ds = SQLDBManger.getDbHelper(DbName).ExecuteSql(QueryString);
-                                        QueryString = string.Format("Insert into dbo.t_FileStream(FILENAME,F_102,F_105,FILESTREAM,F_116)values('{0}','.jpg','{1}',@PIC,'')", EscapeSql(Ptypeid));
+                                        QueryString = string.Format("Insert into dbo.t_FileStream(FILENAME,F_102,F_105,FILESTREAM,F_116)values('{0}','.jpg','{1}',@PIC,'')", EscapeSql(Ptypeid), int.Parse(dtImages.Rows[i]["FileName"].ToString().Trim()) - 1);
                                         int resultoper = SQLDBManger.getDbHelper(DbName).Writre(QueryString, picGetBin);
                                         int FS_ID = 0;
                                         string QueryMaxFS = "Select max(fs_id) from t_FileStream";
@@ -134,7 +134,7 @@ namespace DBUtility.PhoneInterface
                                 {
                                     try
                                     {
-                                        QueryString = string.Format("Insert into dbo.t_FileStream(FILENAME,F_102,F_105,FILESTREAM,F_116)values('{0}','.jpg','{1}',@PIC,'')", EscapeSql(Ptypeid));
+                                        QueryString = string.Format("Insert into dbo.t_FileStream(FILENAME,F_102,F_105,FILESTREAM,F_116)values('{0}','.jpg','{1}',@PIC,'')", EscapeSql(Ptypeid), int.Parse(dtImages.Rows[i]["FileName"].ToString().Trim()) - 1);
                                         int resultoper = SQLDBManger.getDbHelper(DbName).Writre(QueryString, picGetBin);
                                         int FS_ID = 0;
                                         string QueryMaxFS = "Select max(fs_id) from t_FileStream";

@@ -94,7 +94,7 @@ namespace DBUtility.PhoneInterface
             }
             if (BeginDate.ToString() != "")
             {
-                wherestr = wherestr + " and A.OrderTime>=#" + BeginDate + "# and A.OrderTime<=#" + EndDate + "#";
+                wherestr = wherestr + " and A.OrderTime>='" + EscapeSqlValue(BeginDate) + "' and A.OrderTime<='" + EscapeSqlValue(EndDate) + "'";
             }
             if (State.ToString() != "")
             {

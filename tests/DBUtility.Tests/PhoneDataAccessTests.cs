@@ -204,7 +204,7 @@ namespace DBUtility.Tests
         {
             string today = DateTime.Now.ToString("yyyy-MM-dd");
             DbHelperSQL db = TestDb.Run("pd_kaoqin",
-                "create table Belrator_UserKaoQin (ID int identity(1,1), UserID varchar(20), [Datetime] varchar(20), [Time] varchar(30), SingnType varchar(2), signtype varchar(2), SignTime varchar(20), State varchar(2), Longitude varchar(20), Latitude varchar(20), Address varchar(50), Distance varchar(20), Image1 varchar(50), Image2 varchar(50), Image3 varchar(50), SAY varchar(50), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
+                "create table Belrator_UserKaoQin (ID int identity(1,1), UserID varchar(20), [Datetime] varchar(20), [Time] varchar(30), SingnType varchar(2), SignTime varchar(20), State varchar(2), Longitude varchar(20), Latitude varchar(20), Address varchar(50), Distance varchar(20), Image1 varchar(50), Image2 varchar(50), Image3 varchar(50), SAY varchar(50), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
                 "create table BelratorWeek (weeksday varchar(60), dates varchar(2), WorkStartTime varchar(30), WorkEndTime varchar(30))",
                 "insert into BelratorWeek values ('周日周一周二周三周四周五周六', '0', '2020-01-01 09:00:00', '2020-01-01 18:00:00')",
                 "insert into BelratorWeek values ('" + today + "', '1', null, null)",
@@ -215,6 +215,7 @@ namespace DBUtility.Tests
             List<Model.JsonClass.ReturnList> answer = new Belrator_UserKaoQin().SubmitUserKaoQin("pd_kaoqin", "LanriRix", "wang", "2", "118.1", "24.5", "厦门", "12", "", "", "", "", "13800000000");
 
             Assert.Equal("TRUE", answer.Single().Success);
+            Assert.Equal("您已签到下班", new Belrator_UserKaoQin().SubmitUserKaoQin("pd_kaoqin", "LanriRix", "wang", "2", "118.1", "24.5", "厦门", "12", "", "", "", "", "13800000000").Single().Detail);
             DataTable row = db.Query("select UserID, [Datetime], SingnType, State, Longitude, Latitude, Address, mobilephone from Belrator_UserKaoQin").Tables[0];
             Assert.Equal(new object[] { "wang", today, "2", "3", "118.1", "24.5", "厦门", "13800000000" }, row.Rows.Cast<DataRow>().Single().ItemArray);
         }
@@ -224,7 +225,7 @@ namespace DBUtility.Tests
         {
             string today = DateTime.Now.ToString("yyyy-MM-dd");
             DbHelperSQL db = TestDb.Run("pd_kaoqin2",
-                "create table Belrator_UserKaoQin (UserID varchar(20), [Datetime] varchar(20), signtype varchar(2), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
+                "create table Belrator_UserKaoQin (UserID varchar(20), [Datetime] varchar(20), SingnType varchar(2), mobilephone varchar(20), name varchar(20), LoginID varchar(20))",
                 "create table BelratorWeek (weeksday varchar(60), dates varchar(2))",
                 "insert into BelratorWeek values ('周日周一周二周三周四周五周六', '0')",
                 "insert into BelratorWeek values ('" + today + "', '1')",

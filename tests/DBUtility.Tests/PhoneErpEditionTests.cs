@@ -70,7 +70,7 @@ namespace DBUtility.Tests
     public class PcErpCustomerJobs
     {
         // P5: DraviDex looks the customer up by code or name; a known customer gives its id back and
-        // is linked to the visit route (its change request goes to the root's UpdateCustomerupdate).
+        // is linked to the visit route (one not yet in the handbook gets a change request to approve).
         [Fact]
         public void AddBtypeOfAKnownCustomerGivesItsIdAndLinksTheRoute()
         {
@@ -78,8 +78,7 @@ namespace DBUtility.Tests
                 "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
                 "insert into ET_BType values (7, N'C007', N'城南超市', '5')",
                 "create table t_b_businesshandbook (id int, TypeId nvarchar(20))",
-                "insert into t_b_businesshandbook values (1, '7')",
-                "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(20), Contacts nvarchar(20), Telephone nvarchar(20), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Longitude nvarchar(20), Latitude nvarchar(20), Distance nvarchar(20), LineID nvarchar(20), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(20), UpdateReason nvarchar(50), AddDate nvarchar(20), Pricetype nvarchar(20), BTypeID nvarchar(20))",
+                "create table T_B_BusinessHandBook_UpdateBTemp (LegalPerson nvarchar(20), MobileNumber nvarchar(20), TypeName nvarchar(50), TypeId nvarchar(20), ChangeTypeID nvarchar(20), OldAddress nvarchar(50), NewAddress nvarchar(50), ModifyReason nvarchar(50), LineId nvarchar(20), UpdateDate nvarchar(20), Longitude nvarchar(20), Latitude nvarchar(20), Distance nvarchar(20), Operator nvarchar(20), OperateDate nvarchar(20), DataFlag nvarchar(20), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), OperateTime nvarchar(20), Operatorid nvarchar(20), pricetype nvarchar(20), EditionName nvarchar(20), SCDUpDate nvarchar(20), shenhe nvarchar(20), fullname nvarchar(50))",
                 "create table t_r_coustmerupdate (ubtypeid nvarchar(20), ubserverid nvarchar(20), hostname nvarchar(20), uploadstatus nvarchar(10), loginid nvarchar(20))");
 
             string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype", "DraviDexPhoneInterface", "0", "C007", "城南超市", "南京路1号", "王五", "13900000000", "", "", "", "", "", "", "", "", "", "", "", "L1", "u1", "");
@@ -88,6 +87,8 @@ namespace DBUtility.Tests
             DataTable route = db.Query("select ubtypeid, ubserverid, loginid from t_r_coustmerupdate").Tables[0];
             Assert.Equal(new[] { "7" }, TestDb.Column(route, "ubtypeid"));
             Assert.Equal("L1", route.Rows[0]["ubserverid"]);
+            DataRow change = db.Query("select TypeId, TypeName, LegalPerson, MobileNumber, NewAddress, LineId, Operatorid from T_B_BusinessHandBook_UpdateBTemp").Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "7", "城南超市", "王五", "13900000000", "南京路1号", "L1", "u1" }, change.ItemArray);
         }
 
         [Fact]
@@ -441,7 +442,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "7", "6" }, TestDb.Column(ds.Tables[0], "Qty"));
         }
 
-        // P24: the notes on one customer, up to a state.
+        // P24: the notes on one customer in a date range, up to a state.
         [Fact]
         public void LookBTypeNoteListsTheCustomersNotes()
         {
@@ -453,9 +454,9 @@ namespace DBUtility.Tests
                 "insert into SELReplyTable values (2, '2024-05-02', 'E1', N'已补货', 3, 9, '2024-05-02')",
                 "insert into SELReplyTable values (3, '2024-05-02', 'E1', N'别家', 1, 8, '2024-05-02')");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "", "", "2", "");
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "2024-05-02", "2024-05-31", "3", "");
 
-            Assert.Equal(new[] { "缺货" }, TestDb.Column(dt, "Comments"));
+            Assert.Equal(new[] { "已补货" }, TestDb.Column(dt, "Comments"));
             Assert.Equal("张三", dt.Rows[0]["EmployeeName"]);
         }
 

@@ -586,14 +586,16 @@ namespace DBUtility.Tests
             Assert.False(phone.UpdateCustomerifexists("pa_handbook", "B2"));
         }
 
-        // Only a request with two images fits the column list of its branch; every other one
-        // fails there and is stored by the fallback statement, which takes the contact as the name.
+        // Each branch of the images sent stores every value in its own column.
         [Theory]
-        [InlineData("pa_custupd0", "", "", "", "联系人")]
-        [InlineData("pa_custupd1", "a.jpg", "", "", "联系人")]
-        [InlineData("pa_custupd2", "a.jpg", "b.jpg", "", "门店")]
-        [InlineData("pa_custupd3", "a.jpg", "b.jpg", "c.jpg", "联系人")]
-        public void UpdateCustomerupdateStoresTheChangeByTheImagesSent(string db, string image1, string image2, string image3, string storedName)
+        [InlineData("pa_custupd0", "", "", "")]
+        [InlineData("pa_custupd1", "a.jpg", "", "")]
+        [InlineData("pa_custupd2", "a.jpg", "b.jpg", "")]
+        [InlineData("pa_custupd3", "a.jpg", "b.jpg", "c.jpg")]
+        [InlineData("pa_custupd4", "a.jpg", "", "c.jpg")]
+        [InlineData("pa_custupd5", "", "b.jpg", "")]
+        [InlineData("pa_custupd6", "", "", "c.jpg")]
+        public void UpdateCustomerupdateStoresTheChangeByTheImagesSent(string db, string image1, string image2, string image3)
         {
             TestDb.Run(db,
                 "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(50), Contacts nvarchar(50), Telephone nvarchar(50), Longitude nvarchar(50), Latitude nvarchar(50), Distance nvarchar(50), LineID nvarchar(50), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(50), UpdateReason nvarchar(50), AddDate nvarchar(50), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Pricetype nvarchar(50), BTypeID nvarchar(50))");
@@ -602,9 +604,7 @@ namespace DBUtility.Tests
             Assert.True(phone.UpdateCustomerupdate(db, "B1", "E1", "old", "new", "moved", "联系人", "139", image1, image2, image3, "116", "39", "5", "L1", "门店", "010", "2"));
 
             DataRow row = Assert.Single(TestDb.Rows(db, "select * from S_CustomerUpdate").Rows.Cast<DataRow>());
-            Assert.Equal(storedName, row["CustomerName"]);
-            Assert.Equal("B1", row["BTypeID"]);
-            Assert.Equal("2", row["Pricetype"]);
+            Assert.Equal(new object[] { "门店", "010", "联系人", "139", "116", "39", "5", "L1", "old", "new", "E1", "moved", DateTime.Now.ToString("yyyy-MM-dd"), image1, image2, image3, "2", "B1" }, row.ItemArray);
         }
     }
 }
