@@ -26,7 +26,9 @@ namespace DBUtility.Tests
             string root = SqlServerStub.RepositoryRoot;
             string seed = Path.Combine(Path.GetTempPath(), "webhost_seed.sql");
             File.WriteAllText(seed, "USE yfp\nGO\ncreate table S_user (LoginID nvarchar(20), UserName nvarchar(20), PassWord nvarchar(20))\n"
-                + "insert into S_user values (N'wang', N'王五', N'secret')\nGO\n");
+                + "insert into S_user values (N'wang', N'王五', N'secret')\n"
+                + "create table Belrator_UseUser (GUID varchar(40), LoginId varchar(20), UserName nvarchar(20), imie varchar(20), PhoneType varchar(20), "
+                + "PhoneTel varchar(20), UsePeople nvarchar(20), UpdateTime datetime, isstop int, a varchar(2), b varchar(2))\nGO\n");
             XElement setting = XDocument.Load(Path.Combine(root, "web", "web.config")).Descendants("add")
                 .First(e => (string)e.Attribute("key") == "ConnectionDBString");
             database = new SqlServerStub(setting.Attribute("value").Value, seed);
@@ -87,6 +89,11 @@ namespace DBUtility.Tests
         {
             Assert.Equal("unknown method: NoSuchMethod", (string)web.Get("Phone.ashx?class=GetDBtime&method=NoSuchMethod&DbName=yfp")["error"]);
             Assert.Equal("unknown class: NoSuchEdition", (string)web.Get("Web.ashx?class=NoSuchEdition&method=GetCustomer")["error"]);
+            Assert.Equal("unknown method: InsertUser", (string)web.Get("Phone.ashx?class=Belrator_Data&method=InsertUser&DbName=yfp&Guid=g1&Loginid=wang"
+                + "&UserName=Wang&Imie=860009&PhoneType=Android&PhoneTel=1&isstop=&UsePeople=Wang")["error"]);
+            Assert.Equal("unknown method: ifbang", (string)web.Get("Phone.ashx?class=SqlPhoneInterface&method=ifbang&DbName=yfp&guid=g2&IfUpdate=0"
+                + "&imie=860009&Loginid=li&UserName=Li&UsePeople=Li&PhoneType=A&PhoneTel=2")["error"]);
+            Assert.Empty((JArray)web.Get("Phone.ashx?class=Belrator_Data&method=Getifbang&DbName=yfp&imie=860009")["result"]);
         }
     }
 }

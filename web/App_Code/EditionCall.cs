@@ -11,6 +11,9 @@ using Newtonsoft.Json;
 /// </summary>
 public static class EditionCall
 {
+    /// <summary>The device-binding writes that every Register makes only after its licence and trial checks.</summary>
+    private static readonly string[] BehindRegister = { "InsertUser", "ifbang" };
+
     public static void Run(HttpContext context, Func<string, object> create)
     {
         context.Response.ContentType = "application/json";
@@ -25,7 +28,7 @@ public static class EditionCall
                 throw new ArgumentException("unknown class: " + name);
             }
             MethodInfo call = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .Where(m => m.Name == method && m.GetParameters().All(p => context.Request[p.Name] != null || p.IsOut))
+                .Where(m => m.Name == method && !BehindRegister.Contains(m.Name) && m.GetParameters().All(p => context.Request[p.Name] != null || p.IsOut))
                 .OrderByDescending(m => m.GetParameters().Length)
                 .FirstOrDefault();
             if (call == null)
