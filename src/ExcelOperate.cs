@@ -94,11 +94,16 @@ namespace DBUtility
 
             try
             {
+                string ext = Path.GetExtension(xlsFileName).Trim('.').ToUpper();
+                if (ext != "XLS" && ext != "XLSX")
+                {
+                    message = "导出的Excel文件扩展名必须为xls或xlsx";
+                    return result;
+                }
+
                 //先删除
                 if (File.Exists(xlsFileName))
                     File.Delete(xlsFileName);
-
-                string ext = Path.GetExtension(xlsFileName).Trim('.').ToUpper();
 
                 if (ext == "XLS")
                     wb.Save(xlsFileName);
@@ -252,12 +257,12 @@ namespace DBUtility
                 myConn.Open();
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    strCom = "Insert into [" + tablename + "](";
+                    strCom = "Insert into [" + tablename + "] values(";
                     foreach (DataColumn dc in dt.Columns)
                     {
                         strCom += "'" + dt.Rows[i][dc].ToString().Replace("'", "''") + "',";
                     }
-                    strCom = strCom.Substring(0, strCom.Length - 2);
+                    strCom = strCom.Substring(0, strCom.Length - 1);
                     strCom += ")";
 
                     OleDbCommand myCommand = new OleDbCommand(strCom, myConn);
