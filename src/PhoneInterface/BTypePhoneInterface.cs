@@ -281,6 +281,8 @@ namespace DBUtility.PhoneInterface {
                         byte[] bt = new byte[(int)fs.Length];
                         BinaryReader br = new BinaryReader(fs);
                         bt = br.ReadBytes(Convert.ToInt32(fs.Length));
+                        br.Close();
+                        fs.Close();
                         try
                         {
                             string _Sql = string.Format("select * from EType where ETypeID='{0}' and ImageFileName='{1}'", ETypeID1, SqlText(DT2.Rows[i]["ImageFileName"].ToString()));
@@ -686,7 +688,7 @@ namespace DBUtility.PhoneInterface {
                     }
                     else
                     {
-                        SehWhere = string.Format(" where PTypeID in('{0}') ", SqlText(PTypeID));
+                        SehWhere = string.Format(" where PTypeID in('{0}') ", SqlText(PTypeID).Replace(",", "','"));
                     }
                 }
                 catch
