@@ -205,8 +205,8 @@ namespace DBUtility.PhoneInterface
            ,Visitid,VisitPositionID,KSNumber,FileType,"
                     + "BillDate,AllowDateStart,AllowDateEnd,Issubmit,Status,Operator,AddDate,Productionline,StandardPosition)"
                    + " VALUES(" + msg + @"'','2','','1','" + DefaultSpace + @"','" + EscapeSqlText(BillNumberID) + @"',"
-                          + "'" + EscapeSqlText(UserID) + @"','" + EscapeSqlText(UserName) + @"','" + EscapeSqlText(BillDate) + @"',"
-                          + "'" + EscapeSqlText(enddate) + "','2','2','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + @"','','')";
+                          + "'','','" + EscapeSqlText(UserID) + @"','','" + EscapeSqlText(BillDate) + @"','" + EscapeSqlText(BillDate) + @"',"
+                          + "'" + EscapeSqlText(enddate) + "','2','2','" + EscapeSqlText(UserName) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + @"','','')";
                 head = SQLDBManger.getDbHelper(DbName).ExecuteSql(msg);
 
                 Model.Belrator_EmBaiCusPlan_list modelItem = new Model.Belrator_EmBaiCusPlan_list();
