@@ -34,7 +34,7 @@ namespace DBUtility.PhoneInterface
                 if (myDataTable != null && myDataTable.Rows.Count > 0)
                 {
 
-                    if (myDataTable.Rows[0]["LimitID"].ToString() == "YC")
+                    if (myDataTable.Rows.Cast<DataRow>().Any(r => r["LimitID"].ToString() == "YC"))
                     {
                         getReportPower.returnvalue = "0000";
                     }
