@@ -110,7 +110,7 @@ namespace DBUtility.PhoneInterface {
                 return false;
             }
 
-            string typename = "DELETE FROM BP_PriceType_Setup WHERE typeid=";
+            string typename = "SELECT PriceTypeName FROM BP_PriceType_Setup WHERE TypeID=" + ToSqlInteger(typeid);
             DataTable dt1 = SQLDBManger.getDbHelper(DbName).Query(typename).Tables[0];
             string str = "";
             string str1 = "";
@@ -224,7 +224,7 @@ namespace DBUtility.PhoneInterface {
                 Sele = " CASE WHEN " + userIdValue + "=0 THEN Y.BTypeID ELSE 0 END AS BTypeID ";
                 // Appended after the other conditions, so it must start with AND. For a non-zero
                 // user the test is 1>0, so rows are kept and only the column is masked.
-                Wher = " AND CASE WHEN " + userIdValue + "=0 THEN 0 ELSE 1 END>0 ";
+                Wher = " AND CASE WHEN " + userIdValue + "=0 THEN 1 ELSE 1 END>0 ";
             }
 
             // The first result set applies the rights-based column and filter. The second, below,
