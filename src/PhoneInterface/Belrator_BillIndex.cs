@@ -230,7 +230,7 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("insert into BTypeCard (BTypeId,Maker,BTypeName,Level) values (");
-            strSql.Append("'" + SqlQuote(model.BillNumberID) + "','" + SqlQuote(model.BTypeID_) + "','" + SqlQuote(model.ETypeID_) + "','" + SqlQuote(model.BillDate) + "','" + SqlQuote(model.LoginId) + "','" + SqlQuote(model.LoginName) + "','" + SqlQuote(model.Comment) + "')");
+            strSql.Append("'" + SqlQuote(model.BillNumberID) + "','" + SqlQuote(model.BTypeID_) + "','" + SqlQuote(model.ETypeID_) + "','" + SqlQuote(model.BillDate) + "')");
             strSql.Append(";select @@identity");
             object obj = SQLDBManger.getDbHelper(DbName).GetSingle(strSql.ToString());
             if (obj == null)
