@@ -59,7 +59,7 @@ namespace DBUtility.PhoneInterface
 		{
 			StringBuilder strSql=new StringBuilder();
 			strSql.Append("delete from Belrator_BillIndex_List ");
-			strSql.Append(" where BillNumberID in ("+Numlist + ")  ");
+			strSql.Append(" where BillNumberID in ("+QuoteList(Numlist) + ")  ");
 			int rows=DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql.ToString());
 			if (rows > 0)
 			{
@@ -71,6 +71,29 @@ namespace DBUtility.PhoneInterface
 			}
 		}
 
+
+		internal static string QuoteList(string list)
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (string part in (list ?? "").Split(','))
+			{
+				string item = part.Trim();
+				if (item.Length == 0)
+				{
+					continue;
+				}
+				if (item.Length >= 2 && item.StartsWith("'") && item.EndsWith("'"))
+				{
+					item = item.Substring(1, item.Length - 2).Replace("''", "'");
+				}
+				if (sb.Length > 0)
+				{
+					sb.Append(",");
+				}
+				sb.Append("'" + item.Replace("'", "''") + "'");
+			}
+			return sb.ToString();
+		}
 
 		/// <summary>
 		/// 得到一个对象实体
