@@ -52,8 +52,9 @@ namespace DBUtility.PhoneInterface
             string sql = "Select count(*) from Belrator_UseUser a where  isDeled=0 " + where + "";
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             recordCount = int.Parse(dt.Rows[0][0].ToString());
+            string orderBy = " order by a.GUID";
             sql = "SELECT TOP " + pageSize + " *,'1' as selectchk FROM Belrator_UseUser a where  isDeled=0 and GUID not in (select top " + pageSize * (pIndex - 1) +
-                " GUID from Belrator_UseUser a where  isDeled=0 " + where + ") " + where + ";";
+                " GUID from Belrator_UseUser a where  isDeled=0 " + where + orderBy + ") " + where + orderBy + ";";
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sql.ToString()).Tables[0];
         }
         /// <summary>
