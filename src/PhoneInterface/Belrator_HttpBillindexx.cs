@@ -21,7 +21,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder StringBuilder1 = cmdText.Append(
                 " SELECT MasterID asp_id,Credate  esu_time,''"
                 + "	sgsbh_id,isnull(DJStatus,0) auditStatue,BillType bill_type "
-                + " FROM'+@CheckDB1+'.dbo.WMSStorage(NOLOCK) t1 WHERE   t1.DSCode=@DSCode and Credate>'" + EscapeSqlLiteral(xiwamaxtime) + "' "
+                + " FROM " + DBUtility.DBConnectionSuibian.DbDbName.xiamen_ralmevel + ".dbo.WMSStorage(NOLOCK) t1 WHERE   Credate>'" + EscapeSqlLiteral(xiwamaxtime) + "' "
                 + " ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(cmdText.ToString()).Tables[0];
         }
