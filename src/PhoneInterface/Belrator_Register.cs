@@ -67,7 +67,7 @@ namespace DBUtility.PhoneInterface
 			string sql = "select count(*) from PhoneUseUser where isstop='1'" + where + " and " + virtuawhere + "";
 			System.Data.DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
 			recordCount = int.Parse(dt.Rows[0][0].ToString());
-			string query = "select top " + pageSize + " *   from   PhoneUseUser where   PhoneIMEI   not   in   (select   top   " + pageSize * (pIndex - 1) + "   PhoneIMEI   from PhoneUseUser where isstop='1' and " + virtuawhere + "" + where + " order by PhoneIMEI desc )  and " + virtuawhere + " and isstop='1'" + where;
+			string query = "select top " + pageSize + " *   from   PhoneUseUser where   PhoneIMEI   not   in   (select   top   " + pageSize * (pIndex - 1) + "   PhoneIMEI   from PhoneUseUser where isstop='1' and " + virtuawhere + "" + where + " order by PhoneIMEI desc )  and " + virtuawhere + " and isstop='1'" + where + " order by PhoneIMEI desc";
 			sql = query.ToString();
 			return SQLDBManger.getDbHelper(DbName).Query(sql.ToString()).Tables[0];
 		}
