@@ -62,7 +62,7 @@ namespace DBUtility.PhoneInterface
             {
                 wheres += string.Format(@" and v.IMIECODE='{0}' ", EscapeSql(imie.Trim()));
             }
-            string strSql = string.Format(@"select DATAGUID,LOGINID,v.USERNAME username,IMIECODE,v.PHONETYPE,v.PHONETEL,ISSTOP,V.USEPEOPLE,SYSUSER,SYSDATE from INFO_USER_PHONELOGIN v where  {0}  and virtualname='{1}'", wheres,EscapeSql(virtualname));
+            string strSql = string.Format(@"select DATAGUID,LOGINID,v.USERNAME username,IMIECODE,v.PHONETYPE,v.PHONETEL,ISSTOP,V.USEPEOPLE,SYSUSER,SYSDATE from INFO_USER_PHONELOGIN v where 0=0 {0}  and virtualname='{1}'", wheres,EscapeSql(virtualname));
             System.Data.DataTable _listDataTables = SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0]; 
             return _listDataTables;
         }
