@@ -170,6 +170,8 @@ namespace DBUtility.PhoneInterface
                                 }
                             }
                             #endregion
+                            if (tocomfire.Rows.Count == 0)
+                                return IsSuccess;
                             // Uses the first remaining candidate row, so the order of rows from
                             // the detail query decides which source bill is checked.
                             string sql2 = string.Format("select pk.SourceBillID from pli_invoice_line_25 where pk.dnote='{0}' and ReferenceBillID='{1}' and pk.SourceBillID='{2}'", SqlText(BillIndexTypeS), SqlText(nBillID), SqlText(tocomfire.Rows[0][0].ToString()));
