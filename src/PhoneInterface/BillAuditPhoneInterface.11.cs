@@ -19,6 +19,7 @@ namespace DBUtility.PhoneInterface
         {
 
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            UserId = SqlText(UserId);
             DataTable dt = new DataTable();
             StringBuilder strSql = new StringBuilder();
             string btypesql = "";
@@ -73,8 +74,8 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(1698889));
             strSql.Append(StringTable.GetString2(1707516));
             strSql.Append(StringTable.GetString2(1699723) + btypesql + StringTable.GetString2(1707944) + filterbatch + StringTable.GetString2(1672011) + filterKtype);
-            strSql.Append(StringTable.GetString2(1672203) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(151433));
-            strSql.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1672423) + BTypeID_ + StringTable.GetString2(1672472) + KTypeID_ + StringTable.GetString2(1477096) + ETypeID + StringTable.GetString2(1388700) + filterBtype + StringTable.GetString2(1707969));
+            strSql.Append(StringTable.GetString2(1672203) + SqlText(BeginDate) + StringTable.GetString2(1573744) + SqlText(EndDate) + StringTable.GetString2(151433));
+            strSql.Append(StringTable.GetString2(1388606) + SqlText(PTypeID_) + StringTable.GetString2(1672423) + SqlText(BTypeID_) + StringTable.GetString2(1672472) + SqlText(KTypeID_) + StringTable.GetString2(1477096) + SqlText(ETypeID) + StringTable.GetString2(1388700) + filterBtype + StringTable.GetString2(1707969));
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
 
@@ -99,6 +100,8 @@ namespace DBUtility.PhoneInterface
             DataTable dt = new DataTable();
             StringBuilder strSql = new StringBuilder();
 
+            BeginDate = SqlText(BeginDate);
+            EndDate = SqlText(EndDate);
             strSql.Append(StringTable.GetString2(1490075));
             strSql.Append(StringTable.GetString2(1708018));
 
@@ -155,11 +158,11 @@ namespace DBUtility.PhoneInterface
 
 
 
-            string sql1 = StringTable.GetString2(1711450) + BillIndexType + StringTable.GetString2(1706311) + BillNumberId + StringTable.GetString2(3548);
+            string sql1 = StringTable.GetString2(1711450) + SqlText(BillIndexType) + StringTable.GetString2(1706311) + SqlText(BillNumberId) + StringTable.GetString2(3548);
 
             DataTable preData = DBManager.SQLDBManger.getDbHelper(DbName).Query(sql1).Tables[0];
 
-            string sql = StringTable.GetString2(1711577) + BillNumberId + StringTable.GetString2(1711817) + OperatorId + StringTable.GetString2(1706730) + BillIndexType + StringTable.GetString2(3548); ;
+            string sql = StringTable.GetString2(1711577) + SqlText(BillNumberId) + StringTable.GetString2(1711817) + SqlText(OperatorId) + StringTable.GetString2(1706730) + SqlText(BillIndexType) + StringTable.GetString2(3548); ;
 
 
             dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
