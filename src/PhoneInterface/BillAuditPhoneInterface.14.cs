@@ -227,9 +227,13 @@ namespace DBUtility.PhoneInterface
             string sql = "";
             string strFilter = "";
             string str = "";
-            if (bdate.Trim() != "" || edate.Trim() != "")
+            if (bdate.Trim() != "")
             {
-                str = "  and ((t5.UpDateTime>=" + bdate + ") and (t5.UpDateTime <=" + edate + "))";
+                str = "  and (t5.UpDateTime>='" + bdate.Replace("'", "''") + "')";
+            }
+            if (edate.Trim() != "")
+            {
+                str = str + " and (t5.UpDateTime <='" + edate.Replace("'", "''") + "')";
             }
             if (btypeid.Trim() != "")
             {
