@@ -75,7 +75,7 @@ namespace DBUtility.PhoneInterface
             }
             strSql.Append(" select t.*,(STUFF((SELECT ','+ t1.BTypeID+'|'+b.FName  FROM STS_T_Client_Signing_Info as t1 left join [dbo].[t_Organization] as b on t1.[BTypeID]=b.FNumber  ");
             strSql.Append(" where t1.OrderID = t.OrderID  FOR XML PATH('')), 1, 1, '')) as FIDN  from STS_T_Client_Signing_Info as t");
-            strSql.Append(" where Convert(varchar(10),RemindTime,120) between '" + BeginTime + "' and '" + EndTime + "'" + strWhere + strWhereStype + " group by OrderID order by CreateDate desc");
+            strSql.Append(" where Convert(varchar(10),RemindTime,120) between '" + BeginTime.Replace("'", "''") + "' and '" + EndTime.Replace("'", "''") + "'" + strWhere + strWhereStype + " group by OrderID order by CreateDate desc");
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
 
@@ -130,7 +130,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" (select sum(ISNULL((SELECT top 1 TAL.FRequireQty from STS_T_Client_Signing as TAL inner join STS_T_Client_Signing_Info as TALE on (TALE.ClientSigningId=TAL.ClientSingingId)");
             strSql.Append(" where TALE.SignType = 0 and TAL.UsedStatus = 1 and TALE.OrderId=DOrders.FInterID  order by TAL.FCreateDate desc),0))) as FRequireQty,");
             strSql.Append(" sum(SignAmount) as SignAmount" + strrequ + ",");
-            strSql.Append(" (select count(1) from dbo.STS_T_Client_Entrust as b where b.OrderId = DOrders.FInterID and b.BTypeID in (" + BTypeID_ + ") " + j + ") as EntrustCount, sum(SignQty)  " + strSignQty + " as SignQty,sum(EDeliveryQty) as EDeliveryQty,sum(EDeliveryAmount) as EDeliveryAmount,sum(LiveOutAmount) as FDeliveryAmount,");
+            strSql.Append(" (select count(1) from dbo.STS_T_Client_Entrust as b where b.OrderId = DOrders.FInterID and b.BTypeID in (" + BTypeID_ + ") " + j + ") as EntrustCount, sum(SignQty) as SignQty" + strSignQty + ",sum(EDeliveryQty) as EDeliveryQty,sum(EDeliveryAmount) as EDeliveryAmount,sum(LiveOutAmount) as FDeliveryAmount,");
             strSql.Append(" STypes.FCreateDate as FRegisterDate,STypes.FCreatorName as FRegisterName,DOrders.FInterID,");
             strSql.Append(" (Select isnull(Sum(d.FQty),0) as FQty From [dbo].[ICStockBill] as d  WHERE d.FInterID in (select b.finterid from ICStockBillEntry as b where b.FBrNo=0 and b.FOrderInterID =t.FinterID and b.FOrderEntryID =t.FEntryID ) and FBrNo=0 and d.FROB=1 and FType in(80,21) and FCheckDate is not null and FBillerID>16394 and FCheckerid= -1 and FCustID =DOrders.FCustomerID Group By d.FCustID) as FBranchQty,");
             strSql.Append(" (Select isnull(Sum(d.FQty),0) as FQty From [dbo].[ICStockBill] as d  WHERE d.FInterID in (select b.finterid from ICStockBillEntry as b where b.FOrderInterID = t.FinterID and b.FOrderEntryID =t.FEntryID ) and FBrNo<>0 and d.FROB=1 and FType in(80,21) and FCheckDate is not null and FBillerID>16394 and FCheckerid= -1 and FCustID =DOrders.FCustomerID Group By d.FCustID) as FWarehouseQty,");
@@ -189,7 +189,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" where TALE.SignType = 0 and TAL.UsedStatus = 1 and TALE.OrderId=DOrders.FInterID  order by TAL.FCreateDate desc),0))) as FRequireQty,");
             strSql.Append(" (select count(1) from dbo.STS_T_Client_Entrust as b where b.OrderId = DOrders.FInterID ) as EntrustCount,");
             strSql.Append(" sum(SignAmount) as SignAmount" + strrequ + ",");
-            strSql.Append(" sum(SignQty)  " + strSignQty + " as SignQty,sum(EDeliveryQty) as EDeliveryQty,sum(EDeliveryAmount) as EDeliveryAmount,sum(LiveOutAmount) as FDeliveryAmount,");
+            strSql.Append(" sum(SignQty) as SignQty" + strSignQty + ",sum(EDeliveryQty) as EDeliveryQty,sum(EDeliveryAmount) as EDeliveryAmount,sum(LiveOutAmount) as FDeliveryAmount,");
             strSql.Append(" STypes.FCreateDate as FRegisterDate,STypes.FCreatorName as FRegisterName,DOrders.FInterID, t.FQty from  sts_t_client_signing AS a");
             strSql.Append("  INNER JOIN STS_T_Client_Signing_Info as t ON(a.ClientSingingId= t.ClientSigningId)");
             strSql.Append(" inner join dbo.STS_T_Client_Entrust as entrust on(t.FEntrustID=entrust.EntrustID)");
