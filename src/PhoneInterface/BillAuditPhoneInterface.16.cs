@@ -65,7 +65,7 @@ namespace DBUtility.PhoneInterface
             }
             else if (ConditionType == "107")//状态类型是第三方往来单位
             {
-                fiWhereIn = string.Format("  select FIBillType from ICBill where FIType=N'409' and  fiSaleid='{0}' group by FIBillType  ", Condition);
+                fiWhereIn = string.Format("  select FIBillType from ICBill where FIType=N'107' and  fiSaleid='{0}' group by FIBillType  ", Condition);
             }
 
             // This first query only decides which shape the final query takes. It counts checked
@@ -159,7 +159,7 @@ namespace DBUtility.PhoneInterface
             // This batch is sent as one SQL text. RETURN ends the batch before the SELECT when the
             // fiOpertion column exists and no bill of type 1013235 exists, and in that case no
             // rows come back.
-            sb.Append("  select 1 from Information_Schema.Columns where TABLE_NAME= N'SaleRequests' and COLUMN_NAME= N'fiOpertion' ");
+            sb.Append("  if exists (select 1 from Information_Schema.Columns where TABLE_NAME= N'SaleRequests' and COLUMN_NAME= N'fiOpertion') ");
             sb.Append("  and not  exists (select 1 from ICBill where FIBillType='1013235') ");
             sb.Append(" 	return   ");
             sb.Append(" SELECT ");
@@ -197,7 +197,7 @@ namespace DBUtility.PhoneInterface
                 sbCol = new StringBuilder();
                 // The column checked for is fiOpertion but the column added here is fiMessage. The
                 // fiOpertion column is added later, by the col_length block in the batch below.
-                sbCol.Append("alter table SaleRequests add fiMessage int ");
+                sbCol.Append("if col_length('SaleRequests','fiMessage') is null alter table SaleRequests add fiMessage int ");
                 int recnum = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(sbCol.ToString());
             }
 
@@ -226,7 +226,7 @@ namespace DBUtility.PhoneInterface
 
             // When the column already exists, the else branches run an update each time. Under
             // default ANSI_NULLS a "!= null" test matches no rows, so those updates change
-            // nothing. The "!= 0" updates do reset values to 0 on every call.
+            // nothing. The status updates only set null values to 0.
             sb.Append("      if col_length('Btype','fiPibCode')  is null " +
                       "           alter table Btype add  fiPibCode varchar(80) " +
                       "      else " +
@@ -235,7 +235,7 @@ namespace DBUtility.PhoneInterface
             sb.Append("      if col_length('Btype','fiPibStatus') is null " +
                       "           alter table Btype add  fiPibStatus int " +
                       "      else " +
-                      "          update Btype set fiPibStatus=0 where fiPibStatus!=0 ");
+                      "          update Btype set fiPibStatus=0 where fiPibStatus is null ");
 
             sb.Append("      if col_length('User','fiPibTemplate') is null " +
                       "           alter table [User] add  fiPibTemplate int " +
@@ -247,20 +247,23 @@ namespace DBUtility.PhoneInterface
                       "      else " +
                       "          update SaleRequests set fiOpertion=null where fiOpertion!=null ");
 
-            // When the fimState column is missing, a row is inserted into ICBillBaseProperty that
-            // already names fimState in its column list. That statement can only succeed once the
-            // column exists.
+            // When the fimState column is missing, it is added first, and then a row is inserted
+            // into ICBillBaseProperty that names fimState in its column list. Statements naming
+            // fimState run through exec so they are compiled only after the column exists.
             sb.Append("      if col_length('ICBillBaseProperty','fimState') is null " +
-                      "           Insert into  ICBillBaseProperty( FIType, FBusType, FTitle, " +
+                      "      begin " +
+                      "           alter table ICBillBaseProperty add  fimState int " +
+                      "           exec(N'Insert into  ICBillBaseProperty( FIType, FBusType, FTitle, " +
                       "                                           FTitleCode, FBackCode, " +
                       "                                           FColor, FWidth, FControlName, FHead, FDisabled, " +
                       "                                           fiOrder, fiTitle, fiStatistics, fiReference,fimState) " +
-                      "            VALUES              ( N'3', '0', '客户类别', " +
-                      "                                           N'CVDIY', N'', " +
-                      "                                           0, 0, '附加项目', N'客户类别', N'0', " +
-                      "                                           N'D1', N'', N'0', N'0',0) ");
+                      "            VALUES              ( N''3'', ''0'', ''客户类别'', " +
+                      "                                           N''CVDIY'', N'''', " +
+                      "                                           0, 0, ''附加项目'', N''客户类别'', N''0'', " +
+                      "                                           N''D1'', N'''', N''0'', N''0'',0)') " +
+                      "      end ");
             sb.Append("          else " +
-                      "          update ICBillBaseProperty set fimState=0 where fimState!=0 ");
+                      "          exec(N'update ICBillBaseProperty set fimState=0 where fimState is null') ");
 
             sb.Append("      if not exists (select * from SYSOBJECTS where name='eapaifangcode') " +
                       "      begin " +
