@@ -48,7 +48,8 @@ namespace DBUtility.PhoneInterface
             // counts as switched off.
             if (sottab != null && sottab.Rows.Count > 0)
             {
-                if (sottab.Rows[0]["useable"].ToString() == "true")
+                string useable = sottab.Rows[0]["useable"].ToString();
+                if (useable == "1" || useable.Equals("true", StringComparison.OrdinalIgnoreCase))
                 {
                     CustomerManage = "true";
                 }
@@ -72,9 +73,9 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     string parId = ToSqlInteger(parid);
-                    // The fragment starts with "union all", so it only joins cleanly after a
-                    // preceding select; used alone it is the whole subquery text.
-                    CustomerInfo = CustomerInfo + "union all select top 100 '' as 'id',SpreadID as 'typeid',(SpreadCode+' '+SpreadName+' <font color=\"#BEBEBE\">'+(select (SpreadCode+' '+SpreadName) from Dictionary_Search_SpreadTree where SpreadID=" + parId + " and SpreadType=5)+'</font>') as 'typename',SpreadCode as 'itemcode',SpreadName as 'itemname',SpreadPy as 'py',(select length(SpreadName) ) as 'datalength' from Dictionary_Search_SpreadTree where SpreadType=5 and parid=" + parId + " ";
+                    // The fragment is a complete select, so used alone it is the whole subquery
+                    // text.
+                    CustomerInfo = CustomerInfo + "select top 100 '' as 'id',SpreadID as 'typeid',(SpreadCode+' '+SpreadName+' <font color=\"#BEBEBE\">'+(select (SpreadCode+' '+SpreadName) from Dictionary_Search_SpreadTree where SpreadID=" + parId + " and SpreadType=5)+'</font>') as 'typename',SpreadCode as 'itemcode',SpreadName as 'itemname',SpreadPy as 'py',(select length(SpreadName) ) as 'datalength' from Dictionary_Search_SpreadTree where SpreadType=5 and parid=" + parId + " ";
                 }
             }
             // A non-blank usercode discards any parid fragment and searches employees instead.
@@ -94,16 +95,16 @@ dictionary_search_employee where (SpreadCode like '%" + usercode.Trim().Replace(
             {
                 if (HasSuperHigh.Equals("true"))
                 {
-                    ResultSql = "select * from (" + CustomerInfo + ") w order by typename,itemcode,parid";
+                    ResultSql = "select * from (" + CustomerInfo + ") w order by typename,itemcode,id";
                 }
                 else
                 {
-                    ResultSql = "select w.* from (" + CustomerInfo + ") w where w.typeid in (select SpreadID from Dictionary_Search_EmployeeType where supplyid=" + ToSqlInteger(loginid) + ") order by typename,itemcode,parid";
+                    ResultSql = "select w.* from (" + CustomerInfo + ") w where w.typeid in (select SpreadID from Dictionary_Search_EmployeeType where supplyid=" + ToSqlInteger(loginid) + ") order by typename,itemcode,id";
                 }
             }
             else
             {
-                ResultSql = "select * from (" + CustomerInfo + ") w order by typename,itemcode,parid";
+                ResultSql = "select * from (" + CustomerInfo + ") w order by typename,itemcode,id";
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(ResultSql).Tables[0];
         }
@@ -144,7 +145,8 @@ dictionary_search_employee where (SpreadCode like '%" + usercode.Trim().Replace(
             sottab = DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (sottab != null && sottab.Rows.Count > 0)
             {
-                if (sottab.Rows[0]["useable"].ToString() == "true")
+                string useable = sottab.Rows[0]["useable"].ToString();
+                if (useable == "1" || useable.Equals("true", StringComparison.OrdinalIgnoreCase))
                 {
                     CustomerManage = "true";
                 }
