@@ -108,9 +108,10 @@ namespace DBUtility.PhoneInterface
                             DirectoryInfo dir_info = Directory.CreateDirectory(path);
                         }
 
-                        string file_name = HttpRuntime.AppDomainAppPath + "ImageFile" + arry3.FullName + arry3.UserCode + (i + 1) + ".bmp";
+                        string safeName = SafeFileNamePart(arry3.FullName + arry3.UserCode);
+                        string file_name = HttpRuntime.AppDomainAppPath + "ImageFile" + safeName + (i + 1) + ".bmp";
 
-                        string strsql4 = "ImageFile" + arry3.FullName + arry3.UserCode + (i + 1) + ".bmp";
+                        string strsql4 = "ImageFile" + safeName + (i + 1) + ".bmp";
                         bitmap.Save(HttpContext.Current.Server.MapPath(strsql4));
                         bitmap.Dispose();
 
@@ -129,11 +130,12 @@ namespace DBUtility.PhoneInterface
                                 sqlAtypePhoto = string.Format("update ATypePhoto set Photo = @Photo where ATypeId = '{0}' and Seq = {1}",atypeID, QuoteSqlText(Images.Rows[i]["Num"].ToString()));
                             }
                             else
-                                sqlAtypePhoto = string.Format(@"insert into ATypePhoto(ATypeID,Seq,SortNo) values('{0}','{1}','{2}')", atypeID, i + 1,DateTime.Now.ToString());
+                                sqlAtypePhoto = string.Format(@"insert into ATypePhoto(ATypeID,Seq,SortNo,Photo) values('{0}',{1},'{2}',@Photo)", atypeID, QuoteSqlText(Images.Rows[i]["Num"].ToString()),DateTime.Now.ToString());
                             int k = SQLDBManger.getDbHelper(DbName).Writre(sqlAtypePhoto, btye_array);
                         }
                         catch
                         {
+                            throw;
                         }
                         //insert to Atypephoto2
 
@@ -148,7 +150,7 @@ namespace DBUtility.PhoneInterface
                             }
                             else
                             {
-                                Atypephoto2 = string.Format(@"insert into ATypePhoto2(ATypeID) values('{0}')",atypeID);
+                                Atypephoto2 = string.Format(@"insert into ATypePhoto2(ATypeID,Photo) values('{0}',@Photo)",atypeID);
                                 int ss = SQLDBManger.getDbHelper(DbName).Writre(Atypephoto2, btye_array);
 
                                 int PhotoMaxid = 0;
@@ -168,6 +170,7 @@ namespace DBUtility.PhoneInterface
                         }
                         catch
                         {
+                            throw;
                         }
                     }
                 }
@@ -178,6 +181,13 @@ namespace DBUtility.PhoneInterface
         private static string QuoteSqlText(object value)
         {
             return "'" + Convert.ToString(value).Replace("'", "''") + "'";
+        }
+        private static string SafeFileNamePart(string value)
+        {
+            string s = Convert.ToString(value);
+            foreach (char c in Path.GetInvalidFileNameChars())
+                s = s.Replace(c, '_');
+            return s;
         }
         /// <summary>  
         /// 转换集合为DataTable  
@@ -190,7 +200,7 @@ namespace DBUtility.PhoneInterface
                 PropertyInfo[] propertys = list[0].GetType().GetProperties();
                 foreach (PropertyInfo pi in propertys)
                 {
-                    result.Columns.Add(pi.Name, pi.PropertyType);
+                    result.Columns.Add(pi.Name, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                 }
 
                 for (int i = 0; i < list.Count; i++)
@@ -227,23 +237,23 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    atypepower = " 1=0 and a.FullPYtype ";
+                    atypepower = " 1=1 ";
                     strwhere = " and a.AtypeID in (Select AtypeID from AtypeLimit where LoginID = " + QuoteSqlText(loginid) + ")";
                 }
             }
             if (Convert.ToBoolean(ATypeID_ == ""))
             {
-                ATypeID_ = " a.atypeID in(Select BDLInfo4 from admin..koubei_Admin_db where dbname=db_name())";
+                ATypeID_ = " in(Select BDLInfo4 from admin..koubei_Admin_db where dbname=db_name())";
             }
             else
             {
-                ATypeID_ = QuoteSqlText(ATypeID_);
+                ATypeID_ = " = " + QuoteSqlText(ATypeID_);
             }
-            sb.Append("  Select distinct a.AtypeID, a.ParID, a.Whole_value3, a.Type, a.CompetenceCode, a.TypeCode, a.TypeName as TypeName, a.TypeFullName, a.UnitRate2 as UnitRate2,a.UnitRate3, a.Unit1, a.Unit2,a.Unit3,b.partID,b.num from atype  a left join ");
+            sb.Append("  Select distinct a.AtypeID, a.ParID, a.Whole_value3, a.Type, a.CompetenceCode, a.TypeCode, a.TypeName as TypeName, a.TypeFullName, a.UnitRate2 as UnitRate2,a.UnitRate3, a.Unit1, a.Unit2,a.Unit3,b.parid as partID,b.num from atype  a left join ");
             sb.Append(" (SELECT distinct a.Partid parid,a.num num");
             sb.Append(" FROM  PartInfo a Left Join Bill b On a.ProjectNO=b.ProjectNO");
-            sb.Append(" Where ( " + atypepower + " ) and b.AtypeID= " + ATypeID_ + " " + strwhere);
-            sb.Append(" )b on a.partid=b.parid where a.AtypeID= " + ATypeID_ + " or a.ParID= " + ATypeID_ + " Order By a.atypeid  ");
+            sb.Append(" Where ( " + atypepower + " ) and b.AtypeID " + ATypeID_ + " " + strwhere);
+            sb.Append(" )b on a.partid=b.parid where a.AtypeID " + ATypeID_ + " or a.ParID " + ATypeID_ + " Order By a.atypeid  ");
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
         }
     }
