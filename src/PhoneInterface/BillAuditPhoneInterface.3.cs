@@ -163,8 +163,8 @@ namespace DBUtility.PhoneInterface
             sbsql.Append("left join PubProductBaseSub b on a.PTypeID=b.PTypeID ");
             sbsql.Append("left join [Cfv50Second1156].dbo.PubStockInfoBatchSub a1 on a.BatchNumber=a1.BatchNumber and a.PTypeID=a1.PTypeID ");
             sbsql.Append("where getdate()>DATEADD(MM,ProductLife,BatchProduceTime) and BNumber+Cast(a.PTypeID as varchar)+Cast(a.KTypeID as varchar)+OStockRestrict not in (select cast(BillNumberId as varchar)+Cast(PTypeID as varchar)+Cast(KTypeID as varchar)+OStockRestrict from MyStockOrderDateFlowback where isclose=0) ");
-            sbsql.Append("group by b.PTypeID, b.BatchNumber, a.KTypeID ");
-            sbsql.Append("select b.PTypeID,b.BatchNumber,a.KTypeID,case when a1.DoerTime is null then '' else a1.DoerTime end as DoerTime,a1.BatchQty StockNum,kc,ProductLife,'' as CheckNum,'仓库' Pname,'' as show_check,a.ProductLifeNum from #temp a left join PubStockInfoBatchSub a1 on a.PTypeID=a1.PTypeID where a.PTypeID=b.PTypeID ");
+            sbsql.Append("group by b.PTypeID, b.BatchNumber, a.KTypeID, BatchProduceTime, ProductLife ");
+            sbsql.Append("select a.PTypeID,a.BatchNumber,a.KTypeID,case when a1.DoerTime is null then '' else a1.DoerTime end as DoerTime,a1.BatchQty StockNum,kc,ProductLife,'' as CheckNum,'仓库' Pname,'' as show_check,a.ProductLifeNum from #temp a left join PubStockInfoBatchSub a1 on a.PTypeID=a1.PTypeID where 1=1 ");
             sbsql.Append(" " + kw);
 
 
@@ -190,7 +190,7 @@ namespace DBUtility.PhoneInterface
 
             if (STypeID_ != "")
             {
-                kw = string.Format("{0} and DD.STypeId ='{1}'", kw, SqlText(STypeID_));
+                kw = string.Format("{0} and NX.STypeId ='{1}'", kw, SqlText(STypeID_));
             }
 
             string kw0 = "";
