@@ -41,6 +41,11 @@ namespace DBUtility.PhoneInterface
                 }
             }
 
+            if (string.IsNullOrEmpty(Join))
+            {
+                return Taobaoata;
+            }
+
             if (!string.IsNullOrEmpty(BTypeID.Trim().ToString()))
             {
                 Join += string.Format(@" and BTypeID = '{0}'", EscapeSqlLiteral(BTypeID));
