@@ -72,7 +72,7 @@ namespace DBUtility.PhoneInterface
             StrSql.Append("left outer join gysai as ai on ai.billid=av.id_ " +
                               "left outer join type as bt on bt.id_=av.btypeid " +
                               "left outer join users as u on u.bid=av.inputsid  ");
-            StrSql.Append("where av.billstatus>0  and av.isbizfin = 1 and (apd.cNumber != 0 or apd2.number != 0) ");
+            StrSql.Append("where av.billstatus>0  and av.isbizfin = 1 and (apd.cNumber != 0 or apd2.number != 0) " + conditions + " " + stypewhere + " " + auths + " ");
             StrSql.Append(" " + YSBTypeID_ + " union all ");
             StrSql.Append("select ai.bid ,(ai.stype+1)*-1 as itype,av.billno as number,av.billdate as rq," +
                               "av.BTypeId as fxid,bt.fullname as fxname, " +
@@ -228,7 +228,7 @@ namespace DBUtility.PhoneInterface
 
             foreach (DataRow dr in Dt.Rows)
             {
-                decYeartoBalance = decYeartoBalance + decimal.Parse(dr["cnumber"].ToString()) - decimal.Parse(dr["cascamount"].ToString());
+                decYeartoBalance = decYeartoBalance - decimal.Parse(dr["cnumber"].ToString()) + decimal.Parse(dr["cascamount"].ToString());
                 dr["acc2"] = decYeartoBalance;
                 dr["acc1"] = b;
             }
