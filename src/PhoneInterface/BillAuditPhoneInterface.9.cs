@@ -99,7 +99,7 @@ namespace DBUtility.PhoneInterface
                                       , new SqlParameter("@AudStat",AudStat)//审核状态
                                        ,new SqlParameter("@AudExplain",AudExplain)//审核备注
                                       };
-            if (SQLDBManger.getDbHelper(DbName).IsRunProcedure("pro_uAuditCenter", parms))
+            if (ret && SQLDBManger.getDbHelper(DbName).IsRunProcedure("pro_uAuditCenter", parms))
                 ret = true;
             else
                 ret = false;
