@@ -68,9 +68,17 @@ namespace DBUtility.PhoneInterface
 			{
 				WhereME = WhereME + string.Format(" and RTrim(LTrim(Isnull(C.FKtypeID2_,'')))='{0}' ", EscapeSql(KtypeID2_));
 			}
-			if (KtypeID2_.Trim().Length != 0)
+			if (PtypeID_.Trim().Length != 0)
 			{
-				WhereME = WhereME + string.Format(" and RTrim(LTrim(Isnull(C.FKtypeID2_,'')))='{0}' ", EscapeSql(KtypeID2_));
+				WhereME = WhereME + string.Format(" and exists(select 1 from t_WXBillMain_item P where P.FID=C.FID and RTrim(LTrim(Isnull(P.FPtypeID_,'')))='{0}') ", EscapeSql(PtypeID_));
+			}
+			if (StypeID_.Trim().Length != 0)
+			{
+				WhereME = WhereME + string.Format(" and RTrim(LTrim(Isnull(C.FStypeID_,'')))='{0}' ", EscapeSql(StypeID_));
+			}
+			if (LoginID.Trim().Length != 0)
+			{
+				WhereME = WhereME + string.Format(" and RTrim(LTrim(Isnull(C.FPuserID_,'')))='{0}' ", EscapeSql(LoginID));
 			}
 			if (SpecialMethods.IsEmpty(State))
 			{
