@@ -111,7 +111,7 @@ namespace DBUtility.PhoneInterface
             
             string sqlvalue = "";
 
-            var vGeit_Name_Like = string.Format("WHERE [MCode] ='{0}'", EscapeSql(reqS.UserCode));
+            var vGeit_Name_Like = string.Format("SELECT * FROM PType WHERE [MCode] ='{0}'", EscapeSql(reqS.UserCode));
             System.Data.DataTable dt1 = SQLDBManger.getDbHelper(DbName).Query(vGeit_Name_Like).Tables[0];
             if (dt1.Rows.Count == 1)
             {
@@ -236,9 +236,11 @@ namespace DBUtility.PhoneInterface
                             DirectoryInfo dire = Directory.CreateDirectory(path);
                         }
 
-                        string path1 = HttpRuntime.AppDomainAppPath + "Image\\" + "W_NewImage\\" + reqS.FullName + reqS.UserCode + (j + 1) + ".jpg";
+                        string fileName = Path.GetFileName(reqS.FullName + reqS.UserCode + (j + 1) + ".jpg");
 
-                        string path2 = "../Image\\" + "W_NewImage\\" + reqS.FullName + reqS.UserCode + (j + 1) + ".jpg";
+                        string path1 = HttpRuntime.AppDomainAppPath + "Image\\" + "W_NewImage\\" + fileName;
+
+                        string path2 = "../Image\\" + "W_NewImage\\" + fileName;
 
 
 
@@ -250,6 +252,8 @@ namespace DBUtility.PhoneInterface
                         byte[] items = new byte[fs.Length];
                         BinaryReader br = new BinaryReader(fs);
                         items = br.ReadBytes(Convert.ToInt32(fs.Length));
+                        br.Close();
+                        fs.Close();
 
                         //保存 灵活保存
                         try
@@ -338,7 +342,7 @@ namespace DBUtility.PhoneInterface
         public override string AddBtype(string DbName, string editionname, string Parid, string UserCode, string FullName, string TelAndAddress, string LinkMan1, string LinkMobile1, string LinkTel1, string LinkComment1, string pricetype, string ETypeID, string UpdateReason,
            string Image1, string Image2, string Image3, string Longitude, string Latitude, string Distance, string LineID, string loginid,string GatherBTypeID)
         {
-            string s = string.Format("WHERE [ParID] ='{0}'", EscapeSql(Parid));
+            string s = string.Format("SELECT * FROM BType WHERE [ParID] ='{0}'", EscapeSql(Parid));
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(s.ToString()).Tables[0];
 
             string rrww = dt.Rows[0]["numses"].ToString();
@@ -501,7 +505,7 @@ namespace DBUtility.PhoneInterface
             if (KtypeId != "")
             {
                 CangKu = "select PDASetupID from PDASetup where PDASetupItemsState ='" + EscapeSql(KtypeId) + "'";
-                sqlWhere = " and KTypeId_In in (" + ToSqlInList(KtypeId) + ")";
+                sqlWhere += " and KTypeId_In in (" + ToSqlInList(KtypeId) + ")";
             }
 
 
@@ -521,7 +525,7 @@ namespace DBUtility.PhoneInterface
                 sqlWhere = string.Format("{0} and Passed=1 and  STypeId in ({1})", sqlWhere, ToSqlInList(STypeID_));
             }
 
-            string sqlWhere1 = string.Format(" where PTypeSerial ='{0}' and  KTypeId_Out='0' ", EscapeSql(PTypeSerial));
+            string sqlWhere1 = string.Format("select * from Serials where PTypeSerial ='{0}' and  KTypeId_Out='0' {1}", EscapeSql(PTypeSerial), sqlWhere);
 
             return SQLDBManger.getDbHelper(DbName).sql_table(sqlWhere1.ToString(), dt);
         }
