@@ -20,13 +20,13 @@ namespace DBUtility.PhoneInterface
         public DataSet GetCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount from dbo.BelratorUserLimit {0} where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount from dbo.BelratorUserLimit where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetPriceCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount  from BelratorPriceColumn {0} where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount  from BelratorPriceColumn where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         #endregion  ExtensionMethod
