@@ -43,7 +43,7 @@ namespace DBUtility.PhoneInterface
                 // The latest stock-check time from StockCheckDetail sets a second cut-off. Only
                 // T_Sales rows of Type '注码' at or after it are removed.
                 DataTable maxStockdate = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
-                if (maxStockdate.Rows.Count > 0)
+                if (maxStockdate.Rows.Count > 0 && maxStockdate.Rows[0][0] != DBNull.Value)
                 {
                     // The date is built into the SQL text from the value's ToString form, so the
                     // comparison depends on how SQL Server reads that text.
