@@ -31,20 +31,20 @@ namespace DBUtility.PhoneInterface
             if (EditionName == StringTable.GetString2(1528) || EditionName == StringTable.GetString2(1553) || EditionName == StringTable.GetString2(1578) || EditionName == StringTable.GetString2(1605))
             {
                 string sqlstr_1 = @"select * from [sqlite_master]";
-                DataTable dtResult_1 = SQLDBManger.getDbHelper(DbName).Query(sqlstr_1).Tables[0];
+                DataTable dtResult_1 = QueryLocal(connectstr, sqlstr_1);
                 if (dtResult_1.Rows.Count > 0)
                 {
-                    sqlstr_1 = string.Format(@"delete from {0}", dtResult_1.Rows[0][0].ToString());
-                    int result_2 = SQLDBManger.getDbHelper(DbName).ExecuteSql(sqlstr_1);
+                    sqlstr_1 = string.Format(@"delete from {0}", dtResult_1.Rows[0]["name"].ToString());
+                    int result_2 = DbHelperSQLite.ExecuteLSql(sqlstr_1, connectstr);
                 }
-                sqlstr_1 = @"select sql from [sqlite_master] where name='exclusiveAttachSetting'  ";
-                DataTable dtResult_2 = SQLDBManger.getDbHelper(DbName).Query(sqlstr_1).Tables[0];
+                sqlstr_1 = @"select name from [sqlite_master] where name='exclusiveAttachSetting'  ";
+                DataTable dtResult_2 = QueryLocal(connectstr, sqlstr_1);
                 if (dtResult_2.Rows.Count > 0)
                 {
                     // Only rows whose EndDate is already before the current SQLite time are
                     // removed; rows ending today or later stay.
                     sqlstr_1 = string.Format(@"delete from {0} where EndDate < datetime('now','0 day')", dtResult_2.Rows[0][0].ToString());//删除过期的数据
-                    int result_3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(sqlstr_1);
+                    int result_3 = DbHelperSQLite.ExecuteLSql(sqlstr_1, connectstr);
                 }
             }
 
@@ -377,11 +377,12 @@ namespace DBUtility.PhoneInterface
                 // the filtered set.
                 for (int i = 0; i < (int)num; i++)
                 {
-                    // Each page skips the first `start` rows by excluding the OriFileName values
-                    // returned by a `top {start}` subquery over the same filter. For example, page
-                    // 2 has start = 50 and takes up to 50 rows outside the first 50.
+                    // Each page skips the first `start` rows by excluding the AttachUID values
+                    // returned by a `top {start}` subquery over the same filter, both ordered by
+                    // AttachUID. For example, page 2 has start = 50 and takes up to 50 rows
+                    // outside the first 50.
                     int start = i * 50;
-                    sqlstr = string.Format(@"SELECT top 50 AttachUID, Attachname, ProcID, ProcNode, SpecCode, ReserveValue, AttachType, Flag, Remark, AttachFrom, AttachRange, IsEncrypt, IsPack, OriFileName, newFileName, FileRelativePath, Text1, Text2, Text3, OrgCode, FileCreateDate, DateCreated, CreateUserID, FileSize, AttachData, ImageCode FROM  [dbo].tb_Attach WHERE (ProcId LIKE '2015v2.1.%') AND (SPECCODE IS NULL) AND ((OriFileName not in(select top {0} OriFileName FROM  [dbo].tb_Attach WHERE (ProcId LIKE '2015v2.1.%') AND (SPECCODE IS NULL)) or OriFileName is null)) ", start);
+                    sqlstr = string.Format(@"SELECT top 50 AttachUID, Attachname, ProcID, ProcNode, SpecCode, ReserveValue, AttachType, Flag, Remark, AttachFrom, AttachRange, IsEncrypt, IsPack, OriFileName, newFileName, FileRelativePath, Text1, Text2, Text3, OrgCode, FileCreateDate, DateCreated, CreateUserID, FileSize, AttachData, ImageCode FROM  [dbo].tb_Attach WHERE (ProcId LIKE '2015v2.1.%') AND (SPECCODE IS NULL) AND (AttachUID not in(select top {0} AttachUID FROM  [dbo].tb_Attach WHERE (ProcId LIKE '2015v2.1.%') AND (SPECCODE IS NULL) order by AttachUID)) order by AttachUID ", start);
                     // Each page is written separately, so a failure on a later page returns false
                     // after the earlier pages have already been stored locally.
                     isSave = SQLiteFill.SQLitePicDataFill(SQLDBManger.getDbHelper(DbName), sqlstr, "tb_Attach", connectstr);
@@ -394,6 +395,17 @@ namespace DBUtility.PhoneInterface
 
             return true;
 
+        }
+
+        private static DataTable QueryLocal(string connectstr, string sql)
+        {
+            using (SQLiteConnection conn = new SQLiteConnection(connectstr))
+            using (SQLiteDataAdapter da = new SQLiteDataAdapter(sql, conn))
+            {
+                DataTable dt = new DataTable();
+                da.Fill(dt);
+                return dt;
+            }
         }
 
     }
