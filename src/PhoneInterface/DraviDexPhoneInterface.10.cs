@@ -76,6 +76,7 @@ namespace DBUtility.PhoneInterface
                      sb.Append(" select WorkDay,LoginID,CrmPMobileAuxiliary,momo,SfullName,Number2,Number1,PNmae,CmainPhone  from [View_t_Auxiliary] where UsedFlag=2  and RIGHT(REPLACE(CONVERT(varchar, CreateDate, 102), '.', '-'),5) ='" + DateTime.Now.ToString("MM-dd") + "' and RIGHT(REPLACE(CONVERT(varchar, Date1, 102), '.', '-'),5) ='" + DateTime.Now.ToString("MM-dd") + "'" + whereStr);
                      sb.Append(" ) as te2");
                      sb.Append(" ) as te1");
+                     sb.Append(" ) as te3");
                }
                else
                {
@@ -181,7 +182,7 @@ namespace DBUtility.PhoneInterface
            // Row one is a placeholder, with prompt text and 0 for every id, for a selection list.
            // Row two puts each card type's CrmDRIC beside its name. The CrmDRIC column is null if
            // no rule has that exact name.
-           sqlText = "select 0 CrmDRIC,'请选择会员卡类型' CrmDRName,0 CrmDRIC_YK,0 CrmDRName_YK,0 CrmDRIC_UT,0 CrmDRName_ut,0 CrmDRIC_YT,0 CrmDRName_YT  union select (select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='普通卡'),'普通卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='银卡'),'银卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='钻石卡'),'钻石卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='黄金卡'),'黄金卡'";
+           sqlText = "select 0 CrmDRIC,'请选择会员卡类型' CrmDRName,0 CrmDRIC_YK,'' CrmDRName_YK,0 CrmDRIC_UT,'' CrmDRName_ut,0 CrmDRIC_YT,'' CrmDRName_YT  union select (select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='普通卡'),'普通卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='银卡'),'银卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='钻石卡'),'钻石卡',(select top 1 CrmDRIC from TCrmDepositRuleTable where CrmDRName ='黄金卡'),'黄金卡'";
            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sqlText.ToString(), dtval);
        }
 
@@ -223,7 +224,7 @@ namespace DBUtility.PhoneInterface
                       "  ( select max(t7.paire) from promoteB t7 where t7.paire <=getdate() + 1 and  t7.paire >=getdate() - 1" +
                       "  and   t7.mde =(  select max(t9.mde) from promoteB t9  where t9.id = t7.id )) " +
                       " FOR xml path('')), 1, 1, '')  from (select id from markeT t   where t.pk_id = (select top 1 pk_id from markeT where ename = '医药零售')) t1)d)) u group by u.django " +
-                      ")tu ON TU.aye=T.aye ";
+                      ")tu ON TU.django=T.django ";
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sqlText.ToString(), dtval);
         }
 
@@ -241,6 +242,7 @@ namespace DBUtility.PhoneInterface
                sqlText.Append("select count(*) from VCHmid_H where charindex(VchCode,'" + EscapeSqlText(vchcode) + " ')>0");
            }
            bool blltrue = false;
+           if (sqlText.Length == 0) return blltrue;
            DataTable dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(sqlText.ToString()).Tables[0];
            if (dt.Rows.Count > 0)
            {
@@ -263,6 +265,7 @@ namespace DBUtility.PhoneInterface
                sqlText.Append("select count(*) from VCHmid_H where VchCode='" + EscapeSqlText(vchcode) + "'");
            }
            bool blltrue = false;
+           if (sqlText.Length == 0) return blltrue;
            DataTable dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(sqlText.ToString()).Tables[0];
            if (dt.Rows.Count > 0)
            {
