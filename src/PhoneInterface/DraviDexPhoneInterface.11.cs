@@ -206,8 +206,9 @@ namespace DBUtility.PhoneInterface
                     {
                         DirectoryInfo dir = Directory.CreateDirectory(filedir);
                     }
-                    string imagefile = HttpRuntime.AppDomainAppPath + "临时产品图\\" + aa.FullName + aa.UserCode + (i + 1) + ".jpg";
-                    string fileName1 = "/临时产品图/" + aa.FullName + aa.UserCode + (i + 1) + ".jpg";
+                    string safeName = string.Concat((aa.FullName + aa.UserCode).Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
+                    string imagefile = HttpRuntime.AppDomainAppPath + "临时产品图\\" + safeName + (i + 1) + ".jpg";
+                    string fileName1 = "/临时产品图/" + safeName + (i + 1) + ".jpg";
                     {
                         maps1.Save(HttpContext.Current.Server.MapPath(fileName1));
                     }
@@ -224,11 +225,11 @@ namespace DBUtility.PhoneInterface
                     {
 
                         string[] sql_2 = new string[5];
-                        sql_2[0] = "select  isnull(max(ImageID_),0)+1 as ImageID_ from at_tbPTypeImages where ETypeID_="
+                        sql_2[0] = "select ImageID_ from at_tbPTypeImages where ETypeID_="
 
                         ;
                         sql_2[1] = ETypeID_;
-                        sql_2[2] = " and ImageType=0 and Deflag=0";
+                        sql_2[2] = " and ImageType=0 and Deflag=0 and Odr =";
                         sql_2[3] = dt_images.Rows[i]["Odr"].ToString();
                         sql_2[4] = "";
 
@@ -248,7 +249,7 @@ namespace DBUtility.PhoneInterface
                         else
                         {
                             strsql = "insert into at_tbPTypeImages(ETypeID_,ImageID_,Picture,MakeID_,MakeDate_,Deflag,Odr,ImageType) values('{0}',{1},@Picture,0,'{2}',0,{3},0)";
-                            strsql = String.Format(strsql, ETypeID_, i + 1, DateTime.Now.ToString());
+                            strsql = String.Format(strsql, ETypeID_, i + 1, DateTime.Now.ToString(), dt_images.Rows[i]["Odr"].ToString());
                         }
                         int positionout = SQLDBManger.getDbHelper(DbName).Writre(strsql, bt);
 
@@ -267,7 +268,7 @@ namespace DBUtility.PhoneInterface
                             sql_4[0] = "update as_tbProductImages set ProductBigPicture = @ProductBigPicture where  EsTypeId ='";
                             sql_4[1] = ETypeID_;
                             sql_4[2] = "' and Deflag=0 and Odr ='";
-                            sql_4[3] = dt_1.Rows[0]["ID"].ToString().Trim();
+                            sql_4[3] = dt_images.Rows[i]["Odr"].ToString().Trim().Replace("'", "''");
                             sql_4[4] = "'";
 
                             selectSTypeID_Q = String.Concat(sql_4);
@@ -328,7 +329,7 @@ namespace DBUtility.PhoneInterface
                 foreach (PropertyInfo pi in propertys)
                 {
 
-                    result.Columns.Add(pi.Name, pi.PropertyType);
+                    result.Columns.Add(pi.Name, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
 
                 }
 
