@@ -161,6 +161,9 @@ namespace DBUtility.PhoneInterface
 
         public override DataTable JsonGetGuihua(string DbName, string ename, string bdate, string edate)
         {
+            ename = EscapeSqlText(ename);
+            bdate = EscapeSqlText(bdate);
+            edate = EscapeSqlText(edate);
             string sql = StringTable.GetString2(2299945) + ename
                 + StringTable.GetString2(1539754) + bdate
                 + StringTable.GetString2(1539817) + edate
@@ -171,6 +174,9 @@ namespace DBUtility.PhoneInterface
         public override DataTable JsonGetWeifang(string DbName, string ename, string bdate, string edate)
         {
             string sql = "";
+            ename = EscapeSqlText(ename);
+            bdate = EscapeSqlText(bdate);
+            edate = EscapeSqlText(edate);
             string checkSql = StringTable.GetString2(1524561) + edate
                 + StringTable.GetString2(1524701) + bdate
                 + StringTable.GetString2(1524764) + ename
@@ -210,6 +216,9 @@ namespace DBUtility.PhoneInterface
 
         public override DataTable JsonGetXuyifang(string DbName, string ename, string bdate, string edate)
         {
+            ename = EscapeSqlText(ename);
+            bdate = EscapeSqlText(bdate);
+            edate = EscapeSqlText(edate);
             string sql = StringTable.GetString2(3034206) + bdate
                 + StringTable.GetString2(1544106) + edate
                 + StringTable.GetString2(1544143) + ename
@@ -225,6 +234,9 @@ namespace DBUtility.PhoneInterface
 
         public override DataTable JsonGetXuBaifang(string DbName, string ename, string bdate, string edate)
         {
+            ename = EscapeSqlText(ename);
+            bdate = EscapeSqlText(bdate);
+            edate = EscapeSqlText(edate);
             string sql = StringTable.GetString2(3036032) + ename
                 + StringTable.GetString2(1542010) + bdate
                 + StringTable.GetString2(3038038) + edate
@@ -236,6 +248,11 @@ namespace DBUtility.PhoneInterface
         {
             DataTable dt = new DataTable();
             string where = "";
+            BTypeID = EscapeSqlText(BTypeID);
+            UserID = EscapeSqlText(UserID);
+            BeginDate = EscapeSqlText(BeginDate);
+            EndDate = EscapeSqlText(EndDate);
+            State = EscapeSqlText(State);
             if (BTypeID.ToString() != "")
             {
                 where = StringTable.GetString2(1508976) + BTypeID + StringTable.GetString2(3548);
