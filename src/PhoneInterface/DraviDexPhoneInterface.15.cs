@@ -16,9 +16,8 @@ namespace DBUtility.PhoneInterface
             string isstNull = "";
             string whereSql = " where PD_Enable='1'";
 
-            // Only the first enabled row's EmpIDType decides the admin flag ("9" means admin), and
-            // this query does not filter by loginid.
-            string sql = "select * from HR_Employee where ForbidStat='1'";
+            // Only the caller's enabled row's EmpIDType decides the admin flag ("9" means admin).
+            string sql = "select * from HR_Employee where ForbidStat='1' and EmployeeID='" + EscapeSqlLiteral(loginid) + "'";
             DataTable tb = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (tb != null && tb.Rows.Count > 0)
             {
@@ -82,16 +81,16 @@ namespace DBUtility.PhoneInterface
             {
                 if (isqx.Equals("1"))
                 {
-                    cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType where KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql;
+                    cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType Stock_Parent where Stock_Parent.KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql;
                 }
                 else
                 {
-                    cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType where KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql + " and KTypeID in(select KTypeID from HR_EmpStock where EmployeeID='" + EscapeSqlLiteral(loginid) + "')";
+                    cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType Stock_Parent where Stock_Parent.KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql + " and KTypeID in(select KTypeID from HR_EmpStock where EmployeeID='" + EscapeSqlLiteral(loginid) + "')";
                 }
             }
             else
             {
-                cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType where KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql;
+                cmdText = "select KTypeID,KTypeCode,KTypeName,Parid,(select KTypeName from Base_StockType Stock_Parent where Stock_Parent.KTypeID=Base_StockType.Parid) as ParOrgName from Base_StockType " + whereSql;
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmdText).Tables[0];
         }
@@ -103,7 +102,7 @@ namespace DBUtility.PhoneInterface
             string isstNull = "";
             string whereSql = " where ForbidStat='1'";
 
-            string cmd = "select * from HR_Employee where ForbidStat='1'";
+            string cmd = "select * from HR_Employee where ForbidStat='1' and EmployeeID='" + EscapeSqlLiteral(loginid) + "'";
             DataTable tb = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmd).Tables[0];
             if (tb != null && tb.Rows.Count > 0)
             {
@@ -156,7 +155,7 @@ namespace DBUtility.PhoneInterface
                 whereSql = " where ForbidStat='1'";
                 whereSql = whereSql + " and ContactCode='" + EscapeSqlLiteral(usercode.Trim()) + "' and ContactName='" + EscapeSqlLiteral(fullname.Trim()) + "' and PY='" + EscapeSqlLiteral(py.Trim()) + "'";
             }
-            // The narrowed list needs all of these: the first employee row is admin, the condition
+            // The narrowed list needs all of these: the login's employee row is admin, the condition
             // flag is not "1", and the employee has no HR_EmpContact rows. The subquery then finds
             // nothing in HR_EmpContact for this employee.
             if (isgly.Equals("1") && !isstNull.Equals("1"))
@@ -184,7 +183,7 @@ namespace DBUtility.PhoneInterface
             string isstNull = "";
             string whereSql = " where ForbidStat='1'";
 
-            string cmd = "select * from HR_Employee where ForbidStat='1'";
+            string cmd = "select * from HR_Employee where ForbidStat='1' and EmployeeID='" + EscapeSqlLiteral(loginid) + "'";
             DataTable tb = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmd).Tables[0];
             if (tb != null && tb.Rows.Count > 0)
             {
@@ -267,7 +266,7 @@ namespace DBUtility.PhoneInterface
             // branch runs.
             string whereSql = @" where STypeProperty in (1,2)  ";
 
-            string cmd = "select * from HR_Employee where ForbidStat='1'";
+            string cmd = "select * from HR_Employee where ForbidStat='1' and EmployeeID='" + EscapeSqlLiteral(loginid) + "'";
             DataTable tb = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmd).Tables[0];
             if (tb != null && tb.Rows.Count > 0)
             {
