@@ -158,7 +158,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder sb2 = new StringBuilder();
             string str2 = "select 1 from sys.columns where Name=N'item11' and OBJECT_ID=OBJECT_ID(N'BType')";
             string custype2 = SQLDBManger.getDbHelper(DbName).sqltoname(str2, 0);
-            if (custype2 == "0")
+            if (custype2 == "1")
             {
                 sb2 = new StringBuilder();
                 sb2.Append(" update BTYPE set item11=(case when convert(varchar(200),item11,23)='1900-01-01' then NULL else item11 end) ");
