@@ -111,10 +111,10 @@ namespace DBUtility.PhoneInterface
             // method returns "fullname".
             if (dt.Rows.Count > 0)
             {
-                // This lookup checks code or name against any BillTypeID, unlike the check above,
+                // This lookup checks code or name against BillTypeID 5, like the check above,
                 // and takes column 0 of the first row it gets; when several rows match, which
                 // btypeid comes back depends on the database.
-                btypeid = DBManager.SQLDBManger.getDbHelper(DbName).sqltoname("select btypeid from ET_BType where UserCode='" + EscapeSql(UserCode) + "' or FullName='" + EscapeSql(FullName) + "';", 0);
+                btypeid = DBManager.SQLDBManger.getDbHelper(DbName).sqltoname("select btypeid from ET_BType where BillTypeID='5' and (UserCode='" + EscapeSql(UserCode) + "' or FullName='" + EscapeSql(FullName) + "');", 0);
                 try
                 {
                     // A btypeid equal to "fullname" would collide with the not-found result, so no
@@ -181,10 +181,9 @@ namespace DBUtility.PhoneInterface
             string term4 = "";
             if (bdate.Trim() != "" || edate.Trim() != "")
             {
-                // If only one date is given, the other bound becomes " 00:00:01" or " 23:59:59"
-                // with no date in front. When both are given, a photo taken in the first second of
-                // the start day is left out.
-                term4 = " and biao.date between '" + EscapeSql(bdate) + " 00:00:01' and '" + EscapeSql(edate) + " 23:59:59'";
+                // If only one date is given, only that bound is applied. When a start date is
+                // given, a photo taken in the first second of the start day is left out.
+                term4 = (bdate.Trim() != "" ? " and biao.date >= '" + EscapeSql(bdate) + " 00:00:01'" : "") + (edate.Trim() != "" ? " and biao.date <= '" + EscapeSql(edate) + " 23:59:59'" : "");
             }
             if (btypeid.Trim() != "")
             {
@@ -234,8 +233,6 @@ namespace DBUtility.PhoneInterface
         /// <param name="BillTypeID">单据类型</param>
         public override System.Data.DataTable GetNoApproved(string DbName, string STypeID_, string OperatorId, string StartDate, string EndDate, string BillCode, string BillTypeID, string Comment, string AudState)
         {
-            // The value looked up here is used only as a fallback; the procedure below receives
-            // BillTypeID and never intBillType.
             string intBillType = Billtype.GetBillTypeid(BillTypeID, EditionName);
             if (intBillType.Trim() == "") //单据没有找到
             {
@@ -247,6 +244,10 @@ namespace DBUtility.PhoneInterface
                 }
                 intBillType = BillTypeID;
 
+            }
+            else
+            {
+                BillTypeID = intBillType;
             }
             // These display names are mapped to the codes the procedure expects; any other name is
             // passed through unchanged.
