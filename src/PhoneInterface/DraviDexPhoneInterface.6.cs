@@ -43,9 +43,9 @@ namespace DBUtility.PhoneInterface
             sb.Append(" Select a.BillNumber,a.PTypeID,Left(convert(char,a.vDate,120),19) as vDate,d.KTypeName,b.PName,a.NowNumber,h.BTypeName as CustomerName,(case a.ReceOrPaye when 0 then '正式' else '草稿' end) ReceOrPaye ");
             sb.Append(" FROM ServiceStockM a(nolock) left join SecondKTypeData d on a.KTypeID=d.KTypeID  left join SecondPTypeData b(nolock) on a.PTypeID=b.PTypeID  ");
             sb.Append(" left join SecondBTypeData h on a.BTypeID=h.BTypeID ");
-            sb.Append(" where a.vDate>'" + BeginDate + " 0:0:0'");
-            sb.Append(" and a.vDate<'" + EndDate + " 23:59:59' and a.PTypeID='" + PTypeID_ + "' and a.BTypeID='" + BTypeID_ + "' ");
-            sb.Append(" and a.KTypeID=" + KTypeID_ + " and a.ETypeID=" + ETypeID + " " + strpwop + strbwop);
+            sb.Append(" where a.vDate>'" + QuoteSafeText(BeginDate) + " 0:0:0'");
+            sb.Append(" and a.vDate<'" + QuoteSafeText(EndDate) + " 23:59:59' and a.PTypeID='" + QuoteSafeText(PTypeID_) + "' and a.BTypeID='" + QuoteSafeText(BTypeID_) + "' ");
+            sb.Append(" and a.KTypeID='" + QuoteSafeText(KTypeID_) + "' and a.ETypeID='" + QuoteSafeText(ETypeID) + "' " + strpwop + strbwop);
             sb.Append(" " + strqwop + " " + strbtwop + " ");
             dt = SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
             return dt;
@@ -87,13 +87,13 @@ namespace DBUtility.PhoneInterface
             DataTable dtResult = new DataTable();
             StringBuilder sbSql = new StringBuilder();
             sbSql.Append(" select a.FirstQtyTotal,ReceiAble-(FirstQtyTotal+IFNULL(xReceiAble,0.00)) as ReceiAble1,(FirstQtyTotal+IFNULL(xReceiAble,0.00)) as ReceiAble2,");
-            sbSql.Append(" b.xReceiAble,sum(ReceiAble) as ReceiAble,(CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END) AS saleday,");
-            sbSql.Append(" CASE WHEN (CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END) >=0 and (CASE TO_DAYS(@now)- TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=30 THEN 0  ");
-            sbSql.Append(" WHEN (CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)>30 and (CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=60 THEN 1 ");
-            sbSql.Append(" WHEN (CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)>60 and (CASE TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=90 THEN 2 ");
+            sbSql.Append(" b.xReceiAble,a.ReceiAble as ReceiAble,(CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END) AS saleday,");
+            sbSql.Append(" CASE WHEN (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END) >=0 and (CASE WHEN TO_DAYS(now())- TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=30 THEN 0  ");
+            sbSql.Append(" WHEN (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)>30 and (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=60 THEN 1 ");
+            sbSql.Append(" WHEN (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)>60 and (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=90 THEN 2 ");
             sbSql.Append(" ELSE 3 END as dayIndex,");
             sbSql.Append(" case when a.vDate<'1949-10-01' then '期初余额' else YEAR(a.vDate)+'年'+MONTH(a.vDate)+'月计' end as fmtBillDate from( ");
-            sbSql.Append(" SELECT  ReceiAble,sf.FirstQtyTotal,BillNumber,sf.vDate from ServiceStockM sf left join SecondBTypeData b on sf.BTypeID=b.BTypeID where ReceiAble>0 and (sf.ETypeID is null or sf.ETypeID in (select Enum from ETypeCy where UserId=4759)) and sf.vDate>='" + starttime + "' and sf.vDate<='" + endtime + "' and sf.BTypeID=" + BTypeID_ + " ");
+            sbSql.Append(" SELECT  ReceiAble,sf.FirstQtyTotal,BillNumber,sf.vDate from ServiceStockM sf left join SecondBTypeData b on sf.BTypeID=b.BTypeID where ReceiAble>0 and (sf.ETypeID is null or sf.ETypeID in (select Enum from ETypeCy where UserId=4759)) and sf.vDate>='" + QuoteSafeText(starttime) + "' and sf.vDate<='" + QuoteSafeText(endtime) + "' and sf.BTypeID='" + QuoteSafeText(BTypeID_) + "' ");
             sbSql.Append(" ) as a left join ( ");
             sbSql.Append(" select BeginNumber, sum(xReceiAble) as xReceiAble from ( ");
             sbSql.Append(" SELECT BeginNumber, sum(ReceiAble) as xReceiAble from ServiceStockM where STypeID=11500 and ReceiAble>0 and (ETypeID is null or ETypeID in (select Enum from ETypeCy where UserId=4759)) group by BeginNumber) as f group by f.BeginNumber ");
@@ -240,17 +240,26 @@ namespace DBUtility.PhoneInterface
                 + " left join SecondBTypeData as g on g.BTypeID = a.BTypeID "
                 + " left join SecondBTypeData as h on h.BTypeID = a.BTypeID "
                 + " left join SecondKTypeData as m on m.KTypeID = a.KTypeID "
-                + " Where a.vDate>'{0} 0:0:0' and a.vDate<'{1} 23:59:59' and {12} and  a.etypeid != 10001 {7}{10}{11}"
+                + " Where a.vDate>'{0} 0:0:0' and a.vDate<'{1} 23:59:59' and {12}<>0 and  a.etypeid != 10001 {7}{10}{11}"
                 + " and ('{2}'='0' or b.Pnum in(select Pnum from SecondPTypeData where Pnum in('{2}'){8}) or len(b.pnum)>8)"
-                + " and ('{3}'='0' or a.BTypeID in({3}){9} or a.cdptid2 != '{6}') "
+                + " and ('{3}'='0' or a.BTypeID in({13}){9} or a.cdptid2 != '{6}') "
                 + " and ('{5}'='0' or a.ETypeID in('{5}'){9})"
                 + " and ('{4}'='0' or a.KTypeID in('{4}')) "
                 + " group by a.BillNumber ,c.TypeName,a.BTypeID,a.RealNumber ,m.KTypeName,e.ETypeName,h.BTypeName,p.TypeID,b.[Num],b.Pnum,b.Pname,b.MUnit,b.MUnit2,b.MUnit3,b.confv2,b.confv3, left(a.vDate,10),d.BusinessTypeName,p.ProMainProject,p.boxnum,p.pname,p.KoudianRate,h.sname,p.SafeDays "
                 + " Order By d.BusinessTypeName desc,a.BillNumber ",
-                BeginDate, EndDate, PTypeID_, BTypeID_, KTypeID_, ETypeID, DTypeID_, p, sp, branchSql, b, e, j);
+                QuoteSafeText(BeginDate), QuoteSafeText(EndDate), QuoteSafeText(PTypeID_), QuoteSafeText(BTypeID_), QuoteSafeText(KTypeID_), QuoteSafeText(ETypeID), QuoteSafeText(DTypeID_), p, sp, branchSql, b, e, j, QuoteSafeList(BTypeID_));
             dt = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
             return dt;
         }
         #endregion
+        private static string QuoteSafeText(string value)
+        {
+            return value == null ? value : value.Replace("'", "''");
+        }
+
+        private static string QuoteSafeList(string value)
+        {
+            return "'" + string.Join("','", (value ?? "").Split(',').Select(s => s.Replace("'", "''")).ToArray()) + "'";
+        }
     }
 }
