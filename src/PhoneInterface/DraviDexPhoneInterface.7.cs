@@ -139,12 +139,13 @@ namespace DBUtility.PhoneInterface
             //今年的期初往来为期初加上今年之前的付款
             foreach (DataRow dr in prev_cleardebt.Rows)
             {
-                prev_cleardebt2 = prev_cleardebt2 + decimal.Parse(dr["ClearDebt"].ToString()) - decimal.Parse(dr["PayOff"].ToString());
+                prev_cleardebt2 = prev_cleardebt2 + decimal.Parse(dr["ClearDebt"].ToString());
             }
             begindabt = prev_cleardebt2;
             foreach (DataRow dr in data.Rows)
             {
                 prev_cleardebt2 = prev_cleardebt2 + decimal.Parse(dr["ClearDebt"].ToString()) - decimal.Parse(dr["PayOff"].ToString());
+                dr["BeginDebt"] = begindabt;
                 dr["nowDebt"] = prev_cleardebt2;
                 dr[StringTable.GetString2(1365782)] = decimal.Parse(dr["ClearDebt"].ToString());
             }
