@@ -84,7 +84,7 @@ namespace DBUtility.PhoneInterface
             SqlParameter[] p ={
                                    new SqlParameter("@OperatorId",OperatorId)
                                   ,new SqlParameter("@BillNumberId",BillNumberId)
-                                  ,new SqlParameter("@BillType",BillIndexType)
+                                  ,new SqlParameter("@BillType",CKTypeID)
                               };
             dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).RunProcedure("PSplit", p, dt);
             return dt;
@@ -204,7 +204,7 @@ namespace DBUtility.PhoneInterface
                 foreach (DataRow dr in dt.Rows)
                 {
                     dr[curringQtyColumn] = dtCurQty.Rows[0][curringQtyColumn].ToString();
-                    dr[curringAmountColumn] = dtCurQty.Rows[1][curringAmountColumn].ToString();
+                    dr[curringAmountColumn] = dtCurQty.Rows[0][curringAmountColumn].ToString();
                 }
             }
             return dt;
