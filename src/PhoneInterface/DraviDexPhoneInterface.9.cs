@@ -131,13 +131,14 @@ namespace DBUtility.PhoneInterface
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     // Rows are only marked Deleted here, not removed, so the loop index stays
-                    // valid and Rows.Count does not shrink during the pass; the marked rows still
-                    // sit in the table that is returned.
+                    // valid and Rows.Count does not shrink during the pass; the marked rows are
+                    // removed from the table once the pass ends.
                     if (dt.Rows[i][StringTable.GetString2(280557)].ToString() != dt.Rows[0][StringTable.GetString2(280557)].ToString())
                     {
                         dt.Rows[i].Delete();  //删除记录
                     }
                 }
+                dt.AcceptChanges();
             }
             DataTable dt1;
             dt1 = ExecQPProcedure(DbName, StypeId, Cmode, Operatorid, StringTable.GetString2(1290102)).Copy();
