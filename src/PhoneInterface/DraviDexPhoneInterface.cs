@@ -78,12 +78,16 @@ namespace DBUtility.PhoneInterface
             string PNum = "";
             string Anum = "";
             string Anum2 = "";
+            loginid = SqlText(loginid);
+            ATypeID_ = SqlText(ATypeID_);
+            StartTime = SqlText(StartTime);
+            EndTime = SqlText(EndTime);
             if (StringEquality.AreEqual(loginid, StringTable.GetString2(28461)))
             {
                 PNum = StringTable.GetString2(3522);
                 Anum = "";
             }
-            if (StringEquality.AreEqual(ANum, StringTable.GetString2(13187)))
+            else if (StringEquality.AreEqual(ANum, StringTable.GetString2(13187)))
             {
                 PNum = StringTable.GetString2(6004);
                 Anum = "";
@@ -139,6 +143,11 @@ namespace DBUtility.PhoneInterface
             string Wnum = "";
             string Wnum2 = "";
             string ETypeID_ = "";
+            BeginTime = SqlText(BeginTime);
+            EndTime = SqlText(EndTime);
+            EtypeId = SqlText(EtypeId);
+            BtypeId = SqlText(BtypeId);
+            loginid = SqlText(loginid);
             if (StringInequality.NotEquals(loginid, ""))
             {
                 //员工登录
@@ -226,6 +235,8 @@ namespace DBUtility.PhoneInterface
         {
             //获取权限
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            UserId = SqlText(UserId);
+            BTypeID_ = SqlText(BTypeID_);
             DataTable dt = new DataTable();
             //检索
             StringBuilder strSql = new StringBuilder();
