@@ -135,7 +135,7 @@ namespace DBUtility.PhoneInterface
                 strId2 = " AND s.Estuff = (select Estuff from  SMLHR_sou.dbo.EStructure where EName='" + EscapeSqlText(ename) + "')";
             }
             var strFir = "";
-            strFir = "SELECT top 1 edit.BillID  FROM  SMLStock_sou.dbo.StockServe as s left join  SMLStock_sou.dbo.ServeEdit as edit  on s.BillID = edit.BillID  where edit.BillID <> s.BillID and  edit.Year * 100 + edit.Month = CONVERT(int, CONVERT(varchar(6), CONVERT(datetime, '" + EscapeSqlText(edate) + "'), 112))" + strId3 + "";
+            strFir = "SELECT top 1 edit.BillID  FROM  SMLStock_sou.dbo.StockServe as s left join  SMLStock_sou.dbo.ServeEdit as edit  on s.BillID = edit.BillID  where edit.Year * 100 + edit.Month = CONVERT(int, CONVERT(varchar(6), CONVERT(datetime, '" + EscapeSqlText(edate) + "'), 112))" + strId3 + "";
             DataTable dt2 = new DataTable();
             dt2 = SQLDBManger.getDbHelper(DbName).sql_table(strFir.ToString(), dt2);
             if (dt2.Rows.Count > 0)
