@@ -116,8 +116,8 @@ namespace DBUtility.PhoneInterface
             string sWhere_DTypeID = "";   //单据状态
             if (KTypeID_.ToString().Trim().Equals(""))
             {
-                Where_SearchPTypeID = ("and ca.KTypeID in (" + KTypeID_ + ")");
-                Where_STypeID = ("and A.STypeID in (" + STypeID_ + ")");
+                Where_SearchPTypeID = "";
+                Where_STypeID = STypeID_.Trim().Equals("") ? "" : ("and A.STypeID in (" + STypeID_ + ")");
             }
             else
             {
@@ -126,16 +126,16 @@ namespace DBUtility.PhoneInterface
                 {
                     if (i == 0)
                     {
-                        Where_SearchPTypeID = (Where_SearchPTypeID + "and (ca.KTypeID like '%" + PTypeID_s[i] + "%'");
+                        Where_SearchPTypeID = (Where_SearchPTypeID + "and (A.KTypeID like '%" + SqlEscape(PTypeID_s[i]) + "%'" + (PTypeID_s.Length == 1 ? ") " : ""));
                     }
                     else if (i == PTypeID_s.Length - 1)
                     {
-                        Where_SearchPTypeID = (Where_SearchPTypeID + " or A.KTypeID like '%" + PTypeID_s[i] + "%') ");
+                        Where_SearchPTypeID = (Where_SearchPTypeID + " or A.KTypeID like '%" + SqlEscape(PTypeID_s[i]) + "%') ");
                     }
 
                     else
                     {
-                        Where_SearchPTypeID = (Where_SearchPTypeID + " or A.KTypeID like '%" + PTypeID_s[i] + "%'");
+                        Where_SearchPTypeID = (Where_SearchPTypeID + " or A.KTypeID like '%" + SqlEscape(PTypeID_s[i]) + "%'");
                     }
 
                 }
@@ -143,11 +143,11 @@ namespace DBUtility.PhoneInterface
                 for (int i = 0; i < STypeID_s.Length; i++)
                 {
                     if (i == 0)
-                        Where_STypeID = (Where_STypeID + "and (A.STypeID  = '" + STypeID_s[i] + "'");
+                        Where_STypeID = (Where_STypeID + "and (A.STypeID  = '" + SqlEscape(STypeID_s[i]) + "'" + (STypeID_s.Length == 1 ? ") " : ""));
                     else if (i == STypeID_s.Length - 1)
-                        Where_STypeID = (Where_STypeID + " or A.STypeID  = '" + STypeID_s[i] + "') ");
+                        Where_STypeID = (Where_STypeID + " or A.STypeID  = '" + SqlEscape(STypeID_s[i]) + "') ");
                     else
-                        Where_STypeID = (Where_STypeID + " or A.STypeID  = '" + STypeID_s[i] + "'");
+                        Where_STypeID = (Where_STypeID + " or A.STypeID  = '" + SqlEscape(STypeID_s[i]) + "'");
                 }
             }
 
@@ -174,17 +174,17 @@ namespace DBUtility.PhoneInterface
             else
             {
                 Where_SearchBNum = GetOpePower(DbName, UserId, "But34");
-                Where_BNum = ("AND B.BNum in (" + Where_SearchBNum + ")");
+                Where_BNum = ("AND BNum in (" + Where_SearchBNum + ")");
             }
 
             sb.Append("      select ");
-            sb.Append(" '" + STypeID_ + "' AS STypeID ");
+            sb.Append(" '" + SqlEscape(STypeID_) + "' AS STypeID ");
             sb.Append(" ,be.BillNumberID ");
             sb.Append(" ,VchCode ");
             sb.Append(" ,Vchdate ");
             sb.Append(" ,Class ");
-            sb.Append(" ,(CASE WHEN A.PosNum is null or A.PosNum = '' THEN STypeName ELSE STypeName+'POS' END) AS STypeName ");
-            sb.Append(" ,CONVERT(NVARCHAR(10),A.BTypeID) + '-' + dbo.F_BTypeName(be.BTypeID,B.Num) As layername ");
+            sb.Append(" ,(CASE WHEN be.PosNum is null or be.PosNum = '' THEN STypeName ELSE STypeName+'POS' END) AS STypeName ");
+            sb.Append(" ,CONVERT(NVARCHAR(10),be.BTypeID) + '-' + dbo.F_BTypeName(be.BTypeID,B.Num) As layername ");
             sb.Append(" ,KTypeID ");
             sb.Append(" ,KTypeName ");
             sb.Append(" ,AMount ");
@@ -204,7 +204,7 @@ namespace DBUtility.PhoneInterface
             sb.Append(" ,Y9 ");
             sb.Append(" ,Y10 ");
             sb.Append(" ,P1 ");
-            sb.Append(" ,A.VchType ");
+            sb.Append(" ,be.VchType ");
             sb.Append(" ,dbo.F_ATypeName(C.ATypeID) As ATypeName ");
             sb.Append(" ,C.ATypeAmount,Num ");
             sb.Append(" ,Name FROM ( ");
@@ -235,7 +235,7 @@ namespace DBUtility.PhoneInterface
             sb.Append("" + Where_SearchUserID + " ");
             if (!ETypeID.Trim().Equals(""))
                 sb.Append("AND ET.Num IN " + ETypeID + " ");
-            sb.Append("" + Where_SearchPTypeID + Where_STypeID + ")ca ");
+            sb.Append("" + Where_SearchPTypeID + Where_STypeID + " ");
             sb.Append("" + sWhere_DTypeID + ") be ");
             sb.Append(" LEFT OUTER JOIN ( ");
             sb.Append("      SELECT Num,BNum,BName,BTypeID FROM BTYPE WHERE 1=1 and  BNum !='' ");
