@@ -36,7 +36,7 @@ namespace DBUtility.PhoneInterface
 
             if (STypeID_.ToString().Trim() == "")
             {
-                DepartmentNo = "SELECT DepartmentNo FROM sys_users WHERE Id=" + STypeID_ + "";
+                DepartmentNo = "SELECT DepartmentNo FROM sys_users";
             }
             else
             {
@@ -72,7 +72,7 @@ namespace DBUtility.PhoneInterface
                 sDepId = "";
                 sDepNo = "";
             }
-            if (BNum == "324")
+            else if (BNum == "324")
             {
                 sDepId = "";
                 sDepNo = "";
@@ -106,7 +106,7 @@ namespace DBUtility.PhoneInterface
             SB.Append("\r\n INNER JOIN sys_users ON Orderlist.Remark = sys_users.Id ");
             SB.Append("\r\n INNER JOIN ETser_Type BType ON Orderlist.BType = BType.Id ");
             SB.Append("\r\n where 1=1 and (BType.Id=" + BTypeID_ + " or '" + BTypeID_ + "'='0') ");
-            SB.Append("\r\n Group By BType.Id, BType.FullName, BType.Tel,BType.Data4,  BType.Status,BType.Code, Orderlist.Remark,sys_users.Name,sys_users.DepartmentId,  sys_users.departmentNo, sys_users.DepartmentName having round(SUM(Orderlist.AMountPayable),2)- round(SUM(Orderlist.AMountPaid),2)- round(SUM(Orderlist.GatheringMoney),2) - round(SUM(Orderlist.FavourPrice),2)!=0 ");
+            SB.Append("\r\n Group By BType.Id, BType.FullName, BType.Tel,BType.Data4,  BType.Status,BType.Code, Orderlist.Remark,sys_users.Name,sys_users.DepartmentId,  sys_users.departmentNo, sys_users.DepartmentName having round(SUM(Orderlist.AMountPayable),2)- round(SUM(Orderlist.PayMent),2) - round(SUM(Orderlist.FavourPrice),2)!=0 ");
             SB.Append("\r\n order by sys_users.departmentNo * 1 asc , BType.Code asc, FullName1 asc ");
             dt = SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
             return dt;
@@ -159,7 +159,7 @@ namespace DBUtility.PhoneInterface
                 sDepNo = "and a.Remark=" + UserId;
             }
             SB.Append("\r\n SELECT ");
-            SB.Append("\r\n   DepartmentNo as EName,sum(totle) as totle,FavourPrice,OrderMoney,sum(PayMent)as PayMent,sum(Balance)as Balance ");
+            SB.Append("\r\n   DepartmentNo as EName,sum(cast(replace(totle,',','') as decimal(22,6))) as totle,FavourPrice,OrderMoney,sum(cast(replace(PayMent,',','') as decimal(22,6)))as PayMent,sum(cast(replace(Balance,',','') as decimal(22,6)))as Balance ");
             SB.Append("\r\n FROM( ");
             SB.Append("\r\n  SELECT  ");
             SB.Append("\r\n    BType.FullName,  ");
@@ -218,7 +218,7 @@ namespace DBUtility.PhoneInterface
                 FSecond = "1";
                 userid = "";
             }
-            if (ANum == "324")
+            else if (ANum == "324")
             {
                 FSecond = "1";
                 userid = "";
@@ -265,7 +265,7 @@ namespace DBUtility.PhoneInterface
             SB.Append("\r\n update #Table5 set MaoLiLv=case when SumTaxPrice<>0 then (SumTaxPrice-CostPriceBillSum)/SumTaxPrice*100 else 0 end;");
             SB.Append("\r\n Select UserID,StaffName,ATypeID,FBillNo,SumTaxPrice,CostPriceBillSum,MaoLiLv,");
             SB.Append("\r\n " + FSecond);
-            SB.Append(" as FSecond from #Table5 A where 1=1 " + ETempsql + " ");
+            SB.Append(" as FSecond from #Table5 A where 1=1 " + ETempsql + " " + (userid == "" ? "" : "and A.UserID = '" + loginid + "' "));
             SB.Append("\r\n union all ");
             SB.Append("\r\n Select Sys_users.Id,Staff.Code,A.ATypeID,A.FBillNo,A.SumTaxPrice,A.CostPriceBillSum,0,'0' from Sal_ChangePiceVoucher_Out A LEFT JOIN sys_users On A.FSaler=Sys_users.ID left join Staff ON Staff.Id=Sys_users.StaffId where A.ATypeID in(" + ATypeID_ + ") ");
             SB.Append("\r\n and Isnull(A.Deleted,0) <> '1' ");
