@@ -128,6 +128,10 @@ namespace DBUtility.PhoneInterface
                 }
                 billtypeID = BillTypeID;
             }
+            else
+            {
+                BillTypeID = billtypeID;
+            }
             if (BillTypeID == "SaleOrder")
             {
                 BillTypeID = "7960";
