@@ -150,7 +150,7 @@ namespace DBUtility.PhoneInterface
                     }
                 }
             }
-            if (Num == StringTable.GetString2(13187))
+            if (PNum == StringTable.GetString2(13187))
             {
                 PTypePower = StringTable.GetString2(1349019);
             }
@@ -167,7 +167,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                if (Num == StringTable.GetString2(13187))
+                if (PNum == StringTable.GetString2(13187))
                 {
                     BTypePower = StringTable.GetString2(1479569) + UserId + StringTable.GetString2(150291);
                 }
