@@ -23,7 +23,7 @@ namespace DBUtility.PhoneInterface
 
             if (stypeid.ToString() != string.Empty)
             {
-                shopsale = string.Format(" and d.ShopCode in (select item from fun_splitstr({0},',')) ", stypeid);
+                shopsale = string.Format(" and d.ShopCode in (select item from fun_splitstr('{0}',',')) ", EscapeSqlLiteral(stypeid));
             }
 
             if (Loginid == "1")
@@ -40,18 +40,18 @@ namespace DBUtility.PhoneInterface
                 {
                     if (PNum == "0")
                     {
-                        sale = string.Format(" InNum = {0} ", Loginid);
+                        sale = string.Format(" InNum = '{0}' ", EscapeSqlLiteral(Loginid));
                     }
                     else
                     {
-                        sale = string.Format(" ( InNum in (select InFID from solrodorAdvanceAuthorisation where   GroupID = {0} and ( FInFHID = 1 or InfHID = 1  ))  or ( InNum = {0} ) ) ", Loginid);
+                        sale = string.Format(" ( InNum in (select InFID from solrodorAdvanceAuthorisation where   GroupID = '{0}' and ( FInFHID = 1 or InfHID = 1  ))  or ( InNum = '{0}' ) ) ", EscapeSqlLiteral(Loginid));
                     }
                 }
             }
 
             if (KTypeID_.ToString() != string.Empty)
             {
-                stype = string.Format(" and  StockID in (select item from fun_splitstr({0},',')) ", KTypeID_);
+                stype = string.Format(" and  StockID in (select item from fun_splitstr('{0}',',')) ", EscapeSqlLiteral(KTypeID_));
 
             }
 
@@ -87,11 +87,11 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    stype2 = string.Format(" (select areaidlist from solrodorCommUserMem where userid = {0}) ", Loginid);
+                    stype2 = string.Format(" (select areaidlist from solrodorCommUserMem where userid = '{0}') ", EscapeSqlLiteral(Loginid));
                 }
             }
 
-            strSql.Append(string.Format(@" SELECT AreaName from s_area_region where  AreaName {0}   ", stype2));
+            strSql.Append(string.Format(@" SELECT AreaName from s_area_region where  AreaName = {0}   ", stype2));
             System.Data.DataTable dt = SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
@@ -127,7 +127,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     stype2 = " isShopManager=1 ";
-                    stype = string.Format(" and a.ShopCode in (select ShopCode from solrodorCommUserMem where userid = {0}) ", Loginid);
+                    stype = string.Format(" and a.ShopCode in (select ShopCode from solrodorCommUserMem where userid = '{0}') ", EscapeSqlLiteral(Loginid));
                 }
             }
 
@@ -207,15 +207,16 @@ namespace DBUtility.PhoneInterface
             string strSql1 = "";
             if (!string.IsNullOrEmpty(VipCardCode))
             {
-                strSql1 = strSql1 + string.Format(" and  cardno='{0}' ", EscapeSqlLiteral(VipCardCode));
+                strSql1 = strSql1 + string.Format(" and  VipCardCode='{0}' ", EscapeSqlLiteral(VipCardCode));
             }
             if (!string.IsNullOrEmpty(StratDate) && !string.IsNullOrEmpty(EndDate))
             {
-                strSql1 = strSql1 + string.Format(" and  convert(varchar(50),savetime,120)>='{0}' and  convert(varchar(50),savetime,120)<='{1}'     ", EscapeSqlLiteral(StratDate.ToString()), EscapeSqlLiteral(EndDate.ToString()));
+                strSql1 = strSql1 + string.Format(" and  convert(varchar(50),CreatDate,120)>='{0}' and  convert(varchar(50),CreatDate,120)<='{1}'     ", EscapeSqlLiteral(StratDate.ToString()), EscapeSqlLiteral(EndDate.ToString()));
             }
             strSql = string.Format(@"  
                                         select * from (
                                             select SaveDate as CreatDate, rmb RMoney, cVipCode as VipCardCode, '充值' PayTypeID from solrodorVipCardRecharge
+                                            union all
                                               select ChangeDate as CreatDate,PreDeposit RMoney, cVipCode as VipCardCode,'充值' PayTypeID from solrodorVipInfo where PreDeposit>0
                                            )  as a where 1=1 {0}", strSql1);
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), retTable);
@@ -228,7 +229,7 @@ namespace DBUtility.PhoneInterface
             string strSql1 = "";
             if (!string.IsNullOrEmpty(VipCardCode))
             {
-                strSql1 = strSql1 + string.Format(" and  cardno='{0}' ", EscapeSqlLiteral(VipCardCode));
+                strSql1 = strSql1 + string.Format(" and  VipCardCode='{0}' ", EscapeSqlLiteral(VipCardCode));
             }
             if (!string.IsNullOrEmpty(StratDate) && !string.IsNullOrEmpty(EndDate))
             {
@@ -248,9 +249,13 @@ namespace DBUtility.PhoneInterface
             string strSql = "";
             string strSql1 = "";
             string strSql2 = "";
-            if (bdate.Trim() != string.Empty || edate.Trim() != string.Empty)
+            if (bdate.Trim() != string.Empty)
             {
-                strSql2 = string.Format(" AND createstamp >='{0}' AND  createstamp<= '{1}' ", EscapeSqlLiteral(bdate), EscapeSqlLiteral(edate));
+                strSql2 = string.Format(" AND createstamp >='{0}' ", EscapeSqlLiteral(bdate));
+            }
+            if (edate.Trim() != string.Empty)
+            {
+                strSql2 = strSql2 + string.Format(" AND  createstamp<= '{0}' ", EscapeSqlLiteral(edate));
             }
             if (btypeid.Trim() != string.Empty)
             {
