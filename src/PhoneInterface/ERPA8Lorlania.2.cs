@@ -27,14 +27,15 @@ namespace DBUtility.PhoneInterface
                 UpdateP JuserClass = (UpdateP)JsonConvert.DeserializeObject(BelratorValue, typeof(UpdateP));
                 StringBuilder Sql = new StringBuilder();
                 Sql.Append("UPDATE t_Type SET Comment='" + SqlEscape(JuserClass.Comment) + "',FullName='" + SqlEscape(JuserClass.FullName) + "',NamePy='" + SqlEscape(JuserClass.NamePy) + "',Barcode='" + SqlEscape(JuserClass.Barcode) + "', UserCode='" + SqlEscape(JuserClass.UserCode) + "', Standard='" + SqlEscape(JuserClass.Standard) + "', Type='" + SqlEscape(JuserClass.Type) + "', Area='" + SqlEscape(JuserClass.Area) + "' WHERE PtypeID='" + SqlEscape(JuserClass.PtypeID) + "'");
-                int n = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(Sql.ToString());
+                string typeSql = Sql.ToString();
 
 
                 Sql = new StringBuilder();
                 // Each statement runs on its own with no surrounding transaction. If any price
-                // field is null, Trim throws here after the t_Type update has already been
-                // applied, and the outer catch skips the rest of the request.
+                // field is null, Trim throws here before the t_Type update is applied, and the
+                // outer catch skips the rest of the request.
                 Sql.Append(@"UPDATE t_TypeSalePrice SET SalePrice='" + SqlEscape(JuserClass.SalePrice1.Trim()) + "',SalePrice2='" + SqlEscape(JuserClass.SalePrice2.Trim()) + "',SalePrice3='" + SqlEscape(JuserClass.SalePrice3.Trim()) + "',SalePrice4='" + SqlEscape(JuserClass.SalePrice4.Trim()) + "',SalePrice5='" + SqlEscape(JuserClass.SalePrice5.Trim()) + "',SalePrice6='" + SqlEscape(JuserClass.SalePrice6.Trim()) + "',SalePrice7='" + SqlEscape(JuserClass.SalePrice7.Trim()) + "',SalePrice8='" + SqlEscape(JuserClass.SalePrice8.Trim()) + "',SalePrice9='" + SqlEscape(JuserClass.SalePrice9.Trim()) + "',SalePrice10='" + SqlEscape(JuserClass.SalePrice10.Trim()) + "',RetailPrice='" + SqlEscape(JuserClass.RetailPrice.Trim()) + "',TopSalePrice='" + SqlEscape(JuserClass.TopSalePrice.Trim()) + "',LowSalePrice='" + SqlEscape(JuserClass.LowSalePrice.Trim()) + "' WHERE PtypeID='" + SqlEscape(JuserClass.PtypeID) + "'");
+                int n = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(typeSql);
                 int n1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(Sql.ToString());
 
                 #region 单位
@@ -43,16 +44,19 @@ namespace DBUtility.PhoneInterface
                 // skipped.
                 if (JuserClass.Unit1 != "")
                 {
-                    insert_Unit = "INSERT INTO t_Unit (PtypeID,UnitCode) SELECT '" + SqlEscape(JuserClass.PtypeID) + "','" + SqlEscape(JuserClass.Unit1) + "'";
-                    int u1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(insert_Unit.ToString());
+                    string sql2 = "SELECT t_Unit.UnitCode from t_Unit where t_Unit.PtypeID='" + SqlEscape(JuserClass.PtypeID) + "' and t_Unit.UnitCode='" + SqlEscape(JuserClass.Unit1) + "'";
+                    DataTable dt2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
+                    if (dt2.Rows.Count == 0)
+                    {
+                        insert_Unit = "INSERT INTO t_Unit (PtypeID,UnitCode) SELECT '" + SqlEscape(JuserClass.PtypeID) + "','" + SqlEscape(JuserClass.Unit1) + "'";
+                        int u1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(insert_Unit.ToString());
+                    }
                     // The unit's Divisor is read from t_QtyUnit so that 规格1 stores the divisor the
                     // unit table holds for this code.
                     string sql1 = "SELECT t_QtyUnit.UnitCode,t_QtyUnit.Divisor from t_QtyUnit where t_QtyUnit.UnitCode='" + SqlEscape(JuserClass.Unit1) + "'";
                     DataTable dt1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql1).Tables[0];
                     if (dt1.Rows.Count > 0)
                     {
-                        string sql2 = "SELECT t_Unit.UnitCode from t_Unit where t_Unit.PtypeID='" + SqlEscape(JuserClass.PtypeID) + "' and t_Unit.UnitCode='" + SqlEscape(JuserClass.Unit1) + "'";
-                        DataTable dt2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
                         if (dt2.Rows.Count == 0)
                         {
                             insert_Unit = "INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格1','" + SqlEscape(dt1.Rows[0]["Divisor"].ToString()) + "'";
@@ -100,7 +104,7 @@ namespace DBUtility.PhoneInterface
                         DataTable dt5 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql5).Tables[0];
                         if (dt5.Rows.Count == 0)
                         {
-                            insert_Unit = insert_Unit + " INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格2','" + SqlEscape(dt4.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate2) + "'";
+                            insert_Unit = "INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格2','" + SqlEscape(dt4.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate2) + "'";
                             int n5 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(insert_Unit);
                         }
                     }
@@ -114,7 +118,7 @@ namespace DBUtility.PhoneInterface
                         DataTable dt9 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql9).Tables[0];
                         if (dt4.Rows.Count == 0)
                         {
-                            insert_Unit = insert_Unit + " INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格2','" + SqlEscape(dt9.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate2) + "'";
+                            insert_Unit = "INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格2','" + SqlEscape(dt9.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate2) + "'";
                             int n7 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(insert_Unit);
                         }
                     }
@@ -137,7 +141,7 @@ namespace DBUtility.PhoneInterface
                         DataTable dt5 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql5).Tables[0];
                         if (dt5.Rows.Count == 0)
                         {
-                            insert_Unit = insert_Unit + " INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格3','" + SqlEscape(dt4.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate3) + "'";
+                            insert_Unit = "INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格3','" + SqlEscape(dt4.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate3) + "'";
                             int n5 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(insert_Unit);
                         }
                     }
@@ -152,7 +156,7 @@ namespace DBUtility.PhoneInterface
                         DataTable dt9 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql9).Tables[0];
                         if (dt9.Rows.Count > 0)
                         {
-                            insert_Unit = insert_Unit + " INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格3','" + SqlEscape(dt9.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate3) + "'";
+                            insert_Unit = "INSERT INTO t_ptypeunit (PtypeID,DetailType,DetailContent,UnitRate)SELECT '" + SqlEscape(JuserClass.PtypeID) + "','规格3','" + SqlEscape(dt9.Rows[0]["Divisor"].ToString()) + "','" + SqlEscape(JuserClass.UnitRate3) + "'";
                             int n7 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(insert_Unit);
                         }
                     }
@@ -206,6 +210,8 @@ namespace DBUtility.PhoneInterface
                         byte[] imagedata = new byte[(int)fs.Length];//图片大小
                         BinaryReader br = new BinaryReader(fs);
                         imagedata = br.ReadBytes(Convert.ToInt32(fs.Length));
+                        br.Close();
+                        fs.Close();
                         // This try block is separate so that a failure writing the photo row still
                         // lets the ConfigurationParameters step and the following images run.
                         try
@@ -246,7 +252,7 @@ namespace DBUtility.PhoneInterface
                             }
                             else
                             {
-                                imageList = string.Format("INSERT INTO ConfigurationParameters([SectionName],[Key],[ApplyCode],[ApplyName],[Value],CreatedOn) VALUES('ptype','images','{0}','0','','');", SqlEscape(JuserClass.PtypeID));
+                                imageList = string.Format("INSERT INTO ConfigurationParameters([SectionName],[Key],[ApplyCode],[ApplyName],[Value],CreatedOn) VALUES('ptype','images','{0}','0','{1}','');", SqlEscape(JuserClass.PtypeID), SqlEscape(dtUP.Rows[i]["PhotoPath"].ToString().Trim()));
 
                             }
                             int value = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Writre(imageList, imagedata);
