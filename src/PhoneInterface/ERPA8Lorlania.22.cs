@@ -109,7 +109,7 @@ namespace DBUtility.PhoneInterface
                                 "Isnull(h.FStaffNumber,'') as BillNumber," +//联系人编号
                                 "Isnull(b.FStateCode,'') as StaffID," +//联系人编号
                                 "Isnull(h.FStaffName,'') as StaffName," + //联系人名称
-                                "(Select WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
+                                "(Select Top 1 WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
                                 "Isnull(FUpdateTime,'')[BFUpdateTime] ");
                     strSql.Append("From t_jbbtype as a with (nolock) " +
                                 "left outer join t_jbbinfo as b with (nolock) on b.fgid=a.btypeid and b.ftype in(0,1) " +
@@ -156,7 +156,7 @@ namespace DBUtility.PhoneInterface
                                 "Isnull(h.FStaffNumber,'') as BillNumber," +//联系人编号
                                 "Isnull(b.FStateCode,'') as StaffID," +//联系人编号
                                 "Isnull(h.FStaffName,'') as StaffName," + //联系人名称
-                                "(Select WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
+                                "(Select Top 1 WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
                                 "Isnull(FUpdateTime,'')[BFUpdateTime] ");
                     strSql.Append("From t_jbbtype as a with (nolock) " +
                                 "left outer join t_jbbinfo as b with (nolock) on b.fgid=a.btypeid and b.ftype in(0,1) " +
@@ -203,7 +203,7 @@ namespace DBUtility.PhoneInterface
                             "Isnull(h.FStaffNumber,'') as BillNumber," +//联系人编号
                             "Isnull(b.FStateCode,'') as StaffID," +//联系人编号
                             "Isnull(h.FStaffName,'') as StaffName," + //联系人名称
-                            "(Select WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
+                            "(Select Top 1 WeixinID From t_Visit with (nolock) Where Btypeid=a.Btypeid Order By AutoID Desc) as WeixinID," +
                             "Isnull(FUpdateTime,'')[BFUpdateTime] ");
                 strSql.Append("From t_jbbtype as a with (nolock) " +
                             "left outer join t_jbbinfo as b with (nolock) on b.fgid=a.btypeid and b.ftype in(0,1) " +
@@ -229,7 +229,7 @@ namespace DBUtility.PhoneInterface
             // The variables hold a single visit summary. They are only used to test whether a
             // matching row exists.
             strSql.Append("declare @AutoID int,@MaktName nvarchar(200),@BillAmount money,@CiLiang float,@TiJi float  ");
-            strSql.Append(" select @AutoID=AutoID,@MaktName=MaktName,@BillAmount=BillAmount,@CiLiang=CiLiang,@TiJi=TiJi where Btypeid='" + Btypeid + "'");
+            strSql.Append(" select @AutoID=AutoID,@MaktName=MaktName,@BillAmount=BillAmount,@CiLiang=CiLiang,@TiJi=TiJi From t_Visit With (Nolock) where Btypeid='" + Btypeid + "'");
             // Contracttime is stored as one string of the begin and end values joined by a hyphen.
             // For example, BeginDate "A" and EndDate "B" are matched as "A-B".
             strSql.Append(" and Contracttime='" + BeginDate + "-" + EndDate + "' ");
@@ -249,6 +249,8 @@ namespace DBUtility.PhoneInterface
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
 
+        private static readonly object BaiFangCusinfoProcLock = new object();
+
         /// <summary>
         /// 拜访业务员客户资料
         /// </summary>
@@ -257,6 +259,8 @@ namespace DBUtility.PhoneInterface
             StringBuilder strSql = new StringBuilder();
             DataTable dt = new DataTable();
             StringBuilder strProc = new StringBuilder();
+            lock (BaiFangCusinfoProcLock)
+            {
             //判断是否存在存储过程
             string strSql1 = "select count(*) from sysobjects where xtype='p' and name='cbtypeid1'";
             // sqltoname returns the first column as text, so a count of zero comes back as the
@@ -284,10 +288,11 @@ namespace DBUtility.PhoneInterface
             dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(String.Format("Exec {0} '{1}'", "cBTypeid1", EscapeSqlLiteral(Btypeid))).Tables[0];
 
             // The procedure is dropped after use, so the next call goes through the create path
-            // again. Calls on the same database at the same moment share this one procedure name.
+            // again. Calls share this one procedure name, so the lock above lets one in at a time.
             // The drop result is not checked.
             string strDropSql = "drop Procedure [cbtypeid1]";
             int Result = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strDropSql);
+            }
             return dt;
         }
 
