@@ -100,7 +100,7 @@ namespace DBUtility.PhoneInterface
                         t.atype,t.sex,t.addr address from View_T_EnumDate t where  t.callname in('缺货','退货') and t.iEnumType = '" + ename + "' and t.birthday<='" + edate + "' and t.birthday>='" + bdate + "'";
 
                     sql += @" union all
-                        select enum,(select version from t_rm_sp_version where id=9) as version,callname as name,atel as phone,adate as birthday,actype as type,
+                        select enum,(select version from t_rm_sp_version where id=9) as version,callname as name,atel as phone,'' as typex,adate as birthday,actype as type,
                            adesc=dbo.get_b_ques_type_simple((SELECT b_ques_type_simple_id FROM dbo.t_rm_acttask_b
                              where id=a.Id)),atel1 as mobile,btel as otherphone,atel as phone,atype=case when actype=1 then '客户'
                            when actype=2 then '会员' end,csex as sex,addr as address from t_rm_actcard_g a
@@ -115,7 +115,7 @@ namespace DBUtility.PhoneInterface
                         t.atype,t.sex,t.addr address from View_T_EnumDate t where  t.callname in('缺货','退货') and t.iEnumType = '" + ename + "' and t.birthday<='" + edate + "' and t.birthday>='" + bdate + "'";
 
                 sql += @" union all
-                        select enum,(select version from t_rm_sp_version where id=9) as version,callname as name,atel as phone,adate as birthday,actype as type,
+                        select enum,(select version from t_rm_sp_version where id=9) as version,callname as name,atel as phone,'' as typex,adate as birthday,actype as type,
                            adesc=dbo.get_b_ques_type_simple((SELECT b_ques_type_simple_id FROM dbo.t_rm_acttask_b
                              where id=a.Id)),atel1 as mobile,btel as otherphone,atel as phone,atype=case when actype=1 then '客户'
                            when actype=2 then '会员' end,csex as sex,addr as address from t_rm_actcard_g a
@@ -288,7 +288,10 @@ namespace DBUtility.PhoneInterface
 
             string where = "";
             string sqlstore = "";
-            where = @" and (t.pid=" + FilterIdList(parid) + " or t.iclassId in (" + FilterIdList(parid) + "))";
+            if (!string.IsNullOrEmpty(parid))
+            {
+                where = @" and (t.pid=" + FilterIdList(parid) + " or t.iclassId in (" + FilterIdList(parid) + "))";
+            }
             // "100000" means the whole stock list, so the category filter is dropped.
             if (parid == "100000")//当点击全部列表的时候没有where条件
             {
