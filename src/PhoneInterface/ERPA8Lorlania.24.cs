@@ -28,7 +28,7 @@ namespace DBUtility.PhoneInterface
             string SESS_1012 = "";
 
             //判断工厂1008
-            string sql = string.Format("select * from prjversion where cprjcode={0} ", "A022009");         
+            string sql = string.Format("select * from prjversion where cprjcode='{0}' ", "A022009");         
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -44,7 +44,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
             //工厂版只显示个人的
-            sql = string.Format("select ncomid from v_domainperson  where cid='{0}' and ccode={1}", EscapeSqlLiteral(loginid), "V33102");
+            sql = string.Format("select ncomid from v_domainperson  where cid='{0}' and ccode='{1}'", EscapeSqlLiteral(loginid), "V33102");
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
             {
@@ -55,7 +55,7 @@ namespace DBUtility.PhoneInterface
                 SESS_1012 = "0";
             }
             //职员锁定查询权限控制
-            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode={1}", EscapeSqlLiteral(loginid), "A210087");
+            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode='{1}'", EscapeSqlLiteral(loginid), "A210087");
             // Only a cparvalue of exactly "1" sets Usr_40 to "1", and that bypasses all group
             // filtering.
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -142,7 +142,7 @@ namespace DBUtility.PhoneInterface
             string SESS_1012 = "";
 
             //判断工厂1008
-            string sql = string.Format("select * from prjversion where cprjcode={0}", "A022009");
+            string sql = string.Format("select * from prjversion where cprjcode='{0}'", "A022009");
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
             {
@@ -157,7 +157,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
             //工厂版只显示个人的
-            sql = string.Format(" select ncomid from v_domainperson where cid='{0}' and ccode={1}", EscapeSqlLiteral(loginid), "V33105");
+            sql = string.Format(" select ncomid from v_domainperson where cid='{0}' and ccode='{1}'", EscapeSqlLiteral(loginid), "V33105");
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
             {
@@ -167,7 +167,7 @@ namespace DBUtility.PhoneInterface
             {
                 SESS_1012 = "0";
             }
-            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode={1}", EscapeSqlLiteral(loginid), "A210087");
+            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode='{1}'", EscapeSqlLiteral(loginid), "A210087");
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             string Usr_40 = "";
             if (dt != null && dt.Rows.Count != 0)
@@ -253,7 +253,7 @@ namespace DBUtility.PhoneInterface
             string SESS_1012 = "";
 
             //判断工厂1008
-            string sql = string.Format("select * from prjversion where cprjcode={0} ", "A022009");
+            string sql = string.Format("select * from prjversion where cprjcode='{0}' ", "A022009");
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
             {
@@ -268,7 +268,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
             //工厂版只显示个人的
-            sql = string.Format("select ncomid from v_domainperson where cid='{0}' and ccode={1}", EscapeSqlLiteral(loginid), "B20025");
+            sql = string.Format("select ncomid from v_domainperson where cid='{0}' and ccode='{1}'", EscapeSqlLiteral(loginid), "B20025");
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
             {
@@ -278,7 +278,7 @@ namespace DBUtility.PhoneInterface
             {
                 SESS_1012 = "0";
             }
-            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode={1}", EscapeSqlLiteral(loginid), "A210087");
+            sql = string.Format("select cparvalue from t_usercfg where cusercode='{0}' and cprjcode='{1}'", EscapeSqlLiteral(loginid), "A210087");
             dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             string Usr_40 = "";
             if (dt != null && dt.Rows.Count != 0)
