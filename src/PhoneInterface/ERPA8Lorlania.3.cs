@@ -22,6 +22,10 @@ namespace DBUtility.PhoneInterface
                 strSql.Append(@"select count(*) from ICCorequestmove where FRequestBillNo='" + (vchcode ?? "").Replace("'", "''") + "'");
             }
             bool haveData = false;
+            if (strSql.Length == 0)
+            {
+                return haveData;
+            }
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
 
             if (dt.Rows.Count > 0)
@@ -45,6 +49,10 @@ namespace DBUtility.PhoneInterface
                 strSql.Append(@"select count(*) from ICCorequestmove where FRequestBillNo='" + (vchcode ?? "").Replace("'", "''") + "'  and FCloseStatus=1");
             }
             bool haveData = false;
+            if (strSql.Length == 0)
+            {
+                return haveData;
+            }
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
 
             if (dt.Rows.Count > 0)
@@ -152,7 +160,7 @@ namespace DBUtility.PhoneInterface
                         dt.Rows[i].Delete();
                     }
                 }
-
+                dt.AcceptChanges();
             }
 
             dt1 = TodayExecProcedure(DbName, StypeId, Cmode, Operatorid, " (5=5) ").Copy();
