@@ -181,7 +181,7 @@ namespace DBUtility.PhoneInterface
             sql.Append(" from StockDetail a ");
             sql.Append(" left join StockBill b on a.BID=b.BID and a.BDate=b.BDate ");
             sql.Append(" left join BaseSclient c on b.BTypeID=c.BTypeID ");
-            sql.Append(" where 1=1 ");
+            sql.Append(string.Concat(" where 1=1 ", param));
             if (SQLDBManger.getDbHelper(DbName).sqltoname("select * from sys.tables  where name='StockToTemporary'", 0) != "error")
             {
                 sql.Append(" union ");
@@ -194,7 +194,7 @@ namespace DBUtility.PhoneInterface
                 sql.Append(" from StockToTemporary a ");
                 sql.Append(" left join StockBill b on a.BID=b.BID and a.BDate=b.BDate ");
                 sql.Append(" left join BaseSclient c on b.BTypeID=c.BTypeID ");
-                sql.Append(" where 1=1 ");
+                sql.Append(string.Concat(" where 1=1 ", param));
             }
             sql.Append(" union ");
             sql.Append("select  isnull((Case  ");
