@@ -115,7 +115,7 @@ namespace DBUtility.PhoneInterface
                 hl = " and n.FNCSISStockID='" + QuoteSqlValue(STypeID_) + "'";
             }
 
-            string sql = "execute NC_SP_CS_ONLINESERIALQUERY '" + QuoteSqlValue(PTypeSerial) + "'," + hl + "";
+            string sql = "execute NC_SP_CS_ONLINESERIALQUERY '" + QuoteSqlValue(PTypeSerial) + "'" + (hl != "" ? ",'" + QuoteSqlValue(hl) + "'" : "");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dt);
         }
 
@@ -172,16 +172,16 @@ namespace DBUtility.PhoneInterface
             // Retail rows, and type-2 rows marked quoted, use FLPRICE. Other rows use the
             // tax-inclusive price when Fpricemode is 19, and the original tax-inclusive price
             // otherwise.
-            StringBuilder sqlbuider3 = sb.Append(" from (select FinvCode, case when (t.Fisretail = '1' or (t.Fisretail = '2' and  t.Fisquoted='1' )) then FLPRICE else (case when Fpricemode =19 then FLpriceintax else FLpriceintaxoriginal end) end FLPRICE ");
+            StringBuilder sqlbuider3 = sb.Append(" from (select FinvCode, case when (x.Fisretail = '1' or (x.Fisretail = '2' and  x.Fisquoted='1' )) then FLPRICE else (case when Fpricemode =19 then FLpriceintax else FLpriceintaxoriginal end) end FLPRICE ");
             // ROW_NUMBER ranks the rows of each product by highest Fpricemode, then Finvcode, then
             // latest Fstarttime. The outer filter decisionid = 1 keeps exactly one price row per
             // product. The join accepts a price row either for the same customer or with no
             // customer.
-            StringBuilder sqlbuider4 = sb.Append(" from (Select t.*,r.FLPRICE,r.Fsquareid, r.FLpriceintax, r.FLpriceintaxoriginal,decisionid= ROW_NUMBER() over(partition by t.Finvcode order by r.Fpricemode desc,r.Finvcode desc,r.Fstarttime desc)from FS_F2_Pricemode_P t left join FS_F2_Pricemode_R r on r.FPRICEID = t.FPRICEID where isnull(t.FVerifyState, 0) = 1	and isnull(t.Finvalid, 0) = 0 and isnull(r.fsotype, 0) = 0 and (r.fcusvencode = t.fcusvencode or isnull(r.fcusvencode, '') = '') " + wheresql);
+            StringBuilder sqlbuider4 = sb.Append(" from (Select t.*,r.FLPRICE,r.Fsquareid, r.FLpriceintax, r.FLpriceintaxoriginal,decisionid= ROW_NUMBER() over(partition by t.Finvcode order by r.Fpricemode desc,r.Finvcode desc,r.Fstarttime desc)from FS_F2_Pricemode_P t left join FS_F2_Pricemode_R r on r.FPRICEID = t.FPRICEID left join v_customersl g on g.FCusCode = t.FCusVencode where isnull(t.FVerifyState, 0) = 1	and isnull(t.Finvalid, 0) = 0 and isnull(r.fsotype, 0) = 0 and (r.fcusvencode = t.fcusvencode or isnull(r.fcusvencode, '') = '') " + wheresql);
             // A price row applies when it has no date option, or when option 0 has today's date
             // between the start and end dates. Comparison is by date only, so both end days count.
             // The customer type must match, or the row must have no type.
-            StringBuilder sqlbuider5 = sb.Append(" left join v_customersl g on g.FCusCode = t.FCusVencode where(nullif(r.fdateoption, '') is null or ((r.fdateoption = 0 and convert(date, r.fstarttime) <= convert(date,getdate()) and  convert(date, getdate()) <= convert(date, r.fendtime)))) and (t.fcusvencode = r.fcusvencode or nullif(r.fcusvencode, '') is null) and (t.ftype = g.FCusType or nullif(t.ftype, '') is null)");
+            StringBuilder sqlbuider5 = sb.Append(" and (nullif(r.fdateoption, '') is null or ((r.fdateoption = 0 and convert(date, r.fstarttime) <= convert(date,getdate()) and  convert(date, getdate()) <= convert(date, r.fendtime)))) and (t.fcusvencode = r.fcusvencode or nullif(r.fcusvencode, '') is null) and (t.ftype = g.FCusType or nullif(t.ftype, '') is null)");
             StringBuilder sqlbuider6 = sb.Append(")x where decisionid = 1)a ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
         }
@@ -313,7 +313,7 @@ namespace DBUtility.PhoneInterface
             catch (Exception e)
             {
             }
-            if (kumbb.Rows.Count > 0)
+            if (kumbb.Rows.Count > 0 && kumbb.Rows[0]["detailid"] != DBNull.Value)
             {
                 // The column is read as raw bytes and returned as Base64 text for the caller.
                 byte[] bytes = (byte[])(kumbb.Rows[0]["detailid"]);
@@ -338,7 +338,7 @@ namespace DBUtility.PhoneInterface
             string sql = "";
             // strWhere is not used. Every customer is returned, with NULL or constant placeholders
             // for fields this ERP lacks. The left join keeps customers that have no control row.
-            sql = "select FCusCode DealersNo,FCusName,FCusAbbName DealersName,CC.FPrcCode Pricelistcode,FCusType DealersClassNO,CC2.FPSCode SaleEmpCode,FLinkMan LinkMan,FTelephone Telephone,NULL CardCode,Convert(int,CC.FDefPrcPriority) PrcPriority,FFcsAllowBackNum,FDefWhCode DepotNo,NULL Points,NULL BPhone,Fbillerid BillCode,FCreateTime BillTime,FAddress Address,NULL whcode,0 FIsDef, FCreateTime,NULL Usecode,1 Enabled,Fhonour Hpyeno from V_CusEarChar as CC left join BCS_CUSTOMERCONTROL as CC2 on CC.FCusCode=CC2.FCusCode ";
+            sql = "select CC.FCusCode DealersNo,FCusName,FCusAbbName DealersName,CC.FPrcCode Pricelistcode,FCusType DealersClassNO,CC2.FPSCode SaleEmpCode,FLinkMan LinkMan,FTelephone Telephone,NULL CardCode,Convert(int,CC.FDefPrcPriority) PrcPriority,FFcsAllowBackNum,FDefWhCode DepotNo,NULL Points,NULL BPhone,Fbillerid BillCode,FCreateTime BillTime,FAddress Address,NULL whcode,0 FIsDef, FCreateTime,NULL Usecode,1 Enabled,Fhonour Hpyeno from V_CusEarChar as CC left join BCS_CUSTOMERCONTROL as CC2 on CC.FCusCode=CC2.FCusCode ";
             DataTable dt = new DataTable();
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dt);
         }
