@@ -27,7 +27,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" where 1=1 and d.fitemclassid in(1,4) ");
             strSql.Append(" and d.fnumber<> i.fnumber ");
 
-            strSql.Append(" and exists(select 1 from t_Organization b where  '" + EscapeSqlLiteral(BTypeID_) + "' in (trim(replace(replace(replace(d.flongnumber,'<',','),'.',','),'!',',')))  and d.flongnumber like b.flongnumber||'%' and b.fitemid=b.fparentid and isnull(d.DEPENDENCE,0)=0) ");
+            strSql.Append(" and exists(select 1 from t_Organization b where  '" + EscapeSqlLiteral(BTypeID_) + "' in (trim(replace(replace(replace(d.flongnumber,'<',','),'.',','),'!',',')))  and d.flongnumber like b.flongnumber+'%' and b.fitemid=b.fparentid and isnull(d.DEPENDENCE,0)=0) ");
             strSql.Append(" and d.FCOMPANYno='" + EscapeSqlLiteral(STypeID_) + "' ");
 
             //财务和客户对账截止日期
@@ -48,7 +48,7 @@ namespace DBUtility.PhoneInterface
             strSqlb.Length = 0;
 
             strSqlb.Append("select d.fname,i.FAUXTAXPRICEBD,a.XYYE ");
-            strSqlb.Append(" ,max(forder)forder,max(d.fnumber) as fnumber  from t_Organization d ");
+            strSqlb.Append(" ,max(i.forder)forder,max(d.fnumber) as fnumber  from t_Organization d ");
             strSqlb.Append(" left join ");
             strSqlb.Append(" ( ");
             strSqlb.Append(" select de.FCUSTCOMID,SUM(de.FAUXTAX)-sum(de.FAUXTAXPRICE)as XYYE from[dbo].[T_AR_RECEIVABLE] de where MATCHSTATUS in(0, 1) group by  de.FCUSTCOMID  ");
@@ -60,10 +60,10 @@ namespace DBUtility.PhoneInterface
             strSqlb.Append(" and d.fnumber <> i.fnumber ");
             // The earlier-period query caps forder by organisations already valid at the start
             // date.
-            strSqlb.Append("and forder <= (select max(forder) as forder  from t_organization where 1=1");
+            strSqlb.Append("and i.forder <= (select max(forder) as forder  from t_organization where 1=1");
             strSqlb.Append(" and '" + EscapeSqlLiteral(starttime) + "' >=FBEGINVALIDDATE ");
             strSqlb.Append(")");
-            strSqlb.Append("group by fname,i.FAUXTAXPRICEBD,a.XYYE,forder");
+            strSqlb.Append("group by d.fname,i.FAUXTAXPRICEBD,a.XYYE,i.forder");
 
             DataTable dt2 = new DataTable();
             dt2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSqlb.ToString(), dt2);
@@ -94,10 +94,10 @@ namespace DBUtility.PhoneInterface
 
             }
             // Opening balance is the fetched seed plus, for every earlier row, FAUXTAXPRICEBD
-            // minus XYYE. A null in either column makes decimal.Parse throw.
+            // minus XYYE. A null XYYE counts as zero; a null FAUXTAXPRICEBD makes decimal.Parse throw.
             foreach (DataRow dr in dt2.Rows)
             {
-                qiand += decimal.Parse(dr["FAUXTAXPRICEBD"].ToString()) - decimal.Parse(dr["XYYE"].ToString());
+                qiand += decimal.Parse(dr["FAUXTAXPRICEBD"].ToString()) - (dr["XYYE"] == DBNull.Value ? 0m : decimal.Parse(dr["XYYE"].ToString()));
             }
 
             chusq = qiand;
@@ -105,7 +105,7 @@ namespace DBUtility.PhoneInterface
             // opening 100, row 50 minus 20 gives 130, next row 10 minus 5 gives 135.
             foreach (DataRow dr in dt.Rows)
             {
-                qiand += decimal.Parse(dr["FAUXTAXPRICEBD"].ToString()) - decimal.Parse(dr["XYYE"].ToString());
+                qiand += decimal.Parse(dr["FAUXTAXPRICEBD"].ToString()) - (dr["XYYE"] == DBNull.Value ? 0m : decimal.Parse(dr["XYYE"].ToString()));
 
 
                 dr["DFfjd"] = qiand;
