@@ -275,7 +275,7 @@ namespace DBUtility.PhoneInterface
 							var dts = (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName)).Query(sqlp).Tables[0];
 							if (dts.Rows.Count > 0)
 							{
-								sqlp = "update t_personnel set FPicture=FPicture + @FPicture where Fhelpcode='" + tranid + StringTable.GetString2(1288696) + EscapeSqlLiteral(dt4.Rows[i][StringTable.GetString2(1288376)].ToString()) + StringTable.GetString2(4510);
+								sqlp = "update t_personnel set FPicture=@FPicture where Fhelpcode='" + tranid + StringTable.GetString2(1288696) + EscapeSqlLiteral(dt4.Rows[i][StringTable.GetString2(1288376)].ToString()) + StringTable.GetString2(4510);
 							}
 							else
 							{
@@ -291,7 +291,7 @@ namespace DBUtility.PhoneInterface
 						// table does not prevent the write to the other.
 						try
 						{
-							var sqlp = "select FItemServiceLevelID from t_EmpItemServiceLevel where Fhelpcode='" + tranid + StringTable.GetString2(1289119) + EscapeSqlLiteral(dt4.Rows[i][StringTable.GetString2(1288376)].ToString().Trim());
+							var sqlp = "select FItemServiceLevelID, FPicPath from t_EmpItemServiceLevel where Fhelpcode='" + tranid + StringTable.GetString2(1289119) + EscapeSqlLiteral(dt4.Rows[i][StringTable.GetString2(1288376)].ToString().Trim());
 							var dts = (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName)).Query(sqlp).Tables[0];
 							if (dts.Rows.Count > 0)
 							{
