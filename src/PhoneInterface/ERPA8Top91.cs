@@ -70,6 +70,10 @@ namespace DBUtility.PhoneInterface
                     BillTypeID = "";
                 }
             }
+            else
+            {
+                BillTypeID = billType;
+            }
             // These display names are replaced by the flow table names that are passed as
             // @iBillType. Any other name is passed on unchanged.
             if (BillTypeID == "费用变动申请单")
@@ -136,11 +140,14 @@ namespace DBUtility.PhoneInterface
                 //如果用户传递过来的单据类型是多选项，则根据都要进行解析，并进行单据类型查询。
                 string[] STypeList = STypeID_.Split(',');
 
-                // Splitting on the comma gives one element when the value holds no comma, so this
-                // branch adds the same single condition as above.
+                // Splitting on the comma gives one element when the value holds no comma. A
+                // non-empty value adds the same single condition as above; an empty value adds none.
                 if (STypeList.Length == 1)
                 {
-                    STypeID = string.Format("{0}AND t2.cBillType='{1}'{0}", Environment.NewLine, EscapeSql(STypeID_), Environment.NewLine);
+                    if (STypeID_.Trim() != "")
+                    {
+                        STypeID = string.Format("{0}AND t2.cBillType='{1}'{0}", Environment.NewLine, EscapeSql(STypeID_), Environment.NewLine);
+                    }
                 }
                 else
                 {
