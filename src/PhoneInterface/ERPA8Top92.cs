@@ -244,18 +244,19 @@ namespace DBUtility.PhoneInterface
             // The parent name column is found by taking the part of TCCode before the first '-'.
             // In SQL Server, SUBSTRING starting at 0 returns CHARINDEX-1 characters, so 'A01-05'
             // (dash at 4) gives 'A01'. A code with no '-' gives an empty prefix, so
-            // CYListCodeAndName comes back NULL. Only TCodeFlag '6' rows are listed, and strWhere
-            // is not applied.
+            // CYListCodeAndName comes back NULL. Only TCodeFlag '6' rows with a '#36#' check
+            // instance are listed, one row per type, and strWhere is not applied.
             strsql = @"select 
 TCCode as CYListID,
 TCName as CYListName,
 d.TCCodeANDName as CYListCodeAndName 
 from t_CYClass  a
-left join ( select EVarField3 as EVarField3_lst,InstancedByID from AA_EVarCheckInst where EVarField1 ='#36#')f
+left join ( select EVarField3 as EVarField3_lst,max(InstancedByID) as InstancedByID from AA_EVarCheckInst where EVarField1 ='#36#' group by EVarField3)f
  on f.EVarField3_lst=a.TCCode
  left join (select  c.TCName as TCCodeANDName,c.TCCode as TCCodeANDCode from t_CYClass c )d
  on d.TCCodeANDCode = (substring(a.tcCode,0,CHARINDEX('-',a.tCCode)))
  where a.TCodeFlag='6'
+ and  isnull(InstancedByID,0) > 0  
  ";
                            //只能选择费用类型#36#
 
@@ -277,14 +278,13 @@ left join ( select EVarField3 as EVarField3_lst,InstancedByID from AA_EVarCheckI
         {
             string strsql = "";
             // Same parent lookup as the expense list, but for TCodeFlag '5'. Rows are kept only if
-            // a '#18#' check instance with InstancedByID above 0 exists. Each matching instance
-            // yields its own row, so one type can appear more than once.
+            // a '#18#' check instance with InstancedByID above 0 exists, one row per type.
             strsql = @"select 
 TCCode as CYListID,
 TCName as CYListName,
 d.TCCodeANDName as CYListCodeAndName 
 from t_CYClass  a
-left join ( select EVarField3 as EVarField3_lst,InstancedByID from AA_EVarCheckInst where EVarField1 ='#18#')f
+left join ( select EVarField3 as EVarField3_lst,max(InstancedByID) as InstancedByID from AA_EVarCheckInst where EVarField1 ='#18#' group by EVarField3)f
  on f.EVarField3_lst=a.TCCode
  left join (select  c.TCName as TCCodeANDName,c.TCCode as TCCodeANDCode from t_CYClass c )d
  on d.TCCodeANDCode = (substring(a.tcCode,0,CHARINDEX('-',a.tCCode)))
@@ -318,6 +318,10 @@ left join ( select EVarField3 as EVarField3_lst,InstancedByID from AA_EVarCheckI
                     BillTypeID = "";
                 }
                 BillType = BillTypeID;
+            }
+            else
+            {
+                BillTypeID = BillType;
             }
 
             // The display names below are mapped to fixed type IDs before reaching the procedure.
