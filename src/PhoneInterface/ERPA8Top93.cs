@@ -122,7 +122,7 @@ namespace DBUtility.PhoneInterface
                   // Only when no gather id was given: rewrites childbtypeid so the new code is
                   // moved to the front. For example, with id 'A' and childbtypeid 'xAy', the value
                   // becomes 'A' + 'x' + 'y'.
-                  int rowsea =   SQLDBManger.getDbHelper(DbName).ExecuteSql("update allbtype set childbtypeid = '" + SqlText(FullcodeNew) + "' +  left(childbtypeid,CHARINDEX(ltrim(rtrim(id)),childbtypeid)-1) + right(childbtypeid,len(childbtypeid) - CHARINDEX(ltrim(rtrim(id)),childbtypeid)+LEN(ltrim(rtrim(id))))   where CHARINDEX(ltrim(rtrim(id)),childbtypeid) >0  and rtrim(ltrim(id)) = '" + SqlText(FullcodeNew) + "'");
+                  int rowsea =   SQLDBManger.getDbHelper(DbName).ExecuteSql("update allbtype set childbtypeid = '" + SqlText(FullcodeNew) + "' +  left(childbtypeid,CHARINDEX(ltrim(rtrim(id)),childbtypeid)-1) + right(childbtypeid,len(childbtypeid) - CHARINDEX(ltrim(rtrim(id)),childbtypeid)-LEN(ltrim(rtrim(id)))+1)   where CHARINDEX(ltrim(rtrim(id)),childbtypeid) >0  and rtrim(ltrim(id)) = '" + SqlText(FullcodeNew) + "'");
                 }
 
 
@@ -338,6 +338,10 @@ namespace DBUtility.PhoneInterface
 
                     BillTypeID = "";
                 }
+            }
+            else
+            {
+                BillTypeID = billtypeidoo;
             }
             // These Chinese bill names are mapped to fixed type ids before the call. Any other
             // text is passed through unchanged.
