@@ -258,8 +258,9 @@ namespace DBUtility.PhoneInterface
 
                             string newpath = "";
                             string newpath2 = "";
-                            newpath = System.Web.HttpRuntime.AppDomainAppPath + "/ThumbPTpyeImages/" + data.FullName + "" + data.UserCode + (i + 1) + ".jpg";
-                            newpath2 = "/ThumbPTpyeImages/" + data.FullName + "" + data.UserCode + (i + 1) + ".jpg";
+                            string imageFileName = Path.GetFileName(data.FullName + "" + data.UserCode + (i + 1) + ".jpg");
+                            newpath = System.Web.HttpRuntime.AppDomainAppPath + "/ThumbPTpyeImages/" + imageFileName;
+                            newpath2 = "/ThumbPTpyeImages/" + imageFileName;
 
 
                             if (!Directory.Exists(System.Web.HttpRuntime.AppDomainAppPath + "/ThumbPTpyeImages/"))
@@ -447,7 +448,7 @@ namespace DBUtility.PhoneInterface
                 DbHelperSQL tl3 = DBManager.SQLDBManger.getDbHelper(DbName);
                 id = tl3.sqltoname(@"select Code from t_Btype where UserCode='" + SqlText(UserCode) + @"' and Name='" + SqlText(FullName) + @"'" + " ORDER BY Code desc", 0);
 
-                if (GatherBTypeID == "")
+                if (GatherBTypeID == "" && id != "")
                 {
                     DbHelperSQL tl4 = DBManager.SQLDBManger.getDbHelper(DbName);
                     int tl4b = tl4.ExecuteSql(@"update t_BType set AuditStatus=0,IsClose=1             
@@ -572,7 +573,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder strSql = new StringBuilder();
             string strSqlc1 = "";
 
-            strSqlc1 = @",'' [PName],IsEnd,'' [PUserCode];";
+            strSqlc1 = @",'' [PName],IsEnd,'' [PUserCode]";
 
             strSql.Append(@"SELECT Code,UserCode,Name,[Grade] " + strSqlc1 + @" FROM  dbo.t_Department
 				where IsStop=0 ");
@@ -602,7 +603,7 @@ namespace DBUtility.PhoneInterface
 0 [Using],0 [Priority],0 [Stocks],'' [Properties],'' [StockLocation],'' [StockTypeID],'' [ExchangeGoodTypeID],'' [ExchangeGoodPriceScotiaID],'0' [ManyUnit],'' [UnitGroup]                                                             ,'' [T_PTypeUnitPTypeCode],'' [UnitCode1]                                                             ,'1' [UnitRate1]                    ,'' [UnitCode2]                                                             ,'1' [UnitRate2]
                                                              ,'' [UnitCode3]                                                             ,'1' [UnitRate3]                    ,'' [UnitCode4]                                                             ,'1' [UnitRate4]  ,
  0 [BuyPrice1],0 [BuyPrice2],0 [BuyPrice3],0 [BuyPrice4],0 [BuyPrice5],0 [TopBuyPrice],
- 0 [SalePrice1],0 [SalePrice2],0 [SalePrice3],0 [SalePrice4],0 [SalePrice5],0 [SalePrice6],0 [SalePrice7],0 [SalePrice8],0 [SalePrice9],0 [SalePrice10],0 [RetailPrice],0 [TopSalePrice],0 [LowSalePrice] ,'' [KindType];";
+ 0 [SalePrice1],0 [SalePrice2],0 [SalePrice3],0 [SalePrice4],0 [SalePrice5],0 [SalePrice6],0 [SalePrice7],0 [SalePrice8],0 [SalePrice9],0 [SalePrice10],0 [RetailPrice],0 [TopSalePrice],0 [LowSalePrice] ,'' [KindType]";
 
             strSql.Append(@"SELECT 
 A.Code, A.UserCode,A.Name,A.Grade,A.PTypeID ,A.BarCode ,ISNULL(A.BuyPrice1,0) AS BuyPrice1,ISNULL(A.BuyPrice2,0) AS BuyPrice2,ISNULL(A.BuyPrice3,0) AS BuyPrice3,ISNULL(A.BuyPrice4,0) AS BuyPrice4,
@@ -639,7 +640,7 @@ FROM dbo.t_PType A LEFT JOIN  dbo.t_PTypeUnit AS B1 WITH(NOLOCK) ON A.Code=B1.PT
 
             strSqlc1 = @",'' [GatherBTypeID],'' [CTypeID],'' [TaxTypeID],'' [PriceTypeID],'' [PriceClassID],	                                                            '' [BondType]                                                           ,'' [X],'' [Y],'' [MapID],'' [EstateCode],'' [CreditLongitude],'' [CreditLatitude],'' [ShipperCode],'' [VoucherSingleID],'' [Comment],'' [AuditComment],'' [CalenSetItem],'' [ClassID_1] ,'' [ClassID_2] ,'' [ClassID_5] ,
                                   '' [LinkMobile1],'' [LinkTel1],'' [CreditType],'' [PayType],'' [CreditDate],	                                                            '' [LinkMobile8]                                       ,'' [LinkMobile3],'' [LinkMobile4],'' [LinkMobile5],
-                                  '' [LinkMan2]                                      ,'' [LinkTel2]                                                          ,'' [LinkMan3],'' [LinkTel3],'' [LinkMan4],'' [LinkTel4],'' [LinkMan5],'' [LinkTel5],'' [HomePhone],'' [LinkMobile9]                                      ,'' [IsMobileUsed],'' [LinkMan6],'' [LinkMan7],'' [LinkMan8],'' [IsERP],'' [IsFilter],'' [IsGotoBill],'' [CreditQuota],'' [OweQuota],'' [EmpiricBalance],'' [LinkTel9],'' [LinkTel8],'' [LinkTel6],'' [TaxRateKindID],'' [TaxRate],'' [DisPri],'' [HomeTel],	                            '' [AuditStatus]                                                          ,'' [Img],'' [TaxNumber],'' [TaxNumberBak],'' [BankName],'' [BankAccount],'' [AuditDate],'' [BackImagePath],'' [ImagePath],'' [SdayUSE];";
+                                  '' [LinkMan2]                                      ,'' [LinkTel2]                                                          ,'' [LinkMan3],'' [LinkTel3],'' [LinkMan4],'' [LinkTel4],'' [LinkMan5],'' [LinkTel5],'' [HomePhone],'' [LinkMobile9]                                      ,'' [IsMobileUsed],'' [LinkMan6],'' [LinkMan7],'' [LinkMan8],'' [IsERP],'' [IsFilter],'' [IsGotoBill],'' [CreditQuota],'' [OweQuota],'' [EmpiricBalance],'' [LinkTel9],'' [LinkTel8],'' [LinkTel6],'' [TaxRateKindID],'' [TaxRate],'' [DisPri],'' [HomeTel],	                            '' [AuditStatus]                                                          ,'' [Img],'' [TaxNumber],'' [TaxNumberBak],'' [BankName],'' [BankAccount],'' [AuditDate],'' [BackImagePath],'' [ImagePath],'' [SdayUSE]";
             strSql.Append(@"SELECT A.Code,A.UserCode,A.Name,A.Grade,A.Degree,A.BTypeID,A.Linkman1,A.NamePy,A.Operate,A.PyShort,A.CompanyType,A.LinkPhone1,A.VipDiscount,A.LinkPhone8,A.LinkPhone3,A.LinkPhone4,A.LinkPhone5,A.CreditType,A.PayType,A.CreditDate,A.LinkPhone2,A.LinkMan2,A.LinkPhone3,A.LinkMan3,A.LinkPhone4,A.LinkMan4,A.LinkPhone5,A.LinkMan5,A.HomePhone,A.LinkPhone9,A.IsMobileUsed,A.LinkMan6,A.LinkMan7,A.LinkMan8,A.IsERP,A.IsFilter,A.IsGotoBill,A.CreditQuota,
 A.OweQuota AS OweQuota,A.EmpiricBalance,A.LinkPhone9,A.LinkPhone8,A.LinkPhone6,A.TaxRateKindID,A.IsByCredit as TaxRate,A.CreditQuotaSum as DisPri,A.HomeTel,A.AuditStatus,A.Img,A.TaxNumber,A.TaxNumberBak,A.BankName,A.BankAccount,A.AuditDate,A.BackImagePath,A.ImagePath,0 AS SdayUSE "+strSqlc1+@"
 FROM dbo.t_BType  AS A
@@ -738,6 +739,10 @@ FROM dbo.t_BType  AS A
                     BillTypeID = "";
                 }
                 TypeFlag_ = BillTypeID;
+            }
+            else
+            {
+                BillTypeID = TypeFlag_;
             }
             if (BillTypeID == "0")
             {
