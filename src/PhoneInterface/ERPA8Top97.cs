@@ -98,7 +98,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" d.SourceBillNo AS ContractID , \r\nCONVERT(int,d.SourceBillTypeID) AS TypeID , \r\n h.Billdate AS Path , \r\n 'http://www.baidu.com/' AS Image  \r\nFROM   dbo.ICStockBill h  \r\n");
             strSql.Append("LEFT JOIN  dbo.t_Group gg ON gg.FItemID=h.FPOStyle \r\nLEFT JOIN  dbo.ICStockBillEntry d ON h.InterID = d.InterID \r\nLEFT JOIN  dbo.t_ICItem b ON d.ItemID = b.FItemID   \r\nLEFT JOIN dbo.t_Organization a ON h.CompanyID = a.FItemID    \r\nLEFT JOIN   dbo.t_CompactContent con ON d.SourceBillTypeID=con.ftranstype AND d.SourceBillNo=con.fnumber AND d.SourceTranType=con.ftype AND d.SourceInterID = con.InterID    \r\n");
             strSql.Append(" WHERE    h.BillerID >= 16394" + PTypeIDSTR2 + "  and ( isnull(h.status,0) = 1 and  h.Date4>'2014-01-01' and isnull( h.veritytype,-1)  not in ( 0,4) ) \r\n"); //  生效
-            strSql.Append("AND h.ABillTypeID = 2601 AND h.Billtype = 10 \r\n  and  ISNULL(abillno,'')='' \r\n");
+            strSql.Append("AND h.ABillTypeID = 2601 AND h.Billtype = 10 \r\n  and  ISNULL(abillno,'')='' \r\n" + STYPEID + " \r\n");
             strSql.Append(") \r\nSELECT * FROM Report \r\n");
             #endregion
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
