@@ -318,7 +318,7 @@ namespace DBUtility.PhoneInterface
                             catch { }
                             try
                             {
-                                string picSql = "SELECT PICID FROM PIC WHERE PTYID='" + Ptyid + "' AND AUTOADD='" + SqlText(imageDT.Rows[i1]["Index"].ToString().Trim());
+                                string picSql = "SELECT PICID FROM PIC WHERE PTYID='" + Ptyid + "' AND AUTOADD='" + SqlText(imageDT.Rows[i1]["Index"].ToString().Trim()) + "'";
                                 DataTable Dt1 = SQLDBManger.getDbHelper(DbName).Query(picSql).Tables[0];
                                 if (Dt1.Rows.Count > 0)
                                 {
