@@ -17,7 +17,7 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetBillLookFujin(string DbName, string BillNumberID)
         {
             string sql = string.Format(@"select a.BillNumberID,a.Number,a.Checked,il.Description from( " +
-                    "select BillNumberID, Number, BillID, NULL Remark, Checked_, ISNULL((select max(iscountersigned) from pub_Assistant_Approval where billid=base_billnumber.BillID and remark like '%会签%'),0) iscountersigned, 0 waiguan, Approval.State, 0 pishu, Approval.ID Approval_ID from Base_BillNumber " +
+                    "select BillNumberID, Number, BillID, NULL Remark, Checked_ AS Checked, ISNULL((select max(iscountersigned) from pub_Assistant_Approval where billid=base_billnumber.BillID and remark like '%会签%'),0) iscountersigned, 0 waiguan, Approval.State, 0 pishu, Approval.ID Approval_ID from Base_BillNumber " +
                     " left join Pub_Assistant_Approval Approval on Approval.IParentID = Base_BillNumber.BillID where 1 = 1) a " +
                     " LEFT JOIN Base_BillType il on il.BillTypeID=left(a.Number,2) "
                 +" where a.BillNumberID='{0}'  group by a.BillNumberID,a.Number,a.Checked,a.Remark,il.Description ", EscapeSqlValue(BillNumberID)); 
@@ -61,7 +61,7 @@ namespace DBUtility.PhoneInterface
                 // The join and the extra WHERE text must be used together: the WHERE repeats the
                 // join conditions on em so that only partners linked to this user remain, turning
                 // the left join into a filter.
-                str12 = string.Format(" LEFT JOIN base_employeerelation em WITH(NOLOCK) ON b.btypeid = em.EIDetailID AND b.iparentid = em.EIParentID" +
+                str12 = string.Format(" LEFT JOIN base_employeerelation em WITH(NOLOCK) ON a.btypeid = em.EIDetailID AND a.iparentid = em.EIParentID" +
                 " AND em.UserID='{0}' and em.EmployeeType=0 and EIType=1", EscapeSqlValue(UserId));
                 limitBTypeorETypeStr = string.Format(" AND em.UserID='{0}' and em.EmployeeType=0 and EIType=1", EscapeSqlValue(UserId));
             }
@@ -71,14 +71,14 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" sum(CAST(CAmount AS decimal(24,2))) as CAmount," + "sum(CAST(PreDiscountAmount AS decimal(24,2)))PreDiscountAmount," + "sum(CAST(DiscountAmount AS decimal(24,2))) AS DiscountAmount," + "sum(CAST(DebtAmount AS decimal(24,2))) AS DebtAmount,");
             strSql.Append(" sum(CAST(RecAmount AS decimal(24,2))) RecAmount");
             strSql.Append(@" from ( select isnull(k.ordernumber,'zzzzzz') ordernumber,0 as ItemType,k.KTypeID,k.KTypeName,0 as CAmount,0 as PreDiscountAmount,0 AS DiscountAmount,0 CDebtAmount ,0 as RecAmount  ,0 AS RecDebtAmount,sum(isnull(cast(l.damount as decimal(24,2)),0)-isnull(cast(l.recamount as decimal(24,2)),0)) AS DebtAmount from( " +
-                "select a.KTypeID,t.KTypeName,left(t.ordernumber,3) ordernumber, a.DAmount, a.RecAmount from ICBalance a left join Base_KnozledgeType t on a.KTypeID=t.KTypeID ");
+                "select distinct KTypeID,KTypeName,ordernumber from (select a.KTypeID,t.KTypeName,left(t.ordernumber,3) ordernumber, a.DAmount, a.RecAmount from ICBalance a left join Base_KnozledgeType t on a.KTypeID=t.KTypeID ");
             strSql.Append(" " + str12 + " ");
             // BCashFlow is compared with j, the accounting mode (1 by partner, 2 by card); rows
             // whose BCashFlow equals j are excluded. j is an int, so it is added without quoting.
-            strSql.Append(" where STypeID='" + EscapeSqlValue(BTypeID_) + "' and BCashFlow!=" + j + " " + limitBTypeorETypeStr + " ) k");
-            strSql.Append(" left join ICBalance l on k.KTypeID=l.KTypeID  where l.STypeID='" + EscapeSqlValue(BTypeID_) + "' and BCashFlow!=" + j + " ");
+            strSql.Append(" where STypeID='" + EscapeSqlValue(STypeID_) + "' and BCashFlow!=" + j + " " + limitBTypeorETypeStr + " ) k0 ) k");
+            strSql.Append(" left join ICBalance l on k.KTypeID=l.KTypeID  where l.STypeID='" + EscapeSqlValue(STypeID_) + "' and BCashFlow!=" + j + " ");
             strSql.Append(" and (l.BTypeID='" + EscapeSqlValue(BTypeID_) + "' or l.STypeID='" + EscapeSqlValue(BTypeID_) + "')" +
-                "  GROUP BY k.ordernumber,k.KTypeID,k.KTypeName  ) tab where 1=1 GROUP BY KTypeID,KTypeName,ordernumber ORDER BY case when isnull(ordernumber,'') = '' then 0 else ordernumber end,DebtAmount desc");
+                "  GROUP BY k.ordernumber,k.KTypeID,k.KTypeName  ) tab where 1=1 GROUP BY KTypeID,KTypeName,ordernumber ORDER BY case when isnull(ordernumber,'') = '' then '' else ordernumber end,DebtAmount desc");
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
