@@ -197,7 +197,7 @@ and
   else 
   ( case when exists(
 			 select ICIStockBill_d.FInterID from 
-				, ICStockBill from ICStockBill ,ICIStockBill_d
+				ICIStockBill ,ICStockBill ,ICIStockBill_d
 				where u_src_billid = ICStockBill.fICMOInterID
 				and xsum_d_total.FInterID = ICIStockBill.frootsourceinterid
 				and (case   when ICStockBill.FTranType in (85,1) then  2
@@ -401,8 +401,7 @@ from #TmpDataString
         public override DataTable GetNoApproved(string DbName, string STypeID_, string OperatorId, string StartDate, string EndDate, string BillCode, string BillTypeID, string Comment, string AudState)
         {
             // When the edition lookup gives nothing, the raw BillTypeID is used as the type id,
-            // with "All" turning into an empty string. nBillTypeID is worked out but never passed
-            // on; the procedure gets BillTypeID.
+            // with "All" turning into an empty string; otherwise the looked-up id replaces it.
             string nBillTypeID = Billtype.GetBillTypeid(BillTypeID, EditionName);
             if (ConvertHelper.ToString(nBillTypeID.Trim(), "").Equals(""))
             {
@@ -411,6 +410,10 @@ from #TmpDataString
                     BillTypeID = "";
                 }
                 nBillTypeID = BillTypeID;
+            }
+            else
+            {
+                BillTypeID = nBillTypeID;
             }
             // Fixed Chinese names are mapped to the codes the procedure expects; any other value
             // is passed through unchanged.
