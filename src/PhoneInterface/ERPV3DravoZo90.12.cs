@@ -17,15 +17,15 @@ namespace DBUtility.PhoneInterface
 
             //商品检索条件
             PTypeID_ = PTypeID_.Replace("%", "");
-            PTypeID_ = "'" + PTypeID_ + "'";
+            PTypeID_ = "'" + PTypeID_.Replace("'", "''") + "'";
 
             WhereQuery.Append(" SELECT 'Voucher' as [IvType],Left([CreationDate],10) as [日期],VoucherType as [单据类型],BillNo as [单据编号],[UName] as [单位],");
             WhereQuery.Append(" PType_ as [商品编号],PRemark as [商品备注],PSpecification_ as [规格型号],PBarCode as [商品条码],'Cost' as [单价类型],");
-            WhereQuery.Append(" CASE WHEN IvType in('Ai','Ao') THEN [HPrice] WHEN Ivtype in('Pp','Pr') THEN [HPrice] when IvType='Sp' THEN HPrice  ELSE [APrice] END as 单价,'Money' as [金额类型],");
-            WhereQuery.Append(" CASE WHEN IvType in('Ai','Ao') THEN [AMountH] WHEN Ivtype in('Pp','Pr') THEN [HSumCost] when IvType='Sp' THEN ASumCost ELSE [ASumCost] END as 金额,");
-            WhereQuery.Append(" VoucherRemark as [单据备注],(case when BType in(0,1,11,3','13) then '供应商' else '客户'   end) as [往来项目],VTypeName as [往来类别],BTypeName as [往来单位],[STypeName] as [部门],[ETypeName] as [员工],");
+            WhereQuery.Append(" CASE WHEN IvType in('Ai','Ao') THEN [HPrice] WHEN Ivtype in('Pp','Pr') THEN [HPrice] when IvType='Sp' THEN HPrice  ELSE [HPrice] END as 单价,'Money' as [金额类型],");
+            WhereQuery.Append(" CASE WHEN IvType in('Ai','Ao') THEN [AMountH] WHEN Ivtype in('Pp','Pr') THEN [HSumCost] when IvType='Sp' THEN [HSumCost] ELSE [HSumCost] END as 金额,");
+            WhereQuery.Append(" VoucherRemark as [单据备注],(case when BType in('0','1','11','3','13') then '供应商' else '客户'   end) as [往来项目],VTypeName as [往来类别],BTypeName as [往来单位],[STypeName] as [部门],[ETypeName] as [员工],");
             WhereQuery.Append(" [KTypeName] as [仓库] ,");
-            WhereQuery.Append("(case when ABS(PQty)=ABS(InitPeiQty) Then (case when PQty<0 Then '已入库' else '已出库' end) when ABS(PQty)>ABS(InitPeiQty) AND ABS(InitPeiQty)<>0 HAVING VoucherType='采购入库' Then '部分入库' WHEN ABS(PQty)>ABS(InitPeiQty) AND ABS(InitPeiQty)<>0 HAVING VoucherType='销售出库' Then '部分出库' ELSE '' END) as 入库状态 ");
+            WhereQuery.Append("(case when ABS(PQty)=ABS(InitPeiQty) Then (case when PQty<0 Then '已入库' else '已出库' end) when ABS(PQty)>ABS(InitPeiQty) AND ABS(InitPeiQty)<>0 AND VoucherType='采购入库' Then '部分入库' WHEN ABS(PQty)>ABS(InitPeiQty) AND ABS(InitPeiQty)<>0 AND VoucherType='销售出库' Then '部分出库' ELSE '' END) as 入库状态 ");
             WhereQuery.Append(" FROM ");
             WhereQuery.Append("(SELECT TActionType,IvType,CreationDate,VoucherType,BillNo,UName,HBUnit,PBarcode as PBarCode,HOrgPrice as HPrice,ABS(HQty) as AMountH,AFormUCodeR_ as PQty,ABS(InitPeiQty) as InitPeiQty,");
             WhereQuery.Append("PType_,PRemark,PSpecification_,VoucherRemark,VType,VTypeName,BType,BTypeName,STypeID,STypeName,ETypeID,ETypeName,KTypeID,KTypeName,HCostPrice as HPrice1,ABS(HSumCost) as HSumCost from ");
@@ -39,7 +39,7 @@ namespace DBUtility.PhoneInterface
             WhereQuery.Append(") Sp ");
 
             WhereQuery.Append("  ) Result ");
-            WhereQuery.Append(" ORDER BY APrice Desc ");
+            WhereQuery.Append(" ORDER BY HPrice Desc ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
         }
         /// <summary>
@@ -103,15 +103,15 @@ namespace DBUtility.PhoneInterface
                 }
             }
 
-            WhereQuery.Append(" SELECT pmm09,a1.pmn04,ISNULL(a2.UnitCost,0) as UnitCost,maa02 AS pmn01,maa01 AS pmm02,maa01 as pmm01,RQty,TQty,(RQty + TQty) as Qty,SUM(RQty)+SUM(TQty) as SumMoneyQty,pmm04,pmc03,maa97,pmm13,pmc081, maa02 AS pmn011");
-            WhereQuery.Append("  from (select case pmn011 WHEN 1 THEN '采购进货' WHEN 2 THEN '采购退货' WHEN 3 THEN '采购订单' WHEN 4 THEN '采购入库' WHEN 5 THEN '委外入库' WHEN 6 THEN '询价采购' WHEN 7 THEN '报价比价' WHEN 8 THEN '询价单' WHEN 9 THEN '请购单' END AS pmm09,pmn04,ubb05 as pmn20,sum(ISNULL(ubb07, 0)) as RQty,0 as TQty");
+            WhereQuery.Append(" SELECT pmm09,a1.pmn04,ISNULL(a2.UnitCost,0) as UnitCost,a1.maa02 AS pmn01,a1.maa01 AS pmm02,a1.maa01 as pmm01,RQty,TQty,(RQty + TQty) as Qty,SUM(RQty)+SUM(TQty) as SumMoneyQty,pmm04,pmc03,a1.maa97,pmm13,pmc081, a1.maa02 AS pmn011");
+            WhereQuery.Append("  from (select case pmn011 WHEN 1 THEN '采购进货' WHEN 2 THEN '采购退货' WHEN 3 THEN '采购订单' WHEN 4 THEN '采购入库' WHEN 5 THEN '委外入库' WHEN 6 THEN '询价采购' WHEN 7 THEN '报价比价' WHEN 8 THEN '询价单' WHEN 9 THEN '请购单' END AS pmm09,pmn04,pmm04,ubb05 as pmn20,sum(ISNULL(ubb07, 0)) as RQty,0 as TQty");
             WhereQuery.Append(" ,SUM(ubb07*ubb35) as SumCost,maa02,maa01,maa97,pmm13,ubb07 as ")
                 .Append(Contant.ContantStr.pmn31)
                 .Append(@" from ")
                 .Append("ubb_file ").Append(Contant.ContantStr.NoLock).Append(@" left outer join ").Append("maa_file").Append(@" ON ")
                 .Append("ubb_file.ubb01=maa_file.maa01 left outer join ").Append("pmn_file").Append(@" ON ").Append("maa_file.maa03=pmn_file.pmn01  left outer join ").Append("pmm_file").Append(@" ON ").Append("maa_file.maa03=pmm_file.pmm01");
             WhereQuery.Append(" where maa_file.maa23 in (" + BTypeID + ")");
-            WhereQuery.Append(" GROUP BY pmn04,maa02,maa01,maa97,pmm13,pmn011,ubb05,ubb07 ) a1");
+            WhereQuery.Append(" GROUP BY pmn04,pmm04,maa02,maa01,maa97,pmm13,pmn011,ubb05,ubb07 ) a1");
             WhereQuery.Append(" LEFT OUTER JOIN ");
             WhereQuery.Append("(SELECT pmn04,(pmn33*pmn09) AS UnitCost from pmm_file LEFT OUTER JOIN pmn_file ON pmm_file.pmm01=pmn_file.pmn01 WHERE pmm22>0 AND pmn33>0 AND pmn04 in (" + PTypeID_ + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc)) a2 ON ISNULL(a1.pmn04,0)=ISNULL(a2.pmn04,0)");
             WhereQuery.Append(" LEFT OUTER JOIN imaa_file ON ISNULL(a1.pmn04, 0) = ISNULL(imaa_file.maa01, 0) LEFT OUTER JOIN pmc_file ON a1.pmm04 = pmc_file.pmc01 WHERE (a1.RQty + a1.TQty > 0)" + STypeID + " AND a1.pmm09 in (" + ETypeID_ + ") AND a1.pmn04 in (" + PTypeID_ + ")");
@@ -121,7 +121,7 @@ namespace DBUtility.PhoneInterface
             WhereQuery.Append(" AND a1.pmn04 in (SELECT pmn04 FROM pmn_file WHERE pmn04 in (" + PTypeID_ + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc))");
             WhereQuery.Append(" AND (ISNULL(imaa_file.maa919,0) = '1' OR ISNULL(imaa_file.maa918,0) = '1')");
             WhereQuery.Append(" AND a1.pmn04 in (SELECT ubb03 FROM ubb_file WHERE ubb03 in (" + PTypeID_ + ") AND ubb35 in (SELECT TOP(" + j + ") ubb35 FROM ubb_file ORDER BY ubb35 Desc))");
-            WhereQuery.Append(" GROUP BY a1.pmm09,a1.pmn04,a1.pmn01,pmm02,pmm01,RQty,TQty,pmm04,pmc03,maa97,pmm13,pmc081,maa02,maa01,a2.UnitCost");
+            WhereQuery.Append(" GROUP BY a1.pmm09,a1.pmn04,RQty,TQty,a1.pmm04,pmc03,a1.maa97,pmm13,pmc081,a1.maa02,a1.maa01,a2.UnitCost");
             WhereQuery.Append(" HAVING a1.pmn04 in (" + PTypeID_ + ") OR a1.pmn04 in (" + PTypeID_ + ")" + ETypeID2);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
         }
@@ -146,7 +146,7 @@ namespace DBUtility.PhoneInterface
             //如果是客户 取消前20条的限制
             if (BTypeID_ == Contant.ContantStr.LoginMsg_HasCustomerQu20)
             {
-                j = 0;
+                j = int.MaxValue;
             }
             if (UserId == "10000")
             {
@@ -192,7 +192,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
 
-            WhereQuery.Append(" SELECT pmm09,a1.BTypeID,ISNULL(a2.UnitCost,0) as UnitCost,pmm02,pmm01,RQty,TQty,(RQty + TQty) as Qty,SUM(RQty)+SUM(TQty) as SumMoneyQty,pmm04,pmc03,maa97,pmm13,pmc081, maa02 AS pmn011");
+            WhereQuery.Append(" SELECT pmm09,a1.BTypeID,ISNULL(a2.UnitCost,0) as UnitCost,maa01 AS pmm02,maa01 AS pmm01,RQty,TQty,(RQty + TQty) as Qty,SUM(RQty)+SUM(TQty) as SumMoneyQty,a1.BTypeID AS pmm04,pmc03,maa97,pmm13,pmc081, maa02 AS pmn011");
             WhereQuery.Append("  from (select case pmn011 WHEN 1 THEN '采购进货' WHEN 2 THEN '采购退货' WHEN 3 THEN '采购订单' WHEN 4 THEN '采购入库' WHEN 5 THEN '委外入库' WHEN 6 THEN '询价采购' WHEN 7 THEN '报价比价' WHEN 8 THEN '询价单' WHEN 9 THEN '请购单' END AS pmm09,maa05 AS BTypeID,pmn20,sum(ISNULL(ubb07, 0)) as RQty,0 as TQty");
             WhereQuery.Append(" ,SUM(ubb07*ubb35) as SumCost,maa02,maa01,maa97,pmm13,ubb07 as ")
                 .Append(Contant.ContantStr.pmn31)
@@ -208,7 +208,7 @@ namespace DBUtility.PhoneInterface
             WhereQuery.Append("(SELECT maa01 FROM maa_file INNER JOIN ubb_file ON maa01 = ubb01 WHERE maa100>='" + BeginDate + "' and maa100<='" + EndDate + "' and ubb03 in (" + PTypeID_ + ")");
             WhereQuery.Append(" and maa10 in (" + KTypeID_ + ") and maa15 in (" + DTypeID_ + ") and maa14 in (" + ETypeID + ") and maa05 in (" + BTypeID_ + ") and maa05 in (SELECT TOP(" + j + ") pmm04 FROM pmm_file ORDER BY pmm22 Desc))");
             WhereQuery.Append(" AND a1.BTypeID in (" + BTypeID_ + ") AND a1.BTypeID in (SELECT TOP(" + j + ") pmm04 FROM pmm_file WHERE pmm04 in (" + BTypeID_ + ") ORDER BY pmm22 Desc) AND a1.BTypeID in (" + BTypeID_ + ")"
-                + " GROUP BY pmm09,a1.BTypeID,a2.UnitCost,pmm02,pmm01,RQty,TQty,pmm04,pmc03,maa97,pmm13,pmc081,maa02 HAVING SUM(RQty)+SUM(TQty) > 0" + ETypeID2);
+                + " GROUP BY pmm09,a1.BTypeID,a2.UnitCost,maa01,RQty,TQty,pmc03,maa97,pmm13,pmc081,maa02 HAVING SUM(RQty)+SUM(TQty) > 0" + ETypeID2);
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
         }
