@@ -69,7 +69,7 @@ namespace DBUtility.PhoneInterface
             DataTable dt = new DataTable();
 
             StringBuilder strSql = new StringBuilder();
-            string STypeID = "";
+            string STypeID = string.IsNullOrEmpty(STypeID_) ? "" : " and m.BillTag " + STypeID_;
             string ETypeID1 = "";
             string ETypeWhere = "";
             string PTypeID, BTypeID, PTypeWhere, BTypeWhere;
@@ -174,12 +174,12 @@ namespace DBUtility.PhoneInterface
             }
             if (dt.Rows.Count > 0)
             {
-                for (int n = 0; n < dt.Rows.Count; n++)
+                for (int n = dt.Rows.Count - 1; n >= 0; n--)
                 {
 
                     if (dt.Rows[n]["Material"].ToString() != dt.Rows[0]["Material"].ToString())
                     {
-                        dt.Rows[n].Delete();
+                        dt.Rows.RemoveAt(n);
                     }
                 }
             }
@@ -192,12 +192,12 @@ namespace DBUtility.PhoneInterface
             }
             if (dt2.Rows.Count > 0)
             {
-                for (int n = 0; n < dt2.Rows.Count; n++)
+                for (int n = dt2.Rows.Count - 1; n >= 0; n--)
                 {
 
                     if (dt2.Rows[n]["ServiceStaff"].ToString() != dt2.Rows[0]["ServiceStaff"].ToString())
                     {
-                        dt2.Rows[n].Delete();
+                        dt2.Rows.RemoveAt(n);
 
                     }
                 }
