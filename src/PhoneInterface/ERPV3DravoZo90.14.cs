@@ -60,13 +60,13 @@ namespace DBUtility.PhoneInterface
             StringBuilder sb19 = ccEE;
             sb19.Append(("       INNER JOIN"));
             StringBuilder sb20 = ccEE;
-            sb20.Append(("(SELECT"));
+            sb20.Append(("(SELECT "));
             StringBuilder sb21 = ccEE;
             sb21.Append(("ICItemID, Myerp2DayID_ FROM dbo.Myerp2Day WHERE   Myerp2RuleID_ = '" + SqlEscape(stypeid) + "') fd ON fd.ICItemID = Icitem.ICItemID_FZ and fd.myerp2dayid_ = myerp2day.myerp2dayid_"));
             StringBuilder sb22 = ccEE;
-            sb22.Append(("WHERE     Inout IS NOT NULL"));
+            sb22.Append((" WHERE     Inout IS NOT NULL"));
             StringBuilder sb23 = ccEE;
-            sb23.Append(ystypeid + ckk + pf + ") tmp" + "\r\n");
+            sb23.Append(ystypeid + ckk + pf + "\r\n");
 
 
             System.Data.DataTable dt = SQLDBManger.getDbHelper(DbName).sql_table(ccEE.ToString(), aTable);
@@ -85,7 +85,7 @@ namespace DBUtility.PhoneInterface
             SqlParameter[] parameters ={
                                       new SqlParameter("@userid",OperatorId),//上传用户的ID
                                       new SqlParameter("@BillNumberid",BillNumberId),//单据的ID
-                                      new SqlParameter("@bilType",BillIndexType)//单据类型
+                                      new SqlParameter("@bilType",moshi)//单据类型
             };
             DataTable dt = new DataTable();
             return SQLDBManger.getDbHelper(DbName).RunProcedure("SF01_ERP_GetBill_Split91", parameters, dt);
@@ -123,7 +123,7 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    ckk = String.Format((" and (T.KTypeID in (SELECT S.KtypeID from  StockPower T left join E_KPower S on SnKeyID=T.SnKeyIDPower left join E_Position I on I.PositionID=S.PositionID where T.EmployeeID='{0}' and T.Approval=1 and I.StatusCode='{1}')))"), SqlEscape(Loginid), SqlEscape(Loginid));
+                    ckk = String.Format((" and (T.KTypeID in (SELECT S.KtypeID from  StockPower T left join E_KPower S on SnKeyID=T.SnKeyIDPower left join E_Position I on I.PositionID=S.PositionID where T.EmployeeID='{0}' and T.Approval=1 and I.StatusCode=1))"), SqlEscape(Loginid));
 
                 }
 
@@ -173,12 +173,12 @@ namespace DBUtility.PhoneInterface
             StringBuilder sb23 = ccEE;
             sb23.Append(("      ISNULL(SUM(CASE WHEN dbo.vchType.IC IN ('16394','4') THEN dbo.RecBill.Amount ELSE 0 END),0) - ISNULL(SUM(CASE WHEN dbo.vchType.IC IN ('-16394','-4') THEN dbo.RecBill.Amount ELSE 0 END),0) "));
             StringBuilder sb24 = ccEE;
-            sb24.Append(("AS ARReceivables"));
+            sb24.Append(("AS ARReceivables "));
 
             StringBuilder sb25 = ccEE;
             sb25.Append(("FROM         dbo.ICItem T "));
             StringBuilder sb26 = ccEE;
-            sb26.Append(("INNER JOIN dbo.Icitem ON dbo.Icitem.KTypeID=dbo.T.KTypeID   "));
+            sb26.Append(("INNER JOIN dbo.Icitem ON dbo.Icitem.KTypeID=T.KTypeID   "));
             StringBuilder sb27 = ccEE;
             sb27.Append(("INNER JOIN  dbo.vchType ON dbo.Icitem.vchtype=dbo.vchType.VchType  "));
             StringBuilder sb30 = ccEE;
@@ -221,9 +221,9 @@ namespace DBUtility.PhoneInterface
                 }
             }
             StringBuilder sb38 = ccEE;
-            sb38.Append(("SELECT CAST(SUM(InvCalc*Quantity) AS DECIMAL(18,2)) AS InvCost FROM ICItem  WHERE " + "\r\n"));
+            sb38.Append(("SELECT CAST(SUM(InvCalc*Quantity) AS DECIMAL(18,2)) AS InvCost FROM ICItem  WHERE 1=1 " + "\r\n"));
             StringBuilder sb39 = ccEE;
-            sb39.Append(("" + ckk2 + ") AS a" + "\r\n"));
+            sb39.Append(("" + ckk2 + "\r\n"));
             //查询数据
             string SQLWB = ccEE.ToString();
             DataTable dtWB = SQLDBManger.getDbHelper(DbName).Query(SQLWB).Tables[0];
@@ -269,14 +269,14 @@ namespace DBUtility.PhoneInterface
             sb40.Append(("SELECT    dbo.vchType.vchType,SUM(money) AS ExamAmount,SUM(Subsidy) AS ProExamAmount FROM   " + "\r\n"));
             StringBuilder sb41 = ccEE;
             sb41.Append(("(SELECT VchType,  money,  Subsidy FROM  XSCR WHERE  Confirm = 1 AND (Direction IS NULL OR Direction='')) hsd " + "\r\n"));
-            ccEE.Append(("hsd.VchType = dbo.vchType.VchType AND hsd.vchtype<>20496 " + "\r\n"));
+            ccEE.Append(("INNER JOIN dbo.vchType ON hsd.VchType = dbo.vchType.VchType AND hsd.vchtype<>20496 " + "\r\n"));
             ccEE.Append("    " + ip2 + "  LEFT JOIN gzkh ON gzkh.ID_=hsd.IDNumbers" + "\r\n");
             StringBuilder sb42 = ccEE;
-            sb42.Append(("WHERE   " + "\r\n"));
+            sb42.Append(("WHERE   1=1" + ckk3 + "\r\n"));
             StringBuilder sb43 = ccEE;
             sb43.Append(("GROUP BY dbo.vchType.vchType" + "\r\n"));
             StringBuilder sb44 = ccEE;
-            sb44.Append("" + ckk3);
+            sb44.Append("");
 
             SQLWB = ccEE.ToString();
             dtWB = SQLDBManger.getDbHelper(DbName).Query(SQLWB).Tables[0];
@@ -288,7 +288,7 @@ namespace DBUtility.PhoneInterface
                 foreach (DataRow rr in aTable.Rows)
                 {
                     rr[("ExamAmount")] = dtWB.Rows[0][("ExamAmount")].ToString();
-                    rr[("ProExamAmount")] = dtWB.Rows[1][("ProExamAmount")].ToString();
+                    rr[("ProExamAmount")] = dtWB.Rows[0][("ProExamAmount")].ToString();
                 }
             }
 
