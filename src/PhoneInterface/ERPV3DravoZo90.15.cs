@@ -133,7 +133,7 @@ namespace DBUtility.PhoneInterface
             #region 压框日期检索
             if (bdate.Trim() != "" || edate.Trim() != "")
             {
-                syscode = "AND createdate between '" + SqlText(bdate) + "' and '" + SqlText(edate) + "'";
+                syscode = (bdate.Trim() != "" ? " AND createdate >= '" + SqlText(bdate) + "'" : "") + (edate.Trim() != "" ? " AND createdate <= '" + SqlText(edate) + "'" : "");
             }
 
             #endregion
