@@ -165,28 +165,27 @@ namespace DBUtility.PhoneInterface
             DataTable dt = new DataTable();
             StringBuilder strSql1 = new StringBuilder();
             // sqltoname returns the count as text, hence the comparison with the string "0".
-            string BaiFangQianCount = "select count(visitinto) from v3_bd_bsvisit";
+            string BaiFangQianCount = "select count(visitinto) from v3_bd_bsvisit where bsid='" + EscapeSqlLiteral(Btypeid) + "'";
             string BaiFangQianCountt = SQLDBManger.getDbHelper(DbName).sqltoname(BaiFangQianCount, 0);
             bool insertresult = false;
             if (BaiFangQianCountt == "0")
             {
                 strSql1 = new StringBuilder();
-                // Seeds one row so the UPDATE below has at least one row to change.
-                strSql1.Append("insert into v3_bd_bsvisit(bsid,lastvisit,firstvisit,visitbfnum,visitinto,visitnum,imgfile) values('','2016-01-01','2016-01-01',0,0,0,'')");
+                // Seeds a row for this customer so the UPDATE below has a row to change.
+                strSql1.Append("insert into v3_bd_bsvisit(bsid,lastvisit,firstvisit,visitbfnum,visitinto,visitnum,imgfile) values('" + EscapeSqlLiteral(Btypeid) + "','2016-01-01','2016-01-01',0,0,0,'')");
                 int i = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql1.ToString()) > 0 ? 1 : 0;
             }
-            // This UPDATE has no WHERE clause, so every row's counters change, not just Btypeid's.
+            // This UPDATE changes only the row for Btypeid.
             strSql.Append("Update v3_bd_bsvisit set visitinto=visitinto+1,lastvisit=getdate(),");
-            // datediff(day, getdate(), lastvisit) is zero or negative for a past lastvisit. It is
+            // datediff(day, lastvisit, getdate()) is zero or positive for a past lastvisit. It is
             // evaluated against the old lastvisit, because SET expressions read pre-update values.
-            // For example, a visit 3 days ago adds -3.
-            strSql.Append("visitbfnum=visitbfnum + 1,visitnum=visitnum+(datediff(day,getdate(),lastvisit))");
-            strSql.Append(" from v3_bd_bsvisit");
+            // For example, a visit 3 days ago adds 3.
+            strSql.Append("visitbfnum=visitbfnum + 1,visitnum=visitnum+(datediff(day,lastvisit,getdate()))");
+            strSql.Append(" from v3_bd_bsvisit where bsid='" + EscapeSqlLiteral(Btypeid) + "'");
             insertresult = (SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql.ToString()) > 0 ? 1 : 0) == 1;
-            // This is read before the reset below, so the returned row can still show a negative
-            // visitnum.
+            // This is read before the reset below.
             DataTable cusTable = SQLDBManger.getDbHelper(DbName).Query("select * from v3_bd_bsvisit where bsid='" + EscapeSqlLiteral(Btypeid) + "'").Tables[0];
-            // Clamps the negative values that the datediff above can produce.
+            // Clamps any negative values left in the table.
             string resetSql = "update v3_bd_bsvisit set visitnum=0 where visitnum<0";
             SQLDBManger.getDbHelper(DbName).ExecuteSql(resetSql);
             return cusTable;
@@ -195,14 +194,13 @@ namespace DBUtility.PhoneInterface
         public override DataTable JsonGetGuihua(string DbName, string ename, string bdate, string edate)
         {
             DataTable dt = new DataTable();
-            // Keeps shifts whose WorkDateFrom is at least as close to bdate as to edate. For
-            // example, with bdate on day 1 and edate on day 11, day 6 is kept (5 vs 5) and day 7
-            // is dropped (6 vs 4). Fixed and rotating shifts show "同上" in WorkWeek, and free-hour
+            // Keeps shifts whose WorkDateFrom falls on a day from bdate to edate inclusive. Fixed
+            // and rotating shifts show "同上" in WorkWeek, and free-hour
             // shifts show the start date.
             string strSql = "select PerName as PerName, ROW_NUMBER()OVER(ORDER BY DeptName) rowid,DeptName,WorkDateFrom as [Date]," +
                 " (case WorkType when '固定班次' then '同上' when '倒班' then '同上' when '自由工时' then Convert(char(10),WorkDateFrom, 23) else WorkType end) as WorkWeek, " +
                 "(case WorkType when '固定班次' then '正常班' when '倒班' then DescWork when  '自由工时' then '自由班' else WorkType end) as WorkType, WorkTimeFrom as WorkTimeFrom,WorkTimeTo as WorkTimeTo" +
-                " from V3_WK_SP_BWorkClass where PerName='" + EscapeSqlLiteral(ename) + "' and abs(DateDiff(day,V3_WK_SP_BWorkClass.WorkDateFrom,'" + EscapeSqlLiteral(bdate) + "')) <= abs(DateDiff(day,V3_WK_SP_BWorkClass.WorkDateFrom,'" + EscapeSqlLiteral(edate) + "')) " +
+                " from V3_WK_SP_BWorkClass where PerName='" + EscapeSqlLiteral(ename) + "' and DateDiff(day,'" + EscapeSqlLiteral(bdate) + "',V3_WK_SP_BWorkClass.WorkDateFrom) >= 0 and DateDiff(day,V3_WK_SP_BWorkClass.WorkDateFrom,'" + EscapeSqlLiteral(edate) + "') >= 0 " +
                 " and Deptid <> 'PS000008' order by DeptName";
             return SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
         }
