@@ -12,10 +12,10 @@ namespace DBUtility.PhoneInterface
             DataTable data = new DataTable();
             string Sqlwhere = "and  e.odertypeOneName='" + EscapeSqlValue(ename) + "' and  a.BillDate between '" + EscapeSqlValue(bdate) + "' and '" + EscapeSqlValue(edate) + "'";
             string Sql = null;
-            Sql = "SELECT * FROM (Select *,max(a.meetid) mid,count(1) totalFreq  From tbxsMeetInfo  a  INNER join (Select * from tbxsMeetPerson where 1=1 " + Sqlwhere + ")  b on a.meetid=b.meetid  "
+            Sql = "SELECT * FROM (Select b.BTypeID,max(a.meetid) mid,count(1) totalFreq  From tbxsMeetInfo  a  INNER join (Select * from tbxsMeetPerson where 1=1 )  b on a.meetid=b.meetid  "
                 + " INNER JOIN  " 
                 + "  (Select Top 1  *  From tbCustomerOrderType  ) e  "
-                + " On a.odertypeone = e.odertypeOneId group by b.BTypeID)  f ";
+                + " On a.odertypeone = e.odertypeOneId where 1=1 " + Sqlwhere + " group by b.BTypeID)  f ";
 
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
         }
@@ -30,7 +30,7 @@ convert(decimal,XS) sumFreq,0 sumNum,0 debtAmount,'' fullname,'' SName
 FROM
 (Select Max(b.BTypeId) BTypeId,a.phoneid,Sum(a.JH) JH,Sum(a.LL) LL,Sum(a.XS) XS  From tpInverstReport a inner join tbmanager b on a.Btypeid=b.btypeid where CONVERT(varchar(10), a.addtime, 120) between '" + EscapeSqlValue(bdate) + "' and '" + EscapeSqlValue(edate) + "' And a.PhoneID='" + EscapeSqlValue(ename) + @"' 
                                         Group By PhoneID,a.btypeid ) A
-                                    inner Outer Join
+                                    inner Join
                                         (Select b.BTypeId,Max(b.BTypeName) BTypeName from tbManager b Where 
                                         b.Highclass = 1 And b.MUserId <> 0 And  b.State = 1 And b.SType = 10 Group By b.BTypeID ) f 
                                          on  a.BTypeId=f.BTypeId 
@@ -46,7 +46,7 @@ Select * From (Select BTypeId, BTypeName,'' as CountryName,0 debtamount,convert(
 '' fullname,SName From (Select BTypeId, BTypeName,0 debtamount,SUM(convert(decimal(18,2),JH))JH,SUM(convert(decimal(18,2),LL))LL,0 sumFreq,0 sumNum,0 debtAmount,'' fullname,'' SName 
 From  tpBuyCall where CONVERT(varchar(10), AddTime, 120) between '" + EscapeSqlValue(bdate) + "' and '" + EscapeSqlValue(edate) + "' And PhoneName='" + EscapeSqlValue(ename) + @"' 
                                         Group By PhoneName,BTypeID,Btypename,debtAmount,fullname,Sname ) A
-                                    Where NOT EXISTS (Select A.BTypeid From tpInverstReport A where A.Btypeid = A.BTypeid ))AA
+                                    Where NOT EXISTS (Select R.BTypeid From tpInverstReport R where R.Btypeid = A.BTypeid ))AA
                         Order By BTypeId";
   
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
@@ -57,7 +57,7 @@ From  tpBuyCall where CONVERT(varchar(10), AddTime, 120) between '" + EscapeSqlV
         {
             DataTable data = new DataTable();
             string sql = "";
-            string Sql_ = "SELECT a.UserCode FROM tbEmployee a WHERE Exists (Select 1 From tbSaleOrder s Where s.BUserCode=a.UserCode And s.BillDate <= '" + EscapeSqlValue(edate) + "' And s.BillDate >= '" + EscapeSqlValue(bdate) + "') And a.UserPass='" + EscapeSqlValue(ename) + "'";
+            string Sql_ = "SELECT a.UserCode FROM tbEmployee a WHERE Exists (Select 1 From tbSaleOrder s Where s.BUserCode=a.UserCode And s.BillDate <= '" + EscapeSqlValue(edate) + "' And s.BillDate >= '" + EscapeSqlValue(bdate) + "') And a.UserCode='" + EscapeSqlValue(ename) + "'";
             DataTable _DT = SQLDBManger.getDbHelper(DbName).Query(Sql_).Tables[0];
             if (_DT.Rows.Count > 0)
             {
@@ -88,12 +88,12 @@ FROM (SELECT a.BTypeId,a.SName,b.fullname FROM dbo.tbManager a LEFT OUTER JOIN
 Group by BTypeId) b 
  ON a.BTypeId=b.BTypeId
 WHERE 1=1 AND a.STYPE=10 AND a.BTypeId In (Select BTypeId From tbSaleOrder Where BUserCode='" + EscapeSqlValue(ename) + "' And BillDate <= '" + EscapeSqlValue(edate) + "' And BillDate >= '" + EscapeSqlValue(bdate) + @"')) a
-WHERE a.BTypeId=0";
+WHERE a.BTypeId=0 GROUP BY a.BTypeId";
                 }
             }
             else
             {
-                sql = "SELECT a.BTypeId,MAX(a.SName) SName,MAX(a.fullname) fullname FROM (SELECT a.BTypeId,a.SName,b.fullname FROM dbo.tbManager a LEFT OUTER JOIN (Select BTypeId,MAX(EName) fullname from tbManager Where Highclass = 1 And MUserId <> 0 And  State = 1 And SType=0 Group by BTypeId) b  ON a.BTypeId=b.BTypeId WHERE 1=1 AND a.STYPE=10 AND a.BTypeId In (Select BTypeId From tbSaleOrder Where BUserCode='" + EscapeSqlValue(ename) + "' And BillDate <= '" + EscapeSqlValue(edate) + "' And BillDate >= '" + EscapeSqlValue(bdate) + "')) a WHERE a.BTypeId=0";
+                sql = "SELECT a.BTypeId,MAX(a.SName) SName,MAX(a.fullname) fullname FROM (SELECT a.BTypeId,a.SName,b.fullname FROM dbo.tbManager a LEFT OUTER JOIN (Select BTypeId,MAX(EName) fullname from tbManager Where Highclass = 1 And MUserId <> 0 And  State = 1 And SType=0 Group by BTypeId) b  ON a.BTypeId=b.BTypeId WHERE 1=1 AND a.STYPE=10 AND a.BTypeId In (Select BTypeId From tbSaleOrder Where BUserCode='" + EscapeSqlValue(ename) + "' And BillDate <= '" + EscapeSqlValue(edate) + "' And BillDate >= '" + EscapeSqlValue(bdate) + "')) a WHERE a.BTypeId=0 GROUP BY a.BTypeId";
             }
 
             return SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
