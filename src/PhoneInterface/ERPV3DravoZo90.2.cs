@@ -14,12 +14,13 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder sb = new StringBuilder();
             // Only bill types 1700 and 2500 get a query; for any other type the builder stays
-            // empty and an empty command is sent to the database.
+            // empty and the check returns false without touching the database.
             if (billtypeid == "1700" || billtypeid == "2500")
             {
                 sb.Append("select count(0) from tb_contractbill where  vchcode=" + ToSqlNumber(vchcode) + " and estate=1");
             }
             bool flag = false;
+            if (sb.Length == 0) return flag;
             DataTable ds = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (ds.Rows.Count > 0)
             {
@@ -40,6 +41,7 @@ namespace DBUtility.PhoneInterface
                 sb.Append("select count(0) from tb_contractbill where  vchcode=" + ToSqlNumber(vchcode) + " and estate<100 ");
             }
             bool flag = false;
+            if (sb.Length == 0) return flag;
             DataTable ds = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (ds.Rows.Count > 0)
             {
@@ -130,8 +132,8 @@ namespace DBUtility.PhoneInterface
             if (dt.Rows.Count > 0)
             {
                 // Delete only marks a row, so Rows.Count and the indexes stay the same while the
-                // loop runs; rows whose vchcode differs from row 0 end up Deleted but are still in
-                // the table.
+                // loop runs; rows whose vchcode differs from row 0 end up Deleted and are removed
+                // from the table once the loop ends.
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (dt.Rows[i]["vchcode"].ToString() != dt.Rows[0]["vchcode"].ToString())
@@ -139,6 +141,7 @@ namespace DBUtility.PhoneInterface
                         dt.Rows[i].Delete();
                     }
                 }
+                dt.AcceptChanges();
             }
 
             DataTable dt2 = TodayExecProcedure(DbName, StypeId, Cmode, Operatorid, "and vchcode is null").Copy();//取得草单
