@@ -29,6 +29,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
 
+            loginid = SqlText(loginid);
             Sql = StringTable.GetString2(1551327) + loginid + StringTable.GetString2(1551418);
             dt = SQLDBManger.getDbHelper(DBName).Query(Sql).Tables[0];
             if (dt != null && dt.Rows.Count != 0)
@@ -57,7 +58,7 @@ namespace DBUtility.PhoneInterface
             string strWhere = StringTable.GetString2(274388);
             if (!string.IsNullOrEmpty(Parid))
             {
-                strWhere = StringTable.GetString2(274388) + StringTable.GetString2(1551597) + Parid + StringTable.GetString2(1551630) + Parid + StringTable.GetString2(1551663);
+                strWhere = StringTable.GetString2(274388) + StringTable.GetString2(1551597) + SqlText(Parid) + StringTable.GetString2(1551630) + SqlText(Parid) + StringTable.GetString2(1551663);
                 if (Parid.Equals(StringTable.GetString2(1551706)))
                 {
                     strWhere = StringTable.GetString2(274388);
@@ -66,6 +67,7 @@ namespace DBUtility.PhoneInterface
             if (!string.IsNullOrEmpty(Condition.Trim()))
             {
                 strWhere = StringTable.GetString2(274388);
+                Condition = SqlText(Condition);
                 strWhere = strWhere + StringTable.GetString2(2104923) + Condition + StringTable.GetString2(1551760) + Condition + StringTable.GetString2(1551809) + Condition + StringTable.GetString2(1551858) + Condition + StringTable.GetString2(1293065);
             }
             if (isJoinPType.Equals(StringTable.GetString2(13187)) && !isPlatformDetailed.Equals(StringTable.GetString2(13187)))
@@ -92,7 +94,7 @@ namespace DBUtility.PhoneInterface
         }
         public override DataTable GetPTypeUnitList(string DBName, string LoginID, string PTypeID)
         {
-            string Sql = StringTable.GetString2(2106694) + PTypeID + StringTable.GetString2(16329);
+            string Sql = StringTable.GetString2(2106694) + SqlText(PTypeID) + StringTable.GetString2(16329);
             return SQLDBManger.getDbHelper(DBName).Query(Sql).Tables[0];
         }
 
@@ -103,7 +105,7 @@ namespace DBUtility.PhoneInterface
             string chenjiaSerial = string.Empty;
             foreach (var chenJiaodian in back.SerialList)
             {
-                chenjiaSerial = chenjiaSerial + chenJiaodian + StringTable.GetString2(64);
+                chenjiaSerial = chenjiaSerial + SqlText(Convert.ToString(chenJiaodian)) + StringTable.GetString2(64);
             }
 
             chenjiaSerial = chenjiaSerial.TrimEnd(',');
@@ -111,11 +113,11 @@ namespace DBUtility.PhoneInterface
             string join = "";
             if (string.Equals(back.InOutType, StringTable.GetString2(1279021)))
             {
-                sql = string.Format(StringTable.GetString2(1279026) + join + codition + StringTable.GetString2(1280136), back.PTypeID, back.KTypeID, chenjiaSerial);
+                sql = string.Format(StringTable.GetString2(1279026) + join + codition + StringTable.GetString2(1280136), SqlText(Convert.ToString(back.PTypeID)), SqlText(Convert.ToString(back.KTypeID)), chenjiaSerial);
             }
             else if (string.Equals(back.InOutType, StringTable.GetString2(1280197)))
             {
-                sql = string.Format(StringTable.GetString2(1280204) + join + codition + StringTable.GetString2(1281308), back.PTypeID, back.KTypeID, chenjiaSerial);
+                sql = string.Format(StringTable.GetString2(1280204) + join + codition + StringTable.GetString2(1281308), SqlText(Convert.ToString(back.PTypeID)), SqlText(Convert.ToString(back.KTypeID)), chenjiaSerial);
             }
             return SQLDBManger.getDbHelper(back.DbName).Query(sql.ToString()).Tables[0];
         }
