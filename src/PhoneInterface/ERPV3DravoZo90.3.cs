@@ -113,9 +113,9 @@ namespace DBUtility.PhoneInterface
                     DataTable GetucodeTable = DBManager.SQLDBManger.getDbHelper(DbName).Query(Getucode).Tables[0];
                     if (GetucodeTable.Rows.Count > 0)
                     {
-                        string[] BprodUnitSql = new string[15];
+                        string[] BprodUnitSql = new string[19];
                         BprodUnitSql[0] = " insert ptypeu(Spid,unitrate,unitid,unitid1,unitid2,unitid3,unitid4,unitid5,Spcode,createman,createdate,flag,flag1,flag3,modifyman,modifydate) Values(";
-                        BprodUnitSql[1] = GetucodeTable.Rows[0]["id"].ToString();
+                        BprodUnitSql[1] = PtypeId;
                         BprodUnitSql[2] = ",1,";
                         BprodUnitSql[3] = GetucodeTable.Rows[0]["id"].ToString();
                         BprodUnitSql[4] = ",";
@@ -125,10 +125,14 @@ namespace DBUtility.PhoneInterface
                         BprodUnitSql[8] = ",";
                         BprodUnitSql[9] = GetucodeTable.Rows[0]["id"].ToString();
                         BprodUnitSql[10] = ",";
-                        BprodUnitSql[11] = EscapeSqlText(ip.UserCode);
-                        BprodUnitSql[12] = ",'0','0','0','";
-                        BprodUnitSql[13] = EscapeSqlText(ip.FullName);
-                        BprodUnitSql[14] = "',getdate())";
+                        BprodUnitSql[11] = GetucodeTable.Rows[0]["id"].ToString();
+                        BprodUnitSql[12] = ",";
+                        BprodUnitSql[13] = GetucodeTable.Rows[0]["id"].ToString();
+                        BprodUnitSql[14] = ",'";
+                        BprodUnitSql[15] = EscapeSqlText(ip.UserCode);
+                        BprodUnitSql[16] = "','admin',getdate(),'0','0','0','";
+                        BprodUnitSql[17] = EscapeSqlText(ip.FullName);
+                        BprodUnitSql[18] = "',getdate())";
                         string InsertBprodUnitSql = string.Concat(BprodUnitSql);
                         int InsertswimrecordLog = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(InsertBprodUnitSql);
 
@@ -163,9 +167,9 @@ namespace DBUtility.PhoneInterface
                             PtypeSql1[4] = "' and flag='0' ";
                             Sqltmp1 = string.Concat(PtypeSql1);
 
-                            string[] PtypeSql2 = new string[17];
+                            string[] PtypeSql2 = new string[19];
                             PtypeSql2[0] = " insert ptypeu(Spid,unitrate,unitid,unitid1,unitid2,unitid3,unitid4,unitid5,Spcode,createman,createdate,flag,flag1,flag3,modifyman,modifydate) Values(";
-                            PtypeSql2[1] = GetucodeTable2.Rows[0]["id"].ToString();
+                            PtypeSql2[1] = PtypeId;
                             PtypeSql2[2] = ",1,";
                             PtypeSql2[3] = GetucodeTable2.Rows[0]["id"].ToString();
                             PtypeSql2[4] = ",";
@@ -177,10 +181,12 @@ namespace DBUtility.PhoneInterface
                             PtypeSql2[10] = ",";
                             PtypeSql2[11] = GetucodeTable2.Rows[0]["id"].ToString();
                             PtypeSql2[12] = ",";
-                            PtypeSql2[13] = EscapeSqlText(ip.UserCode);
-                            PtypeSql2[14] = ",'0','0','0','";
-                            PtypeSql2[15] = EscapeSqlText(ip.FullName);
-                            PtypeSql2[16] = "',getdate())";
+                            PtypeSql2[13] = GetucodeTable2.Rows[0]["id"].ToString();
+                            PtypeSql2[14] = ",'";
+                            PtypeSql2[15] = EscapeSqlText(ip.UserCode);
+                            PtypeSql2[16] = "','admin',getdate(),'0','0','0','";
+                            PtypeSql2[17] = EscapeSqlText(ip.FullName);
+                            PtypeSql2[18] = "',getdate())";
                             string InsertBprodUnitSql = string.Concat(PtypeSql2);
                             int InsertswimrecordLog = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(InsertBprodUnitSql);
                         }
