@@ -74,7 +74,7 @@ namespace DBUtility.PhoneInterface
             DictionarySave["BTypeID"] = "0";        //往来单位ID
             // The phonetic search key is derived from the full name.
             DictionarySave["PW"] = GetChineseSpell.Convert(FullName);
-            DictionarySave["ETypeID"] = "0";        //业务员ID
+            DictionarySave["ETypeID"] = string.IsNullOrEmpty(ETypeID) ? "0" : ETypeID;        //业务员ID
             DictionarySave["BeginRec"] = "";
             DictionarySave["CompanyID"] = "0";
             DictionarySave["LocalID"] = "";
@@ -210,7 +210,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" left join KtypeChild t6 on t6.ChildID=t1.KTypeId and t1.kindid=10"); //--本人对应的仓库
             if (DBManager.SQLDBManger.getDbHelper(DbName).sqltoname("select DBUtility.dbo.[fun_CheckDepartId](1012,BasePositionId) from UserGroup where BaseUserID=(select top 1 BaseUserID from BaseUser where UserCode='" + "" + "')", 0) != "0")
             {
-                strSql.Append("  t6.ETypeID = (select ETypeID from BaseUser where UserCode='" + "" + "')  ");
+                strSql.Append(" and t6.ETypeID = (select ETypeID from BaseUser where UserCode='" + "" + "')  ");
             }
             strSql.Append(" t2.BaseKtypeid=t1.KTypeId");
             strSql.Append(" join ptype t4 on t4.ptypeid=t7.parentid ");
