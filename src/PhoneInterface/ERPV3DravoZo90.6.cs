@@ -108,13 +108,13 @@ namespace DBUtility.PhoneInterface
             //频道价格 Agio4Price
             //预付价格 Agio5Price
 
-            strSql.Append("SELECT '销售价格' as BtypePrice,PType.PTypeID,Ptype.[FName] as FName,Ptype.[FNumber] as FNumber,[BatchPrice] as PreferentialPrice,[CostPrice] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''");
-            strSql.Append("union all SELECT '批发价格' as BtypePrice,PType.PTypeID,Ptype.[FName] as FName,Ptype.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[BatchPrice]  as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''");
-            strSql.Append("union all SELECT '加盟价格' as BtypePrice,PType.PTypeID, PType.[FName] as FName, PType.[FNumber] as FNumber, [StandardPrice] as PreferentialPrice,[Agio1Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''");
-            strSql.Append("union all SELECT '特约价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio2Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''");
+            strSql.Append("SELECT '销售价格' as BtypePrice,PType.PTypeID,Ptype.[FName] as FName,Ptype.[FNumber] as FNumber,[BatchPrice] as PreferentialPrice,[CostPrice] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
+            strSql.Append("union all SELECT '批发价格' as BtypePrice,PType.PTypeID,Ptype.[FName] as FName,Ptype.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[BatchPrice]  as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
+            strSql.Append("union all SELECT '加盟价格' as BtypePrice,PType.PTypeID, PType.[FName] as FName, PType.[FNumber] as FNumber, [StandardPrice] as PreferentialPrice,[Agio1Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
+            strSql.Append("union all SELECT '特约价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio2Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
             strSql.Append("union all SELECT '会员一' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio3Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
-            strSql.Append("union all SELECT '频道价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio4Price] as StandardPrice  FROM [PType] WHERE [PType].ShortCode <> ''");
-            strSql.Append("union all SELECT '预付价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio5Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''");
+            strSql.Append("union all SELECT '频道价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio4Price] as StandardPrice  FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
+            strSql.Append("union all SELECT '预付价格' as BtypePrice,PType.PTypeID,PType.[FName] as FName,PType.[FNumber] as FNumber,[StandardPrice] as PreferentialPrice,[Agio5Price] as StandardPrice FROM [PType] WHERE [PType].ShortCode <> ''" + STypeItemID);
 
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
