@@ -251,6 +251,7 @@ namespace DBUtility.PhoneInterface
                         left join t_Belrator_BType on t_type_account.FBTypeID = t_Belrator_BType.FID 
                         left join ICCOA t_coa on t_type_account.FCOAID=t_coa.FID
                         where FTableName!='Period' and FName<>'应付合计' and FName<>'应收合计' and FName<>'预收合计' and FName<>'预付合计' 
+                        and t_type_account.FBTypeID = '" + EscapeSqlValue(BTypeID_) + @"'
                         and CONVERT (datetime,starttime,120) <= '" + EscapeSqlValue(endtime) + "' and CONVERT (datetime,starttime,120) >= '" + EscapeSqlValue(starttime) + @"' and t_type_account.Fperiod>0
                     
                        )tb
@@ -277,6 +278,7 @@ namespace DBUtility.PhoneInterface
                         from  t_type_account
                         where FTableName!='Period' and FName<>'应付合计' and FName<>'应收合计' and FName<>'预收合计' and FName<>'预付合计' 
                         and t_type_account.Fperiod>0
+                        and t_type_account.FBTypeID = '" + EscapeSqlValue(BTypeID_) + @"'
                         and CONVERT (datetime,starttime,120) < '" + EscapeSqlValue(starttime) + @"'
                        )tb");
             DataTable dtBefore = new DataTable();
