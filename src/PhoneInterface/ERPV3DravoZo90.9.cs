@@ -46,7 +46,7 @@ namespace DBUtility.PhoneInterface
                      temp = string.Format("UnitName{0}", i);
                 }
                 stringBuilder.Append("UPDATE DL_Config SET ");
-                stringBuilder.Append("DL_Config." + temp + " ValueBackGround=1,");
+                stringBuilder.Append("DL_Config." + temp + " = 1, ValueBackGround=1,");
                 stringBuilder.Append("DL_Config.IniUnitMulti" + i + " = 1 ");
                 resulttemp = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
                 if (resulttemp < 0)
@@ -61,8 +61,8 @@ namespace DBUtility.PhoneInterface
             for (int i = 1; i < 6; i++)
             {
                 stringBuilder.Append("ALTER TABLE DL_Config ADD column ");
-                stringBuilder.Append(string.Format("[{0}] VARCHAR DEFAULT 1",i));
-                stringBuilder.Append(string.Format("[f_{0}] VARCHAR DEFAULT 1", i));
+                stringBuilder.Append(string.Format("[{0}] VARCHAR DEFAULT 1;ALTER TABLE DL_Config ADD column ",i));
+                stringBuilder.Append(string.Format("[f_{0}] VARCHAR DEFAULT 1;ALTER TABLE DL_Config ADD column ", i));
                 stringBuilder.Append(string.Format("[b_{0}] VARCHAR DEFAULT 1;", i));
             }
             resulttemp = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
@@ -72,7 +72,7 @@ namespace DBUtility.PhoneInterface
             }
             //删除部分列名                                                     
             stringBuilder.Length = 0;
-            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsCheckTTagInBarcode]");
+            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsCheckTTagInBarcode];");
             // IsTTag is handled here only for these three editions; every other edition keeps the
             // column.
             if (EditionName == "酷创COMM含组织" || EditionName == "酷创COMM" || EditionName == "易酷电商版")
@@ -87,8 +87,8 @@ namespace DBUtility.PhoneInterface
 
             //删除部分列名
             stringBuilder.Length = 0;
-            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsThreeUnitInput]");
-            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsShowERPSalesorder]");
+            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsThreeUnitInput];");
+            stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsShowERPSalesorder];");
             stringBuilder.Append("ALTER TABLE DL_Config DROP column [IsShowOtherSalesorder]");
             resulttemp = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(stringBuilder.ToString());
             if (resulttemp < 0)
