@@ -45,7 +45,7 @@ namespace DBUtility.PhoneInterface
 							{
 								"update ptUnit set Sel=0 where PtypeID ='",
 								EscapeSqlValue(updateP.PtypeID),
-								"','",
+								"' and UnitID='",
 								EscapeSqlValue(dataTable.Rows[0]["UnitID"].ToString()),
 								"' and Sel=1"
 							});
@@ -65,7 +65,7 @@ namespace DBUtility.PhoneInterface
 							{
 								"update ptUnit set Sel=0 where PtypeID ='",
 								EscapeSqlValue(updateP.PtypeID),
-								"','",
+								"' and UnitID='",
 								EscapeSqlValue(dataTable3.Rows[0]["UnitID"].ToString()),
 								"' and Sel=1"
 							});
@@ -89,12 +89,14 @@ namespace DBUtility.PhoneInterface
 						{
 							text = string.Concat(new string[]
 							{
-								text,
+								string.Empty,
 								"insert into ptUnit(PtypeID,UnitID,UnitName,TransferType,Rate) values('",
 								EscapeSqlValue(updateP.PtypeID),
 								"','",
 								EscapeSqlValue(dataTable2.Rows[0]["UnitID"].ToString()),
 								"','",
+								EscapeSqlValue(dataTable2.Rows[0]["UnitID"].ToString()),
+								"','M','",
 								EscapeSqlValue(updateP.UnitRate2),
 								"')"
 							});
@@ -112,12 +114,14 @@ namespace DBUtility.PhoneInterface
 						{
 							text = string.Concat(new string[]
 							{
-								text,
+								string.Empty,
 								"insert into ptUnit(PtypeID,UnitID,UnitName,TransferType,Rate) values('",
 								EscapeSqlValue(updateP.PtypeID),
 								"','",
 								EscapeSqlValue(dataTable5.Rows[0]["UnitID"].ToString()),
 								"','",
+								EscapeSqlValue(dataTable5.Rows[0]["UnitID"].ToString()),
+								"','M','",
 								EscapeSqlValue(updateP.UnitRate2),
 								"')"
 							});
@@ -141,12 +145,14 @@ namespace DBUtility.PhoneInterface
 						{
 							text = string.Concat(new string[]
 							{
-								text,
+								string.Empty,
 								"insert into ptUnit(PtypeID,UnitID,UnitName,TransferType,Rate) values('",
 								EscapeSqlValue(updateP.PtypeID),
 								"','",
 								EscapeSqlValue(dataTable2.Rows[0]["UnitID"].ToString()),
 								"','",
+								EscapeSqlValue(dataTable2.Rows[0]["UnitID"].ToString()),
+								"','M','",
 								EscapeSqlValue(updateP.UnitRate3),
 								"')"
 							});
@@ -164,12 +170,14 @@ namespace DBUtility.PhoneInterface
 						{
 							text = string.Concat(new string[]
 							{
-								text,
+								string.Empty,
 								"insert into ptUnit(PtypeID,UnitID,UnitName,TransferType,Rate) values('",
 								EscapeSqlValue(updateP.PtypeID),
 								"','",
 								EscapeSqlValue(dataTable8.Rows[0]["UnitID"].ToString()),
 								"','",
+								EscapeSqlValue(dataTable8.Rows[0]["UnitID"].ToString()),
+								"','M','",
 								EscapeSqlValue(updateP.UnitRate3),
 								"')"
 							});
@@ -224,7 +232,7 @@ namespace DBUtility.PhoneInterface
 						}
 						try
 						{
-							string sql = "select DiyStr from pDiy where PtypeID = '" + EscapeSqlValue(updateP.PtypeID) + "' and DiyID = " + EscapeSqlValue(dataTable9.Rows[i]["PtypeID"].ToString().Trim());
+							string sql = "select DiyStr from pDiy where PtypeID = '" + EscapeSqlValue(updateP.PtypeID) + "' and DiyID = '" + EscapeSqlValue(dataTable9.Rows[i]["PtypeID"].ToString().Trim()) + "'";
 							DataTable dataTable11 = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
 							if (dataTable11.Rows.Count > 0)
 							{
