@@ -171,6 +171,7 @@ namespace DBUtility.PhoneInterface
             param[4] = new SqlParameter("@BillTypeID", BillTypeID);
             param[5] = new SqlParameter("@Comment", Comment);
             param[6] = new SqlParameter("@AudState", AudState);
+            param[7] = new SqlParameter("@BillTypeName", BillTypeName);
 
             DataTable DT = new DataTable();
             return SQLDBManger.getDbHelper(DbName).RunProcedure("jygl_UnfinishedProcessing", param, DT);
