@@ -53,6 +53,7 @@ namespace DBUtility.PhoneInterface
             {
                 ATypeID_ = "''";
             }
+            ATypeID_ = QuoteIdList(ATypeID_);
             wher11 = "";
             string Det = "";
             DataTable newdt = new DataTable();
@@ -69,16 +70,16 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                wher11 = @" AND  el.EtypeID  IN (" + Etypeid_ + ")";
+                wher11 = @" AND  el.EtypeID  IN (" + QuoteIdList(Etypeid_) + ")";
             }
             strSql.Append("  select  No ,BillID,Convert(varchar(10),c.Date,120)  as  Date  ,AccountName , Price , ETypeIDStr , EmpIDStr , DescriptionBS , CardBigMoney ,UpOrDown , TChk ,EName ,Male ,PhoneNum ,ConsumptionIntegral   from Food_Order as c  ");
             strSql.Append("inner join Food_OrderTemp as d  on  d. Food_OrderID =c.Food_OrderID ");
             strSql.Append("left JOIN    (SELECT  EtypeID,Ename   FROM  t_Department)m  on  m.EtypeID  =c.DepID  ");
             strSql.Append("left JOIN    (SELECT EmpID ,EtypeID   FROM   Food_EmployeeCheckTran   WHERE   EmpID in (" + ATypeID_ + ")  or  AccepterID in (" + ATypeID_ + "))  el   ON   el.EtypeID = c.DepID  ");
-            strSql.Append("left JOIN    (SELECT EmpID ,Ename   FROM   t_Account ) g                WHERE      (c.AccountID IS NULL or  c.AccountID=0  or  c.AccountID= -1  ) AND g.EmpID = c.OperatorID) h   ON   c.AccountID = h.EmpID   ");
+            strSql.Append("left JOIN    (SELECT EmpID ,Ename   FROM   t_Account ) h   ON   c.AccountID = h.EmpID   ");
             strSql.Append("left JOIN    (SELECT EmpID ,Ename as EName   FROM   t_Account   WHERE   EmpID in (" + ATypeID_ + "))  n   ON   n.EmpID = c.EmpID  ");
             strSql.Append("LEFT JOIN    (SELECT AccountID,No as Code ,AccountName  FROM  t_Account)e   on   e.AccountID=c.AccountID ");
-            strSql.Append("left  join t_Account as p on p.AccountID=" + Det + "   "); //左链接 因为账户可能为空
+            strSql.Append("left  join t_Account as p on p.AccountID=" + (Det == "" ? "NULL" : Det) + "   "); //左链接 因为账户可能为空
             strSql.Append(" WHERE   c.Date>='" + StartTime + "'  AND    c.Date<'" + EndTime + "'  ");
             strSql.Append("  AND     c.BillStatus='Post' ");
             strSql.Append(" and ((c.BillTypeID=4021 and d.Amount>0)or(c.BillTypeID=4022 and d.Amount<0)) ");
@@ -91,6 +92,21 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" WHERE   (" + wher1 + ")   AND   c.Date>='" + StartTime + "'  AND    c.Date<'" + EndTime + "'  AND   c.EmpID in (" + ATypeID_ + ") ");
             strSql.Append("  AND     c.BillStatus='Post'  and  (c.BillTypeID=4021 or c.BillTypeID=4022) ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), new DataTable());
+        }
+
+        private static string QuoteIdList(string ids)
+        {
+            string[] parts = (ids ?? "").Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                string p = parts[i].Trim();
+                if (p.Length >= 2 && p.StartsWith("'") && p.EndsWith("'"))
+                {
+                    p = p.Substring(1, p.Length - 2);
+                }
+                parts[i] = "'" + p.Replace("'", "''") + "'";
+            }
+            return string.Join(",", parts);
         }
 
         #endregion
@@ -133,7 +149,7 @@ namespace DBUtility.PhoneInterface
             dicBill["IsNextLevel"] = "2";
             dicBill["BillRate"] = "1.00";
             dicBill["BillTerms"] = "1.00";
-            dicBill["Linkman1"] = LinkTel1;
+            dicBill["Linkman1"] = LinkMan1;
             dicBill["Tel11"] = "";
             dicBill["Tel12"] = "";
             dicBill["Tel13"] = "";
@@ -141,7 +157,7 @@ namespace DBUtility.PhoneInterface
             dicBill["Tel15"] = "";
             dicBill["Fax1"] = "";
             dicBill["Job1"] = "";
-            dicBill["LinkMan1"] = LinkMan1;
+            dicBill["Tel11"] = LinkTel1;
             dicBill["Department1"] = "0";
             dicBill["Tel21"] = "";
             dicBill["Tel22"] = "";
@@ -230,7 +246,7 @@ namespace DBUtility.PhoneInterface
         {
             DataTable dt = new DataTable();
             string strSql = "";
-            strSql = "select No,FullName,(case when Punct_Fixed=1 then \"定额内\" when Punct_Fixed=2 then \"定额外\" when Punct_Fixed=3 then \"现金\" when Punct_Fixed=4 then \"提成 \"  else  \"标  准\"  end) as  Re     from  t_Btype where  UFlag=18 and    StopStatus=0     and    IntroducerID<>0";
+            strSql = "select No,FullName,(case when Punct_Fixed=1 then N'定额内' when Punct_Fixed=2 then N'定额外' when Punct_Fixed=3 then N'现金' when Punct_Fixed=4 then N'提成 '  else  N'标  准'  end) as  Re     from  t_Btype where  UFlag=18 and    StopStatus=0     and    IntroducerID<>0";
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
 
@@ -268,6 +284,10 @@ namespace DBUtility.PhoneInterface
                     BillTypeID = "";
                 }
                 BillTypeID1 = BillTypeID;
+            }
+            else
+            {
+                BillTypeID = BillTypeID1;
             }
 
             if (BillTypeID == ("1"))
