@@ -17,6 +17,8 @@ namespace DBUtility.PhoneInterface
             StringBuilder stringBuilder = new StringBuilder();
             DataTable dataTable = new DataTable();
             string text = "";
+            PTypeID = PTypeID.Replace("'", "''");
+            BTypeID = BTypeID.Replace("'", "''");
             if (PTypeID.Trim().ToString() != "")
             {
                 try
@@ -81,6 +83,7 @@ namespace DBUtility.PhoneInterface
                 }
                 billTypeid = BillTypeID;
             }
+            BillTypeID = billTypeid;
 
             if (BillTypeID == StringTable.GetString2(805))
             {
@@ -126,6 +129,7 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder stringBuilder = new StringBuilder();
             DataTable dataTable = new DataTable();
+            BTypeID_ = (BTypeID_ ?? "").Replace("'", "''");
             PTypeID_ = PTypeID_.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
             PTypeID_ = StringTable.GetString2(75) + PTypeID_ + StringTable.GetString2(75);
             StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1976229));
