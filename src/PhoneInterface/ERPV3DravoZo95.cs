@@ -210,6 +210,8 @@ namespace DBUtility.PhoneInterface
                             byte[] bytes = new byte[(int)fs.Length];
                             BinaryReader br = new BinaryReader(fs);
                             bytes = br.ReadBytes(Convert.ToInt32(fs.Length));
+                            br.Close();
+                            fs.Close();
                             //把数据插入数据库
                             try
                             {
@@ -489,6 +491,10 @@ namespace DBUtility.PhoneInterface
                 }
                 gentype = BillTypeID;
             }
+            else
+            {
+                BillTypeID = gentype;
+            }
             if (BillTypeID == "客户对账单")
             {
                 BillTypeID = "410CC50C-954A-4207-B3AD-53AE8178D8EC";
@@ -537,11 +543,11 @@ namespace DBUtility.PhoneInterface
             strSql.Append(") t0 UNION  ");
             strSql.Append("SELECT Row_Number()over(order by PriceBatchDate DESC) as RowNumber,");
             strSql.Append("PriceBatchDate,A.BillDate,'销售' AS SaleType,B.FullName AS BTypeFullName,");
-            strSql.Append("D.FulLName AS PTypeFulLName,B.UserCode,B.FullName ");
+            strSql.Append("D.FulLName AS PTypeFulLName ");
             strSql.Append(",A.UCode AS BillCode,A.UPrice AS Price,(C.Qty * C.UintRate) AS Quantity,A.Comment,A.UserCode,");
             strSql.Append("(SELECT FullName FROM Employee WHERE Employee.UserCode = F.OperatorId) AS FullName,B.OrderCenterType FROM SaleSlipSet A (nolock) ,BtypeSet B (nolock) ,SaleSlipSubSet C (nolock) ,PTypeSet D (nolock) ,PriceBatchSet F ");
             strSql.Append("WHERE A.BTypeID like '%" + EscapeSql(BTypeID_) + "%' and A.STypeID = '20b1adbb-c17b-4fb5-89db-6b352b6a0e0a' AND A.PTypeID IN (" + PTypeID_ + ") AND A.BTypeID = B.FNBTypeID AND A.InvalidDate = 0 ");
-            strSql.Append("AND A.GUID = C.ParentGUID AND C.PTypeID = D.PTypeID AND A.PriceBatchSetID = F.PriceBatchSetID ) T ");
+            strSql.Append("AND A.GUID = C.ParentGUID AND C.PTypeID = D.PTypeID AND A.PriceBatchSetID = F.PriceBatchSetID ");
             strSql.Append(") T0 WHERE T0.RowNumber BETWEEN 1 AND 10 ORDER BY PriceBatchDate DESC ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dtInput);
         }
