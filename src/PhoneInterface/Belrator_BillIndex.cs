@@ -369,7 +369,7 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("delete from Belrator_BillIndex ");
-            strSql.Append(" where BillNumberID in (" + Numlist + @")  ");
+            strSql.Append(" where BillNumberID in (" + Belrator_BillIndex_List.QuoteList(Numlist) + @")  ");
             int rows = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql.ToString());
             if (rows > 0)
             {
