@@ -144,8 +144,8 @@ namespace DBUtility.PhoneInterface
                             { 
                                 System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(path);
                             }
-                            string svpath = System.Web.HttpRuntime.AppDomainAppPath + "\\" + ConfigSUGARMessage.UploadPicturePath + "\\" + mode.FullName.ToString() + mode.UserCode.ToString();
-                            string ssvpath = string.Format("{0}\\{1}{2}", ConfigSUGARMessage.UploadPicturePath, mode.FullName.ToString(), mode.UserCode.ToString());
+                            string svpath = System.Web.HttpRuntime.AppDomainAppPath + "\\" + ConfigSUGARMessage.UploadPicturePath + "\\" + System.IO.Path.GetFileName(mode.FullName.ToString() + mode.UserCode.ToString());
+                            string ssvpath = string.Format("{0}\\{1}", ConfigSUGARMessage.UploadPicturePath, System.IO.Path.GetFileName(mode.FullName.ToString() + mode.UserCode.ToString()));
                             img.Save(System.Web.HttpContext.Current.Server.MapPath(ssvpath));
                             img.Dispose();
 
