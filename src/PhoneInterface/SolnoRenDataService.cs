@@ -444,8 +444,8 @@ namespace DBUtility.PhoneInterface
                             {
                                 DirectoryInfo D = Directory.CreateDirectory(abc);
                             }
-                            string strDir = string.Concat(System.Web.HttpRuntime.AppDomainAppPath, StringTable.GetString2(1288341), back.FullName, back.UserCode, ".jpg");
-                            string VirPath = string.Concat(StringTable.GetString2(1288402), back.FullName, back.UserCode, ".jpg");
+                            string strDir = string.Concat(System.Web.HttpRuntime.AppDomainAppPath, StringTable.GetString2(1288341), Path.GetFileName(back.FullName + back.UserCode), ".jpg");
+                            string VirPath = string.Concat(StringTable.GetString2(1288402), Path.GetFileName(back.FullName + back.UserCode), ".jpg");
                             //原图缩略图存储
                             thumb.Save(HttpContext.Current.Server.MapPath(VirPath));
                             thumb.Dispose();
