@@ -424,8 +424,8 @@ namespace DBUtility.PhoneInterface
                         {
                             System.IO.DirectoryInfo root = System.IO.Directory.CreateDirectory(directory);
                         }
-                        string path = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + insert.FullName + insert.UserCode + StringTable.GetString2(1288393);
-                        string Str = StringTable.GetString2(1288402) + insert.FullName + insert.UserCode + StringTable.GetString2(1288393);
+                        string path = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + Path.GetFileName(insert.FullName + insert.UserCode) + StringTable.GetString2(1288393);
+                        string Str = StringTable.GetString2(1288402) + Path.GetFileName(insert.FullName + insert.UserCode) + StringTable.GetString2(1288393);
                         img.Save(System.Web.HttpContext.Current.Server.MapPath(Str));
                         img.Dispose();//释放资源
                         FileStream fs = new FileStream(path, FileMode.Open);
@@ -951,8 +951,8 @@ namespace DBUtility.PhoneInterface
                         {
                             System.IO.DirectoryInfo root = System.IO.Directory.CreateDirectory(directory);
                         }
-                        string path = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + updatePTypeInfo.FullName + updatePTypeInfo.UserCode + StringTable.GetString2(1288393);
-                        string Str = StringTable.GetString2(1288402) + updatePTypeInfo.FullName + updatePTypeInfo.UserCode + StringTable.GetString2(1288393);
+                        string path = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + Path.GetFileName(updatePTypeInfo.FullName + updatePTypeInfo.UserCode) + StringTable.GetString2(1288393);
+                        string Str = StringTable.GetString2(1288402) + Path.GetFileName(updatePTypeInfo.FullName + updatePTypeInfo.UserCode) + StringTable.GetString2(1288393);
                         img.Save(System.Web.HttpContext.Current.Server.MapPath(Str));
                         img.Dispose();//释放资源
                         FileStream fs = new FileStream(path, FileMode.Open);
