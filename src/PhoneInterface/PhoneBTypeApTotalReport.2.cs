@@ -368,9 +368,9 @@ namespace DBUtility.PhoneInterface
                         {
                             DirectoryInfo di = Directory.CreateDirectory(ImagDic);
                         }
-                        string imag_path = HttpRuntime.AppDomainAppPath + "" + SqlService.GetSqlValue("isStr_img_x") + "" + Md.FullName + "" + Md.UserCode + "" + SqlService.GetSqlValue("comment_img_l");
+                        string imag_path = HttpRuntime.AppDomainAppPath + "" + SqlService.GetSqlValue("isStr_img_x") + "" + Path.GetFileName(Md.FullName + "" + Md.UserCode) + "" + SqlService.GetSqlValue("comment_img_l");
 
-                        string Imagpath = SqlService.GetSqlValue("isStr_img") + "" + Md.FullName + "" + Md.UserCode + "" + SqlService.GetSqlValue("comment_img_l");
+                        string Imagpath = SqlService.GetSqlValue("isStr_img") + "" + Path.GetFileName(Md.FullName + "" + Md.UserCode) + "" + SqlService.GetSqlValue("comment_img_l");
                         bt.Save(HttpContext.Current.Server.MapPath(Imagpath));
                         bt.Dispose();
                         // 保存图片到服务器
@@ -378,6 +378,8 @@ namespace DBUtility.PhoneInterface
                         byte[] buff = new byte[fs1.Length];
                         BinaryReader br = new BinaryReader(fs1);
                         buff = br.ReadBytes(Convert.ToInt32(fs1.Length));
+                        br.Close();
+                        fs1.Close();
                         // 保存图片到数据库中
                         try
                         {
