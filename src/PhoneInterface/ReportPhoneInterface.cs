@@ -120,8 +120,8 @@ namespace DBUtility.PhoneInterface
                         {
                             DirectoryInfo dir_ = Directory.CreateDirectory(saveFilePath);
                         }
-                        string filePath = System.Web.HttpRuntime.AppDomainAppPath + "Files" + "\\ProductManage" + "\\" + "ProductPicture" + "\\" + UpdatePObject.FullName + UpdatePObject.UserCode + ".jpg";
-                        string writeToDbFilePath = string.Format(@"Files\ProductManage\ProductPicture\{0}{1}.jpg", UpdatePObject.FullName, UpdatePObject.UserCode);
+                        string filePath = System.Web.HttpRuntime.AppDomainAppPath + "Files" + "\\ProductManage" + "\\" + "ProductPicture" + "\\" + Path.GetFileName(UpdatePObject.FullName + UpdatePObject.UserCode + ".jpg");
+                        string writeToDbFilePath = string.Format(@"Files\ProductManage\ProductPicture\{0}", Path.GetFileName(UpdatePObject.FullName + UpdatePObject.UserCode + ".jpg"));
                         bmp.Save(HttpContext.Current.Server.MapPath(writeToDbFilePath));//保存到服务器指定路径
                         bmp.Dispose();
                         //图片写入数据库 
