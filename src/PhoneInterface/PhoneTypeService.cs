@@ -356,8 +356,8 @@ namespace DBUtility.PhoneInterface
                         {
                             System.IO.DirectoryInfo dyr = System.IO.Directory.CreateDirectory(imgPath);
                         }
-                        string pathName2 = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + models.FullName + models.UserCode + StringTable.GetString2(1288393);
-                        string fileName2Url = StringTable.GetString2(1288402) + models.FullName + models.UserCode + StringTable.GetString2(1288393);
+                        string pathName2 = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + System.IO.Path.GetFileName(models.FullName + models.UserCode) + StringTable.GetString2(1288393);
+                        string fileName2Url = StringTable.GetString2(1288402) + System.IO.Path.GetFileName(models.FullName + models.UserCode) + StringTable.GetString2(1288393);
                         bitmap.Save(HttpContext.Current.Server.MapPath(fileName2Url));
 
                         bitmap.Dispose();
@@ -849,8 +849,8 @@ namespace DBUtility.PhoneInterface
                             {
                                 System.IO.DirectoryInfo dyr = System.IO.Directory.CreateDirectory(imgPath);
                             }
-                            string pathName2 = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + models.FullName + models.UserCode + StringTable.GetString2(1288393);
-                            string fileName2Url = StringTable.GetString2(1288402) + models.FullName + models.UserCode + StringTable.GetString2(1288393);
+                            string pathName2 = System.Web.HttpRuntime.AppDomainAppPath + StringTable.GetString2(1288341) + System.IO.Path.GetFileName(models.FullName + models.UserCode) + StringTable.GetString2(1288393);
+                            string fileName2Url = StringTable.GetString2(1288402) + System.IO.Path.GetFileName(models.FullName + models.UserCode) + StringTable.GetString2(1288393);
                             bitmap.Save(HttpContext.Current.Server.MapPath(fileName2Url));
 
                             bitmap.Dispose();
