@@ -291,8 +291,8 @@ namespace DBUtility.PhoneInterface
                             {
                                 DirectoryInfo info = Directory.CreateDirectory(path);
                             }
-                            string str23 = HttpRuntime.AppDomainAppPath + "upload/" + p.FullName + p.UserCode + (i + 1) + ".jpg";
-                            string[] textArray3 = new string[] { "upload/", p.FullName, p.UserCode, (i + 1).ToString(), ".jpg" };
+                            string str23 = HttpRuntime.AppDomainAppPath + "upload/" + System.IO.Path.GetFileName(p.FullName + p.UserCode + (i + 1) + ".jpg");
+                            string[] textArray3 = new string[] { "upload/", System.IO.Path.GetFileName(p.FullName + p.UserCode + (i + 1) + ".jpg") };
                             string filename = string.Concat(textArray3);
                             image.Save(HttpContext.Current.Server.MapPath(filename));
                             image.Dispose();
