@@ -449,6 +449,8 @@ namespace DBUtility.PhoneInterface
                             byte[] byimg = new byte[fsimg.Length];
                             BinaryReader rdimg = new BinaryReader(fsimg);
                             byimg = rdimg.ReadBytes(Convert.ToInt32(fsimg.Length));
+                            rdimg.Close();
+                            fsimg.Close();
                          
                             try
                             {
