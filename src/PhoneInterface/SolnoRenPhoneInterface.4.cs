@@ -432,6 +432,8 @@ namespace DBUtility.PhoneInterface
                         byte[] byData = new byte[(int)fs.Length];
                         BinaryReader br = new BinaryReader(fs);
                         byData = br.ReadBytes(Convert.ToInt32(fs.Length));
+                        br.Close();
+                        fs.Close();
                         try
                         {
                             string seliforvbb = StringTable.GetString2(1288433) + dtBarcode.Rows[0][0].ToString() + StringTable.GetString2(1288534) + 1 + StringTable.GetString2(4510);
