@@ -24,45 +24,45 @@ namespace DBUtility.PhoneInterface
         public DataSet GetBelratorPromoEtypeCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoEtype {0} where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoEtype where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetBelratorPromoPtypeCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoPtype {0} where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoPtype where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
 
         public DataSet GetBelratorPromoRuleCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoRule {0} where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount  from BelratorPromoRule where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetBelratorPromoRulelistCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)   as cycount   from BelratorPromoRulelist {0} where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)   as cycount   from BelratorPromoRulelist where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetBelratorPromoStockCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount    from BelratorPromoStock {0} where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount    from BelratorPromoStock where 1=1 and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
 
         public DataSet GetBelratorCustomerSetTypeCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*) as cycount  from BelratorCustomerSetType  {0} where 1=1   and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*) as cycount  from BelratorCustomerSetType  where 1=1   and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetBelratorCustomerUnionTypeCYList(string DbName, string strWhere)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(@" select COUNT(*)  as cycount  from BelratorCustomerUnionType   {0} where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
+            sb.Append(@" select COUNT(*)  as cycount  from BelratorCustomerUnionType   where 1=1  and  ISNULL(IsDelete, '0')='0' " + strWhere + "");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString());
         }
         public DataSet GetBelratorEmBaiCusPlanCYList(string DbName, string typeid)
