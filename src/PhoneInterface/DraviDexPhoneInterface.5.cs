@@ -24,7 +24,7 @@ namespace DBUtility.PhoneInterface
                 ANumString = "";
             }
             //账户权限_ANum账户编号
-            if (ANum == StringTable.GetString2(13187))
+            else if (ANum == StringTable.GetString2(13187))
             {
                 DKTypeid = "全部帐户";
                 ANumString = "";
