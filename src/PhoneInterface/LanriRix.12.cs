@@ -89,7 +89,7 @@ namespace DBUtility.PhoneInterface
 
             if (bdate.Trim() != "" || edate.Trim() != "")
             {
-                strSqlDate = string.Concat("AND ( BillDate between '", EscapeSqlValue(bdate), "' AND '", EscapeSqlValue(edate), "')");
+                strSqlDate = (bdate.Trim() != "" ? string.Concat("AND BillDate >= '", EscapeSqlValue(bdate), "' ") : "") + (edate.Trim() != "" ? string.Concat("AND BillDate <= '", EscapeSqlValue(edate), "' ") : "");
             }
             if (btypeid.Trim() != "")
             {
