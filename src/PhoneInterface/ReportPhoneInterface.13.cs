@@ -231,10 +231,10 @@ namespace DBUtility.PhoneInterface
             string strbdate = "";
             string type = "";
 
-            // If either date is given, both are put into BETWEEN.
+            // If either date is given, only the given bounds are applied.
             if (bdate.Trim() != "" || edate.Trim() != "") //查找单据范围
             {
-                strbdate = " and A.BillDate BETWEEN '" + EscapeSqlText(bdate) + "' And '" + EscapeSqlText(edate) + "'";
+                strbdate = (bdate.Trim() != "" ? " and A.BillDate >= '" + EscapeSqlText(bdate) + "'" : "") + (edate.Trim() != "" ? " and A.BillDate <= '" + EscapeSqlText(edate) + "'" : "");
             }
             if (btypeid.Trim() != "")
             {
