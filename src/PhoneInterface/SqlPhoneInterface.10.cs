@@ -29,7 +29,7 @@ namespace DBUtility.PhoneInterface
             string whtrDate = "";
             if (string.IsNullOrEmpty(bdate.Trim()) == false || string.IsNullOrEmpty(edate.Trim()) == false)
             {
-                whtrDate = string.Concat(" and Convert(varchar(10),Gallery.rdate,20)  between '", SqlQuote(bdate), "' and '", SqlQuote(edate), "'");
+                whtrDate = (bdate.Trim() != "" ? string.Concat(" and Convert(varchar(10),Gallery.rdate,20) >= '", SqlQuote(bdate), "'") : "") + (edate.Trim() != "" ? string.Concat(" and Convert(varchar(10),Gallery.rdate,20) <= '", SqlQuote(edate), "'") : "");
             }
             if (string.IsNullOrEmpty(btypeid.Trim()) == false)
             {
