@@ -136,7 +136,7 @@ namespace DBUtility.PhoneInterface
 			string text3 = "";
 			if (bdate.Trim() != "" || edate.Trim() != "")
 			{
-				text3 = "and a.DealDate>='" + SqlEscape(bdate) + "' and a.DealDate<='" + SqlEscape(edate) + "'";
+				text3 = (bdate.Trim() != "" ? "and a.DealDate>='" + SqlEscape(bdate) + "' " : "") + (edate.Trim() != "" ? "and a.DealDate<='" + SqlEscape(edate) + "'" : "");
 			}
 			if (btypeid.Trim() != "")
 			{
