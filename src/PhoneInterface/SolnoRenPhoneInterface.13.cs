@@ -24,7 +24,7 @@ namespace DBUtility.PhoneInterface
 
             if (bdate.Trim() != "" || edate.Trim() != "")
             {
-                strSql = String.Concat(new string[] { " AND fdata between '", EscapeSqlLiteral(bdate), "' and '", EscapeSqlLiteral(edate), "'" });
+                strSql = (bdate.Trim() != "" ? String.Concat(" AND fdata >= '", EscapeSqlLiteral(bdate), "'") : "") + (edate.Trim() != "" ? String.Concat(" AND fdata <= '", EscapeSqlLiteral(edate), "'") : "");
             }
 
             if (btypeid.Trim() != "")
