@@ -16,6 +16,7 @@ namespace DBUtility.PhoneInterface
                 strSql.Append("select COUNT(1) from [service_order] where outvchcode='" + QuoteSqlValue(vchcode) + "'");
             }
             bool Isexists = false;
+            if (strSql.Length == 0) return Isexists;
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
@@ -40,6 +41,7 @@ namespace DBUtility.PhoneInterface
             }
 
             bool used = false;
+            if (strSql.Length == 0) return used;
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
