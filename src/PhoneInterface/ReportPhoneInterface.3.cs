@@ -113,11 +113,11 @@ namespace DBUtility.PhoneInterface
         public override bool ifoverExists(string DbName, string billtypeid, string vchcode)
         {
             StringBuilder sqlstring = new StringBuilder();
-            // For any other bill type the builder stays empty, and an empty command string is
-            // passed to Query.
+            // For any other bill type the builder stays empty, and the answer is false.
             if (ufbilltype.BILL == billtypeid || ufbilltype.PBILL == billtypeid)
                 sqlstring.Append("select cdefine22 as sotypeid from saleorder where csodefine8" + "\x0020" + "=" + "\x0020" + "'" + EscapeSqlValue(vchcode) + "'");
             var flag = false;
+            if (sqlstring.Length == 0) return flag;
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sqlstring.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
@@ -142,6 +142,7 @@ namespace DBUtility.PhoneInterface
             if (ufbilltype.BILL == billtypeid || ufbilltype.PBILL == billtypeid)
                 sqlstring.Append("select" + "\x0020" + "count(*)" + "\x0020" + "as" + "\x0020" + "sotypeid" + "\x0020" + "from" + "\x0020" + "ICASTSOTOGENERALBILL" + "\x0020" + "where" + "\x0020" + "csodefine8" + "\x0020" + "=" + "\x0020" + "'" + EscapeSqlValue(vchcode) + "'");
             var flag = false;
+            if (sqlstring.Length == 0) return flag;
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sqlstring.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
