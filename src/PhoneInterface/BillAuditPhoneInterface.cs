@@ -183,6 +183,7 @@ namespace DBUtility.PhoneInterface
                 sb.Append("select count(d.VchCode) as s from (select a.VchCode from V_BillOut_A as a  join  PhoneSales as b on a.BillID=b.BillID where  a.VchCode='" + EscapeSql(vchcode) + "' and a.Warehouse <0 and b.isover='0') as d ");
             }
             bool ifintrue = false; ;
+            if (sb.Length == 0) return ifintrue;
             DataTable dtover = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dtover.Rows.Count > 0)
             {
@@ -208,6 +209,7 @@ namespace DBUtility.PhoneInterface
                 sb.Append("select count(d.VchCode) as s from (select a.VchCode from V_BillOut_A as a  join  PhoneSales as b on a.BillID=b.BillID where a.VchCode='" + EscapeSql(vchcode) + "'  and b.isover='0') as d ");
             }
             bool ifintrue = false; ;
+            if (sb.Length == 0) return ifintrue;
             DataTable dtover = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dtover.Rows.Count > 0)
             {
