@@ -102,6 +102,7 @@ namespace DBUtility.PhoneInterface
             }
             
             bool exists = false;
+            if (sb.Length == 0) return exists;
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
@@ -132,6 +133,7 @@ namespace DBUtility.PhoneInterface
             }
 
             bool exists = false;
+            if (sb.Length == 0) return exists;
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
