@@ -223,6 +223,7 @@ FROM Sporderinf
 WHERE Sporderinf.vch='{0}' {1}", Quote(vchcode), " and UsedStatus= 1 "));
             }
             bool b = false;
+            if (sb.Length == 0) return b;
 
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
@@ -252,6 +253,7 @@ FROM Sporderinf
 WHERE Sporderinf.vch='{0}' {1}", Quote(vchcode), " and UsedStatus= 1 "));
             }
             bool b = false;
+            if (sb.Length == 0) return b;
 
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
