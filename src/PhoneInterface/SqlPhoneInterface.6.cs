@@ -201,6 +201,10 @@ namespace DBUtility.PhoneInterface
                 }
                 sql = BillTypeID;
             }
+            else
+            {
+                BillTypeID = sql;
+            }
 
             if (BillTypeID == StringTable.GetString2(805))
             {
