@@ -757,6 +757,10 @@ namespace DBUtility.PhoneInterface
                 }
                 gg = BillTypeID;
             }
+            else
+            {
+                BillTypeID = gg;
+            }
             // Known bill names are turned into short codes for the procedure; any other value
             // passes through unchanged.
             if (BillTypeID == "采购进货通知单")
