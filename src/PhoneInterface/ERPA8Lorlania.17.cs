@@ -165,7 +165,7 @@ namespace DBUtility.PhoneInterface
             {
                 new SqlParameter(StringTable.GetString2(1307706), OperatorId),
                 new SqlParameter(StringTable.GetString2(1307729), BillNumberId),
-                new SqlParameter(StringTable.GetString2(1307756), BillIndexType)
+                new SqlParameter(StringTable.GetString2(1307756), FTypeid)
             };
             return SQLDBManger.getDbHelper(DbName).RunProcedure(StringTable.GetString2(1485987), parameters, data);
         }
