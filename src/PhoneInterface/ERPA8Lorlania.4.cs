@@ -33,7 +33,7 @@ namespace DBUtility.PhoneInterface
                 System.Reflection.PropertyInfo[] propertys = list[0].GetType().GetProperties();
                 foreach (System.Reflection.PropertyInfo pi in propertys)
                 {
-                    result.Columns.Add(pi.Name, pi.PropertyType);
+                    result.Columns.Add(pi.Name, System.Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                 }
 
                 for (int i = 0; i < list.Count; i++)
