@@ -246,7 +246,7 @@ namespace DBUtility.PhoneInterface
                 PropertyInfo[] propertys = list[0].GetType().GetProperties();
                 foreach (PropertyInfo pi in propertys)
                 {
-                    DataColumn dc = result.Columns.Add(pi.Name, pi.PropertyType);
+                    DataColumn dc = result.Columns.Add(pi.Name, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                 }
                 for (int i = 0; i < list.Count; i++)
                 {
