@@ -93,7 +93,7 @@ namespace DBUtility.PhoneInterface
             }
             if (BTypeID_.Trim().ToString() != "")
             {
-                tmpstr = tmpstr + " and btype.TypeCode like '%" + BTypeID_ + "%'";
+                tmpstr = tmpstr + " and btype.TypeCode like '%" + EscapeSql(BTypeID_) + "%'";
             }
             #endregion
 
