@@ -50,5 +50,17 @@ namespace DBUtility.Tests
             Assert.Equal("导入的文件不存在!", message);
             Assert.Equal(-1, ExcelOperate.ExportDataSetToExcel(new DataSet(), "goods.xls", ref message));
         }
+
+        [Fact]
+        public void ExportToAnotherExtensionFailsAndKeepsTheFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "goods_" + Path.GetRandomFileName() + ".txt");
+            File.WriteAllText(file, "old");
+            string message = "";
+
+            Assert.Equal(-1, ExcelOperate.ExportDataSetToExcel(Goods(), file, ref message));
+            Assert.Equal("old", File.ReadAllText(file));
+            File.Delete(file);
+        }
     }
 }

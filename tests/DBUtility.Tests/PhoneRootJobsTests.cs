@@ -529,6 +529,22 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void AddBTypeVisitWritesThePlanHeadAndItsCustomers()
+        {
+            TestDb.Run("root_addvisit2",
+                "create table Belrator_EmBaiCusPlan (Sort int, Billid nvarchar(10), Customerid nvarchar(10), CustomerName nvarchar(20), Addperson nvarchar(10), AddDate nvarchar(20))",
+                "create table Belrator_EmBaiPlan (VisitPlanID nvarchar(10), VisitType nvarchar(2), VisitAllowSpace nvarchar(10), Billtype nvarchar(2), DefaultSpace nvarchar(10), BillNumberID nvarchar(10), Visitid nvarchar(10), VisitPositionID nvarchar(10), KSNumber nvarchar(10), FileType nvarchar(10), "
+                    + "BillDate nvarchar(20), AllowDateStart nvarchar(20), AllowDateEnd nvarchar(20), Issubmit nvarchar(2), Status nvarchar(2), Operator nvarchar(10), AddDate nvarchar(20), Productionline nvarchar(10), StandardPosition nvarchar(10))");
+            List<AddBTypeVisitLisit> customers = new List<AddBTypeVisitLisit> { new AddBTypeVisitLisit { BTypeID = "B1", BTypeName = "甲店", Sort = "1", Comment = "" } };
+
+            Assert.Equal("Right", PhoneRootDb.Phone.AddBTypeVisit("root_addvisit2", "2024-05-06", "2024-05-12", "2024-05-06", "V-1", "E1", "Li", customers));
+
+            DataRow head = Assert.Single(PhoneRootDb.Rows("root_addvisit2", "select * from Belrator_EmBaiPlan"));
+            Assert.Equal("V-1 E1 Li 2024-05-12", head["BillNumberID"] + " " + head["KSNumber"] + " " + head["Operator"] + " " + head["AllowDateEnd"]);
+            Assert.Equal("B1", Assert.Single(PhoneRootDb.Rows("root_addvisit2", "select * from Belrator_EmBaiCusPlan"))["Customerid"]);
+        }
+
+        [Fact]
         public void SavedataWithoutALongitudeWritesNothing()
         {
             TestDb.Run("root_gps", "create table BELRATOR_GPSINFO (btypeid nvarchar(10), Longitude nvarchar(20), Latitude nvarchar(20), AddTime datetime)");

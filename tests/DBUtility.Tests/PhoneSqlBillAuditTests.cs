@@ -347,6 +347,21 @@ namespace DBUtility.Tests
             Assert.Equal(2, Convert.ToInt32(row["ReplyCount"]));
         }
 
+        [Fact]
+        public void BTypePhoneInterfaceGetPriceTrackOnLineTakesSeveralProducts()
+        {
+            TestDb.Run("pa_pricetrack2",
+                "create table PriceTrackDetail (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), Price decimal(18,2))",
+                "create table PriceTrack (PTypeID nvarchar(10), BTypeID nvarchar(10), ETypeID nvarchar(10), CreateTime datetime, Price decimal(18,2))",
+                "insert into PriceTrackDetail values ('P1', 'B1', 'E1', 10.5)",
+                "insert into PriceTrackDetail values ('P2', 'B1', 'E1', 8)",
+                "insert into PriceTrackDetail values ('P3', 'B1', 'E1', 7)");
+
+            DataTable dt = PaDb.Edition("BTypePhoneInterface").GetPriceTrackOnLine("pa_pricetrack2", "P1,P2", "B1", "");
+
+            Assert.Equal(new[] { "P1", "P2" }, TestDb.Column(dt, "PTypeID").OrderBy(x => x));
+        }
+
         // P16
         [Fact]
         public void IsAuditPassesABillThatNoApprovalWaitsFor()
