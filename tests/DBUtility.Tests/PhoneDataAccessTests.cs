@@ -306,6 +306,21 @@ namespace DBUtility.Tests
     public class PdSyncJobs
     {
         [Fact]
+        public void SQLServerReadToSQLiteKeepsTheCountedSalesWhenNoStockCheckWasMade()
+        {
+            DbHelperSQL db = TestDb.Run("pd_clearsales",
+                "create table T_Sales (SaleID int, InDate nvarchar(20), Type nvarchar(10))",
+                "create table StockCheckDetail (Checkupdate datetime)",
+                "insert into T_Sales values (1, '2024-05-06 09:00:00', N'注码')",
+                "insert into T_Sales values (2, '2024-05-07 09:00:00', N'销售')");
+            string file = Path.Combine(PdDb.DataFolder("LocalPgsqlDb"), "pd_clearsales.db");
+
+            DbTable.SQLServerReadToSQLite_Public("BasicLight", "pd_clearsales", "", "Data Source=" + file, "");
+
+            Assert.Equal(new[] { "1" }, TestDb.Column(TestDb.Rows(db, "select SaleID from T_Sales"), "SaleID"));
+        }
+
+        [Fact]
         public void UpdateRalmevelPicDatabasesWritesTheAttachmentsToAZippedSQLiteFile()
         {
             TestDb.Run("pd_export",
@@ -357,6 +372,20 @@ namespace DBUtility.Tests
 
             List<Model.Belrator_BtypeLode> rows = Assert.IsType<UpdateRalmevelCYDatabase.Belrator_BtypeLode>(answer).BelratorBtypeLode;
             Assert.Equal(new[] { "2 Route B 12" }, rows.Select(r => r.id + " " + r.title + " " + r.recordVersion).ToArray());
+        }
+
+        [Fact]
+        public void UserLimitCountsTheRowsThatAreNotDeleted()
+        {
+            TestDb.Run("pd_userlimit",
+                "create table BelratorUserLimit (UserID nvarchar(10), IsDelete nvarchar(1))",
+                "insert into BelratorUserLimit values ('U1', '0')",
+                "insert into BelratorUserLimit values ('U2', null)",
+                "insert into BelratorUserLimit values ('U3', '1')");
+
+            DataTable dt = new DbBelrator_UserLimit().GetCYList("pd_userlimit", " and UserID <> 'U2'").Tables[0];
+
+            Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["cycount"]));
         }
 
         [Fact]

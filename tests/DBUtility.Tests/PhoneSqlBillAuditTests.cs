@@ -299,6 +299,25 @@ namespace DBUtility.Tests
             Assert.Throws<FormatException>(() => phone.GetDepartmentList("pa_dept_bad", "1", "5 or 1=1"));
         }
 
+        [Fact]
+        public void GetCustomerListIsNotNarrowedWhenTheSystemManagesCustomers()
+        {
+            TestDb.Run("pa_custlist",
+                "create table gysxx_zysz (zysz int)",
+                "create table tb_para_user_function (loginid int, useable int)",
+                "create table tb_para_system (id int, useable int, loginid int)",
+                "create table Dictionary_Search_EmployeeType (SpreadID int, supplyid int)",
+                "create table dictionary_search_employee (SpreadID int, SpreadCode nvarchar(10), SpreadName nvarchar(20), SpreadPy nvarchar(10))",
+                "insert into gysxx_zysz values (1)",
+                "insert into tb_para_system values (1389, 1, 7)",
+                "insert into dictionary_search_employee values (21, 'C01', N'城南超市', 'CNCS')");
+            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+
+            DataTable dt = phone.GetCustomerList("pa_custlist", "7", "", "C01", "", "", "");
+
+            Assert.Equal("城南超市", Assert.Single(dt.Rows.Cast<DataRow>())["itemname"]);
+        }
+
         // P9
         [Fact]
         public void UpdatePtypeWritesTheProductAndItsUnitPrices()
