@@ -103,6 +103,21 @@ namespace DBUtility.Tests
             Assert.Equal("fullname", id);
         }
 
+        // P5: a record of another type (not a customer) with the same code is not taken for the
+        // customer.
+        [Fact]
+        public void AddBtypeTakesTheCustomerNotAnotherTypeWithTheSameCode()
+        {
+            TestDb.Run("pc_addbtype_type",
+                "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
+                "insert into ET_BType values (3, N'C007', N'城南仓库', '4')",
+                "insert into ET_BType values (7, N'C007', N'城南超市', '5')");
+
+            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_type", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
+
+            Assert.Equal("7", id);
+        }
+
         // P7: the customer picker lists a parent and its children; a search by code replaces the
         // parent filter and must match code, name and spelling.
         [Fact]
@@ -125,6 +140,26 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "01", "0101" }, TestDb.Column(underG1, "ContactCode"));
             Assert.Equal("华东区", underG1.Rows[1]["ParOrgName"]);
             Assert.Equal(new[] { "C3" }, TestDb.Column(byCode, "ContactID"));
+        }
+
+        // P7: the rights of the list follow the caller's own employee row, not the first enabled
+        // employee's.
+        [Fact]
+        public void GetCustomerListTakesTheCallersOwnEmployeeType()
+        {
+            TestDb.Run("pc_customers_type",
+                "create table HR_Employee (EmployeeID nvarchar(10), EmpIDType nvarchar(5), ForbidStat nvarchar(5))",
+                "insert into HR_Employee values ('E1', '9', '1')",
+                "insert into HR_Employee values ('u1', '1', '1')",
+                "create table HR_EmpContact (EmployeeID nvarchar(10), ContactID nvarchar(10), ForbidStat int)",
+                "create table HR_EmpStockCondition (EmployeeID nvarchar(10), ConditionName nvarchar(50), ForbidStat nvarchar(5))",
+                "create table Base_Contact (ContactID nvarchar(10), ContactCode nvarchar(10), ContactName nvarchar(20), MainTel nvarchar(20), Address nvarchar(50), PY nvarchar(10), Parid nvarchar(10), ForbidStat nvarchar(5))",
+                "insert into Base_Contact values ('G1', '01', N'华东区', '', '', 'HDQ', '0', '1')",
+                "insert into Base_Contact values ('C1', '0101', N'城南超市', '021-1', N'南京路', 'CNCS', 'G1', '1')");
+
+            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetCustomerList("pc_customers_type", "u1", "G1", "", "", "", "");
+
+            Assert.Equal(new[] { "01", "0101" }, TestDb.Column(dt, "ContactCode"));
         }
 
         // P7: a department and its direct children, enabled ones only.
