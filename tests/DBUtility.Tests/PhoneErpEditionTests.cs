@@ -221,6 +221,27 @@ namespace DBUtility.Tests
             Assert.Equal("别的", db.Query("select FullName from pType where PtypeID = 'P2'").Tables[0].Rows[0][0]);
         }
 
+        // P9: a base unit new to the product is added once, with its 规格1 row.
+        [Fact]
+        public void UpdatePtypeAddsANewBaseUnitWithItsSpecification()
+        {
+            DbHelperSQL db = TestDb.Run("pc_updateunit",
+                "create table t_Type (PtypeID nvarchar(10), Comment nvarchar(50), FullName nvarchar(50), NamePy nvarchar(20), Barcode nvarchar(20), UserCode nvarchar(20), Standard nvarchar(20), Type nvarchar(20), Area nvarchar(20))",
+                "create table t_TypeSalePrice (PtypeID nvarchar(10), SalePrice nvarchar(10), SalePrice2 nvarchar(10), SalePrice3 nvarchar(10), SalePrice4 nvarchar(10), SalePrice5 nvarchar(10), SalePrice6 nvarchar(10), SalePrice7 nvarchar(10), SalePrice8 nvarchar(10), SalePrice9 nvarchar(10), SalePrice10 nvarchar(10), RetailPrice nvarchar(10), TopSalePrice nvarchar(10), LowSalePrice nvarchar(10))",
+                "create table t_Unit (PtypeID nvarchar(10), UnitCode nvarchar(10))",
+                "create table t_QtyUnit (UnitCode nvarchar(10), UnitName nvarchar(10), Divisor nvarchar(10))",
+                "create table t_ptypeunit (PtypeID nvarchar(10), DetailType nvarchar(10), DetailContent nvarchar(10), UnitRate nvarchar(10))",
+                "insert into t_Type (PtypeID, FullName) values ('P1', N'旧名')",
+                "insert into t_TypeSalePrice (PtypeID, SalePrice) values ('P1', '1')",
+                "insert into t_QtyUnit values (N'箱', N'箱', '12')");
+            string json = "{\"PtypeID\":\"P1\",\"FullName\":\"新名\",\"Unit1\":\"箱\",\"Unit2\":\"\",\"Unit3\":\"\",\"SalePrice1\":\"5\",\"SalePrice2\":\"\",\"SalePrice3\":\"\",\"SalePrice4\":\"\",\"SalePrice5\":\"\",\"SalePrice6\":\"\",\"SalePrice7\":\"\",\"SalePrice8\":\"\",\"SalePrice9\":\"\",\"SalePrice10\":\"\",\"RetailPrice\":\"\",\"TopSalePrice\":\"\",\"LowSalePrice\":\"\",\"ImageList\":[]}";
+
+            PcErp.Edition("ERPA8Lorlania").UpdatePtype("pc_updateunit", json);
+
+            Assert.Equal(new[] { "箱" }, TestDb.Column(db.Query("select UnitCode from t_Unit where PtypeID = 'P1'").Tables[0], "UnitCode"));
+            Assert.Equal(new[] { "12" }, TestDb.Column(db.Query("select DetailContent from t_ptypeunit where PtypeID = 'P1' and DetailType = N'规格1'").Tables[0], "DetailContent"));
+        }
+
         // P11: the price kinds of a product: every kind reads its own price column.
         [Fact]
         public void GetPriceTrackOnLineListsThePriceKinds()
@@ -295,6 +316,16 @@ namespace DBUtility.Tests
             Assert.True(edition.ifztExists("pc_ifzt", "1700", "11"));
             Assert.True(edition.ifztExists("pc_ifzt", "11", "10"));
             Assert.False(edition.ifztExists("pc_ifzt", "1700", "not a number"));
+        }
+
+        // P14: a bill type with no request table of its own is neither over nor used.
+        [Fact]
+        public void IfoverAndIfusedExistsOfOtherBillTypesAnswerFalse()
+        {
+            BasePhoneInterface edition = PcErp.Edition("ERPA8Lorlania");
+
+            Assert.False(edition.ifoverExists("pc_ifover", "0101", "V1"));
+            Assert.False(edition.ifusedExists("pc_ifover", "0101", "V1"));
         }
 
         // P16: whether the e-mail belongs to a person who may audit.
@@ -510,6 +541,21 @@ namespace DBUtility.Tests
             DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos", "2024-05-01", "2024-05-31", "1,2", "u1", "C1", "");
 
             Assert.Equal(new[] { "2", "1" }, TestDb.Column(dt, "Id"));
+        }
+
+        // P25: with only a begin date, the photos from that day on.
+        [Fact]
+        public void GetPhotoListWithOnlyABeginDateTakesThePhotosFromThatDay()
+        {
+            TestDb.Run("pc_photos_from",
+                "create table Shop_ShopImageBox (Id int, scusid nvarchar(10), CreateBy nvarchar(10), imagetype int, createstamp datetime)",
+                "insert into Shop_ShopImageBox values (1, 'C1', 'u1', 1, '2024-05-01')",
+                "insert into Shop_ShopImageBox values (2, 'C1', 'u1', 1, '2024-05-03')",
+                "insert into Shop_ShopImageBox values (3, 'C1', 'u1', 1, '2024-06-02')");
+
+            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos_from", "2024-05-02", "", "", "u1", "C1", "");
+
+            Assert.Equal(new[] { "3", "2" }, TestDb.Column(dt, "Id"));
         }
     }
 
