@@ -341,6 +341,25 @@ namespace DBUtility.Tests
             Assert.False(edition.GetIfAudit("pc_ifaudit", "b@x.cn"));
         }
 
+        // P17: the snapshot of one bill: its number, whether it is checked and its type's name.
+        [Fact]
+        public void GetBillLookFujinGivesTheBillsSnapshot()
+        {
+            TestDb.Run("pc_fujin_v3",
+                "create table Base_BillNumber (BillNumberID nvarchar(10), Number nvarchar(20), BillID int, Checked_ int)",
+                "create table Pub_Assistant_Approval (ID int, IParentID int, billid int, iscountersigned int, remark nvarchar(20), State int)",
+                "create table Base_BillType (BillTypeID nvarchar(10), Description nvarchar(20))",
+                "insert into Base_BillNumber values ('B1', 'XS-0001', 1, 1)",
+                "insert into Base_BillNumber values ('B2', 'CG-0002', 2, 0)",
+                "insert into Base_BillType values ('XS', N'销售单')");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetBillLookFujin("pc_fujin_v3", "B1");
+
+            Assert.Equal(new[] { "XS-0001" }, TestDb.Column(dt, "Number"));
+            Assert.Equal("1", dt.Rows[0]["Checked"].ToString());
+            Assert.Equal("销售单", dt.Rows[0]["Description"]);
+        }
+
         // P17: the attachments of one bill.
         [Fact]
         public void GetBillLookFujinListsTheBillsAttachments()
@@ -377,6 +396,21 @@ namespace DBUtility.Tests
 
             Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
             Assert.Equal("1", dt.Rows[0]["PFlag"].ToString());
+        }
+
+        // P18: a bill-type condition keeps only the sales lines of that bill type.
+        [Fact]
+        public void GetSaleDetailReportTakesTheBillTypeCondition()
+        {
+            TestDb.RightsTables("pc_saledetail_type");
+            TestDb.Run("pc_saledetail_type",
+                "create table v3_SaleDetail (BILLID int, FeeID int, BillCode nvarchar(20), BillDate nvarchar(10), BillTag int, BillTagName nvarchar(10), BTypeID int, BTypeName nvarchar(20), CorrespondID int, CorrespondName nvarchar(20), TotalQty int, TotalAmount decimal(18,2), PTypeID int, PTypeName nvarchar(20), Material nvarchar(10), Sid int, ETypeID int, ETypeName nvarchar(20), MTypeNameTree nvarchar(20), Flag int, KTypeID int, KTypeName nvarchar(20), ServiceStaff nvarchar(10), Qty int, Amount decimal(18,2), Price decimal(18,2), Remark nvarchar(20), Supplier nvarchar(20), SReturnQty int, SAmount decimal(18,2), Source nvarchar(10))",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BillTag, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (1, 'XS-1', '2024-05-02', 2, 3, 5, 7, 1, 1, 2, 200)",
+                "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BillTag, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (2, 'TH-1', '2024-05-03', 6, 3, 5, 7, 1, 1, 1, 100)");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail_type", "", "= 2", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
+
+            Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
         }
 
         // P19: what a partner still owes on posted sales bills less what it paid on account: the
@@ -574,6 +608,20 @@ namespace DBUtility.Tests
             DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetPTypeCYList("pc_ptypecy", "KTypeID = 2");
 
             Assert.Equal(new[] { "P2" }, TestDb.Column(dt, "Pnum"));
+        }
+
+        // P30: the departments in use, for the phone's department list.
+        [Fact]
+        public void GetDepartmentCYListListsTheDepartmentsInUse()
+        {
+            TestDb.Run("pc_deptcy",
+                "create table t_Department (Code int, UserCode nvarchar(10), Name nvarchar(20), Grade int, IsEnd int, IsStop int)",
+                "insert into t_Department values (1, '01', N'销售部', 1, 1, 0)",
+                "insert into t_Department values (2, '02', N'旧部门', 1, 1, 1)");
+
+            DataTable dt = PcErp.Edition("ERPA8Top96").GetDepartmentCYList("pc_deptcy", "");
+
+            Assert.Equal(new[] { "01" }, TestDb.Column(dt, "UserCode"));
         }
 
         // P31: the server time the ERP keeps in its system values; a fixed time when it is empty.
