@@ -242,6 +242,26 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "12" }, TestDb.Column(db.Query("select DetailContent from t_ptypeunit where PtypeID = 'P1' and DetailType = N'规格1'").Tables[0], "DetailContent"));
         }
 
+        // P9: a second unit that the ERP already knows is linked to the product with its name,
+        // its kind and the rate from the phone.
+        [Fact]
+        public void UpdatePtypeLinksAKnownSecondUnitToTheProduct()
+        {
+            DbHelperSQL db = TestDb.Run("pc_updateptype_unit",
+                "create table pType (PtypeID nvarchar(10), Description nvarchar(50), FullName nvarchar(50), NamePY nvarchar(20), Barcode nvarchar(20), UseCode nvarchar(20), Standard nvarchar(20), Type nvarchar(20), Area nvarchar(20), SalePrice1 decimal(18,2), SalePrice2 decimal(18,2), SalePrice3 decimal(18,2), SalePrice4 decimal(18,2), SalePrice5 decimal(18,2), SalePrice6 decimal(18,2), SalePrice7 decimal(18,2), SalePrice8 decimal(18,2), SalePrice9 decimal(18,2), SalePrice10 decimal(18,2), RetailPrice decimal(18,2), TopSalePrice decimal(18,2), LowSalePrice decimal(18,2))",
+                "insert into pType (PtypeID, FullName) values ('P1', N'手机')",
+                "create table ptUnit (PtypeID nvarchar(10), UnitID nvarchar(10), UnitName nvarchar(10), TransferType nvarchar(5), Rate nvarchar(10))",
+                "insert into ptUnit (UnitID, UnitName, TransferType, Rate) values (N'箱', N'箱', 'M', '1')");
+            string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A01\",\"FullName\":\"手机\",\"NamePy\":\"\",\"Standard\":\"\",\"Type\":\"\",\"Area\":\"\",\"Comment\":\"\",\"Barcode\":\"\","
+                + "\"Unit1\":\"\",\"Unit2\":\"箱\",\"UnitRate2\":\"12\",\"Unit3\":\"\",\"SalePrice1\":\"0\",\"SalePrice2\":\"0\",\"SalePrice3\":\"0\",\"SalePrice4\":\"0\",\"SalePrice5\":\"0\",\"SalePrice6\":\"0\",\"SalePrice7\":\"0\",\"SalePrice8\":\"0\",\"SalePrice9\":\"0\",\"SalePrice10\":\"0\","
+                + "\"RetailPrice\":\"0\",\"TopSalePrice\":\"0\",\"LowSalePrice\":\"0\",\"ImageList\":[]}";
+
+            Assert.Equal("OK", PcErp.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype_unit", json));
+
+            DataRow linked = db.Query("select PtypeID, UnitID, UnitName, TransferType, Rate from ptUnit where PtypeID = 'P1'").Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "P1", "箱", "箱", "M", "12" }, linked.ItemArray);
+        }
+
         // P11: the price kinds of a product: every kind reads its own price column.
         [Fact]
         public void GetPriceTrackOnLineListsThePriceKinds()
@@ -256,6 +276,21 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "销售价格", "批发价格", "加盟价格", "特约价格", "会员一", "频道价格", "预付价格" }, TestDb.Column(dt, "BtypePrice"));
             Assert.Equal(new[] { 10m, 9m, 8m, 7m, 6m, 5m, 4m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["StandardPrice"])).ToArray());
             Assert.Equal(new[] { 9m, 12m, 12m, 12m, 12m, 12m, 12m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["PreferentialPrice"])).ToArray());
+        }
+
+        // P11: every price kind keeps to the asked product; a product with a short code that was
+        // not asked for is not listed.
+        [Fact]
+        public void GetPriceTrackOnLineKeepsEachPriceKindToTheProduct()
+        {
+            TestDb.Run("pc_pricetrack_one",
+                "create table PType (PTypeID nvarchar(10), FName nvarchar(20), FNumber nvarchar(10), ShortCode nvarchar(10), CostPrice decimal(18,2), BatchPrice decimal(18,2), StandardPrice decimal(18,2), Agio1Price decimal(18,2), Agio2Price decimal(18,2), Agio3Price decimal(18,2), Agio4Price decimal(18,2), Agio5Price decimal(18,2))",
+                "insert into PType values ('P1', N'手机', 'N1', 'sj', 10, 9, 12, 8, 7, 6, 5, 4)",
+                "insert into PType values ('P3', N'耳机', 'N3', 'ej', 1, 1, 1, 1, 1, 1, 1, 1)");
+
+            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack_one", "P1", "", "");
+
+            Assert.Equal(Enumerable.Repeat("P1", 7), TestDb.Column(dt, "PTypeID"));
         }
 
         // P12: a serial number in one warehouse.
@@ -326,6 +361,21 @@ namespace DBUtility.Tests
 
             Assert.False(edition.ifoverExists("pc_ifover", "0101", "V1"));
             Assert.False(edition.ifusedExists("pc_ifover", "0101", "V1"));
+        }
+
+        // P14: only contract bills (types 1700/2500) can be over-used or used; for any other type
+        // both checks answer no.
+        [Fact]
+        public void IfoverExistsAndIfusedExistsOfAnotherBillTypeAnswerNo()
+        {
+            TestDb.Run("pc_ifover",
+                "create table tb_contractbill (vchcode int, estate int)",
+                "insert into tb_contractbill values (10, 1)");
+            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+
+            Assert.True(edition.ifoverExists("pc_ifover", "1700", "10"));
+            Assert.False(edition.ifoverExists("pc_ifover", "11", "10"));
+            Assert.False(edition.ifusedExists("pc_ifover", "11", "10"));
         }
 
         // P16: whether the e-mail belongs to a person who may audit.
