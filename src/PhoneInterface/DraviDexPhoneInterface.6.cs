@@ -43,9 +43,9 @@ namespace DBUtility.PhoneInterface
             sb.Append(" Select a.BillNumber,a.PTypeID,Left(convert(char,a.vDate,120),19) as vDate,d.KTypeName,b.PName,a.NowNumber,h.BTypeName as CustomerName,(case a.ReceOrPaye when 0 then '正式' else '草稿' end) ReceOrPaye ");
             sb.Append(" FROM ServiceStockM a(nolock) left join SecondKTypeData d on a.KTypeID=d.KTypeID  left join SecondPTypeData b(nolock) on a.PTypeID=b.PTypeID  ");
             sb.Append(" left join SecondBTypeData h on a.BTypeID=h.BTypeID ");
-            sb.Append(" where a.vDate>'" + QuoteSafeText(BeginDate) + " 0:0:0'");
-            sb.Append(" and a.vDate<'" + QuoteSafeText(EndDate) + " 23:59:59' and a.PTypeID='" + QuoteSafeText(PTypeID_) + "' and a.BTypeID='" + QuoteSafeText(BTypeID_) + "' ");
-            sb.Append(" and a.KTypeID='" + QuoteSafeText(KTypeID_) + "' and a.ETypeID='" + QuoteSafeText(ETypeID) + "' " + strpwop + strbwop);
+            sb.Append(" where a.vDate>'" + SqlText(BeginDate) + " 0:0:0'");
+            sb.Append(" and a.vDate<'" + SqlText(EndDate) + " 23:59:59' and a.PTypeID='" + SqlText(PTypeID_) + "' and a.BTypeID='" + SqlText(BTypeID_) + "' ");
+            sb.Append(" and a.KTypeID='" + SqlText(KTypeID_) + "' and a.ETypeID='" + SqlText(ETypeID) + "' " + strpwop + strbwop);
             sb.Append(" " + strqwop + " " + strbtwop + " ");
             dt = SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
             return dt;
@@ -93,7 +93,7 @@ namespace DBUtility.PhoneInterface
             sbSql.Append(" WHEN (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)>60 and (CASE WHEN TO_DAYS(now())-TO_DAYS(vDate)<0 THEN 0 ELSE TO_DAYS(now())-TO_DAYS(vDate) END)<=90 THEN 2 ");
             sbSql.Append(" ELSE 3 END as dayIndex,");
             sbSql.Append(" case when a.vDate<'1949-10-01' then '期初余额' else YEAR(a.vDate)+'年'+MONTH(a.vDate)+'月计' end as fmtBillDate from( ");
-            sbSql.Append(" SELECT  ReceiAble,sf.FirstQtyTotal,BillNumber,sf.vDate from ServiceStockM sf left join SecondBTypeData b on sf.BTypeID=b.BTypeID where ReceiAble>0 and (sf.ETypeID is null or sf.ETypeID in (select Enum from ETypeCy where UserId=4759)) and sf.vDate>='" + QuoteSafeText(starttime) + "' and sf.vDate<='" + QuoteSafeText(endtime) + "' and sf.BTypeID='" + QuoteSafeText(BTypeID_) + "' ");
+            sbSql.Append(" SELECT  ReceiAble,sf.FirstQtyTotal,BillNumber,sf.vDate from ServiceStockM sf left join SecondBTypeData b on sf.BTypeID=b.BTypeID where ReceiAble>0 and (sf.ETypeID is null or sf.ETypeID in (select Enum from ETypeCy where UserId=4759)) and sf.vDate>='" + SqlText(starttime) + "' and sf.vDate<='" + SqlText(endtime) + "' and sf.BTypeID='" + SqlText(BTypeID_) + "' ");
             sbSql.Append(" ) as a left join ( ");
             sbSql.Append(" select BeginNumber, sum(xReceiAble) as xReceiAble from ( ");
             sbSql.Append(" SELECT BeginNumber, sum(ReceiAble) as xReceiAble from ServiceStockM where STypeID=11500 and ReceiAble>0 and (ETypeID is null or ETypeID in (select Enum from ETypeCy where UserId=4759)) group by BeginNumber) as f group by f.BeginNumber ");
@@ -247,16 +247,11 @@ namespace DBUtility.PhoneInterface
                 + " and ('{4}'='0' or a.KTypeID in('{4}')) "
                 + " group by a.BillNumber ,c.TypeName,a.BTypeID,a.RealNumber ,m.KTypeName,e.ETypeName,h.BTypeName,p.TypeID,b.[Num],b.Pnum,b.Pname,b.MUnit,b.MUnit2,b.MUnit3,b.confv2,b.confv3, left(a.vDate,10),d.BusinessTypeName,p.ProMainProject,p.boxnum,p.pname,p.KoudianRate,h.sname,p.SafeDays "
                 + " Order By d.BusinessTypeName desc,a.BillNumber ",
-                QuoteSafeText(BeginDate), QuoteSafeText(EndDate), QuoteSafeText(PTypeID_), QuoteSafeText(BTypeID_), QuoteSafeText(KTypeID_), QuoteSafeText(ETypeID), QuoteSafeText(DTypeID_), p, sp, branchSql, b, e, j, QuoteSafeList(BTypeID_));
+                SqlText(BeginDate), SqlText(EndDate), SqlText(PTypeID_), SqlText(BTypeID_), SqlText(KTypeID_), SqlText(ETypeID), SqlText(DTypeID_), p, sp, branchSql, b, e, j, QuoteSafeList(BTypeID_));
             dt = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
             return dt;
         }
         #endregion
-        private static string QuoteSafeText(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
         private static string QuoteSafeList(string value)
         {
             return "'" + string.Join("','", (value ?? "").Split(',').Select(s => s.Replace("'", "''")).ToArray()) + "'";
