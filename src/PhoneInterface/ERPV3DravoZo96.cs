@@ -255,7 +255,7 @@ namespace DBUtility.PhoneInterface
                             string sqlfrom;
                             try
                             {
-                                string sql2 = string.Format(@"select x.UnitRate,x.ERPUnitIDSource from (
+                                string sql2 = string.Format(@"select x.ID,x.FormID from (
                         Select Row_Number()over(Partition by ModlueID,UserCode order by InsertTime) as noo,ID,FormID,TableName,BillNo,UserCode,UserName,
                         InsertTime,Make,UserDate,Remarks,AbolishUser,AbolishUserName,AbolishDate,Abolished,ModlueID,ModlueName,RepRemarks1,RepRemarks2,
                         RepRemarks3,RepRemarks4,RepRemarks5,ERPFormID from PIMS20AppealLog) x where FormID ='{0}' and ModlueID='{1}'", getPID, EscapeSql(ImageDt.Rows[i]["id"].ToString()));
