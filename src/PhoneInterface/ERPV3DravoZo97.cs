@@ -173,9 +173,9 @@ namespace DBUtility.PhoneInterface
 
 
                 string[] strqlys ={
-                    "Select ID From HHT_P_Goods Where  MakerID = ",
+                    "Select ID From HHT_P_Goods Where  MakerID = '",
                     EscapeSql(post.UserCode),
-                    "And MakerName = '",
+                    "' And MakerName = '",
                    EscapeSql(post.FullName),
                    "'"
                                   };
