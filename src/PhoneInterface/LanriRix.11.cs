@@ -151,7 +151,7 @@ namespace DBUtility.PhoneInterface
         /// <returns></returns>
         public override string GetTimes(string DbName)
         {
-            string GetTimes = SQLDBManger.getDbHelper(DbName).sqltoname(@"select left(getDate(),charindex(' ',getDate())-1)", 0);
+            string GetTimes = SQLDBManger.getDbHelper(DbName).sqltoname(@"select convert(varchar(10),getDate(),120)", 0);
             if (GetTimes.Length == 0)
             {
                 return "当前时间";
@@ -176,9 +176,9 @@ namespace DBUtility.PhoneInterface
             if (VipCardName.Trim().Length != 0)
                 where += " and fullName='" + SqlText(VipCardName) + "'";
             if (VipCardPhone.Trim().Length != 0)
-                where += " and Phone='" + SqlText(VipCardPhone) + "'";
+                where += " and Phone like '%" + SqlText(VipCardPhone) + "%'";
             sb.Append("select vipcardcode VipCardCode,vipcardgroup 会员卡组编码,qty 电子卡总数,salebalance 总累计消费额,");
-            sb.Append("zgd 订单总数=0,zbj 订单总数=0,hbfy 订单总数=0,salepoint 总累计消费积分,");
+            sb.Append("zgd=0,zbj=0,hbfy=0,salepoint 总累计消费积分,");
             sb.Append("T_vip_vipcardtype.FullName VipCardName from t_vip_vipcard ");
             sb.Append("inner join T_VIP_VipCardType ");
             sb.Append("on t_vip_vipcard.CardtypeId=T_VIP_VipCardType.Id ");
@@ -207,7 +207,7 @@ namespace DBUtility.PhoneInterface
                 whererow = whererow + " and a.SendDate between '" + SqlText(StratDate.ToString()) + "' and '" + SqlText(EndDate.ToString()) + "'";
             }
 
-            MyParameter = @"select vipcardcode VipCardCode,UserName ,SendDate,BillAmount,(case when b.arpId is not null then '已处理' else '未处理' end) shouji,(case when c.payid is not null then '已处理' else '未处理' end) ChuLi from VIP_XFJL a left outer join VIP_XFJL_SKD b on a.vipcardcode=b.VipCardCode and a.BillNumber= b.BillSkdNumber 
+            MyParameter = @"select a.vipcardcode VipCardCode,UserName ,a.SendDate,BillAmount,(case when b.arpId is not null then '已处理' else '未处理' end) shouji,(case when c.payid is not null then '已处理' else '未处理' end) ChuLi from VIP_XFJL a left outer join VIP_XFJL_SKD b on a.vipcardcode=b.VipCardCode and a.BillNumber= b.BillSkdNumber 
 left outer join VIP_XFJL_XSD c on a.vipcardcode=c.VipCardCode and a.BillNumber= c.BillNumber where '1'='1' " + whererow + @" and '1'='1' " + whererow;
             return SQLDBManger.getDbHelper(DbName).Query(MyParameter.ToString()).Tables[0];
         }
