@@ -103,7 +103,7 @@ namespace DBUtility.PhoneInterface
             {
                 strSqlImageType = string.Concat(" AND imagetype in ('", EscapeSqlValue(imagetype), "')");
             }
-            string strSql1 = string.Concat("SELECT ID,billtype as etype,billcode,BillDate,Typename as btypename,'' as BarCode,'' as GoodsName,Comment,imagetype as Source,imageurl as PictureName,isnull(isOut,0) as isOnlyOut FROM HH_POS_IMAGE  WHERE 1=1  ", strSqlImageType, strSqlDate, "");
+            string strSql1 = string.Concat("SELECT ID,billtype as etype,billcode,BillDate,Typename as btypename,'' as BarCode,'' as GoodsName,Comment,imagetype as Source,imageurl as PictureName,isnull(isOut,0) as isOnlyOut FROM HH_POS_IMAGE  WHERE 1=1  ", strSqlSortID, strSqlImageType, strSqlDate, "");
             return SQLDBManger.getDbHelper(DbName).Query(strSql1).Tables[0];
         }
         #endregion
