@@ -18,6 +18,7 @@ namespace DBUtility.PhoneInterface
             string Searchcondition1 = "";
             string Searchcondition2 = "";
             string Sortcondition = "";
+            BTypeID_ = EscapeSqlText(BTypeID_);
             if (UserId == StringTable.GetString2(28461))
             {
                 Searchcondition1 = StringTable.GetString2(1389580);
@@ -55,7 +56,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                Sortcondition = StringTable.GetString2(1392543) + BTypeID_ + StringTable.GetString2(470777);
+                Sortcondition = StringTable.GetString2(1392543) + EscapeSqlText(BTypeID_) + StringTable.GetString2(470777);
             }
 
             if (UserId == StringTable.GetString2(28461))
@@ -86,6 +87,8 @@ namespace DBUtility.PhoneInterface
             string Condition2 = "";
             StringBuilder strBuild = new StringBuilder();
             DataTable dt = new DataTable();
+            LoginID = EscapeSqlText(LoginID);
+            Condition = EscapeSqlText(Condition);
             if (ConditionType == StringTable.GetString2(1524131))
             {
                 Condition2 = StringTable.GetString2(2629557) + Condition +
@@ -172,6 +175,9 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder Sql = new StringBuilder();
             DataTable ret = new DataTable();
+            Btypeid = EscapeSqlText(Btypeid);
+            BeginDate = EscapeSqlText(BeginDate);
+            EndDate = EscapeSqlText(EndDate);
             Sql.Append(StringTable.GetString2(2636635));
             Sql.Append(StringTable.GetString2(2637027));
             Sql.Append(StringTable.GetString2(2637233));
