@@ -41,7 +41,7 @@ namespace DBUtility.PhoneInterface
             sb.Append(@"");
             bool flag = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(sb.ToString()) > 0 ? true : false;
 
-            dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query("delete t from eis.dbo.company_baifang_cusinfo t" + Btypeid + "").Tables[0];
+            DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql("delete t from eis.dbo.company_baifang_cusinfo t" + Btypeid + "");
 
             string sqlzl = " delete from posms ";
             int esz = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(sqlzl);
@@ -116,7 +116,7 @@ FROM
 						SELECT CusName,tel,carplate,cardprice,
 						convert(varchar(10),RemindDate,120) RemindDate,
 						convert(varchar(10),ServDate,120) ServDate,
-	--再过 ServDays 天后（即:" + ename + @" 在这里为 工期天数）
+	--再过 ServDays 天后（即:" + (ename ?? "").Replace("\r", " ").Replace("\n", " ") + @" 在这里为 工期天数）
 						datediff(day,convert(varchar(10),RemindDate,120),convert(varchar(10),getdate(),120)) otdays,--与当前时间相比;同：idate
 						carbrand,opName,convert(varchar(10),LastServDate,120) LastServDate,
 						t_type.number,t_type.typename,handletype
@@ -162,7 +162,7 @@ SELECT MobileName CusName,Mobile tel,'  ' cardplate,
 FROM [Top_101].eis.dbo.activemobile 
 WHERE 		FactServDate is not null --有预计到访
 		--and taskSource in('unknown','offhook')
-		and taskSource unlike '%yyrun%'--远程预约任务，配合activemobile
+		and taskSource not like '%yyrun%'--远程预约任务，配合activemobile
 UNION ALL 
 --俱乐部活动报名 notnull 俱乐部活动走报名，无预计，报名日期视作真正到访日Date，fenxiang
 SELECT MobileName CusName,Mobile tel,'  ' cardplate,
@@ -237,11 +237,11 @@ FROM
     where  
 		handletype=0 and t.isdeleted=0			--自取 没结束
 		and EstDate is not null  --有预约时间
-		and convert(varchar(10),EstDate,120)>= '" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + ename
-                + "" + EscapeSqlText(edate) + "" + EscapeSqlText(bdate) + "" + ename
-                + "" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + ename
-                + "" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + ename
-                + "" + EscapeSqlText(edate) + "" + EscapeSqlText(bdate) + "" + ename + " order by Estdate ";
+		and convert(varchar(10),EstDate,120)>= '" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + EscapeSqlText(ename)
+                + "" + EscapeSqlText(edate) + "" + EscapeSqlText(bdate) + "" + EscapeSqlText(ename)
+                + "" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + EscapeSqlText(ename)
+                + "" + EscapeSqlText(bdate) + betweenDates + EscapeSqlText(edate) + afterDates + EscapeSqlText(ename)
+                + "" + EscapeSqlText(edate) + "" + EscapeSqlText(bdate) + "" + EscapeSqlText(ename) + " order by Estdate ";
 
 
 
@@ -261,7 +261,7 @@ FROM
         {
             DataTable dt = new DataTable();
             string sql = @" select isnull(EDays,0) as EDays 
-							from company_baifang_cusinfo where wfflag=1 and not EDays is null and handletype=0 " + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "" + ename + "";
+							from company_baifang_cusinfo where wfflag=1 and not EDays is null and handletype=0 " + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "" + EscapeSqlText(ename) + "";
             DataTable dtprmt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             string weiHead = @" 
 SELECT CusName,tel,carplate,RemindDate,LastServDate, otdays, wfday,carbrand,'' EDays,
@@ -297,7 +297,7 @@ FROM
 				convert(varchar(10),RemindDate,120) RemindDate,
 				convert(varchar(10),ServDate,120) ServDate,
 	            --再过 ServDays 天后（即:" + ename + weiBody + EscapeSqlText(bdate) + @"' --初始日期自取
-								and convert(varchar(10),dateadd(day,,isnull(RemindDate,convert(varchar(10),getdate(),120))),120)<='" + EscapeSqlText(edate) + @"' --初始日期自取
+								and convert(varchar(10),dateadd(day," + dtprmt.Rows[0][0].ToString() + @",isnull(RemindDate,convert(varchar(10),getdate(),120))),120)<='" + EscapeSqlText(edate) + @"' --初始日期自取
                 --limit	--offset
                 --5	--0
                 )t
@@ -348,7 +348,7 @@ FROM
             string yjzs = "";
             string czkcx = "";
             string wlxl = "";
-            string SqlAI = "select SeeType from t_usergroup where loginid=";
+            string SqlAI = "select SeeType from t_usergroup where loginid='" + EscapeSqlText(loginid) + "'";
             DataTable GXIDTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(SqlAI).Tables[0];
             if (GXIDTable != null && GXIDTable.Rows.Count > 0)
             {
@@ -364,8 +364,8 @@ FROM
             SqlAI = string.Format(@"select GroupId  from S_GroupFunction
 where  GroupId in(
 	SELECT GroupID FROM S_UserGropName 
-where LoginID=(SELECT LoginId FROM S_UserFunction where LoginID={0} and FunctionId=2))
-and  FunctionId=2", loginid);
+where LoginID=(SELECT LoginId FROM S_UserFunction where LoginID='{0}' and FunctionId=2))
+and  FunctionId=2", EscapeSqlText(loginid));
             GXIDTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(SqlAI).Tables[0];
             if (GXIDTable != null && GXIDTable.Rows.Count != 0)
             {
@@ -378,8 +378,8 @@ and  FunctionId=2", loginid);
             SqlAI = string.Format(@"select GroupId  from S_GroupFunction
 where  GroupId in(
 	SELECT GroupID FROM S_UserGropName 
-where LoginID=(SELECT LoginId FROM S_UserFunction where LoginID={0} and FunctionId=1011))
-and FunctionId=1011", loginid);//1011=商品零售价表
+where LoginID=(SELECT LoginId FROM S_UserFunction where LoginID='{0}' and FunctionId=1011))
+and FunctionId=1011", EscapeSqlText(loginid));//1011=商品零售价表
             GXIDTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(SqlAI).Tables[0];
             if (GXIDTable != null && GXIDTable.Rows.Count > 0)
             {
@@ -416,7 +416,7 @@ and FunctionId=1011", loginid);//1011=商品零售价表
                 }
                 else
                 {
-                    sql = "" + strWhere + "" + loginid + "";
+                    sql = "" + strWhere + "" + EscapeSqlText(loginid) + "";
                 }
             }
             else
