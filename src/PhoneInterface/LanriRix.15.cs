@@ -180,8 +180,8 @@ namespace DBUtility.PhoneInterface
             {
                 fil = " ";
                 // An empty fullname gives like '%%', which still excludes rows whose memo is null.
-                // Likewise, tel and py only match a non-null cusoth8.
-                fil = fil + "and df01.covwflag = 'false'  and df01.empcode like '" + SqlSafe(usercode.Trim()) + "%' and df01.memo like '%" + SqlSafe(fullname.Trim()) + "%' and (cusoth8  like '%" + SqlSafe(tel.Trim()) + "%' or cusoth8  like '" + SqlSafe(py.Trim()) + "%') ";
+                // Likewise, tel and py only match a non-null custoth8.
+                fil = fil + "and df01.covwflag = 'false'  and df01.empcode like '" + SqlSafe(usercode.Trim()) + "%' and df01.memo like '%" + SqlSafe(fullname.Trim()) + "%' and (custoth8  like '%" + SqlSafe(tel.Trim()) + "%' or custoth8  like '" + SqlSafe(py.Trim()) + "%') ";
             }
             // Each df01 row is unpivoted into one row per field (fldcode, txtvalue). Each field is
             // then labelled and typed from ap010 by asearch. UNPIVOT needs every listed column to
