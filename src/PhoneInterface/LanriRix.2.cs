@@ -97,16 +97,17 @@ namespace DBUtility.PhoneInterface
                // given. A barcode sent without Unit1 is dropped.
                if (model.Unit1 != "")
                {
+                   string Unit1Key = Guid.NewGuid().ToString();
                    if (model.Barcode.ToString().Trim() != "")
                    {
                        strsql = string.Format(@"{0}
                             INSERT INTO {1}(gKey_GOODSDETAIL,gKey_WareProduct,BarCodeUnit,BarCodeFlag) 
-                            VALUES ('{2}','{3}','{4}',1)", strsql, "S_WareBarCodeInfo", ProductGuid, EscapeSqlText(model.Barcode));
+                            VALUES ('{2}','{3}','{4}',1)", strsql, "S_WareBarCodeInfo", ProductGuid, Unit1Key, EscapeSqlText(model.Barcode));
                    }
                    //单位明细
                    strsql = string.Format(@"{0}
                             INSERT INTO {1}(gKey_GOODSDETAIL,gKey,strName,strCode) VALUES ('{2}','{3}','{4}','{5}')",
-                           strsql,"S_WarePillunit",ProductGuid,EscapeSqlText(model.Unit1),"计价单位");
+                           strsql,"S_WarePillunit",ProductGuid,Unit1Key,EscapeSqlText(model.Unit1),"计价单位");
                    //零售价
                    if (model.RetailPrice != "")
                    {
@@ -149,7 +150,7 @@ namespace DBUtility.PhoneInterface
                    //单位明细
                    strsql = string.Format(@"{0}
                             INSERT INTO {1}(gKey_GOODSDETAIL,gKey,strName,strCode,MarkNo) VALUES ('{2}','{3}','{4}','{5}','{6}')",
-                          strsql, "S_WarePillunit", ProductGuid, EscapeSqlText(model.Unit2), "换算单位",EscapeSqlText(model.UnitRate2));
+                          strsql, "S_WarePillunit", ProductGuid, Guid.NewGuid().ToString(), EscapeSqlText(model.Unit2), "换算单位",EscapeSqlText(model.UnitRate2));
                    // Prices for a conversion unit are the base price times the rate. For example,
                    // a retail price of 2.5 with UnitRate2 12 gives 30. Double.Parse uses the
                    // current culture and throws on a blank or non-numeric rate. That throw happens
@@ -198,7 +199,7 @@ namespace DBUtility.PhoneInterface
                    //单位明细
                    strsql = string.Format(@"{0}
                             INSERT INTO {1}(gKey_GOODSDETAIL,gKey,strName,strCode,MarkNo) VALUES ('{2}','{3}','{4}','{5}','{6}')",
-                           strsql, "S_WarePillunit", ProductGuid, EscapeSqlText(model.Unit3), "换算单位",EscapeSqlText(model.UnitRate3));
+                           strsql, "S_WarePillunit", ProductGuid, Guid.NewGuid().ToString(), EscapeSqlText(model.Unit3), "换算单位",EscapeSqlText(model.UnitRate3));
                    if (model.RetailPrice != "")
                    {
                        Double Price = Double.Parse(model.RetailPrice.ToString()) * Double.Parse(model.UnitRate3);
