@@ -227,9 +227,9 @@ namespace DBUtility.PhoneInterface
             builder.Append("sum(A.S_ZGQty*isnull((HHPC_GoodUnit.ConvertRate),1)) as S_ZGQty,");
             builder.Append("sum(A.S_XSQty*isnull((HHPC_GoodUnit.ConvertRate),1)) as S_XSQty,");
             builder.Append("sum(A.S_YCQty*isnull((HHPC_GoodUnit.ConvertRate),1)) as S_TCQty ,");
-            // Only S_HpQty is multiplied by the unit conversion rate here; rows where sales plus
+            // Sales plus CY minus HP is multiplied by the unit conversion rate here; rows where sales plus
             // CY minus HP is zero or negative add 0 rather than reducing the total.
-            builder.Append("sum(case when S_XSQty + S_CyQty- S_HpQty <= 0 then 0 else S_XSQty + S_CyQty- S_HpQty*isnull((HHPC_GoodUnit.ConvertRate),1) end ) as S_KCYQty from HHPC_Stock A LEFT OUTER JOIN  HHPC_GoodUnit ON A.P_TypeID = HHPC_GoodUnit.PTypeID AND A.U_TypeID = HHPC_GoodUnit.TypeID");
+            builder.Append("sum(case when S_XSQty + S_CyQty- S_HpQty <= 0 then 0 else (S_XSQty + S_CyQty- S_HpQty)*isnull((HHPC_GoodUnit.ConvertRate),1) end ) as S_KCYQty from HHPC_Stock A LEFT OUTER JOIN  HHPC_GoodUnit ON A.P_TypeID = HHPC_GoodUnit.PTypeID AND A.U_TypeID = HHPC_GoodUnit.TypeID");
             // "1=1" lets each optional filter begin with AND; with both filters empty the sums
             // cover the whole HHPC_Stock table.
             builder.Append(" where 1=1 " + str);
