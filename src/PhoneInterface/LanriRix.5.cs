@@ -218,7 +218,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                PNumwhere = string.Concat(StringTable.GetString2(2502039), UserId, StringTable.GetString2(75));
+                PNumwhere = string.Concat(StringTable.GetString2(2502039), UserId.Replace("'", "''"), StringTable.GetString2(75));
                 ENumwhere = StringTable.GetString2(2502191);
                 KNumwhere = StringTable.GetString2(2502234);
             }
@@ -230,7 +230,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                BNumwhere = string.Concat(StringTable.GetString2(2502281), UserId, StringTable.GetString2(3548));
+                BNumwhere = string.Concat(StringTable.GetString2(2502281), UserId.Replace("'", "''"), StringTable.GetString2(3548));
                 BNumExtraWhere = StringTable.GetString2(2502449);
             }
 
@@ -251,19 +251,19 @@ namespace DBUtility.PhoneInterface
             SB.Append(StringTable.GetString2(2505449));
             SB.Append(StringTable.GetString2(2505587));
             SB.Append(StringTable.GetString2(1573713));
-            SB.Append(BeginDate);
+            SB.Append(BeginDate.Replace("'", "''"));
             SB.Append(StringTable.GetString2(1573744));
-            SB.Append(EndDate);
+            SB.Append(EndDate.Replace("'", "''"));
             SB.Append(StringTable.GetString2(4510));
             SB.Append(StringTable.GetString2(2505729));
-            SB.Append(PTypeID_);
+            SB.Append(PTypeID_.Replace("'", "''"));
             SB.Append(StringTable.GetString2(2505774));
-            SB.Append(BTypeID_);
+            SB.Append(BTypeID_.Replace("'", "''"));
             SB.Append(StringTable.GetString2(470777));
             SB.Append(StringTable.GetString2(2033516));
-            SB.Append(KTypeID_);
+            SB.Append(KTypeID_.Replace("'", "''"));
             SB.Append(StringTable.GetString2(1477096));
-            SB.Append(ETypeID);
+            SB.Append(ETypeID.Replace("'", "''"));
             SB.Append(StringTable.GetString2(1469119));
             SB.Append(StringTable.GetString2(1388831));
             SB.Append(ENumwhere);
@@ -283,7 +283,7 @@ namespace DBUtility.PhoneInterface
         public DataTable GetQiChuDatA(string DbName, string BTypeID_)
         {
             DataTable tb = new DataTable();
-            string SQL = string.Concat(StringTable.GetString2(2508707), BTypeID_, StringTable.GetString2(3548));
+            string SQL = string.Concat(StringTable.GetString2(2508707), BTypeID_.Replace("'", "''"), StringTable.GetString2(3548));
             return  SQLDBManger.getDbHelper(DbName).sql_table(SQL.ToString(), tb);
         }
       
