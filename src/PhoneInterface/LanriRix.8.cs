@@ -24,7 +24,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                UserIDWhere = StringTable.GetString2(2525252) + UserID + StringTable.GetString2(4510);
+                UserIDWhere = StringTable.GetString2(2525252) + EscapeSqlValue(UserID) + StringTable.GetString2(4510);
             }
 
             strSql.Append(StringTable.GetString2(2525558));
@@ -41,8 +41,8 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2527201));
             strSql.Append(StringTable.GetString2(2527230) + UserIDWhere);
             strSql.Append(StringTable.GetString2(2527251));
-            strSql.Append(StringTable.GetString2(2527272) + BeginDate + StringTable.GetString2(325824) + EndDate
-                + StringTable.GetString2(2527313) + ATypeID_ + StringTable.GetString2(103335));
+            strSql.Append(StringTable.GetString2(2527272) + EscapeSqlValue(BeginDate) + StringTable.GetString2(325824) + EscapeSqlValue(EndDate)
+                + StringTable.GetString2(2527313) + EscapeSqlValue(ATypeID_) + StringTable.GetString2(103335));
             strSql.Append(StringTable.GetString2(2527364));
             strSql.Append(StringTable.GetString2(2527457));
             strSql.Append(StringTable.GetString2(2527474));
@@ -78,8 +78,8 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    UserIDWhere = StringTable.GetString2(2528491) + UserId + StringTable.GetString2(4510);
-                    UserIDWhere2 = StringTable.GetString2(2528795) + UserId + StringTable.GetString2(1389901);
+                    UserIDWhere = StringTable.GetString2(2528491) + EscapeSqlValue(UserId) + StringTable.GetString2(4510);
+                    UserIDWhere2 = StringTable.GetString2(2528795) + EscapeSqlValue(UserId) + StringTable.GetString2(1389901);
                 }
             }
 
@@ -89,10 +89,10 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2529295));
             strSql.Append(StringTable.GetString2(1394162));
             strSql.Append(StringTable.GetString2(1394530) + UserIDWhere + StringTable.GetString2(2529667));
-            strSql.Append(StringTable.GetString2(2529696) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(2529765));
+            strSql.Append(StringTable.GetString2(2529696) + EscapeSqlValue(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(2529765));
             strSql.Append(StringTable.GetString2(1394828) + UserIDWhere2 + StringTable.GetString2(1394855));
-            strSql.Append(StringTable.GetString2(2530001) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(2530074));
-            strSql.Append(StringTable.GetString2(2530137) + BTypeID_ + StringTable.GetString2(2530212) + BTypeID_ + StringTable.GetString2(2530247));
+            strSql.Append(StringTable.GetString2(2530001) + EscapeSqlValue(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(2530074));
+            strSql.Append(StringTable.GetString2(2530137) + EscapeSqlValue(BTypeID_) + StringTable.GetString2(2530212) + EscapeSqlValue(BTypeID_) + StringTable.GetString2(2530247));
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dtIn);
         }
 
@@ -111,7 +111,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                BTypeIDWhere = StringTable.GetString2(1392543) + BTypeID_ + StringTable.GetString2(470777);
+                BTypeIDWhere = StringTable.GetString2(1392543) + EscapeSqlValue(BTypeID_) + StringTable.GetString2(470777);
             }
             if (UserId == StringTable.GetString2(28461))
             {
@@ -126,8 +126,8 @@ namespace DBUtility.PhoneInterface
             else
             {
                 UserIDWhere = StringTable.GetString2(1392586);
-                BillUserWhere = StringTable.GetString2(1392709) + UserId + StringTable.GetString2(4510);
-                UserIDWhere2 = StringTable.GetString2(1392744) + UserId + StringTable.GetString2(1389901);
+                BillUserWhere = StringTable.GetString2(1392709) + EscapeSqlValue(UserId) + StringTable.GetString2(4510);
+                UserIDWhere2 = StringTable.GetString2(1392744) + EscapeSqlValue(UserId) + StringTable.GetString2(1389901);
             }
 
             strSql.Append(StringTable.GetString2(1392878));
@@ -198,11 +198,11 @@ namespace DBUtility.PhoneInterface
             StringBuilder strSql = new StringBuilder();
             if (PTypeid.ToString().Trim() != "")
             {
-                strWhere = strWhere + StringTable.GetString2(2472166) + PTypeid + StringTable.GetString2(151433);
+                strWhere = strWhere + StringTable.GetString2(2472166) + EscapeSqlValue(PTypeid) + StringTable.GetString2(151433);
             }
             if (KTypeid.ToString().Trim() != "")
             {
-                strWhere = strWhere + StringTable.GetString2(2472203) + KTypeid + StringTable.GetString2(22013);
+                strWhere = strWhere + StringTable.GetString2(2472203) + EscapeSqlValue(KTypeid) + StringTable.GetString2(22013);
             }
             strSql.Append(StringTable.GetString2(2472242));
             strSql.Append(StringTable.GetString2(2472341));
