@@ -83,7 +83,7 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        tmpstr = tmpstr + " and Convert(bigint,btype.TypeCode)>=" + PTypeID_ + "";
+                        tmpstr = tmpstr + " and Convert(bigint,btype.TypeCode)>=" + long.Parse(tmpbtypeid[0].Trim()) + " and Convert(bigint,btype.TypeCode)<=" + long.Parse(tmpbtypeid[tmpbtypeid.Length - 1].Trim());
                     }
                 }
                 catch
@@ -98,7 +98,7 @@ namespace DBUtility.PhoneInterface
             #endregion
 
 
-            strSql.Append("select low.Price,btype.TypeFullName,convert(nvarchar(20),low.Date_,'yyyy-MM-dd')Date_,  ");
+            strSql.Append("select low.Price,btype.TypeFullName,convert(nvarchar(20),low.Date_,23)Date_,  ");
             strSql.Append("ptype.TypeCode as TypeCode,ptype.TypeFullName as Name,ptype.Spec,goods.UnitRate,goods.UnitCode1,low.Quantity as Quantity,barCode ");
             strSql.Append("from ");
             strSql.Append("(select iop.OperatorName,iop.BTypeID,iop.PTypeID,(case when base.MUnitID =1 then iop.UnitRate when iop.UnitCode=base.UnitCode1 then iop.UnitRate when iop.UnitRate<base.UnitRate1 then base.UnitRate1 else iop.UnitRate  end )UnitRate,");
@@ -133,6 +133,10 @@ namespace DBUtility.PhoneInterface
         {
             //职员权限
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            UserId = (UserId ?? "").Replace("'", "''");
+            PTypeID_ = (PTypeID_ ?? "").Replace("'", "''");
+            BeginDate = (BeginDate ?? "").Replace("'", "''");
+            EndDate = (EndDate ?? "").Replace("'", "''");
             DataTable tabl = new DataTable();
             StringBuilder strSql = new StringBuilder();
             string U_PGoodsType = "";   //商品类别
@@ -187,20 +191,20 @@ and TableTypeID='150291'),(BTypeID.TypeID)))";
             strSql.Append("select  isnull(SUM(isnull(if_Amount,0)-isnull(ir_Amount,0)),0) as Amount,SUM(Quantity) as Quantity,SUM(isnull(CheckCount,0)) as CheckCount  ");
             strSql.Append("from Interface_Flow iif left join InterfaceAuxiliary_Flow iia on iif.InterfaceTableID=iia.InterfaceTableID and iia.Deleted=0  ");
             strSql.Append("left join PType on PType.PTypeID=iif.ObjectID left join PGoodsType on PGoodsType.TypeID=PType.PGoodsTypeID left join BaseType BTypeID on BTypeID.TypeID=PType.BTypeID left join WorkerType ETypeID on ETypeID.TypeID=PType.ETypeID   ");
-            strSql.Append("left join(Select sum(if_Amount)if_Amount,InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID from Interface_Flow where  iif.Deleted=0 Group by InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID) v on v.ObjectID=PType.PTypeID   ");
-            strSql.Append("left join(Select sum(ir_Amount)ir_Amount,InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID from Interface_Flow where   iif.Deleted=0  Group by InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID) t on t.ObjectID=PType.PTypeID ");
+            strSql.Append("left join(Select sum(if_Amount)if_Amount,InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID from Interface_Flow where  Deleted=0 Group by InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID) v on v.ObjectID=PType.PTypeID   ");
+            strSql.Append("left join(Select sum(ir_Amount)ir_Amount,InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID from Interface_Flow where   Deleted=0  Group by InterfaceTableID,ObjectID,KTypeID,ClassItemTypeID,ClassItemID) t on t.ObjectID=PType.PTypeID ");
             strSql.Append("left join ( Select sum(CheckCount)as CheckCount,InterfaceTableID,StorageID,UnitCode From InterfaceDetails_Flow where Deleted=0 group by InterfaceTableID,StorageID,UnitCode)inter on inter.InterfaceTableID=iif.InterfaceTableID ");
             strSql.Append("left join PType.UnitCode on PType.UnitCode=inter.UnitCode" + U_PGoodsType + " ");
             strSql.Append("left join (  Select * from(Select PTypeID,UnitCode1,UnitRate1,MUnitID,Price1 From PType where  Deleted=0 and  PTypeID='" + PTypeID_ + "' and UnitRate1>" + j + ")base Where((MUnitID=1 and(UnitCode1 is null) and( Price1 is null or Price1=0)  ");
             strSql.Append("and (UnitRate1=0 or UnitRate1 is null)) or (MUnitID=1 and ( UnitRate1=1)and(UnitCode1='27FF99D9-0AED-46C6-9097-BE9C332A11A3')))) unr on unr.PTypeID=PType.PTypeID  ");
             strSql.Append("left join BaseCategoryType on BaseCategoryType.TypeID=BTypeID.TypeID" + B_BaseCategoryType + " and ISNULL(BTypeID.Deleted,0)=0" + U_BTypeID + " left join Interface_Flow ITem on ITem.InterfaceTableID=iif.InterfaceTableID and ITem.Deleted=0" + E_TypeID);
+            strSql.Append(" Left join(select COUNT(InterfaceTableID)Num,InterfaceTableID from Interface_Flow Where Deleted=0 group by InterfaceTableID)f on f.InterfaceTableID=iif.InterfaceTableID ");
+            strSql.Append(@"left join(select sum(iif.if_Amount)if_Amount,iif.ObjectID from Interface_Flow iif left join PType
+on PType.PTypeID=iif.ObjectID where ''+PType.PTypeID+''='" + PTypeID_ + "' and PType.Deleted=0 and iif.Deleted=0 and InterfaceTableTypeID=0 Group by iif.ObjectID)aa on PType.PTypeID=aa.ObjectID left join (select sum(iif.ir_Amount)ir_Amount,iif.ObjectID from Interface_Flow iif left join PType  on PType.PTypeID=iif.ObjectID where ''+PType.PTypeID+''='" + PTypeID_ + "' and PType.Deleted=0 and iif.Deleted=0 and InterfaceTableTypeID=1 Group by iif.ObjectID)bb on PType.PTypeID=bb.ObjectID" + K_TypeID + U_PTypeID);
             strSql.Append(" where ((iif.Date_ BETWEEN '" + BeginDate + "' AND '" + EndDate + "'))" + BTypeID_ + "");
             strSql.Append("" + KTypeID_ + "" + ETypeID + "" + DTypeID_ + "");
             strSql.Append(" and iif.ObjectID='" + PTypeID_ + "' and UnitRate1>" + j + "");
             strSql.Append(" and unr.PTypeID='" + PTypeID_ + "' and UnitRate1>" + j + " ");
-            strSql.Append("Left join(select COUNT(InterfaceTableID)Num,InterfaceTableID from Interface_Flow Where Deleted=0 group by InterfaceTableID)f on f.InterfaceTableID=iif.InterfaceTableID ");
-            strSql.Append(@"left join(select sum(iif.if_Amount)if_Amount,iif.ObjectID from Interface_Flow iif left join PType
-on PType.PTypeID=iif.ObjectID where ''+PType.PTypeID+''='" + PTypeID_ + "' and PType.Deleted=0 and iif.Deleted=0 and InterfaceTableTypeID=0 Group by iif.ObjectID)aa on PType.PTypeID=aa.ObjectID left join (select sum(iif.ir_Amount)ir_Amount,iif.ObjectID from Interface_Flow iif left join PType  on PType.PTypeID=iif.ObjectID where ''+PType.PTypeID+''='" + PTypeID_ + "' and PType.Deleted=0 and iif.Deleted=0 and InterfaceTableTypeID=1 Group by iif.ObjectID)bb on PType.PTypeID=bb.ObjectID" + K_TypeID + U_PTypeID);
 
 
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), tabl);
