@@ -74,7 +74,7 @@ namespace DBUtility.PhoneInterface
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
             if (dt.Rows.Count > 0)
             {
-                if (int.Parse(dt.Rows[0][0].ToString()) > 0)
+                if (dt.Rows[0][0] == DBNull.Value || int.Parse(dt.Rows[0][0].ToString()) > 0)
                 {
                     mtck = true;
                 }
