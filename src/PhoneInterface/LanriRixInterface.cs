@@ -34,35 +34,34 @@ namespace DBUtility.PhoneInterface
                 // the insert, so two concurrent requests for different products can read the same
                 // max.
                 sql = "if not exists(select 1 from PItem where PTypeID='" + EscapeSql(value.PtypeID) + "') insert into PItem(ItemID,ItemType,PTypeID) values((select isnull(max(itemid),0)+1 itemid from PItem),1,'" + EscapeSql(value.PtypeID) + "')";
-                // Unit1 is compared with "" only; a null Unit1 passes this test, and then
-                // Barcode.ToString() throws and aborts the whole update.
+                // Unit1 is compared with "" only; a null Unit1 passes this test.
                 if (!(value.Unit1 == ""))
                 {
                     // Deleting and re-inserting the ordinal-1 unit with this name is what
-                    // "updating" unit 1 means here. Barcode and price rows are only ever inserted,
-                    // never removed, so repeated calls add duplicates unless table constraints
-                    // reject them.
+                    // "updating" unit 1 means here. Price rows are replaced by name; barcode rows
+                    // are only ever inserted, never removed, so repeated calls add duplicate
+                    // barcodes unless table constraints reject them.
                     sql = sql + " delete from PTypeUnit where PTypeID='" + EscapeSql(value.PtypeID) + "' and Unit='" + EscapeSql(value.Unit1) + "'";
-                    if (!(value.Barcode.ToString().Trim() == ""))
+                    if (!(value.Barcode == null || value.Barcode.Trim() == ""))
                     {
                         sql = sql + " insert into PTypeBarcode(PTypeID,Barcode,Ordinal) values('" + EscapeSql(value.PtypeID) + "','" + EscapeSql(value.Barcode) + "',1)";
                     }
                     sql = sql + " insert into PTypeUnit(PTypeID,Unit,Ordinal) values('" + EscapeSql(value.PtypeID) + "','" + EscapeSql(value.Unit1) + "',1)";
                     if (!(value.RetailPrice == ""))
                     {
-                        sql = sql + " insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','RetailPrice','" + EscapeSql(value.RetailPrice) + "')";
+                        sql = sql + " delete from PTypePrice where PTypeID='" + EscapeSql(value.PtypeID) + "' and PriceName='RetailPrice' insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','RetailPrice','" + EscapeSql(value.RetailPrice) + "')";
                     }
                     if (!(value.SalePrice1 == ""))
                     {
-                        sql = sql + " insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice1','" + EscapeSql(value.SalePrice1) + "')";
+                        sql = sql + " delete from PTypePrice where PTypeID='" + EscapeSql(value.PtypeID) + "' and PriceName='SalePrice1' insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice1','" + EscapeSql(value.SalePrice1) + "')";
                     }
                     if (!(value.SalePrice2 == ""))
                     {
-                        sql = sql + " insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice2','" + EscapeSql(value.SalePrice2) + "')";
+                        sql = sql + " delete from PTypePrice where PTypeID='" + EscapeSql(value.PtypeID) + "' and PriceName='SalePrice2' insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice2','" + EscapeSql(value.SalePrice2) + "')";
                     }
                     if (!(value.SalePrice3 == ""))
                     {
-                        sql = sql + " insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice3','" + EscapeSql(value.SalePrice3) + "')";
+                        sql = sql + " delete from PTypePrice where PTypeID='" + EscapeSql(value.PtypeID) + "' and PriceName='SalePrice3' insert into PTypePrice(PTypeID,PriceName,Price) values('" + EscapeSql(value.PtypeID) + "','SalePrice3','" + EscapeSql(value.SalePrice3) + "')";
                     }
                 }
                 // The PItem guard and the unit-1 statements travel as one batch. If a single
@@ -75,11 +74,9 @@ namespace DBUtility.PhoneInterface
                 sql = "";
                 if (!(value.Unit2 == ""))
                 {
-                    // The lookup matches on both the unit name and ordinal 2. If ordinal 2 already
-                    // holds a different name, no row is found, and a second ordinal-2 row is
-                    // inserted instead of renaming the existing one. The same applies to unit 3
-                    // below.
-                    string tsql = "select * from PTypeUnit where Unit='" + EscapeSql(value.Unit2) + "' and PTypeID='" + EscapeSql(value.PtypeID) + "' and Ordinal=2";
+                    // The lookup matches on ordinal 2 only, so an existing ordinal-2 row is
+                    // renamed in place.
+                    string tsql = "select * from PTypeUnit where PTypeID='" + EscapeSql(value.PtypeID) + "' and Ordinal=2";
                     DataTable dp = SQLDBManger.getDbHelper(DbName).Query(tsql).Tables[0];
                     if (dp.Rows.Count > 0)
                     {
@@ -180,13 +177,11 @@ namespace DBUtility.PhoneInterface
                                 DataTable wdtmp = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
                                 if (wdtmp.Rows.Count > 0)
                                 {
-                                    // '@imgData' is quoted as literal text in the SQL. Whether
-                                    // picbyte is bound to it depends on Writre; the SQL itself
-                                    // names no parameter outside those quotes.
-                                    sql = "update ptypecategory set Picture='@imgData' where PTypeID='" + EscapeSql(value.PtypeID) + "' and CategoryID='" + EscapeSql(dt1.Rows[i]["ClassID"].ToString()) + "'";
+                                    // '@imgData' is the parameter that Writre binds picbyte to.
+                                    sql = "update ptypecategory set Picture=@imgData where PTypeID='" + EscapeSql(value.PtypeID) + "' and CategoryID='" + EscapeSql(dt1.Rows[i]["ClassID"].ToString()) + "'";
                                 }
                                 else
-                                    sql = string.Format("insert into ptypecategory(PTypeID,CategoryID,Comment,LastModifyDate,Picture) values('{0}','{1}',1,'{2}','@imgData')", EscapeSql(value.PtypeID), EscapeSql(dt1.Rows[i]["ClassID"].ToString()), DateTime.Now.ToString());
+                                    sql = string.Format("insert into ptypecategory(PTypeID,CategoryID,Comment,LastModifyDate,Picture) values('{0}','{1}',1,'{2}',@imgData)", EscapeSql(value.PtypeID), EscapeSql(dt1.Rows[i]["ClassID"].ToString()), DateTime.Now.ToString());
                                 int rj = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Writre(sql, picbyte);
                             }
                             catch
@@ -201,10 +196,10 @@ namespace DBUtility.PhoneInterface
                                 DataTable wdtable = SQLDBManger.getDbHelper(DbName).Query(sql1).Tables[0];
                                 if (wdtable.Rows.Count > 0)
                                 {
-                                    sql1 = string.Format("update pictrue set invpic='@imgData' where invid='{0}'", EscapeSql(value.PtypeID));
+                                    sql1 = string.Format("update pictrue set invpic=@imgData where invid='{0}'", EscapeSql(value.PtypeID));
                                 }
                                 else
-                                    sql1 = string.Format("insert into pictrue(invpic,invid) values('@imgData','{0}')", EscapeSql(value.PtypeID));
+                                    sql1 = string.Format("insert into pictrue(invpic,invid) values(@imgData,'{0}')", EscapeSql(value.PtypeID));
                                 int rj = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Writre(sql1, picbyte);
                                 //插入到图片主表end
                             }
