@@ -244,7 +244,7 @@ namespace DBUtility.PhoneInterface
         public string GetZhuceCount(DbHelperSQL stock)
         {
             string returnval = "";
-            string sql = "select count(*) from NewBelrator_Register where State='1' order by ID asc";
+            string sql = "select count(*) from NewBelrator_Register where State='1'";
             returnval = stock.Query(sql).Tables[0].Rows[0][0].ToString();
             return returnval;
         }
@@ -735,7 +735,7 @@ namespace DBUtility.PhoneInterface
             }
 
             int retrunval = 0;
-            string sql = "select count(*) from NewBelrator_Register where Usepeople=(select Max(usepeople) as a from NewBelrator_Register) "+VirualName+"";
+            string sql = "select count(*) from NewBelrator_Register where Usepeople=(select Max(usepeople) as a from NewBelrator_Register where 1=1 "+VirualName+") "+VirualName+"";
             DataTable dt = stock.Query(sql).Tables[0];
             retrunval = int.Parse(dt.Rows[0][0].ToString());
             return retrunval;
