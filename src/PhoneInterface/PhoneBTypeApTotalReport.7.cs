@@ -25,9 +25,14 @@ namespace DBUtility.PhoneInterface
             string StrRow = "";
             if (!string.IsNullOrEmpty(ename.Trim()))
             {
+                ename = ename.Replace("'", "''");
                 StrIn = StringTable.GetString2(1374527) + ename + StringTable.GetString2(3548);
                 StrOut = StringTable.GetString2(1374564) + ename + StringTable.GetString2(3548);
                 StrRow = StringTable.GetString2(1373096) + ename + StringTable.GetString2(3548);
+            }
+            if (edate != null)
+            {
+                edate = edate.Replace("'", "''");
             }
             string Strfposins = string.Concat(StringTable.GetString2(1374601), edate, StringTable.GetString2(4510), StrOut, StringTable.GetString2(1374739));
 
