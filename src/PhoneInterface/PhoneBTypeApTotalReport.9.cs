@@ -82,6 +82,10 @@ namespace DBUtility.PhoneInterface
                 if (dt.Rows.Count > 0)
                 {
                     tem = dt.Rows[0][0].ToString().Trim();
+                    if (!string.IsNullOrEmpty(back.Graph) && tem != "") //保存图片
+                    {
+                        int suess = SQLDBManger.getDbHelper(DbName).Writre(string.Format(@"Update VIPCard set Photo =@Photo where ID in ('{0}')", tem), Convert.FromBase64String(back.Graph));
+                    }
                 }
                 else
                 {
@@ -92,7 +96,7 @@ namespace DBUtility.PhoneInterface
                     if (data.Rows.Count > 0)
                     {
                         tem = data.Rows[0][0].ToString();
-                        // The photo is only saved on the lookup path, not when the stored
+                        // The photo is saved here on the lookup path, and above when the stored
                         // procedure returned a row.
                         if (!string.IsNullOrEmpty(back.Graph)) //保存图片
                         {
