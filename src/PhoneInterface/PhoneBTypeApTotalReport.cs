@@ -20,6 +20,7 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetBTypeAPTotalReport(string DbName, string STypeID_, string BTypeID_, int j, string CountNub, string UserId, string BNum)
         {
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            BTypeID_ = BTypeID_.Replace("'", "''");
 
             DataTable dt = new DataTable();
             StringBuilder strSql = new StringBuilder();
