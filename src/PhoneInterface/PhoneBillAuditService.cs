@@ -24,6 +24,16 @@ namespace DBUtility.PhoneInterface
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string SafeFileName(string value)
+        {
+            if (value == null) return null;
+            foreach (char c in Path.GetInvalidFileNameChars())
+            {
+                value = value.Replace(c, '_');
+            }
+            return value;
+        }
+
         public bool CMAuditing(string DbName, string BillNumberId, string BillType, string OperatorId, string cc)
         {
             bool bRetVal;
@@ -55,7 +65,7 @@ namespace DBUtility.PhoneInterface
                                            };
 
             string sqlInsert3 = "st_AreAllOrderBilled";
-            if (SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert3, parameters3))
+            if (SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert3, parameters3) && bRetVal)
             {
                 bRetVal = true;
             }
@@ -147,7 +157,7 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string status36 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "'";
+                    string status36 = "SELECT FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "'";
 
                     DataTable trial = SQLDBManger.getDbHelper(DbName).Query(status36).Tables[0];
                     if (trial.Rows.Count > 0)
@@ -325,13 +335,16 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                string sqlstatus36 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "'";
+                string sqlstatus36 = "SELECT FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "'";
                 DataTable dbstatus36 = SQLDBManger.getDbHelper(DbName).Query(sqlstatus36).Tables[0];
                 if (dbstatus36.Rows.Count > 0)
                 {
+                    if (dbstatus36.Rows.Count > 1)
+                    {
                     string sqlstatus361 = "SELECT FNumID FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "'  AND  fIndexId = '" + SqlText(BillNumberId) + "'";
                     DataTable xxx38 = SQLDBManger.getDbHelper(DbName).Query(sqlstatus361).Tables[0];
-                    string sql40 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "' And findexid = '" + SqlText(BillNumberId) + "' And FNumID = '" + SqlText(xxx38.Rows[0][0].ToString()) + "' ORDER BY FNumID DESC";
+                    string numId38 = xxx38.Rows.Count > 0 ? xxx38.Rows[0][0].ToString() : "";
+                    string sql40 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "' And findexid = '" + SqlText(BillNumberId) + "' And FNumID = '" + SqlText(numId38) + "' ORDER BY FNumID DESC";
                     DataTable db40 = SQLDBManger.getDbHelper(DbName).Query(sql40).Tables[0];
                     if (db40.Rows.Count > 0)
                     {
@@ -344,11 +357,11 @@ namespace DBUtility.PhoneInterface
                                                      new SqlParameter("@FIDAudTime",AuditingTime),
                                                      new SqlParameter("@FIDAudExplain","")};
                         string sqlInsert4 = "st_AreAllOrderBilled";
-                        bool bRetVal21 = SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert4, parameters4);
+                        bRetVal = SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert4, parameters4);
                     }
                     else
                     {
-                        string sqlin401 = " SELECT Top(1) * FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "' And FNumID < '" + SqlText(xxx38.Rows[0][0].ToString()) + "'";
+                        string sqlin401 = " SELECT Top(1) * FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(BillType) + "' And FNumID < '" + SqlText(numId38) + "'";
                         DataTable dbstat40 = SQLDBManger.getDbHelper(DbName).Query(sqlin401).Tables[0];
                         if (dbstat40.Rows.Count > 0)
                         {
@@ -377,11 +390,13 @@ namespace DBUtility.PhoneInterface
                                                      new SqlParameter("@FIDAudTime",AuditingTime),
                                                      new SqlParameter("@FIDAudExplain","")};
                                         string sqlInsert4 = "st_AreAllOrderBilled";
-                                        bool bRetVal21 = SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert4, parameters4);
+                                        bRetVal = SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert4, parameters4);
                                     }
                                 }
                             }
                         }
+                    }
+
                     }
 
                     if (dbstatus36.Rows.Count == 1)
@@ -451,8 +466,8 @@ namespace DBUtility.PhoneInterface
                 { "CTypeId",""},
                 { "FState","2967"},
                 { "FUserID","5058"},
-                { "FUserCode",strData.FullName},
-                { "FName",strData.UserCode},
+                { "FUserCode",strData.UserCode},
+                { "FName",strData.FullName},
                 { "FStandard",strData.Standard},
                 { "FModel",strData.Type},
                 { "FCommodity",strData.Area},                
@@ -581,6 +596,7 @@ namespace DBUtility.PhoneInterface
                         }
                         catch
                         {
+                            throw;
                         }
                     }
 
@@ -601,7 +617,7 @@ namespace DBUtility.PhoneInterface
                             retailprice = double.Parse(strData.RetailPrice.ToString() == "" ? "0" : strData.RetailPrice.ToString()) * double.Parse(strData.UnitRate3.ToString() == "" ? "0" : strData.UnitRate3.ToString());
 
                             System.Text.StringBuilder strsqlc = new System.Text.StringBuilder();
-                            strsqlc.Append("insert into t_ItemDetail(fbarcode,fitemid,Fbatch,FLowPrice,FUnitID,FAuxPrice1,FAuxPrice2,FAuxPrice3,FAuxPrice4,FAuxPrice5,FAuxPrice6,FAuxPrice7,FAuxPrice8,FAuxPrice9,FAuxPrice10) values ('");
+                            strsqlc.Append("insert into t_ItemDetail(fbarcode,fitemid,Fbatch,FUnitID,Fconvert,FLowPrice,FAuxPrice1,FAuxPrice2,FAuxPrice3,FAuxPrice4,FAuxPrice5,FAuxPrice6,FAuxPrice7,FAuxPrice8,FAuxPrice9,FAuxPrice10) values ('");
                             strsqlc.Append("','");
                             strsqlc.Append(SqlText(strStypeid)); strsqlc.Append("','1','");
                             strsqlc.Append(SqlText(strData.Unit3.Trim()));strsqlc.Append("','");
@@ -623,6 +639,7 @@ namespace DBUtility.PhoneInterface
                         }
                         catch
                         {
+                            throw;
                         }
                     }
 
@@ -647,13 +664,13 @@ namespace DBUtility.PhoneInterface
 
                             string strimgname = System.Web.HttpRuntime.AppDomainAppPath
                                 + @"img\item\item"
-                                + strData.FullName
-                                + strData.UserCode
+                                + SafeFileName(strData.FullName)
+                                + SafeFileName(strData.UserCode)
                                 + (i + 1)
                                 + ".jpg";
                             string strimgsqlname = @"img\item\item"
-                                + strData.FullName
-                                + strData.UserCode
+                                + SafeFileName(strData.FullName)
+                                + SafeFileName(strData.UserCode)
                                 + (i + 1)
                                 + ".jpg";
 
@@ -679,7 +696,7 @@ namespace DBUtility.PhoneInterface
 
                                 int intr = SQLDBManger.getDbHelper(DbName).Writre(strSql, byData);
                             }
-                            catch { }
+                            catch { throw; }
 
                             try
                             {
@@ -711,7 +728,7 @@ namespace DBUtility.PhoneInterface
                         }
                     }
                 }
-                catch  { }
+                catch  { strStypeid = ""; }
             }
             return strStypeid;
         }
