@@ -259,7 +259,7 @@ namespace DBUtility.PhoneInterface
             // This list has to contain every non-aggregated column in the select list, or SQL
             // Server rejects the query.
             strSql.Append(@" GROUP BY C.STypeName,B.BTypeName,F.KTypeName,E.ETypeName,D.PTypeName,
-                    A.LinkMan,A.Tel,A.PostCode,A.LinkAdd,G.PNumber,G.PType,G.PTypeName,G.PFullName,G.UnitGroupID,G.USize,G.PBarCode,
+                    A.LinkMan,A.Tel,A.PostCode,A.LinkAdd,G.PNumber,G.PType,G.PTypeName,G.PFullName,G.UnitGroupID,G.USize,G.PBarCode,G.TypeId,
                      G.PText1,G.BarCode,G.Batch,G.CheckDays,G.SafeDays,G.LowerLimit,G.UpperLimit,
                     G.StandardPrice,G.MinSalePrice,G.Remark,G.FullName1,G.FullName2,G.FullName3,G.BrandID,G.OriginID,G.FirstDate,
                     I.Remark,I.BrandName,A.THTime,A.KTypeID,A.ETypeID,A.BTypeID,A.FhFreight,I.PId,A.ReadyPeople,A.FhFreight,A.StoreID,I.DWeight,
@@ -416,7 +416,7 @@ namespace DBUtility.PhoneInterface
                         left join (select SUM(InitTotal)as PPPRecePaymAmt, BTypeID from BT_PPInitDetailInfo group by BTypeID)Select4 on Select1.BTypeID=Select4.BTypeID
                         left join (select SUM(FBalance)as FBalance,BTypeID,round(BTypeID,4)as round from BT_FPStorePaymBillInfo group by BTypeID)Select5 
                         on Select1.BTypeID=Select5.BTypeID
-                        left join (select SUM(Receivables)as FReceivablesAmt, BTypeID from BT_PPInitDetailInfo group by BTypeID)Select6 on Select1.BTypeID=Select6.BTypeID
+                        left join (select SUM(Receivables)as FReceivablesAmt, BTypeID,round(BTypeID,4)as round from BT_PPInitDetailInfo group by BTypeID)Select6 on Select1.BTypeID=Select6.BTypeID
                         left join (select SUM(FYingshou)as FYingshou,BTypeID,round(BTypeID,4)as round from BT_FPStorePaymBillInfo group by BTypeID)Select7 
                         on Select1.BTypeID=Select7.BTypeID
                         left join (select SUM(FChange)as RChange,BTypeID from BT_FPStorePaymBillInfo group by BTypeID)Select9 
@@ -425,8 +425,8 @@ namespace DBUtility.PhoneInterface
                         group by BTypeID)Select8 on Select1.BTypeID=Select8.BTypeID
                         )as Select_APBalance on Select_APBalance.BTypeID=H.BTypeID
                     left join 
-                    (select (Select3.FBalance+Select5.FYingshou+Select7.RChange)as BRRecePaymAmt
-                    ,(Select2.FBalance+Select4.FYingshou+Select6.RChange)as BRPaymAmt,isnull(Select4.BTypeID,Select5.BTypeID)BTypeID from 
+                    (select (Select3.FBalance+Select4.FYingshou+Select7.RChange)as BRRecePaymAmt
+                    ,(Select2.FBalance+Select5.FYingshou+Select6.RChange)as BRPaymAmt,isnull(Select4.BTypeID,Select5.BTypeID)BTypeID from 
                     (select SUM(FBalance)as FBalance,BTypeID from BT_FRStoreSalesBillInfo as T1
                         left join  BT_SalesInfoMain as T2 on T1.BillID = T2.SalesID  where T2.FromType in('1','0') group by BTypeID)Select3
                     left join (select SUM(FBalance)as FBalance,BTypeID from BT_FPStorePaymBillInfo as T1 left join  BT_PurchaseInfoMain as T2 on T1.BillID = T2.PurchaseID where  T2.FromType in('1','0')  group by BTypeID)Select2 
