@@ -57,7 +57,7 @@ namespace DBUtility.PhoneInterface
                 " ON tRK_SaleList.BillID = tRK_SaleBatch.BillID AND tRK_SaleList.IndexID = tRK_SaleBatch.IndexID)  " +
                 " ON tRK_Sale.BillID = tRK_SaleList.BillID " +
                 " LEFT OUTER JOIN tK_ETypeUser  " +
-                " ON tRK_Sale.ETypeID = tK_ETypeUser.ItemID " + PTypeWhere + BTypeWhere + " ");
+                " ON tRK_Sale.ETypeID = tK_ETypeUser.ItemID ");
             strSql.Append(" LEFT OUTER JOIN View_InvForPrice1 tInv ON tRK_SaleList.InvID=tInv.InvID  " +
                 " LEFT OUTER JOIN tB_Employee  " +
                 " ON tRK_Sale.ETypeID = tB_Employee.ItemID  " +
@@ -78,7 +78,7 @@ namespace DBUtility.PhoneInterface
                 " ON tRK_Sale.PropertyID = tB_Dict.DictID  ");
             // Only checked sales are reported. NatureWhere is a condition that is always true in
             // both branches.
-            strSql.Append(" where  tRK_Sale.CheckDate is not null " + NatureWhere + " ");
+            strSql.Append(" where  tRK_Sale.CheckDate is not null " + NatureWhere + " " + PTypeWhere + BTypeWhere + " ");
             // BTypeOrder is placed inside the WHERE, before the date filter. Any non-empty value
             // must be a valid condition fragment, not an ORDER BY.
             strSql.Append(" " + BTypeOrder + " ");
@@ -231,9 +231,9 @@ namespace DBUtility.PhoneInterface
             // handler filter, so all handlers are listed.
             if (!"".Equals(ename.Trim()))
             {
-                // The POS part matches Handler against the name text, while the clothing part
-                // matches the employee's Name column.
-                pos = string.Format(" and tRK_PosSale.Handler='{0}'", EscapeSqlText(ename));
+                // The POS part matches Handler against the IDs of employees with that name, while
+                // the clothing part matches the employee's Name column.
+                pos = string.Format(" and tRK_PosSale.Handler in (SELECT ItemID FROM tB_Employee WHERE Name = '{0}')", EscapeSqlText(ename));
                 cloth = string.Format(" and tB_Employee.Name = '{0}'", EscapeSqlText(ename));
             }
             string[] sb = new string[9];
