@@ -176,26 +176,26 @@ namespace DBUtility.PhoneInterface
                     if (dt1.Rows.Count > 0)
                     {
                         FInterID = dt1.Rows[0][0].ToString();
-                        // The photo is stored only on this lookup path, after an existing member
-                        // id is found. A newly inserted row never gets back.Graph written here.
-                        if (!string.IsNullOrEmpty(back.Graph))
-                        {
-                            byte[] buff = Convert.FromBase64String(back.Graph);
-                            MemoryStream memoryStream = new MemoryStream(buff);
-                            BinaryReader br = new BinaryReader(memoryStream);
-                            // The BinaryReader re-reads the bytes already decoded from Base64.
-                            // buff ends up with the same content and length as before.
-                            buff = br.ReadBytes(Convert.ToInt32(memoryStream.Length));
-                            // FInterID is concatenated without escaping. It comes from the first
-                            // column of the lookup result, not from the request.
-                            string sql = StringTable.GetString2(2127254) + FInterID + StringTable.GetString2(2127345);
-                            int i = DBManager.SQLDBManger.getDbHelper(DbName).Writre(sql, buff);
-                        }
                     }
                     else
                     {
                         FInterID = "";
                     }
+                }
+                // The photo is stored once a member id is known, whether it came from the insert
+                // or from the lookup.
+                if (FInterID.Trim() != "" && !string.IsNullOrEmpty(back.Graph))
+                {
+                    byte[] buff = Convert.FromBase64String(back.Graph);
+                    MemoryStream memoryStream = new MemoryStream(buff);
+                    BinaryReader br = new BinaryReader(memoryStream);
+                    // The BinaryReader re-reads the bytes already decoded from Base64.
+                    // buff ends up with the same content and length as before.
+                    buff = br.ReadBytes(Convert.ToInt32(memoryStream.Length));
+                    // FInterID is concatenated without escaping. It comes from the first
+                    // column of the insert or lookup result, not from the request.
+                    string sql = StringTable.GetString2(2127254) + FInterID + StringTable.GetString2(2127345);
+                    int i = DBManager.SQLDBManger.getDbHelper(DbName).Writre(sql, buff);
                 }
 
                 // An empty id from either path is reported as "-1", meaning the insert failed. Any
