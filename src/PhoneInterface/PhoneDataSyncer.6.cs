@@ -236,8 +236,9 @@ namespace DBUtility.PhoneInterface
                 }
                 catch
                 {
+                    throw;
                 }
-                textArray1 = new string[] { "SELECT TypeID_,ClientID_,FullName,UserCode FROM dbo.Type WHERE ClientID_='1' AND DepthID_='1' AND TypeID_='", EscapeLiteral(pfz.UserCode), "' AND FullName='", EscapeLiteral(pfz.FullName), "' AND TypeID_='22'" };
+                textArray1 = new string[] { "SELECT TypeID_,ClientID_,FullName,UserCode FROM dbo.Type WHERE ClientID_='1' AND DepthID_='1' AND TypeID_='", EscapeLiteral(pfz.UserCode), "' AND FullName='", EscapeLiteral(pfz.FullName), "'" };
                 str2 = string.Concat(textArray1);
                 DataTable table5 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
                 if (table5.Rows.Count == 1)
@@ -287,14 +288,14 @@ namespace DBUtility.PhoneInterface
                                 string[] strArray2 = pfz.SizeIdList.Split(new char[] { ',' });
                                 for (int i = 0; i < strArray2.Length; i++)
                                 {
-                                    string[] strArray3 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_=", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
+                                    string[] strArray3 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
                                     SqlParameter[] resParameters = new SqlParameter[] { new SqlParameter("@PTypeID_", pfz.PTypeID_), new SqlParameter("@RestrictionID_", strArray2[i].ToString()), new SqlParameter("@Barcode", strArray2[i].ToString()) };
                                     SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray3), resParameters);
                                 }
                             }
                             else
                             {
-                                string[] strArray4 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_=", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
+                                string[] strArray4 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
                                 SqlParameter[] resParameters = new SqlParameter[] { new SqlParameter("@PTypeID_", pfz.PTypeID_), new SqlParameter("@RestrictionID_", pfz.ColorIdList), new SqlParameter("@Barcode", pfz.SizeIdList) };
                                 SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray4), resParameters);
                             }
@@ -386,7 +387,7 @@ namespace DBUtility.PhoneInterface
                             dictionary2 = new Dictionary<string, object>();
                             dictionary2["@PriceItemTypeName"] = "零售价";
                             dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice5;
+                            dictionary2["@Price"] = pfz.SalePrice6;
                             flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
                         }
                         if (pfz.BuyPrice1 != "")
@@ -414,9 +415,9 @@ namespace DBUtility.PhoneInterface
                             {
                                 DirectoryInfo info = Directory.CreateDirectory(path);
                             }
-                            string[] textArray3 = new string[] { HttpRuntime.AppDomainAppPath, "img/download/", pfz.FullName, pfz.UserCode, ".jpg" };
+                            string[] textArray3 = new string[] { HttpRuntime.AppDomainAppPath, "img/download/", Path.GetFileName(pfz.FullName), Path.GetFileName(pfz.UserCode), ".jpg" };
                             string filename = string.Concat(textArray3);
-                            string[] list = new string[] { "../img/download/", pfz.FullName, pfz.UserCode, ".jpg" };
+                            string[] list = new string[] { "../img/download/", Path.GetFileName(pfz.FullName), Path.GetFileName(pfz.UserCode), ".jpg" };
                             image.Save(HttpContext.Current.Server.MapPath(string.Concat(list)));
                             image.Dispose();
                             FileStream inputStream = new FileStream(filename, FileMode.Open);
@@ -454,7 +455,7 @@ namespace DBUtility.PhoneInterface
                             textArray1 = new string[] { "select * from picture where FileId_= '", table5.Rows[0][0].ToString(), "' ORDER BY lastUpdate DESC" };
                             str2 = string.Concat(textArray1);
                             int num8 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2);
-                            textArray1 = new string[] { "UPDATE Type SET ImgType=1 WHERE ClientID_=", table5.Rows[0][0].ToString(), " AND TypeID_=", table5.Rows[0][0].ToString(), "')" };
+                            textArray1 = new string[] { "UPDATE Type SET ImgType=1 WHERE ClientID_='", table5.Rows[0][0].ToString(), "' AND TypeID_='", table5.Rows[0][0].ToString(), "'" };
                             str2 = string.Concat(textArray1);
                             int num9 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, parameterArray1);
                         }
@@ -468,7 +469,7 @@ namespace DBUtility.PhoneInterface
             {
                 str = "单品保存失败，请重新上传保存！";
             }
-            return "商品保存成功！";
+            return str == "" ? "商品保存成功！" : str;
         }
 
         private static string EscapeLiteral(string value)
