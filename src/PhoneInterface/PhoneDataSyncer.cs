@@ -17,7 +17,7 @@ namespace DBUtility.PhoneInterface
             DataTable dt = new DataTable();
             PTypeID = PTypeID.Replace("'", "-");
             PTypeID = " " + PTypeID + " ";
-            string[] temp = { "declare @code varchar(50);exec p_getPTypeBaseID ", BTypeID, ",'", PTypeID, "',@code out;select  @code" };
+            string[] temp = { "declare @code varchar(50);exec p_getPTypeBaseID '", BTypeID.Replace("'", "''"), "','", PTypeID, "',@code out;select  @code" };
             string sql = string.Concat(temp);
             return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dt);
         }
@@ -28,7 +28,7 @@ namespace DBUtility.PhoneInterface
         public override String images(string DbName, string ptypeid)
         {
             string sql = "";
-            sql = "select Images from t_PType where PTypeID=" + ptypeid + " ";
+            sql = "select Images from t_PType where PTypeID='" + ptypeid.Replace("'", "''") + "' ";
             DataTable dt = new DataTable();
             String str = "";
             try
@@ -113,7 +113,7 @@ namespace DBUtility.PhoneInterface
         {
             DataTable dt = new DataTable();
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("exec FZCOM_GetUnitList_SWMGJ '" + strWhere + "'");
+            strSql.Append("exec FZCOM_GetUnitList_SWMGJ '" + strWhere.Replace("'", "''") + "'");
             return SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -137,7 +137,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append("left join t_Size as s with(nolock) on s.id = d.Sizeid ");
             strSql.Append("left join t_color as c with(nolock) on c.id = d.Colorid ");
             strSql.Append("left join t_ptype as t with(nolock) on t.id = d.Ptypeid ");
-            strSql.Append("where d.Vchcode= " + Vchcode + " and t.Spell=c.Spell+s.Spell+t.Spell");
+            strSql.Append("where d.Vchcode= '" + Vchcode.Replace("'", "''") + "'");
 
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
 
