@@ -31,7 +31,7 @@ namespace DBUtility.PhoneInterface
             {
                 if (model.UserCode.ToString() != "")
                 {
-                    string strsql_pd = StringTable.GetString2(2107094) + model.UserCode.ToString() + StringTable.GetString2(4510);
+                    string strsql_pd = StringTable.GetString2(2107094) + QuoteSafe(model.UserCode.ToString()) + StringTable.GetString2(4510);
                     DataTable dt_pd1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql_pd).Tables[0];//查询表
 
                     if (int.Parse(dt_pd1.Rows[0][0].ToString()) > 0)
@@ -41,7 +41,7 @@ namespace DBUtility.PhoneInterface
                 }
                 if (model.Barcode.ToString() != "")
                 {
-                    string strsql_pd = StringTable.GetString2(2107216) + model.Barcode + StringTable.GetString2(151433);
+                    string strsql_pd = StringTable.GetString2(2107216) + QuoteSafe(model.Barcode) + StringTable.GetString2(151433);
                     DataTable dt_pd1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql_pd).Tables[0];//查询表
 
                     if (int.Parse(dt_pd1.Rows[0][0].ToString()) > 0)
@@ -185,7 +185,7 @@ namespace DBUtility.PhoneInterface
 
             string str_result = "";
             string strsql = StringTable.GetString2(1292084)
-                + model.UserCode + StringTable.GetString2(1292167) + model.FullName + StringTable.GetString2(3548);
+                + QuoteSafe(model.UserCode) + StringTable.GetString2(1292167) + QuoteSafe(model.FullName) + StringTable.GetString2(3548);
             DataTable dt_seach = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strsql).Tables[0];
 
             if (dt_seach.Rows.Count == 1)
@@ -246,14 +246,14 @@ namespace DBUtility.PhoneInterface
                             {
                                 int rows = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2389043)
                                     + dt_seach.Rows[0][0].ToString() + StringTable.GetString2(13943)
-                                    + colors[c].ToString() + StringTable.GetString2(22114));
+                                    + QuoteSafe(colors[c]) + StringTable.GetString2(22114));
                             }
                         }
                         else
                         {
                             int rows = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2389043)
                                 + dt_seach.Rows[0][0].ToString() + StringTable.GetString2(13943)
-                                + model.ColorIdList + StringTable.GetString2(22114));
+                                + QuoteSafe(model.ColorIdList) + StringTable.GetString2(22114));
                         }
                     }
                 }
@@ -271,14 +271,14 @@ namespace DBUtility.PhoneInterface
                             {
                                 int rows = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2389164)
                                     + dt_seach.Rows[0][0].ToString() + StringTable.GetString2(13943)
-                                    + sizes[s].ToString() + StringTable.GetString2(22114));
+                                    + QuoteSafe(sizes[s]) + StringTable.GetString2(22114));
                             }
                         }
                         else
                         {
                             int rows = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2389164)
                                 + dt_seach.Rows[0][0].ToString() + StringTable.GetString2(13943)
-                                + model.SizeIdList + StringTable.GetString2(22114));
+                                + QuoteSafe(model.SizeIdList) + StringTable.GetString2(22114));
                         }
                     }
                 }
@@ -385,13 +385,13 @@ namespace DBUtility.PhoneInterface
                             System.IO.DirectoryInfo directoryInfo = System.IO.Directory.CreateDirectory(a_path);
                         }
 
+                        string imgName = System.IO.Path.GetFileName(model.FullName + "" + model.UserCode);
                         string path = System.Web.HttpRuntime.AppDomainAppPath
-                            + StringTable.GetString2(1288341) + model.FullName
-                            + model.UserCode
+                            + StringTable.GetString2(1288341) + imgName
                             + StringTable.GetString2(1288393);
 
-                        string pathdownload = StringTable.GetString2(1288402) + model.FullName
-                            + model.UserCode + StringTable.GetString2(1288393);
+                        string pathdownload = StringTable.GetString2(1288402) + imgName
+                            + StringTable.GetString2(1288393);
                         b.Save(System.Web.HttpContext.Current.Server.MapPath(pathdownload));
                         b.Dispose();
 
@@ -448,17 +448,17 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                str_result = dt_seach.Rows[0][0].ToString();
+                str_result = dt_seach.Rows.Count > 0 ? dt_seach.Rows[0][0].ToString() : "";
                 return str_result;
             }
         }
         public override DataTable GetPriceTrackOnLine(string DbName, string PTypeID, string BTypeID, string STYPEID)
         {
             DataTable dt = new DataTable();
-            PTypeID = PTypeID.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
+            PTypeID = QuoteSafe(PTypeID).Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
             PTypeID = StringTable.GetString2(75) + PTypeID + StringTable.GetString2(75);
             string strsql11 = StringTable.GetString2(2442560)
-                + BTypeID + StringTable.GetString2(2128206)
+                + QuoteSafe(BTypeID) + StringTable.GetString2(2128206)
                 + PTypeID + StringTable.GetString2(193504);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strsql11.ToString(), dt);
         }
@@ -760,6 +760,7 @@ namespace DBUtility.PhoneInterface
 
 
             string swhere = "";
+            STypeID_ = QuoteSafe(STypeID_);
 
             if (STypeID_.ToString().Trim() == "")
             {
@@ -804,9 +805,9 @@ namespace DBUtility.PhoneInterface
             SqlText = SqlText.Append(StringTable.GetString2(2138408));
             SqlText = SqlText.Append(StringTable.GetString2(2138768) + stro2 + stro4 + stro6);
             SqlText = SqlText.Append(StringTable.GetString2(2138938));
-            SqlText = SqlText.Append(StringTable.GetString2(2139128) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(3548) + swhere);
-            SqlText = SqlText.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            SqlText = SqlText.Append(StringTable.GetString2(2033516) + KTypeID_ + StringTable.GetString2(2033561) + ETypeID + StringTable.GetString2(1469119));
+            SqlText = SqlText.Append(StringTable.GetString2(2139128) + QuoteSafe(BeginDate) + StringTable.GetString2(1573744) + QuoteSafe(EndDate) + StringTable.GetString2(3548) + swhere);
+            SqlText = SqlText.Append(StringTable.GetString2(1388606) + QuoteSafe(PTypeID_) + StringTable.GetString2(1388647) + QuoteSafe(BTypeID_) + StringTable.GetString2(1388700));
+            SqlText = SqlText.Append(StringTable.GetString2(2033516) + QuoteSafe(KTypeID_) + StringTable.GetString2(2033561) + QuoteSafe(ETypeID) + StringTable.GetString2(1469119));
             SqlText = SqlText.Append(StringTable.GetString2(2139159));
             SqlText = SqlText.Append(StringTable.GetString2(195639) + sort);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(SqlText.ToString(), dt);
@@ -1392,8 +1393,8 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string str_sql_ms = StringTable.GetString2(2127128) + back.CardNO + StringTable.GetString2(2127217)
-                        + back.Person + StringTable.GetString2(3548);
+                    string str_sql_ms = StringTable.GetString2(2127128) + QuoteSafe(back.CardNO) + StringTable.GetString2(2127217)
+                        + QuoteSafe(back.Person) + StringTable.GetString2(3548);
 
                     DataTable dtt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(str_sql_ms).Tables[0];
 
@@ -1428,6 +1429,11 @@ namespace DBUtility.PhoneInterface
             {
                 return StringTable.GetString2(3441);
             }
+        }
+
+        private static string QuoteSafe(object value)
+        {
+            return Convert.ToString(value).Replace("'", "''");
         }
     }
 }
