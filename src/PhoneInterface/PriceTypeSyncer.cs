@@ -308,7 +308,7 @@ namespace DBUtility.PhoneInterface
                                     q_p_Image = string.Concat(StringTable.GetString2(1288569), Ptype, StringTable.GetString2(1288696), SqlSafe(dalt.Rows[j]["RowFlag"].ToString()), StringTable.GetString2(4510));
                                 }
                                 else
-                                    q_p_Image = string.Format(StringTable.GetString2(1288731), Ptype, j + 1, System.DateTime.Now.ToString());
+                                    q_p_Image = string.Format(StringTable.GetString2(1288731), Ptype, SqlSafe(dalt.Rows[j]["RowFlag"].ToString()), System.DateTime.Now.ToString());
 
                                 int q_p_image_result = SQLDBManger.getDbHelper(DbName).Writre(q_p_Image, file);
 
@@ -853,7 +853,7 @@ namespace DBUtility.PhoneInterface
             }
             catch
             {
-
+                throw;
             }
 
             return StringTable.GetString2(1238423);
@@ -1104,7 +1104,7 @@ namespace DBUtility.PhoneInterface
                 st = StringTable.GetString2(1389580);
                 str = StringTable.GetString2(392340);
             }
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 st = StringTable.GetString2(1389580);
                 str = StringTable.GetString2(392340);
