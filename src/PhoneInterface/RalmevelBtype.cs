@@ -74,7 +74,7 @@ namespace DBUtility.PhoneInterface
         public DataSet GetBelratorUnitsCYList(string DbName, string strWhere)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("Select e.Id,e.Height,e.Width,e.Number,e.BigUnitID,e.Name,e.Title,e.Phone,p.Title as ProvinceTitle,p.Code as ProvinceCode,c.Title as CityTitle,c.Code as CityCode,a.Title as AreaTitle,a.Code as AreaCode From Belrator_Unit e  Left join Belrator_Area a on  a.Code=e.AreaCode  Left join Belrator_City c on  e.CityCode=c.Code  Left Join Belrator_Province p on  e.ProvinceCode=p.Code where e.Name<>null " + strWhere + " order by p.Number asc,p.Sequence asc,c.Number asc,c.Sequence asc,a.Number asc,a.Sequence asc");
+            strSql.Append("Select e.Id,e.Height,e.Width,e.Number,e.BigUnitID,e.Name,e.Title,e.Phone,p.Title as ProvinceTitle,p.Code as ProvinceCode,c.Title as CityTitle,c.Code as CityCode,a.Title as AreaTitle,a.Code as AreaCode From Belrator_Unit e  Left join Belrator_Area a on  a.Code=e.AreaCode  Left join Belrator_City c on  e.CityCode=c.Code  Left Join Belrator_Province p on  e.ProvinceCode=p.Code where e.Name is not null " + strWhere + " order by p.Number asc,p.Sequence asc,c.Number asc,c.Sequence asc,a.Number asc,a.Sequence asc");
             return SQLDBManger.getDbHelper(DbName).Query(strSql.ToString());
         }
         //获取全部信息
