@@ -91,7 +91,7 @@ namespace DBUtility.PhoneInterface
             string sqlDWhere = "";
             //供应商权限
             string sqlBWhere = "";
-            if (UserId == "1000")
+            if (UserId == "0")
             {//admin用户对应供应商权限为空
                 sqlDWhere = "";
                 sqlBWhere = "";
