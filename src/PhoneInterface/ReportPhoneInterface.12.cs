@@ -10,6 +10,8 @@ namespace DBUtility.PhoneInterface
     {
         public override DataTable GetProcurementSupplierStat(string DbName, string STypeID_, string BeginDate, string EndDate, string KTypeID_, string PTypeID_, string ETypeID, string BTypeID_, string DTypeID_, int j, string UserId)
         {
+            getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+
             System.Data.DataTable dt = new System.Data.DataTable();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
