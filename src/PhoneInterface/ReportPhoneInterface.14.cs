@@ -80,6 +80,12 @@ namespace DBUtility.PhoneInterface
                 if (dt.Rows.Count > 0)
                 {
                     strName = dt.Rows[0][0].ToString().Trim();
+                    if (!string.IsNullOrEmpty(back.Graph) && strName != "")
+                    {//上传头像
+                        byte[] by = Convert.FromBase64String(back.Graph);
+                        string strUpdate = "update WIN_PhotoData set Photo=@Photo where ForeignID=" + strName + " and PhotoType=3";
+                        int i = SQLDBManger.getDbHelper(DbName).Writre(strUpdate, by);
+                    }
                 }
                 else
                 {
@@ -148,6 +154,11 @@ namespace DBUtility.PhoneInterface
                 strEmpwhereor = " and Isnull(a.ETypeID_,'')<>-1";
                 strEmpwhere = " and Isnull(rp.ETypeID,0)<>0";
             }
+            else if (!string.Equals(UserId, "-1"))
+            {
+                strEmpwhereor = " and b.UserID='" + EscapeSqlText(UserId) + "'";
+                strEmpwhere = " and gys.ETypeID in (select ETypeid from ESUser where UserID='" + EscapeSqlText(UserId) + "')";
+            }
             sbSql.Append("WITH rp2 as (select * from B_PosCustomer where B_PosCustomer.BTypeID='00000'),");
             sbSql.Append(" gys as ( Select Isnull(a.ETypeID,0) ETypeID,Isnull(STypeID_,'00000') STypeID, Isnull(BTypeID_,'00000') BTypeID, sum(isnull(lxje,0))zq,sum(isnull(yfje,0))yfje,sum(Isnull(ye,0))ye from View_Dealers_Report a   ");
             sbSql.Append("Left Join  ESUser b on a.ETypeID_=b.ETypeid ");
@@ -191,7 +202,7 @@ namespace DBUtility.PhoneInterface
                 strEmpwhereor = " and Isnull(a.ETypeID_,'')<>-1";
                 strEmpwhere = " and Isnull(rp.ETypeID,0)<>0";
             }
-            else
+            else if (!string.Equals(UserId, "-1"))
             {
                 strEmpwhereor = " and b.UserID='" + EscapeSqlText(UserId) + "'";
                 strEmpwhere = " and gys.ETypeID in (select ETypeid from ESUser where UserID='" + EscapeSqlText(UserId) + "')";
