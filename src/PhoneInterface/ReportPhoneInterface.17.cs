@@ -16,6 +16,7 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetFZStockAreaReportList(string DbName, string LoginID, string STypeID_, string KTypeID_, string PTypeID_, int j, ref DataTable kdt, ref DataTable dts)
         {
             getUserPower(DbName, LoginID, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            LoginID = EscapeSql(LoginID);
 
             DataTable dt = new DataTable();
             StringBuilder strSql = new StringBuilder();
@@ -43,12 +44,15 @@ namespace DBUtility.PhoneInterface
             #endregion
 
             #region 商品
+            PTypeID_ = EscapeSql(PTypeID_);
             if (PTypeID_ != StringTable.GetString2(28461))
             {
                 ProdWhere = StringTable.GetString2(2314722) + PTypeID_ + StringTable.GetString2(2314763) + PTypeID_ + StringTable.GetString2(2314808);
             }
             #endregion
 
+            KTypeID_ = EscapeSql(KTypeID_);
+            STypeID_ = EscapeSql(STypeID_);
             if (KTypeID_.Trim() == "")
             {
                 KType = StringTable.GetString2(1395105) + KTypeID_ + StringTable.GetString2(470777);
@@ -136,6 +140,7 @@ namespace DBUtility.PhoneInterface
             string qxnull = "";
             string qxsale = "";
             string qxqbll = "";
+            loginid = EscapeSql(loginid);
             string qxm = StringTable.GetString2(1551212);
             DataTable dtm = SQLDBManger.getDbHelper(DBName).Query(qxm).Tables[0];
             if (dtm != null && dtm.Rows.Count != 0)
@@ -177,7 +182,7 @@ namespace DBUtility.PhoneInterface
             string strs = StringTable.GetString2(274388);
             if (!string.IsNullOrEmpty(Parid))
             {
-                strs = strs + StringTable.GetString2(1551597) + Parid + StringTable.GetString2(1551630) + Parid + StringTable.GetString2(1551663);
+                strs = strs + StringTable.GetString2(1551597) + EscapeSql(Parid) + StringTable.GetString2(1551630) + EscapeSql(Parid) + StringTable.GetString2(1551663);
                 if (Parid == StringTable.GetString2(1551706))
                 {
                     strs = StringTable.GetString2(274388);
@@ -186,7 +191,7 @@ namespace DBUtility.PhoneInterface
             if (!string.IsNullOrEmpty(UserCode.Trim()))
             {
                 strs = StringTable.GetString2(274388);
-                strs = strs + StringTable.GetString2(2440118) + UserCode + StringTable.GetString2(1551760) + FullName + StringTable.GetString2(1551809) + Stand + StringTable.GetString2(1551858) + Type + StringTable.GetString2(1293065);
+                strs = strs + StringTable.GetString2(2440118) + EscapeSql(UserCode) + StringTable.GetString2(1551760) + EscapeSql(FullName) + StringTable.GetString2(1551809) + EscapeSql(Stand) + StringTable.GetString2(1551858) + EscapeSql(Type) + StringTable.GetString2(1293065);
             }
             if (qxnull == StringTable.GetString2(13187) && qxqbll != StringTable.GetString2(13187))
             {
