@@ -52,11 +52,11 @@ namespace DBUtility.PhoneInterface
             string[] obj = new string[6]
             {
                 text4,
-                " and Stock_ParID='",
+                " and (Stock_ParID='",
                 EscapeSql(parid),
                 "' or StockID in(select Stock_ID from Sys_Stock where Stock_ParID in(select Stock_ID from Sys_Stock where Stock_ParID='",
                 EscapeSql(parid),
-                "')) "
+                "'))) "
             };
             text4 = string.Concat(obj);
             if (parid == "0")
@@ -128,11 +128,11 @@ namespace DBUtility.PhoneInterface
                 string[] obj = new string[6]
                 {
                     text5,
-                    " and Customer_ParID='",
+                    " and (Customer_ParID='",
                     EscapeSql(parid),
                     "' or CustomerID in(select Customer_ID from Sys_Customer where Customer_ParID in(select Customer_ID from Sys_Customer where Customer_ParID='",
                     EscapeSql(parid),
-                    "')) "
+                    "'))) "
                 };
                 text5 = string.Concat(obj);
                 if (parid == "0")
@@ -219,11 +219,11 @@ namespace DBUtility.PhoneInterface
             string[] obj = new string[6]
             {
                 text4,
-                " and Employee_ParID='",
+                " and (Employee_ParID='",
                 EscapeSql(parid),
                 "' or EmployeeID in(select Employee_ID from Sys_Employee where Employee_ParID in(select Employee_ID from Sys_Employee where Employee_ParID='",
                 EscapeSql(parid),
-                "')) "
+                "'))) "
             };
             text4 = string.Concat(obj);
             if (parid == "0")
