@@ -106,7 +106,7 @@ namespace DBUtility.PhoneInterface
                 {
                     applyptypeid = "8";
                 }
-                DataTable dtptypestr = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(@"select distinct  top 1 Ptypestr from ptype where Ptypestr!='' and len(ptypestr)=" + applyptypeid + "").Tables[0];
+                DataTable dtptypestr = applyptypeid == "" ? new DataTable() : DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(@"select distinct  top 1 Ptypestr from ptype where Ptypestr!='' and len(ptypestr)=" + applyptypeid + "").Tables[0];
                 if (dtptypestr.Rows.Count > 0)
                 {
                     if (!string.IsNullOrEmpty(dtptypestr.Rows[0][0].ToString()))
@@ -297,11 +297,11 @@ namespace DBUtility.PhoneInterface
                     #region 依条码更新颜色资料
                     try
                     {
-                        if (entityfz.SizeIdList.Trim().Length > 0)
+                        if (entityfz.ColorIdList.Trim().Length > 0)
                         {
-                            if (entityfz.SizeIdList.Contains(","))
+                            if (entityfz.ColorIdList.Contains(","))
                             {
-                                string[] str = entityfz.SizeIdList.Split(',');
+                                string[] str = entityfz.ColorIdList.Split(',');
                                 for (int i = 0; i < str.Length; i++)
                                 {
                                     int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update ColorList set PTypeID='" + SqlValue(entityfz.PTypeID_) + "',BarCode='" + SqlValue(str[i].ToString()) + "' where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(str[i].ToString()) + "'");
@@ -309,7 +309,7 @@ namespace DBUtility.PhoneInterface
                             }
                             else
                             {
-                                int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update ColorList set PTypeID='" + SqlValue(entityfz.PTypeID_) + "',BarCode='" + SqlValue(entityfz.ColorIdList) + "' where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(entityfz.SizeIdList) + "'");
+                                int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update ColorList set PTypeID='" + SqlValue(entityfz.PTypeID_) + "',BarCode='" + SqlValue(entityfz.ColorIdList) + "' where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(entityfz.ColorIdList) + "'");
                             }
                         }
 
@@ -328,12 +328,12 @@ namespace DBUtility.PhoneInterface
                                 string[] str = entityfz.SizeIdList.Split(',');
                                 for (int i = 0; i < str.Length; i++)
                                 {
-                                    int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update SizeList set PTypeID=PTypeID where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(str[i].ToString()) + "'");
+                                    int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update SizeList set PTypeID='" + SqlValue(entityfz.PTypeID_) + "',BarCode='" + SqlValue(str[i].ToString()) + "' where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(str[i].ToString()) + "'");
                                 }
                             }
                             else
                             {
-                                int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update SizeList set PTypeID=PTypeID where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(entityfz.SizeIdList) + "'");
+                                int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql("update SizeList set PTypeID='" + SqlValue(entityfz.PTypeID_) + "',BarCode='" + SqlValue(entityfz.SizeIdList) + "' where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'  and  BarCode='" + SqlValue(entityfz.SizeIdList) + "'");
                             }
                         }
 
@@ -400,9 +400,9 @@ namespace DBUtility.PhoneInterface
                         if (entityfz.SalePrice6 != "")
                         {
                             condition = new Dictionary<string, object>();
-                            condition["@_column"] = " SalePrice5 ";
+                            condition["@_column"] = " SalePrice6 ";
                             condition["@_tablename"] = entityfz.PTypeID_;
-                            condition["@_memo"] = entityfz.SalePrice5;
+                            condition["@_memo"] = entityfz.SalePrice6;
                             bool isfzzz = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("update Ptypecomp SET  @_column=@_memo   where PTypeID=@_tablename", condition);
                         }
                         if (entityfz.BuyPrice1 != "")
@@ -454,15 +454,15 @@ namespace DBUtility.PhoneInterface
                          
                             try
                             {
-                                string strselectDtypeImage = "select Top 1 *  from " + "Rs_ImageAblumPtype" + " where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "' and Id=" + "1" + "";
+                                string strselectDtypeImage = "select Top 1 *  from " + "Rs_ImageAblumPtype" + " where PTypeID='" + SqlValue(entityfz.PTypeID_) + "' and Id=" + "1" + "";
                                 DataTable dtselect = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strselectDtypeImage).Tables[0];
                                 if (dtselect.Rows.Count > 0)
                                 {
-                                    strselectDtypeImage = "update " + "Rs_ImageAblumPtype" + " set Grapbytes=@_C9B14F93C8A0CBD4FC24D82619C081E4,DetailTime=getdate()  where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "' and Id=" + "1" + "";
+                                    strselectDtypeImage = "update " + "Rs_ImageAblumPtype" + " set Grapbytes=@_C9B14F93C8A0CBD4FC24D82619C081E4,DetailTime=getdate()  where PTypeID='" + SqlValue(entityfz.PTypeID_) + "' and Id=" + "1" + "";
                                 }
 
                                 else
-                                    strselectDtypeImage = string.Format("Insert into Rs_ImageAblumPtype(PTypeID,Grapbytes,DetailTime,Id) values('{0}',@_C9B14F93C8A0CBD4FC24D82619C081E4,getdate(),{1})", SqlValue(dtselectptype.Rows[0][0].ToString()), 1, DateTime.Now.ToString());
+                                    strselectDtypeImage = string.Format("Insert into Rs_ImageAblumPtype(PTypeID,Grapbytes,DetailTime,Id) values('{0}',@_C9B14F93C8A0CBD4FC24D82619C081E4,getdate(),{1})", SqlValue(entityfz.PTypeID_), 1, DateTime.Now.ToString());
                                 int ikk = SQLDBManger.getDbHelper(DbName).Writre(strselectDtypeImage, byimg);
                             }
                             catch { }
@@ -497,10 +497,10 @@ namespace DBUtility.PhoneInterface
 
             }
             catch
-            { }
+            { return "更新失败！"; }
             #region 成功
 
-            result = "SUCCESS";
+            result = result == "" ? "SUCCESS" : result;
             return result;
             #endregion
         }
