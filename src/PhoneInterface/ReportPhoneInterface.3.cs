@@ -96,9 +96,9 @@ namespace DBUtility.PhoneInterface
             else
             {
                 DataTable d1 = SQLDBManger.getDbHelper(DbName).Query(sqlcount).Tables[0];
-                // A count(*) query always returns one row, even when the count is 0, so this test
-                // is true whenever the query runs.
-                if (d1.Rows.Count > 0)
+                // A count(*) query always returns one row, even when the count is 0, so the count
+                // value itself is tested.
+                if (d1.Rows.Count > 0 && int.Parse(d1.Rows[0][0].ToString()) > 0)
                 {
                     flag = true;
                 }
