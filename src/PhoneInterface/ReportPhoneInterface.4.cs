@@ -69,7 +69,7 @@ namespace DBUtility.PhoneInterface
 					}
 				}
 			}
-			DataTable dataTable4 = SQLDBManger.getDbHelper(DbName).Query(" select Fid   from FZIC_INSERT  left join fzrk_mainbarcode on code01=FID where Checked=0  And isMainbarCode=1 and location ='0' and " + text4 + " ").Tables[0];
+			DataTable dataTable4 = SQLDBManger.getDbHelper(DbName).Query(" select Fid   from FZIC_INSERT  left join fzrk_mainbarcode on code01=FID where Checked=0  And isMainbarCode=1 and location ='0'" + (text4 == "" ? "" : " and " + text4) + " ").Tables[0];
 			bool flag8 = dataTable4.Rows.Count > 0;
 			if (flag8)
 			{
@@ -430,9 +430,9 @@ namespace DBUtility.PhoneInterface
 							new global::System.Data.SqlClient.SqlParameter("@Img", array3)
 						};
 						text6 = "update WL_ITEM_ORDER_ATTRIBUTE set image=@Img where id=" + dataTable5.Rows[0][0].ToString() + " and table_id=1";
-						int num5 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6);
+						int num5 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6, array4);
 						text6 = "select count(*) from WL_ITEM_ORDER_ATTRIBUTE where id=" + dataTable5.Rows[0][0].ToString() + " and table_id=1 and id=" + dataTable5.Rows[0][0].ToString() + " ";
-						int num6 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6.ToString(), array4);
+						int num6 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6.ToString());
 					}
 					catch
 					{
