@@ -136,7 +136,7 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetPriceTrackOnLine(string DbName, string PTypeID, string BTypeID, String STYPEID)
         {
             DataTable dt = new DataTable();
-            PTypeID = PTypeID.Replace("'", "''").Replace("|", ",");
+            PTypeID = PTypeID.Replace("'", "''").Replace("|", "','");
             PTypeID = "'" + PTypeID + "'";
             string sql = "select top 20 object_id as billtypeid,object_name  as BillName,tableName as TableName,ppricetypeid as pricetypeid,PriceName " +
                " from fz_s_GetPriceTrackOnLineBillType " +
@@ -169,7 +169,7 @@ namespace DBUtility.PhoneInterface
             {
             }
 
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && dt.Rows[0]["PictureStorage"] != DBNull.Value)
             {
                 byte[] data = (byte[])dt.Rows[0]["PictureStorage"];
                 image = Convert.ToBase64String(data);
