@@ -122,7 +122,7 @@ namespace DBUtility.PhoneInterface
             string ELAllSql = "";
             if ((STypeID_.ToString().Trim() == ""))
             {
-                ELAllSql = " and A.STypeID in (" + SqlText(STypeID_) + ")";
+                ELAllSql = "";
             }
             else
             {
