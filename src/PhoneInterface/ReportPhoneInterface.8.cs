@@ -27,7 +27,7 @@ namespace DBUtility.PhoneInterface
             else
             {
                 pNum1 = StringTable.GetString2(2135958);
-                pNum3 = StringTable.GetString2(1395364) + UserId + StringTable.GetString2(4510);
+                pNum3 = StringTable.GetString2(1395364) + EscapeSql(UserId) + StringTable.GetString2(4510);
             }
             string bNum1, bNum3;
             if (BNum == StringTable.GetString2(13187))
@@ -49,9 +49,9 @@ namespace DBUtility.PhoneInterface
             stringBuilder.Append(StringTable.GetString2(2138408));
             stringBuilder.Append(StringTable.GetString2(2138768) + pNum3 + bNum3 + str6);
             stringBuilder.Append(StringTable.GetString2(2138938));
-            stringBuilder.Append(StringTable.GetString2(2139128) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(3548));
-            stringBuilder.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            stringBuilder.Append(StringTable.GetString2(2033516) + KTypeID_ + StringTable.GetString2(2033561) + ETypeID + StringTable.GetString2(1469119));
+            stringBuilder.Append(StringTable.GetString2(2139128) + EscapeSql(BeginDate) + StringTable.GetString2(1573744) + EscapeSql(EndDate) + StringTable.GetString2(3548));
+            stringBuilder.Append(StringTable.GetString2(1388606) + EscapeSql(PTypeID_) + StringTable.GetString2(1388647) + EscapeSql(BTypeID_) + StringTable.GetString2(1388700));
+            stringBuilder.Append(StringTable.GetString2(2033516) + EscapeSql(KTypeID_) + StringTable.GetString2(2033561) + EscapeSql(ETypeID) + StringTable.GetString2(1469119));
             stringBuilder.Append(StringTable.GetString2(2139973));
             stringBuilder.Append(StringTable.GetString2(195639) + sealFieldname);
             return SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dt);
@@ -77,7 +77,7 @@ namespace DBUtility.PhoneInterface
             }
             if (BTypeID_.Length > 5)
             {
-                str5 = StringTable.GetString2(2140186) + BTypeID_ + StringTable.GetString2(3548);
+                str5 = StringTable.GetString2(2140186) + EscapeSql(BTypeID_) + StringTable.GetString2(3548);
             }
 
             stringBuilder.Append(StringTable.GetString2(2140217));
@@ -89,12 +89,12 @@ namespace DBUtility.PhoneInterface
             stringBuilder.Append(StringTable.GetString2(2392817));
             stringBuilder.Append(StringTable.GetString2(2392888));
             stringBuilder.Append(StringTable.GetString2(2392957));
-            stringBuilder.Append(StringTable.GetString2(2393024) + BTypeID_ + StringTable.GetString2(2393158));
+            stringBuilder.Append(StringTable.GetString2(2393024) + EscapeSql(BTypeID_) + StringTable.GetString2(2393158));
             stringBuilder.Append(StringTable.GetString2(2393209));
             stringBuilder.Append(StringTable.GetString2(2393270));
             stringBuilder.Append(StringTable.GetString2(2393426));
             stringBuilder.Append(StringTable.GetString2(2393580) + str2);
-            stringBuilder.Append(StringTable.GetString2(2393768) + BTypeID_ + StringTable.GetString2(2393928));
+            stringBuilder.Append(StringTable.GetString2(2393768) + EscapeSql(BTypeID_) + StringTable.GetString2(2393928));
             stringBuilder.Append(StringTable.GetString2(2394033));
             stringBuilder.Append(StringTable.GetString2(2394102));
             stringBuilder.Append(StringTable.GetString2(2394139));
