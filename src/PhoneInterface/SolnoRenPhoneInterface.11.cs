@@ -123,9 +123,9 @@ namespace DBUtility.PhoneInterface
             strSql.Append(string.Concat(StringTable.GetString2(2269636), s_where_PP, StringTable.GetString2(2269671), KP, StringTable.GetString2(195639)));
             strSql.Append(StringTable.GetString2(2269694) + cStr);
             strSql.Append(StringTable.GetString2(2269872) + ckke);
-            strSql.Append(string.Concat(StringTable.GetString2(1573713), BeginDate, StringTable.GetString2(1573744), EndDate, StringTable.GetString2(2077404), PTypeID_, StringTable.GetString2(1388700)));
-            strSql.Append(string.Concat(StringTable.GetString2(2077451), KTypeID_, StringTable.GetString2(2077498), ETypeID, StringTable.GetString2(2270012), BTypeID_, StringTable.GetString2(1352015), j, StringTable.GetString2(1399499)));
-            strSql.Append(string.Concat(StringTable.GetString2(1399508), BTypeID_, StringTable.GetString2(1352015), j, StringTable.GetString2(2077658), BTypeID_, StringTable.GetString2(1401273), BTypeID_, StringTable.GetString2(2270097), s_where_KP));
+            strSql.Append(string.Concat(StringTable.GetString2(1573713), EscapeSqlLiteral(BeginDate), StringTable.GetString2(1573744), EscapeSqlLiteral(EndDate), StringTable.GetString2(2077404), EscapeSqlLiteral(PTypeID_), StringTable.GetString2(1388700)));
+            strSql.Append(string.Concat(StringTable.GetString2(2077451), EscapeSqlLiteral(KTypeID_), StringTable.GetString2(2077498), EscapeSqlLiteral(ETypeID), StringTable.GetString2(2270012), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(1352015), j, StringTable.GetString2(1399499)));
+            strSql.Append(string.Concat(StringTable.GetString2(1399508), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(1352015), j, StringTable.GetString2(2077658), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(1401273), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(2270097), s_where_KP));
 
             return SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
         }
@@ -184,7 +184,7 @@ namespace DBUtility.PhoneInterface
                 {
                     MillPriceVisible = StringTable.GetString2(2272617);
                     s_where_BP_ = StringTable.GetString2(2272734);
-                    s_where_STAT = StringTable.GetString2(1392709) + UserId + StringTable.GetString2(75);
+                    s_where_STAT = StringTable.GetString2(1392709) + EscapeSqlLiteral(UserId) + StringTable.GetString2(75);
                 }
 
                 if (BNum == StringTable.GetString2(13187))
@@ -196,7 +196,7 @@ namespace DBUtility.PhoneInterface
                 {
                     MillCostVisible = StringTable.GetString2(2272783);
                     s_where_BN_ = StringTable.GetString2(2205374);
-                    s_where_STAT = s_where_STAT + StringTable.GetString2(1459242) + UserId + StringTable.GetString2(3548);
+                    s_where_STAT = s_where_STAT + StringTable.GetString2(1459242) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
                 }
 
                 if (KNum == StringTable.GetString2(13187))
@@ -207,7 +207,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     KindVisible = StringTable.GetString2(2272915);
-                    s_where_KP_ = s_where_KP_ + StringTable.GetString2(2273032) + UserId + StringTable.GetString2(3548);
+                    s_where_KP_ = s_where_KP_ + StringTable.GetString2(2273032) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
                 }
             }
             #endregion
@@ -231,9 +231,9 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2138408) + s_where_Extra);
             strSql.Append(StringTable.GetString2(2142220) + s_where_KP_ + s_where_BP_ + StringTable.GetString2(2142271));
             strSql.Append(StringTable.GetString2(2142386) + s_where_BN_);
-            strSql.Append(string.Concat(StringTable.GetString2(2139128), BeginDate, StringTable.GetString2(1573744), EndDate, StringTable.GetString2(3548)));
-            strSql.Append(string.Concat(StringTable.GetString2(1388606), PTypeID_, StringTable.GetString2(1388647), BTypeID_, StringTable.GetString2(1388700), s_where_STAT));
-            strSql.Append(string.Concat(StringTable.GetString2(2033516), KTypeID_, StringTable.GetString2(2033561), ETypeID, StringTable.GetString2(2205878), STypeID_, StringTable.GetString2(151433)));
+            strSql.Append(string.Concat(StringTable.GetString2(2139128), EscapeSqlLiteral(BeginDate), StringTable.GetString2(1573744), EscapeSqlLiteral(EndDate), StringTable.GetString2(3548)));
+            strSql.Append(string.Concat(StringTable.GetString2(1388606), EscapeSqlLiteral(PTypeID_), StringTable.GetString2(1388647), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(1388700), s_where_STAT));
+            strSql.Append(string.Concat(StringTable.GetString2(2033516), EscapeSqlLiteral(KTypeID_), StringTable.GetString2(2033561), EscapeSqlLiteral(ETypeID), StringTable.GetString2(2205878), EscapeSqlLiteral(STypeID_), StringTable.GetString2(151433)));
             strSql.Append(StringTable.GetString2(2274123));
             strSql.Append(StringTable.GetString2(2265806) + BillCost);
             strSql.Append(StringTable.GetString2(2274299) + s_where_zero + StringTable.GetString2(2274310));
