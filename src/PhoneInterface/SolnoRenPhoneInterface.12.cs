@@ -34,7 +34,7 @@ namespace DBUtility.PhoneInterface
             }
             if (!string.IsNullOrEmpty(KTypeID_))
             {
-                ptype += " AND isnull(KTypeID,0) = " + SqlValueList(KTypeID_) + " ";
+                ptype += " AND isnull(KTypeID,0) IN (" + SqlValueList(KTypeID_) + ") ";
             }
 
 
@@ -273,8 +273,8 @@ namespace DBUtility.PhoneInterface
            // Money and PrefMoney totals are positive-Detail rows minus negative-Detail rows, with
            // isnull giving 0 for a card with no shops. Points are summed over all rows whatever
            // the sign of Detail.
-           sb = "select A.VipCardCode,A.VipCardName,A.VipCardSex,A.VipCardDate,A.VipCardPhone,SumMoney+AddMoney=(select isnull(SUM(Money),0) from ViewVipCardShops where Detail>0 and VipCardCode=A.VipCardCode)-(select isnull(SUM(Money),0) from ViewVipCardShops where Detail<0 and VipCardCode=A.VipCardCode)" +
-               ",SumMoney_D+SumPrefMoney=(select isnull(SUM(PrefMoney),0) from ViewVipCardShops where Detail>0 and VipCardCode=A.VipCardCode)-(select isnull(SUM(PrefMoney),0) from ViewVipCardShops where Detail<0 and VipCardCode=A.VipCardCode)" +
+           sb = "select A.VipCardCode,A.VipCardName,A.VipCardSex,A.VipCardDate,A.VipCardPhone,[SumMoney+AddMoney]=(select isnull(SUM(Money),0) from ViewVipCardShops where Detail>0 and VipCardCode=A.VipCardCode)-(select isnull(SUM(Money),0) from ViewVipCardShops where Detail<0 and VipCardCode=A.VipCardCode)" +
+               ",[SumMoney_D+SumPrefMoney]=(select isnull(SUM(PrefMoney),0) from ViewVipCardShops where Detail>0 and VipCardCode=A.VipCardCode)-(select isnull(SUM(PrefMoney),0) from ViewVipCardShops where Detail<0 and VipCardCode=A.VipCardCode)" +
                ",SumPoints=(select isnull(SUM(Points),0) from ViewVipCardShops where VipCardCode=A.VipCardCode) ,Address,VipCardJP,Remark,Date,ETypeID from View_VIPCardInfo A where 1=1 " + sqlWhere;
            dt = SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
            return dt;
