@@ -57,7 +57,7 @@ namespace DBUtility.PhoneInterface
                 else if (KNum == "0")
                 {
                     string[] bb = new string[5];
-                    bb[0] = " Where ( AND A.UserID IN (Select UserID FROM t_User WHERE BillNo='";
+                    bb[0] = " AND ( A.UserID IN (Select UserID FROM t_User WHERE BillNo='";
                     bb[1] = LoginID;
                     bb[2] = StringTable.GetString2(1395773);
                     bb[3] = LoginID;
@@ -116,11 +116,11 @@ namespace DBUtility.PhoneInterface
                 XX = " IN (SELECT STypeID FROM t_SType A WHERE ";
                 string[] bb = new string[6];
                 bb[0] = Trr;
-                bb[1] = " OR A.STypeID='";
+                bb[1] = " AND (A.STypeID='";
                 bb[2] = STypeID_;
                 bb[3] = "' OR A.STypeID IN (SELECT STypeID FROM t_SType WHERE STypeParent='";
                 bb[4] = STypeID_;
-                bb[5] = "')";
+                bb[5] = "'))";
                 Trr = string.Concat(bb);
             }
 
