@@ -37,11 +37,11 @@ namespace DBUtility.PhoneInterface
             {
                 inFlag = (inFlag + " select Out_Class_ID from T_Org_E_Class where USER_ID='" + EscapeSql(LoginID) + "' ");
             }
-            if (String.IsNullOrEmpty(KTypeID_.ToString().Trim()))
+            if (!String.IsNullOrEmpty(KTypeID_.ToString().Trim()) && !KTypeID_.Contains(","))
             {
-                kwhere = (" And Contribute_ClassID = '" + EscapeSql(KTypeID_) + "'");
+                kwhere = (kwhere + " And Contribute_ClassID = '" + EscapeSql(KTypeID_) + "'");
             }
-            else
+            else if (!String.IsNullOrEmpty(KTypeID_.ToString().Trim()))
             {
                 string[] narr = KTypeID_.Split(',');
                 for (int i = 0; i < narr.Length; i++)
@@ -62,11 +62,11 @@ namespace DBUtility.PhoneInterface
                 if(narr.Length==1)
                     kwhere= kwhere+ ")";
             }
-            if (String.IsNullOrEmpty(STypeID_.ToString().Trim()))
+            if (!String.IsNullOrEmpty(STypeID_.ToString().Trim()) && !STypeID_.Contains(","))
             {
                 pwhere = (" And Parameter_Class_ID Like '" + EscapeSql(STypeID_) + "'");
             }
-            else
+            else if (!String.IsNullOrEmpty(STypeID_.ToString().Trim()))
             {
                 if (!STypeID_.Contains(","))
                 {
@@ -100,7 +100,7 @@ namespace DBUtility.PhoneInterface
             stb.Append(" select top 10 Stock_Name, AVG(DataYear)  AS abnormal_Count, SUM(abnormal_Num) as abnormal_Num, MIN(OccurTime) as MinDataDate, MAX(OccurTime) as MaxDataDate from (select stock.Stock_Code, stock.Stock_Name, Year(OccurTime) as DataYear, Month(OccurTime) as DataMonth, OccurTime, 1 as abnormal_Num ");
             stb.Append(" from T_Arc_CZB_Check_Record as tac inner join T_Pan_FPJL as tpf on tpf.PTMFPJLID=tac.FileID left join T_BAS_Stock_Info as stock on stock.Stock_ID=tpf.STORAGEID where OpFlag=2 and Del_Flag=0 and DXYKB=0 and stock.Department_Code" + inFlag);
             stb.Append(" and stock.STATUS=0 ");
-            stb.Append(" and stock.Stock_Code = " + classId + kwhere + pwhere);
+            stb.Append((string.IsNullOrEmpty(classId) ? "" : " and stock.Stock_Code = " + classId) + kwhere + pwhere);
             dts = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(stb.ToString()).Tables[0];
             stb = new StringBuilder();
             stb.Append(" select sum(Num) as Num, sum(CShNum) as CShNum,Department_Code,Stock_Name,sum(TB_Sum) as TB_Sum,sum(HB_Sum) as HB_Sum,sum(DX_Sum) as DX_Sum,sum(DYH_Sum) as DYH_Sum,Stock_Code,readGroupID,Stock_Kind,STYPE,KTypeID,FQSJ from  (");
@@ -114,7 +114,7 @@ namespace DBUtility.PhoneInterface
             stb = new StringBuilder();
             stb.Append(" select sum(Num) as Num, sum(CShNum) as CShNum,Department_Code,Stock_Name,sum(TB_Sum) as TB_Sum,sum(HB_Sum) as HB_Sum,sum(DX_Sum) as DX_Sum,sum(DYH_Sum) as DYH_Sum,Stock_Code,readGroupID,Stock_Kind,STYPE,KTypeID,FQSJ,KTypeID TKTYPEID,Department_Code TDepartment_Code,readGroupID TreadGroupID from (");
             stb.Append(" select f_yl,a.DataDate,a.PTypeID,K.YL,K.YL AS TB_Sum,K.LC,K.HC,K.XCKC,K.C_UserID readGroupID,K.Department_Code,a.DataMonth,a.DataYear,a.R as R, ROW_NUMBER() over(order by K.C_UserID) as num from (select row_number() over(order by(DataMonth)) as f_yl,DataYear,DataMonth,DataDate,DataProductCode as PTypeID,R from T_StockGearSet where DataProductCode='" + EscapeSql(PTypeID_) + "' and DataMonth = " + j + ") as a");
-            stb.Append(" inner join (select Sum(case when TxnTypeID in(1,13) then FYCKBDjTaxJinJia  else -1*FYCKBDjTaxJinJia end) as YL,Sum(case when TxnTypeID in(1,13) then SKZCZBChgQty else -1*SKZCZBChgQty end) as XCKC,YEAR(BJC_Date) as Ly,month(BJC_Date) as Lm,PTypeID,Department_Code,sum(case when ThisFlag=1 then FYCKBDjTaxJinJia else 0 end) as HC,Sum(case when ThisFlag=2 then FYCKBDjTaxJinJia else 0 end) as LC,C_UserID from F_SK_IOWorkRecord where FYCKBosType=10 and TxnTypeID IN(1,2,13,14) and LEFT(KTypeID,7)= 'BJC040001' group by Department_Code,YEAR(BJC_Date),month(BJC_Date),PTypeID,C_UserID) as K on K.PTypeId= a.PTypeID and a.DataYear=K.Ly and a.DataMonth=K.Lm");
+            stb.Append(" inner join (select Sum(case when TxnTypeID in(1,13) then FYCKBDjTaxJinJia  else -1*FYCKBDjTaxJinJia end) as YL,Sum(case when TxnTypeID in(1,13) then SKZCZBChgQty else -1*SKZCZBChgQty end) as XCKC,YEAR(BJC_Date) as Ly,month(BJC_Date) as Lm,PTypeID,Department_Code,sum(case when ThisFlag=1 then FYCKBDjTaxJinJia else 0 end) as HC,Sum(case when ThisFlag=2 then FYCKBDjTaxJinJia else 0 end) as LC,C_UserID from F_SK_IOWorkRecord where FYCKBosType=10 and TxnTypeID IN(1,2,13,14) and LEFT(KTypeID,LEN('BJC040001'))= 'BJC040001' group by Department_Code,YEAR(BJC_Date),month(BJC_Date),PTypeID,C_UserID) as K on K.PTypeId= a.PTypeID and a.DataYear=K.Ly and a.DataMonth=K.Lm");
             stb.Append(" left join T_BAS_Stock_Info as stock on stock.Stock_Code = a.PTypeID");
             stb.Append(" where 1=1 and stock.Department_Code" + inFlag);
             stb.Append(" and stock.STATUS=0 ");
@@ -206,9 +206,9 @@ namespace DBUtility.PhoneInterface
                 {
                     strsql,
                     " Where PYCode Like '",
-                    EscapeSql(UserCode),
+                    EscapeSql(PY),
                     "%' or cast(PTypeCode as varchar) Like '",
-                    EscapeSql(FullName),
+                    EscapeSql(UserCode),
                     "%' or PTypeModel Like '",
                     EscapeSql(Stand),
                     "%' or PTypeName Like '",
