@@ -44,17 +44,14 @@ namespace DBUtility.PhoneInterface
                 dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    if (dt.Rows[0]["value"].ToString().Equals("1"))
-                    {
-                        sIsAllBill = "1";
-                    }
-                    else
-                        sIsAllBill = "0";
+                    sIsAllBill = "1";
                 }
+                else
+                    sIsAllBill = "0";
             }
 
             string where = " 1=1 ";
-            where += " and ( c.BrandMng like '%\"" + EscapeSqlValue(parid) + "\"%' or BrandMng=''   or c.EmpID='" + EscapeSqlValue(parid) + "' ) ";
+            where += " and ( c.BrandMng like '%\"" + EscapeSqlValue(parid) + "\"%' or c.BrandMng=''   or c.EmpID='" + EscapeSqlValue(parid) + "' ) ";
             // The parid "j0001" discards the scope filter built above, so the bill list covers all
             // units.
             if (parid == "j0001")
@@ -158,7 +155,7 @@ where {0}", where);
             // the rights check.
             if (!string.IsNullOrEmpty(parid))
             {
-                where += string.Format(" and (BelongEmpID='{0}' or ParID='{1}') ", EscapeSqlValue(parid), EscapeSqlValue(parid));
+                where += string.Format(" and (BelongEmpID='{0}' or Members.ParID='{1}') ", EscapeSqlValue(parid), EscapeSqlValue(parid));
                 // The parid "j0001" clears the scope just added and leaves only " 1=1 ".
                 if (parid == "j0001")
                     where = " 1=1 ";
@@ -169,7 +166,7 @@ where {0}", where);
             if (!string.IsNullOrEmpty(usercode.Trim()))
             {
                 where = " 1=1 ";
-                where += string.Format(@" and (UserCode='{0}' or FullName like '%{1}%' or py like '%{2}%')
+                where += string.Format(@" and (Members.UserCode='{0}' or Members.FullName like '%{1}%' or py like '%{2}%')
                 ", EscapeSqlValue(usercode.Trim()), EscapeSqlValue(fullname.Trim()), EscapeSqlValue(py.Trim()));
             }
             // Customers are limited to those whose BelongEmpID is the user only when BSMYNY is
@@ -182,7 +179,7 @@ where {0}", where);
                     // This is the same statement as the unrestricted branch. A user with the
                     // all-customers right sees every customer in scope.
                     sql = string.Format(@"select * from(
-                        select ID,UserCode,FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
+                        select Members.ID,Members.UserCode,Members.FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
                         left join Employee on Members.BelongEmpID = Employee.ID 
                         left join Types d on d.ID = Members.DistrictID 
                         left join Types d1 on d1.ID = d.ParID
@@ -197,7 +194,7 @@ where {0}", where);
                     // BelongEmpID is compared with loginid, so the user sees only customers
                     // assigned to them.
                     sql = string.Format(@"select * from(
-                        select ID,UserCode,FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
+                        select Members.ID,Members.UserCode,Members.FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
                         left join Employee on Members.BelongEmpID = Employee.ID 
                         left join Types d on d.ID = Members.DistrictID 
                         left join Types d1 on d1.ID = d.ParID
@@ -209,7 +206,7 @@ where {0}", where);
             else
             {
                 sql = string.Format(@"select * from(
-                        select ID,UserCode,FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
+                        select Members.ID,Members.UserCode,Members.FullName,Address,Contact,Tel,Fax,MobileTel,BelongEmpID,isnull(Employee.FullName,'') as EmpName,isnull(d1.TypeName,'') as DistrictName from Members 
                         left join Employee on Members.BelongEmpID = Employee.ID 
                         left join Types d on d.ID = Members.DistrictID 
                         left join Types d1 on d1.ID = d.ParID
