@@ -261,7 +261,7 @@ namespace DBUtility.PhoneInterface
                     int iii = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sqlstr1);
                 }
                 catch
-                { }
+                { return "保存失败"; }
                 sqlstr = "select * from BaseUser where UserCode='" + SqlText(InValue.UserCode) + "' and FullName='" + SqlText(InValue.FullName) + "'";
                 DataTable DTable1 = SQLDBManger.getDbHelper(DbName).Query(sqlstr).Tables[0];
                 if (DTable1.Rows.Count == 1)
