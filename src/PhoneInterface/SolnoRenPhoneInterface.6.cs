@@ -144,7 +144,7 @@ namespace DBUtility.PhoneInterface
                 bool bty = false;
 
                 sqlsql = @"Select * From v_BasicInfo_Release WHERE FSelect = 1";
-                bty = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), sqlsql, "h_T_BaseManRelease", connectstr, EditionName);
+                bty = SQLiteFill.SQLiteDataFill(SQLDBManger.getDbHelper(DbName), sqlsql, "h_T_SMS_DelRelease", connectstr, EditionName);
                 if (bty == false)
                 {
                     return false;
