@@ -112,11 +112,11 @@ namespace DBUtility.PhoneInterface
 
             if (BeginDate.Trim().Length != 0)
             {
-                keysql = keysql + " and t.date >='" + SqlText(BeginDate) + "'";
+                keysql = keysql + " and a.date >='" + SqlText(BeginDate) + "'";
             }
             if (EndDate.Trim().Length != 0)
             {
-                keysql = keysql + " and t.date <='" + SqlText(EndDate) + "'";
+                keysql = keysql + " and a.date <='" + SqlText(EndDate) + "'";
             }
             if (SaveBeginDate.Trim().Length != 0)
             {
@@ -128,23 +128,23 @@ namespace DBUtility.PhoneInterface
             }
             if (EtypeID_.Trim().Length != 0)
             {
-                keysql = keysql + " and t.EtypeID_ ='" + SqlText(EtypeID_) + "'";
+                keysql = keysql + " and a.EtypeID_ ='" + SqlText(EtypeID_) + "'";
             }
             if (BillCode.Trim().Length != 0)
             {
-                keysql = keysql + " and t.BillCode ='" + SqlText(BillCode) + "'";
+                keysql = keysql + " and a.BillCode ='" + SqlText(BillCode) + "'";
             }
             if (KtypeID_.Trim().Length != 0)
             {
-                keysql = keysql + " and t.KtypeID_ ='" + SqlText(KtypeID_) + "'";
+                keysql = keysql + " and a.KtypeID_ ='" + SqlText(KtypeID_) + "'";
             }
             if (KtypeID2_.Trim().Length != 0)
             {
-                keysql = keysql + " and t.KtypeID2_ ='" + SqlText(KtypeID2_) + "'";
+                keysql = keysql + " and a.KtypeID2_ ='" + SqlText(KtypeID2_) + "'";
             }
-            if (KtypeID2_.Trim().Length != 0)
+            if (PtypeID_.Trim().Length != 0)
             {
-                keysql = keysql + " and t.KtypeID2_ ='" + SqlText(KtypeID2_) + "'";
+                keysql = keysql + " and a.PtypeID_ ='" + SqlText(PtypeID_) + "'";
             }
 
 
@@ -161,8 +161,8 @@ namespace DBUtility.PhoneInterface
                 strsql.Append(" Union all SELECT InOut.*, fillitemsid_F, OutTypeID_F, IntTypeID_F, defaultremark_F, InVchCode, OutVchCode, UnitCost, AverageCost, OutQty_F, InQty_F ,'out' BillState from InOut ");
                 strsql.Append("left outer join fafixex A on InOut.VchCode = A.OutVchCode left outer join fafixrc b on InOut.VchCode = b.RcVchCode ");
                 strsql.Append("where A.OutVchCode is null and b.RcVchCode is null and VchType in(81,82,93)");
-                strsql.Append(" Union all select t.*, fillitemsid_f, OutTypeID_F, IntTypeID_F, defaultremark_F, InVchCode, OutVchCode, UnitCost, AverageCost, OutQty_F, InQty_F,'in' BillState  from InOut t right outer join faoutin on t.Vchcode = faoutin.invchcode left outer join fafixrc b on t.VchCode = b.RcVchCode where  t.VchType in(83,85,93) and b.RcVchCode is null" + keysql + " ");
-                strsql.Append(" ) as a left outer join inout z on a.InVchCode=z.VchCode ");
+                strsql.Append(" Union all select t.*, fillitemsid_f, OutTypeID_F, IntTypeID_F, defaultremark_F, InVchCode, OutVchCode, UnitCost, AverageCost, OutQty_F, InQty_F,'in' BillState  from InOut t right outer join faoutin on t.Vchcode = faoutin.invchcode left outer join fafixrc b on t.VchCode = b.RcVchCode where  t.VchType in(83,85,93) and b.RcVchCode is null ");
+                strsql.Append(" ) as a left outer join inout z on a.InVchCode=z.VchCode where 1=1" + keysql + " ");
 
             }
             else if (State == "已取消")
@@ -183,8 +183,8 @@ namespace DBUtility.PhoneInterface
                 strsql.Append(" and num = inqty_f and price=inprice_f where t.vchtype = 93 and t.dirflag = 1");
                 strsql.Append(" Union all select t.*, fillitemsid_f, OutTypeID_F, IntTypeID_F, defaultremark_F, InVchCode, OutVchCode, UnitCost, AverageCost, OutQty_F, InQty_F,'in' BillState  from InOut t right outer join faoutin ");
                 strsql.Append("on t.Vchcode = faoutin.invchcode left outer join fafixrc b on t.VchCode = b.RcVchCode");
-                strsql.Append(" where  t.VchType in(83,85,93) and b.RcVchCode is null" + keysql + " ) as a");
-                strsql.Append(" left outer join inout z on a.InVchCode=z.VchCode ");
+                strsql.Append(" where  t.VchType in(83,85,93) and b.RcVchCode is null ) as a");
+                strsql.Append(" left outer join inout z on a.InVchCode=z.VchCode where 1=1" + keysql + " ");
             }
 
             return SQLDBManger.getDbHelper(DbName).sql_table(strsql.ToString(), dt);
