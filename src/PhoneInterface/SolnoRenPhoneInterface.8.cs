@@ -26,6 +26,7 @@ namespace DBUtility.PhoneInterface
                 BIDs = string.Concat(" m.BTypeID in ", UserId, " ");
             }
             string typeids = "";
+            STypeID_ = STypeID_.Replace("'", "''");
             if (STypeID_.ToString().Trim() == "")
             {
                 typeids = string.Concat(",'", STypeID_, "' ");
@@ -62,7 +63,7 @@ namespace DBUtility.PhoneInterface
             }
             else if (BTypeID_.Length > 5)
             {
-                KIDs = string.Concat("and m.BTypeID in (select Child from t_Organization where (BrandName='", BTypeID_, "' ) ) ");
+                KIDs = string.Concat("and m.BTypeID in (select Child from t_Organization where (BrandName='", BTypeID_.Replace("'", "''"), "' ) ) ");
             }
             StringBuilder builder1 = sbSql.Append("select ");
             StringBuilder builder2 = sbSql.Append("(select b.FullName from t_Organization b where m.BTypeID=b.ItemID) as [客户名称] ,");
@@ -177,9 +178,9 @@ namespace DBUtility.PhoneInterface
             StringBuilder builder10 = sbSql.Append(" and e.SecCoefficient>0 and m.status=0 and m.StatusText='' ");
             StringBuilder builder11 = sbSql.Append(string.Concat("   and  CHARINDEX('-TH',m.billnumber)=0 ", SIDs, " "));
             StringBuilder builder12 = sbSql.Append(string.Concat(" ", KIDs));
-            StringBuilder builder13 = sbSql.Append(string.Concat(new string[] { " and m.boxDate between '", BeginDate, "' and '", EndDate, "' " }));
-            StringBuilder builder14 = sbSql.Append(string.Concat(new string[] { "	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'f9', '", PTypeID_, "')=1  	and [dbo].[cma_f_chcekItemIDIsUse](3001, m.BTypeID, 'KindID', '", BTypeID_, "')=1 " }));
-            StringBuilder builder15 = sbSql.Append(string.Concat(new string[] { "	and [dbo].[cma_f_chcekItemIDIsUse](3001, m.BTypeID, 'KindID', '", KTypeID_, "')=1  	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'f1',' ", ETypeID, " ')=1   	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'KindID', '", STypeID_, "')=1  " }));
+            StringBuilder builder13 = sbSql.Append(string.Concat(new string[] { " and m.boxDate between '", BeginDate.Replace("'", "''"), "' and '", EndDate.Replace("'", "''"), "' " }));
+            StringBuilder builder14 = sbSql.Append(string.Concat(new string[] { "	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'f9', '", PTypeID_.Replace("'", "''"), "')=1  	and [dbo].[cma_f_chcekItemIDIsUse](3001, m.BTypeID, 'KindID', '", BTypeID_.Replace("'", "''"), "')=1 " }));
+            StringBuilder builder15 = sbSql.Append(string.Concat(new string[] { "	and [dbo].[cma_f_chcekItemIDIsUse](3001, m.BTypeID, 'KindID', '", KTypeID_.Replace("'", "''"), "')=1  	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'f1',' ", ETypeID.Replace("'", "''"), " ')=1   	and [dbo].[cma_f_chcekItemIDIsUse](3002, e.ItemID, 'KindID', '", STypeID_, "')=1  " }));
             StringBuilder builder16 = sbSql.Append("	group by m.billnumber,p.Number,p.FullName,p.Specification,e.SecCoefficient,e.beforprice,e.Amount,b.Number,b.FullName,k.Name,org.FullName,p.ext2,m.boxDate,p.VipColor,p.Barcode ");
             StringBuilder builder17 = sbSql.Append(string.Concat(")m where m.[数量]>0 ", NIDs));
             string Strsql = sbSql.ToString();
