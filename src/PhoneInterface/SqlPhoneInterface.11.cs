@@ -194,7 +194,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder sdb = new StringBuilder();
             string ssyaa = @"SELECT * FROM tempdb.dbo.sysobjects WHERE id = OBJECT_ID(N'tempdb..#YH' + convert(varchar(10),@@spid))";
             string result = SQLDBManger.getDbHelper(DbName).sqltoname(ssyaa, 0);
-            if (result == "")
+            if (result != "")
             {
                 sdb = new StringBuilder();
                 sdb=sdb.Append("TRUNCATE  TABLE  #YH");
