@@ -21,7 +21,7 @@ namespace DBUtility.PhoneInterface
               "left join SaleOrderdetail b on a.BillNo=b.BillNo" +
               " left join ptype c on b.PTypeid=c.ptypeid" +
               " left join Staff d on d.StaffCode=a.opuid" +
-              " left join (select fbillno,inbdate from ScareMain ma where billstate='草拟单') f on a.BillNo=f.fbillno where a.state='已审核' and a.Isbustype='A' and a.UserID='" + SqlValue(ename) + "' and convert(char(10),a.TroubleTime,120) between '" + SqlValue(bdate) + "' and '" + SqlValue(edate) + "' order by a.TroubleTime desc";
+              " left join (select fbillno,inbdate,crdate from ScareMain ma where billstate='草拟单') f on a.BillNo=f.fbillno where a.state='已审核' and a.Isbustype='A' and a.UserID='" + SqlValue(ename) + "' and convert(char(10),a.TroubleTime,120) between '" + SqlValue(bdate) + "' and '" + SqlValue(edate) + "' order by a.TroubleTime desc";
             ta = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             return ta;
         }
@@ -31,9 +31,9 @@ namespace DBUtility.PhoneInterface
             DataTable ta = new DataTable();
             string sql = @"select opdate,pt.ptypename,fkby,fkbf, kc.fbl as rfkbf, yf.fbl as yfkbf from (select convert(char(10),a.BillDate,120) as opdate,
  isnull(sum(a.AReceiveAmount),0) as fkby
-  from SaleOrderMain a left  join STypehr b on a.STypeID=b.STypeID left   join SaleOrderDetail c on a.BillNo=c.BillNo " +
+  from SaleOrderMain a left  join STypehr b on a.STypeID=b.STypeID left   join (select distinct BillNo from SaleOrderDetail) c on a.BillNo=c.BillNo " +
   " left  join  (select max(crdate) crdate,fbillno from ScareMain group by fbillno) dw on a.BillNo=dw.fbillno  where a.IsOp='已收款' and convert(char(10),a.BillDate,120) between '" + SqlValue(bdate) + "' and '" + SqlValue(edate) + "' and a.StafferCode='" + SqlValue(ename) + "' group by a.BillDate) dm,(select convert(char(10),a.BillDate,120) as opdate1,isnull(sum(a.AReceiveAmount),0) as fkbf from SaleOrderMain a left  " +
-  "join STypehr b on a.STypeID=b.STypeID left   join SaleOrderDetail c on a.BillNo=c.BillNo left  join  (select max(crdate) crdate,fbillno from ScareMain group by fbillno) dw on a.BillNo=dw.fbillno where a.IsOp='已收款' and convert(char(10),a.BillDate,120)<='" + SqlValue(edate) +
+  "join STypehr b on a.STypeID=b.STypeID left   join (select distinct BillNo from SaleOrderDetail) c on a.BillNo=c.BillNo left  join  (select max(crdate) crdate,fbillno from ScareMain group by fbillno) dw on a.BillNo=dw.fbillno where a.IsOp='已收款' and convert(char(10),a.BillDate,120)<='" + SqlValue(edate) +
   "' and convert(char(10),a.BillDate,120)>='" + SqlValue(bdate) + "' and a.StafferCode='" + SqlValue(ename) + "' and a.isbustype='A' group by a.BillDate) bf,(select count(*) as fbl,opdate2 from (select convert(char(10),a.BillDate,120) as opdate2,a.AReceiveAmount " +
   " from SaleOrderMain a left  join STypehr b on a.STypeID=b.STypeID left   join SaleOrderDetail c on a.BillNo=c.BillNo left  join  (select max(crdate) crdate,fbillno from ScareMain group by fbillno) dw on a.BillNo=dw.fbillno " +
   "where a.IsOp='已收款' and convert(char(10),a.BillDate,120) between '" + SqlValue(bdate) + "' and '" + SqlValue(edate) + "' and a.StafferCode='" + SqlValue(ename) + "') bf group by opdate2) kc," +
