@@ -90,11 +90,14 @@ namespace DBUtility.PhoneInterface
             }
 
             // usercode must not be null, or Trim throws. When it is set, this replaces any parent
-            // filter, and fullname, tel and py must also be non-null and must all match exactly.
+            // filter, and whichever of fullname, tel and py is given must also match exactly.
             if (!string.IsNullOrEmpty(usercode.Trim()))
             {
                 whereemployeelimit = bill_d.Q84388;
-                wherecase = string.Concat(new string[] { whereemployeelimit, " AND A.UserCode='", EscapeSqlLiteral(usercode.Trim()), "' and A.FullName='", EscapeSqlLiteral(fullname.Trim()), "' and A.Tel='", EscapeSqlLiteral(tel.Trim()),"' and A.Py='", EscapeSqlLiteral(py.Trim()),"'" });
+                wherecase = string.Concat(new string[] { whereemployeelimit, " AND A.UserCode='", EscapeSqlLiteral(usercode.Trim()), "'" });
+                if (!string.IsNullOrWhiteSpace(fullname)) wherecase += " and A.FullName='" + EscapeSqlLiteral(fullname.Trim()) + "'";
+                if (!string.IsNullOrWhiteSpace(tel)) wherecase += " and A.Tel='" + EscapeSqlLiteral(tel.Trim()) + "'";
+                if (!string.IsNullOrWhiteSpace(py)) wherecase += " and A.Py='" + EscapeSqlLiteral(py.Trim()) + "'";
             }
 
             string where_ = "";
