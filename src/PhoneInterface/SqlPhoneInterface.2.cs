@@ -131,7 +131,10 @@ namespace DBUtility.PhoneInterface
                             int Result = SQLDBManger.getDbHelper(DbName).ExecuteSql(strInsert); ;
                         }
                     }
-                    catch { }
+                    catch
+                    {
+                        GoodsOid = "";
+                    }
                 }
             }
             return GoodsOid;
