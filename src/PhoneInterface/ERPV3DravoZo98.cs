@@ -18,6 +18,11 @@ namespace DBUtility.PhoneInterface
         {
         }
 
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
         //审核方法
         public override bool GetReview(string DbName, string STypeID_, string OperatorId, string nBillID, string AudStat, string AudExplain, string BillIndexType, string strReturnBillCode)
         {
@@ -53,12 +58,12 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string sql = string.Concat("select count(*) from JJ_BillBalance where BillID='", nBillID, "' and DataStatus=1");
+                    string sql = string.Concat("select count(*) from JJ_BillBalance where BillID='", SqlText(nBillID), "' and DataStatus=1");
                     DataTable dt = new DataTable();
                     dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
                     if (int.Parse(dt.Rows[0][0].ToString()) > 0)
                     {
-                        string[] strArray2 = new string[] { "select count(*) from ZJ_OrderBalance where BillID = ", nBillID, " and sourcebilltype=21504 and sourcebillid in(select BillId from ZJ_GetGoods where iQudStatus =6 and iQudStatus>0 and GetGoodsCode in(select distinct Contents from ZJ_OrderBalance where BillID=", nBillID, "))" };
+                        string[] strArray2 = new string[] { "select count(*) from ZJ_OrderBalance where BillID = '", SqlText(nBillID), "' and sourcebilltype=21504 and sourcebillid in(select BillId from ZJ_GetGoods where iQudStatus =6 and iQudStatus>0 and GetGoodsCode in(select distinct Contents from ZJ_OrderBalance where BillID='", SqlText(nBillID), "'))" };
                         sql = string.Concat(strArray2);
                         dt = new DataTable();
                         dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
@@ -167,7 +172,7 @@ namespace DBUtility.PhoneInterface
             dic["OtherAttribute105"] = "2997";
             dic["OtherAttribute61260"] = "2997";
             dt = SQLDBManger.getDbHelper(DbName).sql_table_cm("sp_Author", dt, dic).Copy();
-            string cmdText = "select PtypeID from userinf where userCode='" + p.UserCode + "' and userName='" + p.FullName + "'";
+            string cmdText = "select PtypeID from userinf where userCode='" + SqlText(p.UserCode) + "' and userName='" + SqlText(p.FullName) + "'";
             DataTable table = new DataTable();
             table = SQLDBManger.getDbHelper(DbName).Query(cmdText).Tables[0];
             if (table.Rows.Count == 1)
@@ -182,7 +187,7 @@ namespace DBUtility.PhoneInterface
                 }
                 try
                 {
-                    string[] strArray2 = new string[] { "Update p2 set p2.iTax='", str4, "',p2.Final=", str, ",p2.Reserved5=", p.BuyPrice1, ",p2.Reserved6=", p.BuyPrice2, ",p2.Reserved7=", p.BuyPrice3, ",p2.Reserved8=", p.BuyPrice4, ",p2.Reserved9=", p.BuyPrice5, ",p2.Reserved10=", p.SalePrice1, ",p2.Reserved11=", p.SalePrice2, ",p2.Reserved12=", p.SalePrice3, ",p2.Reserved13=", p.SalePrice4, ",p2.Reserved14=", p.SalePrice5, ",p2.Reserved15=", p.SalePrice6, ",p2.Reserved16=", p.SalePrice7, ",p2.Reserved17=", p.RetailPrice, ",p2.Reserved18=", p.TopSalePrice, ",p2.Reserved19=", p.TopBuyPrice, ",p2.Reserved20=", p.LowSalePrice, ",p2.Reserved21=", p.SalePrice8, ",p2.Reserved22=", p.SalePrice9, ",p2.Reserved23=", p.SalePrice10, " from ptype p2 where p2.PtypeID =" };
+                    string[] strArray2 = new string[] { "Update p2 set p2.iTax='", str4, "',p2.Final=", str, ",p2.Reserved5=", p.BuyPrice1, ",p2.Reserved6=", p.BuyPrice2, ",p2.Reserved7=", p.BuyPrice3, ",p2.Reserved8=", p.BuyPrice4, ",p2.Reserved9=", p.BuyPrice5, ",p2.Reserved10=", p.SalePrice1, ",p2.Reserved11=", p.SalePrice2, ",p2.Reserved12=", p.SalePrice3, ",p2.Reserved13=", p.SalePrice4, ",p2.Reserved14=", p.SalePrice5, ",p2.Reserved15=", p.SalePrice6, ",p2.Reserved16=", p.SalePrice7, ",p2.Reserved17=", p.RetailPrice, ",p2.Reserved18=", p.TopSalePrice, ",p2.Reserved19=", p.TopBuyPrice, ",p2.Reserved20=", p.LowSalePrice, ",p2.Reserved21=", p.SalePrice8, ",p2.Reserved22=", p.SalePrice9, ",p2.Reserved23=", p.SalePrice10, " from ptype p2 where p2.PtypeID =", str };
                     string sql = string.Concat(strArray2);
                     int num2 = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql);
                 }
@@ -199,7 +204,7 @@ namespace DBUtility.PhoneInterface
                         string[] strArray5 = new string[] { "update userinf set PtypeUnitName='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table3.Rows[0]["UnitName"].ToString(), "' where userCode='", p.UserCode, "' and userName='", p.FullName, "'" };
                         string str9 = string.Concat(strArray5);
                         int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str9);
-                        string[] strArray3 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table3.Rows[0]["UnitName"].ToString(), "',1)" };
+                        string[] strArray3 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit1, ",'", table3.Rows[0]["UnitName"].ToString(), "',1)" };
                         insertSql = string.Concat(strArray3);
                     }
                     else
@@ -211,7 +216,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table4 = SQLDBManger.getDbHelper(DbName).Query(str11).Tables[0];
                         if (table4.Rows.Count > 0)
                         {
-                            string[] strArray4 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table4.Rows[0]["UnitName"].ToString(), "',1)" };
+                            string[] strArray4 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit1, ",'", table4.Rows[0]["UnitName"].ToString(), "',1)" };
                             insertSql = string.Concat(strArray4);
                             string[] strArray7 = new string[] { "update userinf set PtypeUnitName='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice4='", table4.Rows[0]["UnitName"].ToString(), "' where userCode='", p.UserCode, "' and userName='", p.FullName, "'" };
                             string str13 = string.Concat(strArray7);
@@ -229,7 +234,7 @@ namespace DBUtility.PhoneInterface
                     DataTable table5 = SQLDBManger.getDbHelper(DbName).Query(str12).Tables[0];
                     if (table5.Rows.Count > 0)
                     {
-                        string[] strArray8 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table5.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
+                        string[] strArray8 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit2, ",'", table5.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
                         insertSql = string.Concat(strArray8);
                     }
                     else
@@ -241,7 +246,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table6 = SQLDBManger.getDbHelper(DbName).Query(str15).Tables[0];
                         if (table6.Rows.Count > 0)
                         {
-                            string[] strArray10 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table6.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
+                            string[] strArray10 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit2, ",'", table6.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
                             insertSql = string.Concat(strArray10);
                         }
                     }
@@ -256,7 +261,7 @@ namespace DBUtility.PhoneInterface
                     DataTable table7 = SQLDBManger.getDbHelper(DbName).Query(str18).Tables[0];
                     if (table7.Rows.Count > 0)
                     {
-                        string[] strArray11 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table7.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
+                        string[] strArray11 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit3, ",'", table7.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
                         insertSql = string.Concat(strArray11);
                     }
                     else
@@ -268,7 +273,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table8 = SQLDBManger.getDbHelper(DbName).Query(str21).Tables[0];
                         if (table8.Rows.Count > 0)
                         {
-                            string[] strArray13 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",'", table8.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
+                            string[] strArray13 = new string[] { insertSql, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit3, ",'", table8.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
                             insertSql = string.Concat(strArray13);
                         }
                     }
@@ -323,7 +328,7 @@ namespace DBUtility.PhoneInterface
                                 DataTable table11 = SQLDBManger.getDbHelper(DbName).Query(ptypeSql).Tables[0];
                                 if (table11.Rows.Count > 0)
                                 {
-                                    ptypeSql = "update [ptype] set PtypeImage=@Image where PtypeID='" + str + "' and ImageFileName='" + table11.Rows[0]["PtypeImage"].ToString().Trim() + "'";
+                                    ptypeSql = "update [ptype] set PtypeImage=@Image where PtypeID='" + str + "' and ImageFileName='" + table9.Rows[i]["OtherAttribute61358"].ToString().Trim() + "'";
                                 }
                                 else
                                 {
@@ -351,17 +356,17 @@ namespace DBUtility.PhoneInterface
                 StringBuilder builder;
                 UpdateP p = (UpdateP) JsonConvert.DeserializeObject(BelratorValue, typeof(UpdateP));
                 builder = new StringBuilder();
-                string[] values = new string[] { "Update p2 set p2.[Comment]='", p.Comment, "',p2.FullName='", p.FullName, "',p2.NamePy='", p.NamePy, "',p2.Barcode='", p.Barcode, "',p2.UserCode='", p.UserCode, "',p2.Standard='", p.Standard, "',p2.Type='", p.Type, "',p2.Area='", p.Area, "' from ptype p2 where p2.PtypeID =", p.PtypeID };
+                string[] values = new string[] { "Update p2 set p2.[Comment]='", SqlText(p.Comment), "',p2.FullName='", SqlText(p.FullName), "',p2.NamePy='", SqlText(p.NamePy), "',p2.Barcode='", SqlText(p.Barcode), "',p2.UserCode='", SqlText(p.UserCode), "',p2.Standard='", SqlText(p.Standard), "',p2.Type='", SqlText(p.Type), "',p2.Area='", SqlText(p.Area), "' from ptype p2 where p2.PtypeID ='", SqlText(p.PtypeID), "'" };
                 builder.Append(string.Concat(values));
                 int num = SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
                 builder = new StringBuilder();
-                string[] textArray2 = new string[] { "Update p2 set p2.Reserved11=", p.SalePrice1.Trim(), ",p2.Reserved12=", p.SalePrice2.Trim(), ",p2.Reserved13=", p.SalePrice3.Trim(), ",p2.Reserved14=", p.SalePrice4.Trim(), ",p2.Reserved15=", p.SalePrice5.Trim(), ",p2.Reserved16=", p.SalePrice6.Trim(), ",p2.Reserved17=", p.SalePrice7.Trim(), ",p2.Reserved21=", p.SalePrice8.Trim(), ",p2.Reserved22=", p.SalePrice9.Trim(), ",p2.Reserved23=", p.SalePrice10.Trim(), ",p2.Reserved21=", p.RetailPrice.Trim(), ",p2.Reserved22=", p.TopSalePrice.Trim(), ",p2.Reserved23=", p.LowSalePrice.Trim(), " from ptype p2 where p2.PtypeID =", p.PtypeID };
+                string[] textArray2 = new string[] { "Update p2 set p2.Reserved11=", p.SalePrice1.Trim(), ",p2.Reserved12=", p.SalePrice2.Trim(), ",p2.Reserved13=", p.SalePrice3.Trim(), ",p2.Reserved14=", p.SalePrice4.Trim(), ",p2.Reserved15=", p.SalePrice5.Trim(), ",p2.Reserved16=", p.SalePrice6.Trim(), ",p2.Reserved17=", p.SalePrice7.Trim(), ",p2.Reserved18=", p.SalePrice8.Trim(), ",p2.Reserved19=", p.SalePrice9.Trim(), ",p2.Reserved20=", p.SalePrice10.Trim(), ",p2.Reserved21=", p.RetailPrice.Trim(), ",p2.Reserved22=", p.TopSalePrice.Trim(), ",p2.Reserved23=", p.LowSalePrice.Trim(), " from ptype p2 where p2.PtypeID =", p.PtypeID };
                 builder.Append(string.Concat(textArray2));
                 int num2 = SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
                 string s = "";
                 if (p.Unit1 != "")
                 {
-                    string[] textArray3 = new string[] { "Update ptype set iTax='", p.PtypeID, "' where ptypeid=", p.Unit1, "" };
+                    string[] textArray3 = new string[] { "Update ptype set iTax='", p.Unit1, "' where ptypeid=", p.PtypeID, "" };
                     s = string.Concat(textArray3);
                     int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(s.ToString());
                     string str5 = "select * from sp_Unit where UnitName='" + p.Unit1 + "'";
@@ -408,7 +413,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table6 = SQLDBManger.getDbHelper(DbName).Query(str11).Tables[0];
                         if (table6.Rows.Count == 0)
                         {
-                            string[] textArray12 = new string[] { s, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table5.Rows[0]["UnitID"].ToString(), "',", p.UnitRate2, ")" };
+                            string[] textArray12 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table5.Rows[0]["UnitID"].ToString(), "','", table5.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
                             s = string.Concat(textArray12);
                             int num10 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(s);
                         }
