@@ -209,7 +209,7 @@ namespace DBUtility.PhoneInterface
                 DataTable dt_getpid2 = SQLDBManger.getDbHelper(DbName).Query(sql_getPid2).Tables[0];
                 if (int.Parse(dt_getpid2.Rows[0][0].ToString()) > 0)
                 {
-                    NewPid = SqlService.GetSqlValue("error_Ban_Conn");
+                    return SqlService.GetSqlValue("error_Ban_Conn");
                 }
                 else
                 {
@@ -374,12 +374,12 @@ namespace DBUtility.PhoneInterface
                         bt.Save(HttpContext.Current.Server.MapPath(Imagpath));
                         bt.Dispose();
                         // 保存图片到服务器
-                        FileStream fs1 = new FileStream(imag_path, FileMode.Open);
-                        byte[] buff = new byte[fs1.Length];
-                        BinaryReader br = new BinaryReader(fs1);
-                        buff = br.ReadBytes(Convert.ToInt32(fs1.Length));
-                        br.Close();
-                        fs1.Close();
+                        byte[] buff;
+                        using (FileStream fs1 = new FileStream(imag_path, FileMode.Open))
+                        using (BinaryReader br = new BinaryReader(fs1))
+                        {
+                            buff = br.ReadBytes(Convert.ToInt32(fs1.Length));
+                        }
                         // 保存图片到数据库中
                         try
                         {
@@ -425,7 +425,7 @@ namespace DBUtility.PhoneInterface
             #endregion
             else
             {
-                NewPid = dt_getpid1.Rows[0][0].ToString();
+                NewPid = dt_getpid1.Rows.Count > 0 ? dt_getpid1.Rows[0][0].ToString() : "";
                 return NewPid;
             }
         }
