@@ -22,22 +22,22 @@ namespace DBUtility.PhoneInterface
 			{
 				s2 = " ";
 			}
-			if (this.ANum == Convert.ToString(2))
+			else if (this.ANum == Convert.ToString(2))
 			{
 				s2 = " ";
 			}
 			else
 			{
 				s2 = " and CBTypeID in (";
-				s = "SELECT DefaultValue FROM userset WHERE Omit=0 AND ModuleNo='F_ATYPEID' AND InterID=" + UserID + StringTable.GetString2(4510);
+				s = "SELECT DefaultValue FROM userset WHERE Omit=0 AND ModuleNo='F_ATYPEID' AND InterID=" + SqlEscape(UserID) + StringTable.GetString2(4510);
 			}
 			sql.Append("    SELECT '1' ItemType,a.BTypeID,ThisMoney,DealDate,a.ETypeID,a.STypeID ");
 			sql.Append("    FROM rps a WHERE  (a.Template=0 OR a.Template=1)  AND (a.FundMode=1 OR (a.Fundmode=0 AND a.STypeID=2 ))  " + s2);
 			sql.Append(StringTable.GetString2(2150384));
-			sql.Append(StringTable.GetString2(2150439) + UserID + StringTable.GetString2(2150506));
+			sql.Append(StringTable.GetString2(2150439) + SqlEscape(UserID) + StringTable.GetString2(2150506));
 			sql.Append(StringTable.GetString2(2150531));
 			sql.Append(StringTable.GetString2(2150604) + SqlEscape(BeginDate) + StringTable.GetString2(3548) + s);
-			sql.Append(StringTable.GetString2(2150637) + ATypeID_ + StringTable.GetString2(2150690) + ATypeID_ + StringTable.GetString2(3548));
+			sql.Append(StringTable.GetString2(2150637) + SqlEscape(ATypeID_) + StringTable.GetString2(2150690) + SqlEscape(ATypeID_) + StringTable.GetString2(3548));
 			SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dtTotal);
 			sql = new StringBuilder();
 			sql.Append("  SELECT a.ETypeID,ETypeNumber,ETypeName,");
@@ -47,9 +47,9 @@ namespace DBUtility.PhoneInterface
 			sql.Append(StringTable.GetString2(2151969) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(4510) + s + StringTable.GetString2(2152047));
 			sql.Append(StringTable.GetString2(2152162) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(2152265));
 			sql.Append(StringTable.GetString2(2152280));
-			sql.Append(StringTable.GetString2(2152488) + ATypeID_ + StringTable.GetString2(2152555) + ATypeID_ + StringTable.GetString2(151433));
+			sql.Append(StringTable.GetString2(2152488) + SqlEscape(ATypeID_) + StringTable.GetString2(2152555) + SqlEscape(ATypeID_) + StringTable.GetString2(151433));
 			sql.Append(StringTable.GetString2(2152576));
-			sql.Append("  AND a.STypeID IN (" + STypeID_ + ") GROUP BY a.ETypeID,ETypeNumber,ETypeName ORDER BY  a.ETypeID,ETypeNumber,ETypeName  ");
+			sql.Append("  AND a.STypeID IN (" + SqlEscape(STypeID_) + ") GROUP BY a.ETypeID,ETypeNumber,ETypeName ORDER BY  a.ETypeID,ETypeNumber,ETypeName  ");
 			sql.Append(StringTable.GetString2(2443495));
 			DataTable dataTable = new DataTable();
 			return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
@@ -81,15 +81,15 @@ namespace DBUtility.PhoneInterface
 			}
 			if (CardZT.Trim().Length != 0)
 			{
-				text += string.Format("  and  b.CardZT ={0}", CardZT);
+				text += string.Format("  and  b.CardZT ={0}", SqlEscape(CardZT));
 			}
 			if (CardType.Trim().Length != 0)
 			{
-				text += string.Format("  and b.CardType={0} ", CardType);
+				text += string.Format("  and b.CardType={0} ", SqlEscape(CardType));
 			}
 			if (STypeID_.Trim().Length != 0)
 			{
-				text += string.Format("  and a.STypeID={0} ", STypeID_);
+				text += string.Format("  and a.STypeID={0} ", SqlEscape(STypeID_));
 			}
 			sql.Append(" select a.VipCardCode,b.VipCardName,c1.TypeName CardType,d111.CardZT,b.VipCardPhone1,round(b.CardMoney,2) CardMoney ");
 			sql.Append(" ,round(ifnull(e1.CZMONEY,0),2) CZMONEY,d1.STORENAME ");
@@ -140,15 +140,15 @@ namespace DBUtility.PhoneInterface
 			}
 			if (btypeid.Trim() != "")
 			{
-				text3 = text3 + " and BTypeID=" + btypeid + StringTable.GetString2(3548);
+				text3 = text3 + " and BTypeID=" + SqlEscape(btypeid) + StringTable.GetString2(3548);
 			}
 			if (userid.Trim() != "")
 			{
-				text3 = text3 + " and a.LoginID=" + userid + StringTable.GetString2(3548);
+				text3 = text3 + " and a.LoginID=" + SqlEscape(userid) + StringTable.GetString2(3548);
 			}
 			if (imagetype.Trim() != "")
 			{
-				text2 = "  and  imagetype =" + imagetype + StringTable.GetString2(3548);
+				text2 = "  and  imagetype =" + SqlEscape(imagetype) + StringTable.GetString2(3548);
 			}
 			text = StringTable.GetString2(2152906) + text2 + text3 + StringTable.GetString2(2154236);
 			return SQLDBManger.getDbHelper(DbName).sql_table(text, dataTable);
