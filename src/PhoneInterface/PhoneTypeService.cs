@@ -700,15 +700,15 @@ namespace DBUtility.PhoneInterface
 
                     try
                     {
-                        if (models.SizeIdList.Trim().Length > 0)
+                        if (models.ColorIdList.Trim().Length > 0)
                         {
-                            if (models.SizeIdList.Contains(StringTable.GetString2(64)))
+                            if (models.ColorIdList.Contains(StringTable.GetString2(64)))
                             {
-                                string[] SizeLis = models.SizeIdList.Split(',');
+                                string[] ColorLis = models.ColorIdList.Split(',');
 
-                                for (int i = 0; i < SizeLis.Length; i++)
+                                for (int i = 0; i < ColorLis.Length; i++)
                                 {
-                                    string modelPlog1 = string.Concat(StringTable.GetString2(2109751), models.PTypeID_, StringTable.GetString2(2109828), SizeLis[i].ToString(), StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), SizeLis[i].ToString(), StringTable.GetString2(2108552));
+                                    string modelPlog1 = string.Concat(StringTable.GetString2(2109751), models.PTypeID_, StringTable.GetString2(2109828), ColorLis[i].ToString(), StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), ColorLis[i].ToString(), StringTable.GetString2(2108552));
                                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(modelPlog1);
                                 }
 
