@@ -23,6 +23,11 @@ namespace DBUtility.PhoneInterface
 
         }
 
+        private static string EscapeSqlText(object value)
+        {
+            return value == null ? "" : value.ToString().Replace("'", "''");
+        }
+
         public override string InsertPtype(string DbName, string BelratorValue)
         {
             Dictionary<string, object> sqlDic = new Dictionary<string, object>();
@@ -35,7 +40,7 @@ namespace DBUtility.PhoneInterface
             {
                 if (insert.UserCode.ToString() != "")
                 {
-                    string cha_py_sql = StringTable.GetString2(2107094) + insert.UserCode.ToString() + StringTable.GetString2(4510);
+                    string cha_py_sql = StringTable.GetString2(2107094) + EscapeSqlText(insert.UserCode) + StringTable.GetString2(4510);
                     DataTable cha_py_dt = SQLDBManger.getDbHelper(DbName).Query(cha_py_sql).Tables[0];
                     if (int.Parse(cha_py_dt.Rows[0][0].ToString()) > 0)
                     {
@@ -44,7 +49,7 @@ namespace DBUtility.PhoneInterface
                 }
                 if (insert.Barcode.ToString() != "")
                 {
-                    string cha_py_sql = StringTable.GetString2(2107216) + insert.Barcode + StringTable.GetString2(151433);
+                    string cha_py_sql = StringTable.GetString2(2107216) + EscapeSqlText(insert.Barcode) + StringTable.GetString2(151433);
                     DataTable cha_py_dt = SQLDBManger.getDbHelper(DbName).Query(cha_py_sql).Tables[0];
                     if (int.Parse(cha_py_dt.Rows[0][0].ToString()) > 0)
                     {
@@ -227,7 +232,7 @@ namespace DBUtility.PhoneInterface
             string mess = "";
 
             #region 尺码和颜色写入自建颜色组和自建尺码组
-            string cha_sql = StringTable.GetString2(1292084) + insert.UserCode + StringTable.GetString2(1292167) + insert.FullName + StringTable.GetString2(3548);
+            string cha_sql = StringTable.GetString2(1292084) + EscapeSqlText(insert.UserCode) + StringTable.GetString2(1292167) + EscapeSqlText(insert.FullName) + StringTable.GetString2(3548);
 
             DataTable cha_dt = SQLDBManger.getDbHelper(DbName).Query(cha_sql).Tables[0];
 
@@ -287,12 +292,12 @@ namespace DBUtility.PhoneInterface
                             string[] strColor = insert.ColorIdList.Split(new char[1] { ',' });
                             for (int i = 0; i < strColor.Length; i++)
                             {
-                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108402) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + strColor[i].ToString() + StringTable.GetString2(2108552));
+                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108402) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(strColor[i]) + StringTable.GetString2(2108552));
                             }
                         }
                         else
                         {
-                            int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108402) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + insert.ColorIdList.ToString() + StringTable.GetString2(2108552));
+                            int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108402) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(insert.ColorIdList) + StringTable.GetString2(2108552));
                         }
                     }
                 }
@@ -309,12 +314,12 @@ namespace DBUtility.PhoneInterface
                             string[] strColor = insert.SizeIdList.Split(new char[1] { ',' });
                             for (int i = 0; i < strColor.Length; i++)
                             {
-                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + strColor[i].ToString() + StringTable.GetString2(2108552));
+                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(strColor[i]) + StringTable.GetString2(2108552));
                             }
                         }
                         else
                         {
-                            int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + insert.SizeIdList.ToString() + StringTable.GetString2(2108552));
+                            int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(insert.SizeIdList) + StringTable.GetString2(2108552));
                         }
                     }
                 }
@@ -466,7 +471,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                mess = cha_dt.Rows[0][0].ToString();
+                mess = cha_dt.Rows.Count > 0 ? cha_dt.Rows[0][0].ToString() : "";
                 return mess;
             }
             #endregion 尺码和颜色写入自建颜色组和自建尺码组
@@ -492,7 +497,7 @@ namespace DBUtility.PhoneInterface
             Dictionary<string, object> image = new Dictionary<string, object>();
             try
             {
-                string selectNo = StringTable.GetString2(2109099) + updatePTypeInfo.UserCode + StringTable.GetString2(2108294) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(3548);
+                string selectNo = StringTable.GetString2(2109099) + EscapeSqlText(updatePTypeInfo.UserCode) + StringTable.GetString2(2108294) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(3548);
                 DataTable selectDt = SQLDBManger.getDbHelper(DbName).Query(selectNo).Tables[0];
                 if (int.Parse(selectDt.Rows[0][0].ToString()) > 0)
                 {
@@ -501,7 +506,7 @@ namespace DBUtility.PhoneInterface
                 string PassVlue = "";
                 string FsysTypeID = "";
                 ///修改货号时,提前查询货号类型所对应的单位
-                selectNo = StringTable.GetString2(2109198) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(3548);
+                selectNo = StringTable.GetString2(2109198) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(3548);
 
                 selectDt = SQLDBManger.getDbHelper(DbName).Query(selectNo).Tables[0];
                 if (selectDt.Rows.Count > 0)
@@ -512,7 +517,7 @@ namespace DBUtility.PhoneInterface
 
                 }
                 //先判断条码是否存在
-                selectNo = StringTable.GetString2(2107216) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(2108294) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(4510);
+                selectNo = StringTable.GetString2(2107216) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(2108294) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(4510);
 
                 selectDt = SQLDBManger.getDbHelper(DbName).Query(selectNo).Tables[0];
                 if (int.Parse(selectDt.Rows[0][0].ToString()) > 0)
@@ -522,17 +527,17 @@ namespace DBUtility.PhoneInterface
                 //修改货号表中的数据,这些字段可以修改可以修改的字段是资料的货号,拼音,条码,品名
                 if (updatePTypeInfo.UserCode.ToString() != "")
                 {
-                    string PtypeIDUpdatePysql = StringTable.GetString2(2109303) + updatePTypeInfo.UserCode + StringTable.GetString2(2109360) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(3548);
+                    string PtypeIDUpdatePysql = StringTable.GetString2(2109303) + EscapeSqlText(updatePTypeInfo.UserCode) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(PtypeIDUpdatePysql);
                 }
                 if (updatePTypeInfo.FullName.ToString() != "")
                 {
-                    string FullNamePysql = StringTable.GetString2(2109397) + updatePTypeInfo.FullName + StringTable.GetString2(2109360) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(3548);
+                    string FullNamePysql = StringTable.GetString2(2109397) + EscapeSqlText(updatePTypeInfo.FullName) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(FullNamePysql);
                 }
                 if (updatePTypeInfo.Barcode.ToString() != "")
                 {
-                    string BarcodePysql = StringTable.GetString2(2109454) + updatePTypeInfo.Barcode + StringTable.GetString2(2109360) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(3548);
+                    string BarcodePysql = StringTable.GetString2(2109454) + EscapeSqlText(updatePTypeInfo.Barcode) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(BarcodePysql);
                 }
 
@@ -814,11 +819,11 @@ namespace DBUtility.PhoneInterface
                     //只有在输入货号的时候，颜色和尺码不为空的时候才会写入货号资料管理
                     try
                     {
-                        if (updatePTypeInfo.SizeIdList.Trim().Length > 0)
+                        if (updatePTypeInfo.ColorIdList.Trim().Length > 0)
                         {
-                            if (updatePTypeInfo.SizeIdList.Contains(StringTable.GetString2(64)))
+                            if (updatePTypeInfo.ColorIdList.Contains(StringTable.GetString2(64)))
                             {
-                                string[] strColor = updatePTypeInfo.SizeIdList.Split(new char[1] { ',' });
+                                string[] strColor = updatePTypeInfo.ColorIdList.Split(new char[1] { ',' });
                                 for (int i = 0; i < strColor.Length; i++)
                                 {
                                     int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2109751) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(2109828) + strColor[i].ToString() + StringTable.GetString2(2109859) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + strColor[i].ToString() + StringTable.GetString2(2108552));
@@ -1017,7 +1022,10 @@ namespace DBUtility.PhoneInterface
                 Value = StringTable.GetString2(1238430);
 
             }
-            Value = StringTable.GetString2(1238423);
+            if (Value != StringTable.GetString2(1238430))
+            {
+                Value = StringTable.GetString2(1238423);
+            }
             return Value;
         }
 
@@ -1037,7 +1045,7 @@ namespace DBUtility.PhoneInterface
             try
             {
 
-                string selectNo = StringTable.GetString2(2109099) + updatePTypeInfo.UserCode + StringTable.GetString2(2108294) + updatePTypeInfo.PtypeID + StringTable.GetString2(3548);
+                string selectNo = StringTable.GetString2(2109099) + EscapeSqlText(updatePTypeInfo.UserCode) + StringTable.GetString2(2108294) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(3548);
 
                 DataTable selectDt = SQLDBManger.getDbHelper(DbName).Query(selectNo).Tables[0];
                 if (int.Parse(selectDt.Rows[0][0].ToString()) > 0)
@@ -1045,7 +1053,7 @@ namespace DBUtility.PhoneInterface
                     return StringTable.GetString2(2107201); //货号已存在
                 }
                 //先判断条码是否存在
-                selectNo = StringTable.GetString2(2107216) + updatePTypeInfo.PtypeID + StringTable.GetString2(2108294) + updatePTypeInfo.PtypeID + StringTable.GetString2(4510);
+                selectNo = StringTable.GetString2(2107216) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(2108294) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(4510);
 
                 selectDt = SQLDBManger.getDbHelper(DbName).Query(selectNo).Tables[0];
                 if (int.Parse(selectDt.Rows[0][0].ToString()) > 0)
@@ -1055,17 +1063,17 @@ namespace DBUtility.PhoneInterface
                 //修改货号表中的数据,这些字段可以修改可以修改的字段是资料的货号,拼音,条码,品名
                 if (updatePTypeInfo.UserCode.ToString() != "")
                 {
-                    string PtypeIDUpdatePysql = StringTable.GetString2(2109303) + updatePTypeInfo.UserCode + StringTable.GetString2(2109360) + updatePTypeInfo.PtypeID + StringTable.GetString2(3548);
+                    string PtypeIDUpdatePysql = StringTable.GetString2(2109303) + EscapeSqlText(updatePTypeInfo.UserCode) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(PtypeIDUpdatePysql);
                 }
                 if (updatePTypeInfo.FullName.ToString() != "")
                 {
-                    string FullNamePysql = StringTable.GetString2(2109397) + updatePTypeInfo.FullName + StringTable.GetString2(2109360) + updatePTypeInfo.PtypeID + StringTable.GetString2(3548);
+                    string FullNamePysql = StringTable.GetString2(2109397) + EscapeSqlText(updatePTypeInfo.FullName) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(FullNamePysql);
                 }
                 if (updatePTypeInfo.Barcode.ToString() != "")
                 {
-                    string BarcodePysql = StringTable.GetString2(2109454) + updatePTypeInfo.Barcode + StringTable.GetString2(2109360) + updatePTypeInfo.PtypeID + StringTable.GetString2(3548);
+                    string BarcodePysql = StringTable.GetString2(2109454) + EscapeSqlText(updatePTypeInfo.Barcode) + StringTable.GetString2(2109360) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(3548);
                     int k = SQLDBManger.getDbHelper(DbName).ExecuteSql(BarcodePysql);
                 }
 
@@ -1366,7 +1374,7 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string cha_sql = StringTable.GetString2(2127128) + back.CardNO + StringTable.GetString2(2127217) + back.Person + StringTable.GetString2(3548);
+                    string cha_sql = StringTable.GetString2(2127128) + EscapeSqlText(back.CardNO) + StringTable.GetString2(2127217) + EscapeSqlText(back.Person) + StringTable.GetString2(3548);
                     DataTable cha_dt = SQLDBManger.getDbHelper(DbName).Query(cha_sql).Tables[0];
                     if (cha_dt.Rows.Count > 0)
                     {
