@@ -74,7 +74,7 @@ namespace DBUtility.PhoneInterface
             // D adds up OrderNumber per member. TSum is NULL for members with no balance changes.
             strSql.Append(" from VipCard as A left join VipCardType as B on A.CTypeID_=B.CTypeID Left Join (SELECT C.SID_, SUM(OrderNumber) AS TSum from VipBalanceValueChange_ AS C GROUP BY C.SID_) AS D ON A.SID=D.SID_  Left Join Client As E On E.SID=A.SID  ");
             strSql.Append("left outer join (select count(*) as shopCount,STypeID_,SID from VipCard  where STypeID_<>'' group by STypeID_,SID) as ClientAll on A.SID=ClientAll.SID ");
-            strSql.Append("left outer join (select count(*) as shopCount,STypeID_,CTypeID_ from VipCard  where STypeID_<>'' group by STypeID_,CTypeID_) as vipgroupitem_ on A.CTypeID_=vipgroupitem_.CTypeID_ ");
+            strSql.Append("left outer join (select count(distinct STypeID_) as shopCount,max(STypeID_) as STypeID_,CTypeID_ from VipCard  where STypeID_<>'' group by CTypeID_) as vipgroupitem_ on A.CTypeID_=vipgroupitem_.CTypeID_ ");
             strSql.Append("left outer join (select count(*) as shopCount,STypeID_ from vipgroupitem  where STypeID_<>'' group by STypeID_) as ShopStypeAll on A.STypeID_=ShopStypeAll.STypeID_ ");
 
             // Starting with "1=1" lets every filter be appended with a leading " and ".
@@ -196,11 +196,11 @@ namespace DBUtility.PhoneInterface
                 wheretmp = wheretmp + " and VC.VipCardCode='" + EscapeSqlText(VipCardCode) + "'";
             }
 
-            // Both dates are required. Unlike the consumption query, the bounds here are strict,
-            // so bills dated exactly on StratDate or EndDate are excluded.
+            // Both dates are required. As in the consumption query, both bounds are inclusive,
+            // so bills dated exactly on StratDate or EndDate are included.
             if (!string.IsNullOrEmpty(StratDate) && !string.IsNullOrEmpty(EndDate))
             {
-                wheretmp = wheretmp + " and RC.BDate>'" + EscapeSqlText(StratDate.ToString()) + "' and RC.BDate<'" + EscapeSqlText(EndDate.ToString()) + "'";
+                wheretmp = wheretmp + " and RC.BDate>='" + EscapeSqlText(StratDate.ToString()) + "' and RC.BDate<='" + EscapeSqlText(EndDate.ToString()) + "'";
             }
             // Because of the LEFT JOINs, a card with no log entries still appears once with NULL
             // amounts, unless a date filter on RC removes it.
