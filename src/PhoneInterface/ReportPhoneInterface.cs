@@ -132,11 +132,11 @@ namespace DBUtility.PhoneInterface
                         FileStreamObject.Close();
                         //压缩
                         byte[] Compress = CompressHelper.CompressBytes(arr_);
-                        string SearchImgString = string.Format(@"select 1  from tempTemplateTable where DownTime='{2}' and TYPEID='{1}' and Template='{0}'", "ProductPicture", EscapeSqlLiteral(UpdatePObject.PtypeID), "UPDATE_TIME");
+                        string SearchImgString = string.Format(@"select 1  from tempTemplateTable where DownTime='{2}' and TYPEID='{1}' and Template='{0}'", "ProductPicture", EscapeSqlLiteral(UpdatePObject.PtypeID), 1);
                         DataTable SearchImg = SQLDBManger.getDbHelper(DbName).Query(SearchImgString).Tables[0];
                         if (SearchImg.Rows.Count > 0)
                         {
-                            SearchImgString = string.Format(@"update tempTemplateTable set CONTENT=(@CONTENT) where DownTime='{2}' and TYPEID='{1}' and Template='{0}'", "ProductPicture", EscapeSqlLiteral(UpdatePObject.PtypeID), "0");
+                            SearchImgString = string.Format(@"update tempTemplateTable set CONTENT=(@CONTENT) where DownTime='{2}' and TYPEID='{1}' and Template='{0}'", "ProductPicture", EscapeSqlLiteral(UpdatePObject.PtypeID), 1);
                         }
                         else
                             SearchImgString = string.Format(@"insert into tempTemplateTable(template,TYPEID,DownTime,Edittime,CONTENT) values('{0}','{1}','{2}','{3}',(@CONTENT))", "ProductPicture", EscapeSqlLiteral(UpdatePObject.PtypeID), 1, DateTime.Now.ToString());
