@@ -234,7 +234,7 @@ namespace DBUtility.PhoneInterface
                     if (Int32.Parse(dt11_w.Rows[0][0].ToString()) > 0)
                     {
 
-                        barcod_w = "货号已存在";
+                        return "货号已存在";
                     }
                     else
                     {
