@@ -191,7 +191,7 @@ namespace DBUtility.PhoneInterface
             string strSql2 = "";
             if (STypeID_.ToString().Trim() == "")
             {
-                strSql2 = "  AND BType.STypeOfBelongingID in (" + STypeID_ + ")";
+                strSql2 = "";
             }
             else
             {
