@@ -42,7 +42,7 @@ namespace DBUtility.PhoneInterface
                 if (BillTypeID == StringTable.GetString2(665))
                 {
                     // The trailing "" argument has no placeholder, so string.Format ignores it.
-                    sql2 = string.Format("  select ptor.RKLX as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,ptor.storeid, 0 as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN Inreckinf as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
+                    sql2 = string.Format("  select ptor.RKLX as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,Porderinf.ID as porderid,ptor.storeid, 0 as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN Inreckinf as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
                     DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
@@ -80,7 +80,7 @@ namespace DBUtility.PhoneInterface
                 {
                     // Same check as the first branch, but joins DBcontract and takes the bill type
                     // from DBLX. Here SendStoreid is the header store and storeid is fixed at 0.
-                    sql2 = string.Format("  select ptor.DBLX as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,0 as storeid,ptor.storeid as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN DBcontract as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
+                    sql2 = string.Format("  select ptor.DBLX as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,Porderinf.ID as porderid,0 as storeid,ptor.storeid as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN DBcontract as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
                     DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
@@ -116,7 +116,7 @@ namespace DBUtility.PhoneInterface
                 {
                     // Default branch: joins Borrowinf and takes the bill type from its own
                     // BillTypeID column.
-                    sql2 = string.Format("  select ptor.BillTypeID as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,ptor.storeid,0 as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN Borrowinf as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
+                    sql2 = string.Format("  select ptor.BillTypeID as billtypeid,ptor.billnumberid as billnumber,Porderinf.optime as indate,        Porderinf.specid as sporderid,Porderinf.ID as porderid,ptor.storeid,0 as SendStoreid, Porderinf.batch,Porderinf.yxq,vch,sptypeid,SpGrade,Porderinf.slsl as sl,Porderinf.SJJ as Uprice,money as SUM          from porderinf          INNER JOIN Borrowinf as ptor ON porderinf.billnumberid=ptor.BILLNUMBERID          where porderinf.billnumberid='{0}'  ORDER BY Porderinf.ID DESC", Quote(sql), "");
                     DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
@@ -277,13 +277,13 @@ WHERE Sporderinf.vch='{0}' {1}", Quote(vchcode), " and UsedStatus= 1 "));
             // same code can give different answers depending on the bill type.
             if (billtypeid == StringTable.GetString2(2287) || billtypeid == StringTable.GetString2(2290))
             {
-                sb.Append(@"SELECT COUNT(id) as 订单中");
+                sb.Append(@"SELECT COUNT(id) as 订单中 ");
                 sb.Append(string.Format(@"FROM Sporderinf
 WHERE Sporderinf.vch='{0}' {1}", Quote(vchcode), " and UploadStatus= 1 "));
             }
             else
             {
-                sb.Append(@"SELECT COUNT(id) as 订单中");
+                sb.Append(@"SELECT COUNT(id) as 订单中 ");
                 sb.Append(string.Format(@"FROM Sporderinf
 WHERE Sporderinf.vch='{0}' {1}", Quote(vchcode), " and UsedStatus= 1 "));
             }
