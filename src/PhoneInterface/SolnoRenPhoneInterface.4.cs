@@ -221,6 +221,7 @@ namespace DBUtility.PhoneInterface
                 if (int.Parse(boolDtBarcodes.Rows[0][0].ToString()) > 0)
                 {
                     guid = StringTable.GetString2(2107311);
+                    return guid;
                 }
 
                 else
