@@ -161,7 +161,7 @@ namespace DBUtility.PhoneInterface
                             sirFile.Close();
                             byte[] compressBytees = CompressHelper.CompressBytes(imgBytees);
 
-                            cmdText = string.Format(" select null AttchMent_ tABLE t_Attachment WHERE ObjectRowId='{0}' and ObjectType='{1}'  ", EscapeSql(mode.PtypeID), "t_Organization");
+                            cmdText = string.Format(" select null AttchMent_ from t_Attachment WHERE ObjectRowId='{0}' and ObjectType='{1}'  ", EscapeSql(mode.PtypeID), "t_Organization");
                             DataTable dt1 = SQLDBManger.getDbHelper(DbName).Query(cmdText).Tables[0];
                             if (dt1.Rows.Count > 0)
                             {
@@ -177,7 +177,7 @@ namespace DBUtility.PhoneInterface
                     }
                     catch
                     {
-
+                        json = "修改失败";
                     }
                 }
             }
