@@ -69,7 +69,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select  ");
             strSql.Append("tbTaking.fitemid AS ID,              --编号       \n");
-            strSql.Append("tbTaking.ExplainStr AS EName         --名称       \n from " + whereSimpleTable);
+            strSql.Append("tbTaking.ExplainStr AS EName         --名称       \n from " + whereSimpleTable + " as tbTaking ");
             if (string.IsNullOrEmpty(strWhere.Trim()) == false)
             {
                 strSql.Append(" where " + strWhere);
