@@ -145,6 +145,40 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "/img/2_b.jpg", "/img/1_a.jpg" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["path"]));
         }
 
+        [Fact]
+        public void GetListBySignTypeListsTheReceivingBills()
+        {
+            TestDb.Run("pa_signtype",
+                "create table ygendTaking (fitemid int, ExplainStr nvarchar(20))",
+                "insert into ygendTaking values (2, N'收货二')",
+                "insert into ygendTaking values (1, N'收货一')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataSet ds = phone.GetListBySignType("pa_signtype", "", "Taking");
+
+            Assert.Equal(new[] { "收货一", "收货二" }, TestDb.Column(ds.Tables[0], "EName"));
+        }
+
+        [Fact]
+        public void JsonGetXuyifangTakesAnOrderWithSeveralLinesOnce()
+        {
+            TestDb.Run("pa_xuyifang",
+                "create table SaleOrderMain (BillNo nvarchar(10), BillDate datetime, AReceiveAmount decimal(18,2), IsOp nvarchar(10), isbustype nvarchar(2), StafferCode nvarchar(10), STypeID int)",
+                "create table SaleOrderDetail (BillNo nvarchar(10), PTypeID int)",
+                "create table STypehr (STypeID int)",
+                "create table ScareMain (fbillno nvarchar(10), crdate datetime)",
+                "create table ptype (ptypeid int, fullname nvarchar(20))",
+                "insert into SaleOrderMain values ('S1', '2024-05-06', 100, N'已收款', 'A', 'E1', 1)",
+                "insert into SaleOrderDetail values ('S1', 5)",
+                "insert into SaleOrderDetail values ('S1', 6)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataRow day = Assert.Single(phone.JsonGetXuyifang("pa_xuyifang", "E1", "2024-05-01", "2024-05-31").Rows.Cast<DataRow>());
+
+            Assert.Equal(100m, Convert.ToDecimal(day["fkby"]));
+            Assert.Equal(1, Convert.ToInt32(day["rfkbf"]));
+        }
+
         // P22
         [Fact]
         public void JsonGetWeifangCountsTheCheckedOrdersPerLoginAndDay()
