@@ -70,7 +70,7 @@ FROM
 	convert(varchar(10),RemindDate,120) RemindDate,
 	convert(varchar(10),ServDate,120) ServDate,
 	convert(varchar(10),dateadd(day,ServDays,isnull(ServDate,RemindDate)),120) GHHours,
-	--再过 ServDays 天后（即:" + ename + @" 在这里为 工期天数）
+	--再过 ServDays 天后（即:" + (ename ?? "").Replace("\r", " ").Replace("\n", " ") + @" 在这里为 工期天数）
 					datediff(day,convert(varchar(10),RemindDate,120),convert(varchar(10),getdate(),120)) otdays,--与当前时间相比;同：idate
 					carbrand,opName,convert(varchar(10),LastServDate,120) LastServDate,
 					t_type.number,t_type.typename
@@ -296,19 +296,19 @@ FROM
 	            SELECT CusName,tel,carplate,cardprice,
 				convert(varchar(10),RemindDate,120) RemindDate,
 				convert(varchar(10),ServDate,120) ServDate,
-	            --再过 ServDays 天后（即:" + ename + weiBody + EscapeSqlText(bdate) + @"' --初始日期自取
+	            --再过 ServDays 天后（即:" + (ename ?? "").Replace("\r", " ").Replace("\n", " ") + weiBody + EscapeSqlText(bdate) + @"' --初始日期自取
 								and convert(varchar(10),dateadd(day," + dtprmt.Rows[0][0].ToString() + @",isnull(RemindDate,convert(varchar(10),getdate(),120))),120)<='" + EscapeSqlText(edate) + @"' --初始日期自取
                 --limit	--offset
                 --5	--0
                 )t
-				 where (1=1)     " + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "" + ename + "" + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "";
+				 where (1=1)     " + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "" + EscapeSqlText(ename) + "" + EscapeSqlText(bdate) + "" + EscapeSqlText(edate) + "";
 
                     dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(weiSql).Tables[0];
                 }
                 else
                 {
 
-                    string weiSql = weiHead + ename + weiBody + EscapeSqlText(bdate) + @"'  --初始日期自取
+                    string weiSql = weiHead + (ename ?? "").Replace("\r", " ").Replace("\n", " ") + weiBody + EscapeSqlText(bdate) + @"'  --初始日期自取
 								and convert(varchar(10),isnull(RemindDate,convert(varchar(10),getdate(),120)),120)<='" + EscapeSqlText(edate) + @"'  --初始日期自取
                 --limit	--offset
                 --5	--0
@@ -324,7 +324,7 @@ FROM
             else
             {
 
-                string weiSql = weiHead + ename + weiBody + EscapeSqlText(bdate) + @"' --初始日期自取
+                string weiSql = weiHead + (ename ?? "").Replace("\r", " ").Replace("\n", " ") + weiBody + EscapeSqlText(bdate) + @"' --初始日期自取
 								and convert(varchar(10),dateadd(day,0,convert(varchar(10),getdate(),120)),120)<='" + EscapeSqlText(edate) + @"' --初始日期自取
                 --limit	--offset
                 --5	--0
