@@ -87,6 +87,8 @@ namespace DBUtility.PhoneInterface
             string strsql = "";
             string strx = "";
             string strxx = "";
+            ename = ename.Replace("'", "''");
+            edate = edate.Replace("'", "''");
             if ((ename).Trim() != "")
             {
                 strx = @"SELECT BTypeID FROM  tb_BusinessType a WHERE BTypeName LIKE '%" + ename + "%' AND ParentID IN (SELECT BTypeID FROM  tb_BusinessType WHERE shorthand = 500 ) ";
@@ -119,6 +121,7 @@ namespace DBUtility.PhoneInterface
             string strx = "";
             string strxx = "";
             ename = ename.Replace("'", "''");
+            edate = edate.Replace("'", "''");
             string strxs = string.Format(@"select  isnull(sum(amount), '0') Jm from  tb_rentstock h inner join  tb_BusinessType c on c.BTypeId = h.BTypeId where DateDiff(day, '{0}', h.ChkDate) <= 0 and c.shorthand = 500 and c.isRemoved = 0 and h.BTypeID in (SELECT BTypeID FROM tb_customertype where CTypeID = '{1}')", edate, ename);
             if ((ename).Trim() != "")
             {
