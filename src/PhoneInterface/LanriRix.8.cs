@@ -48,7 +48,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2527474));
             strSql.Append(StringTable.GetString2(2527589));
             strSql.Append(StringTable.GetString2(2527723));
-            strSql.Append(StringTable.GetString2(2527893) + BeginDate + StringTable.GetString2(325824) + EndDate
+            strSql.Append(StringTable.GetString2(2527893) + EscapeSqlValue(BeginDate) + StringTable.GetString2(325824) + EscapeSqlValue(EndDate)
                 + StringTable.GetString2(3548));
             strSql.Append(StringTable.GetString2(2528071));
             strSql.Append(StringTable.GetString2(2528261));
@@ -161,8 +161,9 @@ namespace DBUtility.PhoneInterface
             else
             {
                 FieldSql = StringTable.GetString2(2464908);
-                UserIDWhere = StringTable.GetString2(1292875) + loginid + StringTable.GetString2(4510);
+                UserIDWhere = StringTable.GetString2(1292875) + EscapeSqlValue(loginid) + StringTable.GetString2(4510);
             }
+            ATypeID_ = EscapeSqlValue(ATypeID_);
             if (ATypeID_ == "")
             {
                 ATypeID_ = StringTable.GetString2(657469);
