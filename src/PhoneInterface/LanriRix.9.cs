@@ -79,7 +79,7 @@ namespace DBUtility.PhoneInterface
                     string[] tmpbtypeid = PTypeID_.Split(',');
                     if (tmpbtypeid.Length == 1)
                     {
-                        tmpstr = tmpstr + " and btype.TypeCode like '" + PTypeID_ + "%'";
+                        tmpstr = tmpstr + " and btype.TypeCode like '" + EscapeSql(PTypeID_) + "%'";
                     }
                     else
                     {
@@ -88,7 +88,7 @@ namespace DBUtility.PhoneInterface
                 }
                 catch
                 {
-                    tmpstr = tmpstr + " and btype.TypeCode like '" + PTypeID_ + "%'";
+                    tmpstr = tmpstr + " and btype.TypeCode like '" + EscapeSql(PTypeID_) + "%'";
                 }
             }
             if (BTypeID_.Trim().ToString() != "")
