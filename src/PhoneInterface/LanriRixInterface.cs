@@ -75,7 +75,7 @@ namespace DBUtility.PhoneInterface
                 if (!(value.Unit2 == ""))
                 {
                     // The lookup matches on ordinal 2 only, so an existing ordinal-2 row is
-                    // renamed in place.
+                    // renamed in place. The same applies to unit 3 below.
                     string tsql = "select * from PTypeUnit where PTypeID='" + EscapeSql(value.PtypeID) + "' and Ordinal=2";
                     DataTable dp = SQLDBManger.getDbHelper(DbName).Query(tsql).Tables[0];
                     if (dp.Rows.Count > 0)
@@ -94,7 +94,7 @@ namespace DBUtility.PhoneInterface
                 sql = "";
                 if (!(value.Unit3 == ""))
                 {
-                    string tsql = "select * from PTypeUnit where Unit='" + EscapeSql(value.Unit3) + "' and PTypeID='" + EscapeSql(value.PtypeID) + "' and Ordinal=3";
+                    string tsql = "select * from PTypeUnit where PTypeID='" + EscapeSql(value.PtypeID) + "' and Ordinal=3";
                     DataTable dt = SQLDBManger.getDbHelper(DbName).Query(tsql).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
