@@ -40,7 +40,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     orKTypeID_ = " and spdata.[StorageID] in ( select substring(FK_KTypeID, 5, LEN(FK_KTypeID)) from t_Emp_type where id= @dept )";
-                    ordept = StringTable.GetString2(1395364) + UserId + StringTable.GetString2(151433);
+                    ordept = StringTable.GetString2(1395364) + EscapeSqlText(UserId) + StringTable.GetString2(151433);
                 }
                 //判断是否有客商权限
                 if (PNum == StringTable.GetString2(13187))
@@ -51,11 +51,11 @@ namespace DBUtility.PhoneInterface
                 {
                     if (BNum == StringTable.GetString2(13187))//判断用户是否有 仓库 查看所有数据的权限
                     {
-                        orPTypeID_ = StringTable.GetString2(2530426) + UserId + ")";
+                        orPTypeID_ = StringTable.GetString2(2530426) + EscapeSqlText(UserId) + ")";
                     }
                     else
                     {
-                        orPTypeID_ = "and spdata.[SupplierID] in (" + UserId + StringTable.GetString2(1395773) + UserId + ")";
+                        orPTypeID_ = "and spdata.[SupplierID] in (" + EscapeSqlText(UserId) + StringTable.GetString2(1395773) + EscapeSqlText(UserId) + ")";
                     }
                 }
                 if (ENum == StringTable.GetString2(13187))
@@ -65,7 +65,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     orETypeID_ = "and spdata.[EmployeeID] = @uname";
-                    orDTypeID_ = StringTable.GetString2(1395925) + UserId + StringTable.GetString2(3548);
+                    orDTypeID_ = StringTable.GetString2(1395925) + EscapeSqlText(UserId) + StringTable.GetString2(3548);
                 }
             }
             Sql.Append(" select stod.spid as '序号',stod.FY_BarCode as '条码号',stod.STypeID as '合同编号',spdata.SuppliersID as '供应商编号',BillID as '商品编号', sod.*,sod.spmc as '商品名称', stod.[Amount] as 'spsl', stod.[spTaxPrice] as '进价',stod.yploss as '损耗金额',stod.spdj as '零售价',stod.tax as '税率', ");
@@ -78,16 +78,16 @@ namespace DBUtility.PhoneInterface
             Sql.Append(",(stod.[Amount]* ly_TaxPrice)/(1+(Isnull(stod.tax,0)*1.0/100)) as 'sumPKMoney'");
             Sql.Append(",(Isnull(stod.yfmoney,0)-isnull((stod.[Amount]* ly_TaxPrice),0)) as 'yuliuxtqkMoney' ");
             Sql.Append(StringTable.GetString2(1394530) + orKTypeID_ + StringTable.GetString2(2532386));
-            Sql.Append(StringTable.GetString2(2532413) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(2602084));
+            Sql.Append(StringTable.GetString2(2532413) + EscapeSqlText(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(2602084));
             Sql.Append(StringTable.GetString2(2532577));
             Sql.Append(StringTable.GetString2(2602173));
             Sql.Append(StringTable.GetString2(1573379) + orETypeID_ + StringTable.GetString2(2602343) + orPTypeID_ + StringTable.GetString2(2602366));
             Sql.Append(StringTable.GetString2(2505449) + orDTypeID_);
-            Sql.Append(StringTable.GetString2(1573713) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(2533148) + PTypeID_ + StringTable.GetString2(103335));
-            Sql.Append(StringTable.GetString2(2033516) + KTypeID_ + StringTable.GetString2(2533193) + DTypeID_ + StringTable.GetString2(1477096) + ETypeID + StringTable.GetString2(103335));
-            Sql.Append(StringTable.GetString2(2533238) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(193504));
-            Sql.Append(StringTable.GetString2(2533341) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(1440778));
-            Sql.Append(StringTable.GetString2(1401230) + BTypeID_ + StringTable.GetString2(2533436) + BTypeID_ + StringTable.GetString2(2533473) + ordept + orBTypeID_);
+            Sql.Append(StringTable.GetString2(1573713) + EscapeSqlText(BeginDate) + StringTable.GetString2(1573744) + EscapeSqlText(EndDate) + StringTable.GetString2(2533148) + EscapeSqlText(PTypeID_) + StringTable.GetString2(103335));
+            Sql.Append(StringTable.GetString2(2033516) + EscapeSqlText(KTypeID_) + StringTable.GetString2(2533193) + DTypeID_ + StringTable.GetString2(1477096) + EscapeSqlText(ETypeID) + StringTable.GetString2(103335));
+            Sql.Append(StringTable.GetString2(2533238) + EscapeSqlText(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(193504));
+            Sql.Append(StringTable.GetString2(2533341) + EscapeSqlText(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(1440778));
+            Sql.Append(StringTable.GetString2(1401230) + EscapeSqlText(BTypeID_) + StringTable.GetString2(2533436) + EscapeSqlText(BTypeID_) + StringTable.GetString2(2533473) + ordept + orBTypeID_);
             return SQLDBManger.getDbHelper(DbName).sql_table(Sql.ToString(), dt);
         }
         public override bool GetReview(string DbName, string STypeID_, string OperatorId, string nBillID, string AudStat, string AudExplain, string BillIndexType, string strReturnBillCode)
