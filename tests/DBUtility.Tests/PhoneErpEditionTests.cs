@@ -262,6 +262,28 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "P1", "箱", "箱", "M", "12" }, linked.ItemArray);
         }
 
+        // P9: LanriRix: a change sent without a barcode still writes unit 1 and its price; sent
+        // again, it replaces the price and renames the second unit instead of adding rows.
+        [Fact]
+        public void UpdatePtypeOfLanriRixReplacesThePriceAndRenamesTheSecondUnit()
+        {
+            DbHelperSQL db = TestDb.Run("pc_updateptype_lr",
+                "create table PType (PTypeID nvarchar(10), FullName nvarchar(50), NamePy nvarchar(20), UserCode nvarchar(20), Standard nvarchar(20), Type nvarchar(20), Area nvarchar(20), Comment nvarchar(50), LastModifyDate datetime)",
+                "insert into PType (PTypeID, FullName) values ('P1', N'可乐')",
+                "create table PItem (ItemID int, ItemType int, PTypeID nvarchar(10))",
+                "create table PTypeBarcode (PTypeID nvarchar(10), Barcode nvarchar(20), Ordinal int)",
+                "create table PTypeUnit (PTypeID nvarchar(10), Unit nvarchar(10), Ordinal int)",
+                "create table PTypePrice (PTypeID nvarchar(10), PriceName nvarchar(20), Price nvarchar(10))");
+            string json = "{\"PtypeID\":\"P1\",\"FullName\":\"可乐\",\"Unit1\":\"瓶\",\"Unit2\":\"{0}\",\"Unit3\":\"\",\"RetailPrice\":\"{1}\",\"SalePrice1\":\"\",\"SalePrice2\":\"\",\"SalePrice3\":\"\"}";
+            BasePhoneInterface edition = PcErp.Edition("LanriRix");
+
+            edition.UpdatePtype("pc_updateptype_lr", json.Replace("{0}", "箱").Replace("{1}", "3"));
+            edition.UpdatePtype("pc_updateptype_lr", json.Replace("{0}", "件").Replace("{1}", "3.5"));
+
+            Assert.Equal(new[] { "瓶:1", "件:2" }, db.Query("select Unit, Ordinal from PTypeUnit where PTypeID = 'P1' order by Ordinal").Tables[0].Rows.Cast<DataRow>().Select(r => r["Unit"] + ":" + r["Ordinal"]).ToArray());
+            Assert.Equal(new[] { "3.5" }, TestDb.Column(db.Query("select Price from PTypePrice where PTypeID = 'P1' and PriceName = 'RetailPrice'").Tables[0], "Price"));
+        }
+
         // P11: the price kinds of a product: every kind reads its own price column.
         [Fact]
         public void GetPriceTrackOnLineListsThePriceKinds()
@@ -330,6 +352,23 @@ namespace DBUtility.Tests
             DataTable dt = PcErp.Edition("LanriRix").GetStockGoodsNumber("pc_stocknum", "K1", "0001");
 
             Assert.Equal(29m, Convert.ToDecimal(dt.Rows[0]["S_ALLQty"]));
+        }
+
+        // P13: the available quantity (sales plus CY less HP) is also counted in base units.
+        [Fact]
+        public void GetStockGoodsNumberCountsTheAvailableQuantityInBaseUnits()
+        {
+            TestDb.Run("pc_stockavail",
+                "create table HHPC_Stock (P_TypeID nvarchar(10), K_TypeID nvarchar(10), U_TypeID nvarchar(10), S_ALLQty int, S_CYQty int, S_HPQty int, S_PGQty int, S_BFQty int, S_ZSQty int, S_ZGQty int, S_XSQty int, S_YCQty int)",
+                "create table HHPC_GoodUnit (PTypeID nvarchar(10), TypeID nvarchar(10), ConvertRate int)",
+                "create table HHPC_bt_Type (TypeID nvarchar(10), TypeTable nvarchar(5), TypeIDPath nvarchar(20))",
+                "insert into HHPC_GoodUnit values ('P1', 'BOX', 12)",
+                "insert into HHPC_Stock values ('P1', 'K1', 'BOX', 0, 1, 2, 0, 0, 0, 0, 3, 0)",
+                "insert into HHPC_Stock values ('P2', 'K1', 'PCS', 0, 0, 1, 0, 0, 0, 0, 5, 0)");
+
+            DataTable dt = PcErp.Edition("LanriRix").GetStockGoodsNumber("pc_stockavail", "K1", "");
+
+            Assert.Equal(28m, Convert.ToDecimal(dt.Rows[0]["S_KCYQty"]));
         }
     }
 
@@ -545,6 +584,23 @@ namespace DBUtility.Tests
             DataRow second = dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).Last();
             Assert.Equal(new[] { "已处理", "未处理" }, new[] { first["shouji"].ToString(), first["ChuLi"].ToString() });
             Assert.Equal(new[] { "未处理", "已处理" }, new[] { second["shouji"].ToString(), second["ChuLi"].ToString() });
+        }
+
+        // P27: VIP cards found by a part of the holder's phone number.
+        [Fact]
+        public void GetVipCardFindsTheCardsByPartOfThePhoneNumber()
+        {
+            TestDb.Run("pc_vipcard",
+                "create table t_vip_vipcard (vipcardcode nvarchar(10), vipcardgroup nvarchar(10), qty int, salebalance decimal(18,2), salepoint int, CardtypeId int, phone nvarchar(20))",
+                "create table T_VIP_VipCardType (Id int, FullName nvarchar(20))",
+                "insert into T_VIP_VipCardType values (1, N'金卡')",
+                "insert into t_vip_vipcard values ('V1', 'G1', 1, 100, 10, 1, '13800001111')",
+                "insert into t_vip_vipcard values ('V2', 'G1', 1, 50, 5, 1, '13900002222')");
+
+            DataTable dt = PcErp.Edition("LanriRix").GetVipCard("pc_vipcard", "", "", "0000111", "", "", "", "", "");
+
+            Assert.Equal(new[] { "V1" }, TestDb.Column(dt, "VipCardCode"));
+            Assert.Equal("金卡", dt.Rows[0]["VipCardName"]);
         }
     }
 
