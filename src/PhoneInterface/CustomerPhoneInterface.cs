@@ -348,7 +348,7 @@ namespace DBUtility.PhoneInterface
                 strBFilter = StringTable.GetString2(1389580);
                 strSFilter = StringTable.GetString2(392340);
             }
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 strBFilter = StringTable.GetString2(1389580);
                 strSFilter = StringTable.GetString2(392340);
