@@ -109,7 +109,7 @@ namespace DBUtility.PhoneInterface
                                            };
 
             string sqlInsert6 = "st_AreAllOrderBilled";
-            if (SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert6, parameters6))
+            if (SQLDBManger.getDbHelper(DbName).IsRunProcedure(sqlInsert6, parameters6) && bRetVal)
             {
                 bRetVal = true;
             }
