@@ -188,7 +188,8 @@ namespace DBUtility.PhoneInterface
                                     }
                                 }
                             }
-                            string sql37 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "' And findexid = '" + SqlText(nBillID) + "' And FNumID = '" + SqlText(trialdb.Rows[0][0].ToString()) + "' ORDER BY FNumID DESC";
+                            string numId37 = trialdb.Rows.Count > 0 ? trialdb.Rows[0][0].ToString() : "";
+                            string sql37 = "SELECT Top(1) FStatus FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "' And findexid = '" + SqlText(nBillID) + "' And FNumID = '" + SqlText(numId37) + "' ORDER BY FNumID DESC";
                             DataTable db37 = SQLDBManger.getDbHelper(DbName).Query(sql37).Tables[0];
                             if (db37.Rows.Count > 0)
                             {
@@ -213,7 +214,7 @@ namespace DBUtility.PhoneInterface
                             }
                             else
                             {
-                                string sql38 = " SELECT Top(1) * FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "' And FNumID < '" + SqlText(trialdb.Rows[0][0].ToString()) + "'";
+                                string sql38 = " SELECT Top(1) * FROM t_AreAllOrderBilled Where FIndexType='" + SqlText(ccname) + "' And FNumID < '" + SqlText(numId37) + "'";
                                 DataTable db38 = SQLDBManger.getDbHelper(DbName).Query(sql38).Tables[0];
                                 if (db38.Rows.Count > 0)
                                 {
@@ -223,7 +224,7 @@ namespace DBUtility.PhoneInterface
                                     }
                                     else
                                     {
-                                        String xxx = "SELECT top(1) FNumID FROM t_AreAllOrderBilled Where FOperatorID='" + SqlText(OperatorId) + "' And FIndexType='" + SqlText(ccname) + "' And fIndexId = '" + SqlText(nBillID) + "' And FNumID < '" + SqlText(trialdb.Rows[0][0].ToString()) + "' ORDER BY FNumID desc";
+                                        String xxx = "SELECT top(1) FNumID FROM t_AreAllOrderBilled Where FOperatorID='" + SqlText(OperatorId) + "' And FIndexType='" + SqlText(ccname) + "' And fIndexId = '" + SqlText(nBillID) + "' And FNumID < '" + SqlText(numId37) + "' ORDER BY FNumID desc";
 
                                         DataTable xxx38 = SQLDBManger.getDbHelper(DbName).Query(xxx).Tables[0];
                                         if (xxx38.Rows.Count > 0)
