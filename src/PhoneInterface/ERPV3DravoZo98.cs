@@ -201,7 +201,7 @@ namespace DBUtility.PhoneInterface
                     DataTable table3 = SQLDBManger.getDbHelper(DbName).Query(str8).Tables[0];
                     if (table3.Rows.Count > 0)
                     {
-                        string[] strArray5 = new string[] { "update userinf set PtypeUnitName='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table3.Rows[0]["UnitName"].ToString(), "' where userCode='", p.UserCode, "' and userName='", p.FullName, "'" };
+                        string[] strArray5 = new string[] { "update userinf set PtypeUnitName='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table3.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table3.Rows[0]["UnitName"].ToString(), "' where userCode='", SqlText(p.UserCode), "' and userName='", SqlText(p.FullName), "'" };
                         string str9 = string.Concat(strArray5);
                         int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str9);
                         string[] strArray3 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit1, ",'", table3.Rows[0]["UnitName"].ToString(), "',1)" };
@@ -218,7 +218,7 @@ namespace DBUtility.PhoneInterface
                         {
                             string[] strArray4 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", table.Rows[0][0].ToString(), ",", p.Unit1, ",'", table4.Rows[0]["UnitName"].ToString(), "',1)" };
                             insertSql = string.Concat(strArray4);
-                            string[] strArray7 = new string[] { "update userinf set PtypeUnitName='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice4='", table4.Rows[0]["UnitName"].ToString(), "' where userCode='", p.UserCode, "' and userName='", p.FullName, "'" };
+                            string[] strArray7 = new string[] { "update userinf set PtypeUnitName='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice1='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice2='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice3='", table4.Rows[0]["UnitName"].ToString(), "',SalePrice4='", table4.Rows[0]["UnitName"].ToString(), "' where userCode='", SqlText(p.UserCode), "' and userName='", SqlText(p.FullName), "'" };
                             string str13 = string.Concat(strArray7);
                             int num5 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str13);
                         }
@@ -332,7 +332,7 @@ namespace DBUtility.PhoneInterface
                                 }
                                 else
                                 {
-                                    ptypeSql = string.Format("insert into [ptype](PtypeID,ImageFileName,ImageSize,ImageName,PtypeImage) values('{0}','{1}',{2},'{3}',@Image)", str, this.GenerateId() + ".jpg", buffer2.Length, p.FullName + DateTime.Now.ToString("yyyyMMddHHmmss").Replace('-', '0').Replace(':', '0').Replace(' ', '0') + ".jpg");
+                                    ptypeSql = string.Format("insert into [ptype](PtypeID,ImageFileName,ImageSize,ImageName,PtypeImage) values('{0}','{1}',{2},'{3}',@Image)", str, this.GenerateId() + ".jpg", buffer2.Length, SqlText(p.FullName) + DateTime.Now.ToString("yyyyMMddHHmmss").Replace('-', '0').Replace(':', '0').Replace(' ', '0') + ".jpg");
                                 }
                                 int num11 = SQLDBManger.getDbHelper(DbName).Writre(ptypeSql, buffer2);
                             }
