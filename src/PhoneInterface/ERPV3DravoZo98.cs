@@ -483,9 +483,9 @@ namespace DBUtility.PhoneInterface
                         {
                             DirectoryInfo info = Directory.CreateDirectory(path);
                         }
-                        string[] textArray18 = new string[] { HttpRuntime.AppDomainAppPath, @"upload/", p.FullName, p.UserCode, table13.Rows[i]["OtherAttribute61358"].ToString(), ".jpg" };
+                        string[] textArray18 = new string[] { HttpRuntime.AppDomainAppPath, @"upload/", System.IO.Path.GetFileName(p.FullName + p.UserCode + table13.Rows[i]["OtherAttribute61358"].ToString() + ".jpg") };
                         string str21 = string.Concat(textArray18);
-                        string[] textArray19 = new string[] { "upload/", p.FullName, p.UserCode, table13.Rows[i]["OtherAttribute61358"].ToString(), ".jpg" };
+                        string[] textArray19 = new string[] { "upload/", System.IO.Path.GetFileName(p.FullName + p.UserCode + table13.Rows[i]["OtherAttribute61358"].ToString() + ".jpg") };
                         string filename = string.Concat(textArray19);
                         image.Save(HttpContext.Current.Server.MapPath(filename));
                         image.Dispose();
