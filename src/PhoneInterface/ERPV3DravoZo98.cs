@@ -517,7 +517,7 @@ namespace DBUtility.PhoneInterface
                             DataTable table15 = SQLDBManger.getDbHelper(DbName).Query(cmdText).Tables[0];
                             if (table15.Rows.Count > 0)
                             {
-                                cmdText = "update [ptype] set PtypeImage=@Image where PtypeID='" + p.PtypeID + "' and ImageFileName='" + table15.Rows[0]["PtypeImage"].ToString().Trim() + "'";
+                                cmdText = "update [ptype] set PtypeImage=@Image where PtypeID='" + p.PtypeID + "' and ImageFileName='" + table13.Rows[i]["OtherAttribute61358"].ToString().Trim() + "'";
                             }
                             else
                             {
