@@ -427,7 +427,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table8 = SQLDBManger.getDbHelper(DbName).Query(str14).Tables[0];
                         if (table5.Rows.Count == 0)
                         {
-                            string[] textArray14 = new string[] { s, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table8.Rows[0]["UnitID"].ToString(), "',", p.UnitRate2, ")" };
+                            string[] textArray14 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table8.Rows[0]["UnitID"].ToString(), "','", table8.Rows[0]["UnitName"].ToString(), "',", p.UnitRate2, ")" };
                             s = string.Concat(textArray14);
                             int num12 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(s);
                         }
@@ -448,7 +448,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table10 = SQLDBManger.getDbHelper(DbName).Query(str16).Tables[0];
                         if (table10.Rows.Count == 0)
                         {
-                            string[] textArray15 = new string[] { s, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table9.Rows[0]["UnitID"].ToString(), "',", p.UnitRate3, ")" };
+                            string[] textArray15 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table9.Rows[0]["UnitID"].ToString(), "','", table9.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
                             s = string.Concat(textArray15);
                             int num13 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(s);
                         }
@@ -462,7 +462,7 @@ namespace DBUtility.PhoneInterface
                         DataTable table12 = SQLDBManger.getDbHelper(DbName).Query(str19).Tables[0];
                         if (table12.Rows.Count > 0)
                         {
-                            string[] textArray17 = new string[] { s, "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table12.Rows[0]["UnitID"].ToString(), "',", p.UnitRate3, ")" };
+                            string[] textArray17 = new string[] { "insert into PtypeUnit(PtypeID,UnitID,UnitName,UnitRate) values(", p.PtypeID, ",'", table12.Rows[0]["UnitID"].ToString(), "','", table12.Rows[0]["UnitName"].ToString(), "',", p.UnitRate3, ")" };
                             s = string.Concat(textArray17);
                             int num15 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(s);
                         }
