@@ -366,14 +366,14 @@ namespace DBUtility.PhoneInterface
                 string s = "";
                 if (p.Unit1 != "")
                 {
-                    string[] textArray3 = new string[] { "Update ptype set iTax='", p.Unit1, "' where ptypeid=", p.PtypeID, "" };
+                    string[] textArray3 = new string[] { "Update ptype set iTax='", SqlText(p.Unit1), "' where ptypeid=", p.PtypeID, "" };
                     s = string.Concat(textArray3);
                     int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(s.ToString());
-                    string str5 = "select * from sp_Unit where UnitName='" + p.Unit1 + "'";
+                    string str5 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit1) + "'";
                     DataTable dt = SQLDBManger.getDbHelper(DbName).Query(str5).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
-                        string str6 = "select count(*) from PtypeUnit where PtypeID='" + p.PtypeID + "' and UnitName='" + p.Unit1 + "'";
+                        string str6 = "select count(*) from PtypeUnit where PtypeID='" + SqlText(p.PtypeID) + "' and UnitName='" + SqlText(p.Unit1) + "'";
                         str5 = str6;
                         DataTable table = SQLDBManger.getDbHelper(DbName).Query(str5).Tables[0];
                         if (int.Parse(table.Rows[0][0].ToString()) <= 0)
@@ -385,10 +385,10 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        string[] textArray8 = new string[] { "insert into sp_Unit(UnitID,UnitName) values(", p.Unit1, ",'", p.Unit1, "')" };
+                        string[] textArray8 = new string[] { "insert into sp_Unit(UnitID,UnitName) values(", p.Unit1, ",'", SqlText(p.Unit1), "')" };
                         string str7 = string.Concat(textArray8);
                         int num7 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str7);
-                        string str8 = "select * from sp_Unit where UnitName='" + p.Unit1 + "'";
+                        string str8 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit1) + "'";
                         DataTable table3 = SQLDBManger.getDbHelper(DbName).Query(str8).Tables[0];
                         if (table3.Rows.Count > 0)
                         {
@@ -404,11 +404,11 @@ namespace DBUtility.PhoneInterface
                     {
                         p.UnitRate2 = "2997";
                     }
-                    string str11 = "select * from sp_Unit where UnitName='" + p.Unit2 + "'";
+                    string str11 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit2) + "'";
                     DataTable table5 = SQLDBManger.getDbHelper(DbName).Query(str11).Tables[0];
                     if (table5.Rows.Count > 0)
                     {
-                        string str12 = "select UnitName from PtypeUnit where PtypeID='" + p.PtypeID + "' and UnitName='" + p.Unit2 + "'";
+                        string str12 = "select UnitName from PtypeUnit where PtypeID='" + SqlText(p.PtypeID) + "' and UnitName='" + SqlText(p.Unit2) + "'";
                         str11 = str12;
                         DataTable table6 = SQLDBManger.getDbHelper(DbName).Query(str11).Tables[0];
                         if (table6.Rows.Count == 0)
@@ -420,10 +420,10 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        string[] textArray13 = new string[] { "insert into sp_Unit(UnitID,UnitName)values(", p.Unit2, ",'", p.Unit2, "')" };
+                        string[] textArray13 = new string[] { "insert into sp_Unit(UnitID,UnitName)values(", p.Unit2, ",'", SqlText(p.Unit2), "')" };
                         string insertSql = string.Concat(textArray13);
                         int num11 = SQLDBManger.getDbHelper(DbName).ExecuteSql(insertSql);
-                        string str14 = "select * from sp_Unit where UnitName='" + p.Unit2 + "'";
+                        string str14 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit2) + "'";
                         DataTable table8 = SQLDBManger.getDbHelper(DbName).Query(str14).Tables[0];
                         if (table5.Rows.Count == 0)
                         {
@@ -439,11 +439,11 @@ namespace DBUtility.PhoneInterface
                     {
                         p.UnitRate3 = "2997";
                     }
-                    string str16 = "select * from sp_Unit where UnitName='" + p.Unit3 + "'";
+                    string str16 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit3) + "'";
                     DataTable table9 = SQLDBManger.getDbHelper(DbName).Query(str16).Tables[0];
                     if (table9.Rows.Count > 0)
                     {
-                        string str17 = "select UnitName from PtypeUnit where PtypeID='" + p.PtypeID + "' and UnitName='" + p.Unit3 + "'";
+                        string str17 = "select UnitName from PtypeUnit where PtypeID='" + SqlText(p.PtypeID) + "' and UnitName='" + SqlText(p.Unit3) + "'";
                         str16 = str17;
                         DataTable table10 = SQLDBManger.getDbHelper(DbName).Query(str16).Tables[0];
                         if (table10.Rows.Count == 0)
@@ -455,10 +455,10 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        string[] textArray16 = new string[] { "insert into sp_Unit(UnitID,UnitName)values(", p.Unit3, ",'", p.Unit3, "')" };
+                        string[] textArray16 = new string[] { "insert into sp_Unit(UnitID,UnitName)values(", p.Unit3, ",'", SqlText(p.Unit3), "')" };
                         string str18 = string.Concat(textArray16);
                         int num14 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str18);
-                        string str19 = "select * from sp_Unit where UnitName='" + p.Unit3 + "'";
+                        string str19 = "select * from sp_Unit where UnitName='" + SqlText(p.Unit3) + "'";
                         DataTable table12 = SQLDBManger.getDbHelper(DbName).Query(str19).Tables[0];
                         if (table12.Rows.Count > 0)
                         {
@@ -513,15 +513,15 @@ namespace DBUtility.PhoneInterface
                         }
                         try
                         {
-                            string cmdText = "select PtypeImage from [ptype] where PtypeID='" + p.PtypeID + "' and ImageFileName='" + table13.Rows[i]["OtherAttribute61358"].ToString().Trim() + "'";
+                            string cmdText = "select PtypeImage from [ptype] where PtypeID='" + SqlText(p.PtypeID) + "' and ImageFileName='" + SqlText(table13.Rows[i]["OtherAttribute61358"].ToString().Trim()) + "'";
                             DataTable table15 = SQLDBManger.getDbHelper(DbName).Query(cmdText).Tables[0];
                             if (table15.Rows.Count > 0)
                             {
-                                cmdText = "update [ptype] set PtypeImage=@Image where PtypeID='" + p.PtypeID + "' and ImageFileName='" + table13.Rows[i]["OtherAttribute61358"].ToString().Trim() + "'";
+                                cmdText = "update [ptype] set PtypeImage=@Image where PtypeID='" + SqlText(p.PtypeID) + "' and ImageFileName='" + SqlText(table13.Rows[i]["OtherAttribute61358"].ToString().Trim()) + "'";
                             }
                             else
                             {
-                                cmdText = string.Format("insert into [ptype](PtypeID,ImageFileName,PtypeImage) values('{0}','{1}',@Image)", p.PtypeID, DateTime.Now.ToString("yyyyMMddHHmmss"));
+                                cmdText = string.Format("insert into [ptype](PtypeID,ImageFileName,PtypeImage) values('{0}','{1}',@Image)", SqlText(p.PtypeID), DateTime.Now.ToString("yyyyMMddHHmmss"));
                             }
                             int num19 = SQLDBManger.getDbHelper(DbName).Writre(cmdText, buffer3);
                         }
