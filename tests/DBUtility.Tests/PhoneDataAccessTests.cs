@@ -124,6 +124,20 @@ namespace DBUtility.Tests
             Assert.Equal("", Belrator_Register.Key);
             Assert.ThrowsAny<Exception>(() => register.MD5Encrypt(register.GetPCMACaddress(), Belrator_Register.Key));
         }
+
+        // The count of a tenant is taken within that tenant.
+        [Fact]
+        public void NewBelratorRegisterCountsEachTenantApart()
+        {
+            DbHelperSQL db = TestDb.Run("pd_newregister",
+                "create table NewBelrator_Register (ID int, Guid varchar(40), Loginid varchar(20), UserName varchar(20), Imie varchar(20), PhoneType varchar(20), PhoneTel varchar(20), UsePeople int, UpdateTime varchar(30), VirtualNAme varchar(20))",
+                "insert into NewBelrator_Register (ID, Imie, UsePeople, VirtualNAme) values (1, '860011', 3, 'A')",
+                "insert into NewBelrator_Register (ID, Imie, UsePeople, VirtualNAme) values (2, '860012', 3, 'A')",
+                "insert into NewBelrator_Register (ID, Imie, UsePeople, VirtualNAme) values (3, '860013', 5, 'B')");
+            NewBelrator_Register register = new NewBelrator_Register();
+
+            Assert.Equal(new[] { 2, 1 }, new[] { register.GetUserRegisterCount(db, "A"), register.GetUserRegisterCount(db, "B") });
+        }
     }
 
     [Collection("Database")]
@@ -372,6 +386,23 @@ namespace DBUtility.Tests
 
             List<Model.Belrator_BtypeLode> rows = Assert.IsType<UpdateRalmevelCYDatabase.Belrator_BtypeLode>(answer).BelratorBtypeLode;
             Assert.Equal(new[] { "2 Route B 12" }, rows.Select(r => r.id + " " + r.title + " " + r.recordVersion).ToArray());
+        }
+
+        [Fact]
+        public void GetBelratorUnitsCYListListsTheNamedUnits()
+        {
+            TestDb.Run("pd_units",
+                "create table Belrator_Unit (Id int, Height int, Width int, Number int, BigUnitID int, Name varchar(20), Title varchar(20), Phone varchar(20), AreaCode varchar(10), CityCode varchar(10), ProvinceCode varchar(10))",
+                "create table Belrator_Area (Code varchar(10), Title varchar(20), Number int, Sequence int)",
+                "create table Belrator_City (Code varchar(10), Title varchar(20), Number int, Sequence int)",
+                "create table Belrator_Province (Code varchar(10), Title varchar(20), Number int, Sequence int)",
+                "insert into Belrator_Province values ('P1', 'Guangdong', 1, 1)",
+                "insert into Belrator_Unit values (1, 0, 0, 1, 0, 'South', 'Branch South', '020', '', '', 'P1')",
+                "insert into Belrator_Unit values (2, 0, 0, 2, 0, null, 'No name', '', '', '', 'P1')");
+
+            DataTable dt = new RalmevelBtype().GetBelratorUnitsCYList("pd_units", "").Tables[0];
+
+            Assert.Equal(new[] { "South Guangdong" }, dt.Rows.Cast<DataRow>().Select(r => r["Name"] + " " + r["ProvinceTitle"]).ToArray());
         }
 
         [Fact]
