@@ -1390,6 +1390,12 @@ namespace DBUtility.PhoneInterface
                 if (dt.Rows.Count > 0)
                 {
                     str_va = dt.Rows[0][0].ToString().Trim();
+                    if (!string.IsNullOrEmpty(back.Graph))
+                    {
+                        byte[] bytp = Convert.FromBase64String(back.Graph);
+                        string str = StringTable.GetString2(2127254) + str_va + StringTable.GetString2(2127345);
+                        int ii = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Writre(str, bytp);
+                    }
                 }
                 else
                 {

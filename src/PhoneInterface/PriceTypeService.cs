@@ -1371,6 +1371,12 @@ namespace DBUtility.PhoneInterface
                 if (dt.Rows.Count > 0)
                 {
                     flag = dt.Rows[0][0].ToString().Trim();
+                    if (!string.IsNullOrEmpty(back.Graph))
+                    {
+                        byte[] bytes = Convert.FromBase64String(back.Graph);
+                        string Sql_I = StringTable.GetString2(2127254) + flag + StringTable.GetString2(2127345);
+                        int K = SQLDBManger.getDbHelper(DbName).Writre(Sql_I, bytes);
+                    }
                 }
                 else
                 {
