@@ -476,7 +476,7 @@ namespace DBUtility.PhoneInterface
         public override string images(string DbName, string ptypeid)
         {
             string strsql = "";
-            strsql = StringTable.GetString2(2128243) + ptypeid + StringTable.GetString2(75);
+            strsql = StringTable.GetString2(2128243) + QuoteSafe(ptypeid) + StringTable.GetString2(75);
             DataTable _dt = new DataTable();
             string img = "";
 
@@ -589,7 +589,7 @@ namespace DBUtility.PhoneInterface
         {
             DataTable dt = new DataTable();
             StringBuilder SqlText = new StringBuilder();
-            SqlText = SqlText.Append(StringTable.GetString2(1633917) + strWhere + StringTable.GetString2(12748));
+            SqlText = SqlText.Append(StringTable.GetString2(1633917) + QuoteSafe(strWhere) + StringTable.GetString2(12748));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(SqlText.ToString(), dt);
         }
         public override DataTable GetFZFZGetBillCourseDetail(string DbName, string Vchcode)
@@ -624,7 +624,7 @@ namespace DBUtility.PhoneInterface
             SqlText = SqlText.Append(StringTable.GetString2(2134583));
             SqlText = SqlText.Append(StringTable.GetString2(2134745));
 
-            SqlText = SqlText.Append(StringTable.GetString2(2134921) + Vchcode + StringTable.GetString2(2134964));
+            SqlText = SqlText.Append(StringTable.GetString2(2134921) + QuoteSafe(Vchcode) + StringTable.GetString2(2134964));
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(SqlText.ToString(), dt);
         }
