@@ -863,9 +863,9 @@ namespace DBUtility.PhoneInterface
             SqlText = SqlText.Append(StringTable.GetString2(2138408));
             SqlText = SqlText.Append(StringTable.GetString2(2138768) + stro2 + stro7 + stro4);
             SqlText = SqlText.Append(StringTable.GetString2(2138938));
-            SqlText = SqlText.Append(StringTable.GetString2(2139128) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(3548));
-            SqlText = SqlText.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            SqlText = SqlText.Append(StringTable.GetString2(2033516) + KTypeID_ + StringTable.GetString2(2033561) + ETypeID + StringTable.GetString2(1469119));
+            SqlText = SqlText.Append(StringTable.GetString2(2139128) + QuoteSafe(BeginDate) + StringTable.GetString2(1573744) + QuoteSafe(EndDate) + StringTable.GetString2(3548));
+            SqlText = SqlText.Append(StringTable.GetString2(1388606) + QuoteSafe(PTypeID_) + StringTable.GetString2(1388647) + QuoteSafe(BTypeID_) + StringTable.GetString2(1388700));
+            SqlText = SqlText.Append(StringTable.GetString2(2033516) + QuoteSafe(KTypeID_) + StringTable.GetString2(2033561) + QuoteSafe(ETypeID) + StringTable.GetString2(1469119));
             SqlText = SqlText.Append(StringTable.GetString2(2139973));
             SqlText = SqlText.Append(StringTable.GetString2(195639) + sort);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(SqlText.ToString(), dt);
@@ -922,9 +922,9 @@ namespace DBUtility.PhoneInterface
             SqlText = SqlText.Append(StringTable.GetString2(2138408));
             SqlText = SqlText.Append(StringTable.GetString2(2142220) + stro2 + StringTable.GetString2(2142271));
             SqlText = SqlText.Append(StringTable.GetString2(2142386) + glo4 + StringTable.GetString2(195639));
-            SqlText = SqlText.Append(StringTable.GetString2(2139128) + BeginDate + StringTable.GetString2(1573744) + EndDate + StringTable.GetString2(3548));
-            SqlText = SqlText.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            SqlText = SqlText.Append(StringTable.GetString2(2033516) + KTypeID_ + StringTable.GetString2(2033561) + ETypeID + StringTable.GetString2(1469119));
+            SqlText = SqlText.Append(StringTable.GetString2(2139128) + QuoteSafe(BeginDate) + StringTable.GetString2(1573744) + QuoteSafe(EndDate) + StringTable.GetString2(3548));
+            SqlText = SqlText.Append(StringTable.GetString2(1388606) + QuoteSafe(PTypeID_) + StringTable.GetString2(1388647) + QuoteSafe(BTypeID_) + StringTable.GetString2(1388700));
+            SqlText = SqlText.Append(StringTable.GetString2(2033516) + QuoteSafe(KTypeID_) + StringTable.GetString2(2033561) + QuoteSafe(ETypeID) + StringTable.GetString2(1469119));
             SqlText = SqlText.Append(StringTable.GetString2(2142572));
             SqlText = SqlText.Append(StringTable.GetString2(2142659));
             dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(SqlText.ToString(), dt);
