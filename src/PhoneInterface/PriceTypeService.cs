@@ -554,7 +554,7 @@ namespace DBUtility.PhoneInterface
 
                     dt1 = SQLDBManger.getDbHelper(DbName).sql_table_updatebtype(StringTable.GetString2(1233601), dt1, sqlDic).Copy();
 
-                    string sql_updateUnit_sql = StringTable.GetString2(2109509) + dt1.Rows[0][0].ToString() + StringTable.GetString2(1233695) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(1233201);
+                    string sql_updateUnit_sql = StringTable.GetString2(2109509) + dt1.Rows[0][0].ToString() + StringTable.GetString2(1233695) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(1233201);
 
                     int updateUnit = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql_updateUnit_sql);
                     #endregion 单位
@@ -762,18 +762,18 @@ namespace DBUtility.PhoneInterface
                 #endregion 修改货号资料
                 #region 还要向表中添加数据，货号颜色组的添加
                 //先更新对应是无尺码还是无颜色还是无尺码无颜色的数据
-                string upBasicdata_sql = StringTable.GetString2(2109663) + updatePTypeInfo.BTypeID_ + StringTable.GetString2(2109718) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(75);
+                string upBasicdata_sql = StringTable.GetString2(2109663) + EscapeSqlText(updatePTypeInfo.BTypeID_) + StringTable.GetString2(2109718) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(75);
                 int upBasicdata = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(upBasicdata_sql);
 
 
                 //查询出出该条码和品名
-                string cha_sql = StringTable.GetString2(1292084) + updatePTypeInfo.UserCode + StringTable.GetString2(1292167) + updatePTypeInfo.FullName + StringTable.GetString2(3548);
+                string cha_sql = StringTable.GetString2(1292084) + EscapeSqlText(updatePTypeInfo.UserCode) + StringTable.GetString2(1292167) + EscapeSqlText(updatePTypeInfo.FullName) + StringTable.GetString2(3548);
 
                 DataTable cha_dt = SQLDBManger.getDbHelper(DbName).Query(cha_sql).Tables[0];
                 if (cha_dt.Rows.Count == 1)
                 {
                     ///如果两个为1
-                    cha_sql = StringTable.GetString2(2107216) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(2108294) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(4510);
+                    cha_sql = StringTable.GetString2(2107216) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(2108294) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(4510);
                     //存在货号资料的颜色组数量
                     DataTable dtProNoCount = SQLDBManger.getDbHelper(DbName).Query(cha_sql).Tables[0];
                     if (int.Parse(dtProNoCount.Rows[0][0].ToString()) > 0)
@@ -826,12 +826,12 @@ namespace DBUtility.PhoneInterface
                                 string[] strColor = updatePTypeInfo.ColorIdList.Split(new char[1] { ',' });
                                 for (int i = 0; i < strColor.Length; i++)
                                 {
-                                    int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2109751) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(2109828) + strColor[i].ToString() + StringTable.GetString2(2109859) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + strColor[i].ToString() + StringTable.GetString2(2108552));
+                                    int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2109751) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(2109828) + EscapeSqlText(strColor[i]) + StringTable.GetString2(2109859) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(strColor[i]) + StringTable.GetString2(2108552));
                                 }
                             }
                             else
                             {
-                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2110009) + updatePTypeInfo.PTypeID_ + StringTable.GetString2(2109828) + updatePTypeInfo.ColorIdList.ToString() + StringTable.GetString2(2109859) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + updatePTypeInfo.SizeIdList.ToString() + StringTable.GetString2(2108552));
+                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2110009) + EscapeSqlText(updatePTypeInfo.PTypeID_) + StringTable.GetString2(2109828) + EscapeSqlText(updatePTypeInfo.ColorIdList) + StringTable.GetString2(2109859) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(updatePTypeInfo.SizeIdList) + StringTable.GetString2(2108552));
                             }
                         }
                     }
@@ -848,12 +848,12 @@ namespace DBUtility.PhoneInterface
                                 string[] strColor = updatePTypeInfo.SizeIdList.Split(new char[1] { ',' });
                                 for (int i = 0; i < strColor.Length; i++)
                                 {
-                                    int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + strColor[i].ToString() + StringTable.GetString2(2108552));
+                                    int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(strColor[i]) + StringTable.GetString2(2108552));
                                 }
                             }
                             else
                             {
-                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + updatePTypeInfo.SizeIdList.ToString() + StringTable.GetString2(2108552));
+                                int RColor = SQLDBManger.getDbHelper(DbName).ExecuteSql(StringTable.GetString2(2108571) + cha_dt.Rows[0][0].ToString() + StringTable.GetString2(13943) + EscapeSqlText(updatePTypeInfo.SizeIdList) + StringTable.GetString2(2108552));
                             }
                         }
                     }
@@ -1089,7 +1089,7 @@ namespace DBUtility.PhoneInterface
 
                     dt1 = SQLDBManger.getDbHelper(DbName).sql_table_updatebtype(StringTable.GetString2(1233601), dt1, sqlDic).Copy();
 
-                    string sql_updateUnit_sql = StringTable.GetString2(2109509) + dt1.Rows[0][0].ToString() + StringTable.GetString2(1233695) + updatePTypeInfo.PtypeID + StringTable.GetString2(1233201);
+                    string sql_updateUnit_sql = StringTable.GetString2(2109509) + dt1.Rows[0][0].ToString() + StringTable.GetString2(1233695) + EscapeSqlText(updatePTypeInfo.PtypeID) + StringTable.GetString2(1233201);
 
                     int updateUnit = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql_updateUnit_sql);
                     Value = StringTable.GetString2(1238423);
