@@ -32,7 +32,7 @@ namespace DBUtility.PhoneInterface
             {
                 if (models.UserCode.ToString() != "")
                 {
-                    string sql_cx1 = string.Concat(StringTable.GetString2(2107094), models.UserCode.ToString(), StringTable.GetString2(4510));
+                    string sql_cx1 = string.Concat(StringTable.GetString2(2107094), EscapeSqlText(models.UserCode.ToString()), StringTable.GetString2(4510));
                     DataTable dt_cx1 = SQLDBManger.getDbHelper(DbName).Query(sql_cx1).Tables[0];
                     if (int.Parse(dt_cx1.Rows[0][0].ToString()) > 0)
                     {
@@ -41,7 +41,7 @@ namespace DBUtility.PhoneInterface
                 }
                 if (models.Barcode.ToString() != "")
                 {
-                    string sql_cx12 = string.Concat(StringTable.GetString2(2107216), models.Barcode, StringTable.GetString2(151433));
+                    string sql_cx12 = string.Concat(StringTable.GetString2(2107216), EscapeSqlText(models.Barcode), StringTable.GetString2(151433));
                     DataTable dt_cx12 = SQLDBManger.getDbHelper(DbName).Query(sql_cx12).Tables[0];
                     if (int.Parse(dt_cx12.Rows[0][0].ToString()) > 0)
                     {
@@ -176,9 +176,9 @@ namespace DBUtility.PhoneInterface
             string isnetbd = "";
             string[] mn = new string[5];
             mn[0] = StringTable.GetString2(1292084);
-            mn[1] = models.UserCode;
+            mn[1] = EscapeSqlText(models.UserCode);
             mn[2] = StringTable.GetString2(1292167);
-            mn[3] = models.FullName;
+            mn[3] = EscapeSqlText(models.FullName);
             mn[4] = StringTable.GetString2(3548);
             string sql_cx = string.Concat(mn);
             DataTable dt_cx = SQLDBManger.getDbHelper(DbName).Query(sql_cx).Tables[0];
@@ -236,12 +236,12 @@ namespace DBUtility.PhoneInterface
                             string[] ColorLis = models.ColorIdList.Split(',');
                             for (int i = 0; i < ColorLis.Length; i++)
                             {
-                                int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108402), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), ColorLis[i].ToString(), StringTable.GetString2(2108552)));
+                                int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108402), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(ColorLis[i]), StringTable.GetString2(2108552)));
                             }
                         }
                         else
                         {
-                            int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108402), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), models.ColorIdList, StringTable.GetString2(2108552)));
+                            int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108402), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(models.ColorIdList), StringTable.GetString2(2108552)));
                         }
                     }
                 }
@@ -257,12 +257,12 @@ namespace DBUtility.PhoneInterface
                             string[] SizeLis = models.SizeIdList.Split(',');
                             for (int i = 0; i < SizeLis.Length; i++)
                             {
-                                int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108571), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), SizeLis[i].ToString(), StringTable.GetString2(2108552)));
+                                int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108571), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(SizeLis[i]), StringTable.GetString2(2108552)));
                             }
                         }
                         else
                         {
-                            int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108571), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), models.SizeIdList, StringTable.GetString2(2108552)));
+                            int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(StringTable.GetString2(2108571), dt_cx.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(models.SizeIdList), StringTable.GetString2(2108552)));
                         }
                     }
                 }
@@ -421,7 +421,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                isnetbd = dt_cx.Rows[0][0].ToString();
+                isnetbd = dt_cx.Rows.Count > 0 ? dt_cx.Rows[0][0].ToString() : "";
                 return isnetbd;
             }
         }
@@ -442,9 +442,9 @@ namespace DBUtility.PhoneInterface
             {
                 string[] mp = new string[5];
                 mp[0] = StringTable.GetString2(2109099);
-                mp[1] = models.UserCode;
+                mp[1] = EscapeSqlText(models.UserCode);
                 mp[2] = StringTable.GetString2(2108294);
-                mp[3] = models.PTypeID_;
+                mp[3] = EscapeSqlText(models.PTypeID_);
                 mp[4] = StringTable.GetString2(3548);
                 string sql_cx = string.Concat(mp);
 
@@ -455,7 +455,7 @@ namespace DBUtility.PhoneInterface
                 }
 
                 string ptypename = "";
-                sql_cx = string.Concat(StringTable.GetString2(2109198), models.PTypeID_, StringTable.GetString2(3548));
+                sql_cx = string.Concat(StringTable.GetString2(2109198), EscapeSqlText(models.PTypeID_), StringTable.GetString2(3548));
                 dt_cx = SQLDBManger.getDbHelper(DbName).Query(sql_cx).Tables[0];
                 if (dt_cx.Rows.Count > 0)
                 {
@@ -464,9 +464,9 @@ namespace DBUtility.PhoneInterface
 
                 string[] mq = new string[5];
                 mq[0] = StringTable.GetString2(2107216);
-                mq[1] = models.PTypeID_;
+                mq[1] = EscapeSqlText(models.PTypeID_);
                 mq[2] = StringTable.GetString2(2108294);
-                mq[3] = models.PTypeID_;
+                mq[3] = EscapeSqlText(models.PTypeID_);
                 mq[4] = StringTable.GetString2(4510);
                 sql_cx = string.Concat(mq);
                 dt_cx = SQLDBManger.getDbHelper(DbName).Query(sql_cx).Tables[0];
@@ -477,19 +477,19 @@ namespace DBUtility.PhoneInterface
 
                 if (models.UserCode.ToString() != "")
                 {
-                    sql_cx = string.Concat(StringTable.GetString2(2109303), models.UserCode, StringTable.GetString2(2109360), models.PTypeID_, StringTable.GetString2(3548));
+                    sql_cx = string.Concat(StringTable.GetString2(2109303), EscapeSqlText(models.UserCode), StringTable.GetString2(2109360), EscapeSqlText(models.PTypeID_), StringTable.GetString2(3548));
 
                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql_cx);
                 }
                 if (models.FullName.ToString() != "")
                 {
-                    sql_cx = string.Concat(StringTable.GetString2(2109397), models.FullName, StringTable.GetString2(2109360), models.PTypeID_, StringTable.GetString2(3548));
+                    sql_cx = string.Concat(StringTable.GetString2(2109397), EscapeSqlText(models.FullName), StringTable.GetString2(2109360), EscapeSqlText(models.PTypeID_), StringTable.GetString2(3548));
 
                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql_cx);
                 }
                 if (models.Barcode.ToString() != "")
                 {
-                    sql_cx = string.Concat(StringTable.GetString2(2109454), models.Barcode, StringTable.GetString2(2109360), models.PTypeID_, StringTable.GetString2(3548));
+                    sql_cx = string.Concat(StringTable.GetString2(2109454), EscapeSqlText(models.Barcode), StringTable.GetString2(2109360), EscapeSqlText(models.PTypeID_), StringTable.GetString2(3548));
 
                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql_cx);
                 }
@@ -503,7 +503,7 @@ namespace DBUtility.PhoneInterface
                     DataTable boDtUpdateBarCode = new DataTable();
                     boDtUpdateBarCode = SQLDBManger.getDbHelper(DbName).sql_table_updatebtype(StringTable.GetString2(1233601), boDtUpdateBarCode, Parameters).Copy();
 
-                    string BoxInfoSql = string.Concat(StringTable.GetString2(2109509), boDtUpdateBarCode.Rows[0][0].ToString(), StringTable.GetString2(1233695), models.PTypeID_, StringTable.GetString2(1233201));
+                    string BoxInfoSql = string.Concat(StringTable.GetString2(2109509), boDtUpdateBarCode.Rows[0][0].ToString(), StringTable.GetString2(1233695), EscapeSqlText(models.PTypeID_), StringTable.GetString2(1233201));
 
                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(BoxInfoSql);
                 }
@@ -634,9 +634,9 @@ namespace DBUtility.PhoneInterface
 
                     string[] mr = new string[5];
                     mr[0] = StringTable.GetString2(2109663);
-                    mr[1] = models.BTypeID_;
+                    mr[1] = EscapeSqlText(models.BTypeID_);
                     mr[2] = StringTable.GetString2(2109718);
-                    mr[3] = models.PTypeID_;
+                    mr[3] = EscapeSqlText(models.PTypeID_);
                     mr[4] = StringTable.GetString2(75);
                     string modelPlog1 = string.Concat(mr);
                     int ExcueNoQuerys = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(modelPlog1);
@@ -651,9 +651,9 @@ namespace DBUtility.PhoneInterface
 
                 string[] ms = new string[5];
                 ms[0] = StringTable.GetString2(1292084);
-                ms[1] = models.UserCode;
+                ms[1] = EscapeSqlText(models.UserCode);
                 ms[2] = StringTable.GetString2(1292167);
-                ms[3] = models.FullName;
+                ms[3] = EscapeSqlText(models.FullName);
                 ms[4] = StringTable.GetString2(3548);
                 sql_cx = string.Concat(ms);
                 DataTable dt_cx1 = SQLDBManger.getDbHelper(DbName).Query(sql_cx).Tables[0];
@@ -663,7 +663,7 @@ namespace DBUtility.PhoneInterface
                     mt[0] = StringTable.GetString2(2107216);
                     mt[1] = dt_cx1.Rows[0][0].ToString();
                     mt[2] = StringTable.GetString2(2108294);
-                    mt[3] = models.PTypeID_;
+                    mt[3] = EscapeSqlText(models.PTypeID_);
                     mt[4] = StringTable.GetString2(4510);
                     sql_cx = string.Concat(mt);
                     DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sql_cx).Tables[0];
@@ -708,14 +708,14 @@ namespace DBUtility.PhoneInterface
 
                                 for (int i = 0; i < ColorLis.Length; i++)
                                 {
-                                    string modelPlog1 = string.Concat(StringTable.GetString2(2109751), models.PTypeID_, StringTable.GetString2(2109828), ColorLis[i].ToString(), StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), ColorLis[i].ToString(), StringTable.GetString2(2108552));
+                                    string modelPlog1 = string.Concat(StringTable.GetString2(2109751), EscapeSqlText(models.PTypeID_), StringTable.GetString2(2109828), EscapeSqlText(ColorLis[i]), StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(ColorLis[i]), StringTable.GetString2(2108552));
                                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(modelPlog1);
                                 }
 
                             }
                             else
                             {
-                                string modelPlog1 = string.Concat(StringTable.GetString2(2110009), models.PTypeID_, StringTable.GetString2(2109828), models.ColorIdList, StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), models.SizeIdList, StringTable.GetString2(2108552));
+                                string modelPlog1 = string.Concat(StringTable.GetString2(2110009), EscapeSqlText(models.PTypeID_), StringTable.GetString2(2109828), EscapeSqlText(models.ColorIdList), StringTable.GetString2(2109859), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(models.SizeIdList), StringTable.GetString2(2108552));
                                 int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(modelPlog1);
                             }
                         }
@@ -732,7 +732,7 @@ namespace DBUtility.PhoneInterface
 
                                 for (int i = 0; i < SizeLis.Length; i++)
                                 {
-                                    string modelPlog1 = string.Concat(StringTable.GetString2(2108571), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), SizeLis[i].ToString(), StringTable.GetString2(2108552));
+                                    string modelPlog1 = string.Concat(StringTable.GetString2(2108571), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(SizeLis[i]), StringTable.GetString2(2108552));
 
                                     int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(modelPlog1);
                                 }
@@ -740,7 +740,7 @@ namespace DBUtility.PhoneInterface
                             else
                             {
 
-                                string modelPlog1 = string.Concat(StringTable.GetString2(2108571), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), models.SizeIdList, StringTable.GetString2(2108552));
+                                string modelPlog1 = string.Concat(StringTable.GetString2(2108571), dt_cx1.Rows[0][0].ToString(), StringTable.GetString2(13943), EscapeSqlText(models.SizeIdList), StringTable.GetString2(2108552));
 
                                 int SqlInert = SQLDBManger.getDbHelper(DbName).ExecuteSql(modelPlog1);
                             }
@@ -917,6 +917,11 @@ namespace DBUtility.PhoneInterface
 
             jsons = StringTable.GetString2(1238423);
             return jsons;
+        }
+
+        private static string EscapeSqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
     }
 }
