@@ -816,7 +816,7 @@ namespace DBUtility.PhoneInterface
                             modelPlog = new Dictionary<string, object>();
                             modelPlog[StringTable.GetString2(2108750)] = StringTable.GetString2(2108850);
                             modelPlog[StringTable.GetString2(279859)] = models.PTypeID_;
-                            modelPlog[StringTable.GetString2(3622)] = models.SalePrice5;
+                            modelPlog[StringTable.GetString2(3622)] = models.SalePrice6;
 
                             Boolean SqlBs = SQLDBManger.getDbHelper(DbName).sql_table_runfzz(StringTable.GetString2(2108773), modelPlog);
                         }
