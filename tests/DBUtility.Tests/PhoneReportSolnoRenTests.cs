@@ -364,4 +364,31 @@ namespace DBUtility.Tests
             Assert.Throws<InvalidOperationException>(() => Course("pb_billcourse_bad", "1' or '1'='1"));
         }
     }
+
+    [Collection("Database")]
+    public class PbPhoneDataSyncerJobs
+    {
+        [Fact]
+        public void GetRalvetixOfAHandlerNameListsThePosSalesThatEmployeeHandled()
+        {
+            TestDb.Run("pb_syncer_ralvetix",
+                "create table tRK_PosSale (Mobile varchar(20), Handler varchar(10), ContactMobile varchar(20), VipID varchar(10), [Date] varchar(10))",
+                "create table tB_Employee (ItemID varchar(10), Name nvarchar(10))",
+                "create table tCM_VipRelation (ContactMobile varchar(20), VipCardNo varchar(10))",
+                "create table tCM_VipCard (VipCardNo varchar(10), BrandID varchar(10))",
+                "create table tB_Brand (BrandID varchar(10), Name nvarchar(20))",
+                "create table tCLOTH_SaleList (Mobile varchar(20), BillID varchar(10))",
+                "create table tCLOTH_Sale (BillID varchar(10), DirectorID varchar(10), CheckDate varchar(10))",
+                "insert into tB_Employee values ('E1', N'张三'), ('E2', N'李四')",
+                "insert into tRK_PosSale values ('138', 'E1', '139', 'V1', '2024-05-02'), ('150', 'E2', '151', 'V2', '2024-05-02')",
+                "insert into tCM_VipRelation values ('139', 'K1'), ('151', 'K2')",
+                "insert into tCM_VipCard values ('K1', 'BR1'), ('K2', 'BR2')",
+                "insert into tB_Brand values ('BR1', N'品牌甲'), ('BR2', N'品牌乙')");
+
+            DataTable rows = PbSetup.Edition("PhoneDataSyncer").GetRalvetix("张三", "2024-05-01", "pb_syncer_ralvetix");
+
+            DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
+            Assert.Equal("品牌甲 张三", row["BrandName"] + " " + row["HandlerName"]);
+        }
+    }
 }
