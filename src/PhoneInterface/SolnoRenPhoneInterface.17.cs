@@ -108,7 +108,7 @@ namespace DBUtility.PhoneInterface
             stb.Append(" inner join (select Sum(case when TxnTypeID in(1,13) then FYCKBDjTaxJinJia  else -1*FYCKBDjTaxJinJia end) as YL,Sum(case when TxnTypeID in(1,13) then SKZCZBChgQty else -1*SKZCZBChgQty end) as XCKC,YEAR(BJC_Date) as Ly,month(BJC_Date) as Lm,PTypeID,Department_Code,sum(case when ThisFlag=1 then FYCKBDjTaxJinJia else 0 end) as HC,Sum(case when ThisFlag=2 then FYCKBDjTaxJinJia else 0 end) as LC,C_UserID from F_SK_IOWorkRecord group by Department_Code,YEAR(BJC_Date),month(BJC_Date),PTypeID,C_UserID) as K on K.PTypeId= a.PTypeID and a.DataYear=K.Ly and a.DataMonth=K.Lm");
             stb.Append(" left join T_BAS_Stock_Info as stock on stock.Stock_Code = a.PTypeID");
             stb.Append(" where 1=1 and stock.Department_Code" + inFlag);
-            stb.Append(" and a.PTypeID = " + classId + kwhere + pwhere);
+            stb.Append((string.IsNullOrEmpty(classId) ? "" : " and a.PTypeID = " + classId) + kwhere + pwhere);
             stb.Append(" and a.PTypeID in (select DataProductCode from T_StockGearSet where DataProductCode='" + EscapeSql(PTypeID_) + "' and DataMonth = " + j + ")) as t group by Department_Code,Stock_Name,Stock_Code,readGroupID,Stock_Kind,STYPE,KTypeID,FQSJ order by Department_Code");
             kdt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(stb.ToString()).Tables[0];
             stb = new StringBuilder();
@@ -118,7 +118,7 @@ namespace DBUtility.PhoneInterface
             stb.Append(" left join T_BAS_Stock_Info as stock on stock.Stock_Code = a.PTypeID");
             stb.Append(" where 1=1 and stock.Department_Code" + inFlag);
             stb.Append(" and stock.STATUS=0 ");
-            stb.Append(" and a.PTypeID = " + classId + kwhere + pwhere);
+            stb.Append((string.IsNullOrEmpty(classId) ? "" : " and a.PTypeID = " + classId) + kwhere + pwhere);
             stb.Append(" and a.PTypeID in (select DataProductCode from T_StockGearSet where DataProductCode='" + EscapeSql(PTypeID_) + "' and DataMonth = " + j + ")");
             stb.Append(") as t group by Department_Code,Stock_Name,Stock_Code,readGroupID,Stock_Kind,STYPE,KTypeID,FQSJ order by Department_Code desc");
             dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(stb.ToString()).Tables[0];
