@@ -84,14 +84,14 @@ namespace DBUtility.PhoneInterface
             string ckke = "";
             if (STypeID_.ToString().Trim() == "")
             {
-                ckke = StringTable.GetString2(2136178) + STypeID_ + StringTable.GetString2(470777);
+                ckke = StringTable.GetString2(2136178) + EscapeSqlLiteral(STypeID_) + StringTable.GetString2(470777);
             }
             else
             {
                 string[] sArray = STypeID_.Split(',');
                 if (sArray.Length == 1)
                 {
-                    ckke = StringTable.GetString2(2136178) + STypeID_ + StringTable.GetString2(470777);
+                    ckke = StringTable.GetString2(2136178) + EscapeSqlLiteral(STypeID_) + StringTable.GetString2(470777);
                 }
                 else
                 {
@@ -99,15 +99,15 @@ namespace DBUtility.PhoneInterface
                     {
                         if (i == 0)
                         {
-                            ckke = ckke + StringTable.GetString2(2136225) + sArray[i] + StringTable.GetString2(470777);
+                            ckke = ckke + StringTable.GetString2(2136225) + EscapeSqlLiteral(sArray[i]) + StringTable.GetString2(470777);
                         }
                         else if (i == sArray.Length - 1)
                         {
-                            ckke = ckke + StringTable.GetString2(2136274) + sArray[i] + StringTable.GetString2(1293065);
+                            ckke = ckke + StringTable.GetString2(2136274) + EscapeSqlLiteral(sArray[i]) + StringTable.GetString2(1293065);
                         }
                         else
                         {
-                            ckke = ckke + StringTable.GetString2(2136274) + sArray[i] + StringTable.GetString2(470777);
+                            ckke = ckke + StringTable.GetString2(2136274) + EscapeSqlLiteral(sArray[i]) + StringTable.GetString2(470777);
                         }
                     }
                 }
@@ -118,7 +118,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2268168));
             strSql.Append(StringTable.GetString2(2268570));
             strSql.Append(StringTable.GetString2(2268990));
-            strSql.Append(string.Concat(StringTable.GetString2(1394530), BP, StringTable.GetString2(1398372), BTypeID_, StringTable.GetString2(1352015), j, StringTable.GetString2(1483203)));
+            strSql.Append(string.Concat(StringTable.GetString2(1394530), BP, StringTable.GetString2(1398372), EscapeSqlLiteral(BTypeID_), StringTable.GetString2(1352015), j, StringTable.GetString2(1483203)));
             strSql.Append(StringTable.GetString2(2269408));
             strSql.Append(string.Concat(StringTable.GetString2(2269636), s_where_PP, StringTable.GetString2(2269671), KP, StringTable.GetString2(195639)));
             strSql.Append(StringTable.GetString2(2269694) + cStr);
