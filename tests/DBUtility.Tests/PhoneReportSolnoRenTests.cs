@@ -281,6 +281,55 @@ namespace DBUtility.Tests
             Assert.Equal("现金", row["PayAtypeName"]);
             Assert.Equal("王五", row["VipCardName"]);
         }
+
+        [Fact]
+        public void GetStockListGivesEveryBillToAUserWithTheAllMemoRight()
+        {
+            TestDb.Run("pb_stocklist",
+                "create table ETL_Parameter (canshu varchar(10), [value] varchar(5))",
+                "create table ETL_EmpRight (empid varchar(10), rights varchar(20))",
+                "create table yz_ck_finishmandeBill (ID int, AuditBillNo varchar(10), BillDate varchar(10), StatusID int, KTypeID int, MemID varchar(10), MaketTypeID int, Num int, memo nvarchar(20), creator varchar(10), created varchar(10))",
+                "create table Types (id int, TypeName nvarchar(10))",
+                "create table Employee (id varchar(10), Account varchar(10), FullName nvarchar(10), BrandMng varchar(20), EmpID varchar(10))",
+                "create table Members (ID varchar(10), FullName nvarchar(10))",
+                "create table interfaceBill (FBillID int, Version int)",
+                "insert into ETL_Parameter values ('WXSWGD', '0')",
+                "insert into ETL_EmpRight values ('E1', 'GO-ck-allmemo')",
+                "insert into yz_ck_finishmandeBill values (1, 'CK1', '2024-05-02', 1, 1, '', 0, 2, '', 'E1', ''), (2, 'CK2', '2024-05-03', 1, 1, '', 0, 3, '', 'E2', '')");
+
+            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetStockList("pb_stocklist", "E1", "j0001");
+
+            Assert.Equal(new[] { "CK1", "CK2" }, PbSetup.Column(rows, "BillNo").OrderBy(b => b).ToArray());
+        }
+
+        [Fact]
+        public void GetFZFZGetBillCourseFiltersEveryBillNotOnlyTheLastKind()
+        {
+            const string Lines = "(fillitemsid_f int, outtypeid_f int, inttypeid_f int, defaultremark_f nvarchar(10), InVchCode varchar(10), OutVchCode varchar(10), UnitCost decimal(18,2), AverageCost decimal(18,2), outqty_f int, inqty_f int";
+            TestDb.Run("pb_billcourse",
+                "create table inout (VchCode varchar(10), VchType int, DirFlag int, [date] varchar(10), BillCode varchar(10), EtypeID_ varchar(10), KtypeID_ varchar(10), KtypeID2_ varchar(10), PtypeID_ varchar(10), num int, price decimal(18,2))",
+                "create table faoutin " + Lines + ", inprice_f decimal(18,2), outprice_f decimal(18,2))",
+                "create table fafixex " + Lines + ")",
+                "create table fafixrc (RcVchCode varchar(10))",
+                "insert into inout values ('V1', 81, 1, '2024-05-02', 'B1', 'E1', 'K1', 'K2', 'P1', 1, 10), ('V2', 81, 1, '2024-05-03', 'B2', 'E1', 'K1', 'K2', 'P2', 1, 10)");
+
+            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetFZFZGetBillCourse("pb_billcourse", "", "", "所有", "", "", "", "", "P2", "", "", "u1", "");
+
+            Assert.NotEmpty(rows.Rows);
+            Assert.All(PbSetup.Column(rows, "BillCode"), code => Assert.Equal("B2", code));
+        }
+
+        [Fact]
+        public void IfztExistsFindsTheOrdersInUse()
+        {
+            TestDb.Run("pb_ifzt",
+                "create table Sporderinf (id int, vch varchar(10), UploadStatus int, UsedStatus int)",
+                "insert into Sporderinf values (1, 'V1', 0, 1), (2, 'V2', 0, 0)");
+            BasePhoneInterface edition = PbSetup.Edition("SolnoRenPhoneInterface");
+
+            Assert.True(edition.ifztExists("pb_ifzt", "9999", "V1"));
+            Assert.False(edition.ifztExists("pb_ifzt", "9999", "V2"));
+        }
     }
 
     [Collection("Database")]
