@@ -249,7 +249,7 @@ namespace DBUtility.PhoneInterface
         }
         public override DataTable GetDepartmentList(string DBName, string loginid, string Parid)
         {
-            string sQLString = string.Format("select * from Sys_Department where Department_Flag='True' and Department_ParID='{0}' or DepartmentID in(select Department_ID from Sys_Department where Department_ParID in(select Department_ID from Sys_Department where Department_ParID='{0}'))", EscapeSql(Parid));
+            string sQLString = string.Format("select * from Sys_Department where Department_Flag='True' and (Department_ParID='{0}' or DepartmentID in(select Department_ID from Sys_Department where Department_ParID in(select Department_ID from Sys_Department where Department_ParID='{0}')))", EscapeSql(Parid));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sQLString).Tables[0];
         }
         public override DataTable GetSTypeList(string DBName, string loginid, string parid)
@@ -298,11 +298,11 @@ namespace DBUtility.PhoneInterface
             string[] obj = new string[6]
             {
                 text4,
-                " and SupplierType_ParID='",
+                " and (SupplierType_ParID='",
                 EscapeSql(parid),
                 "' or SupplierTypeID in(select SupplierType_ID from Sys_SupplierType where SupplierType_ParID in(select SupplierType_ID from Sys_SupplierType where SupplierType_ParID='",
                 EscapeSql(parid),
-                "')) "
+                "'))) "
             };
             text4 = string.Concat(obj);
             if (parid == "0")
