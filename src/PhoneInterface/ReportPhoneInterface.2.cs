@@ -479,10 +479,10 @@ namespace DBUtility.PhoneInterface
                             byte[] bt = Convert.FromBase64String(entityfz.Img);   //所以这里的参数是你存储图片的Base64编码字符  
                             System.Data.SqlClient.SqlParameter[] parameters = {
                                                   new System.Data.SqlClient.SqlParameter("@_Img", bt)};
-                            string strupdatesql2 = @"update Ptypecomp set PicDate=getdate() where PTypeId='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'";
+                            string strupdatesql2 = @"update Ptypecomp set PicDate=getdate() where PTypeId='" + SqlValue(entityfz.PTypeID_) + "'";
                             int iexcute2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(strupdatesql2);
 
-                            string strselectDtypeImage = @"update Ptypecomp set PTypeimage= @_Img where PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "' or PTypeID='" + SqlValue(dtselectptype.Rows[0][0].ToString()) + "'";
+                            string strselectDtypeImage = @"update Ptypecomp set PTypeimage= @_Img where PTypeID='" + SqlValue(entityfz.PTypeID_) + "' or PTypeID='" + SqlValue(entityfz.PTypeID_) + "'";
                             int ikk = SQLDBManger.getDbHelper(DbName).ExecuteSql(strselectDtypeImage.ToString(), parameters);
 
 
