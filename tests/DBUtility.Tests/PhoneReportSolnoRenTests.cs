@@ -137,10 +137,9 @@ namespace DBUtility.Tests
                 rows.Rows.Cast<DataRow>().Select(r => string.Join(" ", r["VchNum"], r["TypeName"], r["PFullName"], r["Writer"], r["SizeName"], r["ColorName"], Convert.ToDecimal(r["Amt"]).ToString("0"))).ToArray());
         }
 
-        [Fact]
-        public void P19_GetDealersBTypeAPTotalReportGivesWhatTheDealerHasStillToReceive()
+        private static void Dealers(string db)
         {
-            TestDb.Run("pb_dealers",
+            TestDb.Run(db,
                 "create table View_Dealers_Report (ETypeID int, ETypeID_ int, STypeID_ varchar(10), BTypeID_ varchar(10), lxje decimal(18,2), yfje decimal(18,2), ye decimal(18,2))",
                 "create table ESUser (ETypeid int, UserID varchar(10))",
                 "create table B_PosCustomer (BTypeID varchar(10), ETypeID int, [Total] decimal(18,2), PrivilegeAmount decimal(18,2), CashAmount decimal(18,2), BankAmount decimal(18,2), CouponAmount decimal(18,2), AliPay decimal(18,2), WxPay decimal(18,2))",
@@ -148,17 +147,35 @@ namespace DBUtility.Tests
                 "create table B_BasicCustomerShType (BtypeId varchar(10), STypeId varchar(10), GrpID int)",
                 "create table B_BasicCustomerSType (STypeId varchar(10), STypeName nvarchar(20))",
                 "insert into View_Dealers_Report values (7, 7, '00000', 'D1', 100, 40, 60)",
+                "insert into ESUser values (8, 'u2')",
                 "insert into B_PosCustomer values ('00000', 7, 500, 10, 100, 50, 0, 20, 20)",
                 "insert into B_BasicCustomer values ('D1', 'N1', N'一号经销商')",
                 "insert into B_BasicCustomerShType values ('D1', '00000', 3)",
                 "insert into B_BasicCustomerSType values ('00000', N'总部')");
+        }
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers", "", "D1", 0, "u1");
+        [Fact]
+        public void P19_GetDealersBTypeAPTotalReportGivesWhatTheDealerHasStillToReceive()
+        {
+            Dealers("pb_dealers");
+
+            // "-1" is the administrator, who sees every employee's receivables
+            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers", "", "D1", 0, "-1");
 
             DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
             Assert.Equal("一号经销商 总部 1", row["BName"] + " " + row["STypeName"] + " " + row["Grade"]);
             Assert.Equal(300m, Convert.ToDecimal(row["Receivable"]));
             Assert.Equal(-300m, Convert.ToDecimal(row["ReceivablesMoneyMoney"]));
+        }
+
+        [Fact]
+        public void P19_GetDealersBTypeAPTotalReportHidesAnotherEmployeesReceivablesFromAUser()
+        {
+            Dealers("pb_dealers_user");
+
+            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers_user", "", "D1", 0, "u2");
+
+            Assert.Empty(rows.Rows);
         }
 
         [Fact]
