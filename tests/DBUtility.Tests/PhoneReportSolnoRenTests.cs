@@ -49,6 +49,20 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void P7_GetCustomerListUnderAParentGivesOnlyTheUsersCustomersWhenRightsAreRestricted()
+        {
+            TestDb.Run("pb_customers_parent", Settings, SelectTypes, Customers,
+                "create table Sys_CustomerRelationUser (Customer_ID varchar(10), CompanyUser varchar(20))",
+                "insert into Sys_Setting values ('321', '3', '1')",
+                "insert into Sys_Customer values ('5', '5', 'C05', N'总店', 'ZD', '0', 'True'), ('1', '1', 'C01', N'东方超市', 'DFCS', '5', 'True'), ('2', '2', 'C02', N'西城商店', 'XCSD', '5', 'True'), ('3', '3', 'C03', N'南门批发', 'NMPF', '1', 'True')",
+                "insert into Sys_CustomerRelationUser values ('1', 'u1')");
+
+            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers_parent", "u1", "5", "", "", "", "");
+
+            Assert.Equal(new[] { "C01" }, PbSetup.Column(rows, "Customer_Code"));
+        }
+
+        [Fact]
         public void P7_GetCustomerListSearchesCodeNameAndSpellWhenRightsAreOpen()
         {
             TestDb.Run("pb_customers_open", Settings, SelectTypes, Customers,
