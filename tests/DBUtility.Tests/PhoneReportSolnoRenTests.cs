@@ -193,6 +193,18 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void P11_GetPriceTrackOnLineTakesTheProductsSeparatedByBars()
+        {
+            TestDb.Run("pb_pricetrack_bars",
+                "create table fz_s_GetPriceTrackOnLineBillType (object_id int, object_name nvarchar(20), tableName varchar(20), ppricetypeid int, PriceName nvarchar(20), BTypeID varchar(10), PtypeId varchar(10))",
+                "insert into fz_s_GetPriceTrackOnLineBillType values (1, N'销售单', 'T1', 1, N'批发价', 'B1', 'P1'), (2, N'销售单', 'T2', 1, N'批发价', 'B1', 'P2'), (3, N'销售单', 'T3', 1, N'批发价', 'B1', 'P3')");
+
+            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetPriceTrackOnLine("pb_pricetrack_bars", "P1|P2", "B1", "");
+
+            Assert.Equal(new[] { "T1", "T2" }, PbSetup.Column(rows, "TableName").OrderBy(t => t).ToArray());
+        }
+
+        [Fact]
         public void P22_GetXuyifangListsTheUsersAndTheDepartmentsFeeBillsOfTheDay()
         {
             TestDb.Run("pb_xuyifang",
