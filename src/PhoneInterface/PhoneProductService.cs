@@ -196,6 +196,7 @@ namespace DBUtility.PhoneInterface
                 if (int.Parse(dt_pd1.Rows[0][0].ToString()) > 0)
                 {
                     str_result = StringTable.GetString2(2107311);
+                    return str_result;
                 }
                 //如果是添加条码的话
                 else

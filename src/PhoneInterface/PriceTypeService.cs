@@ -245,6 +245,7 @@ namespace DBUtility.PhoneInterface
                 if (int.Parse(dtProNoCount.Rows[0][0].ToString()) > 0)
                 {
                     mess = StringTable.GetString2(2108325);//货号已经存在
+                    return mess;
                 }
                 else
                 {
