@@ -205,7 +205,7 @@ namespace DBUtility.PhoneInterface
                 showSupplierTradeCenter = StringTable.GetString2(1389580);
                 returnSupplierTradeCenter = StringTable.GetString2(392340);
             }
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 showSupplierTradeCenter = StringTable.GetString2(1389580);
                 returnSupplierTradeCenter = StringTable.GetString2(392340);

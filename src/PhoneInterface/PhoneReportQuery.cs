@@ -40,7 +40,7 @@ namespace DBUtility.PhoneInterface
                 userFilter = StringTable.GetString2(1389580);
                 userCondition = StringTable.GetString2(392340);
             }
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 userFilter = StringTable.GetString2(1389580);
                 userCondition = StringTable.GetString2(392340);

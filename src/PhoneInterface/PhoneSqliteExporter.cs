@@ -193,7 +193,7 @@ namespace DBUtility.PhoneInterface
                 sSTypeID_ = StringTable.GetString2(1389580);
                 WhereAP = StringTable.GetString2(392340);
             }
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 sSTypeID_ = StringTable.GetString2(1389580);
                 WhereAP = StringTable.GetString2(392340);

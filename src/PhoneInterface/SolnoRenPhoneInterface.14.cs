@@ -24,8 +24,7 @@ namespace DBUtility.PhoneInterface
                 BillTypeYS = StringTable.GetString2(1389580);
                 BillTypeXS = StringTable.GetString2(392340);
             }
-
-            if (BNum == StringTable.GetString2(13187))
+            else if (BNum == StringTable.GetString2(13187))
             {
                 BillTypeYS = StringTable.GetString2(1389580);
                 BillTypeXS = StringTable.GetString2(392340);
