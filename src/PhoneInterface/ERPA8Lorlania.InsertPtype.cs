@@ -280,8 +280,8 @@ namespace DBUtility.PhoneInterface
 							else
 							{
 								// No existing row, so a new one is inserted for this product,
-								// numbered i + 1 and stamped with the current time.
-								sqlp = string.Format(StringTable.GetString2(1288731), tranid, i + 1, DateTime.Now.ToString());
+								// numbered by its row flag and stamped with the current time.
+								sqlp = string.Format(StringTable.GetString2(1288731), tranid, EscapeSqlLiteral(dt4.Rows[i][StringTable.GetString2(1288376)].ToString()), DateTime.Now.ToString());
 							}
 							var output = (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName)).Writre(sqlp, array);
 						}

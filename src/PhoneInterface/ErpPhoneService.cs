@@ -396,7 +396,7 @@ namespace DBUtility.PhoneInterface
                                 }
                                 else
                                 {
-                                    str18 = string.Format(StringTable.GetString2(1288731), parid, i + 1, DateTime.Now.ToString());
+                                    str18 = string.Format(StringTable.GetString2(1288731), parid, EscapeSql(list2.Rows[i][StringTable.GetString2(1288376)].ToString()), DateTime.Now.ToString());
                                 }
                                 int num3 = SQLDBManger.getDbHelper(DbName).Writre(str18, blobFile);
                             }
