@@ -67,7 +67,7 @@ namespace DBUtility.PhoneInterface
             table["Layer"] = FullName;
             table["ChildNames"] = FullName;
             table["TypeCode"] = string.Empty;
-            table["FullName"] = TelAndAddress;
+            table["FullName"] = FullName;
             table["TypeHelp"] = string.Empty;
             table["LinkMan"] = LinkMan1;
             table["LinkTel"] = string.Empty;
@@ -78,7 +78,7 @@ namespace DBUtility.PhoneInterface
             table["Flag"] = 0;
             table["TypeComment"] = LinkComment1;
             table["CreatorID"] = FullName;
-            table["EDateTime"] = "2016-05-03 16:37:55";
+            table["EDateTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             table["Deposit"] = string.Empty;
             table["CurDebt"] = string.Empty;
             table["Debt"] = string.Empty;
@@ -194,13 +194,14 @@ namespace DBUtility.PhoneInterface
             // For example, code A01 and name Shirt give "A01_Shirt".
             sbSql.Append("SELECT (isnull(gb.UserCode, '') + '_' + isnull(gb.FullName, '')) AS FullName,gb.Prefix,");
             // Products with IfUseBatch '0' contribute 0 to Number.
-            sbSql.Append("sum(case when gb.IfUseBatch = '0' then 0 else (");
+            sbSql.Append("sum(case when gb.IfUseBatch = '0' then 0 else (ge.Balance");
             // A NULL sum of PurPrice is reported as 0, while LLPrice1 and Price3 can still come
             // back NULL.
             sbSql.Append(") end) as Number,(case when sum(gb.PurPrice) is null then 0 else sum(gb.PurPrice) end) as PurPrice,SUM(gb.LLPrice1) as LLPrice1, ");
             sbSql.Append("SUM(gb.Price3) as Price3 ");
             sbSql.Append("FROM dbo.GoodsEntries AS ge INNER JOIN dbo.PubGoods AS gb ON gb.PTypeID = ge.PTypeID AND(gb.IfStop = 0) ");
             sbSql.Append("AND ge.Balance > 0 " + sqlwhere);
+            sbSql.Append(" group by gb.UserCode, gb.FullName, gb.Prefix");
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sbSql.ToString()).Tables[0];
         }
         /// <summary>
@@ -237,16 +238,16 @@ namespace DBUtility.PhoneInterface
                     string[] abc = PTypeID.Split(',');
                     if (abc.Length == 1)
                     {
-                        sqlwhere = sqlwhere + "and gt.PTypeID =" + SqlIds(PTypeID) + " ";
+                        sqlwhere = sqlwhere + "and ge.PTypeID =" + SqlIds(PTypeID) + " ";
                     }
                     else
                     {
-                        sqlwhere = sqlwhere + "and gt.PTypeID in(" + SqlIds(PTypeID) + ")";
+                        sqlwhere = sqlwhere + "and ge.PTypeID in(" + SqlIds(PTypeID) + ")";
                     }
                 }
                 catch
                 {
-                    sqlwhere = sqlwhere + "and gt.PTypeID =" + SqlIds(PTypeID) + " ";
+                    sqlwhere = sqlwhere + "and ge.PTypeID =" + SqlIds(PTypeID) + " ";
                 }
             }
             if (BTypeID.Trim().ToString() != "")
@@ -254,20 +255,20 @@ namespace DBUtility.PhoneInterface
                 sqlwhere = sqlwhere + "and bt.BTypeID =" + SqlIds(BTypeID) + " ";
             }
 
-            // Each Price subquery is used as a scalar value, and SQL Server raises an error when
-            // one yields more than one row. The same sqlwhere is repeated inside every subquery.
+            // Each Price subquery is used as a scalar value and takes only its first row.
+            // The same sqlwhere is repeated inside every subquery.
             sql = "select bt.BTypeID,ge.ETypeID,(isnull(gb.UserCode,'')+'_'+isnull(gb.FullName, ''))as FullName,s.Name,sum(ge.Balance)as Number,gb.Prefix, " +
-                   "(select CurTaxPrice from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
+                   "(select top 1 CurTaxPrice from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
                    "where ge.Balance>0 " + sqlwhere + " ) as Price0 ,  " +
-                  "(select CurPrice1 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
+                  "(select top 1 CurPrice1 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
                   "where ge.Balance>0 " + sqlwhere + " ) as Price1, " +
-                  "(select CurPrice3 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
+                  "(select top 1 CurPrice3 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID  inner join EmpStores es on es.KTypeID=ge.KTypeID " +
                   "where ge.Balance>0 " + sqlwhere + ") as Price2, " +
-                  "ge.CurTaxPrice as Price3 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID left join GoodsGift gt on gt.PTypeID = g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID " +
+                  "ge.CurTaxPrice as Price3 from GoodsEntries ge inner join Goods g on ge.PTypeID =g.PTypeID inner join PubGoods gb on gb.PTypeID = ge.PTypeID left join GoodsGift gt on gt.PTypeID = g.PTypeID inner join PubBType bt on ge.BTypeID = bt.BTypeID " +
                   "and (((convert(varchar(20),getdate(),23) between convert(varchar(20), gt.BeginDate, 23) and convert(varchar(20), gt.EndDate, 23)) and (gt.EndDate = 0)) or (gt.BeginDate = 0 and gt.EndDate = 0) or gt.EndDate = 0 or " +
                   "((convert(varchar(20), getdate(), 23) between convert(varchar(20), gt.BeginDate, 23) and convert(varchar(20), gt.EndDate, 23)) and (gt.BeginDate = 0)) or " +
                   "((convert(varchar(20), getdate(), 23) between convert(varchar(20), gt.BeginDate, 23) and convert(varchar(20), gt.EndDate, 23)) or (gt.BeginDate = 0 and gt.EndDate = 0))) " +
-                  "inner join Sizes s on g.SizeGroupID = s.SizeGroupID and g.SizeID = s.SizeID inner join EmpStores es on es.KTypeID = ge.KTypeID where ge.Balance> 0 " +
+                  "inner join Sizes s on g.SizeGroupID = s.SizeGroupID and g.SizeID = s.SizeID inner join EmpStores es on es.KTypeID = ge.KTypeID where ge.Balance> 0 " + sqlwhere + " " +
                   "group by gt.Price, ge.CurPrice1, ge.CurPrice2, ge.CurTaxPrice, bt.BTypeID, ge.ETypeID, gb.UserCode, gb.FullName, s.Name, gb.Prefix,es.EmpID";
 
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), tablename);
