@@ -131,7 +131,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     ainputerName = StringTable.GetString2(1642220);
-                    CTypeCode = "BaseType.employeeTypes='" + EscapeSqlLiteral(UserId) + "'";
+                    CTypeCode = " and BaseType.employeeTypes='" + EscapeSqlLiteral(UserId) + "'";
                     a0inputerName = "Stockbill.inputEName in(select eName from employee where employeeTypes='" + EscapeSqlLiteral(UserId) + "')";
                 }
             }
