@@ -263,8 +263,8 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    PowerWhere = StringTable.GetString2(1389599) + UserId + StringTable.GetString2(3548);
-                    BGroupBy = StringTable.GetString2(2769465) + UserId + StringTable.GetString2(1389901);
+                    PowerWhere = StringTable.GetString2(1389599) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
+                    BGroupBy = StringTable.GetString2(2769465) + EscapeSqlLiteral(UserId) + StringTable.GetString2(1389901);
                 }
             }
 
@@ -273,9 +273,9 @@ namespace DBUtility.PhoneInterface
             stbSql.Append(StringTable.GetString2(2782487));
             stbSql.Append(StringTable.GetString2(2782857));
             stbSql.Append(StringTable.GetString2(1391716) + PowerWhere + StringTable.GetString2(1569753));
-            stbSql.Append(StringTable.GetString2(1569782) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(2783225) + BGroupBy + StringTable.GetString2(1570109));
-            stbSql.Append(StringTable.GetString2(1570178) + BTypeID_ + StringTable.GetString2(1352015) + j + StringTable.GetString2(1570249));
-            stbSql.Append(StringTable.GetString2(2530137) + BTypeID_ + StringTable.GetString2(1392459) + BTypeID_ + StringTable.GetString2(1392494));
+            stbSql.Append(StringTable.GetString2(1569782) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(2783225) + BGroupBy + StringTable.GetString2(1570109));
+            stbSql.Append(StringTable.GetString2(1570178) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1352015) + j + StringTable.GetString2(1570249));
+            stbSql.Append(StringTable.GetString2(2530137) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1392459) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1392494));
 
             return SQLDBManger.getDbHelper(DbName).sql_table(stbSql.ToString(), tableBTypeAPTotalReport);
         }
