@@ -44,7 +44,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                sqlArea = StringTable.GetString2(1349101) + UserId + StringTable.GetString2(75);
+                sqlArea = StringTable.GetString2(1349101) + EscapeSqlLiteral(UserId) + StringTable.GetString2(75);
                 sqlOrder = StringTable.GetString2(1384106);
                 sqlType = StringTable.GetString2(1384147);
             }
@@ -55,7 +55,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                sqlB = StringTable.GetString2(1384184) + UserId + StringTable.GetString2(3548);
+                sqlB = StringTable.GetString2(1384184) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
                 sqlOrder2 = StringTable.GetString2(2030845);
             }
             strSql.Append(StringTable.GetString2(2783477));
@@ -70,9 +70,9 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2785410));
             strSql.Append(StringTable.GetString2(2785580));
             strSql.Append(StringTable.GetString2(2785701));
-            strSql.Append(StringTable.GetString2(1388528) + BeginDate + StringTable.GetString2(1388567) + EndDate + StringTable.GetString2(3548));
-            strSql.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            strSql.Append(StringTable.GetString2(2785883) + KTypeID_ + StringTable.GetString2(2785926) + ETypeID + StringTable.GetString2(1388700));
+            strSql.Append(StringTable.GetString2(1388528) + EscapeSqlLiteral(BeginDate) + StringTable.GetString2(1388567) + EscapeSqlLiteral(EndDate) + StringTable.GetString2(3548));
+            strSql.Append(StringTable.GetString2(1388606) + EscapeSqlLiteral(PTypeID_) + StringTable.GetString2(1388647) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1388700));
+            strSql.Append(StringTable.GetString2(2785883) + EscapeSqlLiteral(KTypeID_) + StringTable.GetString2(2785926) + EscapeSqlLiteral(ETypeID) + StringTable.GetString2(1388700));
             strSql.Append(StringTable.GetString2(1388831) + sqlOrder + sqlB);
             strSql.Append(StringTable.GetString2(392340) + sqlType + sqlOrder2 + StringTable.GetString2(2785973));
             tb = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), tb);
