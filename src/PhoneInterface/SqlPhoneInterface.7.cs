@@ -42,7 +42,7 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    strScID = StringTable.GetString2(1349101) + UserId + StringTable.GetString2(75);
+                    strScID = StringTable.GetString2(1349101) + EscapeSqlLiteral(UserId) + StringTable.GetString2(75);
                     strBrand = StringTable.GetString2(1384106);
                     strTypeId = StringTable.GetString2(1384147);
                 }
@@ -53,7 +53,7 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    strBrand2 = StringTable.GetString2(1384184) + UserId + StringTable.GetString2(3548);
+                    strBrand2 = StringTable.GetString2(1384184) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
                     strTypeId2 = StringTable.GetString2(2030845);
                 }
                 if (ENum == StringTable.GetString2(13187))
@@ -62,7 +62,7 @@ namespace DBUtility.PhoneInterface
                 else
                 {
                     strsql2 = StringTable.GetString2(2833589);
-                    strsql3 = StringTable.GetString2(2833700) + UserId + StringTable.GetString2(3548);
+                    strsql3 = StringTable.GetString2(2833700) + EscapeSqlLiteral(UserId) + StringTable.GetString2(3548);
                 }
             }
 
@@ -78,9 +78,9 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2842250));
             strSql.Append(StringTable.GetString2(2785580) + strsql3);
             strSql.Append(StringTable.GetString2(2785701));
-            strSql.Append(StringTable.GetString2(1388528) + BeginDate + StringTable.GetString2(1388567) + EndDate + StringTable.GetString2(3548));
-            strSql.Append(StringTable.GetString2(1388606) + PTypeID_ + StringTable.GetString2(1388647) + BTypeID_ + StringTable.GetString2(1388700));
-            strSql.Append(StringTable.GetString2(2785883) + KTypeID_ + StringTable.GetString2(2785926) + ETypeID + StringTable.GetString2(1388700));
+            strSql.Append(StringTable.GetString2(1388528) + EscapeSqlLiteral(BeginDate) + StringTable.GetString2(1388567) + EscapeSqlLiteral(EndDate) + StringTable.GetString2(3548));
+            strSql.Append(StringTable.GetString2(1388606) + EscapeSqlLiteral(PTypeID_) + StringTable.GetString2(1388647) + EscapeSqlLiteral(BTypeID_) + StringTable.GetString2(1388700));
+            strSql.Append(StringTable.GetString2(2785883) + EscapeSqlLiteral(KTypeID_) + StringTable.GetString2(2785926) + EscapeSqlLiteral(ETypeID) + StringTable.GetString2(1388700));
             strSql.Append(StringTable.GetString2(1388831) + strBrand + strBrand2);
             strSql.Append(StringTable.GetString2(392340) + strTypeId + strTypeId2 + StringTable.GetString2(195639) + strsql1 + StringTable.GetString2(1485928));
 
@@ -92,6 +92,8 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetSaleTotalReport(string DbName, string stypeid, string BeginDate, string EndDate)
         {
             DataTable dt = new System.Data.DataTable();
+            BeginDate = EscapeSqlLiteral(BeginDate);
+            EndDate = EscapeSqlLiteral(EndDate);
 
             StringBuilder strSql = new System.Text.StringBuilder();
 
