@@ -180,7 +180,7 @@ namespace DBUtility.PhoneInterface
 
 
 
-            StrSql.Append(string.Format(@"select isnull(SUM(StockQty),0) StockQty from pos_View_StockWithPrice where BillTypeID <>14502 {0} ", QXkt));
+            StrSql.Append(string.Format(@"select isnull(SUM(StockQty),0) StockQty from pos_View_StockWithPrice where BillTypeID <>14502 {0} {1} ", QXkt, strKTypeID_));
 
 
 
@@ -196,9 +196,9 @@ namespace DBUtility.PhoneInterface
 
                 {
 
-                    // Every row of SqlDataSet is overwritten with this second total, so the
-                    // filtered quantity read first is replaced whenever dtQty returns a row. An
-                    // aggregate without GROUP BY always returns exactly one row.
+                    // Every row of SqlDataSet is overwritten with this second total, which takes
+                    // the same warehouse filter. An aggregate without GROUP BY always returns
+                    // exactly one row.
                     datarow["StockQty"] = dtQty.Rows[0]["StockQty"].ToString();
 
                 }
@@ -469,8 +469,8 @@ namespace DBUtility.PhoneInterface
                                            isnull(sum(StockQty),0) StockQty,
                                            isnull(sum(StockQty * ck.Prices),0) CkTotal,
                                            isnull(sum(StockQty * ls.Prices),0) LsTotal,
-                                           isnull(convert(float,decimal(18,2),sec.Price/100.0),0) qjprice,
-                                           isnull(convert(float,decimal(18,2),sec.LxNHSL),0) dxts
+                                           isnull(convert(float,convert(decimal(18,2),sec.Price/100.0)),0) qjprice,
+                                           isnull(convert(float,convert(decimal(18,2),sec.LxNHSL)),0) dxts
                                            from Pos_View_StockWithPrice
                                            left join
                                              (select ptypeid,pprice as Prices from dbo.ch_PriceSystem_Detail where pricesysid =(select ID from ch_PriceSystem_Master where status=0) and  ptypeID in (select id from dbo.Pos_P_Type)) ck
