@@ -252,8 +252,8 @@ namespace DBUtility.PhoneInterface
             // (EnterAndLeave '2', Iszc '1').
             sb.Append("  SELECT PTypeID_,PTypeName_,SUM(CSaleNum) CSaleNum into #sh from (  ");
             sb.Append("select   ");
-            sb.Append("	 CK_SellProductTraceInfo.ProductID as PTypeID,  ");//--商品编号,
-            sb.Append("	 BT_PType.PrintName_ as PTypeName,	 ");//--商品名称,
+            sb.Append("	 CK_SellProductTraceInfo.ProductID as PTypeID_,  ");//--商品编号,
+            sb.Append("	 BT_PType.PrintName_ as PTypeName_,	 ");//--商品名称,
             sb.Append("	 0 as CSaleNum from CK_SellProductTraceInfo(nolock) ");//--已扫描数量,
             sb.Append("	join (select * from [BT_Product] ");//--款式表
             sb.Append("	 where 1=1  		 )as BT_PType on CK_SellProductTraceInfo.ProductID=BT_PType.ID_  ");//--款式表连接账套商品表
@@ -278,15 +278,15 @@ namespace DBUtility.PhoneInterface
             sb.Append("	 where isnull(BT_PackagingCondition.PackagingState_,0)=1 " + kw + " and CK_SellProductTraceInfo.EnterAndLeave='2'  ");
             sb.Append("  and Isck='1' and Iszc='1' ");//--没有了（变成在库，0）
             sb.Append("	  group by BT_PType.PTypeID_,BT_PType.PrintName_,ProductID ");
-            // Groups whose summed count is zero are discarded inside the derived table, before the
-            // outer regrouping.
-            sb.Append(" group by PTypeID_,PTypeName_ having SUM(CSaleNum)<>'0' ");
+            // Leaving-branch groups whose count is zero are discarded inside the derived table,
+            // before the outer regrouping.
+            sb.Append(" having COUNT(CK_SellProductTraceInfo.CodeTraceMa)<>0 ");
             sb.Append(" ) a group by PTypeID_,PTypeName_ ");
 
 
             // Each product's count is the #fc total plus the #sh total. A product missing from
             // either temp table contributes 0 from that table, so 4 and no #sh row give 4.
-            sb.Append(" Select  distinct A.PTypeID_ as PTypeID,A.PrintName_ as PTypeName,Tb3.B1BTypeName as B1BTypeName,Tb3.B2BTypeName as B2BTypeName, Tb3.B3BTypeName as B3BTypeName,isnull((select CSaleNum from #fc where PTypeID_=A.PTypeID_ ),0)+ isnull((select CSaleNum  from #sh where PTypeID_=A.PTypeID_ ),0)  as CSaleNum INTO #f  From BT_PType A  ");
+            sb.Append(" Select  distinct A.PTypeID_ as PTypeID,A.PrintName_ as PTypeName,Tb3.B1BTypeName as B1BTypeName,Tb3.B2BTypeName as B2BTypeName, Tb3.B3BTypeName as B3BTypeName,isnull((select CSaleNum from #fc where PTypeID=A.PTypeID_ ),0)+ isnull((select CSaleNum  from #sh where PTypeID_=A.PTypeID_ ),0)  as CSaleNum INTO #f  From BT_PType A  ");
             sb.Append("left join  ");
             sb.Append(" (  ");
             sb.Append(" Select distinct PTypeID_,B1.BTypeName_ B1BTypeName,B2.BTypeName_  B2BTypeName,B3.BTypeName_ B3BTypeName from  (  ");//--款式表对应类型表
@@ -299,9 +299,9 @@ namespace DBUtility.PhoneInterface
             sb.Append("  left join BT_BType B3 on BTypeFID_3 = B3.BTypeID_ )Tb3 on A.PTypeID_= Tb3.PTypeID_    ");
 
             sb.Append("	 where 1=1   ");
-            // The COLLATE clauses give every output column the same collation. Null category names
+            // The COLLATE clauses give every text output column the same collation. Null category names
             // are returned as empty strings.
-            sb.Append("	 SELECT distinct PTypeID_ COLLATE Chinese_PRC_CI_AS PTypeID_,PTypeName_ COLLATE Chinese_PRC_CI_AS PTypeName_,isnull(B1BTypeName_,'') COLLATE Chinese_PRC_CI_AS B1BTypeName_,isnull(B2BTypeName_,'') COLLATE Chinese_PRC_CI_AS B2BTypeName_, isnull(B3BTypeName_,'') COLLATE Chinese_PRC_CI_AS B3BTypeName_, isnull(PgTypeName_,'') COLLATE Chinese_PRC_CI_AS PgTypeName_, isnull(CSaleNum,0) COLLATE Chinese_PRC_CI_AS CSaleNum FROM #f");
+            sb.Append("	 SELECT distinct PTypeID COLLATE Chinese_PRC_CI_AS PTypeID_,PTypeName COLLATE Chinese_PRC_CI_AS PTypeName_,isnull(B1BTypeName,'') COLLATE Chinese_PRC_CI_AS B1BTypeName_,isnull(B2BTypeName,'') COLLATE Chinese_PRC_CI_AS B2BTypeName_, isnull(B3BTypeName,'') COLLATE Chinese_PRC_CI_AS B3BTypeName_, '' COLLATE Chinese_PRC_CI_AS PgTypeName_, isnull(CSaleNum,0) CSaleNum FROM #f");
             // Only products with a non-zero combined count are returned, ordered by product id.
             sb.Append("	 where CSaleNum !=0  order by PTypeID_ ");
             return SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
