@@ -296,8 +296,8 @@ namespace DBUtility.PhoneInterface
                                     photo = br.ReadBytes(Convert.ToInt32(ms.Length));//流转字节数
 
                                     Dictionary<string, object> dic = new Dictionary<string, object>();
-                                    dic.Add("billnumberid", tempcustomname);
-                                    dic.Add("billcode", tempBillIndexValue);
+                                    dic.Add("billnumberid", tempBillIndexValue);
+                                    dic.Add("billcode", tempcustomname);
                                     dic.Add("customname", tempcustomvalue);
                                     // The photo path is the BillIndexValue column followed by the
                                     // 14-digit timestamp, so "P1" gives "P1" plus 14 digits.
@@ -330,7 +330,7 @@ namespace DBUtility.PhoneInterface
                 if (EditionName.Contains("drarafen"))
                 {
                     StringBuilder sb = new StringBuilder();
-                    sb.Append(@"if exists (select * from sysobjects where name= 'StockBillCgJcTicket' && xtype= 'U') select 1 else select 0");
+                    sb.Append(@"if exists (select * from sysobjects where name= 'StockBillCgJcTicket' and xtype= 'U') select 1 else select 0");
                     string msg = SQLDBManger.getDbHelper(DbName).sqltoname(sb.ToString(), 0);
                     // "0" means the table does not exist yet, so it is created before the check
                     // runs. The CREATE statement also guards itself with NOT EXISTS.
