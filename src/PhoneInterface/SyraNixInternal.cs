@@ -168,7 +168,7 @@ namespace DBUtility.PhoneInterface
          StringBuilder sql = new StringBuilder();
          DataTable dt1 = new DataTable();
          string objsqlp = "";
-         string objsqlm = "";
+         string objsqlm = "SELECT NULL";
 
          // A single id filters t_Item by id, while a comma list filters both tables by parentid;
          // if building the list throws, the single-id form is used.
@@ -199,19 +199,19 @@ namespace DBUtility.PhoneInterface
          // ALL.
          if (BTypeID.Trim().ToString() != "")
          {
-             objsqlp = string.Format("{0} UNION ALL SELECT id FROM t_PriceItem WHERE id='{1}'", objsqlp, EscapeSql(BTypeID));
+             objsqlp = string.Format("{0}SELECT id FROM t_PriceItem WHERE id='{1}'", objsqlp == "" ? "" : objsqlp + " UNION ALL ", EscapeSql(BTypeID));
          }
 
-         StringBuilder sb1 = sql.Append(string.Format(@" AND NOT EXISTS (SELECT 1 FROM S_PriceTrackBtypeOnLine WHERE PTypeID='{0}' AND PType=7)"
-         , EscapeSql(BTypeID)));
+         // When the customer is not listed in S_PriceTrackBtypeOnLine, the first result row carries
+         // Execute '1' and no term data, ahead of the term rows, which carry Execute 0.
+         StringBuilder sb2 = sql.Append("SELECT '1' [Execute], NULL StartTime, NULL EndTime, NULL SumCount, NULL SumCountCost, NULL SumMoney, NULL CDAvgPrice, NULL FinishAvgPrice, NULL lastDate, NULL CreateDate");
 
-         // The first result row carries Execute '1' and no term data, ahead of the term rows,
-         // which carry Execute 0.
-         StringBuilder sb2 = sql.Append("SELECT '1' Execute");
+         StringBuilder sb1 = sql.Append(string.Format(@" WHERE NOT EXISTS (SELECT 1 FROM S_PriceTrackBtypeOnLine WHERE PTypeID='{0}' AND PType=7)"
+         , EscapeSql(BTypeID)));
 
          StringBuilder sb3 = sql.Append(@" UNION ALL
 ");
-         StringBuilder sb4 = sql.Append(string.Format(@"SELECT '0' Execute
+         StringBuilder sb4 = sql.Append(string.Format(@"SELECT '0' [Execute]
           , StartTime, EndTime,
             SumCount = (SELECT SUM(dbo.t_SaleOrder.SumCount) FROM dbo.t_SaleOrder WHERE DepartmentID IN({0})),", objsqlm));
 
@@ -249,13 +249,14 @@ FROM S_TypeGroup WHERE GroupFlag=51 )TABLE_b  ON TABLE_a.TypeIDP=TABLE_b.TypeID"
          StringBuilder sb10 = sql.Append(@"
 UNION");
          StringBuilder sb11 = sql.Append(@"
-select StartTime, CreateDate, EndTime, 0 Execute,
+select 0 [Execute], StartTime, EndTime,
 SumCount = (SELECT SUM(FSaleCount) FROM dbo.rp_SaleOut),
 SumCountCost = (SELECT SUM(FSaleCount1)  FROM dbo.rp_SaleOut),
 SumMoney = (SELECT SUM(FSaleMoney)  FROM dbo.rp_SaleOut),
 CDAvgPrice = (SELECT AVG(FSalePrice) FROM dbo.rp_SaleOut),
 FinishAvgPrice = (SELECT ISNULL(AVG(rp_SaleOut.FSalePrice),0)   FROM dbo.rp_SaleOut),
-lastDate = (SELECT ISNULL(MAX(dbo.rp_SaleOut.TheDate),StartTime)   FROM dbo.rp_SaleOut)");
+lastDate = (SELECT ISNULL(MAX(dbo.rp_SaleOut.TheDate),StartTime)   FROM dbo.rp_SaleOut),
+CreateDate");
 
          // The IN list is closed by the parentheses appended in the next step, so these two
          // appends must stay together.
