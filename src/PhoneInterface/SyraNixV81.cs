@@ -41,22 +41,22 @@ namespace DBUtility.PhoneInterface
             sql.Append(") as AllTotalNumber ");
             //商品列表
             sql.Append(" from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid ");
-            sql.Append(" where a.flag=0 and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "' ");
+            sql.Append(" where a.flag=0 and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "' ");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,sum(a.xnumber),sum(a.amount),'',sum(a.ccnumber),0,'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.flag=1 and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "'");
+            sql.Append(" where a.flag=1 and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "'");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,sum(a.xnumber),sum(a.amount),'',sum(a.ccnumber),0,'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.flag=2 and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "' ");
+            sql.Append(" where a.flag=2 and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "' ");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,sum(a.xnumber),sum(a.amount),'',sum(a.ccnumber),0,'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.flag=3 and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "' ");
+            sql.Append(" where a.flag=3 and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "' ");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,sum(a.xnumber),sum(a.amount),'',sum(a.ccnumber),0,'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.flag=4 and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "'");
+            sql.Append(" where a.flag=4 and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "'");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname");
             sql.Append(" union all select vp.xid,vp.xcode,vp.xname,0,0,'',0,sum(a.xnumber),'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.beizhu='已回' and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "'");
+            sql.Append(" where a.beizhu='已回' and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "'");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,0,0,'',0,sum(a.xnumber),'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.beizhu='未回' and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "'");
+            sql.Append(" where a.beizhu='未回' and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "'");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname union all select vp.xid,vp.xcode,vp.xname,0,0,'',0,sum(a.xnumber),'','','','0','0',0 from PTypeView vp inner join datatable a(nolock) on a.ptypeid=vp.xid");
-            sql.Append(" where a.beizhu like '%代销%' and a.online=0 and a.xdate>='" + BeginDate + "' and xdate<='" + EndDate + "'");
+            sql.Append(" where a.beizhu like '%代销%' and a.online=0 and a.xdate>='" + BeginDate + "' and a.xdate<='" + EndDate + "'");
             sql.Append(" group by vp.xid,vp.xcode,vp.xname Print '5555= '+convert(varchar(100),getdate(),108)+'    sale-end'");//记录时间
             return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dt);
         }
@@ -150,15 +150,15 @@ namespace DBUtility.PhoneInterface
             string whereOrder = "";
             if (KTypeid.ToString().Trim() != "")
             {
-                whereOrder = whereOrder + " and datatable.ktypeid in (" + KTypeid + ")";
+                whereOrder = whereOrder + " and datatable.ktypeid in (" + SqlInList(KTypeid) + ")";
             }
             if (PTypeid.ToString().Trim() != "")
             {
-                whereOrder = whereOrder + " and datatable.ptypeid in (" + PTypeid + ") ";
+                whereOrder = whereOrder + " and datatable.ptypeid in (" + SqlInList(PTypeid) + ") ";
             }
             if (JobNumber.ToString().Trim() != "")
             {
-                whereOrder = whereOrder + " and jobnumtem.xcode in (" + JobNumber + " )";
+                whereOrder = whereOrder + " and jobnumtem.xcode in (" + SqlInList(JobNumber) + " )";
             }
             if (LoginId == "-1")
             {
@@ -610,6 +610,16 @@ namespace DBUtility.PhoneInterface
         private static string SqlLiteral(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string SqlInList(string value)
+        {
+            string[] items = value.Split(',');
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i] = "'" + SqlLiteral(items[i].Trim().Trim('\'')) + "'";
+            }
+            return string.Join(",", items);
         }
     }
 }
