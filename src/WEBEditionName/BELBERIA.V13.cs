@@ -90,6 +90,7 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(customerid))
             {
                 customerids = customerid.Split(';');
+                temp = "update ly_userdata set area = '租赁' where ";
             }
             else {
                 temp = "update ly_userdata set area = '租赁' where ";
@@ -106,7 +107,7 @@ namespace DBUtility.WEBEditionName
                     temp += "(customerid = '" + EscapeSql(k[0]) + "' and areaname = '租赁系统') or ";
                 }
             }
-            temp = temp.Remove(temp.Length - 2, 2);
+            temp = temp.Remove(temp.Length - 3, 3);
             strSql.Append(" " + temp + " ");
             strSql.Append("select * from ly_userdata where isdelete = 0 and type = 'A' order by disorder");
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
