@@ -129,7 +129,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" (select top 1 id,  (select isnull(count(ibillid),0) from [I_SignInImages] where BustomerId in (SELECT maxid from I_MaxKey where TableName = 'I_Btree'and BelongID = B_ID)) cou,Name,MainKey,B_AllId FullName, BTypeId, sgroup");
             strSql.Append(" from dbo.I_Btree where SortID = 1 and MainKey in ");
             strSql.Append(" (select maxid from I_MaxKey where TableName = 'I_Btree' and Type in ");
-            strSql.Append(" ('B0', 'B1', 'SB', 'SB1')) and B_State is null or B_State <> '-8') m where cou>0) m");
+            strSql.Append(" ('B0', 'B1', 'SB', 'SB1')) and (B_State is null or B_State <> '-8')) m where cou>0) m");
             strSql.Append(" LEFT JOIN");
             strSql.Append(" (select count(distinct etypename)totalcount,count(store)storecount,Btypeid,case when sum(store)=0 then 0 else 1 end storeb,MainKey,'0' total from (");
             strSql.Append(" select store,Btypeid,etypename,MainKey,yjlid MianKey  from (select sum(isstore)store,Btypeid,etypename,yjlid,MianKey,maxid MainKey  from (select * from (select etypename,case when pic='' or pic is null then '2' else '1' end isstore,m.MainKey,m.B_AllId ");
@@ -358,25 +358,25 @@ namespace DBUtility.WEBEditionName
             if (operation == "up")
             {
                 strSql.Append(string.Format(@"update [dbo].[CustomersByLode]
+                                                set sortID = 
+                                                (select top 1 sortID from [dbo].[CustomersByLode] where lodeid = {1} and sortID >  {4} order by sortID asc)
+                                                where sortID = {5} and customerid = {6} and lodeid = {7}
+                                                update [dbo].[CustomersByLode]
                                                 set sortID = {0}
                                                 where sortID = 
-                                                (select top 1 sortID from [dbo].[CustomersByLode] where lodeid = {1} and sortID >  (select sortID from [dbo].[CustomersByLode] where lodeid = {2} and  customerid = {3}) order by sortID asc)
-                                                update [dbo].[CustomersByLode]
-                                                set sortID = 
-                                                (select top 1 sortID from [dbo].[CustomersByLode] where sortID >  {4} order by sortID asc)
-                                                where sortID = {5} and customerid = {6} and lodeid = {7} ", sort, lodeid, lodeid, num, sort, sort, num, lodeid));
+                                                (select sortID from [dbo].[CustomersByLode] where lodeid = {2} and  customerid = {3}) and lodeid = {1} and customerid <> {3} ", sort, lodeid, lodeid, num, sort, sort, num, lodeid));
 
             }
             else
             {
                 strSql.Append(string.Format(@"update [dbo].[CustomersByLode]
+                                                set sortID = 
+                                                (select top 1 sortID from [dbo].[CustomersByLode] where lodeid = {1} and sortID <  {4} order by sortID desc)
+                                                where sortID = {5} and customerid = {6} and lodeid = {7}
+                                                update [dbo].[CustomersByLode]
                                                 set sortID = {0}
                                                 where sortID = 
-                                                (select top 1 sortID from [dbo].[CustomersByLode] where lodeid = {1} and sortID <  (select sortID from [dbo].[CustomersByLode] where lodeid = {2} and  customerid = {3}) order by sortID desc)
-                                                update [dbo].[CustomersByLode]
-                                                set sortID = 
-                                                (select top 1 sortID from [dbo].[CustomersByLode] where sortID <  {4} order by sortID desc)
-                                                where sortID = {5} and customerid = {6} and lodeid = {7} ", sort, lodeid, lodeid, num, sort, sort, num, lodeid));
+                                                (select sortID from [dbo].[CustomersByLode] where lodeid = {2} and  customerid = {3}) and lodeid = {1} and customerid <> {3} ", sort, lodeid, lodeid, num, sort, sort, num, lodeid));
             }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
