@@ -40,7 +40,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetAllCallPlanningList(string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(@"SELECT ID,BILLID,LOGINID,ETYPEID,ENAME,DATE,STATUS,MEMO FROM CALLPLANNING c left join STCT d on c.LOGINID=d.LOGINID ");
+            strSql.Append(@"SELECT c.ID,c.BILLID,c.LOGINID,d.ETYPEID,d.ENAME,c.DATE,c.STATUS,c.MEMO FROM CALLPLANNING c left join STCT d on c.LOGINID=d.LOGINID ");
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
@@ -58,11 +58,11 @@ namespace DBUtility.WEBEditionName
 
         public override DataTable GetCallPlanningDetailList(int page, int pagesize, ref int count,string loginid, string date, string DBName)
         {
-            string sql = string.Format(@"SELECT count(b.id) from CALLPLANNINGLINE b inner join CALLPLANNING a On a.BILLID = b.BILLID inner join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where LOGINID = '{0}' and date = '{1}' ", EscapeSqlValue(loginid), EscapeSqlValue(date));
+            string sql = string.Format(@"SELECT count(b.id) from CALLPLANNINGLINE b inner join CALLPLANNING a On a.BILLID = b.BILLID inner join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where a.LOGINID = '{0}' and a.date = '{1}' ", EscapeSqlValue(loginid), EscapeSqlValue(date));
             count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
 
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format(@"SELECT ID,NUM,BILLID,LOGINID,CUSTOMERID,ADDRESS from ( SELECT rownumber() OVER(order by b.NUM) as row, b.id , b.NUM,b.BILLID,a.LOGINID,b.CUSTOMERID,c.ADDRESS from CALLPLANNINGLINE b inner join CALLPLANNING a On a.BILLID = b.BILLID inner join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where LOGINID = '{0}' and date = '{1}' ) AS t  where row between '{2}' and '{3}'", EscapeSqlValue(loginid), EscapeSqlValue(date), page + 1, page + pagesize));
+            strSql.Append(string.Format(@"SELECT ID,NUM,BILLID,LOGINID,CUSTOMERID,ADDRESS from ( SELECT rownumber() OVER(order by b.NUM) as row, b.id , b.NUM,b.BILLID,a.LOGINID,b.CUSTOMERID,c.ADDRESS from CALLPLANNINGLINE b inner join CALLPLANNING a On a.BILLID = b.BILLID inner join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where a.LOGINID = '{0}' and a.date = '{1}' ) AS t  where row between '{2}' and '{3}'", EscapeSqlValue(loginid), EscapeSqlValue(date), page + 1, page + pagesize));
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
@@ -249,7 +249,7 @@ namespace DBUtility.WEBEditionName
                 where += " and Convert (date,c.DeliveryDate,23)<='" + EscapeSqlValue(enddate) + "'";
             }
             string strSql = @"   select a.ENAME AS stct_ENAME,* from CALLPLANNING f left join STCT a on a.ETYPEID=f.ETYPEID" +
-                               " inner join callPlanningLine b on f.BILLID=BILLID left join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where 1=1 " + where;
+                               " inner join callPlanningLine b on f.BILLID=b.BILLID left join CUSTOMERS c on b.CUSTOMERID=c.CUSTOMERID where 1=1 " + where;
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -259,7 +259,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetSimpleCallPlannings(string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(@"SELECT ID,BILLID,LOGINID,ETYPEID,ENAME,DATE,STATUS,MEMO FROM CALLPLANNING c left join STCT d on c.ETYPEID=d.ETYPEID ");
+            strSql.Append(@"SELECT c.ID,c.BILLID,c.LOGINID,c.ETYPEID,d.ENAME,c.DATE,c.STATUS,c.MEMO FROM CALLPLANNING c left join STCT d on c.ETYPEID=d.ETYPEID ");
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
