@@ -3,6 +3,7 @@ using Model;
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Text;
 
 
@@ -57,9 +58,9 @@ namespace DBUtility.WEBEditionName
             StringBuilder sql = new StringBuilder();
             sql.Append(" select a.chinesename,a.classname from (");
             sql.Append(" select t.chinesename,t5.name as classname,");
-            sql.Append(" (select SchClassId from(select*,dateadd(day,-((datepart(weekday,d.DateId)+5) % 7),d.DateId) ja from dbo.checkexact_signmaintain d) h where convert(nvarchar(7),ja,23) = convert(nvarchar(7),chuqindate,23)) as SchClassId,convert(nvarchar(7),chuqindate,23) as chuqindate,chuqinzhuangtai from ihr_daychuqin a left join staffinfo t on a.employeeid=t.employeeid ");
+            sql.Append(" (select SchClassId from(select*,dateadd(day,-((datepart(weekday,d.DateId)+5) % 7),d.DateId) ja from dbo.checkexact_signmaintain d) h where convert(nvarchar(7),ja,23) = convert(nvarchar(7),chuqindate,23)) as SchClassId,convert(nvarchar(7),chuqindate,23) as chuqindate,chuqinzhuangtai,a.chuqinbumen from ihr_daychuqin a left join staffinfo t on a.employeeid=t.employeeid ");
             sql.Append(" left join ihr_punchcarddate t1 on a.employeeid=t1.employeeid ");
-            sql.Append("  left join dbo.checkexact_SchClass t5 on t1.SchClassId=t5.ID where chuqinzhuangtai is not null   )a) a ");
+            sql.Append("  left join dbo.checkexact_SchClass t5 on t1.SchClassId=t5.ID where chuqinzhuangtai is not null   ) a ");
             sql.Append(" where a.SchClassId = a.classname order by CONVERT (int, chuqinbumen)  ");
             string classname;
             classname = SQLDBManger.getDbHelper(DBName).sqltoname(sql.ToString(), 0);
@@ -127,7 +128,7 @@ namespace DBUtility.WEBEditionName
                     string[] dtpand;
                     string shijian;
                     DateTime dt13 = DateTime.Now;
-                    date = dt13.ToString("G");
+                    date = dt13.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                     string shijian1 = date;
                     dtpand = shijian1.Split('-');
                     shijian = dtpand[2];
