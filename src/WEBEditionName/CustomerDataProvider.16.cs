@@ -16,12 +16,12 @@ namespace DBUtility.WEBEditionName
         {
             string sWhat = string.Empty;
             if (!string.IsNullOrEmpty(typename))
-                sWhat = " and LmName like '%" + typename + "%'";
+                sWhat = " and LmName like '%" + EscapeSqlValue(typename) + "%'";
 
             //查询当前图片
-            string strSQLString = string.Format("select OID,LmName,AppellationImg as Add1,AppellationHeight as Addsn from dbo.RALMEVEL_ApplicationsWarehouse where BillId='{0}' and LmName='{1}' and deleted IS NULL", EscapeSqlValue(BillId), EscapeSqlValue(typename));
-            // Takes the first result table of the query. The name filter is an exact match against
-            // typename.
+            string strSQLString = string.Format("select OID,LmName,AppellationImg as Add1,AppellationHeight as Addsn from dbo.RALMEVEL_ApplicationsWarehouse where BillId='{0}'{1} and deleted IS NULL", EscapeSqlValue(BillId), sWhat);
+            // Takes the first result table of the query. The name filter is a partial match on
+            // typename, and an empty typename adds no filter.
             return SQLDBManger.getDbHelper(DBName).Query(strSQLString).Tables[0];
         }
         public override DataTable GetRALMEVELUserRegisterInfo(string DbName)
