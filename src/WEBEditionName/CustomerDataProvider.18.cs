@@ -19,12 +19,12 @@ namespace DBUtility.WEBEditionName
             string strWhere = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                strWhere = " and (a.BTypeId=" + btypeid + StringTable.GetString2(3548);
+                strWhere = " and (a.BTypeId=" + long.Parse(btypeid) + StringTable.GetString2(3548);
             }
 
             if (!string.IsNullOrEmpty(loginid))
             {
-                strWhere = " and (a.EmpId=" + loginid + StringTable.GetString2(3548);
+                strWhere += " and (a.EmpId=" + long.Parse(loginid) + StringTable.GetString2(3548);
             }
 
             #endregion
@@ -139,10 +139,10 @@ namespace DBUtility.WEBEditionName
             string strbertypeid = string.Empty;
             if (!string.IsNullOrEmpty(typeName))
             {
-                strbertypeid = StringTable.GetString2(190280) + typeName + StringTable.GetString2(3548);
+                strbertypeid = StringTable.GetString2(190280) + typeName.Replace("'", "''") + StringTable.GetString2(3548);
             }
 
-            string sql = StringTable.GetString2(604659) + Billid + StringTable.GetString2(3548) + strbertypeid +
+            string sql = StringTable.GetString2(604659) + (Billid ?? string.Empty).Replace("'", "''") + StringTable.GetString2(3548) + strbertypeid +
                          StringTable.GetString2(217326);
 
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -181,7 +181,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int DelHolidayData(string num, string DBName)
         {
-            string strsql = "Delete from Holiday where Id=" + num + StringTable.GetString2(3548);
+            string strsql = "Delete from Holiday where Id=" + long.Parse(num) + StringTable.GetString2(3548);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql);
         }
 
@@ -192,19 +192,19 @@ namespace DBUtility.WEBEditionName
             string strWhere = "";
             if (!string.IsNullOrEmpty(StartTime))
             {
-                strWhere = strWhere + StringTable.GetString2(217987) + StartTime + StringTable.GetString2(3548);
+                strWhere = strWhere + StringTable.GetString2(217987) + StartTime.Replace("'", "''") + StringTable.GetString2(3548);
             }
             if (!string.IsNullOrEmpty(EndTime))
             {
-                strWhere = strWhere + StringTable.GetString2(218030) + EndTime + StringTable.GetString2(3548);
+                strWhere = strWhere + StringTable.GetString2(218030) + EndTime.Replace("'", "''") + StringTable.GetString2(3548);
             }
             if (!string.IsNullOrEmpty(cusid))
             {
-                strWhere = strWhere + StringTable.GetString2(218075) + cusid + StringTable.GetString2(3548);
+                strWhere = strWhere + StringTable.GetString2(218075) + cusid.Replace("'", "''") + StringTable.GetString2(3548);
             }
             if (!string.IsNullOrEmpty(empid))
             {
-                strWhere = strWhere + StringTable.GetString2(218112) + empid + StringTable.GetString2(3548);
+                strWhere = strWhere + StringTable.GetString2(218112) + empid.Replace("'", "''") + StringTable.GetString2(3548);
             }
             builder.Append(StringTable.GetString2(218149));
             builder.Append(StringTable.GetString2(219011));
@@ -278,7 +278,7 @@ namespace DBUtility.WEBEditionName
 
         public override DataTable GetPtypeById(string typeId, string DBName)
         {
-            string sql = StringTable.GetString2(605609) + typeId + StringTable.GetString2(3548);
+            string sql = StringTable.GetString2(605609) + (typeId ?? string.Empty).Replace("'", "''") + StringTable.GetString2(3548);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
