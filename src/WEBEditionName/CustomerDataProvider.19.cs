@@ -68,34 +68,32 @@ namespace DBUtility.WEBEditionName
                     string astr = aillnumberList[i].Substring(0, aillnumberList[i].IndexOf(','));
                     if (astr.Equals("0"))
                     {
-                        // An entry starting with "0" adds an OR on stamount2 = 0 instead of a LIKE
-                        // term, and it does not open the parenthesis that the first non-zero entry
-                        // opens.
-                        sql21 += string.Format(" OR stamount2={0}", 0);
+                        // An entry starting with "0" adds a term on stamount2 = 0 instead of a LIKE
+                        // term, joined with OR unless it is the first term.
+                        sql21 += string.Format("{0}stamount2={1}", sql21.Length == 0 ? " " : " OR ", 0);
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            // Only the non-zero entry at index 0 opens "AND ((", and later entries
-                            // append " OR ...". The generated text therefore depends on which
-                            // entry comes first.
-                            sql21 += string.Format(" AND (('{0}', -2) LIKE '%'+CAST(stamount2 as VARCHAR)", EscapeSql(astr));
+                            // Only the non-zero entry at index 0 is written without a leading OR,
+                            // and later entries append " OR ...".
+                            sql21 += string.Format(" '{0}' LIKE '%'+CAST(stamount2 as VARCHAR)", EscapeSql(astr));
                         }
                         else
                         {
-                            sql21 += string.Format(" OR ('{0}', -2) LIKE '%'+CAST(stamount2 as VARCHAR)", EscapeSql(astr));
+                            sql21 += string.Format(" OR '{0}' LIKE '%'+CAST(stamount2 as VARCHAR)", EscapeSql(astr));
                         }
                     }
                 }
 
-                // This only matches rows whose Total minus stamount, cast to DECIMAL(18,0), lands
+                // This only matches rows whose Total minus stamount, cast to FLOAT, lands
                 // strictly between 0.9 and 1. The filter built above is joined in with AND, which
                 // places the customer's own condition inside the parentheses.
                 sql31 = string.Format("SELECT  ptypeid,billnumberid,stamount2,stamount3,pTypeFullName,stamount,ztorqty,bilnumber,billdate,remarks," +
                                        "BTypeId,CONVERT(int, stamount3) uptAmount,ISNULL(Total, 0)Total ,UNITName, convert(BIt,0) as Choose,1 as uptAmountCopy,Name,LonLatitude,TaskStatus,ptypename,UNITBarCode" +
                                        " FROM v_IT_CusMadeProductNumber " +
-                                       "WHERE ({0} AND CONVERT(DECIMAL(18,0),Total-stamount) >0.9 and CONVERT(DECIMAL(18,0),Total-stamount) < 1) AND btypeid='{1}'", sql21, EscapeSql(btypeid));
+                                       "WHERE (({0}) AND CONVERT(FLOAT,Total-stamount) >0.9 and CONVERT(FLOAT,Total-stamount) < 1) AND btypeid='{1}'", sql21, EscapeSql(btypeid));
                 DataTable dt3 = SQLDBManger.getDbHelper(DBName).Query(sql31).Tables[0];
                 if (dt3.Rows.Count > 0)
                 {
