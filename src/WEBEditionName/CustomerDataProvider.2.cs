@@ -99,7 +99,7 @@ namespace DBUtility.WEBEditionName
                     string eidStr = idArr[i].Substring(0, idArr[i].IndexOf(','));
                     if (eidStr.Equals("a"))
                     {
-                        sqlWhere += string.Format(" or ({0}=BType.BtypeId)", 0);
+                        sqlWhere += string.Format(i == 0 ? "({0}=BType.BtypeId)" : " or ({0}=BType.BtypeId)", 0);
                     }
                     else
                     {
@@ -115,7 +115,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
-            string strsql = string.Format("select FullName,isnull((select phonehm from BTypeTel where BTypeId=BType.BTypeId),'') phonehm from BType where BType.ctypeid=146 {0}", sqlWhere);
+            string strsql = string.Format("select FullName,isnull((select phonehm from BTypeTel where BTypeId=BType.BTypeId),'') phonehm from BType where BType.ctypeid=146 {0}", string.IsNullOrEmpty(sqlWhere) ? string.Empty : " and (" + sqlWhere + ")");
             System.Data.DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
             int i1 = 0;
             if (dt.Rows.Count > 0)
@@ -137,7 +137,7 @@ namespace DBUtility.WEBEditionName
                         pwdd = dt.Rows[i]["phonehm"].ToString();
                     }
 
-                    strsql += "insert into BType(BTypeId,BillId,ManageTypeId,OperaTime,CType,BalanceDate,BankId,cTypeId,pwd,fullname,comment,pyszm,BClear,xj,salemoney,ysmoney,BEmpld,BIsCredits,SalesAreaId,GradeBTId,HyName)values(0,(select ISNULL(MAX(BillId),0)+1 from Btype ),1,getdate(),'进销存','1990-01-01',0,146,'" + EscapeSql(pwdd) + "','" + EscapeSql(dt.Rows[i]["FullName"].ToString()) + "','" + EscapeSql(dt.Rows[i]["phonehm"].ToString()) + "',dbo.chineseToPinYin('" + EscapeSql(pwdd) + "'),0,0,0,0,0,0,0,0,'')";
+                    strsql += "insert into BType(BTypeId,BillId,ManageTypeId,OperaTime,CType,BalanceDate,BankId,cTypeId,pwd,fullname,comment,pyszm,BClear,xj,salemoney,ysmoney,BEmpld,BIsCredits,SalesAreaId,GradeBTId,HyName)values(0,(select ISNULL(MAX(BillId),0)+1 from Btype ),1,getdate(),'进销存','1990-01-01',0,146,'" + EscapeSql(pwdd) + "','" + EscapeSql(dt.Rows[i]["FullName"].ToString()) + "','" + EscapeSql(dt.Rows[i]["phonehm"].ToString()) + "',dbo.chineseToPinYin('" + EscapeSql(dt.Rows[i]["FullName"].ToString()) + "'),0,0,0,0,0,0,0,0,'')";
                     strsql += " insert into BTypeTel(RecordId,BTypeId,ctypeid,TelName,notetel) values(newid(),(select ISNULL(MAX(BTypeId),0) from BType ),146,'" + EscapeSql(pwdd) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "');";
                 }
 
