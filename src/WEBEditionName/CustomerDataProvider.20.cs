@@ -67,13 +67,13 @@ isCreatedReceipt,creator,createtime)VALUES('{0}','{1}','{2}','{3}','{4}','{5}','
         {
             string result = string.Empty;
             DataTable dc = GetMaxBIllcode("新建", DBName);
-            string temp = dc.Rows[0][0].ToString() != "" ? dc.Rows[0][0].ToString().Substring(4) : DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            string temp = dc.Rows.Count > 0 && dc.Rows[0][0].ToString() != "" ? dc.Rows[0][0].ToString().Substring(4) : DateTime.Now.ToString("yyMMdd") + "0000";
             string newBillCode = temp;
             string codeNumber = string.Empty;
             if (newBillCode != "新建")
             {
-                string prefix = newBillCode.Substring(0, 8);
-                int subNumber = int.Parse(newBillCode.Substring(8));
+                string prefix = newBillCode.Substring(0, 6);
+                int subNumber = int.Parse(newBillCode.Substring(6));
                 if (prefix == DateTime.Now.ToString("yyMMdd"))
                 {
                     subNumber = subNumber + 1;
@@ -176,7 +176,7 @@ values ('{0}','{1}',{2},'{3}')";
             string strSql = "SELECT OBJECT_ID('ic_promotion_btype')";
             tname = SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql).ToString();
 
-            if (!tname.Equals("null"))
+            if (string.IsNullOrEmpty(tname))
             {
                 sb = new StringBuilder();
                 sb.Append(@"create table ic_promotion_btype(FID int identity,
@@ -318,17 +318,17 @@ ROW_NUMBER() OVER (ORDER BY listcate.creator Desc) AS RowNumber 	FROM ic_promoti
                     string temp = id[i].Substring(0, id[i].IndexOf(","));
                     if (temp.Equals("全部"))
                     {
-                        sqlstr1 = sqlstr1 + string.Format(@"0 as tipsort", 0);
+                        sqlstr1 = sqlstr1 + string.Format(@", 0 as tipsort", 0);
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            sqlstr1 = sqlstr1 + string.Format(@"'{0}' as tipsort", EscapeSqlValue(temp));
+                            sqlstr1 = sqlstr1 + string.Format(@", '{0}' as tipsort", EscapeSqlValue(temp));
                         }
                         else
                         {
-                            sqlstr1 = sqlstr1 + string.Format(@"'{0}' tipsort", EscapeSqlValue(temp));
+                            sqlstr1 = sqlstr1 + string.Format(@", '{0}' tipsort", EscapeSqlValue(temp));
                         }
                     }
                 }
@@ -393,7 +393,7 @@ values ('{0}','{1}','{2}','{3}',(-1))", EscapeSqlValue(billNid), asd.Rows[i]["id
             string strSql = "SELECT OBJECT_ID('ic_promotion_stock')";
             tname = SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql).ToString();
 
-            if (!tname.Equals("null"))
+            if (string.IsNullOrEmpty(tname))
             {
                 sb = new StringBuilder();
                 sb.Append(@"create table ic_promotion_pnprice ( id char(36) default newid() null,--链接用的ID
