@@ -22,7 +22,7 @@ namespace DBUtility.WEBEditionName
 
         public bool SavePromoRule_list(string billNumberID, string DBName)
         {
-            string strSQL = string.Format("update qn_promoRule_list set lockStatus ='lockStatus-1',modifyDate='{0}' where billNumberId='{1}'", DateTime.Now, EscapeSqlLiteral(billNumberID));
+            string strSQL = string.Format("update qn_promoRule_list set lockStatus =lockStatus-1,modifyDate='{0}' where billNumberId='{1}'", DateTime.Now, EscapeSqlLiteral(billNumberID));
 
             int iLockStatus = DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSQL);
 
@@ -101,7 +101,8 @@ namespace DBUtility.WEBEditionName
 
         public override bool UpdateUserUpID(string Guid, string upid, string VirualName, string DbName)
         {
-            string strSQL = " UPDATE posUser SET uptid='" + EscapeSqlLiteral(upid) + "' where  productId in (" + Guid + ")";
+            string ids = string.Join(",", (Guid ?? string.Empty).Split(',').Select(s => "'" + EscapeSqlLiteral(s.Trim().Trim('\'')) + "'"));
+            string strSQL = " UPDATE posUser SET uptid='" + EscapeSqlLiteral(upid) + "' where  productId in (" + ids + ")";
 
             if (DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSQL) < 0)
             {
@@ -230,6 +231,7 @@ namespace DBUtility.WEBEditionName
             string Shop = string.Empty;
             if (dt.Rows.Count > 0)
             {
+                strSQL = string.Empty;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     //拿到赠品信息
@@ -244,7 +246,8 @@ namespace DBUtility.WEBEditionName
                     //组织赠品使用表数据
                     string strLimit = string.Format("select * from qn_promo_Limit where sWogID='{0}'", strID);
                     DataTable dtLimit = DBManager.SQLDBManger.getDbHelper(DBName).Query(strLimit).Tables[0];
-                    strSQL = string.Empty;
+                    if (dtLimit.Rows.Count == 0)
+                        continue;
                     strSQL += string.Format(@"insert into pos_promo_Gift(billNumberID,sPromoId,sLimitID,sLimitAmount,sLimitAlready,bornBrandID,bornShopID,modifyDate,remark)
                                             values('{0}','{1}','{2}',{3},{4},'{5}','{6}','{7}','{8}') ",
                         BillNumberID, strID, dtLimit.Rows[0]["sLimitID"].ToString(), dtLimit.Rows[0]["Limit"].ToString(),
@@ -253,6 +256,8 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
+            if (string.IsNullOrEmpty(strSQL))
+                return 0;
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSQL);
         }
         public int InsertPtype(string BillNumberID, string DBName)
@@ -280,7 +285,7 @@ namespace DBUtility.WEBEditionName
                     strSQL1 = string.Concat(strSQL1, string.Format(@"insert into pos_promo_Ptype(billnumberId,cardDType,
 cardMType,bornBrandId,bornShopId,scope,remark,
 modifyDate)values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')",
-BillNumberID, "", BrandID, ShopID, "", dt.Rows[i]["sPromoId"].ToString(), dt.Rows[i]["sRemark"].ToString(), DateTime.Now.ToString()));
+BillNumberID, "", "", BrandID, ShopID, dt.Rows[i]["sPromoId"].ToString(), dt.Rows[i]["sRemark"].ToString(), DateTime.Now.ToString()));
                 }
 
 
