@@ -23,9 +23,10 @@ namespace DBUtility.WEBEditionName
             if (strImportReturn == "false")
                 return true;
             strSql = new StringBuilder();
+            strSql.Append("IF NOT EXISTS (select * from sysobjects where id =object_id('SpecialCash')) ");
             strSql.Append("create table SpecialCash ");
             strSql.Append("  ( ");
-            strSql.Append("    seId            int auto_increment primary key          , ");//--序号       
+            strSql.Append("    seId            int identity(1,1) primary key           , ");//--序号       
             strSql.Append("    seDate          datetime null                           , ");//--日期       
             strSql.Append("    seTime          varchar(50)    null                     , ");//--时间       
             strSql.Append("    seInput         varchar(50) null                        , ");//--录入       
@@ -114,7 +115,7 @@ namespace DBUtility.WEBEditionName
                                             		case when sptype = '赠' then '赠送' when sptype = '特' then '特价' when sptype = '折' then '折扣' end as sptype ,
                                             		ptnarration , 
                                             		ptlargess as pQty , 
-                                            		case when right(FilialeRole,1) = 5 then SUM(ptAmt - ptBaseAmt) else SUM(ptAmt) end  as totalAmt  , row_number() over(order by ptBillNumberID desc) as rowid
+                                            		case when right(max(FilialeRole),1) = 5 then SUM(ptAmt - ptBaseAmt) else SUM(ptAmt) end  as totalAmt  , row_number() over(order by max(ptBillNumberID) desc) as rowid
                                             	from PromoPtype_List where 1 = 1 {0} group by ptseId , ptsebillnumberid , ptdate , sptype , ptlimitation , ptstartdate , ptenddate , ptnarration , ptlargess , ptlimitation) A
                                      where A.rowid between {1} and {2}", where, page + 1, page + pageSize);
 
@@ -126,7 +127,7 @@ namespace DBUtility.WEBEditionName
                                             		case when sptype = '赠' then '赠送' when sptype = '特' then '特价' when sptype = '折' then '折扣' end as sptype , 
                                             		ptnarration , 
                                             		ptlargess as pQty , 
-                                            		case when right(FilialeRole,1) = 5 then SUM(ptAmt - ptBaseAmt) else SUM(ptAmt) end  as totalAmt 
+                                            		case when right(max(FilialeRole),1) = 5 then SUM(ptAmt - ptBaseAmt) else SUM(ptAmt) end  as totalAmt 
                                             	from PromoPtype_List where 1 = 1 {0} group by ptseId , ptsebillnumberid , ptdate , sptype , ptlimitation , ptstartdate , ptenddate , ptnarration , ptlargess , ptlimitation) A", where);
 
             counts = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlCount));
@@ -198,7 +199,7 @@ namespace DBUtility.WEBEditionName
             bool r3 = SavePromoBtype(billnumberId, DBName);
             bool r4 = SavePromoEmploee(billnumberId, DBName);
             string[] strChecks = check.Split(',');
-            string strSql = @"insert into tspecialoffer(tFullName1, tayfrom, tsStaDate, tsEndDate, tsWeek, tsStart, tsEnd, tsnothing, tsPtyType,  tAutoID)
+            string strSql = @"insert into tspecialoffer(tFullName1, tsWeek, tayfrom, tsStaDate, tsEndDate, tsStart, tsEnd, tsnothing, tsPtyType,  tAutoID)
                             values('{0}' , '{1}' , '{2}' , '{3}' , '{4}' , '{5}' , '{6}' , '{7}', '{8}' , '{9}' ); ";
 
             strSql = string.Format(strSql, EscapeSqlText(txtbfullname), EscapeSqlText(check), Convert.ToInt32(strChecks.Count()), EscapeSqlText(pmStartDate), EscapeSqlText(pmEndDate), EscapeSqlText(strdatename), EscapeSqlText(enddatename), EscapeSqlText(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlText(billnumberId));
@@ -231,7 +232,6 @@ namespace DBUtility.WEBEditionName
             {
                 if (!String.IsNullOrEmpty(aStrDate))
                 {
-                    strBLoginID.Append(@" AND tDate = ''");
                     // Expects a dash-separated value whose first two parts are the year and month
                     // as integers. Input without a dash throws on the month index, and non-numeric
                     // parts throw from int.Parse.
@@ -284,9 +284,9 @@ namespace DBUtility.WEBEditionName
                            
                              SELECT tLoginID,
                              isnull((select muFullName from MallUser where muloginid = a.tLoginID),'') as tuFullName ,
-                               (select sum(1) from A where H >0) as '出勤天数',
-                                (select sum(1) from A where H <=0) as '旷勤天数',
-                                  3*(select sum(1) from A where H =0.5) as '迟到早退',
+                               (select sum(1) from A b where b.H >0 and b.tLoginID = a.tLoginID) as '出勤天数',
+                                (select sum(1) from A b where b.H <=0 and b.tLoginID = a.tLoginID) as '旷勤天数',
+                                  3*(select sum(1) from A b where b.H =0.5 and b.tLoginID = a.tLoginID) as '迟到早退',
                                 {3}
                              into temp
                              FROM A
@@ -371,7 +371,6 @@ namespace DBUtility.WEBEditionName
             {
                 if (!String.IsNullOrEmpty(aStrDate))
                 {
-                    strBLoginID.Append(@" AND tDate = ''");
                     string[] 日期 = aStrDate.ToString().Split('-');
                     int y = int.Parse(日期[0]);
                     int m = int.Parse(日期[1]);
@@ -416,9 +415,9 @@ namespace DBUtility.WEBEditionName
                            
                              SELECT tLoginID,
                                    isnull((select muFullName from MallUser where muloginid = a.tLoginID),'') as tuFullName ,
-                                   (select sum(1) from A where H >0) as '出勤天数',
-                                    (select sum(1) from A where H <=0) as '旷勤天数',
-                                      3*(select sum(1) from A where H =0.5) as '迟到早退',
+                                   (select sum(1) from A b where b.H >0 and b.tLoginID = a.tLoginID) as '出勤天数',
+                                    (select sum(1) from A b where b.H <=0 and b.tLoginID = a.tLoginID) as '旷勤天数',
+                                      3*(select sum(1) from A b where b.H =0.5 and b.tLoginID = a.tLoginID) as '迟到早退',
                                 {3}
                              FROM A
                               order by tLoginID asc";
