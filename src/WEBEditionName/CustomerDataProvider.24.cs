@@ -55,7 +55,7 @@ namespace DBUtility.WEBEditionName
                     goodstable,
                     " and ( ",
                     userid,
-                    " ) and (Printer=@userid or o.PlaceUserID in (",
+                    " ) and (Printer='", userid, "' or o.PlaceUserID in (",
                     parwhere,
                     " ))",
                     restype
@@ -67,9 +67,9 @@ namespace DBUtility.WEBEditionName
                 StringBuilder strd = new StringBuilder();
                 strd.Append(string.Concat(@" 
                 select OidPath from [User] where UserID=PlaceUserID 
-                and OidPath is not null and OidPath <>'' ", EscapeSqlValue(userid), @" ) 
+                and OidPath is not null and OidPath <>'' '", EscapeSqlValue(userid), @"' ) 
                 union 
-                select OidPath from [User] where UserID=PlaceUserID and userid=@userid and (OidPath is null or OidPath ='')
+                select OidPath from [User] where UserID=PlaceUserID and userid='", EscapeSqlValue(userid), @"' and (OidPath is null or OidPath ='')
                 union
                 select '''' + userid +''''
                 "));
@@ -150,9 +150,9 @@ namespace DBUtility.WEBEditionName
                     left join [user] on h.Printer = [user].Userid
                     ",
                         goodstable,
-                        " and ( ",
+                        " and ( '",
                         EscapeSqlValue(userid),
-                        " ) and (Printer=@userid or o.PlaceUserID in (",
+                        "' ) and (Printer='", EscapeSqlValue(userid), "' or o.PlaceUserID in (",
                         parwhere,
                         " ))",
                         restype
