@@ -41,8 +41,12 @@ namespace DBUtility.WEBEditionName
                     + "," + stpic
                     + " as BtnPic," + stpic
                     + " as BtnIcon," + stonclick
-                    + " as BtnOnClick from dbo.T_Users_Tree where Statu<>3 union all select *,'属下-'+LoginId+'-'+ShowName as Btnname," + stpic
-                    + " as BtnPic from dbo.T_Users_Tree where Statu<>3 and LoginId<>BDMobile.dbo.ReturnLoginId('" + QuoteSafe(userid)
+                    + " as BtnOnClick from dbo.T_Users_Tree where Statu<>3 union all select *,'属下-'+LoginId+'-'+ShowName as Btnname," + stclick
+                    + " as " + staccname
+                    + "," + stpic
+                    + " as BtnPic," + stpic
+                    + " as BtnIcon," + stonclick
+                    + " as BtnOnClick from dbo.T_Users_Tree where Statu<>3 and LoginId<>BDMobile.dbo.ReturnLoginId('" + QuoteSafe(userid)
                     + "') and PID=" + stparid
                     + ")as t order by " + staccname);
             }
@@ -267,7 +271,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(title))
             {
-                strSql.Append(" and NoticeTitle like '%" + QuoteSafe(title) + "%' ");
+                strSql.Append((strSql.Length == 0 ? " where" : " and") + " NoticeTitle like '%" + QuoteSafe(title) + "%' ");
             }
             else
             {
