@@ -32,7 +32,7 @@ namespace DBUtility.WEBEditionName
             }
             /*打印查看图片 ---获取需求制单数据
              */
-            String sqlcdt = @"select typeid,'" + searchDateTypes + @"' from Belrator_UpimageUser where toUserId='" + SqlText(bTypeid) + @"' and isdelete=0  group by typeid";
+            String sqlcdt = @"select *,'" + searchDateTypes + @"' from Belrator_UpimageUser where toUserId='" + SqlText(bTypeid) + @"' and isdelete=0 ";
             DataTable dts = SQLDBManger.getDbHelper(DbName).Query(sqlcdt).Tables[0];
             StringBuilder sb = new StringBuilder();
             StringBuilder sbup = new StringBuilder();
@@ -80,7 +80,7 @@ namespace DBUtility.WEBEditionName
             bool cUsep = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0 ? true : false;
 
             sb = new StringBuilder();
-            sb.Append("select * from Belrator_UpimageUser_his where isdelete=0 and uppType='1' order by publishDate ");
+            sb.Append("select * from Belrator_UpimageUser_his where isdelete=0 and uppType='1' and toUserId='" + SqlText(bTypeid) + "' order by publishDate ");
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             List<Belrator_UpimageModel> lstUpimageCheckModel = new List<Belrator_UpimageModel>();
             if (dt != null && dt.Rows.Count != 0)
@@ -94,7 +94,7 @@ namespace DBUtility.WEBEditionName
                         umodel = new Belrator_UpimageModel();
                         umodel.viewId = dt.Rows[i]["typeid"].ToString();
                         umodel.viewName = dt.Rows[i]["toUserId"].ToString() + "des_1" + dt.Rows[i]["publishDate"].ToString();
-                        string sqlhis = "select image from Belrator_UpimageHis_his where AssisID=" + SqlText(dt.Rows[i]["publishDate"].ToString()) + "des_1";
+                        string sqlhis = "select * from Belrator_UpimageHis_his where AssisID='" + SqlText(dt.Rows[i]["publishDate"].ToString()) + "des_1'";
                         DataTable dthis = SQLDBManger.getDbHelper(DbName).Query(sqlhis).Tables[0];
                         List<Belrator_UpimageDetaModel> lstdetaUpimage = new List<Belrator_UpimageDetaModel>();
                         Belrator_UpimageDetaModel detamode = new Belrator_UpimageDetaModel();
@@ -123,7 +123,7 @@ namespace DBUtility.WEBEditionName
             /*制单查看打印图片 ---更新需求制单数据
              */
             sb = new StringBuilder();
-            sb.Append("update Belrator_UpimageUser set imgin='1' where isdelete=0 and uppType='1' ");
+            sb.Append("update Belrator_UpimageUser set imgin='1' where isdelete=0 and uppType='1' and toUserId='" + SqlText(bTypeid) + "' ");
             bool cupuse = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0 ? true : false;
             return lstUpimageCheckModel;
         }
@@ -146,7 +146,7 @@ namespace DBUtility.WEBEditionName
             }
             /*打印查看图片 ---获取需求制单数据
              */
-            String sqlcdt = @"select typeid,'" + searchDateTypes + @"' from Belrator_UpimageUser where toUserId='" + SqlText(eTypeid) + @"' and isdelete=0  group by typeid";
+            String sqlcdt = @"select *,'" + searchDateTypes + @"' from Belrator_UpimageUser where toUserId='" + SqlText(eTypeid) + @"' and isdelete=0 ";
             DataTable dts = SQLDBManger.getDbHelper(DbName).Query(sqlcdt).Tables[0];
             StringBuilder sb = new StringBuilder();
             StringBuilder sbup = new StringBuilder();
@@ -183,7 +183,7 @@ namespace DBUtility.WEBEditionName
                 for (int i = 0; i < dts.Rows.Count; i++)
                 {
                     sb.Append("insert into Belrator_UpimageUser_his ");
-                    sb.Append("values('" + SqlText(dts.Rows[i]["AssisID"].ToString()) + "','" + SqlText(dts.Rows[i]["image"].ToString()) + "','" + SqlText(dts.Rows[i]["publishDate"].ToString()) + "','" + SqlText(dts.Rows[i]["ImgIn"].ToString()) + "','" + SqlText(dts.Rows[i]["typename"].ToString()) + "','" + SqlText(dts.Rows[i]["loginname"].ToString()) + "','" + SqlText(dts.Rows[i]["times"].ToString()) + "','" + SqlText(dts.Rows[i]["address"].ToString()) + "','" + SqlText(dts.Rows[i]["loginname"].ToString()) + "','" + SqlText(eTypeid) + "') ");
+                    sb.Append("values('" + SqlText(dts.Rows[i]["AssisID"].ToString()) + "','" + SqlText(dts.Rows[i]["image"].ToString()) + "','" + SqlText(dts.Rows[i]["publishDate"].ToString()) + "','" + SqlText(dts.Rows[i]["ImgIn"].ToString()) + "','" + SqlText(dts.Rows[i]["typename"].ToString()) + "','" + SqlText(dts.Rows[i]["loginname"].ToString()) + "','" + SqlText(dts.Rows[i]["times"].ToString()) + "','" + SqlText(dts.Rows[i]["address"].ToString()) + "','" + SqlText(dts.Rows[i]["toUserId"].ToString()) + "','" + SqlText(eTypeid) + "') ");
                 }
                 bool cUsepone = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0 ? true : false;
             }
@@ -207,7 +207,7 @@ namespace DBUtility.WEBEditionName
                         umodel = new Belrator_UpimageModel();
                         umodel.viewId = dt.Rows[i]["typeid"].ToString();
                         umodel.viewName = dt.Rows[i]["toUserId"].ToString() + "des_1" + dt.Rows[i]["publishDate"].ToString();
-                        string sqlhis = "select image from Belrator_UpimageHis_his where AssisID=" + SqlText(dt.Rows[i]["publishDate"].ToString()) + "des_1";
+                        string sqlhis = "select * from Belrator_UpimageHis_his where AssisID='" + SqlText(dt.Rows[i]["publishDate"].ToString()) + "des_1'";
                         DataTable dthis = SQLDBManger.getDbHelper(DbName).Query(sqlhis).Tables[0];
                         List<Belrator_UpimageDetaModel> lstdetaUpimage = new List<Belrator_UpimageDetaModel>();
                         Belrator_UpimageDetaModel detamode = new Belrator_UpimageDetaModel();
