@@ -74,7 +74,7 @@ namespace DBUtility.WEBEditionName
                 // Permission is read as text from the first column of the first row. Only "1" and
                 // "2" get their own query shape below, and any other result, including no row at
                 // all, falls through to the per-user query.
-                string strpemsql = "select Permission from UserOrg where UserID=" + EscapeSqlValue(UserId) + StringTable.GetString2(39533);
+                string strpemsql = "select Permission from UserOrg where UserID='" + EscapeSqlValue(UserId) + StringTable.GetString2(39533);
                 string strpemtwo = SQLDBManger.getDbHelper(DBName).sqltoname(strpemsql, 0);
 
                 // Permission levels 1 and 2 build their queries without the user ID, so for those
