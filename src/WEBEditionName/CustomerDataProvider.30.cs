@@ -35,10 +35,10 @@ namespace DBUtility.WEBEditionName
 
             StringBuilder strSql2 = new StringBuilder();
             string strtablename = "Belrator_IMGTEMP";
-            string str2 = "select max(datatime) from " + strtablename;
-            // sqltoname reads the first column of "select max(datatime)" from the shared table. An
-            // empty result leads to the drop below, so the SELECT INTO that follows can recreate
-            // the table.
+            string str2 = "select case when object_id('" + strtablename + "') is null then 'none' else '' end";
+            // sqltoname reads the first column of a check on whether the shared table exists. An
+            // empty result means it exists and leads to the drop below, so the SELECT INTO that
+            // follows can recreate the table.
             strtablename = SQLDBManger.getDbHelper(DbName).sqltoname(str2, 0);
             if (strtablename == "")
             {
@@ -51,7 +51,7 @@ namespace DBUtility.WEBEditionName
             // SELECT INTO builds Belrator_IMGTEMP from every row of Belrator_upImage. It fails if
             // the table already exists, so the drop above has to run first. The column order set
             // here is the order that the positional inserts below fill.
-            strSql.Append("SELECT  UpimageID[billId] ,   viewid[publicId],title[headline],url[url],UpImgTyId[typeId],case DateID  when 1  then ImgDate [billdate] ,case WhetherReview when '0' then '1' else '0' end [accept] ,CustomID [customId],UpImgTyId [typeId ],");
+            strSql.Append("SELECT  UpimageID[billId] ,   viewid[publicId],title[headline],url[url],UpImgTyId[typeId],case DateID  when 1  then ImgDate end [billdate] ,case WhetherReview when '0' then '1' else '0' end [accept] ,CustomID [customId],UpImgTyId [typeId ],");
             strSql.Append("	pagename ,title [title],[Summary] [summary],[previewimg] [pagepic],previewitem[sortid],replace(convert(nvarchar(10), UpAddTime, 120),'-','') [datatime],UpimageID[id]   INTO Belrator_IMGTEMP");
             strSql.Append(" FROM   Belrator_upImage");
 
@@ -101,10 +101,10 @@ namespace DBUtility.WEBEditionName
                         v.viewId = dt2.Rows[i]["publicId"].ToString();
                         v.viewName = dt2.Rows[i]["title"].ToString() + "" + dt2.Rows[i]["billdate"].ToString();
                         // The detail rows are promotions whose Belrator_upImage.ImgDate equals
-                        // this row's billdate. The current date has to come after Todate and
-                        // before Fromdate, compared as "yyyy-mm-dd" text, which sorts the same way
+                        // this row's billdate. The current date has to come on or after Fromdate and
+                        // before Todate, compared as "yyyy-mm-dd" text, which sorts the same way
                         // as the dates do.
-                        string str = "SELECT  Belrator_upImage.viewid[publicId],Belrator_upImage.id[billId],Demogourp_NewAction.actionid,Demogourp_NewAction.actname [viewName],Demogourp_NewAction.urlpress [urltype],belrator_Wap_Introduction.imgurl [imgurl],Belrator_upImage.ImgDate[billdate]  FROM         Demogourp_NewAction LEFT JOIN   belrator_Wap_Introduction ON Demogourp_NewAction.actionid=belrator_Wap_Introduction.proid		Left Join Belrator_upImage ON Demogourp_NewAction.actcode=Belrator_upImage.actioncurrency where Belrator_upImage.ImgDate='" + EscapeSql(dt2.Rows[i]["billdate"].ToString()) + "' and convert(varchar(10),getdate(),120)<convert(varchar(10),Belrator_upImage.Fromdate,120) and convert(varchar(10),Belrator_upImage.Todate,120)>convert(varchar(10),getdate(),120)  order by  showsort asc";
+                        string str = "SELECT  Belrator_upImage.viewid[publicId],Belrator_upImage.id[billId],Demogourp_NewAction.actionid,Demogourp_NewAction.actname [viewName],Demogourp_NewAction.urlpress [urltype],belrator_Wap_Introduction.imgurl [imgurl],Belrator_upImage.ImgDate[billdate]  FROM         Demogourp_NewAction LEFT JOIN   belrator_Wap_Introduction ON Demogourp_NewAction.actionid=belrator_Wap_Introduction.proid		Left Join Belrator_upImage ON Demogourp_NewAction.actcode=Belrator_upImage.actioncurrency where Belrator_upImage.ImgDate='" + EscapeSql(dt2.Rows[i]["billdate"].ToString()) + "' and convert(varchar(10),getdate(),120)>=convert(varchar(10),Belrator_upImage.Fromdate,120) and convert(varchar(10),Belrator_upImage.Todate,120)>convert(varchar(10),getdate(),120)  order by  showsort asc";
                         DataTable dt3 = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
                         List<Model.Belrator_UpimageDetaModel> listdata1 = new List<Model.Belrator_UpimageDetaModel>();
                         Model.Belrator_UpimageDetaModel pagedeta;
@@ -163,7 +163,7 @@ namespace DBUtility.WEBEditionName
 
             StringBuilder strSql2 = new StringBuilder();
             string strtablename = "Belrator_IMGTEMP";
-            string str2 = "select max(datatime) from " + strtablename;
+            string str2 = "select case when object_id('" + strtablename + "') is null then 'none' else '' end";
             strtablename = SQLDBManger.getDbHelper(DbName).sqltoname(str2, 0);
             if (strtablename == "")
             {
@@ -173,7 +173,7 @@ namespace DBUtility.WEBEditionName
             }
 
             strSql2 = new StringBuilder();
-            strSql.Append("SELECT  UpimageID[billId] ,   viewid[publicId],title[headline],url[url],UpImgTyId[typeId],case DateID  when 1  then ImgDate [billdate] ,case WhetherReview when '0' then '1' else '0' end [accept] ,CustomID [customId],UpImgTyId [typeId ],");
+            strSql.Append("SELECT  UpimageID[billId] ,   viewid[publicId],title[headline],url[url],UpImgTyId[typeId],case DateID  when 1  then ImgDate end [billdate] ,case WhetherReview when '0' then '1' else '0' end [accept] ,CustomID [customId],UpImgTyId [typeId ],");
             strSql.Append("	pagename ,title [title],[Summary] [summary],[previewimg] [pagepic],previewitem[sortid],replace(convert(nvarchar(10), UpAddTime, 120),'-','') [datatime],UpimageID[id]   INTO Belrator_IMGTEMP");
             strSql.Append(" FROM   Belrator_upImage");
 
@@ -212,7 +212,7 @@ namespace DBUtility.WEBEditionName
                         v = new Model.Belrator_UpimageModel();
                         v.viewId = dt2.Rows[i]["publicId"].ToString();
                         v.viewName = dt2.Rows[i]["title"].ToString() + "" + dt2.Rows[i]["billdate"].ToString();
-                        string str = "SELECT  Belrator_upImage.viewid[publicId],Belrator_upImage.id[billId],Demogourp_NewAction.actionid,Demogourp_NewAction.actname [viewName],Demogourp_NewAction.urlpress [urltype],belrator_Wap_Introduction.imgurl [imgurl],Belrator_upImage.ImgDate[billdate]  FROM         Demogourp_NewAction LEFT JOIN   belrator_Wap_Introduction ON Demogourp_NewAction.actionid=belrator_Wap_Introduction.proid		Left Join Belrator_upImage ON Demogourp_NewAction.actcode=Belrator_upImage.actioncurrency where Belrator_upImage.ImgDate='" + EscapeSql(dt2.Rows[i]["billdate"].ToString()) + "' and convert(varchar(10),getdate(),120)<convert(varchar(10),Belrator_upImage.Fromdate,120) and convert(varchar(10),Belrator_upImage.Todate,120)>convert(varchar(10),getdate(),120)  order by  showsort asc";
+                        string str = "SELECT  Belrator_upImage.viewid[publicId],Belrator_upImage.id[billId],Demogourp_NewAction.actionid,Demogourp_NewAction.actname [viewName],Demogourp_NewAction.urlpress [urltype],belrator_Wap_Introduction.imgurl [imgurl],Belrator_upImage.ImgDate[billdate]  FROM         Demogourp_NewAction LEFT JOIN   belrator_Wap_Introduction ON Demogourp_NewAction.actionid=belrator_Wap_Introduction.proid		Left Join Belrator_upImage ON Demogourp_NewAction.actcode=Belrator_upImage.actioncurrency where Belrator_upImage.ImgDate='" + EscapeSql(dt2.Rows[i]["billdate"].ToString()) + "' and convert(varchar(10),getdate(),120)>=convert(varchar(10),Belrator_upImage.Fromdate,120) and convert(varchar(10),Belrator_upImage.Todate,120)>convert(varchar(10),getdate(),120)  order by  showsort asc";
                         DataTable dt3 = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
                         List<Model.Belrator_UpimageDetaModel> listdata1 = new List<Model.Belrator_UpimageDetaModel>();
                         Model.Belrator_UpimageDetaModel pagedeta;
