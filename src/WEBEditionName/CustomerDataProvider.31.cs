@@ -182,7 +182,8 @@ namespace DBUtility.WEBEditionName
                 builder = new StringBuilder();
                 builder.Append("if object_id('BD_PriceReport') is not null ");
                 builder.Append("	drop proc BD_PriceReport ");
-                builder.Append("go ");
+                SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
+                builder = new StringBuilder();
                 builder.Append(StringTable.GetString2(356507));
                 int res = SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
             }
