@@ -402,7 +402,8 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             strSql.Append("EXEC dbo.PD_Rights 'Del', '" + SqlEscape(_LoginID)
                 + "', 32 EXEC dbo.PD_Rights 'Del', '" + SqlEscape(_LoginID)
-                + "', 17 EXEC dbo.PD_Rights 'Add', 17, '" + SqlEscape(FromID)
+                + "', 17 EXEC dbo.PD_Rights 'Add', '" + SqlEscape(_LoginID)
+                + "', 17, '" + SqlEscape(FromID)
                 + "' ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
@@ -411,7 +412,7 @@ namespace DBUtility.WEBEditionName
         {
             string sql = string.Format("select COUNT(ID) from YD_TB_RightstCastingsForCostManage where LimitGroup='{0}'", SqlEscape(LimitId));
             count = (int)(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName)).GetFirstCell(sql);
-            string sql2 = string.Format("select distinct c.Name,c.BID,(case when d.Nid=0 then 1 else 2 end)as Sources,b.DetailsEntry from YD_TB_RightstCastingsForCostManage  as a join YD_TB_SpendProject as b on a.Projectid=b.Bid join Plan_List as c on b.BaseBid=c.BID join Plan_List as d on d.BID=b.ParentId where LimitGroup='{0}'  ORDER BY Bid offset {1} ROW  fetch next {2} rows only", SqlEscape(LimitId), page + 1, page + pagesize);
+            string sql2 = string.Format("select distinct c.Name,c.BID,(case when d.Nid=0 then 1 else 2 end)as Sources,b.DetailsEntry from YD_TB_RightstCastingsForCostManage  as a join YD_TB_SpendProject as b on a.Projectid=b.Bid join Plan_List as c on b.BaseBid=c.BID join Plan_List as d on d.BID=b.ParentId where LimitGroup='{0}'  ORDER BY Bid offset {1} ROW  fetch next {2} rows only", SqlEscape(LimitId), page, pagesize);
             return (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName)).Query(sql2).Tables[0];
         }
 
