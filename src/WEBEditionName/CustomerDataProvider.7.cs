@@ -93,7 +93,7 @@ namespace DBUtility.WEBEditionName
         public override int UpdateTimeset(string tine, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("UPDATE '时间格式显示表' SET 时间格式 = '" + EscapeSqlText(tine) + "' WHERE 月 = '2017'");
+            strSql.Append("UPDATE '时间格式表' SET 时间格式 = '" + EscapeSqlText(tine) + "' WHERE 月 = '2017'");
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
