@@ -72,7 +72,7 @@ namespace DBUtility.WEBEditionName
                 {
                     string id = dt.Rows[k]["classid"].ToString();
                     StringBuilder str2 = new StringBuilder();
-                    str2.Append(@"select ImageId from ImagesAndTags where classid=" + id + "");
+                    str2.Append(@"select ImageId,classid from ImagesAndTags where classid=" + id + "");
                     DataTable dt2 = SQLDBManger.getDbHelper(DBName).Query(str2.ToString()).Tables[0];
                     if (dt2 != null && dt2.Rows.Count != 0)
                     {
@@ -81,7 +81,7 @@ namespace DBUtility.WEBEditionName
                         {
                             object imagesdata = dt2.Rows[j]["ImageId"];
                             byte[] mybyte = imagesdata as byte[];
-                            if (imagesdata == DBNull.Value) continue;
+                            if (imagesdata == DBNull.Value || mybyte == null) continue;
                             o = j;
                             o = o + 1;
                             Stream stream = new MemoryStream(mybyte, 0, mybyte.Length, true);
@@ -109,14 +109,14 @@ namespace DBUtility.WEBEditionName
             string str = @"select * from ClientInfo where ztidend=" + typeNumber + " ";
             if (!string.IsNullOrEmpty(leveal) && leveal != "")
             {
-                str = @"select * from ClientInfo where ztidend=" + typeNumber + " and CBILLTYPEID='" + typeNumber + "'";
+                str = @"select * from ClientInfo where ztidend=" + typeNumber + " and CBILLTYPEID='" + EscapeSqlText(leveal) + "'";
             }
 
-            string strC = string.Format(@"SELECT count(*) as number  from ClientInfo where ztidend={0}", str);
+            string strC = string.Format(@"SELECT count(*) as number  from ({0}) c", str);
             count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(strC).ToString());
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"select ID,pid,name,phone1,address1,creator,modifiedtime,isover,areainfo,UnitInfo,ztidend,rowid from (
-                        select    *   from  ({0}) limit {2} offset {1}   )A ORDER BY name desc", str, (page + 1), (page + pagesize)));
+                        select    *   from  ({0}) limit {2} offset {1}   )A ORDER BY name desc", str, page, pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         #region 经纬度保存
@@ -178,9 +178,14 @@ namespace DBUtility.WEBEditionName
         #region  更新保存库存上下限
         public override int SaveStockStandard(string value1, string value2, string typeid, string DBName)
         {
-            string strSql = @"select ID from Inventories where ztidend=" + SqlNumber(typeid) + " ";
-            strSql = strSql + ";insert into Inventories(ID,FMaxInvAmount,FMinInvAmount) values('" + EscapeSqlText(typeid) + "','" + EscapeSqlText(value1) + "','" + EscapeSqlText(value2) + "')";
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
+            string strSql = "update Inventories set FMaxInvAmount=@maxAmount,FMinInvAmount=@minAmount where ID=@id";
+            int i = SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql, new System.Data.SqlClient.SqlParameter("@maxAmount", value1), new System.Data.SqlClient.SqlParameter("@minAmount", value2), new System.Data.SqlClient.SqlParameter("@id", typeid));
+            if (i == 0)
+            {
+                strSql = "insert into Inventories(ID,FMaxInvAmount,FMinInvAmount) values('" + EscapeSqlText(typeid) + "','" + EscapeSqlText(value1) + "','" + EscapeSqlText(value2) + "')";
+                i = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
+            }
+            return i;
         }
         #endregion
 
@@ -192,14 +197,14 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(condition) && condition != "0")
             {
 
-                str = @"select * from Inventories where ztidend=" + typeNumber + " and fstatus='" + typeNumber + "' ";
+                str = @"select * from Inventories where pid='" + EscapeSqlText(parid) + "' and ztidend=" + typeNumber + " and fstatus='" + EscapeSqlText(condition) + "' ";
             }
 
-            string strC = string.Format(@"SELECT * FROM Inventories c where  {0}", str);
+            string strC = string.Format(@"SELECT * FROM ({0}) c", str);
             count = SQLDBManger.getDbHelper(DBName).Query(strC).Tables[0].Rows.Count;
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"select rowid,ID,pid,name,creator,status,mainclsarea,price,isover from (
-                        select    *   from  ({0}) limit {2} offset {1}   )  ", str, (page + 1), (page + pagesize)));
+                        select    *   from  ({0}) limit {2} offset {1}   )  ", str, page, pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -243,7 +248,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"select ID, Name, creator, modifiedTime, searchKeywords, FDEFINE5 from (
                         SELECT C.ID, C.Name, C.creator, C.modifiedTime, C.searchKeywords, T.FDEFINE5 from 
-                         (select * from  ClassTypeAll where {0}  limit {2} offset {1} ) C, AssistTypeText T where C.ID=T.ClassID      )A ORDER BY ID desc  ", strWhere, (page + 1), (page + pagesize)));
+                         (select * from  ClassTypeAll where {0}  limit {2} offset {1} ) C, AssistTypeText T where C.ID=T.ClassID      )A ORDER BY ID desc  ", strWhere, page, pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
