@@ -119,7 +119,7 @@ namespace DBUtility.WEBEditionName
 
             dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
-            count = dt.Rows.Count;
+            count = Convert.ToInt32(dt.Rows[0][0]);
 
             strSql = new StringBuilder();
             StringBuilder sStart = strSql.Append(@"select t.creator,t.LocatiTime,t.Address,t.Remark,t.cname,t.ename,
