@@ -126,7 +126,7 @@ namespace DBUtility.WEBEditionName
                                  or (a.saletypeid='831724bcd4204a2b8db745d0a9ace98f' and l.cussimage like '%电子签单%'))");
             sb.Append(" " + strSC_bTypeLinkGuid);
             sb.Append(@"
-                             and d.[guid] =(select b.[guid] from [dbo].[bTypeLink] b where b.typeid = c.[guid] and b.typeid in (select typeid from bTypeTypeLink where bguid='" + t_edWhere + @"') and  d.mAuditStatus is not null order by CASE d.mAuditStatus 
+                             and d.[guid] =(select b.[guid] from [dbo].[bTypeLink] b where b.typeid = c.[guid] and b.typeid in (select typeid from bTypeTypeLink where bguid='" + t_edWhere + @"') and  d.mAuditStatus is not null order by CASE b.mAuditStatus 
                              WHEN 'checked' THEN 3 WHEN 'normal' THEN 2 END desc, b.SortIndex desc ,b.BTypeTime desc,b.[guid] asc OFFSET 0 rows fetch next 1 rows only)");
             sb.Append(@"
                              and not exists(select b.batNumber,b.MtypeID,b.[EXPLAIN] 
@@ -254,7 +254,7 @@ count(distinct a.[guid]) as 总数量,
             string sql1 = "select count(1) from btypeLoed ";
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1);
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(@"select top {0} [guid],loedname from btypeLoed where [guid] not in ( 
+            sb.Append(string.Format(@"select top ({1} - {0} + 1) [guid],loedname from btypeLoed where [guid] not in ( 
                                                select top ({0} - 1) [guid] from btypeLoed order by sort asc )  order by sort asc", page + 1, page + pagesize));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
 
@@ -302,8 +302,10 @@ count(distinct a.[guid]) as 总数量,
         public override DataTable GetBelratorUserRight(int page, int pagesize, ref int count, string loginid, string DBName)
         {
             loginid = EscapeSqlLiteral(loginid);
-            string sql1 = string.Format(@"select count(1) from employee inner join person on employee.perguid=person.[guid]
-where loginid='{0}'", loginid);
+            string sql1 = string.Format(@"select count(distinct btypeLoed.[guid]) from btypeLoed
+                            left join bTypeLoedLine ON btypeLoed.[guid] = bTypeLoedLine.billid and bTypeLoedLine.dr = 0
+                            left join employee on  bTypeLoedLine.empid = employee.[guid] and employee.dr = 0
+                            where btypeLoed.dr = 0 and (employee.loginid = '{0}' or bTypeLoedLine.empid in (select [guid] from employee where loginid = '{0}'))", loginid);
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1);
             StringBuilder sb = new StringBuilder();
             sb.Append("select top " + pagesize + " bTypeSortids,stuffqueryID,loedname,btypeLoed.[guid] from btypeLoed");
@@ -345,12 +347,13 @@ where loginid='{0}'", loginid);
 				right join bType on blodelist.customerid = bType.[guid] where {0}", strWhere);
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1);
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(@"select top {1} len(code) as len,loedname from BType 
+            sb.Append(string.Format(@"select len(code) as len,loedname from BType 
                         left join blodelist on blodelist.customerid = bType.[guid] 
                         left join blod on blodelist.loedid= blod.[guid] 
-                        where (excutedStatus != '3' or  excutedStatus != '4') 
+                        where (excutedStatus != '3' and  excutedStatus != '4') 
                         and code like '1231%' and {0}
                          group by code,loedname order by len(code) desc,code asc 
+                         offset ({1} - 1) rows fetch next ({2} - {1} + 1) rows only
                           ", strWhere, page + 1, page + pagesize));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
 
@@ -388,7 +391,7 @@ where loginid='{0}'", loginid);
 				right join bType on blodelist.customerid = bType.[guid] where  {0}", strWhere);
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1);
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(@"select top {1}  excutedStatus,[smallid] as CustomerID,blodelist.sort as sort, bType.first as first,blodelist.[guid] as[guid],name from  BType
+            sb.Append(string.Format(@"select top ({2} - {1} + 1)  excutedStatus,[smallid] as CustomerID,blodelist.sort as sort, bType.first as first,blodelist.[guid] as[guid],name from  BType
             left  join blodelist on blodelist.customerid = bType.[guid]
             left join btypeLoed on blodelist.loedid = btypeLoed.[guid]
             where  CustomerTypes = '1' and btypeLoed.dr = 0 and  {0}
