@@ -104,9 +104,9 @@ namespace DBUtility.WEBEditionName
                     (select er.Deptid from BTH_EmployeeRefInfo er inner join LAN_CUSTOMERPLANNING as cp 
                     on cp.EtypeID=er.EtypeID where cp.EtypeID='{0}' and cp.Date='{1}') as DeptID,
                     '' as CustomerID,'' as CusName,'' as Address,'' as LinkMan,'' as Telephone,
-                    cp.Date,cp.TotCoun,cp.BaiCoun from LAN_CUSTOMERPLANNING as cp where cp.Date='{1}') as T union all
+                    cp.Date,cp.TotCoun,cp.BaiCoun from LAN_CUSTOMERPLANNING as cp where cp.Date='{1}' and cp.EtypeID='{0}') as T union all
                     select * from(select '固定' as BillTypeID,cp.Billid as parentid,* from LAN_CUSTOMERPLANNINGLine as l inner join LAN_CUSTOMERPLANNING as cp
-                    on cp.Billid=l.parentid where cp.Date='{1}') as K ) as Ta ) as Tb where Tb.num>='{2}' and Tb.num<='{3}'", SqlEscape(loginid), SqlEscape(date), page + 1, page + pagesize));
+                    on cp.Billid=l.parentid where cp.Date='{1}' and l.EtypeID='{0}') as K ) as Ta ) as Tb where Tb.num>='{2}' and Tb.num<='{3}'", SqlEscape(loginid), SqlEscape(date), page + 1, page + pagesize));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
         #endregion
