@@ -19,7 +19,7 @@ namespace DBUtility.WEBEditionName
              StringBuilder sos = new StringBuilder();
              sos.Append("  SELECT A.Cus_Code as LodeBillid,CUST.CL_HSName as HSName,CUST.CL_PymCode +'-'+CUST.CL_CusName as Customername,Barcodes");
                 sos.Append("  ,Remarks,B.ldVDate,Quantity from  DM_CarScheduleC_B A with(nolock) ");
-                sos.Append("     INNER JOIN DM_CarScheduleC_M B with(nolock)	ON A.LodeId=B.LodeId	 with(nolock) LEFT JOIN  DM_CustList CUST ON A.CustCode=CUST.CL_CusCode(nolock) ");
+                sos.Append("     INNER JOIN DM_CarScheduleC_M B with(nolock)	ON A.LodeId=B.LodeId	 LEFT JOIN  DM_CustList CUST with(nolock) ON A.CustCode=CUST.CL_CusCode ");
                 sos.Append("     WHERE LodeCoID=CustomID AND ISNULL(A.LoseStock,0)<>2  " + where +" and B.LodeId='"+ EscapeSqlLiteral(billid) +"' AND isnull(CUST.CL_StopFlag,0)=0 AND ISNULL(CUST.CL_CusClass,0)=1 ");
                 sos.Append("     order by Barcodes desc");
 			return SQLDBManger.getDbHelper(DBName).Query(sos.ToString()).Tables[0];
@@ -61,7 +61,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
             }
-            where = where.Remove(where.Length - 2, 2);
+            where = where.Remove(where.Length - 3, 3);
             StringBuilder strCustomer = strmain.Append("SELECT dbo.DM_CustList.CL_HSName as HSName,");
             strCustomer.Append("ISNULL((SELECT TOP(1) ISNULL(Lat,0) FROM DM_GatherPlanCust LEFT JOIN  DM_GatherPlan ON DM_GatherPlan.GPId=DM_GatherPlanCust.GPId WHERE CustomerId=dbo.DM_CarScheduleC_B.CustCode ORDER BY ChangeTime DESC),Customerdata.Lat) AS Lat,");
             strCustomer.Append("ISNULL((SELECT TOP(1) ISNULL(Lon,0)FROM DM_GatherPlanCust LEFT JOIN  DM_GatherPlan ON DM_GatherPlan.GPId=DM_GatherPlanCust.GPId WHERE CustomerId=dbo.DM_CarScheduleC_B.CustCode  ORDER BY ChangeTime DESC),Customerdata.Lon) AS Lon,");
@@ -72,7 +72,7 @@ namespace DBUtility.WEBEditionName
             strCustomer.Append("INNER JOIN dbo.DM_CarScheduleC_M with(nolock)	ON dbo.DM_CarScheduleC_B.LodeId=dbo.DM_CarScheduleC_M.LodeId	  LEFT JOIN  DM_CustList ON DM_CarScheduleC_B.CustCode=DM_CustList.CL_CusCode ");
             strCustomer.Append("LEFT JOIN ( SELECT DM_CustUpdate.CustomerId,DM_CustUpdate.AddUser,DM_CustUpdate.ChangeTime,Lat,DM_GatherPlanCust.OperationType,Lon from DM_GatherPlanCust with(nolock) join DM_GatherPlan with(nolock) on DM_GatherPlanCust.GPId=DM_GatherPlan.GPId ");
             strCustomer.Append(" inner join(select max(ChangeTime) ctime,CustomerId from DM_GatherPlanCust with(nolock) join DM_GatherPlan with(nolock) on DM_GatherPlanCust.GPId=DM_GatherPlan.GPId group by CustomerId) DM_CustUpdate on DM_GatherPlanCust.CustomerId=DM_CustUpdate.CustomerId AND DM_GatherPlan.ChangeTime=DM_CustUpdate.ctime) Customerdata ON CL_CusCode=Customerdata.CustomerId where ");
-            strCustomer.Append(where);
+            strCustomer.Append("(" + where + ") ");
             strCustomer.Append("and dbo.DM_CarScheduleC_M.LodeId='" + EscapeSqlLiteral(billid) + "' AND isnull(DM_CustList.CL_StopFlag,0)=0 AND ISNULL(DM_CustList.CL_CusClass,0)=1  order by dbo.DM_CarScheduleC_B.Barcodes");
           return  SQLDBManger.getDbHelper(DBName).Query(strCustomer.ToString()).Tables[0];
         }
@@ -138,7 +138,7 @@ namespace DBUtility.WEBEditionName
                 }
 
             }
-            where = where.Remove(where.Length - 2, 2);
+            where = where.Remove(where.Length - 3, 3);
             strSimpleCustomeres.Append(string.Format("SELECT dbo.DM_CarScheduleC_B.Quantity AS Quantity,dbo.DM_CarScheduleC_B.Barcodes AS Barcodes,dbo.DM_CarScheduleC_B.Remarks AS Remarks,dbo.DM_CarScheduleC_B.CustName AS Customername,dbo.DM_CarScheduleC_B.CustCode,DM_CustList.*,dbo.DM_CustList.D18 AS field54,dbo.DM_CustList.D16 AS field162 FROM dbo.DM_CarScheduleC_B with(nolock) INNER JOIN  DM_CustList ON DM_CarScheduleC_B.CustCode=DM_CustList.CL_CusCode where {0}order by dbo.DM_CarScheduleC_B.Barcodes",where));
 			return SQLDBManger.getDbHelper(DBName).Query(strSimpleCustomeres.ToString()).Tables[0];
         }
