@@ -66,7 +66,7 @@ namespace DBUtility.WEBEditionName
 
                 }
             }
-            string selSqlWhere = string.Format(
+            string selSqlWhere = string.Format("{0}",
                 StringTable.GetString2(164998)
                 + aSqlwhere
                 + StringTable.GetString2(165502)
@@ -151,7 +151,7 @@ namespace DBUtility.WEBEditionName
 
                 }
             }
-            string selSqlWhere = string.Format(
+            string selSqlWhere = string.Format("{0}",
                 StringTable.GetString2(166427)
                 + aSqlwhere
                 + StringTable.GetString2(165502)
