@@ -158,7 +158,7 @@ namespace DBUtility.WEBEditionName
                     string[] times = time.Split('-');
                     timecmp = times[2];
 
-                    if (int.Parse(timecmp) < int.Parse(i.ToString()))
+                    if (new DateTime(year, momth, i) > DateTime.Today)
                     {//如果日期大于当前时间 不显示 专门用于打卡次数
                         dt1.Rows[j][sbb] = "";
                     }
@@ -247,13 +247,13 @@ namespace DBUtility.WEBEditionName
                             else if (wanlx == "B")
                             {
                                 dt1.Rows[j][sbb] = "休";
-                                zaotui++;
+                                kuanggong++;
                             }
                         }
                         else if (zaoleixing == "B")
                         {
                             dt1.Rows[j][sbb] = "休";
-                            zaotui++;
+                            kuanggong++;
                         }
                     }
                 }
@@ -285,30 +285,30 @@ namespace DBUtility.WEBEditionName
                 {
                     strSql.Append(StringTable.GetString2(180569) + denglusj + StringTable.GetString2(180865));
                 }
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j]["员工编号"].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181005)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + k1up + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181030)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181035)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181040)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181045)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181050)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181055)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181060)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181065)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181070)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(601)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(2462)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181075)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181080)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181085)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(2307)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(753)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181090)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(2327)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(181095) + dt1.Rows[j][StringTable.GetString2(181102)].ToString().Trim() + StringTable.GetString2(5383));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(775)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181107)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181112)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(2457)].ToString().Trim() + StringTable.GetString2(3553));
-                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181117)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181122)].ToString().Trim() + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j]["员工编号"].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181005)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + k1up.Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181030)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181035)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181040)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181045)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181050)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181055)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181060)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181065)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181070)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(601)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(2462)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181075)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181080)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181085)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(2307)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(753)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181090)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(2327)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(181095) + dt1.Rows[j][StringTable.GetString2(181102)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(5383));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(775)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181107)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181112)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(2457)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
+                strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181117)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181122)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(3553));
                 if (string.IsNullOrEmpty(sbdjcx))
                 {
-                    strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181127)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181132)].ToString().Trim()
+                    strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181127)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181132)].ToString().Trim().Replace("'", "''")
                         + StringTable.GetString2(13943) + zaotui.ToString() + StringTable.GetString2(13943) + queqinT + StringTable.GetString2(13943) + kuanggong
                         + StringTable.GetString2(13943) + queqinW + StringTable.GetString2(13943) + queqinY + StringTable.GetString2(22105) + chidao + StringTable.GetString2(22528));
                 }
                 else
                 {
-                    strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181127)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181132)].ToString().Trim()
+                    strSql.Append(StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(181127)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(181132)].ToString().Trim().Replace("'", "''")
                         + StringTable.GetString2(5383) + sbdjcx + StringTable.GetString2(65804) + zaotui.ToString() + StringTable.GetString2(13943) + queqinT + StringTable.GetString2(13943) + kuanggong
                         + StringTable.GetString2(13943) + queqinW + StringTable.GetString2(13943) + queqinY + StringTable.GetString2(22105) + chidao + StringTable.GetString2(22528));
                 }
