@@ -67,7 +67,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    i = 1;
+                    i++;
                 }
 
             }
@@ -165,7 +165,7 @@ namespace DBUtility.WEBEditionName
 
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(countsql).Tables[0];
             count = dt.Rows.Count;
-            string sql = "select a.rownum,a.employeename,a.starttime,a.endtime,a.punchtime,a.punchstate,a.WorkCode,a.note,a.positionaddress,a.mount,a.IsRefresh from (select * from (select  ROWNUM row_num,t2.* from(" + wheresqlcond + ")t2)  where row_num>=" + (page + 1) + " and row_num<=" + (page + pagesize);
+            string sql = "select a.rownum,a.employeename,a.starttime,a.endtime,a.punchtime,a.punchstate,a.WorkCode,a.note,a.positionaddress,a.mount,a.IsRefresh from (select * from (select  ROWNUM row_num,t2.* from(" + countsql + ")t2)  where row_num>=" + (page + 1) + " and row_num<=" + (page + pagesize) + ") a";
 
 
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -182,7 +182,7 @@ namespace DBUtility.WEBEditionName
 
             if (!string.IsNullOrEmpty(employee))
             {
-                wheresqlcond = wheresqlcond + " and emp.workcode like '%" + EscapeSql(employee) + "%'";
+                wheresqlcond = wheresqlcond + (wheresqlcond.Length == 0 ? " where" : " and") + " emp.workcode like '%" + EscapeSql(employee) + "%'";
             }
 
             StringBuilder strSql = new StringBuilder();
@@ -199,7 +199,7 @@ namespace DBUtility.WEBEditionName
             int rowsAffected = SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql.ToString());
 
             string countsql = String.Format(FinaCountAttendanceTips, wheresqlcond);
-            count = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(countsql);
+            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(countsql));
 
             string sql = "select top " + pagesize + " t.* from tfh_statistics t where t.timenumber not in (select top " + page + " timenumber from tfh_statistics order by timenumber) order  by t.timenumber ";
 
@@ -381,12 +381,12 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool AddImgType(string typename, string DBName)
         {
-            string select_sql = "select TypeID from uftImagetype";
+            string select_sql = "select max(TypeID) from uftImagetype";
             string maxid = SQLDBManger.getDbHelper(DBName).GetFirstCell(select_sql).ToString();
             string newid = string.Empty;
             int j = int.Parse(maxid.Substring(3)) + 1;
             if (j < 10) maxid = "00" + j;
-            newid = "imt" + j;
+            newid = "imt" + (j < 10 ? maxid : j.ToString());
             string sql = string.Format("insert into uftImagetype  (TypeID,typename,typeusercode,bortype,bstop,endFileName) values ('{0}','{1}','{0}',1,0,'')", newid, EscapeSql(typename));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0 ? true : false;
         }
