@@ -17,6 +17,9 @@ namespace DBUtility.WEBEditionName
         public override bool Updatep(string type,string uniqueid, string pcid, string Cusercode, string Company, string Sheng, string Shi, string Person, string Tel, string Usercount, string PayFor, string banben, string virualname, string DbName)
         {
             string tablename="";
+            type = EscapeSqlLiteral(type); uniqueid = EscapeSqlLiteral(uniqueid); pcid = EscapeSqlLiteral(pcid); Cusercode = EscapeSqlLiteral(Cusercode);
+            Company = EscapeSqlLiteral(Company); Sheng = EscapeSqlLiteral(Sheng); Shi = EscapeSqlLiteral(Shi); Person = EscapeSqlLiteral(Person); Tel = EscapeSqlLiteral(Tel);
+            Usercount = EscapeSqlLiteral(Usercount); PayFor = EscapeSqlLiteral(PayFor); banben = EscapeSqlLiteral(banben); virualname = EscapeSqlLiteral(virualname);
             if (!string.IsNullOrEmpty(virualname))
             {
                 tablename = StringTable.GetString2(193704) + virualname + StringTable.GetString2(75);
@@ -54,6 +57,8 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetCustomer(string name, int pagesize, int page, string parid, string DBName)
         {
             string sqlwhere = "";
+            name = EscapeSqlLiteral(name);
+            parid = EscapeSqlLiteral(parid);
             if (!string.IsNullOrEmpty(parid))
             {
                 sqlwhere = string.Format(StringTable.GetString2(195973), parid);
@@ -122,7 +127,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetCustomerBack(int pagesize, int page, string parid, string DBName)
         {
-            string strSql = string.Format(StringTable.GetString2(198591), parid, (page + 1), (page + pagesize));
+            string strSql = string.Format(StringTable.GetString2(198591), EscapeSqlLiteral(parid), (page + 1), (page + pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
 
@@ -165,7 +170,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool AddTrade( string tradeName, string DBName)
         {
-            string strSql = string.Format(StringTable.GetString2(201244), tradeName);
+            string strSql = string.Format(StringTable.GetString2(201244), EscapeSqlLiteral(tradeName));
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -181,7 +186,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string insertstr = string.Format(StringTable.GetString2(201549), tradeName);
+                string insertstr = string.Format(StringTable.GetString2(201549), EscapeSqlLiteral(tradeName));
                 if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(insertstr) > 0)
                 {
                     return true;
@@ -207,6 +212,9 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetData(string loginId, string cusname, string nub, int pageSize, int page, ref int count, string DBName)
         {
             string cdwhere = "";
+            loginId = EscapeSqlLiteral(loginId);
+            cusname = EscapeSqlLiteral(cusname);
+            nub = EscapeSqlLiteral(nub);
             if (!string.IsNullOrEmpty(loginId))
             {
                 cdwhere = cdwhere + string.Format(StringTable.GetString2(201652), loginId);
@@ -284,6 +292,9 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetContent(string loginId, string cusname, string nub, int pageSize, int page, ref int count, string DBName)
         {
             string cdwhere = "";
+            loginId = EscapeSqlLiteral(loginId);
+            cusname = EscapeSqlLiteral(cusname);
+            nub = EscapeSqlLiteral(nub);
             if (!string.IsNullOrEmpty(loginId))
             {
                 cdwhere = cdwhere + string.Format(StringTable.GetString2(201652), loginId);
@@ -319,6 +330,10 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetCustomerCard(string begindate, string enddate, string btypeid, string loginid, int pageSize, int page, ref int count, string DBName)
         {
             string cdwhere = "";
+            begindate = EscapeSqlLiteral(begindate);
+            enddate = EscapeSqlLiteral(enddate);
+            btypeid = EscapeSqlLiteral(btypeid);
+            loginid = EscapeSqlLiteral(loginid);
             if (!string.IsNullOrEmpty(btypeid))
             {
                 cdwhere = cdwhere + StringTable.GetString2(207627) + btypeid + StringTable.GetString2(3548);
@@ -433,6 +448,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetDetails(string billnumberid, int pageSize, int page, ref int count, string DBName)
         {
+            billnumberid = EscapeSqlLiteral(billnumberid);
             string strSql = StringTable.GetString2(184542) + pageSize + StringTable.GetString2(212319) + page + StringTable.GetString2(212531) + billnumberid + StringTable.GetString2(212671) + billnumberid + StringTable.GetString2(3548);
             DataTable dt=SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             string countstr = StringTable.GetString2(212718) + billnumberid + StringTable.GetString2(3548);
