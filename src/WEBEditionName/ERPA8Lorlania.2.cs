@@ -130,7 +130,7 @@ namespace DBUtility.WEBEditionName
             }
 
             #region 查询是获取到Item表Ptypeid数据
-            string strSql = string.Format(@"Select Ptypeid from Item a,({0}) b where a.EtypeID=b.Ptypeid ", strEtypeidOrPtypeId);
+            string strSql = string.Format(@"Select Ptypeid,WriterName from Item a,({0}) b where a.EtypeID=b.Ptypeid ", strEtypeidOrPtypeId);
             DataTable iTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             #endregion
 
@@ -162,13 +162,13 @@ namespace DBUtility.WEBEditionName
                     strSql2 += "',WriterName='";
                     strSql2 += iTable.Rows[i]["ptypeid"].ToString();
                     strSql2 += "' WHERE PTypeId='";
-                    strSql2 += ptypeids;
+                    strSql2 += iTable.Rows[i]["ptypeid"].ToString();
                     strSql2 += "';";
                     strSql2 += "update item set Comment='";
                     strSql2 += ptypeids;
                     strSql2 += "',Int13='";
                     strSql2 += System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                    strSql2 += "';";
+                    strSql2 += "' WHERE PTypeId='" + iTable.Rows[i]["ptypeid"].ToString() + "';";
                 }
                 if (!string.IsNullOrEmpty(fullName))//移除fullName数据最后一个;符号
                     fullName = fullName.Remove(fullName.Length - 1, 1);
@@ -216,10 +216,10 @@ namespace DBUtility.WEBEditionName
             string strSqlC = @"SELECT Count(*) FROM UserInfo";
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strSqlC);
 
-            string strSql = string.Format(@"select * from (select a.*,top 100 PERCENT ROW_NUMBER() 
+            string strSql = string.Format(@"select * from (select top 100 PERCENT a.*,ROW_NUMBER() 
                 over(order by LoginId) as temprownumber from(
-                SELECT userid as LoginId,UserName as LoginName,LimitId,0 as IsUse FROM UserInfo 
-                )a where MIddleCInfo like 'EndUser%' order by LoginId)aa where temprownumber>=({0}) and temprownumber<=({1})", page + 1, page + pagesize);
+                SELECT userid as LoginId,UserName as LoginName,LimitId,0 as IsUse FROM UserInfo where MIddleCInfo like 'EndUser%' 
+                )a order by LoginId)aa where temprownumber>=({0}) and temprownumber<=({1})", page + 1, page + pagesize);
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
@@ -271,7 +271,7 @@ namespace DBUtility.WEBEditionName
                                             union 
                                             select typeid,ptypeid,FullName_CN,FatherId from Limit_Restore WHERE EtypeId=1
                                             and FlagType=0 " + name + @"
-                                            order by EtypeId,FatherId,PTypeId";
+                                            order by typeId,FatherId,PTypeId";
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
@@ -339,7 +339,7 @@ namespace DBUtility.WEBEditionName
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"SELECT * FROM (
-                                            SELECT UserID as LoginId,richvalue as NodeType,[name] as NodeName,a.limitid as Rid,'0' as StatusUse,top 100 PERCENT ROW_NUMBER() over(order by LoginId) as temprownumber FROM [dbo].[limitpower] a " + strWhere + @" 
+                                            SELECT top 100 PERCENT UserID as LoginId,richvalue as NodeType,[name] as NodeName,a.limitid as Rid,'0' as StatusUse,ROW_NUMBER() over(order by UserID) as temprownumber FROM [dbo].[limitpower] a " + strWhere + @" 
                                             )a WHERE  temprownumber >=({0}) and temprownumber <=({1})", page + 1, page + pagesize));
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
@@ -460,7 +460,7 @@ namespace DBUtility.WEBEditionName
             LimitId = EscapeSqlLiteral(LimitId);
             limitCode = EscapeSqlLiteral(limitCode);
             limitName = EscapeSqlLiteral(limitName);
-            string strSqlC = string.Format(@"SELECT count(*) FROM userinfo WHERE UserCode='{0}' or  UserName='{1}' and UserID != '{2}'", limitCode, limitName, LimitId);
+            string strSqlC = string.Format(@"SELECT count(*) FROM userinfo WHERE (UserCode='{0}' or  UserName='{1}') and UserID != '{2}'", limitCode, limitName, LimitId);
 
             return (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strSqlC) > 0;
         }
