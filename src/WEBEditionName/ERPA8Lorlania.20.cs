@@ -26,7 +26,7 @@ namespace DBUtility.WEBEditionName
             //1（有条件 商贸专用）收银员/制单员ID
             if (!string.IsNullOrEmpty(loginid))
             {
-                strWhere = " and " + loginid + " ";
+                strWhere += " and " + loginid + " ";
             }
 
             StringBuilder strSql = new StringBuilder();
@@ -63,7 +63,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" (select top " + pageSize + " b.posid,p.billnumber,p.billname,CONVERT(DATETIME,p.sellerdate,120) as OpenTime,isnull(case p.manager when '1' then 1 else 0 end,0) as Manager,");
             strSql.Append(" isnull((select COUNT(1) as detailcount from dbo.getFieldData('BillDetail') bd where bd.posid = b.posid ),0) as detailCount,sum(b.qty) as BuyCount from dbo.getFieldData('BillDetail') b");
             strSql.Append(" left join PosTran p on b.posid = p.posid ");
-            strSql.Append(" where 1=1 ");
+            strSql.Append(" where 1=1 " + strWhere);
             strSql.Append(" AND not EXISTS(SELECT 1 FROM dbo.getFieldData('ZhuTran') ZhuTran WHERE ZhuTran.POSID = P.POSID AND USERCODE IS NOT NULL) ");
             int Page1 = (pIndex - 1) * pageSize;
             strSql.Append(" and b.posid not in (select top " + Page1 + " posid from dbo.getFieldData('BillDetail') order by posid desc) ");
@@ -73,7 +73,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" order by posid desc ");
             string strSqlCount = String.Format("select count(*)" +
                  " from view_BillDetailList p");
-            recordCount = SQLDBManger.getDbHelper(DBName).Query(strSqlCount).Tables[0].Rows.Count;
+            recordCount = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).Query(strSqlCount).Tables[0].Rows[0][0]);
             DataSet ds = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString());
             DataTable dt = ds.Tables[0];
             return dt;
@@ -161,7 +161,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override int SaveHoliday(string KaoqinDate, string type, string DBName)
         {
-            string strSql2 = "select count(1) as RecordNum from HolidayRecord where KaoqinDate='" + EscapeSqlValue(KaoqinDate) + "' and AccountType='" + EscapeSqlValue(type) + "' ";
+            string strSql2 = "if not exists (select 1 from HolidayRecord where KaoqinDate='" + EscapeSqlValue(KaoqinDate) + "' and AccountType='" + EscapeSqlValue(type) + "') ";
             strSql2 += " insert into HolidayRecord(CreateUserID,KaoqinDate,AccountType,CreateTime) values (1,'" + EscapeSqlValue(KaoqinDate) + "','" + EscapeSqlValue(type) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql2);
         }
@@ -172,6 +172,10 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetHolidayList(string aType, string DBName)
         {
             string strSql = "select * from holiday h left join holidayrecord hr on h.num=hr.accounttype and hr.kaoqindate=h.kaoqndate";
+            if (!string.IsNullOrEmpty(aType))
+            {
+                strSql += " where h.num='" + EscapeSqlValue(aType) + "'";
+            }
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
 
@@ -208,7 +212,7 @@ namespace DBUtility.WEBEditionName
                 strWhere += " and " + empid + " ";
             }
             strSql.Append("  select stock.TypeID,stock.TypeNumber,ptype.Typename,unit.typename as unitname,sum(storage.Qty) as StockNum,stock.AlarmDays,stock.AlarmCount,sum(storage.Amount) as AlarmAmount");
-            strSql.Append("  from (select *,DATEDIFF(day,isnull(max(SellDate) , getdate()),getdate()) as saleday from (select a.TypeID,a.TypeNumber,max(p.SellDate) as SellDate from storage s");
+            strSql.Append("  from (select *,DATEDIFF(day,isnull(SellDate , getdate()),getdate()) as saleday from (select a.TypeID,a.TypeNumber,max(p.SellDate) as SellDate from storage s");
             strSql.Append("  left join PType a on s.PTypeID=a.TypeID");
             strSql.Append("  left join posTran p on s.POSID=p.POSID where (s.Qty<a.MinStockQty or s.Qty>a.MinStockQty " + strWhere);
             strSql.Append(" ) and p.type=50 group by a.TypeID,a.TypeNumber,p.Recorder) as t) as stock  ");
