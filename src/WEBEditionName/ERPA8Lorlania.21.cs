@@ -74,7 +74,7 @@ namespace DBUtility.WEBEditionName
                 if (strSub == "AlarmMin")
                 {
 
-                    strcolumns = strcolumns + string.Format(@" IsNULL(cast((case when  {0} >0 then null else {0} end ) as nvarchar(50)),'无')  as {0},", 0);
+                    strcolumns = strcolumns + string.Format(@" IsNULL(cast((case when  {0} >0 then null else {0} end ) as nvarchar(50)),'无')  as {0},", QuoteIdentifier(strSub));
 
                 }
                 else
@@ -98,7 +98,7 @@ namespace DBUtility.WEBEditionName
             // is used here as the businesstype filter, and rows with no alarm match show the
             // default text.
             sqlsel = string.Format(@"select {0} B.cusalarmid ,(case when eg.descript is null then '正常(系统默认)' else eg.descript END) as descript
-,B.cusalarmsetid,ISNULL(windex,0) as windex,CusPtypeAlarmSet.btypeid from CusPtypeAlarmSet 
+,B.cusalarmsetid,ISNULL(windex,0) as windex,CusPtypeAlarmSet.btypeid,CusPtypeAlarmSet.SQLTABLEFIELD from CusPtypeAlarmSet 
 left join (select ptypeid,autocodesetid,descript,windex from CusPtypealarm inner join  (select cusalarmid,businesstype,windex from CusPtypealarmBtype where businesstype='{1}') A on
 CusPtypealarm.cusalarmid=A.cusalarmid  
 ) eg on CusPtypeAlarmSet.ptypeid=eg.ptypeid left join CusPtypealarmBtype B on eg.cusalarmid=B.cusalarmid and B.businesstype='{1}'
