@@ -63,7 +63,7 @@ namespace DBUtility.WEBEditionName
                                     '907E5741','1','1','0','0','0',
                                     '','','','0','{7}','0',
                                     '-1','0',year(getdate()))";
-                    sqlhead = string.Format(sqlH, number, billCode.Split(',')[0], BtypeID, LoginId, System.DateTime.Now.ToShortDateString().Replace("/", "-"), saveDateF, checkDateF, 7, typeFlag, string.Empty, string.Empty, 1, string.Empty, System.DateTime.Now);
+                    sqlhead = string.Format(sqlH, number, EscapeSqlValue(billCode.Split(',')[0]), EscapeSqlValue(BtypeID), EscapeSqlValue(LoginId), System.DateTime.Now.ToShortDateString().Replace("/", "-"), saveDateF, checkDateF, 7, typeFlag, string.Empty, string.Empty, 1, string.Empty, System.DateTime.Now);
                     string sqlP = @";Update t_GoodsPromotionBill set FAutoCC = '0',FAutoKCC = '0',FDateRule = '0',FBegTime = '0:00',FEndTime = '0:00',FBegHour = '0',
                                     FEndHour = '0',FBeginFiscalDayNum='0',FBeginFiscalAccount=ISNULL((Select Top 1 FPeriod from t_FiscalPeriod where Frule <= currDate ),0),
                                     FEndFiscalDayNum='0',FEndFiscalAccount=ISNULL((Select Top 1 FPeriod from t_FiscalPeriod where Frule <= currDate ),0),
@@ -114,7 +114,7 @@ namespace DBUtility.WEBEditionName
                     newData = DateTime.Now.ToString("yyyyMMdd") + "001";
                 }
             }
-            if (dt.Rows.Count > 0)
+            if (!string.IsNullOrEmpty(newData))
             {
                 code = string.Concat("SFDL", newData);    //typeFlag根据单据类型进行修改
             }
@@ -140,7 +140,7 @@ namespace DBUtility.WEBEditionName
             }
             string sqlptypeF = @"insert into t_GoodsPromotionEntryP (FParentID ,FMethod ,FDiscRate ,FIsRateApplyAfter, FRelatedControl,FDiscDeduc,FID,FIndex) 
                                  values('{0}',{1},100,'0','{2}',0,'{3}',1)";
-            sqlptypeF = string.Format(sqlptypeF, billNumberID, price, priceListId, relatedControl, "", ptypeid, 1, System.DateTime.Now.ToString());
+            sqlptypeF = string.Format(sqlptypeF, billNumberID, string.IsNullOrEmpty(price) ? "NULL" : price, priceListId, relatedControl, "", ptypeid, 1, System.DateTime.Now.ToString());
             int Price = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlptypeF);
             return Price;
         }
@@ -223,7 +223,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder sb = new StringBuilder();
             string a = "0";
-            string sql = @"SELECT TOP 1 object_id FROM sys.tables where name ='t_GoodsPromotionBillTypeB'";
+            string sql = @"SELECT COUNT(1) FROM sys.tables where name ='t_GoodsPromotionBillTypeB'";
             a = SQLDBManger.getDbHelper(DBName).GetFirstCell(sql).ToString();
             if (a.Equals("1"))
             {
@@ -352,7 +352,7 @@ namespace DBUtility.WEBEditionName
             try
             {
                 String[] strBtypeid = btypeid.Split(';');
-                String sql = @"select btypeid from t_Organization where FNumber in (";
+                String sql = @"select btypeid,FBalDate,FBegBalance from t_Organization where FNumber in (";
                 for (int z = 0; z < strBtypeid.Length; z++)
                 {
                     string bType = strBtypeid[z].Substring(0, strBtypeid[z].IndexOf(","));
@@ -369,6 +369,7 @@ namespace DBUtility.WEBEditionName
                         sql += string.Format(@",'{0}'", EscapeSqlValue(bType));
                     }
                 }
+                sql += ")";
                 DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
                 string sqlStr = string.Empty;
                 for (int i = 0; i < dt.Rows.Count; i++)
@@ -450,7 +451,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder sb = new StringBuilder();
             string a = "0";
-            string sql = @"SELECT TOP 1 object_id FROM sys.tables where name ='t_GoodsPromotionBillTypeK'";
+            string sql = @"SELECT COUNT(1) FROM sys.tables where name ='t_GoodsPromotionBillTypeK'";
             a = SQLDBManger.getDbHelper(DBName).GetFirstCell(sql).ToString();
             if (a.Equals("1"))
             {
