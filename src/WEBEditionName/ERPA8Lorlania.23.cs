@@ -24,11 +24,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if(i==0)
                         {
-                            sql += string.Format(" and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                         else
                         {
-                            sql += string.Format(" OR v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" OR BILL_NTYPE =70 and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                     }
                 }
@@ -57,15 +57,15 @@ namespace DBUtility.WEBEditionName
                 }
             }
             string sqlStr = string.Format(@"SELECT * FROM 
-                                            (SELECT BTYPE_ID,BTYPE_FULLNAME,IsPermit,DataUsed,ROW_NUMBER() OVER(ORDER BY BTYPE_ID) AS RowNumber from ST_PROMO_STOCK)ST
-                                            WHERE ST.RowNumber BETWEEN {0} and {1} and BTYPE_ID in (select BTYPE_ID FROM ST_PROMO_BTYPE where BILL_NID= {2})",page+1,page+pagesize,billNid);
+                                            (SELECT BTYPE_ID,BTYPE_FULLNAME,IsPermit,DataUsed,ROW_NUMBER() OVER(ORDER BY BTYPE_ID) AS RowNumber from ST_PROMO_STOCK where BTYPE_ID in (select BTYPE_ID FROM ST_PROMO_BTYPE where BILL_NID= {2}))ST
+                                            WHERE ST.RowNumber BETWEEN {0} and {1}",page+1,page+pagesize,billNid);
             string strCount = string.Format("select count(*) from ST_PROMO_BTYPE where BILL_NID= {0} ", billNid);
              count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strCount);
             return SQLDBManger.getDbHelper(DBName).Query(sqlStr).Tables[0];
         }
         public override bool DelPromoStockByID(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_BTYPE where BTYPE_ID = '{0}' and BILL_NID = {1} ", typeid, billNumberID);
+            string sqlStr = string.Format("delete from ST_PROMO_BTYPE where BTYPE_ID = '{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
         public bool CreatePromoPtype(string DBName)
@@ -73,8 +73,8 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSQL = new StringBuilder();
             string strbillid4s = "0";
             string strS1 = "SELECT OBJECT_ID('ST_PROMO_PTYPE_assist','u') A0";
-            strbillid4s = SQLDBManger.getDbHelper(DBName).GetFirstCell(strS1).ToString();
-            if (strbillid4s != "0")
+            strbillid4s = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(strS1));
+            if (string.IsNullOrEmpty(strbillid4s))
             {
                 strSQL = new StringBuilder();
                 strSQL.Append("CREATE TABLE [dbo].[ST_PROMO_PTYPE_assist](");
@@ -132,7 +132,7 @@ namespace DBUtility.WEBEditionName
                 {
                     sqlPtype += string.Format(
             @"insert into ST_PROMO_PTYPE_assist (BILL_NID,BILL_TYPE,PTYPE_ID,PTYPE_NAME,PTYPE_FULLNAME,PTYPE_NUMBER,Note,MinPrice,MaxPrice,IsPermit,DataUsed) 
-            values({0},{4},'{1}','{2}','{3}','{5}','{6}',{7},{8},0,0) ", billNid, string.IsNullOrEmpty(dt.Rows[i]["PTYPE_ID"].ToString()) ? "newid()" : dt.Rows[i]["PTYPE_ID"], dt.Rows[i]["PTYPE_NAME"], dt.Rows[i]["PTYPE_FULLNAME"], "4170", dt.Rows[i]["PTYPE_NUMBER"], dt.Rows[i]["PTYPE_NUMBER"], dt.Rows[i]["MinPrice"], "0", dt.Rows[i]["MaxPrice"]);
+            values({0},{4},'{1}','{2}','{3}','{5}','{6}',{7},{9},0,0) ", billNid, string.IsNullOrEmpty(dt.Rows[i]["PTYPE_ID"].ToString()) ? Guid.NewGuid().ToString() : dt.Rows[i]["PTYPE_ID"], dt.Rows[i]["PTYPE_NAME"], dt.Rows[i]["PTYPE_FULLNAME"], "4170", dt.Rows[i]["PTYPE_NUMBER"], dt.Rows[i]["PTYPE_NUMBER"], dt.Rows[i]["MinPrice"], "0", dt.Rows[i]["MaxPrice"]);
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlPtype) > 0 ? true : false;
             }
@@ -183,8 +183,8 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSQL = new StringBuilder();
             string strbillid4s = "0";
             string strS1 = "SELECT OBJECT_ID('ST_PROMO_EMPLOYEE','u') A0";
-            strbillid4s = SQLDBManger.getDbHelper(DBName).GetFirstCell(strS1).ToString();
-            if (strbillid4s != "0")
+            strbillid4s = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(strS1));
+            if (string.IsNullOrEmpty(strbillid4s))
             {
                 strSQL = new StringBuilder();
                 strSQL.Append("CREATE TABLE [dbo].[ST_PROMO_EMPLOYEE](");
@@ -235,7 +235,7 @@ namespace DBUtility.WEBEditionName
                 string sqlBtype = string.Empty;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    sqlBtype += string.Format(@"insert into ST_PROMO_EMPLOYEE_assist (BILL_NID,EMPLOYEE_ID,EMPLOYEE_FULLNAME,EMPLOYEE_NUMBER,IsPermit,DataUsed) values({0},'{1}','{2}','{3}',0,0) ", billNid, dt.Rows[i]["EMPLOYEE_ID"], dt.Rows[i]["EMPLOYEE_NAME"],dt.Rows[i]["EMPLOYEE_NAME"], dt.Rows[i]["BTYPE_NUMBER"]);
+                    sqlBtype += string.Format(@"insert into ST_PROMO_EMPLOYEE_assist (BILL_NID,EMPLOYEE_ID,EMPLOYEE_FULLNAME,EMPLOYEE_NUMBER,IsPermit,DataUsed) values({0},'{1}','{2}','{3}',0,0) ", billNid, dt.Rows[i]["EMPLOYEE_ID"], dt.Rows[i]["EMPLOYEE_NAME"],dt.Rows[i]["EMPLOYEE_NAME"]);
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlBtype) > 0 ? true : false;
 
