@@ -33,7 +33,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public bool SavePromoRule_list(string billNumberID, string DBName)
         {
-            string sSql = string.Format(@"UPDATE DMSPromoRule_List SET VirtualWarehouseID'{0}' WHERE BillNumberID='{1}' AND ItemType='101'", DateTime.Now, EscapeSqlText(billNumberID));
+            string sSql = string.Format(@"UPDATE DMSPromoRule_List SET VirtualWarehouseID='{0}' WHERE BillNumberID='{1}' AND ItemType='101'", DateTime.Now, EscapeSqlText(billNumberID));
             if (DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sSql)<=0)
             {
                 string sSqlinster = string.Format(@"INSERT INTO DMSPromoRule_List SELECT '40C1C59F-AA01-4E6F-A688-908C83C11958','{0}',ID,'101','{1}' FROM CustObj",
@@ -80,19 +80,19 @@ namespace DBUtility.WEBEditionName
             string sWhere2 = "";
             if (!string.IsNullOrEmpty(name))
             {
-                sWhere = string.Concat(sWhere, "UserName", EscapeSqlText(name.Trim()), " ");
+                sWhere = string.Concat(sWhere, " AND UserName='", EscapeSqlText(name.Trim()), "' ");
             }
             if (!string.IsNullOrEmpty(type))
             {
-                sWhere = string.Concat(sWhere, "UserType", EscapeSqlText(type.Trim()), " ");
+                sWhere = string.Concat(sWhere, " AND UserType='", EscapeSqlText(type.Trim()), "' ");
             }
             if (!string.IsNullOrEmpty(tel))
             {
-                sWhere = string.Concat(sWhere, "UserTel", EscapeSqlText(tel.Trim()), " ");
+                sWhere = string.Concat(sWhere, " AND UserTel='", EscapeSqlText(tel.Trim()), "' ");
             }
             if (!string.IsNullOrEmpty(imie))
             {
-                sWhere = string.Concat(sWhere, "UserID", EscapeSqlText(imie.Trim()), " ");
+                sWhere = string.Concat(sWhere, " AND UserID='", EscapeSqlText(imie.Trim()), "' ");
             }
             sWhere2 = " and Num<=2 ";
             string sSql = @"SELECT * FROM (
@@ -111,7 +111,7 @@ namespace DBUtility.WEBEditionName
                                 WHERE 1=1 ";
             string[] sDate =  {sSql,
             sWhere2,
-            ")t ",
+            ")t WHERE 1=1 ",
             sWhere,
             ") T WHERE row>=0 and row <=10 "                            };
             string sSql2 = string.Concat(sDate);
@@ -191,13 +191,13 @@ namespace DBUtility.WEBEditionName
                                               EscapeSqlText(dt.Rows[i][DMSBillValue.DMSPromoName].ToString()),
                                               EscapeSqlText(LoginId),
                                               DateTime.Now.ToShortDateString().Replace(DMSBillValue.DMSStringValueSlash, DMSBillValue.DMSStringValueEX), /*订货单的日期*/
+                                              1,
                                               sDBBeginDate,  /*活动开始日期*/
                                               sDBEndDate, /*活动结束日期*/
                                               sPromoCycle.Split(',').Length, /*循环次数*/
                                               sPromoCycle, /*促销周期*/
                                               EscapeSqlText(dt.Rows[i][DMSBillValue.DMSPromoMainTypeID].ToString()),
                                               EscapeSqlText(dt.Rows[i][DMSBillValue.DMSPromoID].ToString()),
-                                              1,
                                               EscapeSqlText(dt.Rows[i][DMSBillValue.DMSPromoBelongBillNumberID].ToString()),
                                               System.DateTime.Now);
                      int iResult = DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(Temp_Sql);
@@ -272,6 +272,7 @@ namespace DBUtility.WEBEditionName
             string sPGiftPItemID = string.Empty;
             if (dtPGift.Rows.Count > 0)
             {
+                Temp_Sql = string.Empty;
                 for (int i = 0; i < dtPGift.Rows.Count; i++)
                 {
                     sPItemID = dtPGift.Rows[i][DMSBillValue.DMSPromoPItemID].ToString();
@@ -285,7 +286,6 @@ namespace DBUtility.WEBEditionName
 
                     string sSql1 = string.Concat(DMSBillValue.DMS_PItemG, sPItemID, StrControlCommon.strCompletionString);
                     DataTable dtPItemG = DBManager.SQLDBManger.getDbHelper(DBName).Query(sSql1).Tables[0];
-                    Temp_Sql = string.Empty;
                     Temp_Sql += string.Format(DMSBillValue.DMS_PromoNumber_TableName, BillNumberID, sPItemID,
                               dtPItemG.Rows[0][DMSBillValue.DMSPromoGMinUnitID].ToString(), dtPItemG.Rows[0][DMSBillValue.DMSPromoGUnitRate].ToString(),
                               dtPGift.Rows[i][DMSBillValue.DMSPromoTYJSTypeQty].ToString(),
@@ -339,7 +339,7 @@ namespace DBUtility.WEBEditionName
                 Temp_Sql = string.Concat(Temp_Sql, DMSBillValue.DMS_PromoBasesPType_Insert, BillNumberID, "");
 
                 int iResult = DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(Temp_Sql);
-                return 0;
+                return iResult;
             }
         }
 
