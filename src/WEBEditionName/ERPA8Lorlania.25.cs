@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
             }
             // Here page is a row offset, not a page number. With page=20 and pagesize=10 this
             // returns rows 21 to 30, newest FCreateDate first.
-            string sql = string.Format("select * from (select FCreateDate,row_number() over(order by FCreateDate desc)as row,* from PromoList ) as t where t.row between {0} and {1}", page + 1, page + pagesize);
+            string sql = string.Format("select * from (select row_number() over(order by FCreateDate desc)as row,* from PromoList ) as t where t.row between {0} and {1}", page + 1, page + pagesize);
             // The total counts all of PromoList, not only the page, so the caller can work out the
             // number of pages.
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell("select COUNT(*) from PromoList");
@@ -462,7 +462,7 @@ namespace DBUtility.WEBEditionName
             // The zero columns (hours, cdtimezk and the others) are placeholders, so both halves
             // of the union share the same column layout for the export.
             string sql = string.Format(@"select *from (
-							select 0 as hours,0 as cdtimezk,0 as rdtimezk,0 as dt1,0 as dt2,0 as zzt1,0 as zzt2,0 as eweek, {3} as 'dutyday',' ' as Fclasstime,d.SysUserNum,0 as 'draftsman',a.FPunchAddress as FClasstime,a.FPunchDate,a.FPunchTime,a.FPunchAddress as 'goalAddress',
+							select 0 as hours,0 as cdtimezk,0 as rdtimezk,0 as dt1,0 as dt2,0 as zzt1,0 as zzt2,0 as eweek, {3} as 'dutyday',' ' as Fclasstime,d.SysUserNum,0 as 'draftsman',a.FPunchAddress,a.FPunchDate,a.FPunchTime,a.FPunchAddress as 'goalAddress',
 						   '0' as 'DistanceRate',a.FLocationInfo,a.FRemark,s.userid,s.UserName,e.ParentID as 'DepartMentNUnber',
 						   Fpunchid,Fpunchtremark,Fpunchsx,Fpunchxb,Fbackremark,'2' as 'Fchktype'  from dzptperson s  
 						   left join psPersonCard a on  s.userid=a.userid  {0}
