@@ -29,7 +29,7 @@ namespace DBUtility.WEBEditionName
             string Str_Click = "";
             if (parid != "")
             {
-                BranchSql = string.Concat(StringTable.GetString2(38897), parid, StringTable.GetString2(75));
+                BranchSql = string.Concat(StringTable.GetString2(38897), EscapeSqlLiteral(parid), StringTable.GetString2(75));
             }
 
             if (parid == "")
@@ -67,7 +67,7 @@ namespace DBUtility.WEBEditionName
             {
                 string NOneSql = string.Concat(
                         StringTable.GetString2(321792),
-                        userid,
+                        EscapeSqlLiteral(userid),
                         StringTable.GetString2(39533));
                 string level = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).sqltoname(NOneSql, 0);
                 if (level == StringTable.GetString2(14213))
@@ -130,7 +130,7 @@ namespace DBUtility.WEBEditionName
                     strsql[10] = StringTable.GetString2(321907);
                     strsql[11] = Dealers;
                     strsql[12] = StringTable.GetString2(39329);
-                    strsql[13] = userid;
+                    strsql[13] = EscapeSqlLiteral(userid);
                     strsql[14] = StringTable.GetString2(39364);
                     strsql[15] = BranchSql;
                     strsql[16] = StringTable.GetString2(39411);
@@ -236,6 +236,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int DeleteCopyRights(string loginid, string fromid, string DBName)
         {
+            loginid = EscapeSqlLiteral(loginid);
+            fromid = EscapeSqlLiteral(fromid);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Concat(
                     StringTable.GetString2(
@@ -262,6 +264,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int CopyBasicRights(string loginid, string fromid, string DBName)
         {
+            loginid = EscapeSqlLiteral(loginid);
+            fromid = EscapeSqlLiteral(fromid);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(String.Concat(
                     new String[] {
@@ -318,6 +322,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int CopyDealerPariceRights(string loginid, string fromid, string DBName)
         {
+            loginid = EscapeSqlLiteral(loginid);
+            fromid = EscapeSqlLiteral(fromid);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(String.Concat(
                     new String[] {
@@ -345,6 +351,9 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int UpdateDealerRights(string userid, string limittype, string limitvalue, string DBName)
         {
+            userid = EscapeSqlLiteral(userid);
+            limittype = EscapeSqlLiteral(limittype);
+            limitvalue = EscapeSqlLiteral(limitvalue);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(String.Concat(
                     new String[] {
@@ -395,6 +404,9 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override DataTable DealersNoticesList(int page, int pagesize, ref int count, string begindate, string enddate, string title, string DBName)
         {
+            begindate = EscapeSqlLiteral(begindate);
+            enddate = EscapeSqlLiteral(enddate);
+            title = EscapeSqlLiteral(title);
             StringBuilder strSql = new StringBuilder();
             if (!string.IsNullOrEmpty(begindate) && string.IsNullOrEmpty(enddate))
             {
@@ -464,6 +476,8 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override int NewNotice(string noticeid, string title, string begindate, string enddate, string createtime, string content, string loginid, string imageBytes, string DBName)
         {
+            title = EscapeSqlLiteral(title);
+            content = EscapeSqlLiteral(content);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(String.Concat(
                             new String[] {
