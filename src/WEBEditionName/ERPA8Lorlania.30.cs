@@ -21,7 +21,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!String.IsNullOrEmpty(VirualName))
             {
-                VirualName = " AND " + @"N7E_REGISTRATION_F" + EscapeSqlText(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
+                VirualName = " AND " + @"N7E_REGISTRATION_F" + ToSqlIdentifierPart(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
                
             }
             else
@@ -94,7 +94,7 @@ namespace DBUtility.WEBEditionName
                 ContionStr = "";
             }
             String str = "SELECT N7E_REGISTRATION_F.ISTOP_S,N7E_REGISTRATION_F.Code6__S,N7E_REGISTRATION_F.USERCOUNT_S FROM N7E_REGISTRATION_F LEFT JOIN N7E_DESIGNATE_F " +
-            " On N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S WHERE  " + ContionStr + " ";
+            " On N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S WHERE 1=1 " + ContionStr + " ";
             DataTable dataTemp = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
             return dataTemp;
            
@@ -111,7 +111,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = "";
             }
-            String str = "SELECT N7E_REGISTRATION_F.Code6__S FROM N7E_REGISTRATION_F LEFT JOIN N7E_DESIGNATE_F " + " WHERE  " + VirualName;
+            String str = "SELECT N7E_REGISTRATION_F.Code6__S FROM N7E_REGISTRATION_F LEFT JOIN N7E_DESIGNATE_F " + " ON N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S WHERE 1=1 " + VirualName;
 
             DataTable dataTemp = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
             return dataTemp;
@@ -131,7 +131,7 @@ namespace DBUtility.WEBEditionName
             String str = "SELECT SUM(N7E_REGISTRATION_F.USERCOUNT_S) AS count  FROM N7E_REGISTRATION_F LEFT JOIN N7E_DESIGNATE_F " +
                 " ON  N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S  WHERE N7E_REGISTRATION_F.ISTOP_S = '2'" + VirualName;
             DataTable dataclient = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
-            dataInteger = Int32.Parse(dataclient.Rows[0][0].ToString());
+            dataInteger = dataclient.Rows[0][0] == DBNull.Value ? 0 : Int32.Parse(dataclient.Rows[0][0].ToString());
             return dataInteger;
               
           
@@ -192,7 +192,7 @@ namespace DBUtility.WEBEditionName
             }
             if (String.IsNullOrEmpty(type) == false)
             {
-                imietypeStr = String.Concat(imietypeStr, "AND N7E_DESIGNATE_F.USERTYPE_S ='", EscapeSqlText(type.Trim()), "%'");
+                imietypeStr = String.Concat(imietypeStr, "AND N7E_DESIGNATE_F.USERTYPE_S ='", EscapeSqlText(type.Trim()), "'");
             }
             if (String.IsNullOrEmpty(tel) == false)
             {
@@ -214,7 +214,7 @@ namespace DBUtility.WEBEditionName
             }
             String str = "SELECT N7E_REGISTRATION_F.Code6__S,N7E_DESIGNATE_F.CUSTOMER_S,N7E_DESIGNATE_F.TEL_S,N7E_REGISTRATION_F.BEGINDATE_S," +
                          "N7E_REGISTRATION_F.USERCOUNT_S,N7E_REGISTRATION_F.CUSTOMER_S,N7E_REGISTRATION_F.PayFor_S,N7E_DESIGNATE_F.USERTYPE_S,N7E_REGISTRATION_F.fld_i FROM N7E_REGISTRATION_F " +
-                         "LEFT JOIN N7E_DESIGNATE_F ON N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S WHERE  1=1 " + virualname + imietypeStr;
+                         "LEFT JOIN N7E_DESIGNATE_F ON N7E_REGISTRATION_F.CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S WHERE  1=1 " + virualname + " " + imietypeStr;
           
            
             DataTable dataTable = SQLDBManger.getDbHelper(DbName).Query(str).Tables[0];
@@ -318,6 +318,15 @@ FROM svr_image1) S WHERE 1=1", contion);
             return SQLDBManger.getDbHelper(DbName).Query(SqlStr).Tables[0];
         }
 
+
+        private static string ToSqlIdentifierPart(string value)
+        {
+            if (!value.All(c => Char.IsLetterOrDigit(c) || c == '_'))
+            {
+                throw new ArgumentException("Invalid name.", "value");
+            }
+            return value;
+        }
 
         private static string ToSqlInteger(string value)
         {
