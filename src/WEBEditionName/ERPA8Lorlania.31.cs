@@ -32,7 +32,7 @@ namespace DBUtility.WEBEditionName
             }
 
             // Keeps at most the 15 highest ViewCount rows for this id and period.
-            string strSql = "select top 15 dates,ViewCount " +
+            string strSql = "select top 15 * " +
                           "from [dbo].[Belrator_UpimageRuleV] where per_dates_ByPage='" + dates + "' and publicid='" + SqlValue(bTypeid) + "' order by ViewCount desc";
             System.Data.DataTable dt = SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
 
@@ -194,7 +194,7 @@ namespace DBUtility.WEBEditionName
             }
 
             // Keeps at most the 15 highest ViewCount rows for this id and period.
-            string strSql = "select top 15 dates,ViewCount " +
+            string strSql = "select top 15 * " +
                           "from [dbo].[Belrator_UpimageRuleV] where per_dates_ByPage='" + dates + "' and publicid='" + SqlValue(eTypeid) + "' order by ViewCount desc";
             System.Data.DataTable dt = SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
 
