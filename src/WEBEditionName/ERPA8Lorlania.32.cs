@@ -46,18 +46,18 @@ namespace DBUtility.WEBEditionName
             // Runs the procedure chain as one batch, in this order. Each call gets an empty
             // P_IMGTOPTYPE. The row count in flag is not checked afterwards.
             sql2 = new StringBuilder();
-            sql2.Append("CALL inserttb_TopByType(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL syncTopupimage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_BigImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_TopImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_PlanTopImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL updateTbUpimage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
+            sql2.Append("EXEC inserttb_TopByType ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC syncTopupimage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_BigImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_TopImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_PlanTopImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC updateTbUpimage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
             int flag = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql2.ToString());
             sql2 = new StringBuilder();
             // All row inserts are joined into one batch and sent in a single round trip. With no
@@ -85,7 +85,7 @@ namespace DBUtility.WEBEditionName
             sql2 = new StringBuilder();
             // Builds one row per VIEWID, VIEWNAME and MONTH group. BillType is '0' for the
             // single-day bucket, '1' for any other non-'0' month, and NULL when MONTH is '0'.
-            sql2.Append("SELECT VIEWID,VIEWNAME,MONTH AS VIEWTYPE,(CASE WHEN MONTH='1天' THEN '0' when MONTH !='0' THEN '1' END) BillType FROM TB_TOPIMAGE WHERE IMGPATH!='1=1' GROUP BY VIEWID,VIEWNAME,MONTH ORDER BY MONTH desc");
+            sql2.Append("SELECT VIEWID,VIEWNAME,MONTH AS VIEWTYPE,MONTH AS BILLDATE,(CASE WHEN MONTH='1天' THEN '0' when MONTH !='0' THEN '1' END) BillType FROM TB_TOPIMAGE WHERE IMGPATH!='1=1' GROUP BY VIEWID,VIEWNAME,MONTH ORDER BY MONTH desc");
             DataTable dtbTopSQL = SQLDBManger.getDbHelper(DbName).Query(sql2.ToString()).Tables[0];
             List<Belrator_UpimageModel> lstUpimageModel = new List<Belrator_UpimageModel>();
             if (dtbTopSQL != null && dtbTopSQL.Rows.Count > 0)
@@ -107,8 +107,8 @@ namespace DBUtility.WEBEditionName
                         // ordering by AndColumn lists current-month lines first. UNION also
                         // removes duplicate lines.
                         string deataLisSql = @"SELECT ImgIn,TYPENAME,LOGINNAME,MONTH AS YEARLY,BILLDATE AS TIMES,IMGPATH AS ADDRESS FROM (
-																				SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'1' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,'yyyy-MM-dd') AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,'yyyy-MM-23')
-																				UNION SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'2' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,'yyyy-MM-dd')-1 AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,'yyyy-MM-23') 
+																				SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'1' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,GETDATE()) AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,GETDATE())
+																				UNION SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'2' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,GETDATE())-1 AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,GETDATE()) 
                                                                             ) A
 																			where A.moth1='" + EscapeSqlValue(dtbTopSQL.Rows[i]["BILLDATE"].ToString()) + "' ORDER BY AndColumn";
                         DataTable dtbSqlDetail = SQLDBManger.getDbHelper(DbName).Query(deataLisSql).Tables[0];
@@ -179,18 +179,18 @@ namespace DBUtility.WEBEditionName
                 bool ress = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql2.ToString()) > 0;
             }
             sql2 = new StringBuilder();
-            sql2.Append("CALL inserttb_TopByType(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL syncTopupimage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_BigImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_TopImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL inserttb_PlanTopImage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
-            sql2.Append("CALL updateTbUpimage(");
-            sql2.Append("P_IMGTOPTYPE =>'');");
+            sql2.Append("EXEC inserttb_TopByType ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC syncTopupimage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_BigImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_TopImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC inserttb_PlanTopImage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
+            sql2.Append("EXEC updateTbUpimage ");
+            sql2.Append("@P_IMGTOPTYPE='';");
             int flag = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql2.ToString());
             sql2 = new StringBuilder();
 
@@ -214,7 +214,7 @@ namespace DBUtility.WEBEditionName
             bool res4 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql2.ToString()) > 0;		
 
             sql2 = new StringBuilder();
-            sql2.Append("SELECT VIEWID,VIEWNAME,MONTH AS VIEWTYPE,(CASE WHEN MONTH='1天' THEN '0' when MONTH !='0' THEN '1' END) BillType FROM TB_TOPIMAGE WHERE IMGPATH!='1=1' GROUP BY VIEWID,VIEWNAME,MONTH ORDER BY MONTH desc");
+            sql2.Append("SELECT VIEWID,VIEWNAME,MONTH AS VIEWTYPE,MONTH AS BILLDATE,(CASE WHEN MONTH='1天' THEN '0' when MONTH !='0' THEN '1' END) BillType FROM TB_TOPIMAGE WHERE IMGPATH!='1=1' GROUP BY VIEWID,VIEWNAME,MONTH ORDER BY MONTH desc");
             DataTable dtbTopSQL = SQLDBManger.getDbHelper(DbName).Query(sql2.ToString()).Tables[0];
             List<Belrator_UpimageModel> lstUpimageModel = new List<Belrator_UpimageModel>();
             if (dtbTopSQL != null && dtbTopSQL.Rows.Count > 0)
@@ -228,8 +228,8 @@ namespace DBUtility.WEBEditionName
                         modelUpimage.viewId = dtbTopSQL.Rows[i]["VIEWID"].ToString();
                         modelUpimage.viewName = dtbTopSQL.Rows[i]["VIEWNAME"].ToString() + "yyyy年" + dtbTopSQL.Rows[i]["BILLDATE"].ToString();
                         string deataLisSql = @"SELECT ImgIn,TYPENAME,LOGINNAME,MONTH AS YEARLY,BILLDATE AS TIMES,IMGPATH AS ADDRESS FROM (
-																				SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'1' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,'yyyy-MM-dd') AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,'yyyy-MM-23')
-																				UNION SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'2' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,'yyyy-MM-dd')-1 AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,'yyyy-MM-23') 
+																				SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'1' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,GETDATE()) AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,GETDATE())
+																				UNION SELECT ImgIn,TYPENAME,LOGINNAME,MONTH,BILLDATE,IMGPATH,MONTH as moth1,'2' AndColumn FROM TB_TOPIMAGE where DATEPART(MONTH,BILLDATE)=DATEPART(MONTH,GETDATE())-1 AND DATEPART(YEAR,BILLDATE)=DATEPART(YEAR,GETDATE()) 
                                                                             ) A
 																			where A.moth1='" + EscapeSqlValue(dtbTopSQL.Rows[i]["BILLDATE"].ToString()) + "' ORDER BY AndColumn";
                         DataTable dtbSqlDetail = SQLDBManger.getDbHelper(DbName).Query(deataLisSql).Tables[0];
@@ -281,7 +281,7 @@ namespace DBUtility.WEBEditionName
             }
             // YEAR() is applied to the converted text, either yyyy-MM-dd or yyyy-MM. GROUP BY on
             // IN_TYPE yields each linked type once, even when it has several images.
-            string sql = string.Format(@"SELECT D.TYPENAME AS value,D.TYPECODE AS key FROM Belrator_Upimage A
+            string sql = string.Format(@"SELECT D.TYPENAME AS value,D.TYPECODE AS [key] FROM Belrator_Upimage A
 INNER JOIN BASE_BILLTYPE D ON A.IN_TYPE=D.TYPECODE
 WHERE YEAR({0})=YEAR(GETDATE()) AND CUSID='{1}' AND PAGETYPE='BD' GROUP BY A.IN_TYPE,D.TYPENAME,D.TYPECODE", strDateType, EscapeSqlValue(BTYPEID));
             // Returns the first table of the result set. It is empty when the customer has no
