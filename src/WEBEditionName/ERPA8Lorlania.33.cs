@@ -241,8 +241,8 @@ namespace DBUtility.WEBEditionName
                 // Only the part before the first comma is kept; "" or text without a comma yields
                 // the whole string.
                 showbd = bd3.Split(',')[0];
-                // sqlS feeds the page query and sqlF feeds the count. Only sqlF filters by jbr, so
-                // the page ignores userid while the count honours it.
+                // sqlS feeds the page query and sqlF feeds the count. Both filter by jbr when
+                // userid is given.
                 if (!string.IsNullOrEmpty(stardate))
                 {
                     sqlS = " and udem.date>='" + SqlLiteral(stardate) + "'";
@@ -255,6 +255,7 @@ namespace DBUtility.WEBEditionName
                 }
                 if (!string.IsNullOrEmpty(userid))
                 {
+                    sqlS = sqlS + " and udem.jbr='" + SqlLiteral(userid) + "'";
                     sqlF = sqlF + " and udem.jbr='" + SqlLiteral(userid) + "'";
                 }
                 if (!string.IsNullOrEmpty(btypeId))
@@ -318,9 +319,8 @@ namespace DBUtility.WEBEditionName
             #endregion
 
             #region  获取总记录
-            // Counts rows, not a SQL COUNT. "!= null" is never true under default ANSI null
-            // handling, so count may always be 0.
-            string CountSql = string.Format("select udp.ConnForBillNo as FS40 from h_p_Udem as udem left join h_p_Udp as udp on udp.UDEID = udem.UDEID left join h_p_cBtype as bt on bt.BTID = udem.btId left join h_p_Udt as udt on udt.UDFID = udp.UDFID left join h_u_cBrDpInfo as unitOb on unitOb.BRID = udem.jbr Left Join(Select sv.SNID From h_p_Sns1 sv Left Join h_p_Sns=s On sv.SNID=s.SCID Left Join h_p_Snd snd On sv.SNID=snd.SNID Left Join h_p_Snp sp On sv.SNID=sp.SNID Left Join h_p_Snv snv On sv.SNID=snv.snid Left Join h_p_Snm snm On sp.SPID=snm.SPID Left Join h_p_Snm snms On sv.SNID=snms.SNID where sv.UDFID IN (27982619,27984013,33290541,27982797,27983848,33291169))as sv2 On udp.UDEID=sv2.SNID where(udp.UDFID = 332 or udp.UDFID = 333 or udp.UDFID = 334 or udp.UDFID = 336) and udem.btId = bt.BTID and udt.UDFID = udp.UDFID {0} and udp.ConnForBillNo != null", sqlF);
+            // Counts rows, not a SQL COUNT.
+            string CountSql = string.Format("select udp.ConnForBillNo as FS40 from h_p_Udem as udem left join h_p_Udp as udp on udp.UDEID = udem.UDEID left join h_p_cBtype as bt on bt.BTID = udem.btId left join h_p_Udt as udt on udt.UDFID = udp.UDFID left join h_u_cBrDpInfo as unitOb on unitOb.BRID = udem.jbr Left Join(Select sv.SNID From h_p_Sns1 sv Left Join h_p_Sns s On sv.SNID=s.SCID Left Join h_p_Snd snd On sv.SNID=snd.SNID Left Join h_p_Snp sp On sv.SNID=sp.SNID Left Join h_p_Snv snv On sv.SNID=snv.snid Left Join h_p_Snm snm On sp.SPID=snm.SPID Left Join h_p_Snm snms On sv.SNID=snms.SNID where sv.UDFID IN (27982619,27984013,33290541,27982797,27983848,33291169))as sv2 On udp.UDEID=sv2.SNID where(udp.UDFID = 332 or udp.UDFID = 333 or udp.UDFID = 334 or udp.UDFID = 336) and udem.btId = bt.BTID and udt.UDFID = udp.UDFID {0} and udp.ConnForBillNo is not null", sqlF);
             DataTable Count = SQLDBManger.getDbHelper(DbName).Query(CountSql).Tables[0];
             count = Count.Rows.Count;
             #endregion
