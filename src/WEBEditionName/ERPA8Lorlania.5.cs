@@ -52,12 +52,12 @@ namespace DBUtility.WEBEditionName
             {
                 WhereCondition += " AuthorityScopes=1 AND Ischange=0 AND Locked=0";
             }
-            else if (typeId.Length >= 5 && typeId.Length < 10)
+            else if (typeId.Length >= 5 && typeId.Length < 10 && typeId != "1020103")
             {
                 WhereCondition += " AuthorityScopes=1 and Ischange=0 and Locked=0";
                 WhereCondition += StringTable.GetString2(42890);
             }
-            else if (typeId.Length >= 10)
+            else if (typeId.Length >= 10 || typeId == "1020103")
             {
                 if (typeId == "1020103")//委托采购
                 {
