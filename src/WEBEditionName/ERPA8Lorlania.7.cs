@@ -49,7 +49,7 @@ namespace DBUtility.WEBEditionName
 update [t_BelratorLimitType] set [t_BelratorLimitType].[Limit]='{0}'
 from (
     select 
-     LimitId as a
+     '{1}' as a
     ,x.*
     from openjson({2}) with (
      LimitSort int '$.LimitSort'
@@ -115,9 +115,9 @@ on t_BelratorLimitType.LimitId='{1}' and t_BelratorLimitType.LimitSort=x.LimitSo
         {
             ptypeId = EscapeSqlLiteral(ptypeId);
             // A group is deleted only when PrimaryFlag is 0. Its sources are deleted in the same
-            // batch either way.
+            // batch only when the group no longer exists.
             string strSql = @"delete from t_BelratorCommodityMeasureTypeGroup where PrimaryFlag=0 and Tid='" + ptypeId + "';";
-            strSql = strSql + @"delete from t_BelratorCommodityMeasureSet where PtypeId='" + ptypeId + "';";
+            strSql = strSql + @"delete from t_BelratorCommodityMeasureSet where PtypeId='" + ptypeId + "' and not exists (select 1 from t_BelratorCommodityMeasureTypeGroup where Tid='" + ptypeId + "');";
             // The affected count adds up both statements, so the result is true even if only
             // source rows were removed.
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
@@ -137,12 +137,12 @@ on t_BelratorLimitType.LimitId='{1}' and t_BelratorLimitType.LimitSort=x.LimitSo
                 // For example, "15,Name" gives id 15, and an entry with no comma makes Substring
                 // throw.
                 string id = strArray[i].Substring(0, strArray[i].IndexOf(','));
-                // The GroupNull entry stands for the id 0 row. It is added without a leading
-                // UNION, so it only joins cleanly as the first entry.
+                // The GroupNull entry stands for the id 0 row. It is added with a leading
+                // UNION unless it is the first entry.
                 if (id.Equals("GroupNull"))
                 {
-                    str = str + string.Format("select {0} as Did", 0);//无本科目按没有生成无货源数据
-                    str1 = str1 + string.Format("select {0} as Did", 0);//无本科目按没有生成无货源数据
+                    str = str + (i == 0 ? "" : " UNION ") + string.Format("select {0} as Did", 0);//无本科目按没有生成无货源数据
+                    str1 = str1 + (i == 0 ? "" : " UNION ") + string.Format("select {0} as Did", 0);//无本科目按没有生成无货源数据
                 }
                 else
                 {
