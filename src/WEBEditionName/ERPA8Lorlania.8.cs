@@ -31,11 +31,11 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(OperationType) && OperationType.Equals("注册"))
             {
                 sb.Append("insert into web_user(LoginID,UserID,UserName,Accounts,Groups,PassWord,WebSub,LoginName,GroupsEft,RegTime,Comment,PTState) ");
-                sb.Append("values('" + SysType + "','" + SqlText(LoginID) + "','" + SqlText(LoginName) + "','" + SqlText(list[0]) + "','" + SqlText(list[1]) + "','" + SqlText(PassWord) + "', ");
+                sb.Append("values('" + SqlText(LoginID) + "','" + SqlText(LoginID) + "','" + SqlText(LoginName) + "','" + SqlText(list[0]) + "','" + SqlText(list[1]) + "','" + SqlText(PassWord) + "', ");
                 sb.Append("'" + SqlText(list[0]) + "','" + SqlText(list[1]) + "','" + SqlText(loginset) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + SqlText(Comment) + "','0')");
 
                 sb.Append("if not exists(select 1 from sys_loginper where LoginID=N'" + SqlText(LoginID) + "')insert into sys_loginper(LoginID,CType) values('" + SqlText(LoginID) + "','0')");
-                sb.Append("insert into sys_isper(LoginID,CType,CTime) values(N'" + SqlText(LoginID) + "',N'" + DateTime.Now.ToString("yyyy-MM-dd") + "','0')");
+                sb.Append("insert into sys_isper(LoginID,CType,CTime) values(N'" + SqlText(LoginID) + "','0',N'" + DateTime.Now.ToString("yyyy-MM-dd") + "')");
             }
             else if (!string.IsNullOrEmpty(OperationType) && OperationType.Equals("更新"))
             {
