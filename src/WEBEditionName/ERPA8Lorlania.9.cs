@@ -77,7 +77,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" Upload_ERPTypeCode,");
             strSql.Append(" Upload_ERPTypeName,");
             strSql.Append(" Upload_liginid");
-            strSql.Append(" from vw_Pda_selectUploadCustomerInfo where UploadId in(" + Wheresql + ")");
+            strSql.Append(" from vw_Pda_selectUploadCustomerInfo where 1=1 " + Wheresql);
 
             dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
@@ -112,7 +112,7 @@ namespace DBUtility.WEBEditionName
           strSql.Append("select a.typeid,typename,fullname,typecode,fzr FZRXM,FZRGDH,FZRSJ,ADDRESS");
           strSql.Append(" from btype a ");
           strSql.Append(" left join Pda_BtypeRelation m on a.typeid=m.typeid ");
-          strSql.Append(" left join ( select Rows_number() OVER (order BY ID)  as IndexColumn ,Personid,FZRXM,FZRGDH,FZRSJ from Personinfo ) n  on m.FZRManID=n.Personid ");
+          strSql.Append(" left join ( select Row_Number() OVER (order BY ID)  as IndexColumn ,Personid,FZRXM,FZRGDH,FZRSJ from Personinfo ) n  on m.FZRManID=n.Personid ");
           strSql.Append(" left join (select FTypeID,uname from FtypeInfo ) as o on o.ftypeid=a.ftypeid ");
           strSql.Append(" left join (select decname,decvalue from [480072658].[dbo].[Declaration] where decglname='KHLX' ) as p on a.BType=p.decvalue ");
          
@@ -244,7 +244,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
             strSql = @"select *  from (select Row_Number() OVER (order BY ID) as IndexColumn,a.* "
-                +" from (SELECT" 
+                +" from (SELECT " 
                 +"TypeID ,Fullname,[TypeCode],Typename,[Status]  ,c.Name as 'typestatus' "	
                 +", f.Name as BTYPE ,	TEL ,g.UName as Manager, ADDRESS 	,MOBILETEL ,h.Name AS FTYPEName ,BTYPETHREE ,	GLJZhong AS 'STATUS',ParID,i.Fullname as Parentname,"
                 +"j.Name as QQXJ,k.Name as HZZD,l.Name as GJFG,n.Name as HBMD,o.Fullname as ZGS,FZR,FZRSJ,SpellCode "
@@ -291,7 +291,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
             strSql = @"select top 20 count(TypeID) " 
-                +" from (SELECT" 
+                +" from (SELECT " 
                 +"TypeID ,Fullname,[TypeCode],Typename,[Status]  ,c.Name as 'typestatus' "	
                 +", f.Name as BTYPE ,	TEL ,g.UName as Manager, ADDRESS 	,MOBILETEL ,h.Name AS FTYPEName ,BTYPETHREE ,	GLJZhong AS 'STATUS',ParID,i.Fullname as Parentname,"
                 +"j.Name as QQXJ,k.Name as HZZD,l.Name as GJFG,n.Name as HBMD,o.Fullname as ZGS,FZR,FZRSJ,SpellCode "
@@ -308,7 +308,7 @@ namespace DBUtility.WEBEditionName
                 + @" left join btype o on b.Bid=o.typeid  where " + Enum.BtypeTypeSTATUS.YSH + " and  b.parid in "
                 + "(select top 100 percent typeid from VW_btype_four WHERE "
                 + Enum.BtypeTypeLB.TKH
-                + @" ) and b.BtypeLB in ('"+Enum.BtypeTypeLB.C4+"','"+Enum.BtypeTypeLB.C6+"','"+Enum.BtypeTypeLB.C7+"') ) as english order by TypeID desc";
+                + @" ) and b.BtypeLB in ('"+Enum.BtypeTypeLB.C4+"','"+Enum.BtypeTypeLB.C6+"','"+Enum.BtypeTypeLB.C7+"') ) as english order by count(TypeID) desc";
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql));
         }
     }
