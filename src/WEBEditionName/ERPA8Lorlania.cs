@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using System.Data.SqlClient;
+using System.Globalization;
 using DBUtility.DBManager;
 
 namespace DBUtility.WEBEditionName
@@ -13,21 +14,36 @@ namespace DBUtility.WEBEditionName
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static string SqlNumberOrText(string value)
+        {
+            decimal number;
+            if (decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return number.ToString(CultureInfo.InvariantCulture);
+            }
+            string text = value == null ? "" : value.Trim();
+            if (text.Length > 1 && text.StartsWith("'") && text.EndsWith("'"))
+            {
+                value = text.Substring(1, text.Length - 2).Replace("''", "'");
+            }
+            return "'" + EscapeSqlText(value) + "'";
+        }
+
         public override DataTable GetWallShowPhotoes(string numcount, string ptypeid, string DBName)
         {
             StringBuilder strSql1 = new StringBuilder();
             if (ptypeid.ToString().Trim() != "")
             {
-                strSql1.Append("and mold=5 and ( property in (" + ptypeid + ")) and aa.Total=" + numcount + "  ");
+                strSql1.Append("and mold=5 and ( property in (" + ToSqlInList(ptypeid) + ")) and aa.Total=" + SqlNumberOrText(numcount) + "  ");
             }
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select * from t_AccessoryObject where StoreID in (select ItemNumber from t_Items where ItemID in (select ItemID from t_itemlinktype where Linktypeid in( select a.linktypeid from   (select ptypeid,numbering,linktypeid from t_Propertyinformation where  numbering=(select Property from t_Items where ItemID=t_itemlinktype.ItemID ) ) as a left join (select numbering,ptypeid,depth  from t_Propertyinformation order by fullname) b on a.ptypeid=b.ptypeid where a.linktypeid is not null " + strSql1 + "  ))) ");
+            strSql.Append("select * from t_AccessoryObject where StoreID in (select ItemNumber from t_Items where ItemID in (select ItemID from t_itemlinktype where Linktypeid in( select a.linktypeid from   (select ptypeid,numbering,linktypeid from t_Propertyinformation where  numbering=(select Property from t_Items where ItemID=t_itemlinktype.ItemID ) ) as a left join (select top 100 percent numbering,ptypeid,depth  from t_Propertyinformation order by fullname) b on a.ptypeid=b.ptypeid where a.linktypeid is not null " + strSql1 + "  ))) ");
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         public override int InsertImages(string typeid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select storeid from t_items where itemid=" + typeid + " ");
+            strSql.Append("select storeid from t_items where itemid=" + SqlNumberOrText(typeid) + " ");
             DataTable IDtab = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             int count = 0;
             if (IDtab.Rows.Count > 0)
@@ -37,7 +53,7 @@ namespace DBUtility.WEBEditionName
                 {
                     string Store = IDtab.Rows[a]["StoreID"].ToString();
                     StringBuilder strSql1 = new StringBuilder();
-                    strSql1.Append("select Content from t_AccessoryObject where StoreID='" + EscapeSqlText(Store) + "' ");
+                    strSql1.Append("select StoreID,Content from t_AccessoryObject where StoreID='" + EscapeSqlText(Store) + "' ");
                     DataTable contenttab = SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0];
                     if (contenttab != null && contenttab.Rows.Count != 0)
                     {
@@ -71,16 +87,16 @@ namespace DBUtility.WEBEditionName
 t_Items.Abbreviation,t_Items.ClassName,t_Items.StopOut,t_Items.StopIn,t_Items.FullName,t_Items.Name,t_Items.Tel,t_Items.Fax 
 from t_items 
 left join [t_PropertyInformation] as p on  p.ptypeid=t_items.itemtype and  p.Numbering= t_items.Property
-where t_items.ItemType=" + typeid + " ";
+where t_items.ItemType=" + SqlNumberOrText(typeid) + " ";
             if (!string.IsNullOrEmpty(leveal))
             {
                 if (leveal != "not")
                 {
-                    ss = @"select * from( select ItemID,p.Numbering,p.Name as pName,t_items.Remark,t_items.remark1,t_items.Brief,t_Items.ShortName,t_Items.ItemNumber,
+                    ss = @"select * from( select ItemID,p.Numbering,p.Depth,p.Name as pName,t_items.Remark,t_items.remark1,t_items.Brief,t_Items.ShortName,t_Items.ItemNumber,
 t_Items.Abbreviation,t_Items.ClassName,t_Items.StopOut,t_Items.StopIn,t_Items.FullName,t_Items.Name,t_Items.Tel,t_Items.Fax 
 from t_items 
 left join [t_PropertyInformation] as p on  p.ptypeid=t_items.itemtype and  p.Numbering= t_items.Property
-where t_items.ItemType=" + typeid + " ) as a where depth in(" + typeid + "+1,99) ";
+where t_items.ItemType=" + SqlNumberOrText(typeid) + " ) as a where depth in(" + SqlNumberOrText(leveal) + "+1,99) ";
                 }
             }
             string strsql = string.Format(@"select count(1) from ({0}) as a", ss);
@@ -93,11 +109,11 @@ where t_items.ItemType=" + typeid + " ) as a where depth in(" + typeid + "+1,99)
 
         public override int SaveLatLong(string Lat, string Long, string typeid, string DBName)
         {
-            string strSql = "update t_items set Longitude=" + Long + ",Latitude=" + Lat + ",cTime='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where ClassName=8 and ItemType=" + typeid + " ";
+            string strSql = "update t_items set Longitude=" + SqlNumberOrText(Long) + ",Latitude=" + SqlNumberOrText(Lat) + ",cTime='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where ClassName=8 and ItemType=" + SqlNumberOrText(typeid) + " ";
             int sql = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
             if (sql == 0)
             {
-                string Array = "insert into t_items(ItemType,Property,Longitude,Latitude,Name,ClassName,cTime)values (" + typeid + ",0," + Long + "," + Lat + ",'定位',8,'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
+                string Array = "insert into t_items(ItemType,Property,Longitude,Latitude,Name,ClassName,cTime)values (" + SqlNumberOrText(typeid) + ",0," + SqlNumberOrText(Long) + "," + SqlNumberOrText(Lat) + ",'定位',8,'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
                 sql = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(Array);
             }
             return sql;
@@ -114,7 +130,7 @@ where t_items.ItemType=" + typeid + " ) as a where depth in(" + typeid + "+1,99)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("insert into t_ItemLinkType (");
-            strSql.Append("ItemID,Linktypeid,Numbering,Region,cTime");
+            strSql.Append("ItemID,Region,Numbering,cTime");
             strSql.Append(")values(");
             strSql.Append("" + btypeid + "," + Longitude + "," + Latitude + ",'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'");
             strSql.Append(")");
@@ -141,11 +157,11 @@ where t_items.ItemType=" + typeid + " ) as a where depth in(" + typeid + "+1,99)
         }
         public override int SaveStockStandard(string value1, string value2, string typeid, string DBName)
         {
-            string strSql = string.Format(@"select ItemID from [t_ItemLinkType] where ItemID={0}", typeid);
+            string strSql = string.Format(@"select ItemID from [t_ItemLinkType] where ItemID={0}", SqlNumberOrText(typeid));
             strSql += " insert into t_ItemLinkType (ItemID,Linktypeid,Numbering) values (";
-            strSql += typeid + ",";
-            strSql += value1 + ",";
-            strSql += value2 + ");";
+            strSql += SqlNumberOrText(typeid) + ",";
+            strSql += SqlNumberOrText(value1) + ",";
+            strSql += SqlNumberOrText(value2) + ");";
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
         }
         ////获取商品信息
@@ -154,7 +170,7 @@ where t_items.ItemType=" + typeid + " ) as a where depth in(" + typeid + "+1,99)
             string sql = string.Format(@"select ItemID,t_Items.Property,t_Items.Remark,t_Items.remark1,t_Items.Brief,ShortName,ItemNumber,Abbreviation,ClassName,StopOut,StopIn,FullName,Name from t_items 
 left join t_itemlinktype on t_itemlinktype.itemid= t_items.itemid
 left join [t_PropertyInformation] as p on  p.ptypeid={0} and  p.Numbering= t_items.Property
-where t_items.itemtype={1}", parid, typeid);
+where t_items.itemtype={1}", SqlNumberOrText(parid), SqlNumberOrText(typeid));
             string strWhere = contion;
             if (!string.IsNullOrEmpty(strWhere))
             {
@@ -163,11 +179,11 @@ where t_items.itemtype={1}", parid, typeid);
                     sql = string.Format(@"select distinct t_Items.ItemID,t_Items.Property,t_Items.Remark,t_Items.remark1,t_Items.Brief,ShortName,ItemNumber,Abbreviation,ClassName,StopOut,StopIn,FullName,Name from t_items  
 left join t_itemlinktype on t_itemlinktype.itemid= t_items.itemid  
 INNER JOIN (SELECT ItemBarCode,Price,ItemID,UnitID,Vipprice,Vipprice1,Vipprice2,Vipprice3,Vipprice4,Vipprice5,Vipprice6,Vipprice7,Vipprice8,Vipprice9,Vipprice10,DeleteTime  FROM [t_SupplierUnitPrice] where TypeID={0} and DeleteTime is null ) as e on e.ItemID=t_Items.ItemID
-where t_items.itemtype={1} ", typeid, typeid);
+where t_items.itemtype={1} ", SqlNumberOrText(typeid), SqlNumberOrText(typeid));
 
                 }
             }
-            string sq = string.Format(@"select ItemID ,distinct Name from ({0}) as a", sql);
+            string sq = string.Format(@"select distinct ItemID, Name from ({0}) as a", sql);
             DataTable InfoL = SQLDBManger.getDbHelper(DBName).Query(sq).Tables[0];
             count = InfoL.Rows.Count;
             StringBuilder strSql = new StringBuilder();
@@ -248,7 +264,7 @@ where t_items.itemtype={1} ", typeid, typeid);
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("delete t_TagsList");
-            strSql.Append(" where ptypeid=" + ptypeid + " ");
+            strSql.Append(" where ptypeid=" + SqlNumberOrText(ptypeid) + " ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
 
@@ -256,7 +272,7 @@ where t_items.itemtype={1} ", typeid, typeid);
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select * from t_TagsList");
-            strSql.Append(" where ptypeid=" + ptypeid + " and classid=" + classid + "");
+            strSql.Append(" where ptypeid=" + SqlNumberOrText(ptypeid) + " and classid=" + SqlNumberOrText(classid) + "");
             DataTable waresList = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             return waresList.Rows.Count;
         }
