@@ -108,7 +108,7 @@ namespace DBUtility.WEBEditionName
             // first-branch key, so one change is not listed twice. Each branch takes TOP 200 with
             // no ORDER BY inside, so which 200 rows come back is not fixed.
             selectSql.Append(" union all " +
-                             " select distinct top 200 BtypeId ,Pid ,BName ,Color ,InfoType ,Dcc ,Bnumber ,Attn ,Phone ,'',CASE WHEN zt='0' THEN '待上传' ELSE cast(zt as varchar(50)) END as lxZt,sh  ,'' NewTime,'','', ");
+                             " select distinct top 200 BtypeId ,Pid ,BName ,Color ,InfoType ,Dcc ,Bnumber ,Attn ,Phone ,'',CASE WHEN zt='0' THEN '待上传' ELSE cast(zt as varchar(50)) END as lxZt,sh  ,'' NewTime,'', ");
             selectSql.Append(" case when sh=1 then '已审核通过' when sh =-1 then '已审核不通过' when sh=0 then '待审核' else cast(sh as varchar(50))  end  as shtg,");
             // Padding columns keep this branch's column count and order equal to the first, as
             // UNION ALL requires.
