@@ -28,8 +28,9 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int GetBackcustomerSelect(string parid, string DBName)
         {
-            // Uses the same parid filter as the paged list, so the total matches its pages. Unlike
-            // the list, an empty parid is not replaced with "0" here.
+            // Uses the same parid filter as the paged list, so the total matches its pages. As in
+            // the list, an empty parid is replaced with "0" here.
+            if (string.IsNullOrEmpty(parid)) parid = @"0";
             string sqlwhere = " select COUNT(*) from t_BackCustomer  where parid='" + EscapeSqlValue(parid) + "'";
             return Convert.ToInt32(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlwhere));
         }
@@ -94,7 +95,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(EndTime))
             {
-                swhere += " and  CONVERT(varchar(30),SignDate,120)<=" + ToSqlText(EndTime) + "";
+                swhere += " and  LEFT(CONVERT(varchar(30),SignDate,120),LEN(" + ToSqlText(EndTime) + "))<=" + ToSqlText(EndTime) + "";
             }
             if (!string.IsNullOrEmpty(minAccuracy))
             {
@@ -106,10 +107,11 @@ namespace DBUtility.WEBEditionName
             {
                 swhere += " and Accuracy <= " + ToSqlNumber(maxAccuracy) + "";
             }
+            if (swhere != "") swhere = " where " + (swhere.StartsWith(" and ") ? swhere.Substring(5) : swhere);
             strSql.Append(@"select Accuracy,ISNULL(ContactName,ContactTel) as ContactName, InOutType,[BTypeName],[DeptName],[ETypeName],[Address],[SignDate],id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress from");
             strSql.Append(@" (select Accuracy, isnull((case when BTypeID>0 then  (select top 1 cast(FullName as Varchar(100)) from t_Organization where t_Organization.ID=BTypeID)  else  SuspectName end),'非直接客户') as BTypeName,ContactTel,ContactName,ContactID,InOutType,");
             strSql.Append(@"ISNULL((SELECT TOP 1 Addr FROM t_CustomerAddr WHERE ContactID=ContactID),'无') as ContactAddr,isnull((select FullName from t_Organization where ID = DeptID),'无') as DeptName,");
-            strSql.Append(@" (select top 1  ISNULL(( SELECT TOP 1 p.FullName  FROM   t_Position p WHERE  p.ID =(SELECT TOP 1 PositionID FROM t_Personnel_Position WHERE PersonnelID = ETypeID and IsLeader<>1)), '');)  as ETypeName,Address,SignDate,id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress");
+            strSql.Append(@" (select top 1  ISNULL(( SELECT TOP 1 p.FullName  FROM   t_Position p WHERE  p.ID =(SELECT TOP 1 PositionID FROM t_Personnel_Position WHERE PersonnelID = ETypeID and IsLeader<>1)), ''))  as ETypeName,Address,SignDate,id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress");
             strSql.Append(" from SH_Signin " + swhere + "  ");
             strSql.Append(") t1");
             ds = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
@@ -118,18 +120,19 @@ namespace DBUtility.WEBEditionName
             count = ds.Rows.Count;
 
             strSql = new System.Text.StringBuilder();
-            strSql.Append(@"select Accuracy,ISNULL(ContactName,ContactTel) as ContactName, InOutType,[BTypeName],[DeptName],[ETypeName],[Address],[SignDate],id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress from");
-            // Rows are numbered newest first (SignDate DESC), so row i+1 in the loop below is the
-            // sign-in before row i.
-            strSql.Append(@" (select ROW_NUMBER() OVER ( ORDER BY SignDate DESC) AS RowNumber ,Accuracy, isnull((case when BTypeID>0 then  (select top 1 cast(FullName as Varchar(100)) from t_Organization where t_Organization.ID=BTypeID)  else  SuspectName end),'非直接客户') as BTypeName,");
+            strSql.Append(@"select Accuracy,ISNULL(ContactName,ContactTel) as ContactName, InOutType,[BTypeName],[DeptName],[ETypeName],[Address],[SignDate],id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress,RetrackTime from");
+            // Rows are numbered oldest first (SignDate ASC), so row i+1 in the loop below is the
+            // sign-in after row i.
+            strSql.Append(@" (select ROW_NUMBER() OVER ( ORDER BY SignDate ASC) AS RowNumber ,Accuracy, isnull((case when BTypeID>0 then  (select top 1 cast(FullName as Varchar(100)) from t_Organization where t_Organization.ID=BTypeID)  else  SuspectName end),'非直接客户') as BTypeName,");
             strSql.Append(@"ContactTel,ContactName,ContactID,InOutType,ISNULL((SELECT TOP 1 Addr FROM t_CustomerAddr WHERE ContactID=ContactID),'无') as ContactAddr,");
-            strSql.Append(@"isnull((select FullName from t_Organization where ID = DeptID),'无') as DeptName, (select top 1  ISNULL(( SELECT TOP 1 p.FullName  FROM   t_Position p WHERE  p.ID =(SELECT TOP 1 PositionID FROM t_Personnel_Position WHERE PersonnelID = ETypeID and IsLeader<>1)), '');)  as ETypeName,");
-            strSql.Append(@"Address,SignDate,id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress");
+            strSql.Append(@"isnull((select FullName from t_Organization where ID = DeptID),'无') as DeptName, (select top 1  ISNULL(( SELECT TOP 1 p.FullName  FROM   t_Position p WHERE  p.ID =(SELECT TOP 1 PositionID FROM t_Personnel_Position WHERE PersonnelID = ETypeID and IsLeader<>1)), ''))  as ETypeName,");
+            strSql.Append(@"Address,SignDate,id,BTypeId ,ETypeId,DeptId,SignerID,SignAddress,RetrackTime");
             // Same columns and filter as the count query, but windowed by RowNumber. page is a row
             // offset, not a page index: page=20 with pagesize=10 returns rows 21..30.
             strSql.Append(" from SH_Signin " + swhere + "  ) t1 where RowNumber Between " + (page + 1) + " and " + (page + pagesize) + "");
 
             ds = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
+            ds.Columns.Add("SignTime", typeof(string));
             // Fills SignTime, in minutes to two decimals, as the visit length from SignDate to
             // RetrackTime. For example, signing in at 09:00 and retracking at 09:45 gives "45.00".
             // Rows with an empty RetrackTime are left as they are.
