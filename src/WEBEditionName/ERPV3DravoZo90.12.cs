@@ -189,7 +189,7 @@ Isnull(sum(CASE WHEN  Signimage IS null THEN 1 else 0 END ),0) AS weizdd from Xs
                 + " left join EUser as S1 ON c.XuserID=S1.XuserID"
                 + " left join EUser as S2 ON c.auditor=S2.SID left join EUser as S ON c.CreateUser = S.SID"
                 + " where c.XuserID='" + loginid + "' UNION ALL SELECT BTypeID, '现金-帐号' as description, XuserID, a1.U_Name as UnitName, BillDate, CancelFlag, "
-                + " a2.USERNAME AS CreateUserDescription, a3.USERNAME AS XiuGaiUserDescription, a4.USERNAME AS AuditUserDescription "
+                + " a5.USERNAME AS CreateUserDescription, a3.USERNAME AS XiuGaiUserDescription, a4.USERNAME AS AuditUserDescription "
                 + " FROM bQx AS a left join StdCoreMDB.dbo.SYSU_USEROG AS a1 ON a.XUnitID=a1.SY_U_UID left join"
                 + " StdCoreMDB.DBO.SYS_USERS AS a2 ON a.XuserID = a2.USERID left join StdCoreMDB.DBO.SYS_USERS AS a3 ON a.XuserID = a3.USERID left join"
                 + " StdCoreMDB.DBO.SYS_USERS AS a4 ON a.auditor = a4.USERID left join StdCoreMDB.DBO.SYS_USERS AS a5 ON a.CreateUser = a5.USERID "
