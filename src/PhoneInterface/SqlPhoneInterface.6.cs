@@ -116,7 +116,7 @@ namespace DBUtility.PhoneInterface
                 {
                     //如果不是系统管理员操作，判断核算项目编号权限
                     sqlItem = StringTable.GetString2(2786053);
-                    sqlBalanceDate = StringTable.GetString2(1668037) + UserID + StringTable.GetString2(4510);
+                    sqlBalanceDate = StringTable.GetString2(1668037) + EscapeSqlLiteral(UserID) + StringTable.GetString2(4510);
                 }
 
             }
@@ -126,7 +126,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(StringTable.GetString2(2787367));
             strSql.Append(StringTable.GetString2(2787521));
             strSql.Append(StringTable.GetString2(2787741) + sqlItem + StringTable.GetString2(2787915));
-            strSql.Append(StringTable.GetString2(2788020) + ATypeID_ + StringTable.GetString2(2788043) + BeginDate + StringTable.GetString2(2057797) + EndDate + StringTable.GetString2(1796287));
+            strSql.Append(StringTable.GetString2(2788020) + ATypeID_ + StringTable.GetString2(2788043) + EscapeSqlLiteral(BeginDate) + StringTable.GetString2(2057797) + EscapeSqlLiteral(EndDate) + StringTable.GetString2(1796287));
             strSql.Append(StringTable.GetString2(2788118) + sqlBalanceDate);
             strSql.Append(StringTable.GetString2(2788264));
             strSql.Append(StringTable.GetString2(2788580));
@@ -151,12 +151,12 @@ namespace DBUtility.PhoneInterface
             //商品
             if (!PTypeid.ToString().Trim().Equals(""))
             {
-                sqlWhere = sqlWhere + StringTable.GetString2(1300956) + PTypeid + StringTable.GetString2(1300991);
+                sqlWhere = sqlWhere + StringTable.GetString2(1300956) + EscapeSqlLiteral(PTypeid) + StringTable.GetString2(1300991);
             }
             //仓库
             if (!KTypeid.ToString().Trim().Equals(""))
             {
-                sqlWhere = sqlWhere + StringTable.GetString2(1301004) + KTypeid + StringTable.GetString2(4510);
+                sqlWhere = sqlWhere + StringTable.GetString2(1301004) + EscapeSqlLiteral(KTypeid) + StringTable.GetString2(4510);
             }
 
             strSql.Append(StringTable.GetString2(2759063));
