@@ -242,6 +242,97 @@ namespace DBUtility.Tests
             Assert.Equal(5d, Convert.ToDouble(user["StockQty"]));
         }
 
+        [Fact]
+        public void GetStockARTotalReportTotalsOnlyTheWarehousesAskedFor()
+        {
+            TestDb.RightsTables("pa_stock_kt");
+            TestDb.Run("pa_stock_kt",
+                "create table pos_View_StockWithPrice (KTypeID nvarchar(10), STypeID int, BillTypeID int, StockQty float, CKPrices float, LSPrices float)",
+                "create table pos_K_Type (ID nvarchar(10))",
+                "create table sys_Stype (ID int)",
+                "create table sys_UserPower (userid nvarchar(10), KTypeID int, STypeID int, type int)",
+                "insert into pos_K_Type values ('1')",
+                "insert into pos_K_Type values ('2')",
+                "insert into pos_View_StockWithPrice values ('1', 1, 11, 10, 2, 3)",
+                "insert into pos_View_StockWithPrice values ('2', 1, 11, 5, 4, 6)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataRow row = phone.GetStockARTotalReport("pa_stock_kt", "", "1", "admin").Rows[0];
+
+            Assert.Equal(10d, Convert.ToDouble(row["StockQty"]));
+        }
+
+        [Fact]
+        public void GetStockGoodsNumberSumsTheBalanceOfEachProduct()
+        {
+            TestDb.Run("pa_stockgoods",
+                "create table GoodsEntries (PTypeID int, KTypeID int, Balance int)",
+                "create table PubGoods (PTypeID int, UserCode nvarchar(10), FullName nvarchar(20), Prefix nvarchar(5), IfUseBatch nvarchar(1), IfStop int, PurPrice decimal(18,2), LLPrice1 decimal(18,2), Price3 decimal(18,2))",
+                "insert into PubGoods values (1, 'A01', N'笔', 'P', '1', 0, 2, 3, 4)",
+                "insert into GoodsEntries values (1, 3, 5)",
+                "insert into GoodsEntries values (1, 3, 2)",
+                "insert into GoodsEntries values (1, 4, 9)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetStockGoodsNumber("pa_stockgoods", "3", "1");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("A01_笔", row["FullName"]);
+            Assert.Equal(7m, Convert.ToDecimal(row["Number"]));
+        }
+
+        [Fact]
+        public void GetXNStockAreaReportGivesTheStockAndDividePriceOfTheWarehouse()
+        {
+            TestDb.Run("pa_xnstock",
+                "create table Pos_K_Type (ID nvarchar(5), FullNumber nvarchar(10), fullname nvarchar(20))",
+                "create table Pos_View_StockWithPrice (KTypeID nvarchar(5), STypeID nvarchar(5), PTypeID nvarchar(5), BillTypeID int, StockQty float)",
+                "create table ch_PriceSystem_Detail (ptypeid nvarchar(5), pprice float, pricesysid int)",
+                "create table ch_PriceSystem_Master (ID int, status int)",
+                "create table Pos_P_Type (id nvarchar(5))",
+                "create table pos_S_Divide (STypeID nvarchar(5), PTypeID nvarchar(5), Price float, LxNHSL float)",
+                "insert into Pos_K_Type values ('K1', '01', N'总仓')",
+                "insert into pos_S_Divide values ('S1', 'P1', 250, 1.5)",
+                "insert into Pos_View_StockWithPrice values ('K1', 'S1', 'P1', 11, 4)");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetXNStockAreaReport("pa_xnstock", "", "", "K1", "P1", "", "", "admin");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal(4d, Convert.ToDouble(row["StockQty"]));
+            Assert.Equal(2.5d, Convert.ToDouble(row["qjprice"]));
+            Assert.Equal(1.5d, Convert.ToDouble(row["dxts"]));
+        }
+
+        [Fact]
+        public void GetPriceTrackOnLineGivesThePricesOfTheStockOfTheCustomer()
+        {
+            TestDb.Run("pa_ptrack",
+                "create table GoodsEntries (PTypeID int, BTypeID int, KTypeID int, ETypeID int, Balance int, CurTaxPrice decimal(18,2), CurPrice1 decimal(18,2), CurPrice2 decimal(18,2), CurPrice3 decimal(18,2))",
+                "create table Goods (PTypeID int, SizeGroupID int, SizeID int)",
+                "create table PubGoods (PTypeID int, UserCode nvarchar(10), FullName nvarchar(20), Prefix nvarchar(5))",
+                "create table GoodsGift (PTypeID int, Price decimal(18,2), BeginDate datetime, EndDate datetime)",
+                "create table PubBType (BTypeID int)",
+                "create table Sizes (SizeGroupID int, SizeID int, Name nvarchar(10))",
+                "create table EmpStores (KTypeID int, EmpID int)",
+                "insert into GoodsEntries values (1, 2, 3, 4, 5, 10, 11, 12, 13)",
+                "insert into Goods values (1, 1, 1)",
+                "insert into PubGoods values (1, 'A01', N'笔', 'P')",
+                "insert into PubBType values (2)",
+                "insert into Sizes values (1, 1, 'M')",
+                "insert into EmpStores values (3, 9)",
+                "insert into GoodsGift values (1, 8, '2000-01-01', '2999-12-31')");
+            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+
+            DataTable dt = phone.GetPriceTrackOnLine("pa_ptrack", "1", "2", "");
+
+            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
+            Assert.Equal("A01_笔", row["FullName"]);
+            Assert.Equal(5, Convert.ToInt32(row["Number"]));
+            Assert.Equal(10m, Convert.ToDecimal(row["Price0"]));
+            Assert.Equal(13m, Convert.ToDecimal(row["Price2"]));
+        }
+
         // P27
         [Fact]
         public void GetVipCardListsTheActiveCardsThatMatch()
