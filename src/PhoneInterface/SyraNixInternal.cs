@@ -201,6 +201,7 @@ namespace DBUtility.PhoneInterface
          {
              objsqlp = string.Format("{0}SELECT id FROM t_PriceItem WHERE id='{1}'", objsqlp == "" ? "" : objsqlp + " UNION ALL ", EscapeSql(BTypeID));
          }
+         if (objsqlp == "") objsqlp = "SELECT NULL";
 
          // When the customer is not listed in S_PriceTrackBtypeOnLine, the first result row carries
          // Execute '1' and no term data, ahead of the term rows, which carry Execute 0.
