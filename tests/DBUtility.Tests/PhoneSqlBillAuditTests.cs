@@ -390,6 +390,21 @@ namespace DBUtility.Tests
             Assert.Equal(5, Convert.ToInt32(sold["TotalHuiNumber"]));
             Assert.Equal(10, Convert.ToInt32(sold["AllTotalNumber"]));
         }
+
+        // Issue 31 (SyraNixV81)
+        [Fact]
+        public void SyraNixV81GetSaleTotalReportTakesTheDatesOfTheSalesWhenTheProductHasOneToo()
+        {
+            TestDb.Run("pa31_saletotal",
+                "create table PTypeView (xid int, xcode nvarchar(10), xname nvarchar(20), xdate datetime)",
+                "create table datatable (ptypeid int, xnumber int, amount decimal(18,2), ccnumber int, beizhu nvarchar(10), execution int, area nvarchar(5), status int, cguid nvarchar(5), online int, xdate datetime, flag int)",
+                "insert into PTypeView values (1, 'P01', N'笔', '2030-01-01')",
+                "insert into datatable values (1, 5, 50, 1, '', 0, '', 0, '', 0, '2024-05-06', 0)");
+
+            DataTable dt = PaDb.Edition("SyraNixV81").GetSaleTotalReport("pa31_saletotal", "2", "2024-05-01", "2024-05-31");
+
+            Assert.Equal(5, Convert.ToInt32(dt.Rows[0]["TotalNumber"]));
+        }
     }
     /// <summary>
     /// Jobs of BillAuditPhoneInterface and the editions built on it (BTypePhoneInterface,

@@ -304,6 +304,75 @@ namespace DBUtility.Tests
             Assert.Equal("4", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Phone'"));
             Assert.Equal("5", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Address'"));
         }
+
+        // Issue 31 (ERPV3DravoZo90.10-12)
+        [Fact]
+        public void GetModifyCustomerListListsTheUploadedCustomersBesideTheChanges()
+        {
+            TestDb.Run("wb31_modifycustomer",
+                "create table NewDataID (BtypeId int, Pid int, BName nvarchar(20), Color nvarchar(10), InfoType nvarchar(10), Dcc nvarchar(10), Bnumber nvarchar(10), Attn nvarchar(10), Phone nvarchar(20), Tel nvarchar(20), oldPid int, OldZt nvarchar(2), zt nvarchar(2), sh int, indate datetime, ModifyDate datetime, ModifyInfo nvarchar(20), Tel2 nvarchar(20), Zip nvarchar(10), Mail nvarchar(20), StateId nvarchar(10), city nvarchar(10), LineName nvarchar(10), Address nvarchar(20), tejia nvarchar(10), kzt nvarchar(10), castatus nvarchar(10), AppState int, NewGUID nvarchar(40), LastUpdate datetime, LoginID nvarchar(10), customerId nvarchar(10))",
+                "insert into NewDataID (BtypeId, Pid, BName, zt, sh, indate, AppState, NewGUID) values (7, 1, N'新客户', '0', 0, '2024-05-06', 0, '')");
+
+            DataTable dt = V3.GetModifyCustomerList("", "", "", "", "", "", "", "wb31_modifycustomer");
+
+            Assert.Equal(new[] { "新客户" }, TestDb.Column(dt, "BName"));
+            Assert.Equal("待审核", dt.Rows[0]["shtg"].ToString());
+        }
+
+        [Fact]
+        public void GetBackcustomerSelectCountsTheTopLevelForAnEmptyParent()
+        {
+            TestDb.Run("wb31_backcustomer",
+                "create table t_BackCustomer (id int, parid nvarchar(10), SortNum int)",
+                "insert into t_BackCustomer values (1, '0', 1)",
+                "insert into t_BackCustomer values (2, '0', 2)",
+                "insert into t_BackCustomer values (3, '1', 3)");
+
+            Assert.Equal(2, V3.GetBackcustomerSelect(15, 0, "", "wb31_backcustomer").Rows.Count);
+            Assert.Equal(2, V3.GetBackcustomerSelect("", "wb31_backcustomer"));
+        }
+
+        [Fact]
+        public void GetBtypeSignListTakesTheEndDayAndTimesTheVisitsAndTheWayBetween()
+        {
+            TestDb.Run("wb31_signlist",
+                "create table SH_Signin (id int, Accuracy int, BTypeID int, SuspectName nvarchar(20), ContactTel nvarchar(20), ContactName nvarchar(20), ContactID int, InOutType int, DeptID int, ETypeID int, Address nvarchar(20), SignDate datetime, SignerID int, SignAddress nvarchar(20), RetrackTime datetime)",
+                "create table t_Organization (ID int, FullName nvarchar(20))",
+                "create table t_CustomerAddr (ContactID int, Addr nvarchar(20))",
+                "create table t_Position (ID int, FullName nvarchar(20))",
+                "create table t_Personnel_Position (PersonnelID int, PositionID int, IsLeader int)",
+                "insert into SH_Signin values (1, 10, 11, N'甲店', '', N'王', 0, 1, 0, 5, '', '2024-05-06 09:00:00', 5, '', '2024-05-06 09:45:00')",
+                "insert into SH_Signin values (2, 10, 12, N'乙店', '', N'李', 0, 1, 0, 5, '', '2024-05-06 10:15:00', 5, '', null)",
+                "insert into SH_Signin values (3, 10, 11, N'丙店', '', N'赵', 0, 1, 0, 5, '', '2024-05-07 08:00:00', 5, '', null)");
+            int count = 0;
+
+            DataTable dt = V3.GetBtypeSignList("", "", "", "2024-05-06", "2024-05-06", 0, 10, ref count, "wb31_signlist", "", "");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(dt, "id"));
+            Assert.Equal(new[] { "45.00", "30.00" }, TestDb.Column(dt, "SignTime"));
+        }
+
+        [Fact]
+        public void GetBelratorUserRightNamesTheCreatorOfTheAccountRights()
+        {
+            TestDb.Run("wb31_userright",
+                "create table CashClass (SID int, Description nvarchar(20))",
+                "create table bqx (BTypeID int, XuserID nvarchar(10), XUnitID int, BillDate datetime, CancelFlag int, CreateUser nvarchar(10), auditor nvarchar(10))",
+                "create table UserUnit (SID int, UnitName nvarchar(20))",
+                "create table EUser (SID nvarchar(10), XuserID nvarchar(10), UserName nvarchar(20), Description nvarchar(20))",
+                "create table SYSU_USEROG (SY_U_UID int, U_Name nvarchar(20))",
+                "create table SYS_USERS (USERID nvarchar(10), USERNAME nvarchar(20))",
+                "insert into bqx values (9, 'u1', 0, '2024-05-06', 0, 'boss', 'boss')",
+                "insert into SYS_USERS values ('u1', N'小王')",
+                "insert into SYS_USERS values ('boss', N'老板')");
+
+            int count = 0;
+            DataTable dt = V3.GetBelratorUserRight(0, 10, ref count, "u1", "wb31_userright");
+
+            Assert.Equal("老板", dt.Rows[0]["CreateUserDescription"].ToString());
+            Assert.Equal("小王", dt.Rows[0]["XiuGaiUserDescription"].ToString());
+        }
     }
 
     [Collection("Database")]
