@@ -47,6 +47,91 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void PLImportEmploeeReadsOnlyTheChosenEmployees()
+        {
+            string db = "wd_plimportemploee";
+            TestDb.Run(db,
+                "create table BType (BTypeId int, FullName nvarchar(20), ctypeid int)",
+                "create table BTypeTel (BTypeId int, phonehm nvarchar(20))",
+                "insert into BType values (5, N'张三', 146)");
+            string fullName = "";
+
+            Assert.Equal(0, WdFamily.Edition("CustomerDataProvider").PLImportEmploee(db, ref fullName, "7,x"));
+        }
+
+        [Fact]
+        public void GetSimpleCallPlanningListJoinsTheLinesOfThePlan()
+        {
+            string db = "wd_simplecallplanning";
+            TestDb.Run(db,
+                "create table CALLPLANNING (ID int, BILLID nvarchar(20), ETYPEID nvarchar(20))",
+                "create table STCT (ETYPEID nvarchar(20), ENAME nvarchar(20))",
+                "create table CALLPLANNINGLINE (BILLID nvarchar(20), CUSTOMERID nvarchar(20))",
+                "create table CUSTOMERS (CUSTOMERID nvarchar(20), ADDRESS nvarchar(20))",
+                "insert into CALLPLANNING values (1, 'b1', 'e1')",
+                "insert into STCT values ('e1', N'张三')",
+                "insert into CALLPLANNINGLINE values ('b1', 'k1')",
+                "insert into CUSTOMERS values ('k1', N'东街')");
+
+            DataTable plan = WdFamily.Edition("CustomerDataProvider").GetSimpleCallPlanningList("", "", "", "k1", db);
+
+            Assert.Equal(new[] { "张三" }, TestDb.Column(plan, "stct_ENAME"));
+        }
+
+        [Fact]
+        public void GetPhotosByIdMatchesPartOfTheTypeNameAndAnEmptyNameMatchesAll()
+        {
+            string db = "wd_photosbyid";
+            TestDb.Run(db,
+                "create table RALMEVEL_ApplicationsWarehouse (OID int, BillId nvarchar(20), LmName nvarchar(20), AppellationImg nvarchar(20), AppellationHeight nvarchar(20), deleted int)",
+                "insert into RALMEVEL_ApplicationsWarehouse (OID, BillId, LmName) values (1, 'b1', N'门头照')",
+                "insert into RALMEVEL_ApplicationsWarehouse (OID, BillId, LmName) values (2, 'b1', N'陈列照')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            Assert.Equal(new[] { "1" }, TestDb.Column(edition.GetPhotosById("b1", "门头", db), "OID"));
+            Assert.Equal(2, edition.GetPhotosById("b1", "", db).Rows.Count);
+        }
+
+        [Fact]
+        public void CreatePromoBtypeKeepsTheExistingTablesAndGetNoClientAddsTheNoCustomerRow()
+        {
+            string db = "wd_promobtype";
+            TestDb.Run(db,
+                "create table ic_promotion_btype (code nvarchar(50), name nvarchar(50), ParentID nvarchar(36), isFilter int, btypeid nvarchar(36))",
+                "insert into ic_promotion_btype (code, ParentID) values ('K1', 'p0')");
+            CustomerDataProvider edition = (CustomerDataProvider)WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.CreatePromoBtype(db));
+            Assert.True(edition.GetNoClient("全部,0", "p1", db));
+            DataTable rows = TestDb.Rows(db, "select ParentID, name, isFilter from ic_promotion_btype order by ParentID");
+            Assert.Equal(new[] { "p0", "p1" }, TestDb.Column(rows, "ParentID"));
+            Assert.Equal("无客户家数", rows.Rows[1]["name"]);
+            Assert.Equal("-1", rows.Rows[1]["isFilter"].ToString());
+        }
+
+        [Fact]
+        public void SavePromoRuleListCountsTheLockDownAndInsertPtypeWritesBrandAndShopInTheirColumns()
+        {
+            string db = "wd_promorule";
+            TestDb.Run(db,
+                "create table qn_promoRule_list (billNumberId nvarchar(20), lockStatus int, modifyDate nvarchar(40))",
+                "insert into qn_promoRule_list (billNumberId, lockStatus) values ('r1', 3)",
+                "create table qn_waysOfGiving_Use (sWaysOfGivingID nvarchar(20), sPromoId nvarchar(20), sRemark nvarchar(20))",
+                "insert into qn_waysOfGiving_Use values ('w1', 'g1', 'x')",
+                "create table qn_promo (sWOGID nvarchar(20), sBornBrandID nvarchar(20), sBornShopID nvarchar(20))",
+                "insert into qn_promo values ('g1', 'BR1', 'SH1')",
+                "create table pos_promo_Ptype (billnumberId nvarchar(20), cardDType nvarchar(20), cardMType nvarchar(20), bornBrandId nvarchar(20), bornShopId nvarchar(20), scope nvarchar(20), remark nvarchar(20), modifyDate nvarchar(40))");
+            CustomerDataProvider edition = (CustomerDataProvider)WdFamily.Edition("CustomerDataProvider");
+
+            Assert.True(edition.SavePromoRule_list("r1", db));
+            Assert.Equal("2", TestDb.Rows(db, "select lockStatus from qn_promoRule_list").Rows[0][0].ToString());
+
+            Assert.Equal(1, edition.InsertPtype("w1", db));
+            DataTable ptype = TestDb.Rows(db, "select cardMType, bornBrandId, bornShopId, scope from pos_promo_Ptype");
+            Assert.Equal(new object[] { "", "BR1", "SH1", "g1" }, ptype.Rows[0].ItemArray);
+        }
+
+        [Fact]
         public void CustomerCheckMarksTheChangeCheckedAndTheCheckedFilterListsIt()
         {
             string db = "wd_customercheck";
