@@ -193,7 +193,7 @@ namespace DBUtility.WEBEditionName
             bool cUsep = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0 ? true : false;
             sb = new StringBuilder();
             //查询图片数据
-            sb.Append("select * from Belrator_UpimageUser_his where isdelete=0 and uppType='1' order by publishDate ");
+            sb.Append("select * from Belrator_UpimageUser_his where isdelete=0 and uppType='1' and toUserId='" + SqlText(eTypeid) + "' order by publishDate ");
 
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sb.ToString()).Tables[0];
             List<Belrator_UpimageModel> lstUpimageCheckModel = new List<Belrator_UpimageModel>();
@@ -237,7 +237,7 @@ namespace DBUtility.WEBEditionName
             /*制单查看打印图片 ---更新需求制单数据
              */
             sb = new StringBuilder();
-            sb.Append("update Belrator_UpimageUser set imgin='1' where isdelete=0 and uppType='1' ");
+            sb.Append("update Belrator_UpimageUser set imgin='1' where isdelete=0 and uppType='1' and toUserId='" + SqlText(eTypeid) + "' ");
             bool cupuse = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0 ? true : false;
             return lstUpimageCheckModel;
         }
