@@ -179,6 +179,72 @@ namespace DBUtility.Tests
             DataTable line = TestDb.Rows(db, "select CUSTOMERID from CALLPLANNINGLINE order by NUM");
             Assert.Equal(new[] { "k2", "k1" }, TestDb.Column(line, "CUSTOMERID"));
         }
+
+        [Fact]
+        public void DealersNoticesListFindsTheNoticesByTitleAloneAndCountsThem()
+        {
+            string db = "wd_noticesbytitle";
+            TestDb.Run(db,
+                "create table Dealers_Notice (NoticeID nvarchar(20), NoticeBeginDate nvarchar(20), NoticeTitle nvarchar(50))",
+                "insert into Dealers_Notice values ('n1', '2024-06-01', N'新品上市')",
+                "insert into Dealers_Notice values ('n2', '2024-06-02', N'放假')");
+            int count = 0;
+
+            DataTable list = WdFamily.Edition("CustomerDataProvider").DealersNoticesList(1, 10, ref count, "", "", "新品", db);
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "n1" }, TestDb.Column(list, "NoticeID"));
+        }
+
+        [Fact]
+        public void GetCustomersInfoCountsAndPagesTheCustomersOfTheTypeAndLevelFromTheFirstRow()
+        {
+            string db = "wd_customersinfo";
+            TestDb.Run(db,
+                "create table ClientInfo (ID nvarchar(20), pid nvarchar(20), name nvarchar(20), phone1 nvarchar(20), address1 nvarchar(20), creator nvarchar(20), modifiedtime nvarchar(20), isover int, areainfo nvarchar(20), UnitInfo nvarchar(20), ztidend int, rowid int, CBILLTYPEID nvarchar(20))",
+                "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k1', 'a', 7, 'L1')",
+                "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k2', 'b', 7, 'L2')",
+                "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k3', 'c', 8, 'L1')");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            int count = 0;
+
+            Assert.Equal(new[] { "k2", "k1" }, TestDb.Column(edition.GetCustomersInfo(0, 10, ref count, "7", "", db), "ID"));
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "k1" }, TestDb.Column(edition.GetCustomersInfo(0, 10, ref count, "7", "L1", db), "ID"));
+            Assert.Equal(1, count);
+        }
+
+        [Fact]
+        public void GetCommoditiesInfoListsTheItemsOfTheParentTypeAndCondition()
+        {
+            string db = "wd_commoditiesinfo";
+            TestDb.Run(db,
+                "create table Inventories (rowid int, ID nvarchar(20), pid nvarchar(20), name nvarchar(20), creator nvarchar(20), status int, mainclsarea nvarchar(20), price decimal(18,2), isover int, ztidend int, fstatus nvarchar(10))",
+                "insert into Inventories (ID, pid, ztidend, fstatus) values ('g1', 'p1', 7, '1')",
+                "insert into Inventories (ID, pid, ztidend, fstatus) values ('g2', 'p1', 7, '2')",
+                "insert into Inventories (ID, pid, ztidend, fstatus) values ('g3', 'p2', 7, '1')");
+            int count = 0;
+
+            DataTable rows = WdFamily.Edition("CustomerDataProvider").GetCommoditiesInfo(0, 10, ref count, "p1", "7", "1", "", db);
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "g1" }, TestDb.Column(rows, "ID"));
+        }
+
+        [Fact]
+        public void SaveStockStandardUpdatesTheLimitsOfAnItemAlreadySaved()
+        {
+            string db = "wd_stockstandard";
+            TestDb.Run(db, "create table Inventories (ID nvarchar(20), FMaxInvAmount nvarchar(20), FMinInvAmount nvarchar(20))");
+            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+
+            edition.SaveStockStandard("10", "2", "5", db);
+            Assert.Equal(1, edition.SaveStockStandard("20", "4", "5", db));
+
+            DataTable rows = TestDb.Rows(db, "select FMaxInvAmount, FMinInvAmount from Inventories where ID = '5'");
+            Assert.Equal(new[] { "20" }, TestDb.Column(rows, "FMaxInvAmount"));
+            Assert.Equal(new[] { "4" }, TestDb.Column(rows, "FMinInvAmount"));
+        }
     }
 
     [Collection("Database")]
