@@ -265,15 +265,15 @@ namespace DBUtility.WEBEditionName
 
                 if (countday == 30)
                 {
-                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180122)].ToString().Trim() + StringTable.GetString2(75);
+                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180122)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(75);
                 }
                 else if (countday == 29)
                 {
-                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(75);
+                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(75);
                 }
                 else if (countday == 31)
                 {
-                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180122)].ToString().Trim() + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180127)].ToString().Trim() + StringTable.GetString2(75);
+                    sbdjcx = StringTable.GetString2(6082) + dt1.Rows[j][StringTable.GetString2(180117)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180122)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(13943) + dt1.Rows[j][StringTable.GetString2(180127)].ToString().Trim().Replace("'", "''") + StringTable.GetString2(75);
                 }
                 strSql = new StringBuilder();
                 string k1up = dt1.Rows[j]["1itemup"].ToString().Trim();
