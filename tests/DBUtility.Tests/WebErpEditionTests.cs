@@ -624,4 +624,122 @@ namespace DBUtility.Tests
             Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select count(*) from Holiday where KaoqinDate = '2024-05-01'")));
         }
     }
+
+    /// <summary>Mends of ERPA8Lorlania pieces 10, 11, 13, 14 and 17 (issue 31, group g5).</summary>
+    [Collection("Database")]
+    public class WeLorlaniaG5Jobs
+    {
+        private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
+
+        [Fact]
+        public void GetBtypeSignListCountsTheSignInsNotTheCountRow()
+        {
+            TestDb.Run("wl5_btypesignlist",
+                "create table Plugin_Location_Records (Id int, creator nvarchar(10), EmployeeID nvarchar(10), BusinessUnitID nvarchar(10), BusinessUnitName nvarchar(20), LocatiTime datetime, CreationTime datetime, Address nvarchar(20), Remark nvarchar(20), Abstract nvarchar(20), Accuracy int)",
+                "create table Sys_Customer (id nvarchar(10), customer_name nvarchar(20), ShortCode nvarchar(10))",
+                "create table Sys_Employee (EmployeeID nvarchar(10), EmployeeName nvarchar(20))",
+                "create table Plugin_Location_Records01 (BusinessUnitID nvarchar(10), InBusinessTime datetime, OutBusinessTime datetime, customer_name nvarchar(20), ShortCode nvarchar(10))",
+                "insert into Plugin_Location_Records values (1, 'E01', 'E01', 'C1', N'甲店', null, '2024-03-01 09:00:00', '', '', '', 10)",
+                "insert into Plugin_Location_Records values (2, 'E01', 'E01', 'C2', N'乙店', null, '2024-03-01 10:00:00', '', '', '', 10)",
+                "insert into Plugin_Location_Records values (3, 'E02', 'E02', 'C1', N'甲店', null, '2024-03-02 09:00:00', '', '', '', 10)");
+            int count = 0;
+
+            DataTable page = A8.GetBtypeSignList("", "", "", "", "", 0, 10, ref count, "wl5_btypesignlist", "", "");
+
+            Assert.Equal(3, count);
+            Assert.Equal(3, page.Rows.Count);
+        }
+
+        [Fact]
+        public void GetTableBtypeLodeGivesAPageOfPagesizeRows()
+        {
+            TestDb.Run("wl5_tablebtypelode",
+                "create table btypeLoed ([guid] nvarchar(10), loedname nvarchar(20), sort int, dr int)",
+                "insert into btypeLoed values ('L1', N'一列', 1, 0)",
+                "insert into btypeLoed values ('L2', N'二列', 2, 0)",
+                "insert into btypeLoed values ('L3', N'三列', 3, 0)");
+            int count = 0;
+
+            DataTable page = A8.GetTableBtypeLode(0, 2, ref count, "wl5_tablebtypelode");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "L1", "L2" }, TestDb.Column(page, "guid"));
+        }
+
+        [Fact]
+        public void GetBelratorUserRightCountsTheUsersColumns()
+        {
+            TestDb.Run("wl5_belratoruserright",
+                "create table btypeLoed ([guid] nvarchar(10), loedname nvarchar(20), bTypeSortids nvarchar(10), stuffqueryID nvarchar(10), sort int, dr int)",
+                "create table bTypeLoedLine (billid nvarchar(10), empid nvarchar(10), dr int)",
+                "create table employee ([guid] nvarchar(10), loginid nvarchar(10), perguid nvarchar(10), dr int)",
+                "create table person ([guid] nvarchar(10))",
+                "insert into btypeLoed values ('L1', N'一列', '', '', 1, 0)",
+                "insert into btypeLoed values ('L2', N'二列', '', '', 2, 0)",
+                "insert into btypeLoed values ('L3', N'三列', '', '', 3, 0)",
+                "insert into bTypeLoedLine values ('L1', 'G1', 0)",
+                "insert into bTypeLoedLine values ('L2', 'G1', 0)",
+                "insert into bTypeLoedLine values ('L3', 'G2', 0)",
+                "insert into employee values ('G1', 'u1', 'P1', 0)",
+                "insert into employee values ('G2', 'u2', 'P2', 0)",
+                "insert into person values ('P1')",
+                "insert into person values ('P2')");
+            int count = 0;
+
+            DataTable page = A8.GetBelratorUserRight(0, 10, ref count, "u1", "wl5_belratoruserright");
+
+            Assert.Equal(2, count);
+            Assert.Equal(2, page.Rows.Count);
+        }
+
+        [Fact]
+        public void GetCallPlanningDetailListListsOnlyTheLoginsPlans()
+        {
+            TestDb.Run("wl5_callplanningdetail",
+                "create table LAN_CUSTOMERPLANNING (BillID nvarchar(10), Date nvarchar(10), TotCoun int, BaiCoun int, Sort int, EtypeID nvarchar(10))",
+                "create table LAN_CUSTOMERPLANNINGLine (parentid nvarchar(10), Fromid nvarchar(10), EtypeID nvarchar(10))",
+                "create table BTH_EmployeeRefInfo (EtypeID nvarchar(10), EmpName nvarchar(20), Deptid nvarchar(10))",
+                "insert into LAN_CUSTOMERPLANNING values ('P1', '2024-03-01', 5, 3, 1, 'E01')",
+                "insert into LAN_CUSTOMERPLANNING values ('P2', '2024-03-01', 4, 4, 2, 'E02')",
+                "insert into BTH_EmployeeRefInfo values ('E01', N'张三', 'D1')",
+                "insert into BTH_EmployeeRefInfo values ('E02', N'李四', 'D1')");
+            int count = 0;
+
+            DataTable list = A8.GetCallPlanningDetailList(0, 10, ref count, "E01", "2024-03-01", "wl5_callplanningdetail");
+
+            Assert.Equal(1, count);
+            Assert.Single(list.Rows);
+        }
+
+        [Fact]
+        public void GetSimpleCustomeresListsEachCustomerGiven()
+        {
+            TestDb.Run("wl5_simplecustomeres",
+                "create table DM_CarScheduleC_B (LodeId nvarchar(10), CustCode nvarchar(10), CustName nvarchar(20), Quantity int, Barcodes nvarchar(10), Remarks nvarchar(20))",
+                "create table DM_CustList (CL_CusCode nvarchar(10), D16 nvarchar(10), D18 nvarchar(10))",
+                "insert into DM_CarScheduleC_B values ('S1', 'C1', N'甲店', 1, '1', '')",
+                "insert into DM_CarScheduleC_B values ('S1', 'C2', N'乙店', 2, '2', '')",
+                "insert into DM_CarScheduleC_B values ('S1', 'C3', N'丙店', 3, '3', '')",
+                "insert into DM_CustList values ('C1', '', '')",
+                "insert into DM_CustList values ('C2', '', '')",
+                "insert into DM_CustList values ('C3', '', '')");
+
+            DataTable customers = A8.GetSimpleCustomeres("C1,null;C3,null", "wl5_simplecustomeres");
+
+            Assert.Equal(new[] { "C1", "C3" }, TestDb.Column(customers, "CustCode"));
+        }
+
+        [Fact]
+        public void AddImgTypeAddsTheCodeAfterTheHighest()
+        {
+            DbHelperSQL db = TestDb.Run("wl5_addimgtype",
+                "create table uftImagetype (TypeID nvarchar(10), typename nvarchar(20), typeusercode nvarchar(10), bortype int, bstop int, endFileName nvarchar(20))",
+                "insert into uftImagetype values ('imt001', N'门头', 'imt001', 1, 0, '')",
+                "insert into uftImagetype values ('imt004', N'货架', 'imt004', 1, 0, '')");
+
+            Assert.True(A8.AddImgType("陈列", "wl5_addimgtype"));
+
+            Assert.Equal("陈列", db.GetFirstCell("select typename from uftImagetype where TypeID = 'imt005'"));
+        }
+    }
 }
