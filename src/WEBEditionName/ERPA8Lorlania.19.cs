@@ -88,7 +88,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    sqlwhere = sqlwhere + string.Format(StringTable.GetString2(197664), parid);
+                    sqlwhere = sqlwhere + string.Format(StringTable.GetString2(197664), EscapeSqlLiteral(parid));
                 }
             }
             string strSql = string.Format(StringTable.GetString2(197723), sqlwhere);
@@ -103,6 +103,8 @@ namespace DBUtility.WEBEditionName
         public override int GetCustomerCount(string name, string parid, string DBName)
         {
             string sqlwhere = "";
+            name = EscapeSqlLiteral(name);
+            parid = EscapeSqlLiteral(parid);
             if (!string.IsNullOrEmpty(parid))
             {
                 sqlwhere = string.Format(StringTable.GetString2(195973), parid);
@@ -247,7 +249,7 @@ namespace DBUtility.WEBEditionName
             string cdwhere = "";
             if (!string.IsNullOrEmpty(loginId))
             {
-                cdwhere = cdwhere + string.Format(StringTable.GetString2(201652), loginId);
+                cdwhere = cdwhere + string.Format(StringTable.GetString2(201652), EscapeSqlLiteral(loginId));
             }
             if (!string.IsNullOrEmpty(cusname))
             {
@@ -257,11 +259,11 @@ namespace DBUtility.WEBEditionName
                 {
                     return new DataTable();
                 }
-                cdwhere = cdwhere + string.Format(StringTable.GetString2(204731), cusname);
+                cdwhere = cdwhere + string.Format(StringTable.GetString2(204731), EscapeSqlLiteral(cusname));
             }
             if (!string.IsNullOrEmpty(nub))
             {
-                cdwhere = cdwhere + string.Format(StringTable.GetString2(201748), nub);
+                cdwhere = cdwhere + string.Format(StringTable.GetString2(201748), EscapeSqlLiteral(nub));
             }
             string strSql = string.Format(StringTable.GetString2(204794), cdwhere);
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
@@ -417,6 +419,10 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetExcelCustomerCard(string begindate, string enddate, string btypeid, string loginid, string DBName)
         {
             string cdwhere = "";
+            begindate = EscapeSqlLiteral(begindate);
+            enddate = EscapeSqlLiteral(enddate);
+            btypeid = EscapeSqlLiteral(btypeid);
+            loginid = EscapeSqlLiteral(loginid);
             if (!string.IsNullOrEmpty(btypeid))
             {
                 cdwhere = cdwhere + StringTable.GetString2(207627) + btypeid + StringTable.GetString2(3548);
