@@ -116,11 +116,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                         else
                         {
-                            sql += string.Format(" OR BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                     }
                 }
@@ -222,11 +222,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                         else
                         {
-                            sql += string.Format(" OR BTYPE_PARENTID='{0}'", typeid);
+                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
                         }
                     }
                 }
