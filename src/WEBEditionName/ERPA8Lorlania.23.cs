@@ -160,7 +160,7 @@ namespace DBUtility.WEBEditionName
         }
         public override bool DelPromoPtypeByID(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_PTYPE where PTYPE_ID ='{0}' and BILL_NID = {1} ", typeid,billNumberID);
+            string sqlStr = string.Format("delete from ST_PROMO_PTYPE where PTYPE_ID ='{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
         public override Boolean SetPrices(string price, string billNumberID, string DBName)
@@ -264,7 +264,7 @@ namespace DBUtility.WEBEditionName
         }
         public override bool DelPromoEtype(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_EMPLOYEE where EMPLOYEE_ID = '{0}' and BILL_NID = {1} ", typeid, billNumberID);
+            string sqlStr = string.Format("delete from ST_PROMO_EMPLOYEE where EMPLOYEE_ID = '{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
 
