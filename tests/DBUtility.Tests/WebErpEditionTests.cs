@@ -742,4 +742,152 @@ namespace DBUtility.Tests
             Assert.Equal("陈列", db.GetFirstCell("select typename from uftImagetype where TypeID = 'imt005'"));
         }
     }
+
+    /// <summary>
+    /// ERPA8Lorlania, pieces .2 and .19 to .25: the jobs that failed or wrote the wrong rows.
+    /// </summary>
+    [Collection("Database")]
+    public class WeLorlaniaPartBJobs
+    {
+        private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
+        private static readonly ERPA8Lorlania Lorlania = (ERPA8Lorlania)A8;
+
+        [Fact]
+        public void PLImportEmploeeUpdatesEachChosenItemAndNamesTheOnesWithChildren()
+        {
+            DbHelperSQL db = TestDb.Run("wl_plimportemploee",
+                "create table Item (Ptypeid nvarchar(10), EtypeID nvarchar(10), PType nvarchar(5), ParentId3 int, WriterName nvarchar(20), BarCode nvarchar(20), BarCodeDif nvarchar(20), Comment nvarchar(30), PrintDate nvarchar(20), Int13 nvarchar(30))",
+                "insert into Item values ('7', 'E1', '1', 0, N'甲', '', 'X7', '', '', '')",
+                "insert into Item values ('8', 'E2', '1', 0, N'乙', '', 'X8', '', '', '')",
+                "insert into Item values ('9', 'E9', '2', 7, N'丙', '', 'X9', '', '', '')");
+            string fullName = "";
+
+            Assert.Equal(2, A8.PLImportEmploee("wl_plimportemploee", ref fullName, "E1,1;E2,2"));
+
+            Assert.Equal("甲", fullName);
+            DataTable rows = TestDb.Rows(db, "select BarCode, Comment from Item order by Ptypeid");
+            Assert.Equal(new[] { "X7", "X8", "" }, TestDb.Column(rows, "BarCode"));
+            Assert.Equal(new[] { "7;", "8", "" }, TestDb.Column(rows, "Comment"));
+        }
+
+        [Fact]
+        public void ExistEditLimitGroupLetsAGroupKeepItsOwnCode()
+        {
+            TestDb.Run("wl_existeditlimitgroup",
+                "create table userinfo (UserID nvarchar(10), UserCode nvarchar(10), UserName nvarchar(10))",
+                "insert into userinfo values ('L1', 'C1', 'N1')",
+                "insert into userinfo values ('L2', 'C2', 'N2')");
+
+            Assert.False(A8.ExistEditLimitGroup("L1", "C1", "N1", "wl_existeditlimitgroup"));
+            Assert.True(A8.ExistEditLimitGroup("L1", "C2", "N1", "wl_existeditlimitgroup"));
+        }
+
+        [Fact]
+        public void GetRALMEVELUserRightsListPagesTheEndUsers()
+        {
+            TestDb.Run("wl_userrightslist",
+                "create table UserInfo (userid nvarchar(10), UserName nvarchar(10), LimitId nvarchar(10), MIddleCInfo nvarchar(20))",
+                "insert into UserInfo values ('U2', 'B', 'L', 'EndUser2')",
+                "insert into UserInfo values ('U1', 'A', 'L', 'EndUser1')",
+                "insert into UserInfo values ('U3', 'C', 'L', 'Admin')");
+            int count = 0;
+
+            DataTable page = A8.GetRALMEVELUserRightsList(0, 10, ref count, "wl_userrightslist");
+
+            Assert.Equal(new[] { "U1", "U2" }, TestDb.Column(page, "LoginId"));
+        }
+
+        [Fact]
+        public void SaveHolidayAddsADayOnlyOnce()
+        {
+            DbHelperSQL db = TestDb.Run("wl_saveholiday",
+                "create table HolidayRecord (CreateUserID int, KaoqinDate nvarchar(10), AccountType nvarchar(10), CreateTime nvarchar(30))");
+
+            A8.SaveHoliday("2024-05-01", "1", "wl_saveholiday");
+            A8.SaveHoliday("2024-05-01", "1", "wl_saveholiday");
+
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select count(*) from HolidayRecord")));
+        }
+
+        [Fact]
+        public void GetNoClientAddsTheChosenCustomersToThePromotion()
+        {
+            DbHelperSQL db = TestDb.Run("wl_getnoclient",
+                "create table t_Organization (btypeid nvarchar(10), FNumber nvarchar(10), FBalDate nvarchar(10), FBegBalance nvarchar(10))",
+                "create table t_GoodsPromotionEntryB (FParentID nvarchar(10), FBTypeID nvarchar(10), FRelDateControl nvarchar(10), FRoControl nvarchar(10))",
+                "insert into t_Organization values ('O1', 'C01', '1', '0')",
+                "insert into t_Organization values ('O2', 'C02', '1', '0')",
+                "insert into t_Organization values ('O3', 'C03', '1', '0')");
+
+            Assert.True(Lorlania.GetNoClient("C01,甲;C02,乙", "B1", "wl_getnoclient"));
+
+            Assert.Equal(new[] { "O1", "O2" }, TestDb.Column(TestDb.Rows(db, "select FBTypeID from t_GoodsPromotionEntryB where FParentID = 'B1' order by FBTypeID"), "FBTypeID"));
+        }
+
+        [Fact]
+        public void InsertPromotionPtypeTakesAnEmptyPrice()
+        {
+            DbHelperSQL db = TestDb.Run("wl_insertpromotionptype",
+                "create table t_PriceList (FID nvarchar(10), FRelatedControl nvarchar(10), FPtypeId nvarchar(10))",
+                "create table t_GoodsPromotionEntryP (FParentID nvarchar(10), FMethod int, FDiscRate int, FIsRateApplyAfter nvarchar(2), FRelatedControl nvarchar(10), FDiscDeduc int, FID nvarchar(10), FIndex int)");
+
+            Assert.Equal(1, Lorlania.InsertPromotionPtype("B1", "P1", "", "wl_insertpromotionptype"));
+
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select count(*) from t_GoodsPromotionEntryP where FParentID = 'B1'")));
+        }
+
+        [Fact]
+        public void GetPromoPtypeCopiesTheProductsOfType70StoresWithTheirMaxPrice()
+        {
+            DbHelperSQL db = TestDb.Run("wl_getpromoptype",
+                "create table ST_PROMO_PTYPE_assist (BILL_NID int, BILL_TYPE int, PTYPE_ID nvarchar(36), PTYPE_NAME nvarchar(20), PTYPE_FULLNAME nvarchar(20), PTYPE_NUMBER nvarchar(20), Note nvarchar(20), MinPrice float, MaxPrice float, IsPermit int, DataUsed int)",
+                "create table ST_PROMO_PTYPE (BILL_NID int, PTYPE_ID nvarchar(36))",
+                "create table v139_BASE_BTYPE (BTYPE_ID nvarchar(10), BILL_NTYPE int, BTYPE_PARENTID nvarchar(10), BTYPE_GROUPFLAG int)",
+                "create table v139_BASE_Pstock (BTYPE_ID nvarchar(10), PTYPE_ID nvarchar(36), PTYPE_NAME nvarchar(20), PTYPE_FULLNAME nvarchar(20), PTYPE_NUMBER nvarchar(20), MinPrice float, MaxPrice float)",
+                "insert into v139_BASE_BTYPE values ('K1', 70, 'A', 0)",
+                "insert into v139_BASE_BTYPE values ('K2', 70, 'B', 0)",
+                "insert into v139_BASE_BTYPE values ('K3', 60, 'B', 0)",
+                "insert into v139_BASE_Pstock values ('K1', 'P1', N'水', N'矿泉水', 'N1', 2, 9)",
+                "insert into v139_BASE_Pstock values ('K2', 'P2', N'茶', N'绿茶', 'N2', 3, 8)",
+                "insert into v139_BASE_Pstock values ('K3', 'P3', N'酒', N'啤酒', 'N3', 4, 7)");
+            int count = 0;
+
+            A8.GetPromoPtype("A,1;B,2", "5", 10, 0, ref count, "wl_getpromoptype");
+
+            DataTable rows = TestDb.Rows(db, "select PTYPE_ID, MaxPrice from ST_PROMO_PTYPE_assist where BILL_NID = 5 order by PTYPE_ID");
+            Assert.Equal(new[] { "P1", "P2" }, TestDb.Column(rows, "PTYPE_ID"));
+            Assert.Equal(new[] { "9", "8" }, TestDb.Column(rows, "MaxPrice"));
+        }
+
+        [Fact]
+        public void SavePromoRuleListUpdatesTheStoresOfThePromotion()
+        {
+            DbHelperSQL db = TestDb.Run("wl_savepromorulelist",
+                "create table DMSPromoRule_List (CustGroupID nvarchar(50), BillNumberID nvarchar(20), ItemID nvarchar(10), ItemType nvarchar(10), VirtualWarehouseID nvarchar(30))",
+                "create table CustObj (ID nvarchar(10))",
+                "insert into CustObj values ('K1')",
+                "insert into DMSPromoRule_List values ('G', 'B1', 'K1', '101', 'old')");
+
+            Assert.True(Lorlania.SavePromoRule_list("B1", "wl_savepromorulelist"));
+
+            DataTable rows = TestDb.Rows(db, "select VirtualWarehouseID from DMSPromoRule_List");
+            Assert.Single(rows.Rows);
+            Assert.NotEqual("old", rows.Rows[0]["VirtualWarehouseID"].ToString());
+        }
+
+        [Fact]
+        public void GetLoginDataFindsTheUserByName()
+        {
+            TestDb.Run("wl_getlogindata",
+                "create table UserInfo (BillNumberID nvarchar(10), UID nvarchar(10), Upid nvarchar(10), Pwd nvarchar(10), Name nvarchar(10), SN nvarchar(10), EmploeeTypeID nvarchar(10), upload_date nvarchar(20))",
+                "create table DMSEmploeeType (BillNumberID nvarchar(10), type nvarchar(2))",
+                "create table BMjoinVirtual (BillNumberID nvarchar(10), BillNumber nvarchar(10), Code nvarchar(10), UPID nvarchar(10), Pass nvarchar(10), Name nvarchar(10), Note nvarchar(10), Num int, addtime nvarchar(20))",
+                "insert into UserInfo values ('G1', 'U1', '', 'p', N'张三', '139', 'T1', '2024-01-01')",
+                "insert into UserInfo values ('G2', 'U2', '', 'p', N'李四', '138', 'T1', '2024-01-02')");
+
+            DataTable users = A8.GetLoginData("", "李四", "", "", "", "wl_getlogindata");
+
+            Assert.Equal(new[] { "U2" }, TestDb.Column(users, "UserID"));
+        }
+    }
 }
