@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
         }
         public override DataTable GetUnitName(string typeid, string DBName)
         {
-            string sql = string.Format(@"select L.LinktypeId, P.Name  from [t_PropertyInformation] as P left join t_LinkType as L on L.Numbering=p.Numbering where L.itemId={0}", typeid);
+            string sql = string.Format(@"select L.LinktypeId, P.Name  from [t_PropertyInformation] as P left join t_LinkType as L on L.Numbering=p.Numbering where L.itemId={0}", SqlNumberOrText(typeid));
             DataTable InfoList = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             return InfoList;
         }
@@ -132,7 +132,7 @@ where t_items.ItemType=" + SqlNumberOrText(typeid) + " ) as a where depth in(" +
             strSql.Append("insert into t_ItemLinkType (");
             strSql.Append("ItemID,Region,Numbering,cTime");
             strSql.Append(")values(");
-            strSql.Append("" + btypeid + "," + Longitude + "," + Latitude + ",'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'");
+            strSql.Append("" + SqlNumberOrText(btypeid) + "," + SqlNumberOrText(Longitude) + "," + SqlNumberOrText(Latitude) + ",'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'");
             strSql.Append(")");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
@@ -141,17 +141,17 @@ where t_items.ItemType=" + SqlNumberOrText(typeid) + " ) as a where depth in(" +
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("update t_ItemLinkType set");
-            strSql.Append(" Numbering=" + Latitude + ",");
-            strSql.Append(" Region=" + Longitude + ",");
+            strSql.Append(" Numbering=" + SqlNumberOrText(Latitude) + ",");
+            strSql.Append(" Region=" + SqlNumberOrText(Longitude) + ",");
             strSql.Append("cTime='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'");
-            strSql.Append(" where ItemID=" + btypeid + " ");
+            strSql.Append(" where ItemID=" + SqlNumberOrText(btypeid) + " ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
 
         public override int isResolutionAddress(string btypeid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select ItemID from t_itemlinktype where ItemID=" + btypeid + " ");
+            strSql.Append("select ItemID from t_itemlinktype where ItemID=" + SqlNumberOrText(btypeid) + " ");
             DataTable rowsCount = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             return rowsCount.Rows.Count;
         }
@@ -202,7 +202,7 @@ where t_items.itemtype={1} ", SqlNumberOrText(typeid), SqlNumberOrText(typeid));
         {
             StringBuilder strSql = new StringBuilder();
             string itemlevelname = "";
-            strSql.Append("select * from Property where ptypeid=" + ptypeid + " ");
+            strSql.Append("select * from Property where ptypeid=" + SqlNumberOrText(ptypeid) + " ");
             DataTable list = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             if (list.Rows.Count > 0)
             {
@@ -283,7 +283,7 @@ where t_items.itemtype={1} ", SqlNumberOrText(typeid), SqlNumberOrText(typeid));
             strSql.Append("insert into t_TagsList (");
             strSql.Append("Numbering,ptypeid,classid,cTime");
             strSql.Append(")values(");
-            strSql.Append("'" + EscapeSqlText(nub) + "'," + ptypeid + "," + classid + ",getdate()");
+            strSql.Append("'" + EscapeSqlText(nub) + "'," + SqlNumberOrText(ptypeid) + "," + SqlNumberOrText(classid) + ",getdate()");
             strSql.Append(")");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
