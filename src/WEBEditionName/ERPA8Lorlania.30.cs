@@ -86,7 +86,7 @@ namespace DBUtility.WEBEditionName
             string ContionStr = "";
             if (!String.IsNullOrEmpty(virtualname))
             {
-                ContionStr = " AND " + @"N7E_REGISTRATION_F" + EscapeSqlText(virtualname) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
+                ContionStr = " AND " + @"N7E_REGISTRATION_F" + ToSqlIdentifierPart(virtualname) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
 
             }
             else
@@ -104,7 +104,7 @@ namespace DBUtility.WEBEditionName
 
             if (!String.IsNullOrEmpty(VirualName))
             {
-                VirualName = " AND " + @"N7E_REGISTRATION_F" + EscapeSqlText(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
+                VirualName = " AND " + @"N7E_REGISTRATION_F" + ToSqlIdentifierPart(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
                
             }
             else
@@ -120,7 +120,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!String.IsNullOrEmpty(VirualName))
             {
-                VirualName = " AND " + "N7E_REGISTRATION_F" + EscapeSqlText(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
+                VirualName = " AND " + "N7E_REGISTRATION_F" + ToSqlIdentifierPart(VirualName) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
               
             }
             else
@@ -205,7 +205,7 @@ namespace DBUtility.WEBEditionName
          
             if (!String.IsNullOrEmpty(virualname))
             {
-                virualname = " AND " + @"N7E_REGISTRATION_F" + EscapeSqlText(virualname) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
+                virualname = " AND " + @"N7E_REGISTRATION_F" + ToSqlIdentifierPart(virualname) + ".CUSTOMER_S = N7E_DESIGNATE_F.PROXIER_S";
              
             }
             else
