@@ -890,4 +890,99 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "U2" }, TestDb.Column(users, "UserID"));
         }
     }
+
+    /// <summary>
+    /// ERPA8Lorlania pieces .cs, .5–.9 and .28–.33: the mended jobs a run can show.
+    /// </summary>
+    [Collection("Database")]
+    public class WeLorlaniaPartCJobs
+    {
+        private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
+
+        [Fact]
+        public void GetAddressResolutionStoresTheCoordinatesOfTheCustomer()
+        {
+            DbHelperSQL db = TestDb.Run("wc_getaddressresolution",
+                "create table t_ItemLinkType (ItemID int, Linktypeid int, Numbering nvarchar(20), Region nvarchar(20), cTime nvarchar(30))");
+
+            Assert.Equal(1, A8.GetAddressResolution("7", "116.39", "39.91", "wc_getaddressresolution"));
+
+            DataTable rows = TestDb.Rows(db, "select ItemID, Region, Numbering from t_ItemLinkType");
+            Assert.Equal(new[] { "7", "116.39", "39.91" }, new[] { rows.Rows[0]["ItemID"].ToString(), rows.Rows[0]["Region"].ToString(), rows.Rows[0]["Numbering"].ToString() });
+        }
+
+        [Fact]
+        public void GetCustomersInfoWithALevelListsTheCustomersOneLevelBelow()
+        {
+            TestDb.Run("wc_getcustomersinfo",
+                "create table t_items (ItemID int, ItemType int, Property nvarchar(10), Remark nvarchar(20), remark1 nvarchar(20), Brief nvarchar(20), ShortName nvarchar(20), ItemNumber nvarchar(20), Abbreviation nvarchar(20), ClassName int, StopOut int, StopIn int, FullName nvarchar(50), Name nvarchar(50), Tel nvarchar(20), Fax nvarchar(20))",
+                "create table t_PropertyInformation (ptypeid int, Numbering nvarchar(10), Name nvarchar(20), Depth int)",
+                "insert into t_PropertyInformation values (3, '01', N'华东', 2)",
+                "insert into t_PropertyInformation values (3, '0101', N'上海', 3)",
+                "insert into t_items (ItemID, ItemType, Property, ItemNumber, Name) values (1, 3, '01', 'C01', N'华东商行')",
+                "insert into t_items (ItemID, ItemType, Property, ItemNumber, Name) values (2, 3, '0101', 'C02', N'上海商行')");
+            int count = 0;
+
+            DataTable page = A8.GetCustomersInfo(0, 10, ref count, "3", "1", "wc_getcustomersinfo");
+
+            Assert.Equal(1, count);
+            Assert.Equal("C01", page.Rows[0]["ItemNumber"].ToString());
+        }
+
+        [Fact]
+        public void DelPtypeGroupKeepsTheSourcesOfAGroupItKeeps()
+        {
+            DbHelperSQL db = TestDb.Run("wc_delptypegroup",
+                "create table t_BelratorCommodityMeasureTypeGroup (tid nvarchar(10), PtypeCode nvarchar(10), PtypeName nvarchar(20), PrimaryFlag nvarchar(2))",
+                "create table t_BelratorCommodityMeasureSet (tid int, PtypeId nvarchar(10), BtypeId nvarchar(10))",
+                "insert into t_BelratorCommodityMeasureTypeGroup values ('1', 'G01', N'饮料', '1')",
+                "insert into t_BelratorCommodityMeasureSet values (1, '1', 'B1')");
+
+            Assert.False(A8.DelPtypeGroup("1", "wc_delptypegroup"));
+
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select count(*) from t_BelratorCommodityMeasureSet")));
+        }
+
+        [Fact]
+        public void NewOrUpdateUserStoresTheLoginIdAndTheTypeBeforeTheTime()
+        {
+            DbHelperSQL db = TestDb.Run("wc_neworupdateuser",
+                "create table web_user (LoginID nvarchar(10), UserID nvarchar(20), UserName nvarchar(20), Accounts nvarchar(20), Groups nvarchar(20), PassWord nvarchar(20), WebSub nvarchar(20), LoginName nvarchar(20), GroupsEft nvarchar(20), RegTime nvarchar(20), Comment nvarchar(50), PTState nvarchar(2))",
+                "create table sys_loginper (LoginID nvarchar(20), CType nvarchar(2))",
+                "create table sys_isper (LoginID nvarchar(20), CType nvarchar(20), CTime nvarchar(20))");
+
+            A8.NewOrUpdateUser("注册", 1, "zhang", "张三", "pw", "A01,G01", "1", "", "wc_neworupdateuser");
+
+            Assert.Equal("zhang", db.GetFirstCell("select LoginID from web_user"));
+            Assert.Equal("0", db.GetFirstCell("select CType from sys_isper where LoginID = 'zhang'"));
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), db.GetFirstCell("select CTime from sys_isper where LoginID = 'zhang'"));
+        }
+
+        [Fact]
+        public void GetModifyCustomerListListsTheUploadsThatPassTheFilters()
+        {
+            TestDb.Run("wc_getmodifycustomerlist",
+                "create table vw_Pda_selectUploadCustomerInfo (UploadId nvarchar(10), Upload_zt nvarchar(2), Upload_date nvarchar(20), Upload_username nvarchar(20), Upload_shzt nvarchar(2), Upload_shname nvarchar(20), Upload_shdate nvarchar(20), Upload_ERPCBrand nvarchar(20), Upload_ERPBTypeName nvarchar(20), Upload_ERPTypeCode nvarchar(20), Upload_ERPTypeName nvarchar(20), Upload_liginid nvarchar(20))",
+                "insert into vw_Pda_selectUploadCustomerInfo (UploadId, Upload_zt, Upload_shzt, Upload_liginid) values ('U1', '1', '1', 'zhang')",
+                "insert into vw_Pda_selectUploadCustomerInfo (UploadId, Upload_zt, Upload_shzt, Upload_liginid) values ('U2', '0', '0', 'li')");
+
+            DataTable rows = A8.GetModifyCustomerList("", "1", "", "", "", "", "", "wc_getmodifycustomerlist");
+
+            Assert.Equal(new[] { "U1" }, TestDb.Column(rows, "UploadId"));
+            Assert.Equal(2, A8.GetModifyCustomerList("", "", "", "", "", "", "", "wc_getmodifycustomerlist").Rows.Count);
+        }
+
+        [Fact]
+        public void GetDealerstRegisterIstopWithoutAVirtualNameListsEveryRegistration()
+        {
+            TestDb.Run("wc_getdealerstregisteristop",
+                "create table N7E_REGISTRATION_F (ISTOP_S nvarchar(2), Code6__S nvarchar(20), USERCOUNT_S int, CUSTOMER_S nvarchar(20))",
+                "create table N7E_DESIGNATE_F (PROXIER_S nvarchar(20))",
+                "insert into N7E_REGISTRATION_F values ('2', 'IMEI1', 3, 'P1')");
+
+            DataTable rows = A8.GetDealerstRegisterIstop("", "wc_getdealerstregisteristop");
+
+            Assert.Equal(new[] { "IMEI1" }, TestDb.Column(rows, "Code6__S"));
+        }
+    }
 }
