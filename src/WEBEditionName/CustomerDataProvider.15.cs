@@ -40,8 +40,8 @@ namespace DBUtility.WEBEditionName
 
                 for (int i = 1; i <= day; i++)
                 {
-                    // Only a cycle string containing "7" is counted day by day. Otherwise each
-                    // pass sets count to 1, so the method returns 1.
+                    // Only a cycle string containing "7" is checked day by day. Otherwise every
+                    // day counts.
                     if (weeks.Contains("7"))
                     {
                         string days = "";
@@ -90,7 +90,7 @@ namespace DBUtility.WEBEditionName
 
                     else
                     {
-                        count = 1;
+                        count = count + 1;
                     }
                 }
             }

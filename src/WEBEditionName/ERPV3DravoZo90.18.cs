@@ -98,9 +98,8 @@ namespace DBUtility.WEBEditionName
                    }
                    else
                    {
-                       // When cfixworkday does not contain "1", every pass sets the total to 1, so
-                       // the method returns 1.
-                       G_count=1;
+                       // When cfixworkday does not contain "1", every day counts.
+                       G_count = G_count + 1;
                    }
 
 

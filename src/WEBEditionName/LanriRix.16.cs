@@ -13,8 +13,8 @@ namespace DBUtility.WEBEditionName
         /// <summary>
         /// Counts the working days in the current month. A date counts when its weekday appears in
         /// the rule string and it is not a holiday. A date listed as an overtime day adds one more.
-        /// If there is no rule, the result is 0. If the rule string has no comma, the result is
-        /// always 1.
+        /// If there is no rule, the result is 0. If the rule string has no comma, every day of the
+        /// month counts.
         /// </summary>
         public override int GetWorkDay(string DBName)
         {
@@ -36,8 +36,8 @@ namespace DBUtility.WEBEditionName
             int daysToMonthEnd = (Thread.CurrentThread.CurrentUICulture).Calendar.GetDaysInMonth(year, int.Parse(monthv));
             for (int i = 1; i <= daysToMonthEnd; i++)
             {
-                // When the rule string lacks a comma, it is not treated as a weekday list. Every
-                // pass sets m to 1 instead of counting.
+                // When the rule string lacks a comma, it is not treated as a weekday list, and
+                // every day counts.
                 if (zhouqi.Contains(","))
                 {
                     string days = "";
@@ -78,7 +78,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    m = 1;
+                    m++;
                 }
             }
             return m;

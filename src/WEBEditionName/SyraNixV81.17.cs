@@ -59,7 +59,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else
                 {
-                    days = 1;
+                    days++;
                 }
             }
             return days;

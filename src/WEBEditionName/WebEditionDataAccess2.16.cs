@@ -39,9 +39,7 @@ namespace DBUtility.WEBEditionName
                 int days = System.Threading.Thread.CurrentThread.CurrentUICulture.Calendar.GetDaysInMonth(year, int.Parse(month1));
                 for (int i = 1; i <= days; i++)
                 {
-                    // When the configured text has no "x", every day of the loop sets the result
-                    // to 1 rather than adding. The method then returns 1 whatever the month
-                    // length.
+                    // When the configured text has no "x", every day of the month counts.
                     if (WorkRange.Contains("x"))
                     {
                         string str = "";
@@ -79,7 +77,7 @@ namespace DBUtility.WEBEditionName
                     }
                     else
                     {
-                        WorkDay = 1;//如果list里没有包含当前单位的星期设置，即意味着没有休息时间日  返回1day
+                        WorkDay++;//如果list里没有包含当前单位的星期设置，即意味着没有休息时间日
                     }
                 }
             }

@@ -76,7 +76,7 @@ namespace DBUtility.WEBEditionName
                     }
                     else
                     {
-                        ss = 1;
+                        ss++;
                     }
                 }
 
