@@ -24,11 +24,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if(i==0)
                         {
-                            sql += string.Format(" and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                         else
                         {
-                            sql += string.Format(" OR BILL_NTYPE =70 and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" OR BILL_NTYPE =70 and v139_BASE_BTYPE.BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                     }
                 }
@@ -65,7 +65,7 @@ namespace DBUtility.WEBEditionName
         }
         public override bool DelPromoStockByID(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_BTYPE where BTYPE_ID = '{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
+            string sqlStr = string.Format("delete from ST_PROMO_BTYPE where BTYPE_ID = '{0}' and BILL_NID = '{1}' ", EscapeSqlLiteral(typeid), EscapeSqlLiteral(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
         public bool CreatePromoPtype(string DBName)
@@ -116,11 +116,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" and BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                         else
                         {
-                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                     }
                 }
@@ -160,7 +160,7 @@ namespace DBUtility.WEBEditionName
         }
         public override bool DelPromoPtypeByID(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_PTYPE where PTYPE_ID ='{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
+            string sqlStr = string.Format("delete from ST_PROMO_PTYPE where PTYPE_ID ='{0}' and BILL_NID = '{1}' ", EscapeSqlLiteral(typeid), EscapeSqlLiteral(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
         public override Boolean SetPrices(string price, string billNumberID, string DBName)
@@ -222,11 +222,11 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            sql += string.Format(" and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" and BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                         else
                         {
-                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", typeid.Replace("'", "''"));
+                            sql += string.Format(" OR BILL_NTYPE =70 and BTYPE_PARENTID='{0}'", EscapeSqlLiteral(typeid));
                         }
                     }
                 }
@@ -264,7 +264,7 @@ namespace DBUtility.WEBEditionName
         }
         public override bool DelPromoEtype(string typeid, string billNumberID, string DBName)
         {
-            string sqlStr = string.Format("delete from ST_PROMO_EMPLOYEE where EMPLOYEE_ID = '{0}' and BILL_NID = '{1}' ", typeid.Replace("'", "''"), billNumberID.Replace("'", "''"));
+            string sqlStr = string.Format("delete from ST_PROMO_EMPLOYEE where EMPLOYEE_ID = '{0}' and BILL_NID = '{1}' ", EscapeSqlLiteral(typeid), EscapeSqlLiteral(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlStr) > 0 ? true : false;
         }
 
