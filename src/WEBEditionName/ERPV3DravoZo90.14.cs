@@ -17,11 +17,11 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(date))
             {
-                strslect.Append("and datediff(mi,begintime,'" + EscapeSqlLiteral(date) + "')>=0 ");
+                strslect.Append("and datediff(mi,begintime,'" + EscapeSqlLiteral(date) + "')<=0 ");
             }
             if (!string.IsNullOrEmpty(endDate))
             {
-                strslect.Append("and datediff(mi,begintime,'" + EscapeSqlLiteral(endDate) + "')<=0 ");
+                strslect.Append("and datediff(mi,begintime,'" + EscapeSqlLiteral(endDate) + "')>=0 ");
             }
             string strSql1 = string.Format(@"select count(1) from (select DISTINCT a.CallPlanningID as ID from CallPlanning a,empdetail b
 	 where a.isactive='Y' and b.EID=a.EID {0} ) t", strslect);
@@ -96,7 +96,7 @@ namespace DBUtility.WEBEditionName
             }
             int c = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
             strSql = new StringBuilder();
-            strSql.Append(@"select ID,b.Customerid,CustomerName,CustomerAddress,a.sort as [index],MapX,MapY,baiyongren,phone,lianxiren,a.begintime,endtime,c.sortorder as charmethodid,b.remark,ISNULL(isnew,0) isnew from CallPlanningdetail a left join BaiMing_And_BlackMing c on a.customerid=c.customerid and datediff(mi,c.BeginYY,'" + EscapeSqlLiteral(Billid) + @"')=0 ,customers b
+            strSql.Append(@"select ID,b.Customerid,CustomerName,CustomerAddress,a.sort as [index],MapX,MapY,baiyongren,phone,lianxiren,a.begintime,endtime,c.sortorder as charmethodid,b.remark,ISNULL(isnew,0) isnew from CallPlanningdetail a left join BaiMing_And_BlackMing c on a.customerid=c.customerid and datediff(mi,c.BeginYY,a.begintime)=0 ,customers b
                                 where a.customerid=b.customerid and a.CallPlanningID='" + EscapeSqlLiteral(Billid) + @"' order by sort");
             StringBuilder strSql1 = new StringBuilder();
             strSql1.Append(@"select eid,begintime from CallPlanning where id='"+EscapeSqlLiteral(Billid)+"'");
@@ -128,10 +128,10 @@ namespace DBUtility.WEBEditionName
                 strforCount.Append("select * from CallPlanningdetail where CallPlanningID='" + EscapeSqlLiteral(billid) + "' and isactive='Y' and sort>'" + EscapeSqlLiteral(num) + "'");
                 strforCount.Append(" and CallPlanningID='" + EscapeSqlLiteral(billid) + "' ");
                 DataTable tb = SQLDBManger.getDbHelper(DBName).Query(strforCount.ToString()).Tables[0];
-                if (tb.Rows.Count <= 0)
+                if (tb.Rows.Count > 0)
                 {
                     StringBuilder strforCount1 = new StringBuilder();
-                    strforCount1.Append("update CallPlanningdetail set sort=sort-1 where CallPlanningID='" + EscapeSqlLiteral(billid) + "' ");
+                    strforCount1.Append("update CallPlanningdetail set sort=sort-1 where CallPlanningID='" + EscapeSqlLiteral(billid) + "' and isactive='Y' and sort>'" + EscapeSqlLiteral(num) + "' ");
                     Cg = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strforCount1.ToString());
                 }                
             }
@@ -207,7 +207,7 @@ and  datediff (day,d.BeginTime,getdate())=0 and case when 60rumode_1555=1 then I
         ,c.mapx
         ,c.mapy
         ,c.tel 
-        ,c.fax,c.BIGDYL_916,Is60ru) d) ");
+        ,c.fax,c.BIGDYL_916,Is60ru) d ");
             #endregion
             DataTable dt1 = SQLDBManger.getDbHelper(DBName).Query(str1.ToString()).Tables[0];
             return dt1;
@@ -258,7 +258,7 @@ and  datediff (day,d.BeginTime,getdate())=0 and case when 60rumode_1555=1 then I
   FROM dbo.customers c 
   left join dbo.salesoffice sl on c.salesoffice_ID=sl.SalesOfficeID
   left join dbo.Applyguids gi on c.customgroupid=gi.ApplyguidsID
-WHERE c.customerid in(select customerid from cusCallPlanning where lode='" + EscapeSqlLiteral(lode) + @"') and  c.isactive='Y'  and c.customerid not in(select customerid from dbo.customers as c with(nolock),dbo.CallPlanningdetail as cdan WITH(NOLOCK)
+WHERE c.customerid in(select customerid from cusCallPlanning where lode='" + EscapeSqlLiteral(lode) + @"') and  c.isactive='Y'  and c.customerid not in(select c.customerid from dbo.CallPlanningdetail as cdan WITH(NOLOCK),dbo.customers as c with(nolock)
   left join dbo.salesoffice sl WITH(NOLOCK) on c.salesoffice_ID=sl.SalesOfficeID
   left join dbo.Applyguids gi WITH(NOLOCK) on c.customgroupid=gi.ApplyguidsID where cdan.isactive='Y' and cdan.CallPlanningID='"+EscapeSqlLiteral(billid)+@"' and c.customerid=cdan.customerid )  ");
 
@@ -301,7 +301,7 @@ WHERE c.customerid in(select customerid from cusCallPlanning where lode='" + Esc
             }
             if (!string.IsNullOrEmpty(enddate))
             {
-                strWhere += "and 	datediff(day,a.BeginTime,'" + EscapeSqlLiteral(enddate) + "')<=0";
+                strWhere += "and 	datediff(day,a.BeginTime,'" + EscapeSqlLiteral(enddate) + "')>=0";
             }
             string strSql = "select * from BaiYong_TongJi_Day375 where isactive='Y' " + strWhere + " order by id desc";
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
