@@ -40,7 +40,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                where = " CustomerID='{0}' ";        //默认为客户编号
+                where = string.Format(" CustomerID='{0}' or", customerid);        //默认为客户编号
             }
             StringBuilder sb=new StringBuilder();
             for (int i = 0; i < customerIds.Length; i++)
@@ -104,7 +104,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                where = " CustomerID='{0}' ";        //默认为客户编号
+                where = string.Format(" CustomerID='{0}' or", customerid);        //默认为客户编号
             }
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < customerIds.Length; i++)
@@ -190,21 +190,21 @@ namespace DBUtility.WEBEditionName
         {
             if (intfile == 1)
             {
-                string sql = "update Sys_Logo_Url set TypeSta=" + DBName + 1 + "," + " intfile=1";
+                string sql = "update Sys_Logo_Url set TypeSta='" + DBName + 1 + "'," + " intfile=1";
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 
             }
             else if (intfile == 2)
             {
 
-                string sql = "update Sys_Logo_Url set TypeSta=" + DBName + 1 + "," + " intfile=1," + "TypeSta1=" + DBName + 2 + "," + "intfile1=2";
+                string sql = "update Sys_Logo_Url set TypeSta='" + DBName + 1 + "'," + " intfile=1," + "TypeSta1='" + DBName + 2 + "'," + "intfile1=2";
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 
             }
             else if (intfile == 3)
             {
 
-                string sql = "update Sys_Logo_Url set TypeSta=" + DBName + 1 + "," + " intfile=1," + "TypeSta1=" + DBName + 2 + "," + "intfile1=2," + "TypeSta2=" + DBName + 3 + "," + "intfile2=3";
+                string sql = "update Sys_Logo_Url set TypeSta='" + DBName + 1 + "'," + " intfile=1," + "TypeSta1='" + DBName + 2 + "'," + "intfile1=2," + "TypeSta2='" + DBName + 3 + "'," + "intfile2=3";
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 
             }
