@@ -136,6 +136,11 @@ namespace DBUtility.WEBEditionName
                     //拼音
                     strWhere = string.Format("{0} And {1} Like '%{2}%' ", _tableEntity.StoreLorlania, "jp", nameORcode);
                 }
+                else
+                {
+                    //code
+                    strWhere = string.Format("{0} And {1} Like '%{2}%' ", _tableEntity.StoreLorlania, "code", nameORcode);
+                }
             }
 
             strSql = string.Format("{0} {1} {2}{3}", _tableEntity.CountSqlLorlania, strSql, strWhere, _tableEntity.AsCount);
@@ -243,6 +248,11 @@ namespace DBUtility.WEBEditionName
                 {
                     //拼音
                     strWhere = string.Format("{0} And {1} Like '%{2}%' ", _tableEntity.StoreLorlania, "jp", nameORcode);
+                }
+                else
+                {
+                    //code
+                    strWhere = string.Format("{0} And {1} Like '%{2}%' ", _tableEntity.StoreLorlania, "code", nameORcode);
                 }
             }
 
