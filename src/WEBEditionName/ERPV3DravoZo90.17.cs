@@ -163,7 +163,7 @@ namespace DBUtility.WEBEditionName
                         zsjstr = System.DateTime.Now.ToString(StringTable.GetString2(180082));
                         string[] tss = zsjstr.Split('-');
                         string jt = tss[2];
-                        if (int.Parse(jt) < int.Parse(i.ToString()))
+                        if (new System.DateTime(inyear, inmonth, i) > System.DateTime.Today)
                         {
                             crossTable.Rows[j][j1] = "";
 
