@@ -18,7 +18,7 @@ namespace DBUtility.WEBEditionName
 
             if (!string.IsNullOrEmpty(loginid))
             {
-                strWhere = (" and " + "BillTopDef2" + "='" + EscapeSqlLiteral(loginid) + "'");
+                strWhere = (strWhere + " and " + "BillTopDef2" + "='" + EscapeSqlLiteral(loginid) + "'");
             }
             StringBuilder strSql = new StringBuilder();
             string type = "BillTopSort";
@@ -49,7 +49,7 @@ namespace DBUtility.WEBEditionName
 
             // Adds 1.0 when BillTopState is '1' and -1.0 otherwise, and a null counts as 0.0. For
             // example, a bill at 0.0 in state 1 ends at 1.
-            string sql2 = "UPDATE	BillTop	SET BillTopDef6 = convert(decimal, IsNull( BillTopDef6, '0.0')) + (CASE WHEN BillTopState = '1' THEN '1.0' ELSE '-1.0' END ) WHERE	billTypeId = 'ST30' and " + strWhere;
+            string sql2 = "UPDATE	BillTop	SET BillTopDef6 = convert(decimal, IsNull( BillTopDef6, '0.0')) + (CASE WHEN BillTopState = '1' THEN '1.0' ELSE '-1.0' END ) WHERE	billTypeId = 'ST30' " + strWhere;
             count = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(sql2);
             strSql = new StringBuilder();
             strSql.Append(";WITH CTE ");
@@ -64,14 +64,14 @@ namespace DBUtility.WEBEditionName
             strSql.Append(",ROW_NUMBER() OVER(ORDER BY [BillTopSort] asc) AS rowNumber");
             strSql.Append(" FROM [dbo].[BillTop] a");
             strSql.Append(" left join ptype b");
-            strSql.Append(" on billnumber=number where status<>1 and BillTopSort not in (SELECT TOP " + (pageSize * (pIndex - 1)) + " BillTopSort");
-            strSql.Append(" FROM [dbo].[BillTop]");
+            strSql.Append(" on billnumber=number where status<>1" + strWhere + " and BillTopSort not in (SELECT TOP " + (pageSize * (pIndex - 1)) + " BillTopSort");
+            strSql.Append(" FROM [dbo].[BillTop] a left join ptype b on billnumber=number where status<>1" + strWhere);
             strSql.Append(" ORDER BY [BillTopSort] asc)");
             strSql.Append(" ORDER BY [BillTopSort] asc");
             strSql.Append(") SELECT * FROM CTE ");
-            string search = string.Format("select '1000000001'+'_'+name+'_'+CONVERT(varchar(8),getdate(),112)   name from sys_oper");
+            string search = "select count(1) from [dbo].[BillTop] a left join ptype b on billnumber=number where status<>1" + strWhere;
             var res = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(search).Tables[0];
-            recordCount = res.Rows.Count;
+            recordCount = Convert.ToInt32(res.Rows[0][0]);
             var dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
 
@@ -84,7 +84,7 @@ namespace DBUtility.WEBEditionName
         }
         public override DataTable GetTableSetAll(string DbName)
         {
-            string sql = @"SELECT * FROM Customfield ORDER BY FDataSort where IsHide=1";
+            string sql = @"SELECT * FROM Customfield where IsHide=1 ORDER BY FDataSort";
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
         }
 
@@ -124,7 +124,7 @@ namespace DBUtility.WEBEditionName
             {
                 typestr = " and typeName='" + EscapeSqlLiteral(typeName) + "'";
             }
-            string sql = "SELECT * FROM ImageViewPhoto WHERE ImageViewState=0 and Billid='" + EscapeSqlLiteral(Billid) + "'" + typestr + " and NextUnit!=ROW_NUMBER() over(order by ImageViewId) "; ;
+            string sql = "SELECT * FROM (SELECT *, ROW_NUMBER() over(order by ImageViewId) AS RowNo FROM ImageViewPhoto WHERE ImageViewState=0 and Billid='" + EscapeSqlLiteral(Billid) + "'" + typestr + ") v WHERE NextUnit!=RowNo "; ;
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -145,6 +145,10 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetHolidayList(string aType, string DBName)
         {
             string sql = "select * from Holiday";
+            if (!string.IsNullOrEmpty(aType))
+            {
+                sql += " where Type='" + EscapeSqlLiteral(aType) + "'";
+            }
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -230,7 +234,7 @@ namespace DBUtility.WEBEditionName
             // count is the number of StoreAll rows with StoreQua above zero. This is the total the
             // caller pages over.
             count = int.Parse(stbo.Rows[0][0].ToString());
-            strPage = "SELECT * FROM StoreAll where StoreQua>0 order by price DESC OFFSET " + "'" + pageSize + "' ROWS FETCH NEXT " + "'" + page + "' ROWS ONLY";
+            strPage = "SELECT * FROM (" + strTotal.ToString() + ") r order by price DESC OFFSET " + (pageSize * (page - 1)) + " ROWS FETCH NEXT " + pageSize + " ROWS ONLY";
             stbo = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strPage.ToString()).Tables[0];
             return stbo;
         }
