@@ -102,7 +102,7 @@ values('{0}','{1}',N'{2}','{3}','{4}','{5}','{6}',{7},'{8}','{9}','{10}',{11},'{
             // The stored code has its first four characters stripped, leaving an eight-digit
             // yyyyMMdd date and then a serial. With no earlier code, today's date is used in its
             // place.
-            string maxCode = dtNew.Rows[0][0].ToString() != "" ? dtNew.Rows[0][0].ToString().Substring(4) : DateTime.Now.ToString("yyyy-MM-dd");
+            string maxCode = dtNew.Rows.Count > 0 && dtNew.Rows[0][0].ToString() != "" ? dtNew.Rows[0][0].ToString().Substring(4) : DateTime.Now.ToString("yyyy-MM-dd");
             string newc = string.Empty;
             if (maxCode != ModuleBillType.其他促销结算单)
             {
@@ -131,7 +131,7 @@ values('{0}','{1}',N'{2}','{3}','{4}','{5}','{6}',{7},'{8}','{9}','{10}',{11},'{
         public int InsertPromotionPtype(string billNumberID, string ptypeid, string price, string DBName)
         {
 
-            string str = string.Format(@"select ptypeID, tradeType from pType where ptypeID='{0}'", EscapeSql(ptypeid));
+            string str = string.Format(@"select ptypeID, otpeType, tradeType from pType where ptypeID='{0}'", EscapeSql(ptypeid));
             System.Data.DataTable dt = SQLDBManger.getDbHelper(DBName).Query(str).Tables[0];
             string otpeType = string.Empty;
             string tradeType = string.Empty;
@@ -245,8 +245,8 @@ values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')", EscapeSql(billNumberID
             {
                 whereB += string.Format(" and c.endDate<='{0}'", EscapeSql(endDateCX));
             }
-            // Paging skips page+1 rows and then fetches page+pageSize rows. For example, page 0
-            // with pageSize 20 skips 1 row and returns 20.
+            // page is a row offset: paging skips page rows and then fetches pageSize rows. For
+            // example, page 0 with pageSize 20 skips no rows and returns 20.
             string sql = string.Format(@"select c.billstyle ,c.PromotionBillNumberID ,d.BillCode,c.promoState,b.promotionPtypeID,b.num1 , b.num2 ,b.num3,b.num4 , b.teStartDate,b.teEndDate,
 b.staDate,b.endDate,b.HySelect,b.NHySelect ,b.MemberDay ,p.fullName ,p.fullID ,sum(bu.rqty) as salesQuantity --已促销数量
  from  PromotionPtype b 
@@ -257,7 +257,7 @@ b.staDate,b.endDate,b.HySelect,b.NHySelect ,b.MemberDay ,p.fullName ,p.fullID ,s
  inner join billcoderec d on d.id = c.promotionbillnumberid
 where 1=1 {0} group by c.billstyle ,c.PromotionBillNumberID ,d.BillCode,c.promoState,b.promotionPtypeID,b.num1 , b.num2 ,b.num3,b.num4 , b.teStartDate,b.teEndDate,
 b.staDate,b.endDate,b.HySelect,b.NHySelect ,b.MemberDay ,p.fullName ,p.fullID  order by c.billstyle desc , d.BillCode
-offset ({1}) row fetch next ({2}) row only ", whereB, (page + 1), (page + pageSize));
+offset ({1}) row fetch next ({2}) row only ", whereB, page, pageSize);
             // The count query joins only the b and c aliases. Every condition in whereB uses those
             // two aliases, so the same filter applies here. The count is taken over ungrouped
             // rows.
@@ -365,15 +365,15 @@ offset ({1}) row fetch next ({2}) row only ", whereB, (page + 1), (page + pageSi
                     return new DataTable();
                 }
             }
-            // Pages by row number: rows numbered above page+1 and up to page+pagesize. For
-            // example, page 0 with pagesize 10 gives rows 2 to 10.
+            // Pages by row number: rows numbered above page and up to page+pagesize. For
+            // example, page 0 with pagesize 10 gives rows 1 to 10.
             string strSql = string.Format(@"select  billNumberID,UID,btypeid,num,sortNum,rangepri, subType,assess,huosun,assessMust,toandgive,inUserID,BillIDOld ,Fullname,fullID,fullNumber,AreaPs  from ( 
                 select row_number() over (order by a.SortID desc termtodate)
                 as rowID,a.BillID as BillNumberID,a.rangepri,a.SortID as SortNum, subType,assess,huosun,assessMust,toandgive,inUserID,BillIDOld , b.BTypeID,b.Num,c.UID as UID, c.FullName,c.fullID,c.fullNumber ,c.AreaPs 
         		from  RelationBtypeIDInfo a
                 inner join PromotionBtype b on a.BillID=b.PromotionBillNumberID  and a.RelaBtypeID=b.BTypeID
                 inner join BType c on b.BTypeID=c.BTypeID where a.BillID='{2}'
-            ) as t where rowID>{0} and rowID<={1} order by SortNum ", (page + 1), (page + pagesize), EscapeSql(billNid));
+            ) as t where rowID>{0} and rowID<={1} order by SortNum ", page, (page + pagesize), EscapeSql(billNid));
             // The count covers every relation row for the bill, including rows that find no match
             // in the joins above.
             string strCount = string.Format(@"select count(*) from RelationBtypeIDInfo where BillID='{0}'", EscapeSql(billNid));
