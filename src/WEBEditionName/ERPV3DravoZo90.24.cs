@@ -32,13 +32,13 @@ namespace DBUtility.WEBEditionName
                     string strTypeID = SqlText(strIds[i].Substring(0, strIds[i].IndexOf(',')));//租户簿运点编码：0 （0,VA1,%,,,,,,,户头;0,VA2,%,,,,,,,户头;0,VA3,%,,,,,,,户头）（0,VA4,%,,,,,,,户头;0,VA5,%,,,,,,,户头;0,VA6,%,,,,,,,户头）
                     if (strTypeID == "0")
                     {
-                        sql = sql + string.Format(" and (btypeids='{0}'", 0);//+全部营业点：0
+                        sql = sql + string.Format(i == 0 ? " and (btypeids='{0}'" : " or btypeids='{0}'", 0);//+全部营业点：0
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            sql = sql + string.Format(" and ((btypeids like '%,{0}%'", strTypeID);//+存在某个营业点
+                            sql = sql + string.Format(" and (btypeids like '%,{0}%'", strTypeID);//+存在某个营业点
                         }
                         else
                         {
@@ -47,7 +47,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
                 //
-                DataTable dtPtoptemplate = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
+                DataTable dtPtoptemplate = SQLDBManger.getDbHelper(DBName).Query(sql + ")").Tables[0];
                 //
                 string strbtypeids = string.Empty;
 
@@ -58,7 +58,7 @@ namespace DBUtility.WEBEditionName
                 }
                 //
 
-                return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strbtypeids) > 0;
+                return dtPtoptemplate.Rows.Count > 0;
             }
             catch
             {
@@ -120,7 +120,7 @@ namespace DBUtility.WEBEditionName
 
 
             strVaule = SQLDBManger.getDbHelper(DBName).GetFirstCell(comm).ToString();
-            if (strVaule == "2")
+            if (strVaule == "1")
             {
                 return true;
             }
@@ -166,13 +166,13 @@ namespace DBUtility.WEBEditionName
                     string strTypeID = SqlText(strIds[i].IndexOf(',') > 0 ? strIds[i].Substring(0, strIds[i].IndexOf(',')) : strIds[i]);//租户簿运点编码：0 （0,VA1,%,,,,,,,户头;0,VA2,%,,,,,,,户头;0,VA3,%,,,,,,,户头）（0,VA4,%,,,,,,,户头;0,VA5,%,,,,,,,户头;0,VA6,%,,,,,,,户头）
                     if (strTypeID == "0")
                     {
-                        sql = sql + string.Format(" where (linoptypeid='{0}'", 0);//+全部营业点：0
+                        sql = sql + string.Format(i == 0 ? " where (linoptypeid='{0}'" : " or linoptypeid='{0}'", 0);//+全部营业点：0
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            sql = sql + string.Format(" where (linoptypeidm like '%,{0}%')", strTypeID);//+存在某个营业点
+                            sql = sql + string.Format(" where (linoptypeidm like '%,{0}%'", strTypeID);//+存在某个营业点
                         }
                         else
                         {
@@ -181,7 +181,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
                 //
-                string strSql = string.Format("select * from ptopinspectll{0}", sql);
+                string strSql = string.Format("select * from ptopinspectll{0})", sql);
                 DataTable dtPtoptemplate = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
 
                 string strbtypeids = string.Empty;
@@ -292,7 +292,7 @@ namespace DBUtility.WEBEditionName
 
 
             strVaule = SQLDBManger.getDbHelper(DBName).GetFirstCell(comm).ToString();
-            if (strVaule == "2")
+            if (strVaule == "1")
             {
                 return true;
             }
@@ -334,13 +334,13 @@ namespace DBUtility.WEBEditionName
                     string strTypeID = SqlText(strIds[i].Substring(0, strIds[i].IndexOf(',')));//租户簿运点编码：0 （0,VA1,%,,,,,,,户头;0,VA2,%,,,,,,,户头;0,VA3,%,,,,,,,户头）（0,VA4,%,,,,,,,户头;0,VA5,%,,,,,,,户头;0,VA6,%,,,,,,,户头）
                     if (strTypeID == "0")
                     {
-                        sql = sql + string.Format(" and (btypeids='{0}'", 0);//+全部营业点：0
+                        sql = sql + string.Format(i == 0 ? " where (btypeids='{0}'" : " or btypeids='{0}'", 0);//+全部营业点：0
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            sql = sql + string.Format(" and ((btypeids like '%,{0}%'", strTypeID);//+存在某个营业点
+                            sql = sql + string.Format(" where (btypeids like '%,{0}%'", strTypeID);//+存在某个营业点
                         }
                         else
                         {
@@ -349,7 +349,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
                 //
-                string strSql = string.Format("select * from ptoptemplatell{0}", sql);
+                string strSql = string.Format("select * from ptoptemplatell{0})", sql);
                 DataTable dtPtoptemplatell = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
 
                 string strbtypeids = string.Empty;
