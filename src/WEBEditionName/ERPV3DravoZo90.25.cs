@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
        }
        public bool SavePromoRule_list(string billNumberID, string DBName)
        {
-           string sql = string.Format("update ERP_KXRP_Ptype_Map set   PCheckedStatus=0 where BillNumberID='{0}'", DateTime.Now, EscapeSqlLiteral(billNumberID));
+           string sql = string.Format("update ERP_KXRP_Ptype_Map set   PCheckedStatus=0 where BillNumberID='{0}'", EscapeSqlLiteral(billNumberID), DateTime.Now);
            int returnRows = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
            if (returnRows <= 0)
            {
@@ -120,7 +120,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool UpdateOne(string imie, string VirualName, string DbName)
         {
-            string sql = string.Format("update TempUser set ApproveState='{0}'", EscapeSqlLiteral(imie), 1);
+            string sql = string.Format("update TempUser set ApproveState='{1}'", EscapeSqlLiteral(imie), 1);
             // The where clause is appended separately so the update targets only the row whose
             // Guid equals imie.
             sql = sql + string.Format(" where Guid='{0}'", EscapeSqlLiteral(imie));
@@ -259,6 +259,7 @@ namespace DBUtility.WEBEditionName
            string ptypeGoods = string.Empty;
            if (dtGift.Rows.Count > 0)
            {
+               sql = string.Empty;
                for (int i = 0; i < dtGift.Rows.Count; i++)
                {
                    ptypeId = EscapeSqlLiteral(dtGift.Rows[i]["GiftNumberID"].ToString());
@@ -276,16 +277,16 @@ namespace DBUtility.WEBEditionName
                    // Rows[0] is read without a count check, so a gift with no matching plan detail
                    // row throws IndexOutOfRangeException.
                    DataTable dtSupplier = SQLDBManger.getDbHelper(DBName).Query(strSupplier).Tables[0];
-                   sql = string.Empty;
-                   sql = sql + string.Format("insert into ERP_KXRP_GiftVoucher(BillNumberID,ItemNumberID,ProType,GiftPtypeID,GiftPtypeName,");
-                   sql = sql + "GiftGoodsId,UpItemNumberID,UpItemId,CreateDate)";
-                   sql = sql + "values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}')";
-                   sql = string.Format(sql, BillNumberID, ptypeId, EscapeSqlLiteral(dtSupplier.Rows[0]["SupplyGoodsItemNumberID"].ToString()),
+                   string ins = string.Empty;
+                   ins = ins + string.Format("insert into ERP_KXRP_GiftVoucher(BillNumberID,ItemNumberID,ProType,GiftPtypeID,GiftPtypeName,");
+                   ins = ins + "GiftGoodsId,UpItemNumberID,UpItemId,CreateDate)";
+                   ins = ins + "values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}') ";
+                   sql = sql + string.Format(ins, BillNumberID, ptypeId, EscapeSqlLiteral(dtSupplier.Rows[0]["SupplyGoodsItemNumberID"].ToString()),
                        EscapeSqlLiteral(dtSupplier.Rows[0]["SupplierID"].ToString()), EscapeSqlLiteral(dtGift.Rows[i]["ProType"].ToString()),
                        ptypeName, ptypeGoods, DateTime.Now, "");
                }
            }
-           // Only the statement built in the last loop pass is executed; with no gift items the
+           // The statements built in the loop are executed as one batch; with no gift items the
            // empty string is sent.
            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
        }
