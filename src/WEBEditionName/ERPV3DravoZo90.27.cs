@@ -89,11 +89,11 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             if ((loginset == "1"))
             {//允许登录
-                sb = sb.Append("update T_ERPV3DravoZo90User set select_login=1 where select_login_name=" + loginid + " ");
+                sb = sb.Append("update T_ERPV3DravoZo90User set select_login=1 where select_login_name='" + EscapeSql(loginid) + "' ");
             }
             else if ((loginset == "0"))
             {//锁定，禁止登录
-                sb = sb.Append("update T_ERPV3DravoZo90User set select_login=0 where select_login_name=" + loginid + " ");
+                sb = sb.Append("update T_ERPV3DravoZo90User set select_login=0 where select_login_name='" + EscapeSql(loginid) + "' ");
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
@@ -102,11 +102,11 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             if ((isstop == "1"))
             {//启用
-                sb = sb.Append("update T_ERPV3DravoZo90User set select_login_stop=1 where select_login_name=" + loginid + " ");
+                sb = sb.Append("update T_ERPV3DravoZo90User set select_login_stop=1 where select_login_name='" + EscapeSql(loginid) + "' ");
             }
             else if ((isstop == "0"))
             {//停用
-                sb = sb.Append("update T_ERPV3DravoZo90User set select_login_stop=0 where select_login_name=" + loginid + " ");
+                sb = sb.Append("update T_ERPV3DravoZo90User set select_login_stop=0 where select_login_name='" + EscapeSql(loginid) + "' ");
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
@@ -122,7 +122,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             sb=sb.Append(@"UPDATE [T_ERPV3DravoZo90User]
    SET [select_valid] = 0
-   WHERE [select_login_name] =" + loginid+@" AND [EditionID] in ("+num+")");
+   WHERE [select_login_name] ='" + EscapeSql(loginid)+@"' AND [EditionID] in ('"+string.Join("','", num.Split(',').Select(s => EscapeSql(s.Trim())))+"')");
             sb = sb.Append(StringTable.GetString2(313652) + loginid + ")");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
