@@ -27,7 +27,7 @@ namespace DBUtility.WEBEditionName
             }
             if (StringInequality.NotEquals(typeId, ""))
             {
-                sqlcomm = StringConcat3.Concatenate(StringTable.GetString2(42441), typeId, StringTable.GetString2(75));
+                sqlcomm = StringConcat3.Concatenate(StringTable.GetString2(42441), EscapeSqlText(typeId), StringTable.GetString2(75));
             }
             string aparid = StringTable.GetString2(42472);
             Flag = StringTable.GetString2(42495);
@@ -56,7 +56,7 @@ namespace DBUtility.WEBEditionName
                     else
                     {
                         ViewRange_Sql = "";
-                        sqlcomm = StringConcat4.Concatenate(sqlcomm, StringTable.GetString2(44106), typeId, StringTable.GetString2(44974));
+                        sqlcomm = StringConcat4.Concatenate(sqlcomm, StringTable.GetString2(44106), EscapeSqlText(typeId), StringTable.GetString2(44974));
                     }
                 }
             }
@@ -84,7 +84,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string otherSql = StringConcat3.Concatenate(StringTable.GetString2(318553), UserId, StringTable.GetString2(39533));
+                string otherSql = StringConcat3.Concatenate(StringTable.GetString2(318553), EscapeSqlText(UserId), StringTable.GetString2(39533));
                 sobname = SQLDBManger.getDbHelper(DBName).sqltoname(otherSql, 0);
 
                 if (StringEquality.AreEqual(sobname, StringTable.GetString2(14213)))
@@ -110,7 +110,7 @@ namespace DBUtility.WEBEditionName
                     }
                     else if (StringInequality.NotEquals(typeId, StringTable.GetString2(28461)) && typeId.Length == 5)
                     {
-                        sql = StringConcat3.Concatenate(StringTable.GetString2(318840), typeId, StringTable.GetString2(319282));
+                        sql = StringConcat3.Concatenate(StringTable.GetString2(318840), EscapeSqlText(typeId), StringTable.GetString2(319282));
                     }
                     else if (StringEquality.AreEqual(typeId, StringTable.GetString2(46915)))
                     {
