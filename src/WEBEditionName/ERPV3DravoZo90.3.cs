@@ -106,7 +106,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
             }
-            sql = string.Format(@"select * from mEmployee_All where isstop=0 and EtypeID=5 and ({0} )", ruleCodeEtype);
+            sql = string.Format(@"select * from mEmployee_All where isstop=0 and ({0} 1=2)", ruleCodeEtype);
 
 
             var dt = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -467,7 +467,7 @@ select Id,Id,'{0}' from sPos_WinFormTreeList where CHARINDEX(','+Convert(varchar
         {
             var sql = new StringBuilder();
             if (string.Equals(limitType, "SPrice"))
-                sql.Append("update sLimitTable set limitname='" + EscapeSqlLiteral(limitValue) + "' where loginid='" + EscapeSqlLiteral(userid) + "'");
+                sql.Append("update sLimitTable set limitname='" + EscapeSqlLiteral(limitValue) + "' where loginid='" + EscapeSqlLiteral(userid) + "' and limitType='SPrice'");
             else
                 sql.Append("update sLimitTable set limitname='" + EscapeSqlLiteral(limitValue) + "' where loginid='" + EscapeSqlLiteral(userid) +
                            "' and limitType='" + EscapeSqlLiteral(limitType) + "'");
