@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
             string namestring = "";
             if (parid != "")
             {
-                type = string.Concat(EnumKeyWord.EUNITTYPE.DEALER, parid, EnumKeyWord.EUNITTYPE.DEALER.GetHashCode());
+                type = EnumKeyWord.EUNITTYPE.DEALER.GetHashCode().ToString();
             }
             if (parid == "")
             {
@@ -278,10 +278,10 @@ namespace DBUtility.WEBEditionName
                                   ,vyparentid nvarchar(200),vyclassname nvarchar(200),vystringsort nvarchar(4000),sta nvarchar(20),expand nvarchar(20))
                                   insert into #temp(vystaid,vyownerid,vyname,vyproductshortno,vyparentid,vyclassname,vystringsort,sta,expand)
                                   SELECT vystaid,vyownerid,vyname,vyproductshortno,vyparentid,vyclassname,vystringsort,sta,expand FROM vyproductclass where showgroup='1'
-                                  ;create table #temp2(nullint int identity(1,1),customerPrice nvarchar(max),customerOrder nvarchar(max),statistics nvarchar(max),shopNotice nvarchar(max)
+                                  ;create table #temp2(nullint int identity(1,1),customerPrice nvarchar(max),customerOrder nvarchar(max),[statistics] nvarchar(max),shopNotice nvarchar(max)
                                   ,shopMessage nvarchar(max),customerMessage nvarchar(max),platformReward nvarchar(max),effectInventption nvarchar(max)
                                   ,cashBalance nvarchar(max),calculateTheBonus nvarchar(max),transSet nvarchar(max),legalTrans nvarchar(max),premotionApp nvarchar(3000));
-                                  insert into #temp2(customerPrice,customerOrder,statistics,shopNotice,shopMessage,customerMessage,platformReward,effectInventption,
+                                  insert into #temp2(customerPrice,customerOrder,[statistics],shopNotice,shopMessage,customerMessage,platformReward,effectInventption,
                                              cashBalance,calculateTheBonus,transSet,legalTrans,premotionApp)
                                   values(dbo.f_treeList('0#SM','dmcommodityrights','AND x.USERid=[LOGINID] AND x.[COM] = ''ORDERBOTTOM'' AND y.[vystaid] = ''0#SM#FC'''),
                                          dbo.f_treeList('0#SM','dmcommodityrights','AND x.USERid=[LOGINID] AND x.[COM] = ''ORDERORDER'' AND y.[vystaid] = ''0#SM#FB'''),
