@@ -23,7 +23,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = "1=1";
             }
-            string sql = string.Format(@"select top 100 * from Dealers_RegisterInfo where {0} and CreatTime>@bdate and CreatTime <= @edate and Deleted=0 order by CreatTime", VirualName);
+            string sql = string.Format(@"select top 100 * from Dealers_RegisterInfo where {0} and datediff(month,CreatTime,getdate())=0 and Deleted=0 order by CreatTime", VirualName);
 
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             return dt;
@@ -140,7 +140,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = " and Deleted=0 ";
             }
             bool b = false;
-            string sql = "delete from dbo.GetuiCidToHjInfo where "+ QuoteSqlIdentifier(uniqueid) + "=@Cid and Deleted = 0"+ VirualName + "";
+            string sql = "delete from dbo.GetuiCidToHjInfo where UniqueId='" + EscapeSqlLiteral(uniqueid) + "' and Cid='" + EscapeSqlLiteral(pcid) + "' and Deleted = 0"+ VirualName + "";
             b = DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql.ToString()) > 0 ? true : false;
             return b;
         }
@@ -303,7 +303,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetDataByImgType(string contion, string DbName)
         {
-            string sql = string.Format(@"select * from Dealers_RegisterInfo where IsPass=1 ORDER BY Sheng  DESC{0}", contion);
+            string sql = string.Format(@"select * from Dealers_RegisterInfo where IsPass=1 {0} ORDER BY Sheng  DESC", contion);
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
         }
         /// <summary>
