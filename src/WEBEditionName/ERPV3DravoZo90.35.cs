@@ -88,7 +88,7 @@ namespace DBUtility.WEBEditionName
             }
 
             string strSql = @"  SELECT Id,FFullName,FNumber,FNumberdan,Phone1,TableName,Type,IsUpload, ";
-            strSql += @"   conver(varchar(10), DATEADD (hh , 24.0 , tTime) ,120) tTime,convert(varchar(5),ActivityStartTime,24) ActivityStartTime, ";
+            strSql += @"   convert(varchar(10), DATEADD (hh , 24.0 , tTime) ,120) tTime,convert(varchar(5),ActivityStartTime,24) ActivityStartTime, ";
             strSql += @"   convert(varchar(5),ActivityEndTime,24) ActivityEndTime";
             strSql += @"  FROM ( ";
             strSql += @"   select A.Id,A.dfullName FFullName,A.dNumber FNumber,isnull((select dfullName  FROM ICPayType WHERE A.dParentID=Id ),'') FNumberdan, ";
@@ -193,7 +193,7 @@ namespace DBUtility.WEBEditionName
                 whereStr = string.Format(" WHERE TypeNumber='{0}' ", SqlString(num));
 
             if (!string.IsNullOrEmpty(typeid))
-                whereStr = string.Format("{0} AND TypeState='{1}' ", whereStr, SqlString(typeid));
+                whereStr = string.Format("{0} {1} TypeState='{2}' ", whereStr, string.IsNullOrEmpty(whereStr) ? " WHERE" : "AND", SqlString(typeid));
 
             string strSql = string.Format(@"Update ICUploadPicInfo SET ImgPath1='',ImgPath2='',ImgPath3='',ImgPathRou=''{0}", whereStr);
             return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSql);
@@ -240,7 +240,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder strNew = strNew = new StringBuilder();
             strNew.Append("Select sys.columns.name From sys.columns Inner Join  sys.tables On sys.columns.object_id = sys.tables.object_id where LOWER(sys.tables.name)='tempstapircerpt1'");
             str = SQLDBManger.getDbHelper(DbName).sqltoname(strNew.ToString(), 0);
-            if (str != "")
+            if (str == "")
             {
                 //创建表
                 strSql = new StringBuilder();
@@ -275,7 +275,8 @@ namespace DBUtility.WEBEditionName
                 }
                 if (!string.IsNullOrEmpty(userid))
                 {
-                    strWhere = string.Format(@"{0} and userid='{1}' ", strWhere, SqlString(userid));
+                    sqlTmp = string.Format(@"{0} and PromoterID='{1}' ", sqlTmp, SqlString(userid));
+                    strWhere = string.Format(@"{0} and PromoterID='{1}' ", strWhere, SqlString(userid));
                 }
 
                 if (!string.IsNullOrEmpty(btypeId))
@@ -288,8 +289,8 @@ namespace DBUtility.WEBEditionName
                 {
                     sql = string.Format(@"Select * from (Select *,ROW_NUMBER() OVER(order by BillDate desc,BTypename desc,PromoterFullName desc,HeadBillId desc) as rowNum             
                             from (Select TempStaPirceRpt1.BillDate,TempStaPirceRpt1.PromoterID,TempStaPirceRpt1.Id as HeadBillId,ICBatch.Number,ICBatch.OccurDate, 
-                            ICBatchDetail.Price CurrentPrice,根据为测试是否可用改对应表 PriceTrack.PriceId,TempStaPirceRpt1.TrueBillID as TrueBillID,ICBatch.BillId,ICBatch.BillID BillIdFx,
-                            Plu.FFullname,Plu.FNumber,CASE WHEN ICUser.FActive=0 THEN ICUser.FName+'(停用)' ELSE ICUser.FName END FFullName,BType.BtypeId,BType.FFullName as BTypename,convert(varchar(10), TrueBill.OccurDate, 120) 
+                            ICBatchDetail.Price CurrentPrice,PriceTrack.PriceId,TempStaPirceRpt1.TrueBillID as TrueBillID,ICBatch.BillId,ICBatch.BillID BillIdFx,
+                            Plu.FFullname,Plu.FNumber,CASE WHEN ICUser.FActive=0 THEN ICUser.FName+'(停用)' ELSE ICUser.FName END PromoterFullName,BType.BtypeId,BType.FFullName as BTypename,convert(varchar(10), TrueBill.OccurDate, 120) 
                             as BarterTicket,Amount,PriceTrack.OldPrice as LastPrice,ModQty,cast(ROUND(TrueBill.TotalAmount,2) as numeric(38,2)) TotalAmount, 
                             ICBatch.Price as HouseBatchPrice, 
                             TrueBill.Number,TrueBill.BillID,SendCost,HouseId,InvoiceQty,SupplierInvoiceDate,InvoiceNumber,Plu.FFullName as PluName,
@@ -310,7 +311,7 @@ namespace DBUtility.WEBEditionName
                             Select TempStaPirceRpt1.BillDate,TempStaPirceRpt1.PromoterID,TempStaPirceRpt1.Id as HeadBillId,TrueBill.Number,TrueBill.OccurDate, 
                             Price CurrentPrice,'' PriceId,TempStaPirceRpt1.TrueBillID as TrueBillID, 
                             TempStaPirceRpt1.SendBillId as BillId,TempStaPirceRpt1.TrueBillID as BillIdFx,
-                            Plu.FFullname,Plu.FNumber,CASE WHEN ICUser.FActive=0 THEN ICUser.FName+'(停用)' ELSE ICUser.FName END FFullName,BType.BtypeId,isnull(BType.FFullName,'') as BTypename,convert(varchar(10), TrueBill.OccurDate, 120) 
+                            Plu.FFullname,Plu.FNumber,CASE WHEN ICUser.FActive=0 THEN ICUser.FName+'(停用)' ELSE ICUser.FName END PromoterFullName,BType.BtypeId,isnull(BType.FFullName,'') as BTypename,convert(varchar(10), TrueBill.OccurDate, 120) 
                             as BarterTicket,Amount,0 as LastPrice,ModQty,cast(ROUND(TrueBill.TotalAmount,2) as numeric(38,2)) TotalAmount,0 HouseBatchPrice,
                             TrueBill.Number,TrueBill.BillId BillID, SendCost,HouseId,InvoiceQty,SupplierInvoiceDate,InvoiceNumber,Plu.FFullName as PluName,
                             cast(ROUND(SendFt_Amount,2) as numeric(38,2)) SendFt_Amount,
@@ -325,7 +326,7 @@ namespace DBUtility.WEBEditionName
                             Where TempStaPirceRpt1.Selected=0 {2}) as A 
                             ) as temp 
                             Where rowNum BETWEEN (({1}-1) * {0} + 1)  And {1} * {0} 
-                            Order by BillDate desc,BTypename desc,PromoterFullName desc,HeadBillId desc,IsLeastWeight asc,rowNum", pagesize, page, sqlTmp, strWhere);
+                            Order by BillDate desc,BTypename desc,PromoterFullName desc,HeadBillId desc,rowNum", pagesize, page, sqlTmp, strWhere);
                 }
                 else
                 {
@@ -337,7 +338,7 @@ namespace DBUtility.WEBEditionName
                         strStation = dtSta.Rows[0]["Fvalue"].ToString().Split(',')[0];
                         sql = string.Format(@"Select * from (Select *,ROW_NUMBER() OVER(order by BillDate desc,BTypename desc,PromoterFullName desc,HeadBillId desc) as rowNum             
                             from (Select TempStaPirceRpt1.BillDate,TempStaPirceRpt1.PromoterID,TempStaPirceRpt1.Id as HeadBillId,ICBatch.Number,ICBatch.OccurDate, 
-                            ICBatchDetail.Price CurrentPrice,根据为测试是否可用改对应表 PriceTrack.PriceId,TempStaPirceRpt1.TrueBillID as TrueBillID,ICBatch.BillId,ICBatch.BillID BillIdFx,
+                            ICBatchDetail.Price CurrentPrice,PriceTrack.PriceId,TempStaPirceRpt1.TrueBillID as TrueBillID,ICBatch.BillId,ICBatch.BillID BillIdFx,
                             Plu.FFullname,{2}.FNumber,CASE WHEN ICUser.FActive=0 THEN ICUser.FName+'(停用)' ELSE ICUser.FName END FFullName,BType.BtypeId,BType.FFullName as BTypename,convert(varchar(10), TrueBill.OccurDate, 120) 
                             as BarterTicket,Amount,PriceTrack.OldPrice as LastPrice,ModQty,cast(ROUND(TrueBill.TotalAmount,2) as numeric(38,2)) TotalAmount, 
                             ICBatch.Price as HouseBatchPrice, 
@@ -421,7 +422,7 @@ namespace DBUtility.WEBEditionName
                         strSql = string.Format(@"Select BillId From TempStaPirceRpt1 Inner Join ICBatch On TempStaPirceRpt1.Id=ICBatch.BillID 
                             Inner Join Plu On ICBatch.Pluid=Plu.Id Left Join 三代_STATIONFORPRINT C ON Plu.Id=C.PluId 
                             Left Join 三代_Station On C.StationNumber=三代_Station.FNumber Where Selected=1 
-                            And (ICBatch.Pluid=Plu.Id or c.stationnumber={0}_station.fnumber ) And ICBatch.BillId='{1}'", strStation, SqlString(billid));
+                            And (Plu.XStation={0}_station.fnumber or c.stationnumber={0}_station.fnumber ) And ICBatch.BillId='{1}'", strStation, SqlString(billid));
 
                     }
                 }
@@ -438,7 +439,7 @@ namespace DBUtility.WEBEditionName
         public override bool IsCheckReport(string billid, string DbName)
         {
             string strSql = string.Format(@"Select BillId From TempStaPirceRpt1 Where Selected=1 And Id='{0}'", SqlString(billid));
-            return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSql) > 0 ? true : false;
+            return SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0].Rows.Count > 0 ? true : false;
         }
 
         private sealed class PriceSettings
