@@ -20,11 +20,11 @@ namespace DBUtility.WEBEditionName
             StringBuilder stb = new StringBuilder();
             if (operation == StringTable.GetString2(38489))
             {
-                stb.Append("insert into t_PriceRight(userid,pricetypeid,pricetypename) values(" + EscapeSqlText(userid) + StringTable.GetString2(13943) + EscapeSqlText(pricetypeid) + StringTable.GetString2(13943) + EscapeSqlText(pricetypename) + "')");
+                stb.Append("insert into t_PriceRight(userid,pricetypeid,pricetypename) values('" + EscapeSqlText(userid) + StringTable.GetString2(13943) + EscapeSqlText(pricetypeid) + StringTable.GetString2(13943) + EscapeSqlText(pricetypename) + "')");
             }
             else
             {
-                stb.Append("delete from t_priceright where userid=" + EscapeSqlText(userid) + " and pricetypeid='" + EscapeSqlText(pricetypeid) + "'");
+                stb.Append("delete from t_priceright where userid='" + EscapeSqlText(userid) + "' and pricetypeid='" + EscapeSqlText(pricetypeid) + "'");
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(stb.ToString());
         }
