@@ -214,13 +214,7 @@ namespace DBUtility.WEBEditionName
         {
             string sqlstr = "Update dw_org set  pubvar=@pubvar  where code=@code and EditionName=@EditionName ";
 
-            IDataParameter[] parameters = new IDataParameter[] {
-                     new SqlParameter("@usids", (object)sqlstr),
-                     new SqlParameter("@id", (object)UserId),
-                     new SqlParameter("@pztypeid", (object)PCode),
-                     new SqlParameter("@flws", (object)PZT),
-                                   new SqlParameter("@EditionName", (object)EditionName)};
-            if (SQLDBManger.getDbHelper(DBName).IsRunProcedure("proc_UpdateStaffMemberRights", parameters))
+            if (SQLDBManger.getDbHelper(DBName).ExecuteSql(sqlstr, new SqlParameter("@pubvar", (object)PZT), new SqlParameter("@code", (object)PCode), new SqlParameter("@EditionName", (object)EditionName)) > 0)
                 return 1;
             else
                 return 0;
@@ -249,9 +243,9 @@ namespace DBUtility.WEBEditionName
             FromID = EscapeSqlValue(FromID);
             StringBuilder sqlstr = new StringBuilder();
             //更新基本权限表
-            sqlstr.Append("UPDATE [dw_org] SET var1='" + _LoginID + "' WHERE var1 LIKE '" + _LoginID +
-                "' UPDATE [dw_org] SET var2='" + _LoginID + "' WHERE var2 LIKE '" + _LoginID +
-                "' UPDATE [dw_org] SET var3='" + _LoginID + "' WHERE var3 LIKE '" + _LoginID +
+            sqlstr.Append("UPDATE [dw_org] SET var1='" + _LoginID + "' WHERE var1 LIKE '" + FromID +
+                "' UPDATE [dw_org] SET var2='" + _LoginID + "' WHERE var2 LIKE '" + FromID +
+                "' UPDATE [dw_org] SET var3='" + _LoginID + "' WHERE var3 LIKE '" + FromID +
                 "' UPDATE [dw_org] SET var4='" + _LoginID + "' WHERE var4 LIKE '" + FromID +
                 "' UPDATE [dw_org] SET usids2='" + _LoginID + "' WHERE usids2 LIKE '" + FromID +
                 "' UPDATE [dw_org] SET usids3='" + _LoginID + "' WHERE usids3 LIKE '" + FromID +
