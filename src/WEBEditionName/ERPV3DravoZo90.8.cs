@@ -9,6 +9,7 @@ namespace DBUtility.WEBEditionName
 	{
 		public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
 		{
+			sort = EscapeSqlLiteral(sort);
 			string text = StringConcat3.Concatenate(StringTable.GetString2(57964), sort, StringTable.GetString2(75));
 			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(text);
 			string s = StringTable.GetString2(58079);
@@ -24,10 +25,10 @@ namespace DBUtility.WEBEditionName
 		{
 			string text = string.Format(StringTable.GetString2(58741), new object[]
 			{
-				LimitValue,
-				LimitId,
-				Sort,
-				LimitType
+				EscapeSqlLiteral(LimitValue),
+				EscapeSqlLiteral(LimitId),
+				EscapeSqlLiteral(Sort),
+				EscapeSqlLiteral(LimitType)
 			});
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
 		}
@@ -57,9 +58,9 @@ namespace DBUtility.WEBEditionName
 			string sqlString = StringArrayConcat.Concatenate(new string[]
 			{
 				StringTable.GetString2(60596),
-				ptypeCode,
+				EscapeSqlLiteral(ptypeCode),
 				StringTable.GetString2(60717),
-				ptypeName,
+				EscapeSqlLiteral(ptypeName),
 				StringTable.GetString2(60752)
 			});
 			return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString) > 0;
@@ -103,6 +104,7 @@ namespace DBUtility.WEBEditionName
 		}
 		public override bool DelPtypeGroup(string ptypeId, string DBName)
 		{
+			ptypeId = EscapeSqlLiteral(ptypeId);
 			string text = StringConcat3.Concatenate(StringTable.GetString2(61188), ptypeId, StringTable.GetString2(16329));
 			text = StringConcat4.Concatenate(text, StringTable.GetString2(61291), ptypeId, StringTable.GetString2(16329));
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
@@ -114,10 +116,11 @@ namespace DBUtility.WEBEditionName
 				';'
 			});
 			string text = StringTable.GetString2(548196);
+			ptypeid = EscapeSqlLiteral(ptypeid);
 			string text2 = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
 			for (int i = 0; i < array.Length; i++)
 			{
-				string text3 = array[i].Substring(0, array[i].IndexOf(','));
+				string text3 = EscapeSqlLiteral(array[i].Substring(0, array[i].IndexOf(',')));
 				if (string.Equals(text3, StringTable.GetString2(28461)))
 				{
 					text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61683), 0));
@@ -198,11 +201,12 @@ namespace DBUtility.WEBEditionName
 		public override int RepeatLoginID(string LoginID, string DBName)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64890), LoginID, StringTable.GetString2(64977)));
+			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64890), EscapeSqlLiteral(LoginID), StringTable.GetString2(64977)));
 			return SQLDBManger.getDbHelper(DBName).Query(stringBuilder.ToString()).Tables[0].Rows.Count;
 		}
 		public override int OnlineVerificationAndRevOrStop(string loginsetOrIsStop, string LoginID, string OperationType, string DBName)
 		{
+			LoginID = EscapeSqlLiteral(LoginID);
 			StringBuilder stringBuilder = new StringBuilder();
 			if (!string.IsNullOrEmpty(OperationType) && string.Equals(OperationType, StringTable.GetString2(65014)))
 			{
