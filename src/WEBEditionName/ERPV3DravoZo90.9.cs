@@ -49,8 +49,8 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(OperationType) && OperationType.Equals("new"))
             {
                 str.Append("insert into bridavik_VIP_User ([SysType],[LoginID],[LoginName],[Company],[Branch],[PassWord],[Comment],[LoginSet],[Createtime],[Lastupdatetime])" +
-                               "values('" + SysType + "','" + SafeSql(LoginID) + "','" + SafeSql(LoginName) + "','" + SafeSql(sp[0]) + "','" + SafeSql(sp[1]) + "','" + SafeSql(PassWord) + "','" + SafeSql(sp[0]) + "','" + SafeSql(sp[1]) + "','" + SafeSql(loginset) + "'," +
-                               "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','" + SafeSql(Comment) + "')");
+                               "values('" + SysType + "','" + SafeSql(LoginID) + "','" + SafeSql(LoginName) + "','" + SafeSql(sp[0]) + "','" + SafeSql(sp[1]) + "','" + SafeSql(PassWord) + "','" + SafeSql(sp[0]) + "','" + SafeSql(sp[1]) + "'," +
+                               "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')");
                 str.Append("delete from  [ERPV3].dbo.bridavik_VIP_PowerRight where LoginID='" + SafeSql(LoginID) + "' or [ComputerName]='" + SafeSql(LoginID) + "'");
 
                 //权限设定中反模块用最后的 [LastUpdateTime] 来排序, 经修改erpv3.dll得版本确认, 下方2张表内不需要的RCMD和RPTR的值1 清空, 保留 SET 的值
@@ -218,7 +218,7 @@ namespace DBUtility.WEBEditionName
             string co = "select count(1) from (select * from bridavik_VIP_User as a left join bridavik_VIP_Autocheckin_ServicePerson as b on a.LoginID=b.LoginID)as bb where bb.number is not null " + where ;
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(co);
             StringBuilder sb = new StringBuilder();
-            sb = sb.Append(string.Format("select * from (select b.Number,bb.LoginName,row_number() over (order by c.number) as 'Pagenum',* from VIP_User as bb left join (select LoginID,ServerID,Number,row_number() over (partition by  LoginID ORDER BY Number DESC) rownumser from bridavik_VIP_Autocheckin_ServicePerson)as b on b.LoginID=bb.LoginID left join bridavik_VIP_Autocheckin_Service as c on c.ServerID=b.ServerID  where rownumser=1 and Number is NOT NULL   {0}) as bb where Pagenum between {1} and  {2} ", where, page + 1, page + pagesize));
+            sb = sb.Append(string.Format("select * from (select b.Number,row_number() over (order by c.number) as 'Pagenum',bb.* from VIP_User as bb left join (select LoginID,ServerID,Number,row_number() over (partition by  LoginID ORDER BY Number DESC) rownumser from bridavik_VIP_Autocheckin_ServicePerson)as b on b.LoginID=bb.LoginID left join bridavik_VIP_Autocheckin_Service as c on c.ServerID=b.ServerID  where rownumser=1 and b.Number is NOT NULL   {0}) as bb where Pagenum between {1} and  {2} ", where, page + 1, page + pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
         /// <summary>
