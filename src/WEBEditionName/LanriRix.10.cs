@@ -37,6 +37,8 @@ namespace DBUtility.WEBEditionName
                 }
 
                 sqlbtypelode = string.Format("select (select FATYPEID FROM dbo.t_btype where FBILLER=LODEID) from dbo.BusinessScope where FTYPEID='{0}' and FETYPEID='00010002'", EscapeSqlValue(btypeid));
+                sqlcus = string.Format("select CUSID from dbo.CustomerInformationMode where  LOADID='{0}' and FETYPEID='00010002'", EscapeSqlValue(btypeid));
+                sqlcountcus = string.Format("select COUNT(*) from dbo.CustomerInformationMode where  LOADID='{0}' and FETYPEID='00010002'", EscapeSqlValue(btypeid));
             }
             else
             {
@@ -48,6 +50,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
+            btypeid = btypeid ?? "";
             string btype = "";//拼接Btype
 
             if (btypeid.ToString().Trim() == "00010002")
@@ -56,7 +59,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                btype = btypeid;
+                btype = btypeid.Trim() == "" ? "" : ToSqlTableName(btypeid);
             }
 
             if (btypeid.ToString().Trim() != "" && ifs != "1")
@@ -276,7 +279,7 @@ FROM
 	SELECT *,  row_number() over(order by FBILLNO) as rank                                          
  from customerinformationmode where 1={1}   and  CreationTime>='2016-01-01 00:00:00'
 )A
-WHERE rank>{2} AND CreationTime>='2016-01-01 00:00:00' {3}
+WHERE rank>{2} AND CreationTime>='2016-01-01 00:00:00' AND 1={3}
 ORDER BY FBILLNO ", pagesize, strWhere, page, strWhere));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
