@@ -253,6 +253,9 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int UpOrDown(string billid, int sort, string customerid, string newcustomerid, string operation, string DBName)
         {
+            billid = EscapeSqlLiteral(billid);
+            customerid = EscapeSqlLiteral(customerid);
+            newcustomerid = EscapeSqlLiteral(newcustomerid);
             StringBuilder sb = new StringBuilder();
             if (operation == "上移")
             {
