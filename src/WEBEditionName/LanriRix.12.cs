@@ -198,7 +198,7 @@ namespace DBUtility.WEBEditionName
 
             // Each clause was appended with a trailing " or ", so the last characters are cut off
             // before the filter is wrapped in parentheses.
-            strWhere = strWhere.Remove(strWhere.Length - 2, 2);
+            strWhere = strWhere.Remove(strWhere.Length - 4, 4);
 
 
             // Stores already on a live detail row of this plan are left out, so the same store is
@@ -270,7 +270,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
-            strWhere = strWhere.Remove(strWhere.Length - 2, 2);
+            strWhere = strWhere.Remove(strWhere.Length - 4, 4);
 
 
             strSql.Append("select [customerid] as 分公司ID,customername as 门店名称,customerpk as 门店ID from dealers where DeletionMark=0 and (" + strWhere + ") and disabledmark=0");
