@@ -13,6 +13,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetOriginatorSList(string aSel, string aCondition, string DBName)
         {
             string cs = string.Empty;
+            aCondition = EscapeSqlLiteral(aCondition);
             if (aSel == StringTable.GetString2(2997))
             {
                 cs += (StringTable.GetString2(979985) + aCondition + StringTable.GetString2(103335));
@@ -31,6 +32,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetUserListMore(string aSel, string aCondition, string strWhere, string DBName)
         {
             string cs = string.Empty;
+            aCondition = EscapeSqlLiteral(aCondition);
             if (aSel == StringTable.GetString2(2997))
             {
                 cs += (StringTable.GetString2(168187) + aCondition + StringTable.GetString2(103335));
