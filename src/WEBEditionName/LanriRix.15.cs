@@ -200,14 +200,14 @@ namespace DBUtility.WEBEditionName
                     {
                         continue;
                     }
-                    // Only the day-of-month part of today is used, never the year or month. When
-                    // viewing a past month, any day after today's day number is still blanked. For
-                    // example, on the 10th, days 11 to 31 of last month show as empty.
+                    // Days after today's day number are blanked unless the requested month is
+                    // earlier than the current month, whose days are all kept.
                     string datemonth = DateTime.Now.ToString(StringTable.GetString2(180082));
                     string[] today = datemonth.Split('-');
                     string todayempty = today[2];
 
-                    if (int.Parse(todayempty) < int.Parse(jn.ToString()))
+                    bool pastMonth = monthcv1 < DateTime.Now.Year || (monthcv1 == DateTime.Now.Year && monthcv2 < DateTime.Now.Month);
+                    if (!pastMonth && int.Parse(todayempty) < int.Parse(jn.ToString()))
                     {
                         crossdt.Rows[nn][dd] = "";
                     }
