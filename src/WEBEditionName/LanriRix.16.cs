@@ -189,12 +189,12 @@ namespace DBUtility.WEBEditionName
             string sql = "";
             string ifhave = "select * from sys.objects where name='Attendance_TodayStatistics' and type='u'";
             ifhave= SQLDBManger.getDbHelper(DBName).sqltoname(ifhave,0);
-            // Runs the create/drop script only when sys.objects reports that the table already
-            // exists.
-            if (!string.IsNullOrEmpty(ifhave))
+            // Runs the create/drop script only when sys.objects reports that the table does not
+            // exist.
+            if (string.IsNullOrEmpty(ifhave))
             {
                 str = new StringBuilder();
-                str.Append("if db_id('speedmonitor') is null create database speedmonitor;else use master;If Exists(Select Name from sysobjects where name='AttendanceFilldDayTop' and type='U') Begin Drop Table dbo.Attendance_TodayStatistics End CREATE Table dbo.Attendance_TodayStatistics(ID int IDENTITY(1,1) NOT NULL,AttendanceDate nvarchar(50) NULL,EmployeeName nvarchar(50) NULL,EmployeeID nvarchar(50) NULL,PostionName nvarchar(50) NULL,IfUpDownWork nvarchar(50) NULL,tel nvarchar(50) NULL,bz nvarchar(50) NULL,AddToFiled nvarchar(50) NULL,Status nvarchar(50) NULL)");
+                str.Append("if db_id('speedmonitor') is null create database speedmonitor;If Exists(Select Name from sysobjects where name='Attendance_TodayStatistics' and type='U') Begin Drop Table dbo.Attendance_TodayStatistics End CREATE Table dbo.Attendance_TodayStatistics(ID int IDENTITY(1,1) NOT NULL,AttendanceDate nvarchar(50) NULL,EmployeeName nvarchar(50) NULL,EmployeeID nvarchar(50) NULL,PostionName nvarchar(50) NULL,IfUpDownWork nvarchar(50) NULL,tel nvarchar(50) NULL,bz nvarchar(50) NULL,AddToFiled nvarchar(50) NULL,Status nvarchar(50) NULL)");
                 SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString());
             }
 
@@ -202,7 +202,7 @@ namespace DBUtility.WEBEditionName
             // Clears the statistics table and then refills it from the punch records. Every call
             // rebuilds the whole table, so any earlier rows are lost.
             str.Append(" delete Attendance_TodayStatistics; insert into Attendance_TodayStatistics ");
-            str.Append(" SELECT CONVERT(char(10),AD.AtttendanceDate,120) AS AttendanceDate,b.EmployeeName,B.EployeeId, E.[NAME] AS PostionName,have_monitor AS IfUpDownWork,ISNULL(CLOCK_IN_TIME,0) AS tel,ISNULL(CLOCK_OUT_TIME,0) AS bz, ");
+            str.Append(" SELECT CONVERT(char(10),AD.Attendancedate,120) AS AttendanceDate,b.EmployeeName,B.EployeeId, E.[NAME] AS PostionName,have_monitor AS IfUpDownWork,ISNULL(CLOCK_IN_TIME,0) AS tel,ISNULL(CLOCK_OUT_TIME,0) AS bz, ");
             str.Append(" have_worked_hours AS AddToFiled,AD.STATUS  ");
             str.Append(" FROM ");
             str.Append(" ( ");
@@ -223,9 +223,9 @@ namespace DBUtility.WEBEditionName
             // shows as not clocked.
             str.Append(" MIN(CONVERT(VARCHAR(24),CONVERT(TIME(0),CLOCK_IN_TIME))) AS CLOCK_IN_TIME, ");
             str.Append(" MAX(CONVERT(VARCHAR(24),CONVERT(TIME(0),CLOCK_OUT_TIME))) AS CLOCK_OUT_TIME, ");
-            // Worked time is the sum of whole hour differences followed by the sum of minute
-            // remainders. For example, 08:00 to 17:30 gives "9.00时30分".
-            str.Append(" CONVERT(VARCHAR(10),CONVERT(DECIMAL(10,2),SUM(CONVERT(float,DATEDIFF(hour,CLOCK_IN_TIME,CLOCK_OUT_TIME)))))+'时'+CONVERT(VARCHAR(10),CONVERT(DECIMAL(10,0),SUM(CONVERT(int,DATEDIFF(MINUTE,CLOCK_IN_TIME,CLOCK_OUT_TIME))%60)))+'分' AS have_worked_hours, ");
+            // Worked time is the total of minute differences split into whole hours and the
+            // remaining minutes. For example, 08:00 to 17:30 gives "9.00时30分".
+            str.Append(" CONVERT(VARCHAR(10),CONVERT(DECIMAL(10,2),CONVERT(float,SUM(CONVERT(int,DATEDIFF(MINUTE,CLOCK_IN_TIME,CLOCK_OUT_TIME)))/60)))+'时'+CONVERT(VARCHAR(10),CONVERT(DECIMAL(10,0),SUM(CONVERT(int,DATEDIFF(MINUTE,CLOCK_IN_TIME,CLOCK_OUT_TIME)))%60))+'分' AS have_worked_hours, ");
             str.Append(" STATUS, ");
             str.Append(" have_monitor ");
             str.Append(" FROM  APP_USER_WORK_PUNCH_RECORD ");
@@ -236,7 +236,7 @@ namespace DBUtility.WEBEditionName
             str.Append(" have_monitor ");
             // The summary is grouped by STATUS and have_monitor too. A day with several status
             // values can therefore produce more than one row.
-            str.Append(" )F ON F.USER_ID=AD.USER_ID AND F.ADATE=AD.AtttendanceDate ");
+            str.Append(" )F ON F.USER_ID=AD.USER_ID AND F.ADATE=AD.Attendancedate ");
 
             bool iftable = (SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString()) > 0);
 
@@ -249,7 +249,7 @@ namespace DBUtility.WEBEditionName
             string sqlq = @"select top " + pagesize + " * from(select row_number() over(order by convert(date,AttendanceDate) desc) as number," +
 
             "(select count(*) from Attendance_TodayStatistics where Status <> '9') as total,* from " +
-                "(select AttendanceDate,EmployeeName,EmployeeID,PostionName,case IfUpDownWork when '0' then '正常' when '1' then '迟到' when '2' then '早退' when '3' then '缺勤' end as IfUpDownWork,tel,bz,AddToFiled,Status from Attendance_TodayStatistics where Status <> '9')as a  )as b where number> " + page + "";
+                "(select AttendanceDate,EmployeeName,EmployeeID,PostionName,case IfUpDownWork when '0' then '正常' when '1' then '迟到' when '2' then '早退' when '3' then '缺勤' end as IfUpDownWork,tel,bz,AddToFiled,Status from Attendance_TodayStatistics where Status <> '9'" + where + ")as a  )as b where number> " + page + "";
             return SQLDBManger.getDbHelper(DBName).Query(sqlq).Tables[0];
         }
         public override DataTable GetAttendanceStatLat(string employeeid, string starttime, string DBName)
@@ -333,12 +333,12 @@ namespace DBUtility.WEBEditionName
             // before they are placed in the SQL text.
             if (!string.IsNullOrEmpty(bdate))
             {
-                strsql = string.Format("  and convert(date,c.ATTENDANCE_DATE) >= '{0}' ", SqlText(bdate));
+                strsql = string.Format("  and convert(date,a.ATTENDANCE_DATE) >= '{0}' ", SqlText(bdate));
             }
             if (!string.IsNullOrEmpty(edate))
             {
 
-                strsql = strsql + string.Format("  and convert(date,c.ATTENDANCE_DATE) <='{0}'", SqlText(edate));
+                strsql = strsql + string.Format("  and convert(date,a.ATTENDANCE_DATE) <='{0}'", SqlText(edate));
             }
             if (!string.IsNullOrEmpty(btypeid))
             {
