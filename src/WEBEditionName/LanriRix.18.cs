@@ -245,7 +245,7 @@ namespace DBUtility.WEBEditionName
             {
                 if (parid.Equals("1001"))
                 {
-                    wherend = wherend + string.Format(" and UID not in ('{0}')", new object[0]);
+                    wherend = wherend + string.Format(" and UID not in ('{0}')", EscapeSqlValue(parid));
                 }
                 else
                 {
@@ -265,8 +265,8 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                // With no parid, the count is limited to regions whose ParentID is '1002'.
-                wheresql = string.Format(" and RegionUserId in(select Uid from user_Regester where ParentID={0})", "'1002'");
+                // With no parid, the count is limited to regions whose ParentID is an empty string.
+                wheresql = string.Format(" and RegionUserId in(select Uid from user_Regester where ParentID={0})", "''");
             }
             if (!string.IsNullOrEmpty(name))
             {
@@ -364,7 +364,7 @@ namespace DBUtility.WEBEditionName
             // dusercode is the last 8 characters of DecryptCusCode, and deadlinetime is the
             // time-of-day part of DeadTime cut to whole seconds. UserCountT is the total UserCount
             // over all p_RegisterUser rows sharing this customer's code.
-            string display = string.Format(@"SELECT *,ROW_NUMBER() OVER (Order by CreatDate DESC) AS  rowNum From ( select *,RIGHT(DecryptCusCode,8) as dusercode
+            string display = string.Format(@"select * from (SELECT *,ROW_NUMBER() OVER (Order by CreatDate DESC) AS  rowNum From ( select *,RIGHT(DecryptCusCode,8) as dusercode
                                     ,CONVERT(VARCHAR(20),CAST(user_Sql.DeadTime AS TIME(0))) as deadlinetime			
                                     ,SUM(usercount) AS 购买用户数
                                         from user_Regester user_Sql 
@@ -377,7 +377,7 @@ namespace DBUtility.WEBEditionName
                                         user_Sql.UserCount,user_Sql.LockedNum,user_Sql.CompanyAdress,user_Sql.MixNum,user_Sql.SetupTime,user_Sql.Sheng,user_Sql.Shi,user_Sql.PhonePersonal,
                                         user_Sql.UpdateCount,user_Sql.EndDate,user_Sql.TelPersonal,user_Sql.EditionType,user_Sql.GoodsVersion,user_Sql.NetVersionType,user_Sql.FPrice,user_Sql.CrackCount,
                                         user_Sql.LastLoginDate,user_Sql.RegisterType,user_Sql.ZaiXian,user_Sql.EnableBuyGoodsCate,user_Sql.ShowCGB,user_Sql.wdLastLoginTime,user_Sql.GltBDdwms,user_Sql.GltBDdwyy,p_RustSql.UserCountT
-                                        ) as tables Order by CreatDate DESC
+                                        ) as tables) as tb where tb.rowNum between {1} + 1 and {1} + {0} Order by tb.rowNum
                                         ", pageSize, page, whereSql);
             // This must keep the same join, filter and GROUP BY as the display query, or the
             // reported count will not match the rows returned.
