@@ -81,7 +81,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             strSql.Append("declare @btypeid int='" + EscapeSqlLiteral(btypeid) + "';" +
                           "update TBType set fullname=N'" + EscapeSqlLiteral(fullname) + "' where btypeid=@btypeid;" +
-                          "update IBrand set fullname=N'" + EscapeSqlLiteral(fullname) + "',shortname=fullname where btypeid=@btypeid");
+                          "update IBrand set fullname=N'" + EscapeSqlLiteral(fullname) + "',shortname=N'" + EscapeSqlLiteral(fullname) + "' where btypeid=@btypeid");
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
@@ -112,11 +112,11 @@ namespace DBUtility.WEBEditionName
                         //如果第一次循环
                         if (i == 0)
                         {
-                            sqltxt += string.Format(" and ((btypeid!='{0}'", EscapeSqlLiteral(btypeid));
+                            sqltxt += string.Format(" and (btypeid!='{0}')", EscapeSqlLiteral(btypeid));
                         }
                         else
                         {
-                            sqltxt += string.Format(" and (btypeid!='{0}'", EscapeSqlLiteral(btypeid));
+                            sqltxt += string.Format(" and (btypeid!='{0}')", EscapeSqlLiteral(btypeid));
                         }
                     }
                 }
@@ -324,12 +324,12 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool AddLimitGroup(string limitCode, string limitName, string comment, string DBName)
         {
-            string sql = string.Format("INSERT INTO TLimitType (typecode,typename,comment,Type,Archivetime) values ('{0}','{1}','{2}','\\{3}\\')", EscapeSqlLiteral(limitCode), EscapeSqlLiteral(limitName), EscapeSqlLiteral(comment),DateTime.Now.ToString());
+            string sql = string.Format("INSERT INTO TLimitType (typecode,typename,comment,Archivetime) values ('{0}','{1}','{2}','{3}')", EscapeSqlLiteral(limitCode), EscapeSqlLiteral(limitName), EscapeSqlLiteral(comment),DateTime.Now.ToString());
             bool ret = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
             if (ret)
             {
                 sql = string.Format("SELECT typeid FROM TLimitType WHERE typecode='{0}'", EscapeSqlLiteral(limitCode));
-                return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
+                return SQLDBManger.getDbHelper(DBName).GetFirstCell(sql) != null;
             }
             return ret;
         }
