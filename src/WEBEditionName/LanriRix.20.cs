@@ -54,7 +54,7 @@ namespace DBUtility.WEBEditionName
             strSql = strSql.Append(" LEFT join BTYPE BTYPE ON BTYPE.BILLNUMBERID = CUS.HHTYPE ");
             strSql = strSql.Append("LEFT JOIN Person PERSON ON PERSON.LOGINID = TYPE.MasterOne ");
             strSql = strSql.Append("LEFT JOIN Btype EMP ON PERSON.BillNumberID=EMP.BillNumberID ");
-            strSql = strSql.Append("LEFT JOIN Master m ON m.Account = PERSON.LOGINID " + strWhere + "");
+            strSql = strSql.Append("LEFT JOIN Master m ON m.Account = PERSON.LOGINID WHERE 1=1" + strWhere + "");
 
             string count1 = "select COUNT(CUS.ID) AS TotalCount from (" + strSql + ") CUS ";
 
@@ -107,7 +107,7 @@ namespace DBUtility.WEBEditionName
         }
         public override DataTable GetPtypeById(string typeId, string DBName)
         {
-            string sql = "select a.*,b.Time from Ptype_Alarm_Set a LEFT JOIN BTYPE_UserDefined b on a.OwnKindId=billnumberid WHERE a.Type_BillNumberID = '" + SqlEscape(typeId) + "'";
+            string sql = "select a.*,b.Time from Ptype_Alarm_Set a LEFT JOIN BTYPE_UserDefined b on a.OwnKindId=b.billnumberid WHERE a.Type_BillNumberID = '" + SqlEscape(typeId) + "'";
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
         public override bool DelPtypeAlarmSetNull(string DBName)
@@ -150,7 +150,7 @@ namespace DBUtility.WEBEditionName
             {
                 strSql2 = string.Format(@"SELECT Top 100 goods.BillNumberID AS typeid,goods.BillNumberID,goods.FullName AS typename,goods.Model AS PTYPEMODEL,goods.PackCode AS PTYPEBOX,
 CASE WHEN b.BillNumberID IS NOT NULL THEN '启用' ELSE '禁用' END AS ISSENT,
-b.* FROM (select b.BillNumberID,goods.FullName,goods.Model,goods.PackCode from Ptype goods where goods.IsLock=0 ) goods
+b.* FROM (select goods.BillNumberID,goods.FullName,goods.Model,goods.PackCode from Ptype goods where goods.IsLock=0 ) goods
 
 left JOIN 
 (SELECT b.BillNumberID AS typeid,a.MinimumNumber / CASE WHEN ISNULL(CAST(c.Qty AS DECIMAL),0)=0 THEN 1 ELSE CAST(c.Qty AS DECIMAL) END AS MinimumNumber,a.MaximumNumber / CASE WHEN ISNULL(CAST(c.Qty AS DECIMAL),0)=0 THEN 1 ELSE CAST(c.Qty AS DECIMAL) END AS MaximumNumber,a.MinimumAlarmDays,a.MaximumAlarmDays,c.Qty AS PTYPEBOX,a.BillNumberID AS billnumberid2,a.TemperatureRange,a.ConditionReq,a.TemperatureMonitor,a.DaysForReturn,be.fullname AS buyer,a.Remark,be.BillNumberID as BuyerGridValue,a.SecurityStockNum2,a.MinimumNumber2,a.MaximumNumber2,a.CusIsLock,a.CusPTypeIsLock,a.CusBuyerIsLock
@@ -183,6 +183,10 @@ WHERE 1=1 {0}
                         }
                     }
                 }
+                if (strSql.StartsWith(" and ("))
+                {
+                    strSql = strSql + ")";
+                }
                 string sqldb = string.Format(@" SELECT goods.*,goods.BillNumberID AS typeid,goods.FullName AS typename,goods.Model AS PTYPEMODEL,goods.PackCode AS PTYPEBOX FROM Ptype goods WHERE goods.IsLock=0 {0} ", strSql, SqlEscape(btypeid));
                 dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sqldb).Tables[0];
                 if (dt.Rows.Count > 0)
@@ -198,7 +202,7 @@ WHERE 1=1 {0}
 
                 strSql2 = string.Format(@"SELECT goods.BillNumberID AS typeid,goods.BillNumberID,goods.FullName AS typename,goods.Model AS PTYPEMODEL,goods.PackCode AS PTYPEBOX,
 CASE WHEN b.BillNumberID IS NOT NULL THEN '启用' ELSE '禁用' END AS ISSENT,
-b.* FROM (select b.BillNumberID,goods.FullName,goods.Model,goods.PackCode from Ptype goods where goods.IsLock=0 ) goods
+b.* FROM (select goods.BillNumberID,goods.FullName,goods.Model,goods.PackCode from Ptype goods where goods.IsLock=0 ) goods
 
 left JOIN 
 (SELECT b.BillNumberID AS typeid,a.MinimumNumber / CASE WHEN ISNULL(CAST(c.Qty AS DECIMAL),0)=0 THEN 1 ELSE CAST(c.Qty AS DECIMAL) END AS MinimumNumber,a.MaximumNumber / CASE WHEN ISNULL(CAST(c.Qty AS DECIMAL),0)=0 THEN 1 ELSE CAST(c.Qty AS DECIMAL) END AS MaximumNumber,a.MinimumAlarmDays,a.MaximumAlarmDays,c.Qty AS PTYPEBOX,a.BillNumberID AS billnumberid2,a.TemperatureRange,a.ConditionReq,a.TemperatureMonitor,a.DaysForReturn,be.fullname AS buyer,a.Remark,be.BillNumberID as BuyerGridValue,a.SecurityStockNum2,a.MinimumNumber2,a.MaximumNumber2,a.CusIsLock,a.CusPTypeIsLock,a.CusBuyerIsLock
