@@ -187,8 +187,9 @@ Values('{0}','{1}','{2}','{3}','{4}','{5}','{6}',{7},'{8}','{9}','{10}','{11}','
                     TypeName = dt.Rows[i]["TypeName"].ToString();
                     string typeSql = "select TypeNumber,Util from ptype where fullname='" + SqlText(TypeName) + "' and BillNumberID='" + SqlText(BillNumberID) + "'";
                     DataTable ptypeDt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(typeSql).Tables[0];
-                    // If no ptype row matches, typeid and Util keep the values from the previous
-                    // row. On the first row they stay empty.
+                    // If no ptype row matches, typeid and Util are stored empty for that row.
+                    typeid = string.Empty;
+                    Util = string.Empty;
                     if (ptypeDt.Rows.Count > 0)
                     {
                         typeid = ptypeDt.Rows[0]["TypeNumber"].ToString();
