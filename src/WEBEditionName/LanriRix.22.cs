@@ -51,7 +51,7 @@ namespace DBUtility.WEBEditionName
             {
                 string[] res = btypeid.Split(';');
 
-                string sql = @"select Count(1) from  kClient 
+                string sql = @"select aTypeId, kClientId, aCivilID from  kClient 
                           where ";
 
                 for (int i = 0; i < res.Length; i++)
@@ -154,11 +154,11 @@ namespace DBUtility.WEBEditionName
                                              FROM aType
                                                                             INNER JOIN  aStock
                                                          ON aType.aTypeId = aStock.kTypeId
-                                             WHERE  aStock.aCivilID ='{2}') 
+                                             WHERE  aStock.aCivilID ='{2}' and aType.kKtypeid>0) 
                                                SELECT * FROM tempBillRowbtype t1 WHERE t1.row_id 
-                                             BETWEEN  ({0} - 1) 
-                                          * {1} + 1 AND  {0} 
-                                          * {1} and aType.kKtypeid>0", pagesize, page, EscapeSqlLiteral(billNid));
+                                             BETWEEN  ({1} - 1) 
+                                          * {0} + 1 AND  {1} 
+                                          * {0}", pagesize, page, EscapeSqlLiteral(billNid));
 
 
             string Countsql = string.Format(@" SELECT count(1)  FROM  aType
@@ -216,7 +216,7 @@ namespace DBUtility.WEBEditionName
             {
                 string[] res = btypeid.Split(';');
 
-              string  sql = @"select Count(1) from  aClientPriceday 
+              string  sql = @"select type_id, client_id, bill_id from  aClientPriceday 
                                 where ";
 
                 for (int i = 0; i < res.Length; i++)
@@ -287,9 +287,9 @@ namespace DBUtility.WEBEditionName
                                             ) AS row_id
                                      FROM aClientPriceday where bill_id='{2}')
                                      SELECT * FROM tempBillRowstock t1 WHERE t1.row_id 
-                                             BETWEEN  ({0} - 1) 
-                                          * {1} + 1 AND  {0} 
-                                          * {1}  ", pagesize, page, EscapeSqlLiteral(billNid));
+                                             BETWEEN  ({1} - 1) 
+                                          * {0} + 1 AND  {1} 
+                                          * {0}  ", pagesize, page, EscapeSqlLiteral(billNid));
 
 
             string Countsql = string.Format(@"  select Count(1) from aClientPriceday where bill_id='{0}'", EscapeSqlLiteral(billNid));
@@ -379,7 +379,7 @@ namespace DBUtility.WEBEditionName
                 string sql = string.Format(@"select  const,
                                                                   idAt,cQty,cPrice01,cPrice02,bill_id,client_id,
                                                                   CivilType    from  aClientPriceTemp
-                                                                 where   {0}  
+                                                                 where   ({0})  
                                                                    and bill_id='{1}'", val, EscapeSqlLiteral(billNid));
 
 
@@ -426,9 +426,9 @@ namespace DBUtility.WEBEditionName
                                             ROW_NUMBER() OVER(ORDER BY aClientPriceTemp.dDate DESC) AS row_id 
                                      FROM aClientPriceTemp where bill_id='{2}')
                                      SELECT * FROM tempBillRowptype t1 WHERE t1.row_id 
-                                             BETWEEN  ({0} - 1) 
-                                          * {1} + 1 AND  {0} 
-                                          * {1} ", pagesize, page, EscapeSqlLiteral(billNid));
+                                             BETWEEN  ({1} - 1) 
+                                          * {0} + 1 AND  {1} 
+                                          * {0} ", pagesize, page, EscapeSqlLiteral(billNid));
 
 
             string Countsql = string.Format(@"  select Count(1) from aClientPriceTemp where bill_id='{0}'", EscapeSqlLiteral(billNid));
