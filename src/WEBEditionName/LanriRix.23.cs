@@ -112,8 +112,7 @@ namespace DBUtility.WEBEditionName
 	                                                           ,[iserror]
 	                                                           ,[PLUNO])
                                                                (
-                                                                   select /*max(id)+1*/IDENT_CURRENT('promoPtype') as [Id]
-		                                                          ,[billnumber]
+                                                                   select [billnumber]
 		                                                          ,[gid]
 		                                                          ,[tid]
 		                                                          ,[astoreid]
@@ -185,7 +184,7 @@ namespace DBUtility.WEBEditionName
             bool PromoEmploeeSave = SavePromoEmploee(billnumberId, DBName);
             string[] Plu = check.Split(',');
             
-            string sql = string.Format(@"Update [iesys01.dbo.promo] set [pcname]='{0}',[ptno]='{1}',[ptcount]={2},[pstartdate]='{3}',[penddate]='{4}',[pstartstr]='{5}',[pendstr]='{6}',[premark]='{7}',[ptcount]='{8}' where [billnumber]='{9}')'{10}'",
+            string sql = string.Format(@"Update iesys01.dbo.promo set [pcname]='{0}',[ptno]='{1}',[ptcount]={2},[pstartdate]='{3}',[penddate]='{4}',[pstartstr]='{5}',[pendstr]='{6}',[premark]='{7}',[premarket]='{8}' where [billnumber]='{9}'",
                                          EscapeSqlLiteral(txtbfullname), EscapeSqlLiteral(check), Plu.Length, EscapeSqlLiteral(pmStartDate), EscapeSqlLiteral(pmEndDate), EscapeSqlLiteral(strdatename), EscapeSqlLiteral(enddatename), EscapeSqlLiteral(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlLiteral(billnumberId), EscapeSqlLiteral(DBName));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
@@ -267,15 +266,15 @@ namespace DBUtility.WEBEditionName
         /// <summary> 保存之前清楚之前保存的 </summary>
         public override bool ClearPromo(string DBName)
         {
-            string clearPromo = string.Format("delete from iesys01.dbo.promoBtype where billnumber={0};", "");
+            string clearPromo = string.Format("delete from iesys01.dbo.promoBtype where billnumber='{0}';", "");
             int res = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(clearPromo);
-            clearPromo = string.Format("delete from iesys01.dbo.promoPtype where billnumber={0};", "");
+            clearPromo = string.Format("delete from iesys01.dbo.promoPtype where billnumber='{0}';", "");
             int res2 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(clearPromo);
-            clearPromo = string.Format("delete from iesys01.dbo.promoStock where billnumber={0};", "");
+            clearPromo = string.Format("delete from iesys01.dbo.promoStock where billnumber='{0}';", "");
             int res4 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(clearPromo);
-            clearPromo = string.Format("delete from iesys01.dbo.promoEType where billnumber={0};", "");
+            clearPromo = string.Format("delete from iesys01.dbo.promoEType where billnumber='{0}';", "");
             int res5 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(clearPromo);
-            clearPromo = string.Format("delete from iesys01.dbo.promoPtype_List where billnumber={0};", "");
+            clearPromo = string.Format("delete from iesys01.dbo.promoPtype_List where billnumber='{0}';", "");
             int res7 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(clearPromo);
             return true;
         }
@@ -303,7 +302,7 @@ namespace DBUtility.WEBEditionName
             {
                 sqlFilter = string.Concat(sqlFilter, " and l.IMIE like '", EscapeSqlLiteral(imie.Trim()), "%'");
             }
-            sqlfilter = " and state='S' and pdelete = '0' ";
+            sqlfilter = " and pe.state='S' and pe.pdelete = '0' ";
             string sql = string.Concat(@"select top 1 l.guid,l.eruid,l.evi_level,l.eviid,l.evi_eruid,l.userpwd,l.evi_name,l.IMIE,l.ComID,l.DBName,c.eTyp_name  as editem,b.ename,b.evi_level On_job_time,
                                         b.typename,b.eid,b.edept,b.zaiz,b.etel From erp2008.dbo.employeeinfo as l left join erp2008.dbo.employerTable as c on l.eTyp_sh = c.eTyp_sh left join iesys01.dbo.promoEType as pe on pe.pdelete !=1 and pe.state='S' and pe.eid=l.eid left join iesys01.dbo.[promoEType] as b on l.eid = b.eid where l.GUID <> ''", sqlfilter, " ", sqlFilter, " ");
             return SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
@@ -321,7 +320,7 @@ namespace DBUtility.WEBEditionName
         public override bool UpdateOne(string imie, string VirualName, string DbName)
         {
             string strsql = string.Format("update erp2008.dbo.employeeinfo set IMIE = '' where IMIE = '{0}'", EscapeSqlLiteral(imie));
-            strsql = string.Concat(strsql, " and VirtualName='", EscapeSqlLiteral(imie), "'");
+            strsql = string.Concat(strsql, " and VirtualName='", EscapeSqlLiteral(VirualName), "'");
             return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strsql) >= 0;
         }
 
@@ -354,26 +353,26 @@ namespace DBUtility.WEBEditionName
                         {
                             nameStrThree = dt.Rows[i]["GoodsType"].ToString().Remove(0, 2).Replace('、', ',');
                         }
-                        sqlH = string.Format("insert into iesys01.dbo.AppBillh([billnumber],[piname],[piprice],[psetter],[premark],[psetdate],[Pdelete],[puploadflag],[pstate],[cost],[pointert],[btypeid],plTime) values('{0}','{1}',{2},'{3}','{4}','{5}',0,0,'{6}','{2}','{8}','{7}','{13}') ;", singleNum, dt.Rows[i]["goodfullname"].ToString(), dt.Rows[i]["Cost"].ToString(), EscapeSqlLiteral(LoginId), DateTime.Now.ToShortDateString().Replace("-", "/"), nameStrTwo, nameStrOne, nameStrThree.Split(',').Length, nameStrThree, dt.Rows[i]["singleNum"].ToString(), dt.Rows[i]["recipients"].ToString(), dt.Rows[i]["Merchant"].ToString(), dt.Rows[i]["remark"].ToString(), DateTime.Now);
+                        sqlH = string.Format("insert into iesys01.dbo.AppBillh([billnumber],[piname],[piprice],[psetter],[premark],[psetdate],[Pdelete],[puploadflag],[pstate],[cost],[pointert],[btypeid],plTime) values('{0}','{1}',{2},'{3}','{12}','{4}',0,0,'{6}','{2}','{8}','{7}','{13}') ;", EscapeSqlLiteral(singleNum), EscapeSqlLiteral(dt.Rows[i]["goodfullname"].ToString()), EscapeSqlLiteral(dt.Rows[i]["Cost"].ToString()), EscapeSqlLiteral(LoginId), DateTime.Now.ToShortDateString().Replace("-", "/"), EscapeSqlLiteral(nameStrTwo), EscapeSqlLiteral(nameStrOne), nameStrThree.Split(',').Length, EscapeSqlLiteral(nameStrThree), EscapeSqlLiteral(dt.Rows[i]["singleNum"].ToString()), EscapeSqlLiteral(dt.Rows[i]["recipients"].ToString()), EscapeSqlLiteral(dt.Rows[i]["Merchant"].ToString()), EscapeSqlLiteral(dt.Rows[i]["remark"].ToString()), DateTime.Now);
                         int resultnum = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlH);
                         string eTypesqlall = dt.Rows[i]["recipients"].ToString();
                         string btypesqlall = dt.Rows[i]["Merchant"].ToString();
                         string resoursqlall = dt.Rows[i]["remark"].ToString();
 
-                        string btypesql = string.Format("select  EOurIdu from mend.dbo.Business where BName = '{0}' and isnull(state,0)!=1", singleNum);
+                        string btypesql = string.Format("select  EOurIdu from mend.dbo.Business where BName = '{0}' and isnull(state,0)!=1", EscapeSqlLiteral(singleNum));
                         DataTable dtBtype = SQLDBManger.getDbHelper(DBName).Query(btypesql).Tables[0];
                         if (resultnum > 0)
                         {
                             int tNum = dtBtype.Rows.Count;
                             if (tNum == 0)
                             {
-                                sqlH = string.Concat("select EOurIdu from mend.dbo.Business where BName LIKE '%杭州%' or BName in ('", singleNum, "')");
-                                sqlH = string.Concat(sqlH, " or BName LIKE '%f中s%' or BName in ('", singleNum, "')");
+                                sqlH = string.Concat("select EOurIdu from mend.dbo.Business where BName LIKE '%杭州%' or BName in ('", EscapeSqlLiteral(singleNum), "')");
+                                sqlH = string.Concat(sqlH, " or BName LIKE '%f中s%' or BName in ('", EscapeSqlLiteral(singleNum), "')");
                                 int result5 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlH);
                             }
                             else
                             {
-                                sqlH = "insert into iesys01.dbo.AppException([ExceptReason],[ExceptType],[Ersdate],[billnumber]) values('该业态找到" + tNum + "个匹配','W',getdate(),'" + singleNum + "')";
+                                sqlH = "insert into iesys01.dbo.AppException([ExceptReason],[ExceptType],[Ersdate],[billnumber]) values('该业态找到" + tNum + "个匹配','W',getdate(),'" + EscapeSqlLiteral(singleNum) + "')";
                                 int result3 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlH);
                                 int result4 = InsertGift(singleNum, DBName);
                                 int result2 = InsertPtype(dtBtype, DBName);
