@@ -36,6 +36,7 @@ namespace DBUtility.WEBEditionName
                     string[] list = { StringTable.GetString2(1011816), pTypeId, StringTable.GetString2(1012034), btypeId, " AND shopId IS NULL AND GETDATE() BETWEEN BeginDate AND EndDate " };
                     string sqlK = string.Concat(list);
                     DataTable dtk = SQLDBManger.getDbHelper(DBName).Query(sqlK).Tables[0];
+                    fTypeId = fGradeId = string.Empty;
                     if (dtk.Rows.Count > 0)
                     {
                         fTypeId = dtk.Rows[0]["FtypeId"].ToString();
