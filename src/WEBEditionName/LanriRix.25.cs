@@ -48,7 +48,7 @@ namespace DBUtility.WEBEditionName
             {
                 if (!String.IsNullOrEmpty(aStrDate))
                 {
-                    aSql.Append(@" AND (appraiserinformation.appraisalTime>='{0}'");
+                    aSql.AppendFormat(@" AND (appraiserinformation.appraisalTime>='{0}')", EscapeSqlLiteral(aStrDate));
                     // The start date must begin with year and month separated by '-'. Without at
                     // least two parts, or with non-numeric parts, int.Parse or the index throws
                     // before any query runs.
@@ -58,7 +58,7 @@ namespace DBUtility.WEBEditionName
                     // This selects clients whose year is earlier, or whose year and month are both
                     // at or below the start. For year 5 month 3, a row with year 4 and month 7
                     // passes through the second condition.
-                    temp.AppendFormat(" select distinct(clientid) clientID,year,month from T_UserPowerOR where ((year<{0} and month<={1}) or year<{0})", year, month);
+                    temp.AppendFormat(" AND appraiserinformation.clientid in (select distinct(clientid) from T_UserPowerOR where ((year<{0} and month<={1}) or year<{0}))", year, month);
                     // This restricts to the start year itself, up to and including the start
                     // month.
                     temp1.AppendFormat(" and (year={0} and month<={1})", year, month);
@@ -96,7 +96,7 @@ namespace DBUtility.WEBEditionName
             // statuses summing to 2 give 3.
             string strSql = String.Format(@"select clientname,count(*)-sum(tsum) AS TOTAL    
 from (
-select clientinformation.clientname,appraiserinformation.batchnumber,sum(appraiserinformation.appraisalstatus),appraiserinformation.appraisalstatus tsum {3} 
+select clientinformation.clientname,appraiserinformation.batchnumber,sum(appraiserinformation.appraisalstatus) ssum,appraiserinformation.appraisalstatus tsum {3} 
 from appraiserinformation 
 left join caseinformation on caseinformation.case_id=appraiserinformation.case_id 
 left join customerinformation on customerinformation.case_id=appraiserinformation.case_id 
@@ -175,7 +175,7 @@ group by clientname", temp, temp1, aSql, appraiser);
         /// <returns></returns>
         public override string IsDealerUserPower(string DBName)
         {
-            string strQuery = "SELECT DISTINCT(TOP 1) [btypeid] FROM [T_DealerUsers] WHERE [LoginName] IN (SELECT [loginid] FROM dbo.T_DealerUser WHERE [LoginPwd]='') AND [IsStop] = 0";
+            string strQuery = "SELECT DISTINCT TOP 1 [btypeid] FROM [T_DealerUsers] WHERE [LoginName] IN (SELECT [loginid] FROM dbo.T_DealerUser WHERE [LoginPwd]='') AND [IsStop] = 0";
             return SQLDBManger.getDbHelper(DBName).sqltoname(strQuery, 0);
         }
 
@@ -238,7 +238,7 @@ group by clientname", temp, temp1, aSql, appraiser);
             StringBuilder strQuery = new StringBuilder();
             // Both statements run as one batch through a single ExcueNoQuery call, and the return
             // value comes from that one call.
-            strQuery.Append(@" UPDATE dbo.T_DealerUsers SET [IsStop] = " + EscapeSqlLiteral(loginid) + " WHERE [LoginName]='" + EscapeSqlLiteral(num) + "';");
+            strQuery.Append(@" UPDATE dbo.T_DealerUsers SET [IsStop] = '" + EscapeSqlLiteral(num) + "' WHERE [LoginName]='" + EscapeSqlLiteral(loginid) + "';");
             strQuery.Append(@" DELETE dbo.T_DealerUserPowerClientID WHERE [LoginName]='" + EscapeSqlLiteral(loginid) + "';");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strQuery.ToString());
         }
@@ -276,7 +276,7 @@ group by clientname", temp, temp1, aSql, appraiser);
                     strwhere = strwhere + ",'" + EscapeSqlLiteral(strCustomerid[0]) + "'";
                 }
             }
-            strwhere = strwhere.Remove(strwhere.Length - 2, 2);
+            strwhere = strwhere.TrimStart(',');
             strQuery.Append(string.Format(@"SELECT [CompanyID],[CompanyName] FROM T_CompanyCommission WHERE CompanyID IN ({0})", strwhere));
             return SQLDBManger.getDbHelper(DBName).Query(strQuery.ToString()).Tables[0];
         }
@@ -345,8 +345,8 @@ group by clientname", temp, temp1, aSql, appraiser);
         public override int UpdateDealerUserRights(string LoginName, string empid, string empname, string salid, string salname, string clientid, string clientname, string password, string comment, String DBName)
         {
             StringBuilder strQuery = new StringBuilder();
-            // The format arguments are positional: {0} receives clientname and {1} receives
-            // clientid, as passed below. The delete must come before the insert so the login ends
+            // The format arguments are positional: {0} receives clientid and {1} receives
+            // clientname, as passed below. The delete must come before the insert so the login ends
             // with at most one power row. The insert copies the top row of another entry for the
             // same client. If no such row exists, the login is left with no power rows.
             strQuery.Append(string.Format(
@@ -357,7 +357,7 @@ delete from T_UserPowerOR where loginid='{8}';
 insert into T_UserPowerOR (clientid,loginid,appraiserid,rightlevel,potencytype,datalevel,empid,empname,apo_username,
 sal_username,management_username,rgh_username,FINANCE_ID,nancname) 
 (select top 1 '{0}','{8}',appraiserid,rightlevel,potencytype,datalevel,'{2}','{3}','{8}',sal_username,management_username,
-rgh_username,FINANCE_ID,nancname from T_UserPowerOR where clientid = '{0}') ", EscapeSqlLiteral(clientname), EscapeSqlLiteral(clientid), EscapeSqlLiteral(empname), EscapeSqlLiteral(empid), EscapeSqlLiteral(salname), EscapeSqlLiteral(salid), EscapeSqlLiteral(password), EscapeSqlLiteral(comment), EscapeSqlLiteral(LoginName)));
+rgh_username,FINANCE_ID,nancname from T_UserPowerOR where clientid = '{0}') ", EscapeSqlLiteral(clientid), EscapeSqlLiteral(clientname), EscapeSqlLiteral(empid), EscapeSqlLiteral(empname), EscapeSqlLiteral(salid), EscapeSqlLiteral(salname), EscapeSqlLiteral(password), EscapeSqlLiteral(comment), EscapeSqlLiteral(LoginName)));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strQuery.ToString());
         }
 
