@@ -14,6 +14,8 @@ namespace DBUtility.WEBEditionName
             StringBuilder sql = new StringBuilder();
             StringBuilder getComCodeSql = new StringBuilder();
             StringBuilder qxNotSql = new StringBuilder().Append(StringTable.GetString2(316846));
+            parid = EscapeSqlLiteral(parid);
+            SetUserTypeID = EscapeSqlLiteral(SetUserTypeID);
 
             if (parid.Trim() != "")
             {
@@ -39,6 +41,8 @@ namespace DBUtility.WEBEditionName
             string strT1 = "";
             string strT4 = "";
             string strW = "";
+            parid = EscapeSqlLiteral(parid);
+            userid = EscapeSqlLiteral(userid);
             if (parid != "")
             {
                 strSqlWhere = StringTable.GetString2(38897) + parid + StringTable.GetString2(75);
@@ -98,6 +102,8 @@ namespace DBUtility.WEBEditionName
             string strT1 = "";
             string strT4 = "";
             string ds = "";
+            typeId = EscapeSqlLiteral(typeId);
+            UserId = EscapeSqlLiteral(UserId);
 
             System.Data.DataTable setUsreidss = new System.Data.DataTable();
             if (typeId != "")
