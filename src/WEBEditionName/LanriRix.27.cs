@@ -203,7 +203,7 @@ namespace DBUtility.WEBEditionName
                 if (!string.IsNullOrEmpty(delimage))
                 {
                     strSql.Append("update temp_notice_Info set createuser='" + loginid + "',begindate='" + begindate + "',enddate='" + enddate + "',title='" + title + "',content='" + content + "'" +
-                        ",sign='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where noticeid='" + noticeid+"'");
+                        ",sign='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',images='" + imageBytes + "' where noticeid='" + noticeid+"'");
                     return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
                 }
                 else
