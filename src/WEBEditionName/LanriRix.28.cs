@@ -60,18 +60,20 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool CopyHttpbill(string btypeid, string billNid, string DBName)
         {
-            string[] typeid = btypeid.Split(';');
+            string[] typeid = btypeid.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string typeStr = string.Empty;
+            string checkStr = string.Empty;
             for (int i = 0; i < typeid.Length; i++)
             {
-                string tmTtype = typeid[i].Substring(0,typeid[i].IndexOf(','));
+                int commaIdx = typeid[i].IndexOf(',');
+                string tmTtype = commaIdx < 0 ? typeid[i] : typeid[i].Substring(0, commaIdx);
                 if (string.Equals(tmTtype,"2005"))
 	            {
-                    typeStr = typeStr + string.Format(" Fcheck<>{0}", 0);
+                    checkStr = string.Format(" Fcheck<>{0}", 0);
                 }
                 else
                 {
-                    if (i == 0)
+                    if (typeStr.Length == 0)
                     {
                         typeStr = typeStr + string.Format(" Fclass in ('{0}'", SafeSql(tmTtype));
                     }
@@ -81,7 +83,15 @@ namespace DBUtility.WEBEditionName
                     }
                 }
             }
-            string strSql = string.Format("select * from icprice Where {0}  ) ", typeStr);
+            if (typeStr.Length > 0)
+            {
+                typeStr = typeStr + " )";
+            }
+            if (checkStr.Length > 0)
+            {
+                typeStr = typeStr.Length > 0 ? checkStr + " and" + typeStr : checkStr;
+            }
+            string strSql = string.Format("select * from icprice Where {0} ", typeStr);
             DataTable Memptable = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             if (Memptable != null&&Memptable.Rows.Count>0)
             {
@@ -146,7 +156,7 @@ namespace DBUtility.WEBEditionName
         {
             try
             {
-                string[] typeid = ptypeId.Split(';');
+                string[] typeid = ptypeId.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 string typeStr = string.Empty;
                 for (int i = 0; i < typeid.Length; i++)
                 {
@@ -277,7 +287,7 @@ namespace DBUtility.WEBEditionName
                 SafeSql(billnumberId), SafeSql(httpBillName), SafeSql(btypeid), SafeSql(staDate), SafeSql(endDate), SafeSql(LoginID), System.DateTime.Now);
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(SaveOne) > 0)
             {
-                string UpdateLasdDId = string.Format("UPDATE kirs2 SET fitemid = '{0}' Where fitemid = -100 and fdescription = '{1}'", System.DateTime.Now, SafeSql(billnumberId));
+                string UpdateLasdDId = string.Format("UPDATE kirs2 SET fitemid = '{0}' Where fitemid = -100 and fdescription = '{1}'", SafeSql(billnumberId), SafeSql(billnumberId));
                 bool er = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(UpdateLasdDId)>0;
                 if (er)
                 {
@@ -301,7 +311,7 @@ namespace DBUtility.WEBEditionName
             {
                 string Clear = string.Format(@"Delete from HttpPromoPtype Where BillID = '{0}'", SafeSql(billnumberId));
                 int ex = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(Clear);
-                string UpdateLasdDId = string.Format("UPDATE kirs2 SET fitemid = '{0}' Where fitemid = -100 and fdescription = '{1}'", System.DateTime.Now, SafeSql(billnumberId));
+                string UpdateLasdDId = string.Format("UPDATE kirs2 SET fitemid = '{0}' Where fitemid = -100 and fdescription = '{1}'", SafeSql(billnumberId), SafeSql(billnumberId));
                 bool er = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(UpdateLasdDId)>0;
                 if (er)
                 {
@@ -319,7 +329,7 @@ namespace DBUtility.WEBEditionName
         public override bool SavePromoHttpPtpype(string billNid, string DBName)
         {
             bool bt = this.CreateHttpPromoPtype(DBName);
-            string SavePromo = string.Format(@"INSERT HttpPromoPtype(BillID,UID,Qty,Price,FCurCyID) SELECT BillNID,PtypeID,Qty,Price,1 FROM HttpPtype WHERE BillNID = '{0}'", SafeSql(billNid));
+            string SavePromo = string.Format(@"SET IDENTITY_INSERT HttpPromoPtype ON; INSERT HttpPromoPtype(BillID,UID,Qty,Price,FCurCyID) SELECT BillNID,PtypeID,Qty,Price,1 FROM HttpPtype WHERE BillNID = '{0}'; SET IDENTITY_INSERT HttpPromoPtype OFF;", SafeSql(billNid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(SavePromo) > 0;
         }
         #endregion
@@ -372,11 +382,11 @@ namespace DBUtility.WEBEditionName
             string WhereStrTmp = string.Empty;
             if (!string.IsNullOrEmpty(staDate))
             {
-                WhereStrTmp = WhereStrTmp + " and kirs2.FDate>='" + SafeSql(staDate) + "'";
+                WhereStrTmp = WhereStrTmp + " and kirs3.FDate>='" + SafeSql(staDate) + "'";
             }
             if (!string.IsNullOrEmpty(endDate))
             {
-                WhereStrTmp = WhereStrTmp + " and kirs2.FDate<'" + SafeSql(endDate) + "'";
+                WhereStrTmp = WhereStrTmp + " and kirs3.FDate<'" + SafeSql(endDate) + "'";
             }
             if (!string.IsNullOrEmpty(btypeid))
             {
@@ -392,8 +402,8 @@ namespace DBUtility.WEBEditionName
                                              (select FDepartmentId,FEmployeeId,FBillNo,FInterId AS fqtyid,FDate,FTransType,FSupplyId,FInterId,FCheck,FCheckerID,kirs3.FItemId,FQty,FAmount,FRemarkMain,FEntryId,FPrice,FPurUnitId,FPurPriceUnitId,FBrNo,FBrID,FLot,FExplanation,FTaxRate,FTaxAmount,FDiscountRate,FDiscount,FDeliveryDate,FProjectID,FMTONo,FPlanMode,FOrderEntryID,FOperationRuleID,FPORTYPE,FPOOrdBillNo,FPOOrdEntryID,FPOCordBillNo,FPOCordEntryID,FStdPrice,FAllHookQty,FDCStockID,FSCStockID,FItemSize,FAuxTaxPrice,FUseSceneProId,FAuxPrice,FStdAmount,FCalcAmount,FSOBillNo,FANL,FValuationType,FUseSceneProTypeId,FchangeCount FROM ICStockBillEntry
                                              left join ICItem on ICStockBillEntry.FItemID=ICItem.FItemID 
                                              Where FQty=FAmount and FUseSceneProTypeId=0 and FAmount>0) kirs3 
-                                             inner join (select FROM_UNIXTIME(FBillTtl, '%Y-%m-%d %H:%i:%s' ) FBillTtl,FImportBillNo,Ftranstype from ICStockBill) kirs1 on kirs1.FImportBillNo = kirs3.FInterId 
-                                             inner join (select FBillNo kirs2_FBillNo from ICStockBill) kirs2 on kirs3.FBillNo = kirs2.kirs2_FBillNo where 1=1 {1}  Group By fitemid order by FDate", SafeSql(billNid), WhereStrTmp, SafeSql(staDate));
+                                             inner join (select DATEADD(second, FBillTtl, '1970-01-01') FBillTtl,FImportBillNo,Ftranstype from ICStockBill) kirs1 on kirs1.FImportBillNo = kirs3.FInterId 
+                                             inner join (select FBillNo kirs2_FBillNo from ICStockBill) kirs2 on kirs3.FBillNo = kirs2.kirs2_FBillNo where 1=1 {1}  Group By FItemID,FQty,FPrice,FDiscount,FBillTtl,FInterID,FDate order by FDate", SafeSql(billNid), WhereStrTmp, SafeSql(staDate));
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(saveSql) > 0;
         }
@@ -554,7 +564,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = " 1=1 ";
             }
             int count = 0;//数量
-            string sql = "select distinct count(cguid) as count from ISREG where " + VirualName + " group by cguid ";
+            string sql = "select count(distinct cguid) as count from ISREG where " + VirualName;
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             count = int.Parse(dt.Rows[0][0].ToString());
             return count;
