@@ -162,7 +162,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                strday = " getdate() ";
+                strday = " 1=1 ";
             }
             string sqlStr = " select * from Web_IMG_DateTime where " + strday + " and Web_BTypeGUID='" + EscapeSqlLiteral(bTypeid) + "' ";
 
