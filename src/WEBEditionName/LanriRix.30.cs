@@ -72,8 +72,8 @@ GROUP BY parentid, ImgIn, typename,
             // twice. Only item types 4 and 5 with PicPlace 0 or 1 are copied, and each copy is
             // stored as ItemType 1.
             strSqlup.Append("insert into    "
-                                + " pms_projectevent (ItemType,UPImage,CreateTime,CreateMan,PID,tablename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,TSource)   select "
-                                + " 1,ImgIn,V_DATE,loginname,UserId,typename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,POINTTYPE"
+                                + " pms_projectevent (ItemType,UPImage,CreateTime,CreateMan,PID,tablename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,TSource,UPID)   select "
+                                + " 1,ImgIn,V_DATE,loginname,UserId,typename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,POINTTYPE,uimg.id"
                                 + " FROM [t_root_upimage_point] uimg WHERE   not  exists(select *  from  pms_projectevent  p where  p.UPID=uimg.id)  and  ItemType in (4,5) and PicPlace  in (0,1) ");
             int v = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSqlup.ToString());
 
@@ -86,7 +86,7 @@ GROUP BY parentid, ImgIn, typename,
                     strSqlInsert.Append(" insert into   ot_upimage(ImgIn,BillId,BillDate,ProjectID,typename,loginname,times,IMGADDRESS,GroupName,GroupID) ");
                     // GroupName takes loginname here, so photos are grouped by the uploader's
                     // login. GroupID takes the project id that was passed in.
-                    strSqlInsert.Append(string.Format(@" values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}');",
+                    strSqlInsert.Append(string.Format(@" select '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}' where not exists(select 1 from ot_upimage where BillId='{1}' and GroupID='{9}' and ImgIn=REPLACE(REPLACE('{0}','_MED.','_ORG.') ,'_LOW.','_ORG.'));",
                                               EscapeSql(dtRemote.Rows[i]["ImgIn"].ToString())
                                               , EscapeSql(dtRemote.Rows[i]["parentid"].ToString())
                                               , EscapeSql(dtRemote.Rows[i]["BillDate"].ToString())
@@ -114,7 +114,7 @@ GROUP BY parentid, ImgIn, typename,
             strSqlup = new StringBuilder();
             // Newest record dates come first, which sets the order of the groups returned to the
             // caller.
-            strSqlup.Append(" select  * from   ot_upimage where PicPlace in (0,1) order by  BillDate desc ");
+            strSqlup.Append(string.Format(" select  * from   ot_upimage where PicPlace in (0,1) and ProjectID='{0}' order by  BillDate desc ", EscapeSql(eTypeid)));
 
             DataTable dtUpimage = SQLDBManger.getDbHelper(DbName).Query(strSqlup.ToString()).Tables[0];
             List<Belrator_UpimageModel> l = new List<Belrator_UpimageModel>();
@@ -243,8 +243,8 @@ GROUP BY parentid, ImgIn, typename,
             // This is the same guarded copy as in the project listing. An upload that is already
             // in pms_projectevent by UPID is skipped.
             strSqlup.Append("insert into    "
-                                + " pms_projectevent (ItemType,UPImage,CreateTime,CreateMan,PID,tablename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,TSource)   select "
-                                + " 1,ImgIn,V_DATE,loginname,UserId,typename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,POINTTYPE"
+                                + " pms_projectevent (ItemType,UPImage,CreateTime,CreateMan,PID,tablename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,TSource,UPID)   select "
+                                + " 1,ImgIn,V_DATE,loginname,UserId,typename,IMGADDRESS,CurLat,CurLng,SHOOTDATE,ProjectID,PicPlace,POINTTYPE,uimg.id"
                                 + " FROM [t_root_upimage_point] uimg WHERE   not  exists(select *  from  pms_projectevent  p where  p.UPID=uimg.id)  and  ItemType in (4,5) and PicPlace  in (0,1) ");
             int v = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSqlup.ToString());
 
