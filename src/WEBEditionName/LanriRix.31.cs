@@ -142,7 +142,7 @@ namespace DBUtility.WEBEditionName
                                 uidModel.address = dtchild.Rows[j]["RQ_MATERIALID"].ToString();
                                 // billdate is overwritten on each child row with the same value.
                                 // If there are no child rows, it stays unset.
-                                upimageModel.billdate = dt.Rows[i]["MAINIMG_name"].ToString();
+                                upimageModel.billdate = dt.Rows[i]["BILL_DATE"].ToString();
                                 // publicId carries the requested date, not the advert's own id.
                                 uidModel.publicId = Date;
                                 uidModel.pageType = pagetype;
@@ -310,11 +310,11 @@ namespace DBUtility.WEBEditionName
         {
             string wheseql = string.Empty;
             // num and typeid are both comma-separated id lists. The typeid filter is appended with
-            // " and " after the num filter.
+            // " and " after the num filter, or opens the where clause when num is empty.
             if (!string.IsNullOrEmpty(num))
                 wheseql = "where PUBLICITY_ID in(" + ToSqlInList(num) + ")";
             if (!string.IsNullOrEmpty(typeid))
-                wheseql = wheseql + " and BTYPE_ID in(" + ToSqlInList(typeid) + ")";
+                wheseql = (wheseql.Length > 0 ? wheseql + " and " : "where ") + "BTYPE_ID in(" + ToSqlInList(typeid) + ")";
             string sql = "delete  from Belrator_Publicity " + wheseql;
             return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql);
         }
