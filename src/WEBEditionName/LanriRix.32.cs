@@ -25,22 +25,21 @@ namespace DBUtility.WEBEditionName
                      + " FROM    sys.columns c"
                          + " JOIN sys.objects o ON c.[object_id] = o.[object_id]"
                     + " WHERE   o.type = 'u'"
-                            + " AND o.name = 'ICPRICELIST' and c.name='name'");
-            // The result is compared with string.Empty below, so any non-empty value, even a count
-            // of "0", runs the ALTER statements.
+                            + " AND o.name = 'ICPRICELIST' and c.name='KIS_CLASS2'");
+            // The ALTER statements below run only when the count is "0", i.e. the column is missing.
             hascolumns = DBManager.SQLDBManger.getDbHelper(DbName).sqltoname(sb3.ToString(), 0);
 
 
             //判断字段是否存在  
-            if (hascolumns != string.Empty)
+            if (hascolumns == "0")
             {
                 StringBuilder sb = new StringBuilder();
-                // The four statements are appended with no separator and sent as one batch in a
+                // The four statements are separated by semicolons and sent as one batch in a
                 // single ExecuteSql call.
-                sb.Append("ALTER TABLE ICPRICELIST DROP COLUMN KIS_CLASS");
-                sb.Append("ALTER TABLE ICPRICELIST  ADD KIS_CLASS2 nvarchar(50) NULL");
-                sb.Append("ALTER TABLE ICPRICELIST  ADD KIS_CLASS nvarchar(50) NULL");
-                sb.Append("ALTER TABLE ICPRICELIST  ADD FBillerName nvarchar(50) NULL");
+                sb.Append("ALTER TABLE ICPRICELIST DROP COLUMN KIS_CLASS; ");
+                sb.Append("ALTER TABLE ICPRICELIST  ADD KIS_CLASS2 nvarchar(50) NULL; ");
+                sb.Append("ALTER TABLE ICPRICELIST  ADD KIS_CLASS nvarchar(50) NULL; ");
+                sb.Append("ALTER TABLE ICPRICELIST  ADD FBillerName nvarchar(50) NULL; ");
                 int k = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(sb.ToString());
             }
 
@@ -81,10 +80,10 @@ namespace DBUtility.WEBEditionName
                 }
                 if (!string.IsNullOrEmpty(btypeId))
                 {
-                    // "@client" is inserted as literal text, not a bound parameter.
-                    stardate_table = string.Format("{0} and @client in('{1}')", stardate_table, btypeId);
+                    // The client column is compared against the given client id.
+                    stardate_table = string.Format("{0} and client in('{1}')", stardate_table, btypeId);
 
-                    wherestr = string.Format("{0} and @client in('{1}')", wherestr, btypeId);
+                    wherestr = string.Format("{0} and client in('{1}')", wherestr, btypeId);
                 }
                 // An empty role code or a value containing "ddd_00" lists rows from every role
                 // group.
