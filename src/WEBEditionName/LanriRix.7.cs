@@ -83,7 +83,7 @@ namespace DBUtility.WEBEditionName
             count = (int)(SQLDBManger.getDbHelper(DBName).GetFirstCell(countSQL));
             var psql = new StringBuilder();
             psql.Append(string.Format(@"with tmp as (select row_number() OVER (ORDER BY  StaffNum ) as RowId,S.LoginID,N.LoginName,S.StaffNum,(SELECT top 1 SetValue from Sys_Setting where SetType='TimeSpanSign') as SetValue from Sys_AutoSignSettings as S left join sys_login as N on S.LoginID=N.Login_ID  )
-            select * from tmp where tmp.RowId>{0} and tmp.RowId <={1} ", pagesize, page));
+            select * from tmp where tmp.RowId>{0} and tmp.RowId <={1} ", page, page + pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(psql.ToString()).Tables[0];
         }
         /// <summary>
@@ -184,7 +184,7 @@ namespace DBUtility.WEBEditionName
         public override int updatedata(string begindate, string enddate, string weeks, string DBName)
         {
             var psql = new StringBuilder();
-            psql.Append("update Sys_StockWeek set endday='" + EscapeSqlText(begindate) + "', beginday='" + EscapeSqlText(enddate) + "',Weeks='" + EscapeSqlText(weeks) + "'");
+            psql.Append("update Sys_StockWeek set beginday='" + EscapeSqlText(begindate) + "', endday='" + EscapeSqlText(enddate) + "',Weeks='" + EscapeSqlText(weeks) + "'");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(psql.ToString());
         }
         /// <summary>
@@ -216,7 +216,7 @@ namespace DBUtility.WEBEditionName
             psql.Append(string.Format(@"with tmp as (select row_number() OVER (ORDER BY StaffNum ) as RowId,S.UserName,StaffNum from(select Login_ID,(SELECT top 1 Staffnum from Sys_StaffLogin where Login_ID=N.Login_ID ) as StaffNum from sys_login as N
                                         where usertype=2 and Sys_Type=0 ) as S left join Staff as T on S.StaffNum=T.StaffNum
                                         where T.Status='' {0}
-                                        )select * from tmp where tmp.RowId>{1} and tmp.RowId <={2}", where, pagesize, page));
+                                        )select * from tmp where tmp.RowId>{1} and tmp.RowId <={2}", where, page, page + pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(psql.ToString()).Tables[0];
         }
         //查詢操作員(進銷存專用)
@@ -289,6 +289,8 @@ namespace DBUtility.WEBEditionName
             string psql = string.Format(@"IF NOT EXISTS(SELECT DetailName FROM Sys_SetHardDetail WHERE sys_type=1 AND DetailName='seal')
                                         BEGIN INSERT INTO  dbo.Sys_SetHardDetail(Sys_Type,DetailName,[Description],DetailValue)
                                         VALUES(1,'seal','XXX印章',@imgimageBytes)
+                                        END
+                                        ELSE BEGIN UPDATE dbo.Sys_SetHardDetail SET DetailValue=@imgimageBytes WHERE sys_type=1 AND DetailName='seal'
                                         END");
             if (SQLDBManger.getDbHelper(DBName).Write(psql, imgimageBytes) > 0)
             {
@@ -350,13 +352,13 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetPricePriority(string DBName)
         {
             string Psql = @"
-                    SELECT ID,Name,Sort FROM (
-	                    SELECT ISNULL(sort,0) AS Sort,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='Guest'
+                    SELECT ID,Name,SortNo AS Sort FROM (
+	                    SELECT ISNULL(sort,0) AS SortNo,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='Guest'
 	                    UNION ALL 
-	                    SELECT ISNULL(sort,1) AS Sort,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='Group'
+	                    SELECT ISNULL(sort,1) AS SortNo,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='Group'
 	                    UNION ALL 
-	                    SELECT ISNULL(sort,1) AS Sort,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='RoomPrice'
-	                ) N ORDER BY Sort
+	                    SELECT ISNULL(sort,1) AS SortNo,* FROM Sys_SetHardDetail WHERE DetailName='PricePriority' AND LoginID='HHITop' AND DetailValue='RoomPrice'
+	                ) N ORDER BY SortNo
                     ";
             return SQLDBManger.getDbHelper(DBName).Query(Psql).Tables[0];
         }
