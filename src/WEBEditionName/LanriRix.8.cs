@@ -77,10 +77,11 @@ namespace DBUtility.WEBEditionName
             sbsql.Append(" ,shr_tel,shr_address ");
             sbsql.Append(" ,ishc,cgsj,shsj ");
             sbsql.Append(" ,person_logid,title_code ");
-            // This clause is always appended after the optional filters, so only rows with a
-            // non-empty cgsj are ever returned. Rows are sorted by review time, newest first, with
+            // This clause is appended after the optional filters unless the not-uploaded filter is
+            // chosen, so otherwise only rows with a non-empty cgsj are returned. Rows are sorted by
+            // review time, newest first, with
             // unreviewed rows (null shsj) treated as empty and placed last, then by upload time.
-            sbsql.Append(" from whEWEBEIDT.[dbo].btypemodify where 1=1 " + wheresql + @" AND  (ISNULL(cgsj,'')<>'')ORDER BY ISNULL(SHSJ,'') DESC,ISNULL(CGSJ,'') DESC ");
+            sbsql.Append(" from whEWEBEIDT.[dbo].btypemodify where 1=1 " + wheresql + ((string.IsNullOrEmpty(uploadzt) || uploadzt.Trim().Equals("1")) ? @" AND  (ISNULL(cgsj,'')<>'')" : "") + @" ORDER BY ISNULL(SHSJ,'') DESC,ISNULL(CGSJ,'') DESC ");
             dt = SQLDBManger.getDbHelper(DBName).Query(sbsql.ToString()).Tables[0];
             return dt;
         }
@@ -237,12 +238,11 @@ WHERE   btype_code = '" + EscapeSqlLiteral(dt_46255.Rows[i]["btype_code"].ToStri
                         System.Data.DataTable dtbtype1 = SQLDBManger.getDbHelper(DBName).Query(btypesql1).Tables[0];
                         string btypesql2 = "";
                         /*客户档案数据查询 end*/
-                        if (dtbtype1.Rows.Count > 0)
                         {
                             // The first column of the first matching btypemodify row is read as an
                             // integer. A value greater than 0 updates the existing rows for this
                             // code. Otherwise a new row is inserted with the upload time.
-                            if (int.Parse(dtbtype1.Rows[0][0].ToString()) > 0)
+                            if (dtbtype1.Rows.Count > 0 && int.Parse(dtbtype1.Rows[0][0].ToString()) > 0)
                             {
                                  btypesql2 = @"
 UPDATE  dbo.btypemodify
@@ -262,8 +262,8 @@ VALUES  ( '" + EscapeSqlLiteral(dt_46255.Rows[i]["whyl_code"].ToString()) + "', 
         + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' )";
                             }
                         }
-                        // When no btypemodify row matched, btypesql2 is still an empty string at
-                        // this point.
+                        // When no btypemodify row matched, btypesql2 holds the insert at this
+                        // point.
                         int executeNum23725 = SQLDBManger.getDbHelper(DBName).ExecuteSql(btypesql2);
 
 
@@ -360,7 +360,7 @@ VALUES  ( '" + EscapeSqlLiteral(dt_46255.Rows[i]["btype_code"].ToString()) + "',
             }
             // The id column numbers rows by c_id, while the page itself is sorted by modification
             // time, then creation time (nulls treated as 1900/1/1), then code. Argument {1}, the
-            // OFFSET, receives pagesize, and {2}, the FETCH count, receives page.
+            // OFFSET, receives page (a row offset), and {2}, the FETCH count, receives pagesize.
             getsql = getsql + string.Format(@"select  ROW_NUMBER() OVER(ORDER BY c_id)'id',btype_code
       ,btype_name
       ,r_name,tel,address,company_tel 
@@ -371,7 +371,7 @@ VALUES  ( '" + EscapeSqlLiteral(dt_46255.Rows[i]["btype_code"].ToString()) + "',
       ,marital_status,work_tle
       ,comp_name,title_name,title_code
   FROM dbo.btype {0} order by ISNULL(modify_timestamp,'1900/1/1') desc,ISNULL(create_timestamp,'1900/1/1') desc,btype_code asc    OFFSET {1}  ROWS FETCH FIRST {2}  ROWS ONLY"
-            , wheresql, pagesize, page );
+            , wheresql, page, pagesize );
             return SQLDBManger.getDbHelper(DBName).Query(getsql).Tables[0];
         }
     }
