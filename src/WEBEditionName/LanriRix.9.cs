@@ -56,13 +56,14 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(nameORcode))
             {
+                // A search text replaces the parent filter, as the paged list does.
                 if (selType == "0")
                 {
-                    strWhere = "and Name like '%" + EscapeSqlLiteral(nameORcode) + "%'";
+                    strWhere = " where Name like '%" + EscapeSqlLiteral(nameORcode) + "%'";
                 }
                 else if (selType == "1")
                 {
-                    strWhere = "and Code like '%" + EscapeSqlLiteral(nameORcode) + "%'";
+                    strWhere = " where Code like '%" + EscapeSqlLiteral(nameORcode) + "%'";
                 }
             }
             strSql = strSql + "select count(*) from Customer" + strWhere + "";
@@ -105,6 +106,8 @@ WHERE RowNumber > {0}*{1}", pagesize, page, ToSqlStringLiteral(parid));
         /// <returns></returns>
         public override int GetBackcustomerSelect(string parid, string DBName)
         {
+            if (string.IsNullOrEmpty(parid))
+                parid = "'1'";
             // Counts only rows with isDelete = 0, the same filter as the paging query, so the
             // total matches what the pages can show.
             string strSql2 = string.Format(@"select COUNT (*) from Customer where ParentId ={0} and isDelete= {1} ", ToSqlStringLiteral(parid), 0);
