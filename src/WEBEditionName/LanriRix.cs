@@ -18,9 +18,9 @@ namespace DBUtility.WEBEditionName
             StringBuilder sbWhere = new StringBuilder();
 
             if (ptypeid.ToString().Trim() != "")
-                sbWhere.Append(string.Concat(" and ", "[ptypeid] in (", ptypeid, ") and ", "b.tnum>=", numcount, " "));
+                sbWhere.Append(string.Concat(" and ", "[ptypeid] in (", ptypeid, ") and ", "tnum>=", numcount, " "));
 
-            StringBuilder strSql = new StringBuilder(string.Concat("SELECT [p_name],[pic_name],[pic_id]  FROM ", "[each_pic] WHERE ptypeid in (select ptypeid from each_pic where pic_id in (SELECT [p_id] FROM ", "[dbo].[each_typeinfo]) group by ptypeid) AND isbz=b'1' ", sbWhere.ToString()));
+            StringBuilder strSql = new StringBuilder(string.Concat("SELECT [p_name],[pic_name],[pic_id]  FROM ", "[each_pic] WHERE ptypeid in (select ptypeid from each_pic where pic_id in (SELECT [p_id] FROM ", "[dbo].[each_typeinfo]) group by ptypeid) AND isbz='1' ", sbWhere.ToString()));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         /// <summary>
@@ -38,7 +38,6 @@ namespace DBUtility.WEBEditionName
             {
                 i++;
             }
-            else
             {
                 StringBuilder delete8 = new StringBuilder();
                 delete8.Append(String.Concat("DELETE FROM ", "[each_totaldata]", " WHERE id  in ( ", typeid, ")"));
@@ -46,7 +45,6 @@ namespace DBUtility.WEBEditionName
                 {
                     i++;
                 }
-                else
                 {
                     StringBuilder delete9 = new StringBuilder();
                     delete9.Append(String.Concat("DELETE FROM ", "[each_price]", " WHERE typeid in  ( ", typeid, ")"));
@@ -79,17 +77,17 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetCustomersInfo(int page, int pagesize, ref int count, string typeid,string leveal,string DBName)
         {
-            string sbWhere = string.Concat(" AND ", " ([p_id] ='", typeid, "' ");
+            string sbWhere = string.Concat(" AND ", " ([p_id] ='", typeid, "') ");
             if (!string.IsNullOrEmpty(leveal) && leveal != "")
             {
                 sbWhere = string.Concat(" and (p_id ='", typeid, "' OR p_type='", typeid, "')");
             }
-            string sql = string.Format("SELECT * FROM [dbo].[each_houses] WHERE 1=1 {0} ", sbWhere);
+            string sql = string.Format("SELECT COUNT(*) FROM [dbo].[each_houses] WHERE 1=1 {0} ", sbWhere);
             count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
 
             StringBuilder strSql = new StringBuilder();
 
-            strSql.Append(string.Format("SELECT TOP {1} [p_id], [p_type], [p_name],  [P_address],[P_Longitude], [P_Latitude], [share_pic_id], [share_intro], [share_linkurl],[share_title],[wap_share_pic_id],[wap_share_intro],[wap_share_linkurl], [p_dateTime], [parameters], [page_code] FROM  " + " ( SELECT   ROW_NUMBER() OVER (ORDER BY p_dateTime DESC) AS number,p_name,[p_id], [p_type], [p_name],  [P_address],[P_Longitude], [P_Latitude], [share_pic_id], [share_intro], [share_linkurl],[share_title],[wap_share_pic_id],[wap_share_intro],[wap_share_linkurl], [p_dateTime], [parameters], [page_code] FROM " + "[dbo].[each_houses] WHERE  1=1   {0} ){1} WHERE number>{1}*({2}-1)  order by p_dateTime desc", sbWhere, pagesize, page));
+            strSql.Append(string.Format("SELECT TOP {1} [p_id], [p_type], [p_name],  [P_address],[P_Longitude], [P_Latitude], [share_pic_id], [share_intro], [share_linkurl],[share_title],[wap_share_pic_id],[wap_share_intro],[wap_share_linkurl], [p_dateTime], [parameters], [page_code] FROM  " + " ( SELECT   ROW_NUMBER() OVER (ORDER BY p_dateTime DESC) AS number,[p_id], [p_type], [p_name],  [P_address],[P_Longitude], [P_Latitude], [share_pic_id], [share_intro], [share_linkurl],[share_title],[wap_share_pic_id],[wap_share_intro],[wap_share_linkurl], [p_dateTime], [parameters], [page_code] FROM " + "[dbo].[each_houses] WHERE  1=1   {0} ) T WHERE number>{1}*({2}-1)  order by p_dateTime desc", sbWhere, pagesize, page));
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
@@ -120,7 +118,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetRALMEVELCustomersTreeList(string DBName)
         {
-            StringBuilder strSql = new StringBuilder(("SELECT each_houses.p_id id,parentid pId , each_houses.p_name hname FROM each_houses left join each_totaldata on each_houses.p_id=each_totaldata.id group by  each_houses.p_id,parentid ,each_houses.p_name ORDER BY parentid , sortnum ASC"));
+            StringBuilder strSql = new StringBuilder(("SELECT each_houses.p_id id,parentid pId , each_houses.p_name hname FROM each_houses left join each_totaldata on each_houses.p_id=each_totaldata.id group by  each_houses.p_id,parentid ,each_houses.p_name ORDER BY parentid , MAX(sortnum) ASC"));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
         }
@@ -146,7 +144,7 @@ namespace DBUtility.WEBEditionName
         public override int SaveStockStandard(string value1, string value2, string typeid, string DBName)
         {
             string sql = string.Concat("SELECT * FROM Each_Stock WHERE typeid='", typeid, "'");
-            sql = string.Concat(sql, " INSERT INTO each_Stock([typeid] ,[Value1] ,[Value2]) VALUES ('", typeid, "','", value1, "','", value2, "') ");
+            sql = string.Concat("IF EXISTS (", sql, ") UPDATE Each_Stock SET [Value1]='", value1, "', [Value2]='", value2, "' WHERE typeid='", typeid, "' ELSE INSERT INTO each_Stock([typeid] ,[Value1] ,[Value2]) VALUES ('", typeid, "','", value1, "','", value2, "') ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
         }
 
@@ -167,15 +165,15 @@ namespace DBUtility.WEBEditionName
                 sbWhere = string.Concat(" INNER JOIN each_totaldata on each_totaldata.ptypeid= each_totaldata_extensiondata.ptypeid  WHERE each_totaldata_extensiondata.ptypeid in (", typeid, ") OR each_totaldata_extensiondata.typeid IN (", typeid, ")");
             }
 
-            string sql = string.Format("SELECT Max ([dateTime]) FROM [dbo].[each_totaldata_extensiondata]  {0}", sbWhere);
+            string sql = string.Format("SELECT COUNT(*) FROM [dbo].[each_totaldata_extensiondata]  {0}", sbWhere);
 
-            int page_count = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0].Rows.Count;
+            int page_count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
 
             count = page_count;
 
             StringBuilder strSql = new StringBuilder();
 
-            strSql.Append(string.Format("SELECT [ptypeid] FROM [dbo].[each_totaldata_extensiondata]  {0} order by  ptypeid asc", sbWhere, pagesize, page));
+            strSql.Append(string.Format("SELECT TOP {1} [ptypeid] FROM ( SELECT ROW_NUMBER() OVER (ORDER BY each_totaldata_extensiondata.ptypeid asc) AS number, each_totaldata_extensiondata.[ptypeid] FROM [dbo].[each_totaldata_extensiondata]  {0} ) T WHERE number>{2} order by  ptypeid asc", sbWhere, pagesize, page));
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
@@ -226,7 +224,7 @@ namespace DBUtility.WEBEditionName
             count = SQLDBManger.getDbHelper(DBName).Query(strSlq).Tables[0].Rows.Count;
 
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format("SELECT TOP {1} [label_nub] ,[label_name] ,[label_issort],[Comment] FROM  ( SELECT   ROW_NUMBER() OVER (ORDER BY label_nub desc) AS number,[label_nub] ,[label_name] ,[label_issort],[Comment] FROM [dbo].[each_label] WHERE 1=1 {0} ){1} WHERE number>{1}*({2}-1)", strWhere, pagesize, page));
+            strSql.Append(string.Format("SELECT TOP {1} [label_nub] ,[label_name] ,[label_issort],[Comment] FROM  ( SELECT   ROW_NUMBER() OVER (ORDER BY label_nub desc) AS number,[label_nub] ,[label_name] ,[label_issort],[Comment] FROM [dbo].[each_label] WHERE 1=1 {0} ) T WHERE number>{1}*({2}-1)", strWhere, pagesize, page));
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
