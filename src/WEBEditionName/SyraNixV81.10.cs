@@ -51,13 +51,13 @@ namespace DBUtility.WEBEditionName
                         // work-place code or the row's TypeName has no comma; the second requires
                         // TypeName to appear inside the caller's WorkPlaceCode, so a NULL lookup
                         // excludes the row.
-                        strWhere += "--（查询仓库权限）" +
+                        strWhere += "--（查询仓库权限）\n" +
                                      "  AND  ( CHARINDEX(',',  " +
                                    "   dbo.Rtrim((SELECT REF.WorkPlaceCode FROM dbo.ReFactoryUser(nolock) AS REF WHERE REF.EmployeeCode = '" + loginid.Replace("'", "''") + "' and REF.workplacecode=BD.TypeName)) " +
-                                   "  ) <= 0  OR  CHARINDEX(',', BD.TypeName) <= 0 )   -- 仅查询自己的仓库权限" +
+                                   "  ) <= 0  OR  CHARINDEX(',', BD.TypeName) <= 0 )   -- 仅查询自己的仓库权限\n" +
                                    "  AND CHARINDEX( dbo.Rtrim(BD.TypeName)  ,    dbo.Rtrim((SELECT REF.WorkPlaceCode  FROM dbo.ReFactoryUser(nolock) AS REF  WHERE REF.EmployeeCode = '" + loginid.Replace("'", "''") + "'" + eworgnoStr +
-                                   "-- AND   BD.TypeName  =  REF.WorkPlaceCode-- 一个仓库一个人just for sql2014 " +
-                                   "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  " +
+                                   "-- AND   BD.TypeName  =  REF.WorkPlaceCode-- 一个仓库一个人just for sql2014 \n" +
+                                   "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  \n" +
                                    "  AND BD.TypeName IS NOT NULL";
                     }
                     else
@@ -65,9 +65,9 @@ namespace DBUtility.WEBEditionName
                         // When viewing another employee, only the containment check is applied,
                         // without the comma condition used for the caller's own view.
                         eworgnoStr = "AND ewo.EmployeeCode = '" + EtypeId.Replace("'", "''") + "'";
-                        strWhere += "--（查询仓库权限）" +
+                        strWhere += "--（查询仓库权限）\n" +
                                             "  AND CHARINDEX( dbo.Rtrim(BD.TypeName)  ,    dbo.Rtrim((SELECT REF.WorkPlaceCode  FROM dbo.ReFactoryUser(nolock) AS REF  WHERE REF.EmployeeCode = '" + loginid.Replace("'", "''") + "'" + eworgnoStr +
-                                            "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  " +
+                                            "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  \n" +
                                             "  AND BD.TypeName IS NOT NULL";
                     }
                 }
@@ -75,13 +75,13 @@ namespace DBUtility.WEBEditionName
                 {
                     // Without EtypeId, eworgnoStr is still empty here, so the permission subquery
                     // is limited only by the login id.
-                    strWhere += "--（查询仓库权限）" +
+                    strWhere += "--（查询仓库权限）\n" +
                                "  AND  ( CHARINDEX(',',  " +
                              "   dbo.Rtrim((SELECT REF.WorkPlaceCode FROM dbo.ReFactoryUser(nolock) AS REF WHERE REF.EmployeeCode = '" + loginid.Replace("'", "''") + "' and REF.workplacecode=BD.TypeName)) " +
-                             "  ) <= 0  OR  CHARINDEX(',', BD.TypeName) <= 0 )   -- 仅查询自己的仓库权限" +
+                             "  ) <= 0  OR  CHARINDEX(',', BD.TypeName) <= 0 )   -- 仅查询自己的仓库权限\n" +
                              "  AND CHARINDEX( dbo.Rtrim(BD.TypeName)  ,    dbo.Rtrim((SELECT REF.WorkPlaceCode  FROM dbo.ReFactoryUser(nolock) AS REF  WHERE REF.EmployeeCode = '" + loginid.Replace("'", "''") + "'" + eworgnoStr +
-                             "-- AND   BD.TypeName  =  REF.WorkPlaceCode-- 一个仓库一个人just for sql2014 " +
-                             "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  " +
+                             "-- AND   BD.TypeName  =  REF.WorkPlaceCode-- 一个仓库一个人just for sql2014 \n" +
+                             "))) >0  --CHARINDEX( 分类  , dbo. RTRIM (当前登陆人可查分类))大于0。其他查为null  \n" +
                              "  AND BD.TypeName IS NOT NULL";
                 }
             }
@@ -122,7 +122,8 @@ namespace DBUtility.WEBEditionName
             --ROW_NUMBER() OVER(  ORDER BY  ISNULL(ReOrgnization.CountOfSigniIn,100) DESC, ISNULL(XTZD BtypeCountXTZD,100) DESC, Btype.Code ASC, GR.SignTime DESC ) AS  RowNumber, 
             --CASE  WHEN ISNULL(Btype.[Data01],100)<> 100 THEN  Btype.[Data01] Else  ReOrgnization.CountOfSigniIn END  命中率排站,
             --CASE  WHEN ISNULL(Btype.[Data06],100)<> 100 THEN   Btype.[Data06]   Else   XTZD BtypeCountXTZD  END    终端执行规范排站,
-            --GR.NUB 唯一键, * FROM (");
+            --GR.NUB 唯一键, * FROM (
+");
             sb.Append(@"    select TempSign.* from ( SELECT  
                                                     (select count(*) from subordinate ) as orgCount,
                                                     BD.BTypeID AS BTypeID, -- 往来单位ID
@@ -170,10 +171,9 @@ namespace DBUtility.WEBEditionName
                                                             where wt.state=1 AND wt.NUB in (select wtd.nub from WorkPlanTypeDetail as wtd  where  wtd.state=1)
                                                             group by wt.BTypeID) as wtyp on gr.BtypeID=wtyp.BTypeID  
                                                     WHERE ");
-            // This closes parentheses and the aliases X and V that the statement text does not
-            // open; it only runs if the text as a whole has matching brackets.
-            sb.Append(@" ed.etypename in ((SELECT toFullName from subordinate)) ) TempSign   ) X ) V  ");
-            sb.Append(" WHERE 1=1  " + strWhere + " \n ");
+            // The filters are applied inside TempSign, where the aliases BD and GR exist.
+            sb.Append(@" ed.etypename in ((SELECT toFullName from subordinate)) ");
+            sb.Append(" " + strWhere + " \n ) TempSign \n ");
             sb.Append(" ORDER BY orgCount,CreatTime desc \n ");
 
             // The first query is run only to count matching rows for paging; its rows are
@@ -185,20 +185,21 @@ namespace DBUtility.WEBEditionName
             //在查询具体内容
             sb = new StringBuilder();
             sb.Append(@"  SELECT  *  FROM ( ");
+            sb.Append(@"  SELECT  BD.*, ROW_NUMBER () OVER (ORDER BY  [CreatTime] ASC) AS  RowNumber  FROM ( ");
             sb.Append(@" SELECT [BTypeID], [BtypeCode],T2.FullName AS BtypeName,
                                                [BtypeXZQH], [LocalPhotoPath],  [EtypeCode],
                                                [EmployeeCode], [EtypeIfInUse], [Data218], [CreatTime], 
 			                                   [SignTime],    [SignTime02],  [Latitude],  [Antitoneness],
                                                [Latitude2],   [Antitoneness2],[Accuracy],  [Data229],[Btype_Code], 
                                                 [Data235], [Data94], ");
-            sb.Append(@" T2.TypeName, T2.Code, ROW_NUMBER () OVER (ORDER BY  [CreatTime] ASC) AS  RowNumber ");
+            sb.Append(@" T2.TypeName, T2.Code ");
             sb.Append(@" FROM  [V_BtypeSign] WITH (NOLOCK) LEFT JOIN BusinessUnit AS T2 WITH (NOLOCK) ON  T2.Code=BtypeCode ");
             sb.Append(@" ) AS BD ");
-            // The same strWhere is reused here, but it refers to aliases BD and GR; in this outer
-            // query BD is the derived table, so every column the filters name must exist in the
-            // inner select list.
-            sb.Append(@"  WHERE 1=1  " + strWhere + @" 
-                AND [RowNumber] >= " + (page + 1) + @" 
+            // The same strWhere is reused here with GR mapped to BD; in this query BD is the
+            // derived table, so every column the filters name must exist in the inner select list.
+            sb.Append(@"  WHERE 1=1  " + strWhere.Replace("AND GR.", "AND BD.") + @" 
+                ) AS P
+                WHERE [RowNumber] >= " + (page + 1) + @" 
                 AND [RowNumber] <= " + (page + pagesize) + @" 
         ORDER BY [CreatTime] ASC ");
             dt = SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
@@ -213,9 +214,12 @@ namespace DBUtility.WEBEditionName
                 {
                     TimeSpan value;
                     // CreatTime and SignTime both come from GR.SignTime in the query, so this
-                    // difference is always zero and Data218 starts as "0.00" for each row.
+                    // difference is always zero and is written only while Data218 is still empty.
                     value = Convert.ToDateTime(dt.Rows[i]["CreatTime"]).Subtract(Convert.ToDateTime(dt.Rows[i]["SignTime"]));
-                    dt.Rows[i]["Data218"] = double.Parse(value.TotalMinutes.ToString()).ToString("f2");
+                    if (dt.Rows[i]["Data218"].ToString() == "")
+                    {
+                        dt.Rows[i]["Data218"] = double.Parse(value.TotalMinutes.ToString()).ToString("f2");
+                    }
                     // The last row has no next row, so only its own duration is written.
                     if (i != dt.Rows.Count - 1)
                     {
@@ -230,8 +234,7 @@ namespace DBUtility.WEBEditionName
                             // own duration.
                             TimeSpan ts1 = Convert.ToDateTime(dt.Rows[i + 1]["SignTime"]).Subtract(Convert.ToDateTime(dt.Rows[i]["CreatTime"]));
                             // The value is written into the next row before the loop reaches it;
-                            // that row's own pass then overwrites Data218 again with its zero
-                            // duration.
+                            // that row's own pass then keeps it.
                             dt.Rows[i + 1]["Data218"] = double.Parse(ts1.TotalMinutes.ToString()).ToString("f2");
                         }
                     }
