@@ -27,7 +27,7 @@ namespace DBUtility.WEBEditionName
         public override int UpdateSeniorCallPlanning(string billid, string etypeid, string date, string name, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("Update t_senior_staff_call_plan set ETypeID=" + SqlNumber(etypeid) + ", alarm_title='" + SqlText(name) + "', alarm_time=(select case when day(" + date + ")=day(getdate()) then CONVERT(nvarchar(100),getdate(),23)+' 00:00:00' else CONVERT(nvarchar(100)," + date + ",23)+' 23:59:59' end) where BillID=" + SqlNumber(billid) + "");
+            strSql.Append("Update t_senior_staff_call_plan set ETypeID=" + SqlNumber(etypeid) + ", alarm_title='" + SqlText(name) + "', alarm_time=(select case when day('" + SqlText(date) + "')=day(getdate()) then CONVERT(nvarchar(100),getdate(),23)+' 00:00:00' else CONVERT(nvarchar(100),'" + SqlText(date) + "',23)+' 23:59:59' end) where BillID=" + SqlNumber(billid) + "");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
 
@@ -180,8 +180,8 @@ namespace DBUtility.WEBEditionName
             int num = 0;//去重后用来定义Sort
 
 
-            StringBuilder strSql1 = new StringBuilder();//判断除了本期绑定的这些客户区域外有没有该同样客户区域的记录
-            strSql1.Append("select BillID from t_btype_customers where localId<>" + BtypeLode + "");
+            StringBuilder strSql1 = new StringBuilder();//判断该客户区域是否已有记录
+            strSql1.Append("select BillID from t_btype_customers where localId=" + BtypeLode + "");
 
             DataTable dt2 = SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0];
             if (dt2.Rows.Count > 0)
@@ -231,8 +231,8 @@ namespace DBUtility.WEBEditionName
             if (dt.Rows.Count > 0)
             {
                 int num = 0;
-                StringBuilder strSql1 = new StringBuilder();//判断除了本期绑定的这些客户区域外有没有该同样客户区域的记录
-                strSql1.Append("select BillID from t_btype_customers where localId<>" + BtypeLode + "");
+                StringBuilder strSql1 = new StringBuilder();//判断该客户区域是否已有记录
+                strSql1.Append("select BillID from t_btype_customers where localId=" + BtypeLode + "");
 
                 DataTable dt2 = SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0];
                 if (dt2.Rows.Count > 0)
