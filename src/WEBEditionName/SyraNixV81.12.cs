@@ -25,6 +25,9 @@ namespace DBUtility.WEBEditionName
         {
             string where = string.Empty;
             string where_nh = string.Empty;
+            userid = EscapeSqlLiteral(userid);
+            begindate = EscapeSqlLiteral(begindate);
+            enddate = EscapeSqlLiteral(enddate);
             if (!string.IsNullOrEmpty(userid))
             {
                 where += string.Format(" and b.{0}={1}{2}{1} ", "salesid", "'", userid);
@@ -109,7 +112,7 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
 
 
                 isold = new StringBuilder();
-                StringBuilder sb1 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id'");
+                StringBuilder sb1 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
                 StringBuilder sb2 = isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
                 StringBuilder sb3 = isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
                 StringBuilder sb4 = isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
@@ -131,7 +134,7 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
                 int b = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sbInsert.ToString());
 
                 StringBuilder sbsale = new StringBuilder();
-                sbsale.Append(@"select count(111)");
+                sbsale.Append(@"select count(111) from Sales_record_detail");
                 count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sbsale.ToString());
                 StringBuilder sb24 = new StringBuilder();
                 StringBuilder sb25 = sb24.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
@@ -147,7 +150,7 @@ order by createDateTime
                 StringBuilder sb = new StringBuilder();
                 sb.Append(string.Format(@"
                 delete  FROM Sales_record_detail where createDateTime>='{1}' and createDateTime<='{2}' and billId='{0}'
-                    ", billid, billdate, enddate));
+                    ", EscapeSqlLiteral(billid), EscapeSqlLiteral(billdate), EscapeSqlLiteral(enddate)));
                 
                 StringBuilder isold = new StringBuilder();
                 string isold_ = "2";
@@ -161,7 +164,7 @@ order by createDateTime
                 }
 
                 isold = new StringBuilder();
-                StringBuilder sb2 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id'");
+                StringBuilder sb2 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
                 StringBuilder sb3 = isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
                 StringBuilder sb4 = isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
                 StringBuilder sb5 = isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
@@ -181,7 +184,7 @@ order by createDateTime
                 int b = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sbDelete.ToString());
 
                 StringBuilder sb19 = new StringBuilder();
-                sb19.Append(@"select count(111)");
+                sb19.Append(@"select count(111) from Sales_record_detail");
                 count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sb19.ToString());
                 StringBuilder sb20 = new StringBuilder();
                 StringBuilder sb21 = sb20.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
@@ -206,7 +209,7 @@ order by createDateTime
         public override int SaveCallPlanning(string billid, string strdate, string enddate, string etypeid, string LoginId, string DBName)
         {
             string warehouse = string.Empty;//對應的辦事處
-            string cmd = string.Format(@"select {0} from fooduser where {1}={2}{3}{2}   ", "warehouseid", "id", "'", etypeid);
+            string cmd = string.Format(@"select {0} from fooduser where {1}={2}{3}{2}   ", "warehouseid", "id", "'", EscapeSqlLiteral(etypeid));
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(cmd).Tables[0];
             if (dt.Rows.Count > 0)
             {
@@ -215,7 +218,7 @@ order by createDateTime
             DateTime dtbegin = Convert.ToDateTime(strdate);
             DateTime dtend = Convert.ToDateTime(enddate);
             int days = (dtend - dtbegin).Days + 1;
-            string sqlstr = "insert into  Sales_Call_Planning(etypeid,warehouseid, createdate, createby, earlyInTime, lateOutTime,billid) select " + etypeid + "," + warehouse + ", " + "'" + strdate + "'" + "," + "'" + enddate + "'" + "," + days + "," + LoginId + ",'" + billid + "'";
+            string sqlstr = "insert into  Sales_Call_Planning(etypeid,warehouseid, createdate, createby, earlyInTime, lateOutTime,billid) select '" + EscapeSqlLiteral(etypeid) + "'," + warehouse + ", " + "'" + EscapeSqlLiteral(strdate) + "'" + "," + "'" + EscapeSqlLiteral(enddate) + "'" + "," + days + ",'" + EscapeSqlLiteral(LoginId) + "','" + EscapeSqlLiteral(billid) + "'";
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlstr);
         }
 
@@ -258,7 +261,7 @@ order by createDateTime
         {
             string sql = string.Format(@"select * from sysfunctions  where 
                 id not in(select funid from sysrightsdetail where kindid={0})
-                ", loginid);
+                ", "'" + EscapeSqlLiteral(loginid) + "'");
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -276,7 +279,7 @@ order by createDateTime
             string sql1 = string.Format(@"select count(1111) from 
                                     sysfunctions
                                     left join sysrightsdetail on sysrightsdetail.funid = sysfunctions.id
-                                    where kindid={0} and issure = '1' ", loginid);
+                                    where kindid={0} and issure = '1' ", "'" + EscapeSqlLiteral(loginid) + "'");
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"
@@ -290,7 +293,7 @@ order by createDateTime
                 left join sysrightsdetail on sysrightsdetail.funid = sysfunctions.id
                 where kindid={3} and issure = '1' order by sysfunctions.id 
                 ) order by sysfunctions.id
-                ", pagesize,loginid, page, loginid));
+                ", pagesize, "'" + EscapeSqlLiteral(loginid) + "'", page, "'" + EscapeSqlLiteral(loginid) + "'"));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -316,7 +319,7 @@ order by createDateTime
         public override int DelJurisdiction(string num, string rightid, string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(@"delete from sysrightsdetail where kindid={0} and id={1}", rightid, num));
+            sb.Append(string.Format(@"delete from sysrightsdetail where kindid='{0}' and id='{1}'", EscapeSqlLiteral(rightid), EscapeSqlLiteral(num)));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
@@ -332,15 +335,15 @@ order by createDateTime
             StringBuilder str = new StringBuilder();
             if (!string.IsNullOrEmpty(loginid))
             {
-                str.Append(string.Format(" and {0}={1}{2}{1} ", "createby", "'", loginid));
+                str.Append(string.Format(" and {0}={1}{2}{1} ", "createby", "'", EscapeSqlLiteral(loginid)));
             }
             if (!string.IsNullOrEmpty(date))
             {
-                str.Append(string.Format(" and {0}={1}{2}{1} ", "createdate", "'", date));
+                str.Append(string.Format(" and {0}={1}{2}{1} ", "createdate", "'", EscapeSqlLiteral(date)));
             }
             if (!string.IsNullOrEmpty(endDate))
             {
-                str.Append(string.Format(" and {0}={1}{2}{1} ", "enddate", "'", endDate));
+                str.Append(string.Format(" and {0}={1}{2}{1} ", "enddate", "'", EscapeSqlLiteral(endDate)));
             }
             string sql1 = string.Format(@"select count(1) from Sales_Call_Planning
                                                              where 1=1 {0}  ", str);
