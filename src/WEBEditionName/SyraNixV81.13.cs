@@ -330,18 +330,18 @@ namespace DBUtility.WEBEditionName
             customerid = EscapeSqlLiteral(customerid);
             num = EscapeSqlLiteral(num);
             StringBuilder sb = new StringBuilder();
-            sb.Append("delete from SphdCusTomSub where spid='" + billid + "' and customerid='" + customerid + "' and discount='" + num + "';");
+            sb.Append("delete from SphdCusTomSub where spid='" + billid + "' and customerid='" + customerid + "' and sort='" + num + "';");
             int a = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
             if (a > 0)
             {
                 StringBuilder sb1 = new StringBuilder();
-                sb1.Append("update SphdCusTomSub set discount=discount-1 where spid='" + billid + "' and discount>'"+num+"';");
+                sb1.Append("update SphdCusTomSub set sort=sort-1 where spid='" + billid + "' and sort>'"+num+"';");
                 sb1.Append("select distinct cus.*,lode.name as salemode from SphdCusTomSub sub inner join customers as cus on sub.customerid=cus.customerid left join salemode as lode on cus.salemodeid=lode.salemodeid where sub.spid='" + billid + "' ");
                 DataTable dt2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sb1.ToString()).Tables[0];
                 if (!(dt2.Rows.Count > 0))
                 {
                     StringBuilder sb2 = new StringBuilder();
-                    sb2.Append("delete from SphdCusTom where spid='" + billid + "' ");
+                    sb2.Append("delete from SphdCusTomSimple where spid='" + billid + "' ");
                     int st = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb2.ToString());
                 }
             }
