@@ -22,11 +22,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (selType == "1")
                 {
-                    sqlWhere = string.Format(" and ShopName like '%{0}%' ", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopName like '%{0}%' ", EscapeSql(nameORcode));
                 }
                 else
                 {
-                    sqlWhere = string.Format(" and ShopCode like '%{0}%' ", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopCode like '%{0}%' ", EscapeSql(nameORcode));
                 }
             }
             string sql = string.Format(@"select * from (
@@ -52,11 +52,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (selType == "1")
                 {
-                    sqlWhere = string.Format("and ShopName like '%{0}%'", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopName like '%{0}%'", EscapeSql(nameORcode));
                 }
                 else if (selType == "2")
                 {
-                    sqlWhere = string.Format("and ShopCode like '%{0}%'", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopCode like '%{0}%'", EscapeSql(nameORcode));
                 }
             }
             strSql = string.Concat("SELECT count(1) FROM [Sys_Shop] where Flag = 1 ", sqlWhere);
@@ -92,11 +92,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (selType == "1")
                 {
-                    sqlWhere = string.Format(" and ShopName like '%{0}%' ", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopName like '%{0}%' ", EscapeSql(nameORcode));
                 }
                 else
                 {
-                    sqlWhere = string.Format(" and TimeSegName like '%{0}%' ", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and TimeSegName like '%{0}%' ", EscapeSql(nameORcode));
                 }
             }
             string sql = string.Format(@"select * from (
@@ -122,11 +122,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (selType == "1")
                 {
-                    sqlWhere = string.Format("and ShopName like '%{0}%'", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and ShopName like '%{0}%'", EscapeSql(nameORcode));
                 }
                 else if (selType == "2")
                 {
-                    sqlWhere = string.Format("and TimeSegName like '%{0}%'", EscapeSql(nameORcode));
+                    sqlWhere += string.Format(" and TimeSegName like '%{0}%'", EscapeSql(nameORcode));
                 }
             }
             strSql = string.Concat("SELECT count(1) FROM [Dis_DispatcherTimeSeg] where Flag = 1 ", sqlWhere);
@@ -135,7 +135,7 @@ namespace DBUtility.WEBEditionName
 
         public override DataTable GetBranchBack(int pagesize, int page, string parid, string DBName)
         {
-            string sql = "select * from (select *,row_number() over(order by ShopCode) as RowNo from Dis_DispatcherTimeSeg " + string.Format("where Flag = 1 and ParentShopID = '{0}')t ", EscapeSql(parid)) + string.Format("where t.RowNo between {0} and {1} ", page + 1, page + pagesize);
+            string sql = "select * from (select *,row_number() over(order by DisPatcherTimeSegCode) as RowNo from Dis_DispatcherTimeSeg " + string.Format("where Flag = 1 and DisPatcherTimeSegCode in (select DisPatcherTimeSegCode from Dis_DisPatcherTimesegShop where Flag = 1 and ShopCode = '{0}'))t ", EscapeSql(parid)) + string.Format("where t.RowNo between {0} and {1} ", page + 1, page + pagesize);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -160,13 +160,13 @@ namespace DBUtility.WEBEditionName
 
             if (aSel == "0" && aCondition != "")
             {
-                strWhere = string.Format(" and a.{0} like '%{1}%'", "UserCode", EscapeSql(aCondition));
+                strWhere += string.Format(" and a.{0} like '%{1}%'", "UserCode", EscapeSql(aCondition));
             }
             else if (aSel == "1" && aCondition != "")
             {
-                strWhere = string.Format(" and a.{0} like '%{1}%'", "UserName", EscapeSql(aCondition));
+                strWhere += string.Format(" and a.{0} like '%{1}%'", "UserName", EscapeSql(aCondition));
             }
-            string sql = string.Format("SELECT isnull(usercode,'') usercode,isnull([UserName],'') username from Sys_Op where flag = 1 {0}", strWhere);
+            string sql = string.Format("SELECT isnull(usercode,'') usercode,isnull([UserName],'') username from Sys_Op a where flag = 1 {0}", strWhere);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -197,7 +197,7 @@ namespace DBUtility.WEBEditionName
             {
                 strSearch = string.Format(" and a.{0} like '%{1}%'", "UserName", EscapeSql(aCondition));
             }
-            string sql = string.Format(@"select usercode,username from Sys_op where flag = 1 {0}", strSearch);
+            string sql = string.Format(@"select usercode,username from Sys_op a where flag = 1 {0}", strSearch);
             if (!string.IsNullOrEmpty(strWhere))
             {
                 sql = sql + strWhere;
