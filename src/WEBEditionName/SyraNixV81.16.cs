@@ -100,8 +100,8 @@ namespace DBUtility.WEBEditionName
             strData = new StringBuilder();
             strData.Append("update ou set 外勤考勤状态='外勤考勤状态'");
             strData.Append("from v_AttendanceRecord a inner join ou on a.empid=ou.EmpId ");
-            strData.Append("where outerattendance=1 and datediff(d,OA_Out_BeginDate,OA_Out_EndDate)>=2 and OA_Out_BeginDate<='2021-8-1' ");
-            strData.Append("and OA_Out_EndDate>='2021-8-31' ");
+            strData.Append("where outerattendance=1 and datediff(d,OA_Out_BeginDate,OA_Out_EndDate)>=2 and OA_Out_BeginDate<='" + year + "-" + mouth + "-1' ");
+            strData.Append("and OA_Out_EndDate>='" + year + "-" + mouth + "-" + days + "' ");
             for (int i = 1; i <= days; i++)
             {
                 strData.Append(StringTable.GetString2(179470) + i + StringTable.GetString2(179477));
@@ -160,7 +160,7 @@ namespace DBUtility.WEBEditionName
                         str = time.Split('-');
                         workdaystr = str[2];
 
-                        if (int.Parse(workdaystr) < int.Parse(i.ToString()))
+                        if (new DateTime(year, mouth, i) > DateTime.Now.Date)
                         {
 
                             dt.Rows[j][day] = "";
