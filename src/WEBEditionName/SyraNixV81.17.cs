@@ -224,8 +224,8 @@ namespace DBUtility.WEBEditionName
                 strSql.Append(" and att.EmployeeID='" + EscapeSqlText(employeeid) + "'");
             if (starttime.Length != 0)
             {
-                if (starttime.Length > 10)
-                    strSql.Append(" and convert(varchar(10),att.dtAttendance,120)='" + EscapeSqlText(starttime) + "'");
+                if (starttime.Length >= 10)
+                    strSql.Append(" and convert(varchar(10),att.dtAttendance,120)='" + EscapeSqlText(starttime.Substring(0, 10)) + "'");
                 else
                     strSql.Append(" and convert(varchar(7),att.dtAttendance,120)='" + EscapeSqlText(starttime) + "'");
             }
