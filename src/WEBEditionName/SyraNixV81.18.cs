@@ -56,25 +56,25 @@ namespace DBUtility.WEBEditionName
             string stropW = string.Empty;
             if (chk1 == "是")
             {
-                stropW = "orderby vchcode desc limit 0";
+                stropW = " order by vchcode desc limit 0";
             }
-            else stropW = "orderby vchcode desc";
+            else stropW = " order by vchcode desc";
             // strwhere is appended only to the HProduce branch, so the DProduce rows ignore every
             // filter. Both branches must keep the same column count and order for union all, and
             // the empty string literals fill the columns DProduce lacks.
-            string sql = @"select vchCode,vchCode as ID,Memo, StdMoney,vchTitle,'' as  CusCode,'' as EmpCode,ImgType,addtime as AddDate,'' as INUM  from  DProduce where vchtype='212' "+ stropW + "  union all  select vchCode,vchCode as ID,Memo, StdMoney,vchTitle,CusCode,EmpCode,ImgType,BillDate as AddDate,INUM  from  HProduce where vchtype='212' " + strwhere + " " + stropW + ""
+            string sql = @"select * from (select vchCode,vchCode as ID,Memo, StdMoney,vchTitle,'' as  CusCode,'' as EmpCode,ImgType,addtime as AddDate,'' as INUM  from  DProduce where vchtype='212' "+ stropW + ")  union all  select vchCode,vchCode as ID,Memo, StdMoney,vchTitle,CusCode,EmpCode,ImgType,BillDate as AddDate,INUM  from  HProduce where vchtype='212' " + strwhere + " " + stropW + ""
             ;
             System.Data.DataTable headertable = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             // count is the total number of rows in the unpaged union, taken before any paging.
             count = headertable.Rows.Count;
-            string getbillidsql = @" select  DocCodepk from  HProduce where vchtype='212'" + stropW + "  union all  select DocCodepk from  DProduce where vchtype='212'  " + strwhere + " " + stropW;
+            string getbillidsql = @" select * from (select  DocCodepk from  HProduce where vchtype='212'" + stropW + ")  union all  select * from (select DocCodepk from  DProduce where vchtype='212'  " + strwhere + " " + stropW + ")";
             StringBuilder str = new StringBuilder();
             string billid = "";
             string billidsqlto = @"select BillINID from HTemppd";
             billid = SQLDBManger.getDbHelper(DBName).sqltoname(billidsqlto, 0);
-            // HTemppd is cleared only when sqltoname returns "0" for BillINID. Otherwise the
-            // insert below adds to the rows already there.
-            if (billid == "0")
+            // HTemppd is cleared when sqltoname returns a BillINID other than "0", so the
+            // insert below does not add to rows already there.
+            if (billid != "0")
             {
                 str = new StringBuilder();
                 str.Append(@"delete from HTemppd");
@@ -111,7 +111,7 @@ limit ", pagesize, @" offset ", page, "");
             // Puts a synthetic first row with code '0' and name '所有' so callers can offer an "all"
             // choice. Its four columns must match the ImgType columns for union all.
             string sql = string.Format(@"select '0' as typeusercode,'所有' as typename, 0 as isstop ,'0' as upinfostr2 union all 
-select typeusercode,typename as 打印单位,isstop, upinfostr2 from ImgType   order by upinfostr1", new object[0]);
+select * from (select typeusercode,typename as 打印单位,isstop, upinfostr2 from ImgType   order by upinfostr1)", new object[0]);
 
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
@@ -139,15 +139,14 @@ select typeusercode,typename as 打印单位,isstop, upinfostr2 from ImgType   o
         {
             string strsql = @"select Max(typeusercode)  as typeusercode from ImgType";
 
-            var upci = SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql).ToString();
+            var upci = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql));
             string typeusercode = string.Empty;
 
-            // The number is read from the fourth character of the current largest code onward.
-            // int.Parse throws if that part is not all digits, and an empty table gives nothing to
-            // parse.
-            int SID = int.Parse(upci.Substring(3)) + 1;
-            if (SID < 10) upci = "ZB0" + SID; //补零
-            typeusercode = "ZB" + SID;
+            // The number is read from the third character of the current largest code onward.
+            // int.Parse throws if that part is not all digits, and an empty table starts at 1.
+            int SID = string.IsNullOrEmpty(upci) ? 1 : int.Parse(upci.Substring(2)) + 1;
+            if (SID < 10) typeusercode = "ZB0" + SID; //补零
+            else typeusercode = "ZB" + SID;
 
             // Only the type name comes from the caller and is escaped. The code is built here.
             string sql = string.Format(@"insert into ImgType(typeusercode, typename) values('{0}','{1}') ", typeusercode, EscapeSqlLiteral(typename));
@@ -164,7 +163,7 @@ select typeusercode,typename as 打印单位,isstop, upinfostr2 from ImgType   o
         {
             var isSql = string.Format(@"select count(typename) from ImgType where typename='{0}'", EscapeSqlLiteral(typename));
             System.Data.DataTable dt1 = SQLDBManger.getDbHelper(DBName).Query(isSql).Tables[0];
-            return (int)dt1.Rows[0][0] > 0;
+            return Convert.ToInt32(dt1.Rows[0][0]) > 0;
         }
 
         /// <summary>
