@@ -23,16 +23,19 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetWallShowPhotoes(string numcount, string ptypeid, string DBName)
         {
             StringBuilder strcmd = new StringBuilder();
+            string strtop = "";
             if (!string.IsNullOrEmpty(ptypeid.ToString().Trim()) && ptypeid.ToString().Trim() != "")
-                strcmd.Append(string.Concat("ptypeid in (SELECT [classid] FROM [FoodBasic].[dbo].[tClasscodes]  where parid=", ToSqlNumber(ptypeid)
-                    , ") and productimg is not null and active=0 and top ", ToSqlNumber(numcount)));
+            {
+                strcmd.Append(string.Concat(" where ptypeid in (SELECT [classid] FROM [FoodBasic].[dbo].[tClasscodes]  where parid=", ToSqlNumber(ptypeid)
+                    , ") and productimg is not null and active=0"));
+                strtop = string.Concat("top ", ToSqlNumber(numcount), " ");
+            }
 
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Concat(@"select * from (SELECT distinct productnum, case when ISNULL(Pos_alias,'')='' then productname else Pos_alias  end as productname, Fdescription, '' as productclass,[productimg]
+            sb.Append(string.Concat("select ", strtop, @"* from (SELECT distinct productnum, case when ISNULL(Pos_alias,'')='' then productname else Pos_alias  end as productname, Fdescription, '' as productclass,[productimg]
                   ,D.name as dms, 0 as managetype, productnum as matercode,getdate() as applytime,0 as selects,0 as exitCar
               FROM [FoodBasic].[dbo].[tproduction] A
-              left join FoodBasic.dbo.tDMS D on A.dms=D.id", strcmd, @")
-               D ) as S"));
+              left join FoodBasic.dbo.tDMS D on A.dms=D.id", strcmd, @") as S"));
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
 
@@ -53,7 +56,7 @@ namespace DBUtility.WEBEditionName
                     string productnum = dt.Rows[RowsIndex]["AddFile"].ToString();
 
                     StringBuilder sb = new StringBuilder();
-                    sb.Append(string.Concat(@"select * FROM [customer_zzm01].[dbo].[t_SMimg] where productnum ='", EscapeSqlText(typeid), "'"));
+                    sb.Append(string.Concat(@"select * FROM [customer_zzm01].[dbo].[t_SMimg] where productnum ='", EscapeSqlText(productnum), "'"));
                     DataTable dtImg = SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
                     if (dtImg != null && dtImg.Rows.Count > 0)
                     {
@@ -145,16 +148,16 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int SaveLatLong(string Lat, string Long, string typeid, string DBName)
         {
-            string strSQL = " Update  [FoodBasic].[dbo].[tcust] set FLongitude='" + EscapeSqlText(Long) + "', FLatitude ='" + EscapeSqlText(Lat) + "',ModifyTime ='" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "'";
+            string strSQL = " Update  [FoodBasic].[dbo].[tcust] set FLongitude='" + EscapeSqlText(Long) + "', FLatitude ='" + EscapeSqlText(Lat) + "',ModifyTime ='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "'";
             strSQL += " where ptypeid='" + EscapeSqlText(typeid) + "'";
 
             int count = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSQL);
             if (count == 0)
             {
                 string strsql = "";
-                strsql += " insert into [FoodBasic].[dbo].[tcust](FNUM,FLongitude , FLatitude";
+                strsql += " insert into [FoodBasic].[dbo].[tcust](FNUM,ptypeid,FLongitude , FLatitude";
                 strsql += " ,CreateTime )";
-                strsql += " values ('" + EscapeSqlText(typeid) + "','" + EscapeSqlText(Long) + "','" + EscapeSqlText(Lat) + "','" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+                strsql += " values ('" + EscapeSqlText(typeid) + "','" + EscapeSqlText(typeid) + "','" + EscapeSqlText(Long) + "','" + EscapeSqlText(Lat) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 strsql += "')";
                 count = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql);
             }
@@ -187,8 +190,8 @@ namespace DBUtility.WEBEditionName
         public override int GetAddressResolution(string btypeid, string Longitude, string Latitude, string DBName)
         {
             StringBuilder str = new StringBuilder();
-            str.Append(@" delete from [FoodBasic].[dbo].[t_trackingAddress] where CreatedTime<GETDATE()+10 ");
-            str.Append("insert into [FoodBasic].[dbo].[t_trackingAddress](btypeid,Longitude,Latitude,CreatedTime) values ('" + EscapeSqlText(btypeid) + "','" + EscapeSqlText(Longitude) + "','" + EscapeSqlText(Latitude) + "','" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "')");
+            str.Append(@" delete from [FoodBasic].[dbo].[t_trackingAddress] where CreatedTime<GETDATE()-10 ");
+            str.Append("insert into [FoodBasic].[dbo].[t_trackingAddress](btypeid,Longitude,Latitude,CreatedTime) values ('" + EscapeSqlText(btypeid) + "','" + EscapeSqlText(Longitude) + "','" + EscapeSqlText(Latitude) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')");
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
         }
@@ -205,7 +208,7 @@ namespace DBUtility.WEBEditionName
         public override int UpdateResolutionAddress(string btypeid, string Longitude, string Latitude, string DBName)
         {
             StringBuilder strsql = new StringBuilder();
-            strsql.Append("update [FoodBasic].[dbo].[t_trackingAddress] set Latitude='" + EscapeSqlText(Latitude) + "',Longitude='" + EscapeSqlText(Longitude) + "',CreatedTime = '" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "' where btypeid=" + ToSqlNumber(btypeid));
+            strsql.Append("update [FoodBasic].[dbo].[t_trackingAddress] set Latitude='" + EscapeSqlText(Latitude) + "',Longitude='" + EscapeSqlText(Longitude) + "',CreatedTime = '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where btypeid=" + ToSqlNumber(btypeid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql.ToString());
         }
 
@@ -268,7 +271,7 @@ namespace DBUtility.WEBEditionName
             count = SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0].Rows.Count;
 
             StringBuilder strbui = new StringBuilder();
-            strbui.Append(string.Format(@" select * from ( select * ,row_number() over(partition by id order by productnum) as Rownumber    
+            strbui.Append(string.Format(@" select * from ( select * ,row_number() over(order by productnum) as Rownumber    
                                          from (    SELECT distinct productnum,'' as productname,Fdescription,tClassCodes.classid as [id],[ProductImg]
                                                 ,[dms]
                                                 , 0 as managetype
