@@ -37,7 +37,7 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(nub))
             {
-                conion = conion + string.Format(@" and cus.Remark like '%{0}%'", EscapeSqlText(nub));
+                conion = conion + string.Format(@" and s.Remark like '%{0}%'", EscapeSqlText(nub));
             }
             
             string sqlCount = @"select COUNT(1) FROM stockbill s
@@ -53,7 +53,7 @@ namespace DBUtility.WEBEditionName
                                            (SELECT top {1}  billnumberid from stockbill s
                                             WHERE (s.Type='充值1' or s.Type='充值2' or s.Type='充值'or s.Type='退余额') {2} )
                                             and (s.Type='充值1' or s.Type='充值2' or s.Type='充值' or s.Type='退余额') {2}
-                                           order by FilingTime desc", pageSize, page, conion);
+                                           order by s.FilingTime desc", pageSize, page, conion);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
         #endregion
@@ -91,7 +91,7 @@ namespace DBUtility.WEBEditionName
 		                                    Case When Type='开卡' Then CardNumberId 
 		                                    Else Type 
 		                                    END AS NewType
-                                           from Balance WHERE  billnumberid not in (SELECT top {1}  billnumberid from Balance WHERE 1=1 {2} ) {2}
+                                           from Balance WHERE  billnumberid not in (SELECT top {1}  billnumberid from Balance WHERE 1=1 {2} order by FilingTime desc ) {2}
                                            order by FilingTime desc", pageSize, page, wheres);
             string sqlCount = @"select COUNT(1) FROM Balance WHERE 1=1 " + wheres;
             DataTable dtcount = SQLDBManger.getDbHelper(DBName).Query(sqlCount).Tables[0];
@@ -112,7 +112,7 @@ namespace DBUtility.WEBEditionName
             string tableName = "Customizedesign_v1";
             string sqlcolname = "SELECT name FROM sys.columns WHERE object_id=Object_id('Customizedesign_v1') and name='weclome'";
             tableName = SQLDBManger.getDbHelper(DBName).sqltoname(sqlcolname, 0);
-            if (tableName == "weclome")
+            if (tableName != "weclome")
             {
                 strSql = new StringBuilder();
                 strSql.Append("ALTER TABLE Customizedesign_v1 ADD weclome nvarchar(500)");
@@ -141,7 +141,7 @@ namespace DBUtility.WEBEditionName
             string insertSql = @"INSERT INTO dbo.sys_AntStaff (BillType, BillNumberId, BillDate, CustomerId, BuyName, EmplTypeName, EmplTypeId, SumPrice)
                                         SELECT bb.Type,bb.BillNumberId,bb.FilingTime,bb.CustomerId,sb.FastMarkId,sb.BuyName,sb.Type,bb.Integration
                                         FROM dbo.Balance  bb INNER JOIN dbo.StockBill sb ON bb.BillNumberId = sb.BillNumberId
-                                        WHERE 1=1  AND sb.Type in ('充值','充值1','充值2','退余额') AND (sb.CardType='充值' OR sb.CardType is null) AND  bb.ObjectName = '充值' " + contion;
+                                        WHERE 1=1  AND sb.Type in ('充值','充值1','充值2','退余额') AND (sb.CardType='充值' OR sb.CardType is null) AND  bb.ObjectName = '充值' AND NOT EXISTS (SELECT 1 FROM dbo.sys_AntStaff sa WHERE sa.BillNumberId = bb.BillNumberId AND sa.BillType = bb.Type) " + contion;
             ret = SQLDBManger.getDbHelper(DBName).ExecuteSql(insertSql);
 
             string tsql = "select * from sys_AntStaff order by filingtime desc";
@@ -219,7 +219,7 @@ namespace DBUtility.WEBEditionName
 		                                    convert(varchar,filingtime,120) 操作时间,
 		                                    Payment,
 		                                    Remark 备注
-                                           from Balance) t WHERE  1=1 {0}
+                                           from Balance WHERE  1=1 {0}) t WHERE  1=1
                                            order by 操作时间 desc ", wheres);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
@@ -237,14 +237,14 @@ namespace DBUtility.WEBEditionName
             string sql = "select top " + pageSize + " *"
                          + "	   from (SELECT  ROW_NUMBER() over (order by FilingTime desc)row,"
                          + "		a.MakeOutBillId,a.BillNumberId,a.Abstract_x,a.FastMarkId,a.BuyName,a.SellName,a.BranchId,a.districtid,a.regionnum,a.Type,b.Name regionname,"
-                         + "		a.BillStaff,a.BillDate,a.CheckBody,a.PayClass,Convert(decimal(18,2),CASE a.Amass LEFT JOIN YearOpen YearOpen ON a.BillNumberId = YearOpen.BillNumberId THEN YearOpen.YearMonetary ELSE a.Amass END) Amass,a.SumPrice,c.InFl,a.CheckTag,a.CheckTime,m.LocationName,n.Dept"
+                         + "		a.BillStaff,a.BillDate,a.CheckBody,a.PayClass,Convert(decimal(18,2),CASE WHEN YearOpen.BillNumberId IS NOT NULL THEN YearOpen.YearMonetary ELSE a.Amass END) Amass,a.SumPrice,c.InFl,a.CheckTag,a.CheckTime,m.LocationName,n.Dept"
                          + "		,sum(BC.SaleNumber)SaleNumber,a.DiscountPrice,a.Paymoney as Payment,a.PrintCount,a.BillStateId,a.FilingTime,a.FilingSignId,aa.Name typename,a.[IsPool],BillStateName=case when ISNULL(a.StatusId,0)=0 then '正常' else '已作废' end ,isnull((SELECT TOP 1 Integration FROM Balance WHERE BillNumberId = a.BillNumberId and BillType like '%消费'),0) Integration"
                          + "		,'商品金额：'+CONVERT(varchar,a.Amass)+'，会员：'+a.BuyName+'，会员卡号：'+a.FastMarkId,S.Payment,case when a.SumPrice=sum(S.Amount) then 1 else 0 end as flagId FROM dbo.StockBill a WITH(nolock)  LEFT JOIN BaseRegion b WITH(nolock) ON a.RegionNum = b.ID LEFT JOIN AccountL1Details c WITH(nolock) ON a.BranchId = c.ID"
                          + "		LEFT JOIN SelBillType aa WITH(nolock) ON a.TypeSortId = aa.MouldId LEFT JOIN YearOpen WITH(nolock) ON a.BillNumberId = YearOpen.BillNumberId  LEFT JOIN BaseLocation m WITH(nolock) ON a.WarehouseId = m.Id LEFT JOIN Staff n WITH(nolock) ON a.BillStaff = n.Id left join Accounts S WITH(nolock) on a.Billnumberid=S.BillNumberId left join BillContent BC on a.BillNumberId=BC.StockBillId"
                          + "		WHERE  CONCAT(a.CustomerId,a.BillNumberId) not in "
                          + "		(SELECT top " + page + "  CONCAT(CustomerId,BillNumberId) from StockBill WITH(nolock) WHERE   (select top 1 billnumberid FROM Balance  WITH(nolock) where BillNumberId not in (SELECT a.BillNumberId FROM stockbill as a where  (a.Type = '储值开单' OR a.Type = '库存开单' OR a.Type='商品换购' OR a.Type='撤消退余额' or a.Type = '储值退单' OR a.Type = '库存退单' OR a.Type='撤消余额做负' OR a.Type='撤消充值' OR a.Type = '转赠单' OR a.Type='商品调价' OR a.Type = '套餐开单' OR a.Type = '套餐退单' OR a.Type = '撤消充值')) and BillNumberId = a.BillNumberId and BillType like '%消费') is not null  " + billnumberid + "   group by a.CustomerId,a.BillNumberId order by FilingTime desc)"
                          + "		" + billnumberid + "  group by a.CustomerId,a.BillNumberId,a.Abstract_x,a.FastMarkId,a.BuyName,a.SellName,a.BranchId,a.districtid,a.regionnum,b.Name,BillStateName,"
-                         + "		a.BillStaff,a.BillDate,a.CheckBody,a.PayClass,CASE a.Amass LEFT JOIN YearOpen YearOpen ON a.BillNumberId = YearOpen.BillNumberId THEN YearOpen.YearMonetary ELSE a.Amass END,a.SumPrice,c.InFl,a.CheckTag,a.CheckTime,m.LocationName,n.Dept"
+                         + "		a.BillStaff,a.BillDate,a.CheckBody,a.PayClass,CASE WHEN YearOpen.BillNumberId IS NOT NULL THEN YearOpen.YearMonetary ELSE a.Amass END,a.SumPrice,c.InFl,a.CheckTag,a.CheckTime,m.LocationName,n.Dept"
                          + "		,isnull(a.SaleNumber,0),a.DiscountPrice,a.Paymoney,a.PrintCount,a.BillStateId,a.FilingTime,a.FilingSignId,aa.Name,S.Payment,a.MakeOutBillId,a.[IsPool],a.Type,a.StatusId,a.Amass,a.SumPrice) c";
             DataTable ds = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0]; 
             //获取记录总数量
@@ -266,7 +266,7 @@ namespace DBUtility.WEBEditionName
             string wheres = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                wheres += (" and Type = '" + EscapeSqlText(btypeid) + "'");
+                wheres += (" and sb.Type = '" + EscapeSqlText(btypeid) + "'");
             }
             if (!string.IsNullOrEmpty(loginid))
             {
@@ -276,7 +276,7 @@ namespace DBUtility.WEBEditionName
             string tableName = "Customizedesign_v1";
             string sqlcolname = "SELECT name FROM sys.columns WHERE object_id=Object_id('Customizedesign_v1') and name='weclome'";
             tableName = SQLDBManger.getDbHelper(DBName).sqltoname(sqlcolname, 0);
-            if (tableName == "weclome")
+            if (tableName != "weclome")
             {
                 strSql = new StringBuilder();
                 strSql.Append("ALTER TABLE Customizedesign_v1 ADD weclome nvarchar(500)");
@@ -304,7 +304,7 @@ namespace DBUtility.WEBEditionName
             string insertSql = @"INSERT INTO dbo.sys_AntStaff (BillType, BillNumberId, BillDate, CustomerId, BuyName, EmplTypeName, EmplTypeId, SumPrice)
                                         SELECT bb.Type,bb.BillNumberId,bb.FilingTime,bb.CustomerId,sb.FastMarkId,sb.BuyName,sb.Type,bb.Integration
                                         FROM dbo.Balance  bb INNER JOIN dbo.StockBill sb ON bb.BillNumberId = sb.BillNumberId
-                                        WHERE 1=1  AND sb.Type in ('充值','充值1','充值2','退余额') AND (sb.CardType='充值' OR sb.CardType is null) AND  bb.ObjectName = '充值' " + wheres;
+                                        WHERE 1=1  AND sb.Type in ('充值','充值1','充值2','退余额') AND (sb.CardType='充值' OR sb.CardType is null) AND  bb.ObjectName = '充值' AND NOT EXISTS (SELECT 1 FROM dbo.sys_AntStaff sa WHERE sa.BillNumberId = bb.BillNumberId AND sa.BillType = bb.Type) " + wheres;
             ret = SQLDBManger.getDbHelper(DBName).ExecuteSql(insertSql);
 
             strSql = new StringBuilder();
@@ -312,6 +312,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" DECLARE @rowsperpage int set @rowsperpage = " + pageSize + " ");
             strSql.Append(" set @whereSql1 = ' and CustomerId not in (''00000000000000000000'') AND (Type=''充值'' or Type=''充值1'' or Type=''充值2'' or Type = ''退余额'' ) '");
             strSql.Append(" set @whereSql1 = 'and StatusId!=''1''' + @whereSql1");
+            strSql.Append(" set @whereSql1 = @whereSql1 + N'" + EscapeSqlText(wheres) + "'");
             strSql.Append(" DECLARE @sqllll nvarchar(max)");
             strSql.Append(" DECLARE @startrownum int");
             strSql.Append(" set @startrownum = " + (pageSize * (pIndex - 1)) + " ");
@@ -338,7 +339,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(@"
 	exec sp_executesql @sqllll");
 
-            string countSql = "select sb.BillNumberId from stockbill sb where sb.StatusId!='1' and sb.CustomerId not in ('00000000000000000000') AND (sb.Type='充值' or sb.Type='充值1' or sb.Type='充值2' or sb.Type = '退余额')";
+            string countSql = "select sb.BillNumberId from stockbill sb where sb.StatusId!='1' and sb.CustomerId not in ('00000000000000000000') AND (sb.Type='充值' or sb.Type='充值1' or sb.Type='充值2' or sb.Type = '退余额')" + wheres;
             DataTable dtCount = SQLDBManger.getDbHelper(DBName).Query(countSql).Tables[0];
             recordCount = dtCount.Rows.Count;
 
