@@ -183,10 +183,10 @@ where CPT.type <> '0' and CPT.btypeid='{0}'", EscapeSqlLiteral(btypeid));
             // InvalidCastException.
             if ((int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql) > 0)
             {
-                // When any KaoqinSetTime row exists, the coordinates are written to every
-                // Kaoqinclient row; otherwise a new Kaoqinclient row holding only the coordinates
+                // When any KaoqinSetTime row exists, the coordinates are written to the
+                // KaoqinSetTime row; otherwise a new Kaoqinclient row holding only the coordinates
                 // is inserted.
-                txtSql = string.Format("update Kaoqinclient set longitudelatitude='{0}'", EscapeSqlLiteral(lonLat));
+                txtSql = string.Format("update KaoqinSetTime set longitudelatitude='{0}'", EscapeSqlLiteral(lonLat));
             }
             else
             {
@@ -383,12 +383,11 @@ where a.BillKindType=12 and a.billcode is not null and a.isactive = 0 and q.iscl
                 for (int i = 0; i < arrBtypeids.Length; i++)
                 {
                     string newBtypeId = arrBtypeids[i].Substring(0, arrBtypeids[i].IndexOf(','));
-                    // An entry of "0" always writes its condition without a leading "and", even
-                    // when it is not the first entry, so "0" after another id produces two
-                    // conditions with no "and" between them and the query fails into the catch.
+                    // An entry of "0" writes its condition without a leading "and" only when it is
+                    // the first entry.
                     if (newBtypeId.Equals("0"))
                     {
-                        strSqlSha += string.Format(@" btypeid != '{0}'", 0);
+                        strSqlSha += string.Format(i == 0 ? @" btypeid != '{0}'" : @" and btypeid != '{0}'", 0);
                     }
                     else if (i == 0)
                     {
