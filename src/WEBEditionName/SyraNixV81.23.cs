@@ -34,7 +34,7 @@ namespace DBUtility.WEBEditionName
             {
                 return new DataTable();
             }
-            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 Btypeid FROM promoBtype \r\n\t\t                WHERE promoBtype.Ma_id=b.Ma_id AND promoBtype.Btypeid=b.Btypeid) AS gsysflag FROM \r\n\t\t                ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,*  FROM btype1 WHERE Ma_id='{2}' ) b \r\n\t\t                WHERE ROW_ID >{0}*({1}-1) order by Btypeid", new object[] { pagesize, page, SqlText(billNid) });
+            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 Btypeid FROM promoBtype \r\n\t\t                WHERE promoBtype.Ma_id=b.Ma_id AND promoBtype.Btypeid=b.Btypeid) AS gsysflag FROM \r\n\t\t                ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,*  FROM btype1 WHERE Ma_id='{2}' ) b \r\n\t\t                WHERE ROW_ID >{0}*({1}-1) order by ROW_ID", new object[] { pagesize, page, SqlText(billNid) });
             string str2 = string.Format("select count(1) from btype1 b WHERE b.Ma_id='{0}'", SqlText(billNid));
             count = (int) SQLDBManger.getDbHelper(DBName).GetFirstCell(str2);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -82,8 +82,8 @@ namespace DBUtility.WEBEditionName
             {
                 return new DataTable();
             }
-            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 ptypeid FROM promoPtype WHERE promoPtype.Ma_id=b.Ma_id AND promoPtype.ptypeid=b.ptypeid) \r\n\t\t                                AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM btype WHERE Ma_id='{2}' ) b \r\n\t\t                                WHERE ROW_ID >{0}*({1}-1) order by ptypeid", new object[] { pagesize, page, SqlText(billNid) });
-            string str2 = string.Format("select count(1) from btype b WHERE b.Ma_id='{0}'", SqlText(billNid));
+            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 ptypeid FROM promoPtype WHERE promoPtype.Ma_id=b.Ma_id AND promoPtype.ptypeid=b.ptypeid) \r\n\t\t                                AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM ptype WHERE Ma_id='{2}' ) b \r\n\t\t                                WHERE ROW_ID >{0}*({1}-1) order by ptypeid", new object[] { pagesize, page, SqlText(billNid) });
+            string str2 = string.Format("select count(1) from ptype b WHERE b.Ma_id='{0}'", SqlText(billNid));
             count = (int) SQLDBManger.getDbHelper(DBName).GetFirstCell(str2);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
@@ -133,7 +133,7 @@ namespace DBUtility.WEBEditionName
                 return true;
             }
             builder = new StringBuilder();
-            builder.Append("ALTER TABLE [promoEtype] ADD [SupplierNo] [varchar](30) NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [SupplierName] [varchar](100) NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [Promotype] [varchar](2) NOT NULL Default 'N' ").Append("  ").Append("ALTER TABLE [promoEtype] ADD [StartDate] [datetime] NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [EndDate] [datetime] NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [TWtypeid] [varchar](5) NOT NULL Default ''");
+            builder.Append("ALTER TABLE [promoEtype] ADD [SupplierNo] [varchar](30) NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [SupplierName] [varchar](100) NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [Promotype] [varchar](2) NOT NULL Default 'N' ").Append("  ").Append("ALTER TABLE [promoEtype] ADD [StartDate] [datetime] NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [EndDate] [datetime] NULL").Append("  ").Append("ALTER TABLE [promoEtype] ADD [TWtypeid] [varchar](5) NOT NULL Default ''").Append("  ").Append("ALTER TABLE [promoEtype] ADD [gsysflag] [varchar](30) NULL");
             int num = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(builder.ToString());
             return true;
         }
@@ -165,7 +165,7 @@ namespace DBUtility.WEBEditionName
                     string str2 = strArray[i].Substring(0, strArray[i].IndexOf(','));
                     if (str2 == "0")
                     {
-                        str = str + string.Format("[Etypeid]<>'{0}'", 0);
+                        str = str + string.Format((i == 0) ? " and ([Etypeid]<>'{0}' " : " and [Etypeid]<>'{0}'", 0);
                     }
                     else if (i == 0)
                     {
@@ -185,7 +185,7 @@ namespace DBUtility.WEBEditionName
                 string empty = string.Empty;
                 for (int j = 0; j < table.Rows.Count; j++)
                 {
-                    empty = empty + string.Format("update promoBtype set gsysflag=null where Ma_id='{0}' and Btypeid='{1}' and ptypeid='{2}' and Dlerms='{3}'", new object[] { SqlText(billNid), SqlText(table.Rows[j]["Btypeid"]), SqlText(table.Rows[j]["ptypeid"]), SqlText(table.Rows[j]["Dlerms"]), SqlText(table.Rows[j]["id"]) });
+                    empty = empty + string.Format("update promoEtype set gsysflag=null where Ma_id='{0}' and Etypeid='{1}' ", new object[] { SqlText(billNid), SqlText(table.Rows[j]["Etypeid"]), SqlText(table.Rows[j]["id"]) });
                 }
                 return (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(empty) > 0);
             }
@@ -206,7 +206,7 @@ namespace DBUtility.WEBEditionName
                     string str3 = strArray[i].Substring(0, strArray[i].IndexOf(','));
                     if (str3 == "0")
                     {
-                        sql = sql + string.Format("[typeid]<>'{0}'", 0);
+                        sql = sql + string.Format((i == 0) ? " and ([typeid]<>'{0}' " : " and [typeid]<>'{0}'", 0);
                     }
                     else if (i == 0)
                     {
@@ -258,7 +258,7 @@ namespace DBUtility.WEBEditionName
                         str = str + string.Format(" and [ptypeid]<>'{0}'", SqlText(str2));
                     }
                 }
-                string sql = string.Format("select * from ptype where {0} OR ma_id<>'{1}' ", str, SqlText(billNid));
+                string sql = string.Format("select * from ptype where 1=1{0} OR ma_id<>'{1}' ) ", str, SqlText(billNid));
                 DataTable table = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
                 if ((table == null) || (table.Rows.Count < 1))
                 {
