@@ -12,22 +12,25 @@ namespace DBUtility.WEBEditionName
         public override bool AddSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName) 
         {
             SavePromoRule_list(billnumberId, DBName);
-             SavePromoStock(billnumberId, DBName);
-             SavePromoBtype(billnumberId, DBName);
-             SavePromoEmploee(billnumberId, DBName);
             string[] b = check.Split(',');
             string sql = @"INSERT [quaviren_SftSys].[dbo].[PromoMactrl]
            ([BillNumberID]           ,[BillNID]           ,[Maker]           ,[LoginID]           ,[PrivDate]           ,[PmStartDate]           ,[PmEndDate]           ,[IsDel]           ,[IsMember]           ,[Freq]           ,[DPComparStart]           ,[DPComparEnd]           ,[pKind_Qty]           ,[DiscPriceBalance]           ,[FMemCardType]           ,[Promo_Remark]           ,[Maketime])
      VALUES           ('{0}'           ,'{1}'           ,'{2}'           ,'{3}'          ,'{4}'           ,'{5}'           ,'{6}'           ,'0'           ,'{7}'           ,'1'           ,'{9}'           ,'{10}'           ,'{11}'           ,'N'           ,'0000'           ,'{12}'           ,'{13}')";
 
-            sql = string.Format(sql, EscapeSqlText(billnumberId), EscapeSqlText(billNid), EscapeSqlText(txtbfullname), EscapeSqlText(loginid), System.DateTime.Now.ToShortDateString().Replace("/", "-"), EscapeSqlText(pmStartDate), EscapeSqlText(pmEndDate), b.Length, check, EscapeSqlText(strdatename), EscapeSqlText(enddatename), SavePromoPtype(billnumberId,DBName).ToString(), EscapeSqlText(rsRemark),System.DateTime.Now, DBName);
+            sql = string.Format(sql, EscapeSqlText(billnumberId), EscapeSqlText(billNid), EscapeSqlText(txtbfullname), EscapeSqlText(loginid), System.DateTime.Now.ToShortDateString().Replace("/", "-"), EscapeSqlText(pmStartDate), EscapeSqlText(pmEndDate), b.Length, check, EscapeSqlText(strdatename), EscapeSqlText(enddatename), "0", EscapeSqlText(rsRemark),System.DateTime.Now, DBName);
 
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
+            if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) <= 0)
+                return false;
+            SavePromoStock(billnumberId, DBName);
+            SavePromoBtype(billnumberId, DBName);
+            SavePromoEmploee(billnumberId, DBName);
+            SetPtypeqty(SavePromoPtype(billnumberId, DBName).ToString(), billnumberId, DBName);
+            return true;
         }
 
         public override bool EditSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName)
         {
-            var del = string.Format("delete from PromoPtype_List where billnumberid='{0}'", EscapeSqlText(billnumberId));
+            var del = string.Format("delete from PromoPtype_List where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoStock where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoBtype where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoEtype where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoPtype where billnumberid='{0}'", EscapeSqlText(billnumberId));
             var r = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(del);
             SavePromoRule_list(billnumberId, DBName);
              SavePromoStock(billnumberId, DBName);
@@ -53,18 +56,21 @@ namespace DBUtility.WEBEditionName
             CreatePromoEtype(DBName);
             CreatePromoPtype_List(DBName);
 
-            SavePromoStock(billnumberId, DBName);
-            SavePromoBtype(billnumberId, DBName);
-            SavePromoEmploee(billnumberId, DBName);
             string[] b = check.Split(',');
 
             string sql = @"INSERT [quaviren_SftSys].[dbo].[PromoMactrl]
            ([BillNumberID]           ,[BillNID]           ,[Maker]           ,[LoginID]           ,[PrivDate]           ,[PmStartDate]           ,[PmEndDate]           ,[IsDel]           ,[IsMember]           ,[Freq]           ,[DPComparStart]           ,[DPComparEnd]           ,[pKind_Qty]           ,[DiscPriceBalance]           ,[FMemCardType]           ,[Promo_Remark]           ,[Maketime])
      VALUES           ('{0}'           ,'{1}'           ,'{2}'           ,'{3}'          ,'{4}'           ,'{5}'           ,'{6}'           ,'0'           ,'{7}'           ,'1'           ,'{9}'           ,'{10}'           ,'{11}'           ,'N'           ,'0000'           ,'{12}'           ,'{13}')";
 
-            sql = string.Format(sql, EscapeSqlText(billnumberId), EscapeSqlText(billNid), EscapeSqlText(txtbfullname), EscapeSqlText(loginid), System.DateTime.Now.ToShortDateString().Replace("/", "-"), EscapeSqlText(pmStartDate), EscapeSqlText(pmEndDate), b.Length, check, EscapeSqlText(strdatename), EscapeSqlText(enddatename), SavePromoPtype(billnumberId,DBName).ToString(), EscapeSqlText(rsRemark),System.DateTime.Now);
+            sql = string.Format(sql, EscapeSqlText(billnumberId), EscapeSqlText(billNid), EscapeSqlText(txtbfullname), EscapeSqlText(loginid), System.DateTime.Now.ToShortDateString().Replace("/", "-"), EscapeSqlText(pmStartDate), EscapeSqlText(pmEndDate), b.Length, check, EscapeSqlText(strdatename), EscapeSqlText(enddatename), "0", EscapeSqlText(rsRemark),System.DateTime.Now);
 
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
+            if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) <= 0)
+                return false;
+            SavePromoStock(billnumberId, DBName);
+            SavePromoBtype(billnumberId, DBName);
+            SavePromoEmploee(billnumberId, DBName);
+            SetPtypeqty(SavePromoPtype(billnumberId, DBName).ToString(), billnumberId, DBName);
+            return true;
         }
 
         public override bool EditSavePeriod(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string LoginId, string DBName)
@@ -159,7 +165,7 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
             var i2 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
             sql = string.Format(@"delete   quaviren_SftSys.dbo.PromoPtype_List where isnull(billnumberid,'')='' ");
             var i3 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
-            sql = string.Format(@"delete  quaviren_SftSys.dbo.Premoetype where isnull(billnumberid,'')='' ");
+            sql = string.Format(@"delete  quaviren_SftSys.dbo.PromoEtype where isnull(billnumberid,'')='' ");
             var i4 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
             sql = string.Format(@"delete  [dbo].[PromoStock] where isnull(billnumberid,'')='' ");
             var i5 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
@@ -270,6 +276,7 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
                 str.Append("  [IsDel] [char](1) NOT NULL,");
                 str.Append("  [Memo] [nvarchar](50) NULL,");
                 str.Append("  [Maketime] [datetime] NULL,");
+                str.Append("  [Lmaketime] [datetime] NULL,");
                 str.Append("  [lmindiscamt] [nvarchar](50) NULL,");
                 str.Append("  [lmaxdiscamt] [nvarchar](50) NULL,");
                 str.Append("  [lBegTime] [nvarchar](50) NULL,");
@@ -278,7 +285,7 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
                 str.Append("  [maxprice] [int] NULL,");
                 str.Append("CONSTRAINT [PK_PromoRule_list] PRIMARY KEY CLUSTERED ");
                 str.Append("(");
-                str.Append("  [billnumberid] ASC");
+                str.Append("  [PromoPtypeListID] ASC");
                 str.Append(")WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]");
                 str.Append(") ON [PRIMARY] ");
                 var i = SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString());
@@ -295,7 +302,7 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
                     return new DataTable();
                 }
             }
-            string sql = string.Format(@"SELECT top {0} *,Typeid +'|'+Memo +'|'+Replace(Promoptype.Memo,'满','')+'|'+minprice+'满' +maxprice+'元'+Memo +'|'+minprice+'满' +maxprice+'元|'+lmindiscamt+'元'+Memo +'|'+lmindiscamt+'元|'+CONVERT(varchar(100), Maketime, 23)  as newScanValue,POSID+Ptypeid as PosKind,PosName+Name as  PosKindPluName   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid where promoptype.PromoPtypelistid not in  (select  top {0}*{1}  PromoPtypelistid   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid) order by promoptype.PromoPtypelistid desc", pagesize, page);
+            string sql = string.Format(@"SELECT top {0} *,Typeid +'|'+Memo +'|'+Replace(Promoptype.Memo,'满','')+'|'+minprice+'满' +maxprice+'元'+Memo +'|'+minprice+'满' +maxprice+'元|'+lmindiscamt+'元'+Memo +'|'+lmindiscamt+'元|'+CONVERT(varchar(100), Maketime, 23)  as newScanValue,POSID+Ptypeid as PosKind,PosName+Name as  PosKindPluName   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid where promoptype.PromoPtypelistid not in  (select  top {0}*{1}  PromoPtypelistid   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid order by PromoPtypelistid desc) order by promoptype.PromoPtypelistid desc", pagesize, page);
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell("select count(*)   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid");
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
@@ -338,8 +345,8 @@ values( '-1','{0}' ,'0' ,'满{1}',GETDATE(),'{1}','999999999','0','0','00:00','2
             }
 
 
-            string sql =string.Format(@"SELECT top {1} *,Typeid +'|'+Memo as newScanValue,POSID+Ptypeid as PosKind,PosName+Name as  PosKindPluName   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid{0} and promoptype.PromoPtypelistid not in  (select  top {1}*{2}  PromoPtypelistid   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid {0} order by PromoPtypelistid desc) {0} order by promoptype.PromoPtypelistid desc", where, pageSize, page);
-            string countSql = string.Format(@"select count(*)   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid{0}", where);
+            string sql =string.Format(@"SELECT top {1} *,Typeid +'|'+Memo as newScanValue,POSID+Ptypeid as PosKind,PosName+Name as  PosKindPluName   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid where 1=1{0} and promoptype.PromoPtypelistid not in  (select  top {1}*{2}  PromoPtypelistid   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid where 1=1 {0} order by PromoPtypelistid desc) {0} order by promoptype.PromoPtypelistid desc", where, pageSize, page);
+            string countSql = string.Format(@"select count(*)   From Promoptype left Join Ptype_tbl On Typeid=Ptype_tbl.Ptypeid where 1=1{0}", where);
             counts = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(countSql);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
