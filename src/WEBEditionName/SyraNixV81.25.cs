@@ -45,7 +45,7 @@ namespace DBUtility.WEBEditionName
             {
                 if (!string.IsNullOrEmpty(aStrDate))
                 {
-                    strSqlWhere.Append(@" AND ([ArriveTime] LIKE '{0}%' OR ([UnsualType]=5 AND [OverTimeDate] LIKE '{0}%'))");
+                    strSqlWhere.AppendFormat(@" AND ([ArriveTime] LIKE '{0}%' OR ([UnsualType]=5 AND [OverTimeDate] LIKE '{0}%'))", aStrDate1);
                     // In month mode aStrDate must hold at least "year-month" separated by '-'.
                     // Without a dash, strs[1] throws IndexOutOfRangeException, and int.Parse
                     // throws on non-digits.
@@ -54,8 +54,8 @@ namespace DBUtility.WEBEditionName
                     int month = int.Parse(strs[1]);
                     // Year and month go in as plain ints, so March prints as "2024-3-01" with no
                     // leading zero.
-                    strSqlTime.AppendFormat(@" DATETIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and datetime <convert(datetime,'{0}-{1}-{2}',112) ", year, month);
-                    strSqlTimes.AppendFormat(@" TIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and TIME <convert(datetime,'{0}-{1}-{2}',112) ", year, month);
+                    strSqlTime.AppendFormat(@" DATETIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and datetime <convert(datetime,'{0}-{1}-{2}',112) ", year, month, DateTime.DaysInMonth(year, month));
+                    strSqlTimes.AppendFormat(@" TIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and TIME <convert(datetime,'{0}-{1}-{2}',112) ", year, month, DateTime.DaysInMonth(year, month));
                 }
 
                 // Starts an IN list on CARDDATE. Each row from QueryDayRecords adds one quoted
@@ -71,6 +71,7 @@ namespace DBUtility.WEBEditionName
                         Str += "'" + dtt.Rows[i]["Month"].ToString() + "',";
                     }
                 }
+                Str = dtt.Rows.Count > 0 ? Str.TrimEnd(',') + ")" : "";
             }
             else if ("02".Equals(aType))
             {
@@ -90,6 +91,9 @@ namespace DBUtility.WEBEditionName
                 }
 
             }
+
+            if (strSqlTime.Length == 0) strSqlTime.Append(" 1=1 ");
+            if (strSqlTimes.Length == 0) strSqlTimes.Append(" 1=1 ");
 
             string str;
 
@@ -120,27 +124,27 @@ namespace DBUtility.WEBEditionName
             strSqlOld.Append(@"select Punch.DATETIME,CARDNUM,CardDate,CardTime,CURRENTTRAVELTYPE,SPECIALTRAVELTYPE,
 flowtype,Status,flowProcess,Flow_EpiAr.EPINAME,curAgent,curFormid,ExceptionType,curProcessName,depName,Punch.groupid,ApproveSignDate 
 from (");
-            strSqlOld.Append(") Punch ");
+            strSqlOld.Append(str + ") Punch ");
             strSqlOld.Append(" left join (select * from Att_EpiForm where 1=1 ");
             strSqlOld.Append(") FIORM on Punch.CARDNUM=FIORM.EPICARDNUM ");
             strSqlOld.Append(" AND ((Punch.CardDate<=FIORM.STARTTIME AND  Punch.Time<=FIORM.STARTTIME) or (Punch.CardDate>=FIORM.STARTTIME AND  Punch.Time>=FIORM.STARTTIME)) ");
             strSqlOld.Append(" AND ((CardDate=FIORM.ENDTIME AND Time=FIORM.ENDTIME ) OR (Time>FIORM.ENDTIME AND  CardDate<FIORM.ENDTIME)) ");
             strSqlOld.Append(" LEFT JOIN (select * from Flow_EpiAr where DataSources<3 AND enable=0) Flow_EpiAr ON fiorm.DataID=Flow_EpiAr.NotifyId ");
             strSqlOld.Append(" AND AffectStatus in ('1','2','3','6','7')  ");
-            strSqlOld.Append(" LEFT JOIN (SELECT workcode,dep.depname,dep.groupid FROM hr_employee ep,hr_depm dep WHERE ep.depid=dep.depid) ep ON  Punch.CardNUM=ep.workcode WHERE ");
+            strSqlOld.Append(" LEFT JOIN (SELECT workcode,dep.depname,dep.groupid FROM hr_employee ep,hr_depm dep WHERE ep.depid=dep.depid) ep ON  Punch.CardNUM=ep.workcode WHERE " + strSqlWhere);
             DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(strSqlOld.ToString());
 
-            strSqlNew = @"select a.CARDDATE,a.CARDTIME,isnull(b.cardarrivetype,3) cardarrivetype from " + str;
+            strSqlNew = @"select a.CARDDATE,a.CARDTIME,isnull(a.cardarrivetype,3) cardarrivetype from (" + str + ") a";
             DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSqlNew);
 
-            strSqlCount = "select count(*) from ({0}) as T ";
+            strSqlCount = string.Format("select count(*) from ({0}) as T ", strSqlOld);
 
             // The total comes back through the ref parameter so the caller can size the pager
             // apart from the returned page.
             recordCount = int.Parse(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSqlCount).Tables[0].Rows[0][0].ToString());
             // page is used as a row offset, not a page number. For example, page=20 with
             // pageSize=10 returns rows 21 to 30.
-            strSqlNew = "select top " + pageSize + " * from (select ROW_NUMBER() over(order by ) rownum,* from () as T) as T where rownum>" + page + " order by ";
+            strSqlNew = "select top " + pageSize + " * from (select ROW_NUMBER() over(order by " + order + ") rownum,* from (" + strSqlOld + ") as T) as T where rownum>" + page + " order by rownum";
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSqlNew.ToString()).Tables[0];
             return dt;
         }
@@ -166,12 +170,12 @@ from (");
             {
                 if (!string.IsNullOrEmpty(aStrDate))
                 {
-                    strSqlWhere.Append(@" AND ([ArriveTime] LIKE '{0}%' OR ([UnsualType]=5 AND [OverTimeDate] LIKE '{0}%'))");
+                    strSqlWhere.AppendFormat(@" AND ([ArriveTime] LIKE '{0}%' OR ([UnsualType]=5 AND [OverTimeDate] LIKE '{0}%'))", aStrDate1);
                     string[] strs = aStrDate.ToString().Split('-');
                     int year = int.Parse(strs[0]);
                     int month = int.Parse(strs[1]);
-                    strSqlTime.AppendFormat(@" DATETIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and datetime <convert(datetime,'{0}-{1}-{2}',112) ", year, month);
-                    strSqlTimes.AppendFormat(@" TIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and TIME <convert(datetime,'{0}-{1}-{2}',112) ", year, month);
+                    strSqlTime.AppendFormat(@" DATETIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and datetime <convert(datetime,'{0}-{1}-{2}',112) ", year, month, DateTime.DaysInMonth(year, month));
+                    strSqlTimes.AppendFormat(@" TIME>CONVERT(DATETIME,'{0}-{1}-01 00:00:00.000') and TIME <convert(datetime,'{0}-{1}-{2}',112) ", year, month, DateTime.DaysInMonth(year, month));
                 }
 
                 Str = "and CARDDATE in (";
@@ -183,6 +187,7 @@ from (");
                         Str += "'" + dtt.Rows[i]["Month"].ToString() + "',";
                     }
                 }
+                Str = dtt.Rows.Count > 0 ? Str.TrimEnd(',') + ")" : "";
             }
             else if ("02".Equals(aType))
             {
@@ -199,14 +204,17 @@ from (");
 
             }
 
+            if (strSqlTime.Length == 0) strSqlTime.Append(" 1=1 ");
+            if (strSqlTimes.Length == 0) strSqlTimes.Append(" 1=1 ");
+
             // Export query with the same filters as the paged list. Column aliases are the
             // spreadsheet headings.
             string strSqlNew = string.Format(@"select Punch.DATETIME 打卡日期,CARDNUM 工号,CardDate 日期,CardTime 时间,
 case WEEKDAY when 0 then '一' when 1 then '二' when 2 then '三' when 3 then '四' when 4 then '五' when 5 then '六' when 6 then '日' else WEEKDAY end as 星期,
 case cardarrivetype when '3' then '' else '' end as 等到类型 from (select * from (select DATETIME,CARDNUM,CardDate,CardTime,cardarrivetype,WEEKDAY from v_Att_CardInfTempK1 where {1}{3} and {2} union select DATETIME,CARDNUM,CardDate,CardTime,cardarrivetype,WEEKDAY from v_Att_CardInfTempK1 where {0}{3} and {2}) T ) Punch 
- left join (select * from Att_EpiForm where 1=1 {0}) FIORM on Punch.CARDNUM=FIORM.EPICARDNUM 
+ left join (select * from Att_EpiForm where 1=1 and {0}) FIORM on Punch.CARDNUM=FIORM.EPICARDNUM 
  AND ((Punch.CardDate<=FIORM.STARTTIME AND  Punch.Time<=FIORM.STARTTIME) or (Punch.CardDate>=FIORM.STARTTIME AND  Punch.Time>=FIORM.STARTTIME)) 
- AND (Punch.CardDate=FIORM.ENDTIME AND Punch.Time=FIORM.ENDTIME ) OR (Punch.Time>FIORM.ENDTIME AND  Punch.CardDate<FIORM.ENDTIME) 
+ AND ((Punch.CardDate=FIORM.ENDTIME AND Punch.Time=FIORM.ENDTIME ) OR (Punch.Time>FIORM.ENDTIME AND  Punch.CardDate<FIORM.ENDTIME)) 
  LEFT JOIN (select * from Flow_EpiAr where DataSources<3 AND enable=0) Flow_EpiAr ON fiorm.DataID=Flow_EpiAr.NotifyId 
  AND AffectStatus in ('1','2','3','6','7')   
  LEFT JOIN (SELECT workcode,dep.depname,dep.groupid FROM hr_employee ep,hr_depm dep WHERE ep.depid=dep.depid) ep ON  Punch.CardNUM=ep.workcode WHERE {2}", strSqlTime, strSqlTimes, strSqlWhere, Str);
@@ -220,7 +228,7 @@ case cardarrivetype when '3' then '' else '' end as 等到类型 from (select * 
             // The comparison is on the stored text, so month must match its format, e.g.
             // "2024-03".
             DbHelperSQL d = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName); DataTable table = d.Query(@"select * from Att_checkmonth where
-            [" + TYPE.Replace("]", "]]") + "] =(select Top 1  from Att_checkmonth where" +
+            [" + TYPE.Replace("]", "]]") + "] =(select Top 1 [" + TYPE.Replace("]", "]]") + "] from Att_checkmonth where" +
         " start <= '" + EscapeSqlValue(month) + "' order by start desc )").Tables[0];
             return table;
         }
