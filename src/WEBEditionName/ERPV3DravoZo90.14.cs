@@ -349,10 +349,10 @@ WHERE c.customerid in(select customerid from cusCallPlanning where lode='" + Esc
                 strforCount.Append("select * from CallPlanningdetail where CallPlanningID='" + EscapeSqlLiteral(billid) + "' and isactive='Y' and sort>'" + EscapeSqlLiteral(num) + "'");
                 strforCount.Append(" and CallPlanningID='" + EscapeSqlLiteral(billid) + "' ");
                 DataTable tb = SQLDBManger.getDbHelper(DBName).Query(strforCount.ToString()).Tables[0];
-                if (tb.Rows.Count <= 0)
+                if (tb.Rows.Count > 0)
                 {
                     StringBuilder strforCount1 = new StringBuilder();
-                    strforCount1.Append("update CallPlanningdetail set sort=sort-1 where CallPlanningID='" + EscapeSqlLiteral(billid) + "' ");
+                    strforCount1.Append("update CallPlanningdetail set sort=sort-1 where CallPlanningID='" + EscapeSqlLiteral(billid) + "' and isactive='Y' and sort>'" + EscapeSqlLiteral(num) + "' ");
                     int c1 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strforCount1.ToString());
                 }
             }
