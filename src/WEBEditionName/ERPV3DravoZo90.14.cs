@@ -195,7 +195,7 @@ SELECT  '' as ID,
         ,c.fax
 ,c.BIGDYL_916 pindex,c.Is60ru			  
         ,MAX(isnull(cdan.sort,0))  as sort  
-  FROM  dbo.CallPlanning as d with(nolock),dbo.customers as c with(nolock),dbo.CallPlanningdetail as cdan WITH(NOLOCK)
+  FROM  dbo.CallPlanning as d with(nolock),dbo.CallPlanningdetail as cdan WITH(NOLOCK),dbo.customers as c with(nolock)
   left join dbo.salesoffice sl WITH(NOLOCK) on c.salesoffice_ID=sl.SalesOfficeID
   left join dbo.Applyguids gi WITH(NOLOCK) on c.customgroupid=gi.ApplyguidsID
   left join  dbo.bdv_empinfo as emp with(nolock) on c.etypeid=emp.loginid
