@@ -194,7 +194,7 @@ namespace DBUtility.WEBEditionName
                 }
                 //
 
-                return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strbtypeids) > 0;
+                return dtPtoptemplate.Rows.Count > 0;
             }
             catch
             {
@@ -361,7 +361,7 @@ namespace DBUtility.WEBEditionName
                 }
                 //
 
-                return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strbtypeids) > 0;
+                return dtPtoptemplatell.Rows.Count > 0;
             }
             catch
             {
