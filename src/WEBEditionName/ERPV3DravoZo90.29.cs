@@ -103,7 +103,7 @@ namespace DBUtility.WEBEditionName
                         arr[8] = StringTable.GetString2(318668);
                         arr[9] = aparid;
                         arr[10] = StringTable.GetString2(45796);
-                        arr[11] = UserId;
+                        arr[11] = EscapeSqlText(UserId);
                         arr[12] = StringTable.GetString2(45414);
                         arr[13] = sqlcomm;
                         sql = StringArrayConcat.Concatenate(arr);
@@ -116,7 +116,7 @@ namespace DBUtility.WEBEditionName
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(319466);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(47312);
                         arr[3] = typeId;
                         arr[4] = StringTable.GetString2(47403);
@@ -126,9 +126,9 @@ namespace DBUtility.WEBEditionName
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(319466);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(47312);
-                        arr[3] = typeId;
+                        arr[3] = EscapeSqlText(typeId);
                         arr[4] = StringTable.GetString2(47611);
                         sql = StringArrayConcat.Concatenate(arr);
                     }
@@ -149,20 +149,20 @@ namespace DBUtility.WEBEditionName
                         arr[8] = StringTable.GetString2(319856);
                         arr[9] = aparid;
                         arr[10] = StringTable.GetString2(45796);
-                        arr[11] = UserId;
+                        arr[11] = EscapeSqlText(UserId);
                         arr[12] = StringTable.GetString2(45414);
                         arr[13] = sqlcomm;
                         sql = StringArrayConcat.Concatenate(arr);
                     }
                     else if (StringInequality.NotEquals(typeId, StringTable.GetString2(28461)) && typeId.Length == 5)
                     {
-                        sql = StringConcat3.Concatenate(StringTable.GetString2(320026), typeId, StringTable.GetString2(48553));
+                        sql = StringConcat3.Concatenate(StringTable.GetString2(320026), EscapeSqlText(typeId), StringTable.GetString2(48553));
                     }
                     else if (StringEquality.AreEqual(typeId, StringTable.GetString2(48853)))
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(320644);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(47312);
                         arr[3] = typeId;
                         arr[4] = StringTable.GetString2(47403);
@@ -172,9 +172,9 @@ namespace DBUtility.WEBEditionName
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(320644);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(49250);
-                        arr[3] = typeId;
+                        arr[3] = EscapeSqlText(typeId);
                         arr[4] = StringTable.GetString2(49341);
                         sql = StringArrayConcat.Concatenate(arr);
                     }
@@ -196,20 +196,20 @@ namespace DBUtility.WEBEditionName
                         arr[8] = StringTable.GetString2(321034);
                         arr[9] = aparid;
                         arr[10] = StringTable.GetString2(41672);
-                        arr[11] = UserId;
+                        arr[11] = EscapeSqlText(UserId);
                         arr[12] = StringTable.GetString2(45414);
                         arr[13] = sqlcomm;
                         sql = StringArrayConcat.Concatenate(arr);
                     }
                     else if (StringInequality.NotEquals(typeId, StringTable.GetString2(28461)) && typeId.Length == 5)
                     {
-                        sql = StringConcat3.Concatenate(StringTable.GetString2(320026), typeId, StringTable.GetString2(48553));
+                        sql = StringConcat3.Concatenate(StringTable.GetString2(320026), EscapeSqlText(typeId), StringTable.GetString2(48553));
                     }
                     else if (StringEquality.AreEqual(typeId, StringTable.GetString2(46915)))
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(321204);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(47312);
                         arr[3] = typeId;
                         arr[4] = StringTable.GetString2(47403);
@@ -219,9 +219,9 @@ namespace DBUtility.WEBEditionName
                     {
                         string[] arr = StringArrayFactory.CreateStringArray(5);
                         arr[0] = StringTable.GetString2(320644);
-                        arr[1] = UserId;
+                        arr[1] = EscapeSqlText(UserId);
                         arr[2] = StringTable.GetString2(49250);
-                        arr[3] = typeId;
+                        arr[3] = EscapeSqlText(typeId);
                         arr[4] = StringTable.GetString2(49341);
                         sql = StringArrayConcat.Concatenate(arr);
                     }
