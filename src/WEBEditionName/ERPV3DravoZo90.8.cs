@@ -34,9 +34,9 @@ namespace DBUtility.WEBEditionName
 		}
 		public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
 		{
-			LimitType = LimitType.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
+			LimitType = EscapeSqlLiteral(LimitType).Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
 			LimitType = StringConcat3.Concatenate(StringTable.GetString2(75), LimitType, StringTable.GetString2(75));
-			string text = string.Format(StringTable.GetString2(58955), LimitValue, LimitId, LimitType);
+			string text = string.Format(StringTable.GetString2(58955), EscapeSqlLiteral(LimitValue), EscapeSqlLiteral(LimitId), LimitType);
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
 		}
 		public override DataTable GetPtypeGroup(int pagesize, int page, ref int count, string DBName)
@@ -48,6 +48,7 @@ namespace DBUtility.WEBEditionName
 		}
 		public override DataTable GetPtypeGroupSet(string PtypeCode, int pagesize, int page, ref int count, string DBName)
 		{
+			PtypeCode = EscapeSqlLiteral(PtypeCode);
 			string sqlString = string.Format(StringTable.GetString2(547926), PtypeCode);
 			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString);
 			sqlString = string.Format(StringTable.GetString2(59988), page + 1, page + pagesize, PtypeCode);
@@ -69,10 +70,10 @@ namespace DBUtility.WEBEditionName
 		{
 			string text = string.Format(StringTable.GetString2(60787), new object[]
 			{
-				ptypeCode,
-				ptypeName,
+				EscapeSqlLiteral(ptypeCode),
+				EscapeSqlLiteral(ptypeName),
 				0,
-				comment,
+				EscapeSqlLiteral(comment),
 				DateTime.Now.ToString()
 			});
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
@@ -82,11 +83,11 @@ namespace DBUtility.WEBEditionName
 			string sqlString = StringArrayConcat.Concatenate(new string[]
 			{
 				StringTable.GetString2(60596),
-				ptypeCode,
+				EscapeSqlLiteral(ptypeCode),
 				StringTable.GetString2(60717),
-				ptypeName,
+				EscapeSqlLiteral(ptypeName),
 				StringTable.GetString2(60947),
-				ptypeId,
+				EscapeSqlLiteral(ptypeId),
 				StringTable.GetString2(75)
 			});
 			return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString) > 0;
@@ -95,10 +96,10 @@ namespace DBUtility.WEBEditionName
 		{
 			string text = string.Format(StringTable.GetString2(61002), new object[]
 			{
-				ptypeCode,
-				ptypeName,
-				comment,
-				ptypeId
+				EscapeSqlLiteral(ptypeCode),
+				EscapeSqlLiteral(ptypeName),
+				EscapeSqlLiteral(comment),
+				EscapeSqlLiteral(ptypeId)
 			});
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
 		}
@@ -157,9 +158,9 @@ namespace DBUtility.WEBEditionName
 			string sqlString = string.Format(StringArrayConcat.Concatenate(new string[]
 			{
 				StringTable.GetString2(62604),
-				ptypeId,
+				EscapeSqlLiteral(ptypeId),
 				StringTable.GetString2(62723),
-				typeid,
+				EscapeSqlLiteral(typeid),
 				StringTable.GetString2(75)
 			}), ObjectArrayFactory.CreateObjectArray(0));
 			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString) > 0;
@@ -170,6 +171,7 @@ namespace DBUtility.WEBEditionName
 		}
 		public override int DeleteUserRights(string LoginID, int Num, string DBName)
 		{
+			LoginID = EscapeSqlLiteral(LoginID);
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62849), LoginID, StringTable.GetString2(22884)));
 			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62938), LoginID, StringTable.GetString2(16329)));
