@@ -132,9 +132,7 @@ namespace DBUtility.WEBEditionName
         {
             // Only bill types 1401 to 1404 with ischeckbill=1 count as a checked report.
             string sqlStr = string.Format(@"select 1 from bill where billtype in (1401,1403,1402,1404) and billid='{0}' and ischeckbill=1", (billid ?? string.Empty).Replace("'", "''"));
-            // The result depends on ExcueNoQuery returning a positive count for a select that
-            // finds a row.
-            return SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sqlStr) > 0 ? true : false;
+            return SQLDBManger.getDbHelper(DbName).Query(sqlStr).Tables[0].Rows.Count > 0 ? true : false;
         }
     }
 }

@@ -334,7 +334,7 @@ namespace DBUtility.WEBEditionName
         public override bool IsCheckReport(string billid, string DbName)
         {
             string strSql = string.Concat("select BillID from EmployeeTemp where BillNumber='", SqlText(billid), "'");
-            return (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSql) > 0);
+            return (SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0].Rows.Count > 0);
         }
 
         /// <summary>
