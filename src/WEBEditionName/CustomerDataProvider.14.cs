@@ -132,7 +132,8 @@ namespace DBUtility.WEBEditionName
                     string shijian1 = date;
                     dtpand = shijian1.Split('-');
                     shijian = dtpand[2];
-                    if (int.Parse(shijian) < int.Parse(i1.ToString()))
+                    bool pastMonth = year < dt13.Year || (year == dt13.Year && monthsou < dt13.Month);
+                    if (!pastMonth && int.Parse(shijian) < int.Parse(i1.ToString()))
                     {
                         dto.Rows[i][gishoweek] = "";
                     }

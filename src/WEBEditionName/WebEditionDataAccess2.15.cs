@@ -163,7 +163,8 @@ namespace DBUtility.WEBEditionName
                     string time = DateTime.Now.ToString(CountListText(180082));
                     string[] theDay = time.Split('-');
                     string theInt = theDay[2];
-                    if (int.Parse(theInt) < int.Parse(i.ToString()))
+                    bool pastMonth = year < DateTime.Now.Year || (year == DateTime.Now.Year && MON < DateTime.Now.Month);
+                    if (!pastMonth && int.Parse(theInt) < int.Parse(i.ToString()))
                     {
                         row[setdate] = "";
                     }
