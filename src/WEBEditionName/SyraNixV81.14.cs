@@ -26,7 +26,7 @@ namespace DBUtility.WEBEditionName {
                     strCustomerId += " SELECT '" + EscapeSql(arrItem[0]) + "' AS A,'' AS B UNION ";
                 }
             }
-            strCustomerId = strCustomerId.Remove(strCustomerId.Length - 2, 2);
+            strCustomerId = strCustomerId.Remove(strCustomerId.Length - 6, 6);
             strsql.Append("SELECT CSTMTMP.* FROM (SELECT ohpdetail.pid 商品编码,hpdetmemo.ctmcid2 客户编码,hpdetmemo.prntid1 单据编码,  " + strCustomerId + " FROM ohpdetail LEFT JOIN hpdetmemo ON ohpdetail.orgbid=hpdetmemo.orgbid and ohpdetail.odid=hpdetmemo.memoid  WHERE ohpdetail.FID=" + SqlDecimal(billid) + " AND COALESCE(hpdetmemo.ctmcid2,'') <> '') CSTMTMP ");
             return SQLDBManger.getDbHelper(DBName).Query(strsql.ToString()).Tables[0];
         }
@@ -58,7 +58,7 @@ namespace DBUtility.WEBEditionName {
                     strCustomerId += " SELECT '" + EscapeSql(arrItem[0]) + "' AS A,'' AS B UNION ";
                 }
             }
-            strCustomerId = strCustomerId.Remove(strCustomerId.Length - 2, 2);
+            strCustomerId = strCustomerId.Remove(strCustomerId.Length - 6, 6);
             strsql.Append("SELECT PTYPE.* FROM (" + strCustomerId + ")PTYPE ");
             return SQLDBManger.getDbHelper(DBName).Query(strsql.ToString()).Tables[0];
         }
