@@ -52,7 +52,7 @@ namespace DBUtility.WEBEditionName
                 string[] res = btypeid.Split(';');
 
                 string sql = @"select aTypeId, kClientId, aCivilID from  kClient 
-                          where ";
+                          where (";
 
                 for (int i = 0; i < res.Length; i++)
                 {
@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
 
-                sql += " and aCivilID='" + EscapeSqlLiteral(billNid) + "' order by aCivilID";
+                sql += ") and aCivilID='" + EscapeSqlLiteral(billNid) + "' order by aCivilID";
 
 
                 DataTable dtCont = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -217,7 +217,7 @@ namespace DBUtility.WEBEditionName
                 string[] res = btypeid.Split(';');
 
               string  sql = @"select type_id, client_id, bill_id from  aClientPriceday 
-                                where ";
+                                where (";
 
                 for (int i = 0; i < res.Length; i++)
                 {
@@ -240,7 +240,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
 
-                sql += " and bill_id='" + EscapeSqlLiteral(billNid) + "' order by bill_id";
+                sql += ") and bill_id='" + EscapeSqlLiteral(billNid) + "' order by bill_id";
 
 
                 DataTable dtCont = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
