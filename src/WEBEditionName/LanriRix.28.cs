@@ -158,16 +158,17 @@ namespace DBUtility.WEBEditionName
             {
                 string[] typeid = ptypeId.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 string typeStr = string.Empty;
+                string checkStr = string.Empty;
                 for (int i = 0; i < typeid.Length; i++)
                 {
                     string tmTtype = typeid[i].Substring(0, typeid[i].IndexOf(','));
                     if (string.Equals(tmTtype, "2005"))
                     {
-                        typeStr = typeStr + string.Format(" Fcheck<>{0}", 0);
+                        checkStr = string.Format(" Fcheck<>{0}", 0);
                     }
                     else
                     {
-                        if (i == 0)
+                        if (typeStr.Length == 0)
                         {
                             typeStr = typeStr + string.Format(" Fclass in ('{0}'", SafeSql(tmTtype));
                         }
@@ -177,7 +178,15 @@ namespace DBUtility.WEBEditionName
                         }
                     }
                 }
-                string strSql = string.Format("select '{1}',Fid,getdate(),newid(),-Fid from icprice Where {0}  ) ", typeStr, SafeSql(billNid));
+                if (typeStr.Length > 0)
+                {
+                    typeStr = typeStr + " )";
+                }
+                if (checkStr.Length > 0)
+                {
+                    typeStr = typeStr.Length > 0 ? checkStr + " and" + typeStr : checkStr;
+                }
+                string strSql = string.Format("select '{1}',Fid,getdate(),newid(),-Fid from icprice Where {0} ", typeStr, SafeSql(billNid));
                 string strInsert = string.Format(@"Insert  [RENNOTRO_ShopPromo].[dbo].[HttpPtype](BillNID ,PtypeID,LastDt ,WebNID,ptypetempid) {0}", strSql);
                 SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strInsert);
                 return true;
