@@ -276,6 +276,7 @@ namespace DBUtility.WEBEditionName
                     strPtpyeID = dt.Rows[i]["sPromoId"].ToString();
                     string strSQL2 = string.Format("select * from qn_promo where sWOGID='{0}'", strPtpyeID);
                     DataTable dt2 = DBManager.SQLDBManger.getDbHelper(DBName).Query(strSQL2).Tables[0];
+                    BrandID = ShopID = string.Empty;
 
                     if (dt2.Rows.Count > 0)
                     {
