@@ -238,6 +238,7 @@ namespace DBUtility.WEBEditionName
                     strID = dt.Rows[i]["sPromoId"].ToString();
                     string strpromo = string.Format("select * from qn_promo where sWOGID='{0}'", strID);
                     DataTable promoData = DBManager.SQLDBManger.getDbHelper(DBName).Query(strpromo).Tables[0];
+                    Brand = Shop = string.Empty;
                     if (promoData.Rows.Count > 0)
                     {
                         Brand = promoData.Rows[0]["sBornBrandID"].ToString();

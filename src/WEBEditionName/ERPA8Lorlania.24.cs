@@ -278,6 +278,7 @@ namespace DBUtility.WEBEditionName
                     sPItemID = dtPGift.Rows[i][DMSBillValue.DMSPromoPItemID].ToString();
                     string sSql = string.Concat(DMSBillValue.DMS_PItem, sPItemID, StrControlCommon.strCompletionString);
                     DataTable dtPItem = DBManager.SQLDBManger.getDbHelper(DBName).Query(sSql).Tables[0];
+                    sPGiftBillID = sPGiftPItemID = string.Empty;
                     if (dtPItem.Rows.Count > 0)
                     {
                         sPGiftBillID = dtPItem.Rows[0][DMSBillValue.DMSPromoObjGBillID].ToString();
