@@ -187,6 +187,8 @@ namespace DBUtility.WEBEditionName
             string picturesql = "";
             string wareSql = "";
             string wssale = "";
+            parid = EscapeSqlLiteral(parid);
+            userid = EscapeSqlLiteral(userid);
             if (parid != "" || parid == null)
             {
                 stock = " and 数量<>0" + " AND 客户 = '" + parid + "' ";
