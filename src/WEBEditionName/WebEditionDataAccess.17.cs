@@ -23,9 +23,8 @@ namespace DBUtility.WEBEditionName
             StringBuilder sbsql = new StringBuilder();
             if (!string.IsNullOrEmpty(imageBytes))
             {
-                // With a new image and delimage set, this branch leaves ImageBytes unchanged.
-                // Without delimage the image is written. When imageBytes is null or empty, the
-                // last branch writes '' into ImageBytes, which clears the stored image.
+                // A new image is written whether or not delimage is set. When imageBytes is null
+                // or empty, the last branch writes '' into ImageBytes, which clears the stored image.
                 if (!string.IsNullOrEmpty(delimage))
                 {
 
@@ -34,6 +33,7 @@ namespace DBUtility.WEBEditionName
                     // not taken from the server.
                     sbsql.Append("UPDATE nt_notice SET deleted=1,smodifier='" + QuoteSafe(loginid) + "',"
                                             + "dbegin='" + QuoteSafe(begindate) + "',dend='" + QuoteSafe(enddate) + "',cname='" + QuoteSafe(title) + "',"
+                                            + "ImageBytes='" + QuoteSafe(imageBytes) + "',"
                                             + "cmemo='" + QuoteSafe(content) + "',dupdatetime='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' WHERE id in(" + SqlValueList(noticeid) + ")");
                     return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sbsql.ToString());
                 }

@@ -12,9 +12,8 @@ namespace DBUtility.WEBEditionName
             string noticeid, string title, string begindate, string enddate, string content,string loginid, string imageBytes,string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            // There are three cases. With an image and delimage set, Img is left as it is. With an
-            // image and no delimage, Img is replaced. With no image, Img is overwritten with the
-            // given value, which is '' when imageBytes is null.
+            // With an image, Img is replaced, whether or not delimage is set. With no image, Img is
+            // overwritten with the given value, which is '' when imageBytes is null.
             if (!string.IsNullOrEmpty(imageBytes))
             {
                 if (!string.IsNullOrEmpty(delimage))
@@ -25,6 +24,7 @@ namespace DBUtility.WEBEditionName
                       + "',Title='" + EscapeSql(title)
                       + "',Content='" + EscapeSql(content)
                       + "',Date='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")
+                      + "',Img='" + EscapeSql(imageBytes)
                       + "' where NoticeID='" + EscapeSql(noticeid)
                       + "'");
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
