@@ -257,7 +257,7 @@ GROUP BY parentid, ImgIn, typename,
                     strSqlInsert.Append(" insert into   ot_upimage(ImgIn,BillId,BillDate,ProjectID,typename,loginname,times,IMGADDRESS,GroupName,GroupID) ");
                     // GroupName takes typename here, so groups are labelled by category. GroupID
                     // holds the imgType that was passed in.
-                    strSqlInsert.Append(string.Format(@" values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}');",
+                    strSqlInsert.Append(string.Format(@" select '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}' where not exists(select 1 from ot_upimage where BillId='{1}' and GroupID='{9}' and ImgIn=REPLACE(REPLACE('{0}','_MED.','_ORG.') ,'_LOW.','_ORG.'));",
                                               EscapeSql(dtRemote.Rows[i]["ImgIn"].ToString())
                                               , EscapeSql(dtRemote.Rows[i]["parentid"].ToString())
                                               , EscapeSql(dtRemote.Rows[i]["BillDate"].ToString())
@@ -284,7 +284,7 @@ GROUP BY parentid, ImgIn, typename,
 
 
             strSqlup = new StringBuilder();
-            strSqlup.Append(" select  * from   ot_upimage where PicPlace in (0,1) order by  BillDate desc ");
+            strSqlup.Append(string.Format(" select  * from   ot_upimage where PicPlace in (0,1) and typename='{0}' order by  BillDate desc ", EscapeSql(imgType)));
 
             DataTable dtUpimage = SQLDBManger.getDbHelper(DbName).Query(strSqlup.ToString()).Tables[0];
             List<Belrator_UpimageModel> l = new List<Belrator_UpimageModel>();
