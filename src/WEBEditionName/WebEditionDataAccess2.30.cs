@@ -155,9 +155,8 @@ namespace DBUtility.WEBEditionName
             }
             if (!string.IsNullOrEmpty(typeid))
             {
-                // This appends " and ..." without opening a where clause, so with an empty num and
-                // a non-empty typeid the text reads "delete from PXBillPartner and px51=...".
-                sqlwhere = string.Concat(sqlwhere, " and px51='", SqlText(typeid), "'");
+                // Opens the where clause when num gave none, and appends " and ..." otherwise.
+                sqlwhere = string.Concat(sqlwhere.Length > 0 ? sqlwhere + " and" : " where", " px51='", SqlText(typeid), "'");
             }
             // With both arguments empty, sqlwhere is empty and the statement has no filter.
             string strSql = string.Concat("delete from PXBillPartner", sqlwhere);
