@@ -368,6 +368,8 @@ EscapeSql(typeid));
         public override int GetBackcustomerSelect(string parid
                    , string DBName)
         {
+            if (string.IsNullOrEmpty(parid))
+                parid = "0";
             string sql = string.Format(@"select count(*) from 
   tb_Typemap c3 inner join tb_Btype b2 on c3.CID=b2.BTypeID  where c3.FATHER_ID='{0}'", EscapeSql(parid));
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
