@@ -281,6 +281,7 @@ namespace DBUtility.WEBEditionName
 
         public override int GetBackcustomerSelect(string parid, string DBName)
         {
+            if (string.IsNullOrEmpty(parid)) parid = "0";
             string strSql = string.Format("select count(*) from t_workflownodeset where right1='{0}'", EscapeSqlValue(parid));
             return Convert.ToInt32(DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql));
         }
