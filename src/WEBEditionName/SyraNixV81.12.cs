@@ -97,7 +97,7 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
                 sb.Append(string.Format(@"
                     insert into Sales_record_detail_back(billId,customer,saleId,txDate,createby,createdate,record,customerType,customerType_other,customerStatus,isCall,isVisit,isNextVisit,nextVisitDateTime,pId,createDateTime,rdtime,stime,ltime,questionid,zsmessage,result,improvementmeans,begindate,ovdate,years,lxfs)
                     select billId,customer,saleId,txDate,createby,createdate,record,customerType,customerType_other,customerStatus,isCall,isVisit,isNextVisit,nextVisitDateTime,pId,createDateTime,rdtime,stime,ltime,questionid,zsmessage,result,improvementmeans,begindate,ovdate,years,lxfs from Sales_record_detail where billId='{0}' and createDateTime>='{1}' and createDateTime<='{2}'
-                    ", billid, billdate, enddate));
+                    ", EscapeSqlLiteral(billid), EscapeSqlLiteral(billdate), EscapeSqlLiteral(enddate)));
 
                 StringBuilder isold = new StringBuilder();
                 string isold_ = "2";
