@@ -182,11 +182,11 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
             {
                 if (selType == "query")
                 {
-                    strparam = string.Format(@" and a.WName like'%{0}%'", EscapeSql(nameORcode));
+                    strparam += string.Format(@" and a.WName like'%{0}%'", EscapeSql(nameORcode));
                 }
                 else
                 {
-                    strparam = string.Format(@" and a.WNo like'{0}%'", EscapeSql(nameORcode));
+                    strparam += string.Format(@" and a.WNo like'{0}%'", EscapeSql(nameORcode));
                 }
             }
             string strsql = string.Format(@"SELECT a.* FROM BasicEmployee as a  {0} 
@@ -212,12 +212,12 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
             {
                 if (selType == "query")
                 {
-                    strparam = string.Format(@" and a.WName like '{0}%' ", EscapeSql(nameORcode));
+                    strparam += string.Format(@" and a.WName like '{0}%' ", EscapeSql(nameORcode));
 
                 }
                 else if (selType == "querybycode")
                 {
-                    strparam = string.Format(@" and a.WNo like '{0}%' ", EscapeSql(nameORcode));
+                    strparam += string.Format(@" and a.WNo like '{0}%' ", EscapeSql(nameORcode));
                 }
             }
             strSql = string.Format("select count(1) from BasicEmployee a {0}", strparam);
