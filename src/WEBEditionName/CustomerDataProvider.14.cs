@@ -132,8 +132,7 @@ namespace DBUtility.WEBEditionName
                     string shijian1 = date;
                     dtpand = shijian1.Split('-');
                     shijian = dtpand[2];
-                    bool pastMonth = year < dt13.Year || (year == dt13.Year && monthsou < dt13.Month);
-                    if (!pastMonth && int.Parse(shijian) < int.Parse(i1.ToString()))
+                    if (new DateTime(year, monthsou, i1) > DateTime.Today)
                     {
                         dto.Rows[i][gishoweek] = "";
                     }

@@ -163,8 +163,7 @@ namespace DBUtility.WEBEditionName
                     string time = DateTime.Now.ToString(CountListText(180082));
                     string[] theDay = time.Split('-');
                     string theInt = theDay[2];
-                    bool pastMonth = year < DateTime.Now.Year || (year == DateTime.Now.Year && MON < DateTime.Now.Month);
-                    if (!pastMonth && int.Parse(theInt) < int.Parse(i.ToString()))
+                    if (new DateTime(year, MON, i) > DateTime.Today)
                     {
                         row[setdate] = "";
                     }

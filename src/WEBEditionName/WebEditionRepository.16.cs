@@ -178,10 +178,8 @@ namespace DBUtility.WEBEditionName
                     var dt1 = DateTime.Now.ToString("yyyy-MM-dd");
                     var dt11 = dt1.Split('-');
                     var dt111 = dt11[2];
-                    // Only days up to today's day of the month are classified; later days are
-                    // blanked. The comparison uses the current day number alone, so a past month
-                    // is cut off at today's day number as well.
-                    if (int.Parse(dt111) >= int.Parse(j.ToString()))
+                    // Only days up to today are classified; later days are blanked.
+                    if (new DateTime(year, m, j) <= DateTime.Today)
                     {
 
                         // A day with no pivoted value counts as one full absence.
