@@ -353,12 +353,12 @@ where 3
            }
            if (starttime.Length != 0)
            {
-               // A value longer than 10 characters is compared with the yyyy-mm-dd form of the
-               // begin date (style 120, first 10 characters). A shorter value is compared with the
-               // first 7 characters, yyyy-mm, which matches a whole month.
-               if (starttime.Length > 10)
+               // A value of 10 characters or more is cut to its date part and compared with the
+               // yyyy-mm-dd form of the begin date (style 120, first 10 characters). A shorter
+               // value is compared with the first 7 characters, yyyy-mm, which matches a whole month.
+               if (starttime.Length >= 10)
                {
-                   sql.Append(" and convert(nvarchar(10),kqresult_cbegindate,120) ='" + EscapeSqlValue(starttime) + "'  ");
+                   sql.Append(" and convert(nvarchar(10),kqresult_cbegindate,120) ='" + EscapeSqlValue(starttime.Substring(0, 10)) + "'  ");
                }
                else
                {
