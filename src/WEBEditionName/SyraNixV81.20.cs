@@ -51,7 +51,7 @@ namespace DBUtility.WEBEditionName
                                            left join Balance B on B.BillType=s.Type and B.BillNumberId=s.BillNumberId
                                            WHERE  s.billnumberid not in 
                                            (SELECT top {1}  billnumberid from stockbill s
-                                            WHERE (s.Type='充值1' or s.Type='充值2' or s.Type='充值'or s.Type='退余额') {2} )
+                                            WHERE (s.Type='充值1' or s.Type='充值2' or s.Type='充值'or s.Type='退余额') {2} order by s.FilingTime desc )
                                             and (s.Type='充值1' or s.Type='充值2' or s.Type='充值' or s.Type='退余额') {2}
                                            order by s.FilingTime desc", pageSize, page, conion);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
