@@ -69,7 +69,7 @@ namespace DBUtility.WEBEditionName
             {
                 return new DataTable();
             }
-            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 Etypeid FROM promoEtype \r\n\t\t                WHERE promoEtype.Ma_id=b.Ma_id AND promoEtype.Etypeid=b.Etypeid) AS gsysflag FROM \r\n\t\t                ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM etype WHERE Ma_id='{2}' ) b \r\n\t\t                WHERE ROW_ID >{0}*({1}-1) order by Etypeid", new object[] { pagesize, page, SqlText(billNid) });
+            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 Etypeid FROM promoEtype \r\n\t\t                WHERE promoEtype.Ma_id=b.Ma_id AND promoEtype.Etypeid=b.Etypeid) AS gsysflag FROM \r\n\t\t                ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM etype WHERE Ma_id='{2}' ) b \r\n\t\t                WHERE ROW_ID >{0}*({1}-1) order by ROW_ID", new object[] { pagesize, page, SqlText(billNid) });
             string str2 = string.Format("select count(1) from etype e WHERE e.Ma_id='{0}'", SqlText(billNid));
             count = (int) SQLDBManger.getDbHelper(DBName).GetFirstCell(str2);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -82,7 +82,7 @@ namespace DBUtility.WEBEditionName
             {
                 return new DataTable();
             }
-            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 ptypeid FROM promoPtype WHERE promoPtype.Ma_id=b.Ma_id AND promoPtype.ptypeid=b.ptypeid) \r\n\t\t                                AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM ptype WHERE Ma_id='{2}' ) b \r\n\t\t                                WHERE ROW_ID >{0}*({1}-1) order by ptypeid", new object[] { pagesize, page, SqlText(billNid) });
+            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 ptypeid FROM promoPtype WHERE promoPtype.Ma_id=b.Ma_id AND promoPtype.ptypeid=b.ptypeid) \r\n\t\t                                AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM ptype WHERE Ma_id='{2}' ) b \r\n\t\t                                WHERE ROW_ID >{0}*({1}-1) order by ROW_ID", new object[] { pagesize, page, SqlText(billNid) });
             string str2 = string.Format("select count(1) from ptype b WHERE b.Ma_id='{0}'", SqlText(billNid));
             count = (int) SQLDBManger.getDbHelper(DBName).GetFirstCell(str2);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -95,7 +95,7 @@ namespace DBUtility.WEBEditionName
             {
                 return new DataTable();
             }
-            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 typeid FROM promoStock WHERE promoStock.Ma_id=b.Ma_id AND promoStock.typeid=b.typeid) \r\n\t\t                            AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM stock WHERE Ma_id='{2}' ) b \r\n\t\t                            WHERE ROW_ID >{0}*({1}-1) order by ptypeid", new object[] { pagesize, page, SqlText(billNid) });
+            string sql = string.Format(" SELECT  top {0} *,(SELECT  TOP 1 typeid FROM promoStock WHERE promoStock.Ma_id=b.Ma_id AND promoStock.typeid=b.typeid) \r\n\t\t                            AS gsysflag FROM ( SELECT   ROW_NUMBER() OVER ( ORDER BY [id] ) AS ROW_ID ,* FROM stock WHERE Ma_id='{2}' ) b \r\n\t\t                            WHERE ROW_ID >{0}*({1}-1) order by ROW_ID", new object[] { pagesize, page, SqlText(billNid) });
             string str2 = string.Format("select count(1) from stock s WHERE s.Ma_id='{0}'", SqlText(billNid));
             count = (int) SQLDBManger.getDbHelper(DBName).GetFirstCell(str2);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
