@@ -247,7 +247,7 @@ namespace DBUtility.WEBEditionName
                     string str2 = (strArray[i].IndexOf(',') > 0) ? strArray[i].Substring(0, strArray[i].IndexOf(',')) : strArray[i];
                     if (str2 == "0")
                     {
-                        str = str + string.Format("[ptypeid]<>'{0}'", 0);
+                        str = str + string.Format((i == 0) ? " and ([ptypeid]<>'{0}' " : " and [ptypeid]<>'{0}'", 0);
                     }
                     else if (i == 0)
                     {
