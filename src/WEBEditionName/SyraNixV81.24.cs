@@ -81,7 +81,7 @@ namespace DBUtility.WEBEditionName
             CreatePromoEtype(DBName);
             CreatePromoPtype_List(DBName);
 
-            var del = string.Format("delete from quaviren_SftSys.dbo.PromoPtype_List where billnumberid='{0}'", EscapeSqlText(billnumberId));
+            var del = string.Format("delete from quaviren_SftSys.dbo.PromoPtype_List where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoStock where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoBtype where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoEtype where billnumberid='{0}'; delete from quaviren_SftSys.dbo.PromoPtype where billnumberid='{0}'", EscapeSqlText(billnumberId));
             var r = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(del);
 
             SavePromoStock(billnumberId,DBName);
