@@ -338,12 +338,12 @@ namespace DBUtility.WEBEditionName
             strbui.Append(string.Format(@" SELECT top {1} * FROM 
                (
               SELECT * FROM (SELECT [id]
-                  ,row_number() over(partition by classid order by [id] desc) as rownumber
+                  ,row_number() over(order by classid asc, [id] desc) as rownumber
                   ,[classid]
                   ,[name]
                   ,[comment]
               FROM [FoodBasic].[dbo].[tClassName] {0} and active = 0) AS A  where rownumber >{2}*{1}
-               ) B order by classid asc ", strWhere, pagesize, page));
+               ) B order by rownumber ", strWhere, pagesize, page));
             return SQLDBManger.getDbHelper(DBName).Query(strbui.ToString()).Tables[0];
         }
 
