@@ -235,14 +235,14 @@ namespace DBUtility.Tests
         public void W21_DealerIsStopStopsTheDealersLogin()
         {
             DbHelperSQL db = TestDb.Run("wb_dealerisstop",
-                "create table T_ERPV3DravoZo90User (select_login_name int, select_login int, select_login_stop int)",
-                "insert into T_ERPV3DravoZo90User values (7, 1, 1)",
-                "insert into T_ERPV3DravoZo90User values (8, 1, 1)");
+                "create table T_ERPV3DravoZo90User (select_login_name nvarchar(20), select_login int, select_login_stop int)",
+                "insert into T_ERPV3DravoZo90User values ('7', 1, 1)",
+                "insert into T_ERPV3DravoZo90User values ('8', 1, 1)");
 
             Assert.Equal(1, V3.DealerIsStop("7", "0", "wb_dealerisstop"));
 
-            Assert.Equal(0, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = 7")));
-            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = 8")));
+            Assert.Equal(0, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = '7'")));
+            Assert.Equal(1, Convert.ToInt32(db.GetFirstCell("select select_login_stop from T_ERPV3DravoZo90User where select_login_name = '8'")));
         }
 
         [Fact]
@@ -983,6 +983,327 @@ namespace DBUtility.Tests
             DataTable rows = A8.GetDealerstRegisterIstop("", "wc_getdealerstregisteristop");
 
             Assert.Equal(new[] { "IMEI1" }, TestDb.Column(rows, "Code6__S"));
+        }
+    }
+
+    /// <summary>
+    /// ERPV3DravoZo90 pieces .14–.17, .21, .23, .25 and .27: the mended jobs a run can show.
+    /// </summary>
+    [Collection("Database")]
+    public class WebErpV3DravoZo90MendsA
+    {
+        private static readonly BaseWEBEditionName V3 = WebErpDb.Edition("ERPV3DravoZo90");
+
+        [Fact]
+        public void GetCallPlanningListCountsThePlansThatBeginInTheRange()
+        {
+            TestDb.Run("wm_v3_callplanninglist",
+                "create table CallPlanning (CallPlanningID nvarchar(10), employeecode nvarchar(10), begintime datetime, endtime datetime, lon nvarchar(10), lat nvarchar(10), eid nvarchar(10), isactive nvarchar(1))",
+                "create table empdetail (EID nvarchar(10))",
+                "insert into empdetail values ('E1')",
+                "insert into CallPlanning values ('P1', 'U1', '2024-04-20 08:00:00', '2024-04-20 18:00:00', '', '', 'E1', 'Y')",
+                "insert into CallPlanning values ('P2', 'U1', '2024-05-10 08:00:00', '2024-05-10 18:00:00', '', '', 'E1', 'Y')",
+                "insert into CallPlanning values ('P3', 'U1', '2024-06-10 08:00:00', '2024-06-10 18:00:00', '', '', 'E1', 'Y')");
+            int count = 0;
+
+            V3.GetCallPlanningList(0, 10, ref count, "U1", "2024-05-01", "2024-05-31", "wm_v3_callplanninglist");
+
+            Assert.Equal(1, count);
+        }
+
+        [Fact]
+        public void DelCallPlanningCustomerMovesUpOnlyTheCustomersAfterTheOneRemoved()
+        {
+            DbHelperSQL db = TestDb.Run("wm_v3_delcallplanningcustomer",
+                "create table CallPlanningdetail (CallPlanningID nvarchar(10), customerid nvarchar(10), sort nvarchar(5), isactive nvarchar(1))",
+                "insert into CallPlanningdetail values ('P1', 'C1', '1', 'Y')",
+                "insert into CallPlanningdetail values ('P1', 'C2', '2', 'Y')",
+                "insert into CallPlanningdetail values ('P1', 'C3', '3', 'Y')",
+                "insert into CallPlanningdetail values ('P2', 'C4', '1', 'Y')",
+                "insert into CallPlanningdetail values ('P2', 'C5', '2', 'Y')");
+
+            // The last customer first, then the first one; and the last one of the simple plan.
+            V3.DelCallPlanningCustomer("P1", "C3", "3", "wm_v3_delcallplanningcustomer");
+            V3.DelCallPlanningCustomer("P1", "C1", "1", "wm_v3_delcallplanningcustomer");
+            V3.DelNewSimpleCallPlanning("P2", "C5", "2", "wm_v3_delcallplanningcustomer");
+
+            DataTable rows = TestDb.Rows(db, "select sort, isactive from CallPlanningdetail order by customerid");
+            Assert.Equal(new[] { "1", "1", "3", "1", "2" }, TestDb.Column(rows, "sort"));
+            Assert.Equal(new[] { "N", "Y", "N", "Y", "N" }, TestDb.Column(rows, "isactive"));
+        }
+
+        [Fact]
+        public void LoadMainImageStoresTheImageNamesOfTheDatabase()
+        {
+            DbHelperSQL db = TestDb.Run("wm_v3_loadmainimage",
+                "create table Sys_Logo_Url (TypeSta nvarchar(50), intfile int, TypeSta1 nvarchar(50), intfile1 int, TypeSta2 nvarchar(50), intfile2 int)",
+                "insert into Sys_Logo_Url values ('0', 0, '0', 0, '0', 0)");
+
+            Assert.True(V3.LoadMainImage("wm_v3_loadmainimage", 2));
+
+            DataTable rows = TestDb.Rows(db, "select TypeSta, TypeSta1, intfile1 from Sys_Logo_Url");
+            Assert.Equal(new[] { "wm_v3_loadmainimage1", "wm_v3_loadmainimage2", "2" },
+                new[] { rows.Rows[0]["TypeSta"].ToString(), rows.Rows[0]["TypeSta1"].ToString(), rows.Rows[0]["intfile1"].ToString() });
+        }
+
+        [Fact]
+        public void GetSimpleCustomeresWithNoCustomerGivenListsNone()
+        {
+            TestDb.Run("wm_v3_simplecustomeres",
+                "create table CRM_CallPlanning (CustomerID nvarchar(10), VisitDateTime datetime)",
+                "insert into CRM_CallPlanning values ('C1', '2024-05-01 09:00:00')");
+
+            Assert.Empty(V3.GetSimpleCustomeres("", "wm_v3_simplecustomeres").Rows);
+        }
+
+        [Fact]
+        public void GetTableSetAllListsTheHiddenFieldsInTheirOrder()
+        {
+            TestDb.Run("wm_v3_gettablesetall",
+                "create table Customfield (FDataName nvarchar(20), FDataSort int, IsHide int)",
+                "insert into Customfield values ('price', 2, 1)",
+                "insert into Customfield values ('memo', 3, 0)",
+                "insert into Customfield values ('qty', 1, 1)");
+
+            DataTable rows = V3.GetTableSetAll("wm_v3_gettablesetall");
+
+            Assert.Equal(new[] { "qty", "price" }, TestDb.Column(rows, "FDataName"));
+        }
+
+        [Fact]
+        public void GetHolidayListGivesTheDaysOfTheTypeAsked()
+        {
+            TestDb.Run("wm_v3_getholidaylist",
+                "create table Holiday (num int, KaoqinDate nvarchar(10), Type nvarchar(2), CreateDate nvarchar(10))",
+                "insert into Holiday values (1, '2024-05-01', '1', '2024-04-01')",
+                "insert into Holiday values (2, '2024-05-04', '2', '2024-04-01')");
+
+            DataTable rows = V3.GetHolidayList("2", "wm_v3_getholidaylist");
+
+            Assert.Equal(new[] { "2024-05-04" }, TestDb.Column(rows, "KaoqinDate"));
+        }
+
+        [Fact]
+        public void UpdateOneApprovesTheUser()
+        {
+            DbHelperSQL db = TestDb.Run("wm_v3_updateone",
+                "create table TempUser (Guid nvarchar(40), ApproveState nvarchar(40))",
+                "insert into TempUser values ('G1', '0')",
+                "insert into TempUser values ('G2', '0')");
+
+            Assert.True(V3.UpdateOne("G1", "", "wm_v3_updateone"));
+
+            DataTable rows = TestDb.Rows(db, "select ApproveState from TempUser order by Guid");
+            Assert.Equal(new[] { "1", "0" }, TestDb.Column(rows, "ApproveState"));
+        }
+
+        [Fact]
+        public void DealerLoginSetLocksTheDealerNamed()
+        {
+            DbHelperSQL db = TestDb.Run("wm_v3_dealerloginset",
+                "create table T_ERPV3DravoZo90User (select_login_name nvarchar(20), select_login int, select_login_stop int)",
+                "insert into T_ERPV3DravoZo90User values ('zhang', 1, 1)",
+                "insert into T_ERPV3DravoZo90User values ('li', 1, 1)");
+
+            Assert.Equal(1, V3.DealerLoginSet("zhang", "0", "wm_v3_dealerloginset"));
+
+            DataTable rows = TestDb.Rows(db, "select select_login from T_ERPV3DravoZo90User order by select_login_name");
+            Assert.Equal(new[] { "1", "0" }, TestDb.Column(rows, "select_login"));
+        }
+    }
+
+    /// <summary>
+    /// Issue 33, ERPV3DravoZo90 pieces .24, .29, .3, .30, .32, .35, .4, .7, .8, .9: the mended jobs a run can show.
+    /// </summary>
+    [Collection("Database")]
+    public class WebErpV3DravoZo90MendsB
+    {
+        private static readonly BaseWEBEditionName V3 = WebErpDb.Edition("ERPV3DravoZo90");
+
+        private const string SysObjects = "create table sysobjects (name nvarchar(50), type nvarchar(5))";
+
+        [Fact]
+        public void GetPromoStockWithBranchCodesPagesTheTemplatesWhenSomeMatch()
+        {
+            TestDb.Run("v3mb_getpromostock", SysObjects,
+                "insert into sysobjects values ('RelationStockIDInfo', 'U')",
+                "create table ptoptemplate (widocno int, billaccounts nvarchar(64), istableselect int, activestocktype nvarchar(2), btypeids nvarchar(50), pmioperator int, pmidocno int)",
+                "insert into ptoptemplate values (1, 'B1', 0, 'F', ',VA1,VA2,', -101, 1)",
+                "insert into ptoptemplate values (2, 'B1', 0, 'T', '', -101, 2)");
+            int count = 0;
+
+            DataTable page = V3.GetPromoStock("VA1,华东;VA2,华南", "B1", 10, 0, ref count, "v3mb_getpromostock");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(page, "widocno"));
+        }
+
+        [Fact]
+        public void GetPromoPtypeUsesTheExistingTableAndTakesAllAndSomeBranchCodes()
+        {
+            TestDb.Run("v3mb_getpromoptype", SysObjects,
+                "insert into sysobjects values ('ptopinspectll', 'U')",
+                "create table ptopinspectll (widocno int, billaccounts nvarchar(64), linoptypeid nvarchar(20), linoptypeidm nvarchar(50), tstart nvarchar(30), qtopstartdate nvarchar(12), qtopenddate nvarchar(12), pmidate nvarchar(20))",
+                "insert into ptopinspectll values (1, 'B1', '0', '', null, '20240101', '20241231', '')",
+                "insert into ptopinspectll values (2, 'B1', '', ',VA1,', null, '20240101', '20241231', '')");
+            int count = 0;
+
+            Assert.Equal(2, V3.GetPromoPtype("", "B1", 10, 0, ref count, "v3mb_getpromoptype").Rows.Count);
+            DataTable page = V3.GetPromoPtype("0,全部;VA1,华东", "B1", 10, 0, ref count, "v3mb_getpromoptype");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(page, "widocno"));
+        }
+
+        [Fact]
+        public void GetPromoEtypeUsesTheExistingTableAndFiltersByTheBranchCodes()
+        {
+            TestDb.Run("v3mb_getpromoetype", SysObjects,
+                "insert into sysobjects values ('ptoptemplatell', 'U')",
+                "create table ptoptemplatell (widocno int, billaccounts nvarchar(64), execternone nvarchar(64), btypeids nvarchar(50), pmioperator int)",
+                "insert into ptoptemplatell values (1, 'B1', 'E1', ',VA1,', -101)");
+            int count = 0;
+
+            DataTable page = V3.GetPromoEtype("VA1,华东", "B1", 10, 0, ref count, "v3mb_getpromoetype");
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "E1" }, TestDb.Column(page, "execternone"));
+        }
+
+        [Fact]
+        public void PLImportEmploeeImportsTheEmployeesOfTheChosenTypes()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_plimportemploee",
+                "create table mEmployee_All (name nvarchar(20), loginid nvarchar(20), EmployeeID nvarchar(10), EtypeID nvarchar(10), isstop int)",
+                "create table mEmployee (name nvarchar(20), SOrt nvarchar(10))",
+                "create table tSort (id int, Titleoid int, CobName nvarchar(20), ptoid nvarchar(20), CPtoID nvarchar(10), fullname nvarchar(20), NumCode int, CInterVal int, bNumCode int, bCInterVal int, pNumCode int, pCInterVal int, creatTime nvarchar(30), lastupdatetime int, CTitleOID int, CYear int, DbVer int)",
+                "insert into mEmployee_All values (N'张三', 'zhang', 'E1', '3', 0)",
+                "insert into mEmployee_All values (N'李四', 'li', 'E2', '4', 0)");
+            string fullName = "";
+
+            Assert.Equal(1, V3.PLImportEmploee("v3mb_plimportemploee", ref fullName, "3,销售"));
+
+            Assert.Equal(new[] { "张三" }, TestDb.Column(TestDb.Rows(db, "select CobName from tSort"), "CobName"));
+        }
+
+        [Fact]
+        public void AddFastSetRightsGroupForThePriceLimitSetsOnlyThePriceLimitRow()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_addfastsetrightsgroup",
+                "create table sLimitTable (loginid nvarchar(10), limitType nvarchar(10), limitname nvarchar(20))",
+                "insert into sLimitTable values ('U1', 'SPrice', '')",
+                "insert into sLimitTable values ('U1', 'Stock', N'仓管')");
+
+            string sql = V3.AddFastSetRightsGroup("U1", "SPrice", "1");
+
+            Assert.Equal(1, db.ExcueNoQuery(sql));
+            Assert.Equal("1", db.GetFirstCell("select limitname from sLimitTable where loginid = 'U1' and limitType = 'SPrice'"));
+            Assert.Equal("仓管", db.GetFirstCell("select limitname from sLimitTable where loginid = 'U1' and limitType = 'Stock'"));
+        }
+
+        [Fact]
+        public void GetDealersDataListsTheDealersRegisteredThisMonth()
+        {
+            TestDb.Run("v3mb_getdealersdata",
+                "create table Dealers_RegisterInfo (Company nvarchar(20), VirtualName nvarchar(20), CreatTime datetime, Deleted int)",
+                "insert into Dealers_RegisterInfo values (N'本月商行', 'v1', getdate(), 0)",
+                "insert into Dealers_RegisterInfo values (N'旧商行', 'v1', '2020-01-15 10:00:00', 0)");
+
+            DataTable dt = V3.GetDealersData("v1", "v3mb_getdealersdata");
+
+            Assert.Equal(new[] { "本月商行" }, TestDb.Column(dt, "Company"));
+        }
+
+        [Fact]
+        public void DelDealersImieInfoDeletesTheDeviceOfTheGivenCid()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_deldealersimieinfo",
+                "create table GetuiCidToHjInfo (UniqueId nvarchar(20), Cid nvarchar(20), Deleted int, VirtualName nvarchar(20))",
+                "insert into GetuiCidToHjInfo values ('IMEI1', 'C1', 0, 'v1')",
+                "insert into GetuiCidToHjInfo values ('IMEI1', 'C2', 0, 'v1')");
+
+            Assert.True(V3.DelDealersImieInfo("C1", "IMEI1", "", "v3mb_deldealersimieinfo"));
+
+            Assert.Equal(new[] { "C2" }, TestDb.Column(TestDb.Rows(db, "select Cid from GetuiCidToHjInfo"), "Cid"));
+        }
+
+        [Fact]
+        public void GetDataByImgTypeAppliesTheGivenCondition()
+        {
+            TestDb.Run("v3mb_getdatabyimgtype",
+                "create table Dealers_RegisterInfo (Company nvarchar(20), Sheng nvarchar(10), IsPass int)",
+                "insert into Dealers_RegisterInfo values (N'杭州商行', N'浙江', 1)",
+                "insert into Dealers_RegisterInfo values (N'南京商行', N'江苏', 1)");
+
+            DataTable dt = V3.GetDataByImgType(" and Sheng=N'浙江'", "v3mb_getdatabyimgtype");
+
+            Assert.Equal(new[] { "杭州商行" }, TestDb.Column(dt, "Company"));
+        }
+
+        [Fact]
+        public void IsCheckReportAnswersTrueForAVerifiedBill()
+        {
+            TestDb.Run("v3mb_ischeckreport",
+                "create table TempStaPirceRpt1 (Id nvarchar(20), BillId nvarchar(20), Selected int)",
+                "insert into TempStaPirceRpt1 values ('R1', 'B1', 1)",
+                "insert into TempStaPirceRpt1 values ('R2', 'B2', 0)");
+
+            Assert.True(V3.IsCheckReport("R1", "v3mb_ischeckreport"));
+            Assert.False(V3.IsCheckReport("R2", "v3mb_ischeckreport"));
+        }
+
+        [Fact]
+        public void UpdateRALMEVELPriceRightsDeletesTheUsersPriceRight()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_updatepricerights",
+                "create table t_PriceRight (userid nvarchar(20), pricetypeid nvarchar(10), pricetypename nvarchar(20))",
+                "insert into t_PriceRight values ('zhang', 'P1', N'零售价')",
+                "insert into t_PriceRight values ('zhang', 'P2', N'批发价')");
+
+            Assert.Equal(1, V3.UpdateRALMEVELPriceRights("zhang", "P1", "零售价", "del", "v3mb_updatepricerights"));
+
+            Assert.Equal(new[] { "P2" }, TestDb.Column(TestDb.Rows(db, "select pricetypeid from t_PriceRight"), "pricetypeid"));
+        }
+
+        [Fact]
+        public void UpdateRALMEVELBranchRightsSetsTheBranchRightInDwOrg()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_updatebranchrights",
+                "create table dw_org (code nvarchar(10), EditionName nvarchar(30), pubvar nvarchar(10))",
+                "insert into dw_org values ('01', 'ERPV3DravoZo90', '0')",
+                "insert into dw_org values ('02', 'ERPV3DravoZo90', '0')");
+
+            Assert.Equal(1, V3.UpdateRALMEVELBranchRights("ERPV3DravoZo90", "01", "1", "U1", "v3mb_updatebranchrights"));
+
+            Assert.Equal("1", db.GetFirstCell("select pubvar from dw_org where code = '01'"));
+            Assert.Equal("0", db.GetFirstCell("select pubvar from dw_org where code = '02'"));
+        }
+
+        [Fact]
+        public void CopyRALMEVELBasicRightsCopiesTheFirstThreeRightsOfTheSourceLogin()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_copybasicrights",
+                "create table dw_org (code nvarchar(10), var1 nvarchar(10), var2 nvarchar(10), var3 nvarchar(10), var4 nvarchar(10), usids2 nvarchar(10), usids3 nvarchar(10), usids4 nvarchar(10), usids5 nvarchar(10), usids6 nvarchar(10))",
+                "insert into dw_org values ('01', 'old', 'old', 'old', 'old', '', '', '', '', '')");
+
+            V3.CopyRALMEVELBasicRights("new", "old", "v3mb_copybasicrights");
+
+            DataTable row = TestDb.Rows(db, "select var1, var2, var3, var4 from dw_org");
+            Assert.Equal(new[] { "new", "new", "new", "new" }, new[] { row.Rows[0]["var1"].ToString(), row.Rows[0]["var2"].ToString(), row.Rows[0]["var3"].ToString(), row.Rows[0]["var4"].ToString() });
+        }
+
+        [Fact]
+        public void NewOrUpdateUserCreatesTheNewUser()
+        {
+            DbHelperSQL db = TestDb.Run("v3mb_neworupdateuser",
+                "create table bridavik_VIP_User (SysType nvarchar(5), LoginID nvarchar(20), LoginName nvarchar(20), Company nvarchar(20), Branch nvarchar(20), PassWord nvarchar(20), Comment nvarchar(20), LoginSet nvarchar(20), Createtime nvarchar(30), Lastupdatetime nvarchar(30))",
+                "create table bridavik_VIP_PowerRight (LoginID nvarchar(20), CreateTime nvarchar(30), ComputerName nvarchar(30), SysType nvarchar(5), ModuleOrBillType nvarchar(10), PowerRight nvarchar(10), LastUpdateTime nvarchar(30), ModuleName nvarchar(20))",
+                "create table bridavik_VIP_PowerBill (ComputerName nvarchar(30), ModuleOrBillType nvarchar(10), PowerRight nvarchar(10), ModuleName nvarchar(20))");
+
+            V3.NewOrUpdateUser("new", 1, "zhang", "张三", "pw", "A01,G01", "1", "", "v3mb_neworupdateuser");
+
+            DataTable user = TestDb.Rows(db, "select LoginID, Company, Branch from bridavik_VIP_User");
+            Assert.Equal(new[] { "zhang", "A01", "G01" }, new[] { user.Rows[0]["LoginID"].ToString(), user.Rows[0]["Company"].ToString(), user.Rows[0]["Branch"].ToString() });
         }
     }
 }

@@ -243,7 +243,7 @@ namespace DBUtility.Tests
         [Fact]
         public void W11_ClearPromoDeletesThePromotionRowsThatHaveNoBillNumber()
         {
-            string[] tables = { "PromoMactrl", "PromoPtype", "PromoPtype_List", "Premoetype", "PromoStock" };
+            string[] tables = { "PromoMactrl", "PromoPtype", "PromoPtype_List", "PromoEtype", "PromoStock" };
             TestDb.Run("wc_clearpromo", tables.SelectMany(t => new[]
             {
                 "create table " + t + " (BillNumberID nvarchar(20), Memo nvarchar(20))",
@@ -306,14 +306,17 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void W13_PLTJDataWithoutAChangeRecordUpdatesTheCustomerButReportsFailure()
+        public void W13_PLTJDataWithoutAChangeRecordUpdatesTheCustomerAndAddsTheChangeRecord()
         {
             BillRecordTables("wc_pltjdata_new", false);
 
-            Assert.False(Lanri.PLTJData("L1", "wc_pltjdata_new"));
+            Assert.True(Lanri.PLTJData("L1", "wc_pltjdata_new"));
 
             Assert.Equal("张三", TestDb.Rows("wc_pltjdata_new", "select r_name from btype where btype_code = 'K01'").Rows[0][0]);
-            Assert.Equal(0, TestDb.Rows("wc_pltjdata_new", "select * from btypemodify").Rows.Count);
+            DataTable modify = TestDb.Rows("wc_pltjdata_new", "select * from btypemodify where whyl_code = 'W9'");
+            Assert.Equal(1, modify.Rows.Count);
+            Assert.Equal("K01", modify.Rows[0]["btype_code"]);
+            Assert.Equal("u7", modify.Rows[0]["person_logid"]);
         }
 
         [Fact]
@@ -539,6 +542,849 @@ namespace DBUtility.Tests
             Assert.True(Lanri.isHighModle("wc_highmode"));
             TestDb.Run("wc_highmode", "update Belrator_Weixin_Set set IN_HD_MODE = 'yes'");
             Assert.False(Lanri.isHighModle("wc_highmode"));
+        }
+    }
+
+
+    /// <summary>
+    /// Issue 33: the mends of LanriRix.2, .10, .12, .18 and .20, each shown on plain input. Each case
+    /// fails on the code before its mend.
+    /// </summary>
+    [Collection("Database")]
+    public class WcLanriRixMendsA
+    {
+        private static BaseWEBEditionName Lanri
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("LanriRix"); }
+        }
+
+        private const string UserRegester = "create table user_Regester (Id int, Uid nvarchar(20), ParentID nvarchar(20), RegionUserId nvarchar(20), remark nvarchar(50), CreatDate datetime)";
+
+        [Fact]
+        public void M1_PLImportEmploeeLeavesOutTheChosenBrands()
+        {
+            TestDb.Run("wcm_plimport",
+                "create table ibrand (btypeid nvarchar(10), fullname nvarchar(20), shortname nvarchar(20), letterview nvarchar(50), archivetime nvarchar(30))",
+                "create table bclass (btypeid nvarchar(10))",
+                "insert into ibrand values ('5', N'甲', N'甲', '', '2000-01-01 00:00:00'), ('6', N'乙', N'乙', '', '2000-01-01 00:00:00'), ('7', N'丙', N'丙', '', '2000-01-01 00:00:00')");
+            string fullName = "";
+
+            Assert.Equal(1, Lanri.PLImportEmploee("wcm_plimport", ref fullName, "5,x;7,y"));
+
+            Assert.Equal("6|乙", TestDb.Rows("wcm_plimport", "select letterview from ibrand where btypeid = '6'").Rows[0][0]);
+        }
+
+        [Fact]
+        public void M2_AddLimitGroupStoresTheGroupAndReportsSuccess()
+        {
+            TestDb.Run("wcm_limitgroup",
+                "create table TLimitType (typeid int identity(1,1), typecode nvarchar(20), typename nvarchar(20), comment nvarchar(50), Type nvarchar(20), Archivetime nvarchar(30))");
+
+            Assert.True(Lanri.AddLimitGroup("G1", "组一", "说明", "wcm_limitgroup"));
+
+            DataTable dt = TestDb.Rows("wcm_limitgroup", "select typecode, typename, comment from TLimitType");
+            Assert.Equal(new[] { "G1" }, TestDb.Column(dt, "typecode"));
+            Assert.Equal("组一", dt.Rows[0]["typename"]);
+        }
+
+        [Fact]
+        public void M3_GetCusSignimageCountListWithoutABtypeCountsTheSignedSitesForEitherIfs()
+        {
+            TestDb.Run("wcm_signcount",
+                "create table t_btype (FATYPEID nvarchar(10), FBILLER nvarchar(10))",
+                "create table BusinessScope (FTYPEID nvarchar(10), FETYPEID nvarchar(10), LODEID nvarchar(10))",
+                "create table SchedulingExpertsSituation (FTYPEID nvarchar(10), FETYPEID nvarchar(10), LODEID nvarchar(10))",
+                "create table CustomerInformationMode (CUSID nvarchar(10), LOADID nvarchar(10), FETYPEID nvarchar(10))",
+                "create table customerregimen (cid nvarchar(10), FHHII int, FFGROUPID nvarchar(10))",
+                "create table customersigninmode (CUSID nvarchar(10), signtime datetime, mileage nvarchar(10))",
+                "create table t_pgroup (FGROUPID nvarchar(10), FState int, FGROUPTYPEID nvarchar(10))",
+                "create table t_pgrouptype (FGROUPTYPEID nvarchar(10), FPARENTID nvarchar(10))",
+                "create table GasCallFlow (customerId nvarchar(10), state int, FSigntime datetime, FSIGNUSER nvarchar(10), FSIGNIMG nvarchar(10))",
+                "create table cyclicalSubscription (rownum int, fsiteId nvarchar(10), fproductionDate datetime)",
+                "create table CustomerVisit (FCUSTOMERID nvarchar(10))",
+                "create table ComplaintContact (FCUSTOMERID nvarchar(10), FCOMPLAINTCONTACTID nvarchar(10))",
+                "create table CustomerAction (FCUSTOMERID nvarchar(10), FACTIONID nvarchar(10))",
+                "insert into customerregimen values ('c1', 1, 'g1'), ('c2', 1, 'g1'), ('c3', 0, 'g1')",
+                "insert into t_pgroup values ('g1', 98, 't1')",
+                "insert into t_pgrouptype values ('t1', '0001215')",
+                "insert into GasCallFlow values ('c1', 1, '2024-05-01', 'u1', 'a.jpg'), ('c2', 1, null, null, '')");
+
+            foreach (string ifs in new[] { "0", "1" })
+            {
+                DataTable dt = Lanri.GetCusSignimageCountList("2024-01-01", "2024-12-31", null, ifs, "1", "0", "wcm_signcount");
+
+                Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["设点数"]));
+                Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["签收数"]));
+            }
+        }
+
+        [Fact]
+        public void M4_GetlodecusPagesTheCustomersWithTheWhereFragment()
+        {
+            TestDb.Run("wcm_lodecus",
+                "create table t_customer (cid nvarchar(10))",
+                "create table customerinformationmode (cid nvarchar(10), FBILLNO nvarchar(10), FName nvarchar(20), CreationTime nvarchar(30))",
+                "insert into t_customer values ('c1'), ('c2')",
+                "insert into customerinformationmode values ('c2', 'B2', N'乙', '2020-01-01 00:00:00'), ('c1', 'B1', N'甲', '2020-01-01 00:00:00'), ('c0', 'B0', N'旧', '2015-01-01 00:00:00')");
+            int count = 0;
+
+            DataTable dt = Lanri.Getlodecus(0, 10, ref count, "1", "wcm_lodecus");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "c1", "c2" }, TestDb.Column(dt, "cid"));
+        }
+
+        [Fact]
+        public void M5_GetSimpleCustomeresListsTheChosenStores()
+        {
+            TestDb.Run("wcm_simplecus",
+                "create table dealers (customerid nvarchar(10), customername nvarchar(20), customerpk nvarchar(10), DeletionMark int, disabledmark int)",
+                "insert into dealers values ('B1', N'一店', 'K1', 0, 0), ('B1', N'二店', 'K2', 0, 0), ('B2', N'三店', 'K3', 0, 0)");
+
+            DataTable dt = Lanri.GetSimpleCustomeres("K1,0;K3,0", "wcm_simplecus");
+
+            Assert.Equal(new[] { "K1", "K3" }, TestDb.Column(dt, "门店ID").OrderBy(k => k));
+        }
+
+        [Fact]
+        public void M6_GetCustomerAddsOfTheRootListsEveryOtherRegion()
+        {
+            TestDb.Run("wcm_customeradds", UserRegester,
+                "insert into user_Regester values (1, '1001', '', null, N'总部', '2024-01-01'), (2, 'R1', '1001', null, N'华北', '2024-01-01'), (3, 'R2', 'R1', null, N'北京', '2024-01-01')");
+
+            DataTable dt = Lanri.GetCustomerAdds("1001", "wcm_customeradds");
+
+            Assert.Equal(new[] { "R1", "R2" }, TestDb.Column(dt, "Uid").OrderBy(u => u));
+        }
+
+        [Fact]
+        public void M7_GetCustomerCountWithoutAParentCountsTheRowsGetCustomerLists()
+        {
+            TestDb.Run("wcm_customercount", UserRegester,
+                "insert into user_Regester values (1, 'R0', '', null, N'总部', '2024-01-01'), (2, 'R9', '1002', null, N'其他', '2024-01-01'), "
+                + "(3, 'C1', '', 'R0', N'一店', '2024-03-01'), (4, 'C2', '', 'R0', N'二店', '2024-05-01'), (5, 'C9', '', 'R9', N'九店', '2024-04-01')");
+
+            DataTable dt = Lanri.GetCustomer("", 20, 1, "", "wcm_customercount");
+
+            Assert.Equal(new[] { "C2", "C1" }, TestDb.Column(dt, "Uid"));
+            Assert.Equal(2, Lanri.GetCustomerCount("", "", "wcm_customercount"));
+        }
+
+        [Fact]
+        public void M8_GetPtypeByIdReadsTheAlarmSetWithTheCustomersTime()
+        {
+            TestDb.Run("wcm_ptypebyid",
+                "create table Ptype_Alarm_Set (BillNumberID nvarchar(10), Type_BillNumberID nvarchar(10), OwnKindId nvarchar(10))",
+                "create table BTYPE_UserDefined (BillNumberID nvarchar(10), Time nvarchar(10))",
+                "insert into Ptype_Alarm_Set values ('A1', 'P1', 'U1'), ('A2', 'P2', 'U2')",
+                "insert into BTYPE_UserDefined values ('U1', '7'), ('U2', '9')");
+
+            DataTable dt = Lanri.GetPtypeById("P1", "wcm_ptypebyid");
+
+            Assert.Equal(new[] { "A1" }, TestDb.Column(dt, "BillNumberID"));
+            Assert.Equal("7", dt.Rows[0]["Time"]);
+        }
+
+        [Fact]
+        public void M9_GetCusPtypeAlarmSetWithoutChosenProductsListsTheUnlockedOnes()
+        {
+            TestDb.Run("wcm_cusalarm",
+                "create table CusStandard (BillNumberID nvarchar(40), BTypeID nvarchar(10), CreateTime datetime)",
+                "create table Ptype (BillNumberID nvarchar(10), FullName nvarchar(20), Model nvarchar(10), PackCode nvarchar(10), IsLock int)",
+                "create table CusPtypeStandard (BillNumberID nvarchar(40), PTypeID nvarchar(10), cusBillnumberid nvarchar(10), MinimumNumber decimal(18,2), MaximumNumber decimal(18,2), MinimumAlarmDays int, MaximumAlarmDays int, "
+                + "TemperatureRange nvarchar(10), ConditionReq nvarchar(10), TemperatureMonitor nvarchar(10), DaysForReturn int, Remark nvarchar(10), BuyerGridValue nvarchar(10), SecurityStockNum2 int, MinimumNumber2 int, MaximumNumber2 int, "
+                + "CusIsLock nvarchar(5), CusPTypeIsLock nvarchar(5), CusBuyerIsLock nvarchar(5), CreateTime datetime)",
+                "create table Btype (BillNumberID nvarchar(10), fullname nvarchar(20))",
+                "create table Ptype_UserDefined (PTypeID nvarchar(10), Qty nvarchar(10))",
+                "insert into CusStandard values ('S1', 'B1', '2024-01-01')",
+                "insert into Ptype values ('P1', N'可乐', '', '', 0), ('P2', N'雪碧', '', '', 0), ('P3', N'旧货', '', '', 1)");
+
+            DataTable dt = Lanri.GetCusPtypeAlarmSet("B1", "", "wcm_cusalarm");
+
+            Assert.Equal(new[] { "可乐", "雪碧" }, TestDb.Column(dt, "typename").OrderBy(x => x));
+        }
+    }
+
+    /// <summary>
+    /// The mends of issue 33 in LanriRix.21 to LanriRix.29: each case fails with the code as it
+    /// was before its mend.
+    /// </summary>
+    [Collection("Database")]
+    public class WcLanriRixMendsB
+    {
+        private static LanriRix Lanri
+        {
+            get { return (LanriRix)WEBEditionNameManger.getPhoneInterfaceVersion("LanriRix"); }
+        }
+
+        [Fact]
+        public void InsertPtypeStoresAnEmptyTypeForARowWhoseNameHasNoProductType()
+        {
+            TestDb.Run("wcb_insertptype",
+                "create table ptype (TypeNumber nvarchar(20), Util nvarchar(10), fullname nvarchar(20), BillNumberID nvarchar(20))",
+                "create table promotionordertype (BillNumberID nvarchar(20), item nvarchar(10), typeid nvarchar(20), Util nvarchar(10), Quantity nvarchar(10), ProductName nvarchar(20), TypeName nvarchar(20), Time nvarchar(30))",
+                "insert into ptype values ('T1', N'箱', N'苹果', 'B1')");
+            DataTable rows = new DataTable();
+            rows.Columns.Add("Billnumberid");
+            rows.Columns.Add("TypeName");
+            rows.Columns.Add("item");
+            rows.Columns.Add("Quantity");
+            rows.Rows.Add("B1", "苹果", "5", "2");
+            rows.Rows.Add("B1", "香蕉", "5", "3");
+
+            Lanri.InsertPtype(rows, "wcb_insertptype");
+
+            DataTable dt = TestDb.Rows("wcb_insertptype", "select ProductName, typeid, Util from promotionordertype order by Quantity");
+            Assert.Equal(new[] { "T1", "" }, TestDb.Column(dt, "typeid"));
+            Assert.Equal(new[] { "箱", "" }, TestDb.Column(dt, "Util"));
+        }
+
+        [Fact]
+        public void GetNotStockDeletesTheListedTypesOfTheBill()
+        {
+            TestDb.Run("wcb_notstock",
+                "create table aClientPriceday (type_id nvarchar(20), client_id int, bill_id nvarchar(20))",
+                "insert into aClientPriceday values ('A1', 1, 'B1'), ('C2', 2, 'B1'), ('A1', 3, 'B2')");
+
+            Assert.True(Lanri.GetNotStock("A1,x", "B1", "wcb_notstock"));
+
+            DataTable dt = TestDb.Rows("wcb_notstock", "select type_id, bill_id from aClientPriceday order by client_id");
+            Assert.Equal(new[] { "C2", "A1" }, TestDb.Column(dt, "type_id"));
+            Assert.Equal(new[] { "B1", "B2" }, TestDb.Column(dt, "bill_id"));
+        }
+
+        [Fact]
+        public void GetPeriodPromotionWithTwoTypesLooksOnlyAtTheRowsOfTheBill()
+        {
+            TestDb.Run("wcb_periodpromo",
+                "create table aClientPriceTemp ([const] int, idAt int, cQty int, cPrice01 int, cPrice02 int, bill_id nvarchar(20), client_id int, CivilType nvarchar(20), type_id nvarchar(20))",
+                "insert into aClientPriceTemp values (1, 7, 1, 10, 10, 'B1', 1, 'CT1', 'C9'), (1, 7, 1, 10, 10, 'B2', 1, 'CT1', 'A1')");
+
+            Assert.True(Lanri.GetPeriodPromotion("A1,x;A2,y", "B1", "wcb_periodpromo"));
+
+            DataTable dt = TestDb.Rows("wcb_periodpromo", "select type_id from aClientPriceTemp order by bill_id");
+            Assert.Equal(new[] { "C9", "A1" }, TestDb.Column(dt, "type_id"));
+        }
+
+        [Fact]
+        public void ClearPromoDeletesThePromotionRowsWithAnEmptyBillNumber()
+        {
+            string[] tables = { "promoBtype", "promoPtype", "promoStock", "promoEType", "promoPtype_List" };
+            TestDb.Run("wcb_clearpromo", tables.SelectMany(t => new[]
+            {
+                "create table " + t + " (billnumber nvarchar(20), memo nvarchar(20))",
+                "insert into " + t + " values ('B1', 'keep'), ('', 'empty')",
+            }).ToArray());
+
+            Assert.True(Lanri.ClearPromo("wcb_clearpromo"));
+
+            foreach (string t in tables)
+            {
+                Assert.Equal(new[] { "keep" }, TestDb.Column(TestDb.Rows("wcb_clearpromo", "select memo from " + t), "memo"));
+            }
+        }
+
+        [Fact]
+        public void GetCustomerByIdFindsEveryCompanyOfTheList()
+        {
+            TestDb.Run("wcb_customerbyid",
+                "create table T_CompanyCommission (CompanyID nvarchar(20), CompanyName nvarchar(20))",
+                "insert into T_CompanyCommission values ('C1', N'北京花店'), ('C2', N'上海花店'), ('C3', N'天津花店')");
+
+            DataTable dt = Lanri.GetCustomerById("C1,MT;C2,DT", "wcb_customerbyid");
+
+            Assert.Equal(new[] { "C1", "C2" }, TestDb.Column(dt, "CompanyID").OrderBy(c => c).ToArray());
+        }
+
+        [Fact]
+        public void UpdateDealerUserRightsStoresEachIdAndNameInItsOwnColumn()
+        {
+            TestDb.Run("wcb_dealerrights",
+                "create table T_DealerUsers (LoginName nvarchar(20), clientid nvarchar(20), clientname nvarchar(20), empid nvarchar(20), empname nvarchar(20), salid nvarchar(20), salname nvarchar(20), password nvarchar(20), comment nvarchar(20))",
+                "create table T_UserPowerOR (clientid nvarchar(20), loginid nvarchar(20), appraiserid nvarchar(20), rightlevel int, potencytype int, datalevel int, empid nvarchar(20), empname nvarchar(20), "
+                + "apo_username nvarchar(20), sal_username nvarchar(20), management_username nvarchar(20), rgh_username nvarchar(20), FINANCE_ID nvarchar(20), nancname nvarchar(20))",
+                "insert into T_DealerUsers (LoginName) values ('d1')",
+                "insert into T_UserPowerOR values ('K01', 'd0', 'A7', 1, 0, 2, 'E0', N'老王', 'd0', 's0', 'm0', 'r0', 'F0', 'n0')");
+
+            Lanri.UpdateDealerUserRights("d1", "E1", "张三", "S1", "李四", "K01", "花店", "pw", "note", "wcb_dealerrights");
+
+            DataRow user = TestDb.Rows("wcb_dealerrights", "select * from T_DealerUsers").Rows[0];
+            Assert.Equal("K01", user["clientid"]);
+            Assert.Equal("花店", user["clientname"]);
+            Assert.Equal("E1", user["empid"]);
+            Assert.Equal("张三", user["empname"]);
+            Assert.Equal("S1", user["salid"]);
+            Assert.Equal("李四", user["salname"]);
+            DataTable power = TestDb.Rows("wcb_dealerrights", "select clientid, appraiserid, empid from T_UserPowerOR where loginid = 'd1'");
+            Assert.Equal(new[] { "A7" }, TestDb.Column(power, "appraiserid"));
+            Assert.Equal(new[] { "E1" }, TestDb.Column(power, "empid"));
+        }
+
+        [Fact]
+        public void IsDealerUserPowerReadsTheTypeOfTheDealerWithoutAPassword()
+        {
+            TestDb.Run("wcb_dealerpower",
+                "create table T_DealerUsers (btypeid nvarchar(20), LoginName nvarchar(20), IsStop int)",
+                "create table T_DealerUser (loginid nvarchar(20), LoginPwd nvarchar(20))",
+                "insert into T_DealerUsers values ('BT1', 'd1', 0), ('BT2', 'd2', 0)",
+                "insert into T_DealerUser values ('d1', ''), ('d2', 'secret')");
+
+            Assert.Equal("BT1", Lanri.IsDealerUserPower("wcb_dealerpower"));
+        }
+
+        [Fact]
+        public void UpdateNoticeSavesTheNewImageWhenTheOldOneIsFlaggedForDeletion()
+        {
+            TestDb.Run("wcb_updatenotice",
+                "create table temp_notice_Info (noticeid nvarchar(40), createuser nvarchar(20), createtime nvarchar(20), begindate nvarchar(20), enddate nvarchar(20), title nvarchar(50), "
+                + "content nvarchar(200), images nvarchar(200), sign nvarchar(30))",
+                "insert into temp_notice_Info values ('N1', 'u1', '2024-09-20', '2024-10-01', '2024-10-07', N'国庆放假', N'照常营业', 'old.jpg', '')");
+
+            Assert.Equal(1, Lanri.UpdateNotice("old.jpg", "N1", "国庆放假", "2024-10-01", "2024-10-08", "照常营业", "u2", "new.jpg", "wcb_updatenotice"));
+
+            DataRow row = TestDb.Rows("wcb_updatenotice", "select images, enddate from temp_notice_Info").Rows[0];
+            Assert.Equal("new.jpg", row["images"]);
+            Assert.Equal("2024-10-08", row["enddate"]);
+        }
+
+        [Fact]
+        public void CopyHttpbillTakesAListEndingInASemicolonAndMixing2005WithOtherTypes()
+        {
+            TestDb.Run("wcb_copyhttpbill",
+                "create table icprice (Fid int, Fclass nvarchar(20), Fcheck int)",
+                "create table HttpPtype (BillNID nvarchar(20), PtypeID int, LastDt nvarchar(30), WebNID nvarchar(30))",
+                "insert into icprice values (1, '3001', 1), (2, '3001', 0), (3, '3002', 1), (4, '3003', 1)");
+
+            Assert.True(Lanri.CopyHttpbill("3002,b;", "H1", "wcb_copyhttpbill"));
+            Assert.True(Lanri.CopyHttpbill("2005,a;3001,b;3003,c", "H2", "wcb_copyhttpbill"));
+
+            Assert.Equal(new[] { "3" }, TestDb.Column(TestDb.Rows("wcb_copyhttpbill", "select PtypeID from HttpPtype where BillNID = 'H1'"), "PtypeID"));
+            Assert.Equal(new[] { "1", "4" }, TestDb.Column(TestDb.Rows("wcb_copyhttpbill", "select PtypeID from HttpPtype where BillNID = 'H2' order by PtypeID"), "PtypeID"));
+        }
+
+        [Fact]
+        public void GetDealersRegisterUserCountCountsTheDistinctUsersOfTheVirtualName()
+        {
+            TestDb.Run("wcb_registercount",
+                "create table ISREG (cguid nvarchar(20), ismanager nvarchar(20))",
+                "insert into ISREG values ('g1', 'V'), ('g2', 'V'), ('g2', 'V'), ('g3', 'V'), ('g4', 'W')");
+
+            Assert.Equal(3, Lanri.GetDealersRegisterUserCount("V", "wcb_registercount"));
+        }
+    }
+
+    /// <summary>
+    /// The mends of issue 33 to LanriRix (LanriRix.cs, .7, .8, .9, .30, .31, .32): each case fails
+    /// without its mend.
+    /// </summary>
+    [Collection("Database")]
+    public class WcLanriRixMendsC
+    {
+        private static BaseWEBEditionName Lanri
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("LanriRix"); }
+        }
+
+        [Fact]
+        public void L8_GetModifyCustomerListWithTheNotUploadedFilterListsTheRowsNotUploaded()
+        {
+            TestDb.Run("wcc_modifylist",
+                "create table btypemodify (id_code nvarchar(20), whyl_code nvarchar(20), btype_code nvarchar(20), btype_nnme nvarchar(20), r_name nvarchar(20), tel nvarchar(20), address nvarchar(50), "
+                + "shr_person nvarchar(20), shr_tel nvarchar(20), shr_address nvarchar(50), ishc nvarchar(5), cgsj nvarchar(20), shsj nvarchar(20), person_logid nvarchar(20), title_code nvarchar(20))",
+                "insert into btypemodify values ('M1', 'W1', 'K01', '', N'张三', '', '', '', '', '', '', '2024-05-01 10:00:00', null, 'u1', ''), "
+                + "('M2', 'W2', 'K02', '', N'李四', '', '', '', '', '', '', null, null, 'u2', '')");
+
+            Assert.Equal(new[] { "M2" }, TestDb.Column(Lanri.GetModifyCustomerList("", "", "0", "", "", "", "", "wcc_modifylist"), "id_code"));
+            Assert.Equal(new[] { "M1" }, TestDb.Column(Lanri.GetModifyCustomerList("", "", "1", "", "", "", "", "wcc_modifylist"), "id_code"));
+        }
+
+        [Fact]
+        public void L31_DeleteImageWithOnlyATypeDeletesTheAdvertsOfThatType()
+        {
+            TestDb.Run("wcc_deleteimage",
+                "create table Belrator_Publicity (PUBLICITY_ID nvarchar(10), BTYPE_ID nvarchar(10))",
+                "insert into Belrator_Publicity values ('P1', 'B1'), ('P2', 'B1'), ('P3', 'B2')");
+
+            Assert.Equal(2, Lanri.DeleteImage("B1", "", "wcc_deleteimage"));
+
+            Assert.Equal(new[] { "P3" }, TestDb.Column(TestDb.Rows("wcc_deleteimage", "select PUBLICITY_ID from Belrator_Publicity"), "PUBLICITY_ID"));
+        }
+
+        [Fact]
+        public void L9_GetcustomerSelectCountsTheCustomersFoundByNameOrCode()
+        {
+            TestDb.Run("wcc_customercount",
+                "create table Customer (ParentId nvarchar(10), Name nvarchar(20), Code nvarchar(10), TypeCode nvarchar(10), isDelete int)",
+                "insert into Customer values ('1', N'华联', 'C01', 'C01', 0), ('1', N'华润', 'C02', 'C02', 0), ('1', N'苏果', 'D03', 'D03', 0)");
+
+            Assert.Equal(2, Lanri.GetcustomerSelect("0", "华", "", "wcc_customercount"));
+            Assert.Equal(1, Lanri.GetcustomerSelect("1", "D0", "", "wcc_customercount"));
+        }
+
+        [Fact]
+        public void L9_GetBackcustomerSelectCountsTheDefaultParentForAnEmptyParent()
+        {
+            TestDb.Run("wcc_backcount",
+                "create table Customer (ParentId nvarchar(10), Name nvarchar(20), Code nvarchar(10), TypeCode nvarchar(10), isDelete int)",
+                "insert into Customer values ('1', N'华联', 'C01', 'C01', 0), ('1', N'华润', 'C02', 'C02', 0), ('2', N'苏果', 'D03', 'D03', 0)");
+
+            Assert.Equal(2, Lanri.GetBackcustomerSelect("", "wcc_backcount"));
+            Assert.Equal(2, Lanri.GetBackcustomerSelect(null, "wcc_backcount"));
+        }
+
+        [Fact]
+        public void L7_UploadImageSealsReplacesAStoredSeal()
+        {
+            TestDb.Run("wcc_seal",
+                "create table Sys_SetHardDetail (Sys_Type int, DetailName nvarchar(20), [Description] nvarchar(20), DetailValue varbinary(max))",
+                "insert into Sys_SetHardDetail values (1, 'seal', 'old', null), (1, 'seal-imgsrc', '', null)");
+
+            Assert.True(Lanri.UploadImageSeals("seal.png", new byte[] { 1, 2, 3 }, "wcc_seal"));
+
+            DataTable dt = TestDb.Rows("wcc_seal", "select DetailValue from Sys_SetHardDetail where DetailName = 'seal'");
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.NotEqual(DBNull.Value, dt.Rows[0]["DetailValue"]);
+        }
+
+        [Fact]
+        public void L32_GetSaleReportPriceListFiltersByTheClient()
+        {
+            TestDb.Run("wcc_pricelist",
+                "create table ICPRICELIST (name nvarchar(20), prcList nvarchar(20), remark nvarchar(20), num nvarchar(10), [day] nvarchar(10), client nvarchar(10), creater nvarchar(10), KIS_CLASS nvarchar(50))",
+                "insert into ICPRICELIST values ('a', '', '', 'N1', '2024-01-01', 'K1', 'u1', ''), ('b', '', '', 'N2', '2024-01-02', 'K2', 'u1', '')");
+            int count = 0;
+
+            DataTable dt = Lanri.GetSaleReportPriceList("", "", "", "K1", 10, 1, ref count, "wcc_pricelist");
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "a" }, TestDb.Column(dt, "name"));
+        }
+
+        [Fact]
+        public void L0_GetWallShowPhotoesListsTheShownPicturesOfTheTypes()
+        {
+            TestDb.Run("wcc_wallphotos",
+                "create table each_pic (p_name nvarchar(20), pic_name nvarchar(20), pic_id nvarchar(10), ptypeid int, isbz nvarchar(1), tnum int)",
+                "create table each_typeinfo (p_id nvarchar(10))",
+                "insert into each_pic values ('A', 'a.jpg', 'X1', 1, '1', 5), ('B', 'b.jpg', 'X2', 1, '0', 5), ('C', 'c.jpg', 'X3', 1, '1', 1)",
+                "insert into each_typeinfo values ('X1')");
+
+            Assert.Equal(new[] { "A" }, TestDb.Column(Lanri.GetWallShowPhotoes("3", "1", "wcc_wallphotos"), "p_name"));
+        }
+
+        [Fact]
+        public void L0_InsertImagesDeletesTheRowsOfEveryTable()
+        {
+            TestDb.Run("wcc_insertimages",
+                "create table each_otherservice (typeid int)",
+                "create table each_totaldata (id int)",
+                "create table each_price (typeid int)",
+                "insert into each_otherservice values (7)",
+                "insert into each_totaldata values (7)",
+                "insert into each_price values (7)");
+
+            Assert.Equal(3, Lanri.InsertImages("7", "wcc_insertimages"));
+
+            Assert.Equal(0, TestDb.Rows("wcc_insertimages", "select * from each_totaldata").Rows.Count);
+            Assert.Equal(0, TestDb.Rows("wcc_insertimages", "select * from each_price").Rows.Count);
+        }
+
+        [Fact]
+        public void L0_GetCustomersInfoCountsAndPagesTheHouse()
+        {
+            TestDb.Run("wcc_customersinfo",
+                "create table each_houses (p_id nvarchar(10), p_type nvarchar(10), p_name nvarchar(20), P_address nvarchar(20), P_Longitude nvarchar(10), P_Latitude nvarchar(10), share_pic_id nvarchar(10), share_intro nvarchar(10), "
+                + "share_linkurl nvarchar(10), share_title nvarchar(10), wap_share_pic_id nvarchar(10), wap_share_intro nvarchar(10), wap_share_linkurl nvarchar(10), p_dateTime nvarchar(20), [parameters] nvarchar(10), page_code nvarchar(10))",
+                "insert into each_houses (p_id, p_type, p_name, p_dateTime) values ('H1', '', N'一号楼', '2024-01-01'), ('H2', 'H1', N'二号楼', '2024-01-02')");
+            int count = 0;
+
+            DataTable dt = Lanri.GetCustomersInfo(1, 10, ref count, "H1", "", "wcc_customersinfo");
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "H1" }, TestDb.Column(dt, "p_id"));
+        }
+
+        [Fact]
+        public void L0_SaveStockStandardOverwritesTheTypesStandard()
+        {
+            TestDb.Run("wcc_stockstandard", "create table Each_Stock (typeid nvarchar(10), Value1 nvarchar(10), Value2 nvarchar(10))");
+
+            Lanri.SaveStockStandard("1", "9", "T1", "wcc_stockstandard");
+            Lanri.SaveStockStandard("2", "8", "T1", "wcc_stockstandard");
+
+            DataTable dt = TestDb.Rows("wcc_stockstandard", "select * from Each_Stock");
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("2", dt.Rows[0]["Value1"]);
+        }
+
+        [Fact]
+        public void L0_GetCommoditiesInfoCountsAndPagesTheCommodities()
+        {
+            TestDb.Run("wcc_commodities",
+                "create table each_totaldata_extensiondata (ptypeid int, typeid int, [dateTime] nvarchar(20))",
+                "create table each_totaldata (ptypeid int, parentid int)",
+                "insert into each_totaldata_extensiondata values (1, 0, ''), (2, 0, ''), (3, 0, '')",
+                "insert into each_totaldata values (1, 9), (2, 9), (3, 9)");
+            int count = 0;
+
+            DataTable dt = Lanri.GetCommoditiesInfo(2, 2, ref count, "9", "1,2,3", "", "", "wcc_commodities");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "3" }, TestDb.Column(dt, "ptypeid"));
+        }
+    }
+
+    /// <summary>
+    /// The mends of issue 33 in SyraNixV81.10 to .17 (and the same faults in their twins), each
+    /// shown on the edition as the start creates it.
+    /// </summary>
+    [Collection("Database")]
+    public class WcSyraNixV81MendsA
+    {
+        private static BaseWEBEditionName Syra
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("SyraNixV81"); }
+        }
+
+        private static BaseWEBEditionName Lanri
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("LanriRix"); }
+        }
+
+        [Fact]
+        public void M11_BindingCustomersToARegionNumbersThemAfterThatRegionsOwnRows()
+        {
+            TestDb.Run("wca_lodecus",
+                "create table t_btype_customers (BillID int, CustomerID nvarchar(10), localId int, CreateBy nvarchar(10), CreateDate nvarchar(30), Sort int)",
+                "create table T_BASE_CUSTOMER (CustomerID nvarchar(10), STREET2 nvarchar(20), LINKMAN nvarchar(20), localId int)",
+                "insert into t_btype_customers values (1, '1', 10, 'u1', '', 1), (2, '2', 10, 'u1', '', 2), (3, '3', 20, 'u1', '', 1)",
+                "insert into T_BASE_CUSTOMER values ('6', '', '', 10), ('7', '', '', 0)");
+
+            Assert.Equal(1, Syra.GetOneAreaSelectByLode("6", "u1", "10", "wca_lodecus"));
+            Assert.Equal(1, Syra.GetAreaSelectoneByLode("+", "u1", "10", "wca_lodecus"));
+
+            DataTable dt = TestDb.Rows("wca_lodecus", "select CustomerID, Sort from t_btype_customers where localId = 10 order by CustomerID");
+            Assert.Equal(new[] { "1", "2", "6", "7" }, TestDb.Column(dt, "CustomerID"));
+            Assert.Equal(new[] { "1", "2", "3", "4" }, TestDb.Column(dt, "Sort"));
+        }
+
+        [Fact]
+        public void M13_DelNewSimpleCallPlanningRenumbersTheRestAndDropsTheEmptiedSimplePlan()
+        {
+            TestDb.Run("wca_simpleplan",
+                "create table SphdCusTomSub (spid nvarchar(10), customerid nvarchar(10), sort nvarchar(5), discount nvarchar(5))",
+                "create table customers (customerid nvarchar(10), name nvarchar(20), salemodeid int)",
+                "create table salemode (salemodeid int, name nvarchar(20))",
+                "create table SphdCusTom (spid nvarchar(10), lodeid nvarchar(10))",
+                "create table SphdCusTomSimple (spid nvarchar(10), etypeid nvarchar(10), states int)",
+                "insert into SphdCusTomSub values ('P1', 'K1', '1', null), ('P1', 'K2', '2', null), ('P2', 'K1', '1', null)",
+                "insert into customers values ('K1', N'一店', 1), ('K2', N'二店', 1)",
+                "insert into salemode values (1, N'批发')",
+                "insert into SphdCusTom values ('P2', 'E1')",
+                "insert into SphdCusTomSimple values ('P1', 'E1', 1), ('P2', 'E1', 1)");
+
+            Assert.Equal(1, Syra.DelNewSimpleCallPlanning("P1", "K1", "1", "wca_simpleplan"));
+            Assert.Equal(new[] { "1" }, TestDb.Column(TestDb.Rows("wca_simpleplan", "select sort from SphdCusTomSub where spid = 'P1'"), "sort"));
+
+            Assert.Equal(1, Syra.DelNewSimpleCallPlanning("P2", "K1", "1", "wca_simpleplan"));
+            Assert.Equal(new[] { "P1" }, TestDb.Column(TestDb.Rows("wca_simpleplan", "select spid from SphdCusTomSimple"), "spid"));
+            Assert.Equal(1, TestDb.Rows("wca_simpleplan", "select * from SphdCusTom").Rows.Count);
+        }
+
+        private static void ShopTables(string db)
+        {
+            TestDb.Run(db,
+                "create table Sys_Shop (ShopCode nvarchar(20), ShopName nvarchar(20), ParentShopID nvarchar(20), Flag int)",
+                "insert into Sys_Shop values ('1', N'总店', '0', 1), ('2', N'华北', '1', 1), ('3', N'北京', '2', 1), ('4', N'天津', '2', 1), "
+                + "('8', N'华东', '0', 1), ('9', N'南京', '8', 1)");
+        }
+
+        [Fact]
+        public void M15_GetStoreAndItsCountSearchOnlyUnderTheParent()
+        {
+            ShopTables("wca_storesearch");
+
+            DataTable dt = Syra.GetStore("1", "京", 10, 0, "1", "wca_storesearch");
+
+            Assert.Equal(new[] { "3" }, TestDb.Column(dt, "ShopCode"));
+            Assert.Equal(1, Syra.GetStoreCount("1", "京", "1", "wca_storesearch"));
+        }
+
+        [Fact]
+        public void M15_GetBranchBackListsTheTimeSegmentsLinkedToTheShop()
+        {
+            TestDb.Run("wca_branchback",
+                "create table Dis_DispatcherTimeSeg (DisPatcherTimeSegCode nvarchar(10), TimeSegName nvarchar(20), Flag int)",
+                "create table Dis_DisPatcherTimesegShop (DisPatcherTimeSegCode nvarchar(10), ShopCode nvarchar(10), Flag int)",
+                "insert into Dis_DispatcherTimeSeg values ('T2', N'下午', 1), ('T1', N'上午', 1), ('T3', N'晚上', 1)",
+                "insert into Dis_DisPatcherTimesegShop values ('T1', 'S1', 1), ('T2', 'S1', 1), ('T3', 'S2', 1)");
+
+            DataTable dt = Syra.GetBranchBack(10, 0, "S1", "wca_branchback");
+
+            Assert.Equal(new[] { "T1", "T2" }, TestDb.Column(dt, "DisPatcherTimeSegCode"));
+            Assert.Equal(2, Syra.GetBranchCountBack("S1", "wca_branchback"));
+        }
+
+        [Fact]
+        public void M15_EmployeeAndUserSearchesFindTheUsersByName()
+        {
+            TestDb.Run("wca_usersearch",
+                "create table Sys_Op (UserCode nvarchar(10), UserName nvarchar(20), Shopcode nvarchar(10), flag int)",
+                "insert into Sys_Op values ('U1', N'张三', 'S1', 1), ('U2', N'李四', 'S1', 1), ('U3', N'张五', 'S2', 1)");
+
+            Assert.Equal(new[] { "U1" }, TestDb.Column(Syra.GetEmployeeList("1", "张", "S1", "wca_usersearch"), "usercode"));
+            Assert.Equal(new[] { "U1", "U3" }, TestDb.Column(Syra.GetUserListMore("1", "张", "", "wca_usersearch"), "usercode").OrderBy(c => c).ToArray());
+        }
+
+        [Fact]
+        public void M17_GetAttendanceStatLatOfADayGivesThatDaysRecord()
+        {
+            TestDb.Run("wca_statlat",
+                "create table Att_Attendance (EmployeeID nvarchar(10), dtAttendance datetime, timeWork nvarchar(10), Lat nvarchar(20), UploadPictureHairOnWork nvarchar(50), "
+                + "timeOffwork nvarchar(10), Lat1 nvarchar(20), UploadPictureHairOffWork nvarchar(50))",
+                "create table Sys_EmployeeBasic (EmployeeID nvarchar(10), Name nvarchar(20))",
+                "insert into Att_Attendance values ('E1', '2024-05-06 08:55:00', '08:55', '31.2', '', '18:05', '31.2', ''), ('E1', '2024-05-07 09:01:00', '09:01', '31.2', '', null, null, '')",
+                "insert into Sys_EmployeeBasic values ('E1', N'张三')");
+
+            Assert.Equal(new[] { "08:55" }, TestDb.Column(Syra.GetAttendanceStatLat("E1", "2024-05-06", "wca_statlat"), "timeWork"));
+            Assert.Equal(new[] { "09:01" }, TestDb.Column(Syra.GetAttendanceStatLat("E1", "2024-05-07 09:00:00", "wca_statlat"), "timeWork"));
+            Assert.Equal(2, Syra.GetAttendanceStatLat("E1", "2024-05", "wca_statlat").Rows.Count);
+        }
+
+        [Fact]
+        public void M15_LanriRixGetStoreCountSearchesUnderThePeopleType()
+        {
+            TestDb.Run("wca_lanristore",
+                "create table BasicEmployee (ENo nvarchar(10), WName nvarchar(20), WNo nvarchar(10), ptype nvarchar(5), PlatNo int)",
+                "insert into BasicEmployee values ('1', N'北京店', 'B01', '22', 1), ('2', N'北海店', 'B02', '23', 2), ('3', N'上海店', 'S01', '22', 3)");
+
+            Assert.Equal(1, Lanri.GetStoreCount("query", "北", "22", "wca_lanristore"));
+        }
+    }
+
+    /// <summary>
+    /// Mends of issue 33 in SyraNixV81 (parts 2, 18, 20, 22, 23, 24 and 25), each shown on plain input.
+    /// </summary>
+    [Collection("Database")]
+    public class WcSyraNixV81MendsB
+    {
+        private static BaseWEBEditionName Syra
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("SyraNixV81"); }
+        }
+
+        [Fact]
+        public void M2_SaveLatLongSavedTwiceForANewCustomerKeepsOneRow()
+        {
+            TestDb.Run("wcb_latlong",
+                "create table tcust (FNUM nvarchar(20), ptypeid nvarchar(20), FLongitude nvarchar(20), FLatitude nvarchar(20), ModifyTime nvarchar(30), CreateTime nvarchar(30))");
+
+            Assert.Equal(1, Syra.SaveLatLong("32.04", "118.78", "C1", "wcb_latlong"));
+            Assert.Equal(1, Syra.SaveLatLong("32.05", "118.79", "C1", "wcb_latlong"));
+
+            DataTable dt = TestDb.Rows("wcb_latlong", "select * from tcust");
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("32.05", dt.Rows[0]["FLatitude"]);
+        }
+
+        [Fact]
+        public void M2_GetAddressResolutionKeepsTheRecentAddressesOfOtherEntities()
+        {
+            string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            TestDb.Run("wcb_tracking",
+                "create table t_trackingAddress (btypeid nvarchar(20), Longitude nvarchar(20), Latitude nvarchar(20), CreatedTime datetime)",
+                "insert into t_trackingAddress values ('7', '118.70', '32.00', '" + yesterday + "')");
+
+            Syra.GetAddressResolution("8", "118.78", "32.04", "wcb_tracking");
+
+            Assert.Equal(new[] { "7", "8" }, TestDb.Column(TestDb.Rows("wcb_tracking", "select btypeid from t_trackingAddress order by btypeid"), "btypeid"));
+        }
+
+        [Fact]
+        public void M18_AddImgTypeGivesTheNextTwoDigitCode()
+        {
+            TestDb.Run("wcb_imgtype",
+                "create table ImgType (typeusercode nvarchar(10), typename nvarchar(20), isstop int, upinfostr1 nvarchar(10), upinfostr2 nvarchar(10))",
+                "insert into ImgType values ('ZB07', N'门头', 0, '', '')");
+
+            Assert.True(Syra.AddImgType("货架", "wcb_imgtype"));
+            TestDb.Run("wcb_imgtype", "insert into ImgType values ('ZB12', N'陈列', 0, '', '')");
+            Assert.True(Syra.AddImgType("堆头", "wcb_imgtype"));
+
+            DataTable dt = TestDb.Rows("wcb_imgtype", "select typeusercode, typename from ImgType order by typeusercode");
+            Assert.Equal(new[] { "ZB07", "ZB08", "ZB12", "ZB13" }, TestDb.Column(dt, "typeusercode"));
+            Assert.Equal("堆头", dt.Rows[3]["typename"]);
+        }
+
+        [Fact]
+        public void M20_GetContentFiltersTheRechargeBillsByNumber()
+        {
+            TestDb.Run("wcb_content",
+                "create table stockbill (BillNumberId nvarchar(20), Type nvarchar(10), Name nvarchar(20), Remark nvarchar(20), loginid nvarchar(20), FilingTime datetime)",
+                "create table Balance (BillType nvarchar(10), BillNumberId nvarchar(20), FilingTime datetime)",
+                "create table BillContent (StockBillId nvarchar(20), SaleNumber int)",
+                "insert into stockbill values ('S1', N'充值', N'张三', 'A-1', 'u1', '2024-05-01'), ('S2', N'充值', N'李四', 'B-2', 'u2', '2024-05-02'), ('S3', N'开卡', N'王五', 'A-3', 'u3', '2024-05-03')");
+            int count = 0;
+
+            DataTable dt = Syra.GetContent("", "", "A-", 10, 0, ref count, "wcb_content");
+
+            Assert.Equal(1, count);
+            Assert.Equal(new[] { "S1" }, TestDb.Column(dt, "BillNumberId"));
+        }
+
+        [Fact]
+        public void M20_GetCustomerCardPagesFromTheNewestRecord()
+        {
+            TestDb.Run("wcb_customercard",
+                "create table Balance (BillNumberId nvarchar(20), Type nvarchar(10), CardNumberId nvarchar(20), loginid nvarchar(20), HappenTime datetime, FilingTime datetime)",
+                "insert into Balance values ('B1', N'充值', 'K1', 'u1', '2024-05-02', '2024-05-02'), ('B2', N'充值', 'K1', 'u1', '2024-05-03', '2024-05-03'), ('B3', N'充值', 'K1', 'u1', '2024-05-01', '2024-05-01')");
+            int count = 0;
+
+            DataTable dt = Syra.GetCustomerCard("", "", "", "", 1, 1, ref count, "wcb_customercard");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "B1" }, TestDb.Column(dt, "BillNumberId"));
+        }
+
+        [Fact]
+        public void M20_GetExcelCustomerCardExportsOnlyTheRecordsOfTheType()
+        {
+            TestDb.Run("wcb_excelcard",
+                "create table Balance (CardNumberId nvarchar(20), Type nvarchar(10), Amount decimal(18,2), ObjectName nvarchar(20), plusamount decimal(18,2), PlusIntegration decimal(18,2), "
+                + "relatebillnumberid nvarchar(20), NewSalesNames nvarchar(20), filingtime datetime, Payment nvarchar(5), Remark nvarchar(20), loginid nvarchar(20), HappenTime datetime)",
+                "insert into Balance values ('K1', N'充值', 100, N'充值', 100, 0, '', N'张三', '2024-05-01 10:00:00', '41', '', 'u1', '2024-05-01'), "
+                + "('K2', N'开卡', 0, N'开卡', 0, 0, '', N'李四', '2024-05-02 10:00:00', '42', '', 'u2', '2024-05-02')");
+
+            DataTable dt = Syra.GetExcelCustomerCard("", "", "充值", "", "wcb_excelcard");
+
+            Assert.Equal(new[] { "K1" }, TestDb.Column(dt, "会员卡号"));
+            Assert.Equal("现金", dt.Rows[0]["付款方式"]);
+        }
+
+        [Fact]
+        public void M22_UpdateLatitudeLongitudeSavesTheLocationInTheAttendanceSettings()
+        {
+            TestDb.Run("wcb_lonlat",
+                "create table KaoqinSetTime (id int, longitudelatitude nvarchar(50))",
+                "create table Kaoqinclient (id int, longitudelatitude nvarchar(50), type nvarchar(10), Lastdate nvarchar(30))",
+                "insert into KaoqinSetTime values (1, '')",
+                "insert into Kaoqinclient values (1, 'keep', '', '')");
+
+            Assert.True(Syra.UpdateLatitudeLongitude("wcb_lonlat", "32.04,118.78"));
+
+            Assert.Equal("32.04,118.78", TestDb.Rows("wcb_lonlat", "select longitudelatitude from KaoqinSetTime").Rows[0][0]);
+            Assert.Equal("keep", TestDb.Rows("wcb_lonlat", "select longitudelatitude from Kaoqinclient").Rows[0][0]);
+        }
+
+        [Fact]
+        public void M23_GetPromoBtypeGivesTheSecondPageInRowOrder()
+        {
+            TestDb.Run("wcb_promobtype",
+                "create table CusPtypeAlarmSet (btypeid nvarchar(10), type nvarchar(20))",
+                "insert into CusPtypeAlarmSet values ('0', N'保质期')",
+                "create table btype1 (id int, Ma_id nvarchar(10), Btypeid nvarchar(10))",
+                "create table promoBtype (Ma_id nvarchar(10), Btypeid nvarchar(10))",
+                "insert into btype1 values (1, 'M1', 'F'), (2, 'M1', 'E'), (3, 'M1', 'D'), (4, 'M1', 'C'), (5, 'M1', 'B'), (6, 'M1', 'A')");
+            int count = 0;
+
+            DataTable dt = Syra.GetPromoBtype("", "M1", 2, 2, ref count, "wcb_promobtype");
+
+            Assert.Equal(6, count);
+            Assert.Equal(new[] { "D", "C" }, TestDb.Column(dt, "Btypeid"));
+        }
+
+        [Fact]
+        public void M23_TheSelectorsClearTheFlagOfTheRowsLeftOutOfTheirList()
+        {
+            TestDb.Run("wcb_selectors",
+                "create table etype (id int, Ma_id nvarchar(10), Etypeid nvarchar(10))",
+                "create table promoEtype (Ma_id nvarchar(10), Etypeid nvarchar(10), gsysflag nvarchar(30))",
+                "create table stock (id int, Ma_id nvarchar(10), typeid nvarchar(10), ptypeid nvarchar(10), gsysflag nvarchar(30))",
+                "create table promoStock (Ma_id nvarchar(10), typeid nvarchar(10), ptypeid nvarchar(10), Dlerms nvarchar(5), gsysflag nvarchar(30))",
+                "create table ptype (id int, ma_id nvarchar(10), Btypeid nvarchar(10), ptypeid nvarchar(10), Dlerms nvarchar(5), PriceT_index nvarchar(10), TWtypeid nvarchar(10))",
+                "create table promoBtype (Ma_id nvarchar(10), Btypeid nvarchar(10), ptypeid nvarchar(10), Dlerms nvarchar(5), gsysflag nvarchar(30))",
+                "insert into etype values (1, 'M1', 'E1'), (2, 'M1', 'E2')",
+                "insert into promoEtype values ('M1', 'E1', 'x'), ('M1', 'E2', 'x')",
+                "insert into stock values (1, 'M1', 'S1', 'P1', 'x'), (2, 'M1', 'S2', 'P2', 'x')",
+                "insert into promoStock values ('M1', 'S1', 'P1', '1', 'x'), ('M1', 'S2', 'P2', '1', 'x'), ('M1', '0', 'P1', '1', '')",
+                "insert into ptype values (1, 'M1', 'B1', 'P1', '1', '2', ''), (2, 'M1', 'B2', 'P2', '1', '3', '')",
+                "insert into promoBtype values ('M1', 'B1', 'P1', '1', ''), ('M1', 'B2', 'P2', '1', '')");
+            SyraNixV81 syra = (SyraNixV81)Syra;
+
+            Assert.True(syra.GetNoEmployee("0,a;E2,b", "M1", "wcb_selectors"), "employees");
+            Assert.True(syra.GetNotStock("0,a;S2,b", "M1", "wcb_selectors"), "stock");
+            Assert.True(syra.GetPeriodPromotion("P2,a;0,b", "M1", "wcb_selectors"), "products");
+
+            Assert.Equal(new[] { "", "x" }, TestDb.Column(TestDb.Rows("wcb_selectors", "select gsysflag from promoEtype order by Etypeid"), "gsysflag"));
+            Assert.Equal(new[] { "2", "", "x" }, TestDb.Column(TestDb.Rows("wcb_selectors", "select gsysflag from promoStock order by typeid"), "gsysflag"));
+            Assert.Equal(new[] { "2", "" }, TestDb.Column(TestDb.Rows("wcb_selectors", "select gsysflag from promoBtype order by Btypeid"), "gsysflag"));
+        }
+
+        private static void PromoTables(string db)
+        {
+            TestDb.Run(db,
+                "create table PromoMactrl (BillNumberID nvarchar(20), BillNID nvarchar(20), Maker nvarchar(20), LoginID nvarchar(20), PrivDate nvarchar(20), PmStartDate nvarchar(20), PmEndDate nvarchar(20), "
+                + "IsDel nvarchar(1), IsMember nvarchar(10), Freq nvarchar(5), DPComparStart nvarchar(20), DPComparEnd nvarchar(20), pKind_Qty nvarchar(10), DiscPriceBalance nvarchar(5), FMemCardType nvarchar(10), "
+                + "Promo_Remark nvarchar(50), Maketime nvarchar(30), FirmID nvarchar(10), BTypeid nvarchar(10), EmployeeID nvarchar(10), EmpID nvarchar(10))",
+                "create table PromoPtype_List (PromoPtypeListID int identity(1,1), Typeid nvarchar(20), BillNumberID nvarchar(20), IsDel nvarchar(1), Memo nvarchar(50), Lmaketime nvarchar(30), "
+                + "lmindiscamt nvarchar(50), lmaxdiscamt nvarchar(50), minprice nvarchar(10), maxprice nvarchar(10), lBegTime nvarchar(10), lEndTime nvarchar(10))",
+                "create table Ptype_tbl (Ptypeid nvarchar(20), PriceDefault decimal(18,2), PriceTemp decimal(18,2))",
+                "create table PromoPtype (PType_ID nvarchar(20), PType_Id2 nvarchar(20), BillNumberId nvarchar(20), IsDel nvarchar(1), MaxPopNum int, DefaultMaxPopNum int, PopPrice1 decimal(18,2), "
+                + "DefaultPrice decimal(18,2), Maketime nvarchar(30), PromoPtypePrice1 decimal(18,2), DefaultPromoPtypePrice decimal(18,2))",
+                "create table PromoStock (BillNID nvarchar(20), BillNumberID nvarchar(20), StockNid1 nvarchar(20), StockNid2 nvarchar(20), IsDel nvarchar(1), MaxPopNum int, DefaultMaxPopNum int, "
+                + "Etype nvarchar(10), Dflg nvarchar(10), MaxDiscQty int, DefaultMaxDiscQty int, Maketime nvarchar(30))",
+                "create table PromoBtype (BillNID nvarchar(20), BillNumberID nvarchar(20), BType_ID nvarchar(20), BType_ID2 nvarchar(20), IsDel nvarchar(1), MaxPopNum int, DefaultMaxPopNum int, "
+                + "Memo nvarchar(20), MaxDiscQty int, DefaultMaxDiscQty int, Maketime nvarchar(30))",
+                "create table PromoEtype (BillNID nvarchar(20), BillNumberId nvarchar(20), EmployeeNID nvarchar(20), IsDel nvarchar(1), MaxPopNum int, DefaultMaxPopNum int, Maketime nvarchar(30))",
+                "insert into Ptype_tbl values ('P1', 10, 8), ('P2', 20, 15)",
+                "insert into PromoPtype_List (Typeid, BillNumberID, IsDel, Memo, minprice, maxprice) values ('P1', 'PM1', '0', '', '0', '0'), ('P2', 'PM1', '0', '', '0', '0')");
+        }
+
+        private static int Rows(string db, string table)
+        {
+            return TestDb.Rows(db, "select * from " + table + " where BillNumberID = 'PM1'").Rows.Count;
+        }
+
+        [Fact]
+        public void M24_AddSavePromoGiveFillsTheBillsTablesAndCountsItsProducts()
+        {
+            PromoTables("wcb_addpromo");
+
+            Assert.True(Syra.AddSavePromoGive("1,2", "2024-05-01", "2024-05-31", "", "", "张三", "", "N1", "PM1", "u1", "wcb_addpromo"));
+
+            Assert.Equal(1, Rows("wcb_addpromo", "PromoStock"));
+            Assert.Equal(1, Rows("wcb_addpromo", "PromoBtype"));
+            Assert.Equal(1, Rows("wcb_addpromo", "PromoEtype"));
+            Assert.Equal(2, Rows("wcb_addpromo", "PromoPtype"));
+            Assert.Equal("2", TestDb.Rows("wcb_addpromo", "select pKind_Qty from PromoMactrl where BillNumberID = 'PM1'").Rows[0][0]);
+        }
+
+        [Fact]
+        public void M24_EditSavePromoGiveTwiceKeepsOneSetOfRows()
+        {
+            PromoTables("wcb_editpromo");
+            TestDb.Run("wcb_editpromo", "insert into PromoMactrl (BillNumberID, BillNID, Maker, IsDel) values ('PM1', 'N1', N'张三', '0')");
+
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(Syra.EditSavePromoGive("1,2", "2024-05-01", "2024-05-31", "", "", "李四", "", "N1", "PM1", "u1", "wcb_editpromo"));
+            }
+
+            Assert.Equal(1, Rows("wcb_editpromo", "PromoStock"));
+            Assert.Equal(1, Rows("wcb_editpromo", "PromoBtype"));
+            Assert.Equal(1, Rows("wcb_editpromo", "PromoEtype"));
+        }
+
+        [Fact]
+        public void M25_QueryDayRecordsGivesTheDaysOfTheLatestBatchStartedByTheMonth()
+        {
+            TestDb.Run("wcb_daterecords",
+                "create table Att_checkmonth (start nvarchar(10), before nvarchar(10), Month nvarchar(10))",
+                "insert into Att_checkmonth values ('2024-01', 'A', '2024-01-05'), ('2024-01', 'A', '2024-01-06'), ('2024-03', 'B', '2024-03-04'), ('2024-03', 'B', '2024-03-05'), ('2024-05', 'C', '2024-05-06')");
+
+            DataTable dt = ((SyraNixV81)Syra).QueryDayRecords("before", "2024-04", "wcb_daterecords");
+
+            Assert.Equal(new[] { "2024-03-04", "2024-03-05" }, TestDb.Column(dt, "Month").OrderBy(m => m));
         }
     }
 }
