@@ -267,7 +267,8 @@ namespace DBUtility.WEBEditionName
                    DataTable dtName = SQLDBManger.getDbHelper(DBName).Query(strName).Tables[0];
                  
                    // As in InsertPtype, a missing product record leaves the name and goods values
-                   // from the previous gift.
+                   // empty for that gift.
+                   ptypeName = ptypeGoods = string.Empty;
                    if (dtName.Rows.Count > 0)
                    {
                        ptypeName = EscapeSqlLiteral(dtName.Rows[0]["Name"].ToString());
@@ -309,8 +310,9 @@ namespace DBUtility.WEBEditionName
                    Ptypeid = EscapeSqlLiteral(dtProudct.Rows[i]["GiftNumberID"].ToString());
                    string strName = string.Format("select * from [10.136.14.60].ForType_v3.dbo.Erp_Ptype where PtypeID='{0}'", Ptypeid);
                    DataTable dtName = SQLDBManger.getDbHelper(DBName).Query(strName).Tables[0];
-                   // When no product record matches, UpitemId and upPtypeId keep the values from
-                   // the previous item in the loop, or stay empty for the first one.
+                   // When no product record matches, UpitemId and upPtypeId are stored empty for
+                   // that item.
+                   UpitemId = upPtypeId = string.Empty;
                    if (dtName.Rows.Count > 0)
                    {
                        UpitemId = EscapeSqlLiteral(dtName.Rows[0]["Name"].ToString());
