@@ -192,7 +192,7 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
 
             string strSql = string.Format(@"select * from (select row_number()over(order by usertop ,usercount desc) as number,* From TUserRightsView )
-                    as TableA where number between {0} and {1} {2}", pagesize, page, "");
+                    as TableA where number between {0} and {1} {2}", page + 1, page + pagesize, "");
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             return dt;
         }
@@ -247,7 +247,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetRightsGroup(string DBName, int pagesize, int page, ref int count)
         {
-            string strSql = string.Format(@"select * from (select row_number()over(order by typeid desc) as number,* From TLimitType  where 1=1 ) as TableA where number between {0} and {1}", pagesize, page);
+            string strSql = string.Format(@"select * from (select row_number()over(order by typeid desc) as number,* From TLimitType  where 1=1 ) as TableA where number between {0} and {1}", page + 1, page + pagesize);
             string sql = string.Format("select count(*)from TLimitType where 1=1 ");
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
@@ -263,7 +263,7 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
 
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format(@"select * from (select row_number()over(order by id) as number,* From TLimit {0}) as TableA where number between {1} and {2}", strWhere, pagesize, page));
+            strSql.Append(string.Format(@"select * from (select row_number()over(order by id) as number,* From TLimit {0}) as TableA where number between {1} and {2}", strWhere, page + 1, page + pagesize));
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
             return dt;
         }
