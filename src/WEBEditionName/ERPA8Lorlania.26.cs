@@ -13,11 +13,11 @@ namespace DBUtility.WEBEditionName
      
             if (loginset == "1")
             {
-                strSql.Append("select h_kld01 from b_client_list where b_client_list.h_kld01='" + loginid + "'");
+                strSql.Append("select h_kld01 from b_client_list where b_client_list.h_kld01='" + EscapeSqlLiteral(loginid) + "'");
             
             }
             else if (loginset == "2") {
-                strSql.Append("select h_kld01 from b_employee where h_kld01='" + loginid + "'");
+                strSql.Append("select h_kld01 from b_employee where h_kld01='" + EscapeSqlLiteral(loginid) + "'");
          
             }
 
@@ -33,12 +33,12 @@ namespace DBUtility.WEBEditionName
 
             if (isstop == "1")
             {
-                strSql.Append("select kucun from b_client_list where kucun='" + loginid + "'");
+                strSql.Append("select kucun from b_client_list where kucun='" + EscapeSqlLiteral(loginid) + "'");
 
             }
             else if (isstop == "2")
             {
-                strSql.Append("select kucun from b_employee where kucun='" + loginid + "'");
+                strSql.Append("select kucun from b_employee where kucun='" + EscapeSqlLiteral(loginid) + "'");
 
             }
 
@@ -53,7 +53,7 @@ namespace DBUtility.WEBEditionName
         public override int DelDealerEditions(string num, string loginid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("Update dg_editions set roleid=" + loginid + ",charge=0 where ID in (" + num + ")");
+            strSql.Append("Update dg_editions set roleid='" + EscapeSqlLiteral(loginid) + "',charge=0 where ID in (" + num + ")");
             strSql.Append(StringTable.GetString2(313652) + loginid + StringTable.GetString2(75));
         
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
