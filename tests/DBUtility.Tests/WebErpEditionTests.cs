@@ -1306,4 +1306,32 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "zhang", "A01", "G01" }, new[] { user.Rows[0]["LoginID"].ToString(), user.Rows[0]["Company"].ToString(), user.Rows[0]["Branch"].ToString() });
         }
     }
+
+    /// <summary>
+    /// Issue 33, same faults as mended elsewhere that a run can show: LanriRix.2 paging (as LanriRix.7).
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionSameFaultsA
+    {
+        private static readonly BaseWEBEditionName Lanri = WebErpDb.Edition("LanriRix");
+
+        [Fact]
+        public void TheRightsListsOfLanriRixTakePageAsARowOffset()
+        {
+            TestDb.Run("wsfa_lanrirightspaging",
+                "create table TLimitType (typeid int, typecode nvarchar(10))",
+                "insert into TLimitType values (1, 'G1'), (2, 'G2'), (3, 'G3')",
+                "create table TLimit (id int, name nvarchar(10))",
+                "insert into TLimit values (1, 'L1'), (2, 'L2'), (3, 'L3')",
+                "create table TUserRightsView (loginid nvarchar(10), usertop int, usercount int)",
+                "insert into TUserRightsView values ('U1', 1, 5), ('U2', 1, 9), ('U3', 2, 1)");
+            int count = 0;
+
+            Assert.Equal(new[] { "G3", "G2", "G1" }, TestDb.Column(Lanri.GetRightsGroup("wsfa_lanrirightspaging", 10, 0, ref count), "typecode"));
+            Assert.Equal(new[] { "G2" }, TestDb.Column(Lanri.GetRightsGroup("wsfa_lanrirightspaging", 1, 1, ref count), "typecode"));
+            Assert.Equal(new[] { "L2", "L3" }, TestDb.Column(Lanri.GetRALMEVELRightsSetting(1, 2, ref count, "", "wsfa_lanrirightspaging"), "name"));
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "U1", "U3" }, TestDb.Column(Lanri.GetRALMEVELUserRightsList(1, 2, ref count, "wsfa_lanrirightspaging"), "loginid"));
+        }
+    }
 }
