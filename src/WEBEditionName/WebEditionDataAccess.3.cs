@@ -215,7 +215,7 @@ namespace DBUtility.WEBEditionName
             string sql = "select count(id) from Wl_Employee "+ strWhere + ";";
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
             StringBuilder builder = new StringBuilder();
-            builder.Append(string.Format("select * from ( select ROW_NUMBER() over(order by id asc) as RowNumber,  * from Wl_Employee {0}) A where RowNumber > {1} and RowNumber <= {2} order by id asc", strWhere, pagesize, page));
+            builder.Append(string.Format("select * from ( select ROW_NUMBER() over(order by id asc) as RowNumber,  * from Wl_Employee {0}) A where RowNumber > {1} and RowNumber <= {2} order by id asc", strWhere, page, page + pagesize));
             return  DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(builder.ToString()).Tables[0];
         }
 
