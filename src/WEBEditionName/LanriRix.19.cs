@@ -452,7 +452,7 @@ namespace DBUtility.WEBEditionName
         public override int SaveHoliday(string KaoqinDate, string type, string DBName)
         {
             string sql = string.Concat(@"INSERT INTO [dbo].[BaseHolidayConfig]([KaoqinDate],[KaoqinType],[IsInsert])VALUES('", EscapeSqlValue(KaoqinDate), "','", EscapeSqlValue(type), "',0)");
-            sql = string.Concat(sql, @"exec SP_Add_BaseHolidayConfig '", EscapeSqlValue(KaoqinDate), "','", EscapeSqlValue(type), "','", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"), "',#sql  ");
+            sql = string.Concat(sql, @"exec SP_Add_BaseHolidayConfig '", EscapeSqlValue(KaoqinDate), "','", EscapeSqlValue(type), "','", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), "',#sql  ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
         }
         /// <summary>

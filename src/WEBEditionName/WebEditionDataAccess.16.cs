@@ -26,7 +26,7 @@ namespace DBUtility.WEBEditionName
                     // set to the same EmpID. Both go to the server in one batch.
                     strSql.Append("insert into Emp(Parid,ID,FullName,Station,IsBranchAdmin,WorkDate,CountKepp,Comment,Tel,Valid,S_ID) " +
                                   "values('002','" + EscapeSqlLiteral(dt.Rows[i]["EmpID"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpName"].ToString())
-                                  + "',0,'" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "','5','" + EscapeSqlLiteral(dt.Rows[i]["EmpPosition"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpName"].ToString()) + "','13943','1','LogicSys.SuperUser'); ");
+                                  + "',0,'" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','5','" + EscapeSqlLiteral(dt.Rows[i]["EmpPosition"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpName"].ToString()) + "','13943','1','LogicSys.SuperUser'); ");
                     //插入Att_Security
                     strSql.Append("Insert into Att_Security(ParId,PCode,PyCode,Valid,Comment,UserName,LoginName,UserPwd,CutOut,S_ID) VALUES('Emp','" + EscapeSqlLiteral(dt.Rows[i]["EmpID"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpID"].ToString()) + "','1',0,'','','1',0,'LogicSys.SuperUser');");
                 }
@@ -186,18 +186,18 @@ namespace DBUtility.WEBEditionName
             // Copies the source user's grades under loginid. S_Time comes from the application
             // clock, while M_Time comes from the server's GETDATE().
             strSql.Append("INSERT INTO Rgt_AssignGrade (UserId,EventType,MaxGrade,DefGrade,Comment,GradeType,AccumType,S_ID,S_Time,M_ID,M_Time)" +
-                                                     "SELECT '" + EscapeSqlLiteral(loginid) + "', EventType, MaxGrade, DefGrade, Comment, GradeType, AccumType,'SuperUser', '" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "','SuperUser', GETDATE() " +
+                                                     "SELECT '" + EscapeSqlLiteral(loginid) + "', EventType, MaxGrade, DefGrade, Comment, GradeType, AccumType,'SuperUser', '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','SuperUser', GETDATE() " +
                                                      "FROM Rgt_AssignGrade " +
                                                      "WHERE ValidType='01' AND UserId='" + EscapeSqlLiteral(fromid) + "' ");
 
             strSql.Append("INSERT INTO Rgt_CommiUser (UserId,EventType,MaxGrade,DefGrade,Comment,GradeType,AccumType,S_ID,S_Time,M_ID,M_Time)" +
-                                                     "SELECT '" + EscapeSqlLiteral(loginid) + "', EventType, MaxGrade, DefGrade, Comment, GradeType, AccumType,'SuperUser', '" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "','SuperUser', GETDATE() " +
+                                                     "SELECT '" + EscapeSqlLiteral(loginid) + "', EventType, MaxGrade, DefGrade, Comment, GradeType, AccumType,'SuperUser', '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','SuperUser', GETDATE() " +
                                                      "FROM Rgt_CommiUser " +
                                                      "WHERE ValidType='01' AND UserId='" + EscapeSqlLiteral(fromid) + "' ");
 
             // ValidType is copied from the source row, which by the filter is always '01'.
             strSql.Append("INSERT INTO Rgt_DpmUser (ValidType,UserId,EventType,S_ID,S_Time,M_ID,M_Time) " +
-                                                    "SELECT ValidType,'" + EscapeSqlLiteral(loginid) + "',EventType,'SuperUser','" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "','SuperUser',GETDATE() " +
+                                                    "SELECT ValidType,'" + EscapeSqlLiteral(loginid) + "',EventType,'SuperUser','" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','SuperUser',GETDATE() " +
                                                     "FROM Rgt_DpmUser WHERE ValidType='01' AND UserId='" + EscapeSqlLiteral(fromid) + "' ");
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
@@ -296,7 +296,7 @@ namespace DBUtility.WEBEditionName
            StringBuilder strSql = new StringBuilder();
             // The image is stored as the string it was given. submittime comes from the
             // application clock, and Remark is always empty.
-            strSql.Append("insert into Notice(noticeid ,name ,createtime ,begindate, enddate, title,  content, NoticeImage, submittime,Remark)values('" + EscapeSqlLiteral(noticeid) + "','" + EscapeSqlLiteral(loginid) + "','" + EscapeSqlLiteral(createtime) + "','" + EscapeSqlLiteral(begindate) + "','" + EscapeSqlLiteral(enddate) + "','" + EscapeSqlLiteral(title) + "','" + EscapeSqlLiteral(content) + "','"+ EscapeSqlLiteral(imageBytes) + "','"+ System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "','')");
+            strSql.Append("insert into Notice(noticeid ,name ,createtime ,begindate, enddate, title,  content, NoticeImage, submittime,Remark)values('" + EscapeSqlLiteral(noticeid) + "','" + EscapeSqlLiteral(loginid) + "','" + EscapeSqlLiteral(createtime) + "','" + EscapeSqlLiteral(begindate) + "','" + EscapeSqlLiteral(enddate) + "','" + EscapeSqlLiteral(title) + "','" + EscapeSqlLiteral(content) + "','"+ EscapeSqlLiteral(imageBytes) + "','"+ System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','')");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
     }

@@ -146,7 +146,7 @@ namespace DBUtility.WEBEditionName
                         Linkman,CityID,Address,Postalcodes,PhoneNo,MobliePhoneNo,homepage,Email,ParentID,Comment)select '"+caption+@"',BillName,"+dataTb.Rows[i]["FullName"].ToString() + @",ETypeHTML," + dataTb.Rows[i]["ETypeHTML"].ToString() + @",UserID,ETypesets,CategoryType,PosType,CountType,MasterID,Manager,
                         Linkman,CityID,Address,Postalcodes,PhoneNo,MobliePhoneNo,homepage,Email,ParentID,Comment from EType where ETypesets like '" + caption + "'";
                     sql = sql + @"
-                        update EType set caption='" + caption + @"',CreateTime='" + DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "' where caption is null";
+                        update EType set caption='" + caption + @"',CreateTime='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where caption is null";
                 }
                 if (!string.IsNullOrEmpty(fullName)) fullName = fullName.Remove(fullName.Length - 1, 1);
                 int a = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
