@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
             string[] pmp = empore.Split(',');
             if (!string.IsNullOrEmpty(OperationType) && OperationType == "1")
             {
-                strSql.Append("insert into ooutsysuserp(Identification, Type, Account, accessory2,oldPassword,Equipment,Comment,CreateTime)values(" + SysType + ",'1','" + SqlText(LoginID) + "','" + SqlText(LoginName) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + SqlText(PassWord) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + SqlText(loginset) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + SqlText(Comment) + "'); ");
+                strSql.Append("insert into ooutsysuserp(Identification, Type, Account, accessory2,oldPassword,Equipment,Password,aXX0107,epassword,CreateTime,Comment)values(" + SysType + ",'1','" + SqlText(LoginID) + "','" + SqlText(LoginName) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + SqlText(PassWord) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + SqlText(Comment) + "'); ");
                 strSql.Append(@"DELETE FROM InterfacePermissionInfoP WHERE Account='" + SqlText(LoginID) + "' AND Identification IN (SELECT Identification FROM InterfacePermissionInfoM WHERE Account='" + SqlText(LoginID) + "'); ");
                 strSql.Append(string.Format(@"INSERT INTO InterfacePermissionInfoP SELECT sysid,Identification,RDept,WDept,Account,StartTime,EndTime,'" + SqlText(LoginID) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "' ,ModeFlag,FuncID,DispSeq,'',Type,VIID,AppList,PLProdLst,Pricing,Enable,SecLevel FROM InterfacePermissionInfoM; "));
             }
