@@ -126,7 +126,7 @@ namespace DBUtility.WEBEditionName
                     {
                         if (i == 0)
                         {
-                            strEtypeIds += " etypeid='" + strDeptId + "'";
+                            strEtypeIds += " or etypeid='" + strDeptId + "'";
                         }
                         else
                         {
@@ -136,7 +136,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
-            string strSql = string.Format("select ETitle, etypeid from emptype where 1=1 {0}", strEtypeIds);
+            string strSql = string.Format("select ETitle, etypeid from emptype where 1=1 {0}", strEtypeIds == "" ? "" : " and (1=2" + strEtypeIds + ")");
             DataTable dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
             int nCount = 0;
 

@@ -100,24 +100,24 @@ namespace DBUtility.WEBEditionName
                     string id = Employeeids[i].Substring(0, Employeeids[i].IndexOf(","));
                     if (id.Equals("user1"))
                     {
-                        etypeidtype = etypeidtype + string.Format("{0},", 0);
+                        etypeidtype = etypeidtype + string.Format("B.id='{0}' or ", 0);
                     }
                     else
                     {
                         if (i == 0)
                         {
-                            etypeidtype = etypeidtype + string.Format("'{0}',", ToSqlText(id));
+                            etypeidtype = etypeidtype + string.Format("B.id='{0}' or ", ToSqlText(id));
                         }
                         else
                         {
-                            etypeidtype = etypeidtype + string.Format(" or B.id='{0}',", ToSqlText(id));
+                            etypeidtype = etypeidtype + string.Format("B.id='{0}' or ", ToSqlText(id));
                         }
                     }
                 }
             }
             #endregion
             
-            string strWhere = string.Format(" select B.id,B.shortnumber,B.fullname,B.PhoneNumber from employee B where {0}", etypeidtype);
+            string strWhere = string.Format(" select B.id,B.shortnumber,B.fullname,B.PhoneNumber from employee B where ({0} 1=2)", etypeidtype);
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(strWhere).Tables[0];
             int count = 0;
             if (dt.Rows.Count > 0)
