@@ -675,4 +675,67 @@ namespace DBUtility.Tests
             Assert.Equal("1", pivot.Rows[1]["01"]);
         }
     }
+
+    /// <summary>
+    /// The same faults as the reviewed mends of issue 33 (SyraNixV81.2, ERPV3DravoZo90.9,
+    /// ERPV3DravoZo90.3), where they are in the other editions.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionSameFaultsB
+    {
+        // As SyraNixV81.2: the time a notice is sent is kept on the 24-hour clock (a run
+        // between 13:00 and 00:59 shows a 12-hour time twelve hours off)
+        [Fact]
+        public void NewNoticeKeepsTheSubmitTimeOnThe24HourClock()
+        {
+            TestDb.Run("wsb_notice",
+                "create table Notice (noticeid nvarchar(10), name nvarchar(20), createtime nvarchar(30), begindate nvarchar(30), enddate nvarchar(30), title nvarchar(20), content nvarchar(50), NoticeImage nvarchar(50), submittime nvarchar(30), Remark nvarchar(10))");
+
+            DateTime before = DateTime.Now;
+            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess").NewNotice("N1", "t", "2026-01-01", "2026-01-31", "2026-01-01", "c", "zhang", "", "wsb_notice"));
+
+            DateTime submit = DateTime.Parse(TestDb.Rows("wsb_notice", "select submittime from Notice").Rows[0][0].ToString());
+            Assert.InRange(submit, before.AddSeconds(-1), DateTime.Now.AddSeconds(1));
+        }
+
+        // As ERPV3DravoZo90.9: a new user is inserted with as many values as columns, each where
+        // the update branch writes it
+        [Fact]
+        public void NewOrUpdateUserCreatesTheNewUser()
+        {
+            TestDb.Run("wsb_newuser",
+                "create table ooutsysuserp (AutoID int, Identification nvarchar(5), Type nvarchar(5), Account nvarchar(20), accessory2 nvarchar(20), aXX0107 nvarchar(20), Equipment nvarchar(20), oldPassword nvarchar(20), epassword nvarchar(20), Password nvarchar(20), Comment nvarchar(20), CreateTime nvarchar(30), UpdateTime nvarchar(30))",
+                "create table InterfacePermissionInfoM (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))",
+                "create table InterfacePermissionInfoP (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), Creator nvarchar(20), CreateTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Memo nvarchar(5), Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))");
+
+            WaDb.Edition("WebEditionRepository").NewOrUpdateUser("1", 1, "zhang", "张三", "pw", "A01,G01", "1", "memo", "wsb_newuser");
+
+            DataRow user = TestDb.Rows("wsb_newuser", "select Account, accessory2, aXX0107, Equipment, Password, Comment from ooutsysuserp").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "zhang", "张三", "A01", "G01", "pw", "memo" }, user.ItemArray);
+        }
+
+        // As ERPV3DravoZo90.3: a list of two types imports the employees of both
+        [Fact]
+        public void PLImportEmploeeImportsEveryTypeOfTheList()
+        {
+            TestDb.Run("wsb_import_syra",
+                "create table emptype (ETitle nvarchar(20), etypeid nvarchar(10))",
+                "insert into emptype values (N'一部', '1'), (N'二部', '2'), (N'三部', '3')",
+                "create table SZXMTUser (guid nvarchar(10), userid nvarchar(10), userName nvarchar(20), roletype nvarchar(5), etypeid int, userpwd nvarchar(10), rightsgroupid nvarchar(10))",
+                "create table FastSetRightsGroup (AccountID nvarchar(10), AddTime nvarchar(30))");
+            string fullName = "";
+
+            Assert.Equal(2, WaDb.Edition("SyraNixV81").PLImportEmploee("wsb_import_syra", ref fullName, "1,一部;3,三部"));
+            Assert.Equal(new[] { "1", "3" }, TestDb.Column(TestDb.Rows("wsb_import_syra", "select guid from SZXMTUser order by guid"), "guid"));
+
+            TestDb.Run("wsb_import_repo",
+                "create table employee (id nvarchar(10), shortnumber nvarchar(10), fullname nvarchar(20), PhoneNumber nvarchar(20), phone nvarchar(20), sex nvarchar(5), vedit nvarchar(20), existvip nvarchar(20), vipleveid nvarchar(5))",
+                "insert into employee (id, shortnumber, fullname, PhoneNumber, existvip) values ('E1', 'e1', N'张三', '1', 'E1'), ('E2', 'e2', N'李四', '2', 'E2'), ('E3', 'e3', N'王五', '3', 'E3')",
+                "create table vipuserrelation (user_id nvarchar(10), empl_id nvarchar(10))");
+            fullName = "";
+
+            Assert.Equal(2, WaDb.Edition("WebEditionRepository").PLImportEmploee("wsb_import_repo", ref fullName, "E1,张三;E3,王五"));
+            Assert.Equal(new[] { "E1:GA", "E2:", "E3:GA" }, TestDb.Rows("wsb_import_repo", "select id, vipleveid from employee order by id").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+    }
 }
