@@ -124,14 +124,6 @@ namespace DBUtility.WEBEditionName
                     {
                         continue;
                     }
-                    string date;
-                    string[] dtpand;
-                    string shijian;
-                    DateTime dt13 = DateTime.Now;
-                    date = dt13.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-                    string shijian1 = date;
-                    dtpand = shijian1.Split('-');
-                    shijian = dtpand[2];
                     if (new DateTime(year, monthsou, i1) > DateTime.Today)
                     {
                         dto.Rows[i][gishoweek] = "";

@@ -160,9 +160,6 @@ namespace DBUtility.WEBEditionName
                     else
                     {
                         #region "考勤设置"
-                        zsjstr = System.DateTime.Now.ToString(StringTable.GetString2(180082));
-                        string[] tss = zsjstr.Split('-');
-                        string jt = tss[2];
                         if (new System.DateTime(inyear, inmonth, i) > System.DateTime.Today)
                         {
                             crossTable.Rows[j][j1] = "";

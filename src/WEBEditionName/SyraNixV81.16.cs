@@ -153,13 +153,6 @@ namespace DBUtility.WEBEditionName
                     }
                     else
                     {
-                        string time;
-                        string[] str;
-                        string workdaystr;
-                        time = System.DateTime.Now.ToString("yyyy-MM-dd");    //当前系统时间
-                        str = time.Split('-');
-                        workdaystr = str[2];
-
                         if (new DateTime(year, mouth, i) > DateTime.Now.Date)
                         {
 

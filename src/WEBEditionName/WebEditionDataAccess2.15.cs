@@ -160,9 +160,6 @@ namespace DBUtility.WEBEditionName
                     {
                         continue;
                     }
-                    string time = DateTime.Now.ToString(CountListText(180082));
-                    string[] theDay = time.Split('-');
-                    string theInt = theDay[2];
                     if (new DateTime(year, MON, i) > DateTime.Today)
                     {
                         row[setdate] = "";

@@ -175,9 +175,6 @@ namespace DBUtility.WEBEditionName
                     {
                           
 
-                    var dt1 = DateTime.Now.ToString("yyyy-MM-dd");
-                    var dt11 = dt1.Split('-');
-                    var dt111 = dt11[2];
                     // Only days up to today are classified; later days are blanked.
                     if (new DateTime(year, m, j) <= DateTime.Today)
                     {
