@@ -327,16 +327,5 @@ namespace DBUtility.WEBEditionName
             string sql = string.Format("select * from Dealers_RegisterInfo where IsPass=0 order by CreatTime");
             return DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
         }
-
-
-        /// <summary>
-        /// 将列名包装为带方括号的SQL标识符
-        /// </summary>
-        /// <param name="name"></param>
-        /// <returns></returns>
-        private static string QuoteSqlIdentifier(string name)
-        {
-            return "[" + (name ?? string.Empty).Trim().Replace("]", "]]") + "]";
-        }
     }
 }
