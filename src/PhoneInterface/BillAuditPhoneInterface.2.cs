@@ -108,7 +108,7 @@ namespace DBUtility.PhoneInterface
                             DirectoryInfo dir_info = Directory.CreateDirectory(path);
                         }
 
-                        string safeName = SafeFileNamePart(arry3.FullName + arry3.UserCode);
+                        string safeName = PhoneBillAuditService.SafeFileName(arry3.FullName + arry3.UserCode);
                         string file_name = HttpRuntime.AppDomainAppPath + "ImageFile" + safeName + (i + 1) + ".bmp";
 
                         string strsql4 = "ImageFile" + safeName + (i + 1) + ".bmp";
@@ -181,13 +181,6 @@ namespace DBUtility.PhoneInterface
         private static string QuoteSqlText(object value)
         {
             return "'" + Convert.ToString(value).Replace("'", "''") + "'";
-        }
-        private static string SafeFileNamePart(string value)
-        {
-            string s = Convert.ToString(value);
-            foreach (char c in Path.GetInvalidFileNameChars())
-                s = s.Replace(c, '_');
-            return s;
         }
         /// <summary>  
         /// 转换集合为DataTable  

@@ -24,7 +24,7 @@ namespace DBUtility.PhoneInterface
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string SafeFileName(string value)
+        internal static string SafeFileName(string value)
         {
             if (value == null) return null;
             foreach (char c in Path.GetInvalidFileNameChars())
