@@ -181,15 +181,12 @@ namespace DBUtility.WEBEditionName
                 string a = d[i].Substring(0, d[i].IndexOf(','));
                 if (a == "XS")
                 {
-                    // An "XS" item adds '0' followed by its own trailing comma. An id after it
-                    // then gets a leading comma too, giving two commas in a row; an "XS" item
-                    // placed last leaves a trailing comma in the IN list.
-                    typeid += string.Format("'{0}',", 0);
+                    // An "XS" item adds '0', with a leading comma unless it is the first item.
+                    typeid += string.Format(i == 0 ? "'{0}'" : ",'{0}'", 0);
                 }
                 else
                 {
-                    // Only the first item goes without a leading comma, so the list relies on item
-                    // 0 not being "XS" for its separators to line up.
+                    // Only the first item goes without a leading comma.
                     if (i == 0)
                     {
                         typeid += string.Format("'{0}'", SqlValue(a));
@@ -272,7 +269,7 @@ namespace DBUtility.WEBEditionName
                     string a = d[i].Substring(0, d[i].IndexOf(','));
                     if (a == "XS")
                     {
-                        typeid += string.Format("'{0}',", 0);
+                        typeid += string.Format(i == 0 ? "'{0}'" : ",'{0}'", 0);
                     }
                     else
                     {
@@ -292,7 +289,7 @@ namespace DBUtility.WEBEditionName
                 // Only products that are not deleted and not already in the temporary table for
                 // this bill are added, so calling again with the same ids does not create
                 // duplicates.
-                string sql = string.Format("insert into t_httpPromoPtype(sys_row_id,bill_id,bill_ptypeid,creater_date)select newid(),'{1}',PType_ID,getdate() from ( select ptype_id from t_pType where ptype_id in ({0}) and ptype_delflag<>'1')ss where ptype_id not in (select bill_ptypeid from t_httpPromoPtype where bill_id='{1}')", typeid, SqlValue(billNid));
+                string sql = string.Format("insert into t_httpPromoPtype(sys_row_id,bill_id,bill_ptypeid,creater_date)select left(replace(convert(varchar(36),newid()),'-',''),18),'{1}',PType_ID,getdate() from ( select ptype_id from t_pType where ptype_id in ({0}) and ptype_delflag<>'1')ss where ptype_id not in (select bill_ptypeid from t_httpPromoPtype where bill_id='{1}')", typeid, SqlValue(billNid));
                 // The update runs in the same batch after the insert, so the rows just added get
                 // their name, code, retail price and unit rate copied from t_pType. The code is
                 // taken from PType_SExt01.
@@ -475,13 +472,12 @@ namespace DBUtility.WEBEditionName
             string sqlcd = string.Empty;
             if (!string.IsNullOrEmpty(staDate))
             {
-                // When both dates are given, both become conditions on edate, so rows match only
-                // if the two dates are equal.
-                sqlcd = string.Concat(sqlcd, "  and edate='", SqlValue(staDate), "' ");
+                // When both dates are given, edate must fall between them.
+                sqlcd = string.Concat(sqlcd, "  and edate>='", SqlValue(staDate), "' ");
             }
             if (!string.IsNullOrEmpty(endDate))
             {
-                sqlcd = string.Concat(sqlcd, "  and edate='", SqlValue(endDate), "' ");
+                sqlcd = string.Concat(sqlcd, "  and edate<='", SqlValue(endDate), "' ");
             }
 
             else
@@ -493,9 +489,8 @@ namespace DBUtility.WEBEditionName
             // after staDate.
             string sql = string.Format("if exists(select 1 from T_CalendarBillArrive where isnull(T_CalendarBillArrive.IsDelete,0)=0 and T_CalendarBillArrive.Bill_NID='{0}' {1})  and exists(select 1 from t_httpBill where bill_number='{0}' and bill_endate>'{2}') select 1 else select 0", SqlValue(billNid), sqlcd, SqlValue(staDate));
 
-            // The result comes from the rows-affected count of ExcueNoQuery, not from the value
-            // selected by the 1/0 SELECT.
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0 ? true : false;
+            // The result comes from the value selected by the 1/0 SELECT.
+            return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql)) > 0 ? true : false;
         }
 
         /// <summary>
