@@ -86,7 +86,7 @@ namespace DBUtility.WEBEditionName
             {
                 strWhere = "[v3754].";
             }
-            string Sql = string.Concat("Select Userid,CompanyName,Cfirm,Cregion,Ccity,RegisterType,Person,Ctel,Usercount,Payfor,Count(*) from ", strWhere, "userinfo,(user_Register left join Dic on user_Register.UserType=Dic.DicPrimary and DicNo=1170 left join userregions on 1=1 )Where DeleteD=0 and Istop=1 and Cstation<>'待停售' and  cusercode like 'A%'");
+            string Sql = string.Concat("Select Userid,CompanyName,Cfirm,Cregion,Ccity,RegisterType,Person,Ctel,Usercount,Payfor,Count(*) from ", strWhere, "userinfo,(user_Register left join Dic on user_Register.UserType=Dic.DicPrimary and DicNo=1170 left join userregions on 1=1 )Where DeleteD=0 and Istop=1 and Cstation<>'待停售' and  cusercode like 'A%' group by Userid,CompanyName,Cfirm,Cregion,Ccity,RegisterType,Person,Ctel,Usercount,Payfor");
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
         }
         //更具经销商获取用户信息
@@ -100,7 +100,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = "[v3754].";
             }
-            string Sql = string.Concat("Select Userid,Cusername,Ctel,Cstation,Imie,lastdate,(userinfo.cfirm+'-'+department.cname) as Cusercode from user_register,userinfo,department Where user_register.cusercode=userinfo.cusercode and user_register.department=department.id and user_register.cusercode like 'A%' and user_register.Deleted=0  Order by lastdate  desc", VirualName);
+            string Sql = string.Concat("Select Userid,Cusername,Ctel,Cstation,Imie,lastdate,(userinfo.cfirm+'-'+department.cname) as Cusercode from ", VirualName, "user_register,", VirualName, "userinfo,", VirualName, "department Where user_register.cusercode=userinfo.cusercode and user_register.department=department.id and user_register.cusercode like 'A%' and user_register.Deleted=0  Order by lastdate  desc");
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
         }
         //返回经销商用户数
@@ -133,7 +133,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = "[v3754].";
             }
             bool flag = false;
-            string[] strarray = new string[] { "Delete from ImeiCode  Where PcId=", uniqueid, " and ", VirualName, "ImeiCode.Deleted=0" };
+            string[] strarray = new string[] { "Delete from ImeiCode  Where PcId='", EscapeSql(uniqueid), "' and ", VirualName, "ImeiCode.Deleted=0" };
             string strSql = string.Concat(strarray);
             flag = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSql.ToString()) > 0 ? true : false;
             return flag;
@@ -178,7 +178,7 @@ namespace DBUtility.WEBEditionName
             {
                 virualname = "[v3754].";
             }
-            string Sql = string.Concat("select Userid,Cusername,user_Register.Ctel ULXdz,user_Register.Ctel,Isstation,lastdate,(Cfirm+'-'+user_Register.Cusercode) Cusercode ,(Cregion+' '+Ccity) District   from ", virualname, appendSql, "user_Register left join userinfo on userinfo.Cusercode= user_Register.Cusercode Where user_Register.Deleted=0 and  user_register.cusercode like 'A%' ");
+            string Sql = string.Concat("select Userid,Cusername,user_Register.Ctel ULXdz,user_Register.Ctel,Isstation,lastdate,(Cfirm+'-'+user_Register.Cusercode) Cusercode ,(Cregion+' '+Ccity) District   from ", virualname, "user_Register left join userinfo on userinfo.Cusercode= user_Register.Cusercode Where user_Register.Deleted=0 and  user_register.cusercode like 'A%' ", appendSql);
             return SQLDBManger.getDbHelper(DbName).Query(Sql).Tables[0];
         }
         //更改用户信息 是否入库
@@ -193,12 +193,12 @@ namespace DBUtility.WEBEditionName
                 VirualName = "[v3754].";
             }
             string[] strarray = new string[6];
-            strarray[0] = "Update user_register set IsPC=";
-            strarray[1] = upid;
-            strarray[2] = " where Deleted=0 and Guid='";
+            strarray[0] = string.Concat("Update ", VirualName, "user_register set IsPC='");
+            strarray[1] = EscapeSql(upid);
+            strarray[2] = "' where Deleted=0 and Guid='";
             strarray[3] = EscapeSql(Guid);
             strarray[4] = "' and Cusercode like 'A%'";
-            strarray[5] = VirualName;
+            strarray[5] = "";
             string cmdText = string.Concat(strarray);
             int Count = SQLDBManger.getDbHelper(DbName).ExecuteSql(cmdText);
             return Count > 0 ? true : false;
@@ -215,7 +215,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = "[v3754].";
             }
-            string cmdText = string.Concat("update user_register set IsPC=1 where Imie='", EscapeSql(imie), "' and user_register.Deleted=0 and Cusercode like 'A%' ", VirualName);
+            string cmdText = string.Concat("update ", VirualName, "user_register set IsPC=1 where Imie='", EscapeSql(imie), "' and user_register.Deleted=0 and Cusercode like 'A%' ");
             int Count = SQLDBManger.getDbHelper(DbName).ExecuteSql(cmdText);
             return Count > 0 ? true : false;
 
@@ -232,12 +232,12 @@ namespace DBUtility.WEBEditionName
                 VirualName = "[v3754].";
             }
             string[] strarray = new string[6];
-            strarray[0] = "Update user_register set Cstation='";
+            strarray[0] = string.Concat("Update ", VirualName, "user_register set Cstation='");
             strarray[1] = EscapeSql(deleted);
             strarray[2] = "' where Deleted=0 and Guid='";
             strarray[3] = EscapeSql(Guid);
             strarray[4] = "' and Cusercode like 'A%'";
-            strarray[5] = VirualName;
+            strarray[5] = "";
             string cmdText = string.Concat(strarray);
             int Count = SQLDBManger.getDbHelper(DbName).ExecuteSql(cmdText);
             return Count > 0 ? true : false;
