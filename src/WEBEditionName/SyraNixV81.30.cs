@@ -26,11 +26,11 @@ namespace DBUtility.WEBEditionName
             string dateFormat = "date";
             if (dateType == "d")
             {
-                dateFormat = "mmddd";
+                dateFormat = "date";
             }
             else
             {
-                dateFormat = "yyyy";
+                dateFormat = "datetime";
             }
             string sql = "select a.create_date, a.BusinessType_Id, BusinessName, BusinessLogo, RealName, DwellAddress, Longitude, Latitude, create_time, Telephone, Gps_time from (select cast(create_time as " + dateFormat + ") as create_date, BusinessType_Id, create_time from User_OrderMain where BusinessType_Id = '" + SqlEscape(bTypeid) + "' GROUP BY BusinessType_Id, create_time, Telephone) as a left join User_BusinessInfo as b on a.BusinessType_Id = b.BusinessType_Id";
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
@@ -58,24 +58,24 @@ namespace DBUtility.WEBEditionName
             strSqlToName.Append(" insert into Sys_Workday ");
             // The first branch adds today. It runs only when no row already has today's date,
             // compared as a plain date.
-            strSqlToName.Append("  SELECT GETDATE() as Date,");
+            strSqlToName.Append("  SELECT CAST(GETDATE() as date) as Date,");
             // Style 120 cut to 7 characters gives the year-month part (yyyy-MM), and Day() gives
             // the day of month.
             strSqlToName.Append("CONVERT(varchar(7),GETDATE(),120) as Month, Day(GETDATE()) as Day ,1  as IsUnOrder ");
             strSqlToName.Append("where not EXISTS(SELECT Date from Sys_Workday where Date = CAST(GETDATE()as date)) ");
             strSqlToName.Append("UNION all   ");
-            strSqlToName.Append("select DATEADD(day,-number,getdate()) as Date,");
+            strSqlToName.Append("select CAST(DATEADD(day,-number,getdate()) as date) as Date,");
             strSqlToName.Append("CONVERT(varchar(7),DATEADD(day,-number,getdate()),120)as Month,");
             strSqlToName.Append("Day(DATEADD(day,-number,getdate())) as Day,1 as IsUnOrder ");
             // spt_values rows with type 'p' supply the integers 0, 1, 2 and so on. Each number is
             // taken as "days back from now".
             strSqlToName.Append("from master..spt_values ");
-            strSqlToName.Append("where type='p' ");
-            // Keeps offsets whose date is after now minus 30 days, which means numbers 0 through
-            // 29. Number 30 lands exactly on the bound and is dropped, so at most 30 past days are
+            strSqlToName.Append("where type='p' and number>0 ");
+            // Keeps offsets whose date is after now minus 30 days; with number 0 left to the first
+            // branch, that means numbers 1 through 29. Number 30 lands exactly on the bound and is dropped, so at most 30 past days are
             // considered.
             strSqlToName.Append("and DATEADD(day,-number,getdate())<=getdate() and DATEADD(day,-number,getdate())>getdate()-30 ");
-            strSqlToName.Append(" and not EXISTS(SELECT Date from Sys_Workday where Date =DATEADD(day,-number,getdate()) ) ");
+            strSqlToName.Append(" and not EXISTS(SELECT Date from Sys_Workday where Date =CAST(DATEADD(day,-number,getdate()) as date) ) ");
             int _ii = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSqlToName.ToString());
 
 
@@ -91,11 +91,11 @@ namespace DBUtility.WEBEditionName
                 {
 
                     strSqlToName.Append(" insert into Sys_WorkNotice(WorkDate,CreateDate,CustId,RealName,Address,Longitude,Latitude,CreateTime,Telephone,InputUser) ");
-                    strSqlToName.Append("values('" + SqlEscape(dt.Rows[i]["WorkId"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["CreateTime"].ToString()) + "','" + SqlEscape(dt.Rows[i]["CreateType"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["WorkTypeName"].ToString()) + "','" + SqlEscape(dt.Rows[i]["EmpName"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["WorkDate"].ToString()) + "','" + SqlEscape(dt.Rows[i]["Address"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["RealName"].ToString()) + "','" + SqlEscape(bTypeid) + "');");
+                    strSqlToName.Append("values('" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["BusinessType_Id"].ToString()) + "','" + SqlEscape(dt.Rows[i]["RealName"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["DwellAddress"].ToString()) + "','" + SqlEscape(dt.Rows[i]["Longitude"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["Latitude"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_time"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["Telephone"].ToString()) + "','" + SqlEscape(bTypeid) + "');");
                 }
                 // All the per-row inserts are sent as one batch in a single call.
                 bool _is = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSqlToName.ToString()) > 0;
@@ -198,11 +198,11 @@ namespace DBUtility.WEBEditionName
             // selects the other.
             if (dateType == "d")
             {
-                dateFormat = "mmddd";
+                dateFormat = "date";
             }
             else
             {
-                dateFormat = "yyyy";
+                dateFormat = "datetime";
             }
             string sql = "select a.create_date, a.BusinessType_Id, BusinessName, BusinessLogo, RealName, DwellAddress, Longitude, Latitude, create_time, Telephone, Gps_time from (select cast(create_time as " + dateFormat + ") as create_date, BusinessType_Id, create_time from User_OrderMain where BusinessType_Id = '" + SqlEscape(eTypeid) + "' GROUP BY BusinessType_Id, create_time, Telephone) as a left join User_BusinessInfo as b on a.BusinessType_Id = b.BusinessType_Id";
             DataTable dt = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
@@ -228,17 +228,17 @@ namespace DBUtility.WEBEditionName
             // Adds missing days from today back through 29 days earlier, the same as the customer
             // page.
             strSqlToName.Append(" insert into Sys_Workday ");
-            strSqlToName.Append("  SELECT GETDATE() as Date,");
+            strSqlToName.Append("  SELECT CAST(GETDATE() as date) as Date,");
             strSqlToName.Append("CONVERT(varchar(7),GETDATE(),120) as Month, Day(GETDATE()) as Day ,1  as IsUnOrder ");
             strSqlToName.Append("where not EXISTS(SELECT Date from Sys_Workday where Date = CAST(GETDATE()as date)) ");
             strSqlToName.Append("UNION all   ");
-            strSqlToName.Append("select DATEADD(day,-number,getdate()) as Date,");
+            strSqlToName.Append("select CAST(DATEADD(day,-number,getdate()) as date) as Date,");
             strSqlToName.Append("CONVERT(varchar(7),DATEADD(day,-number,getdate()),120)as Month,");
             strSqlToName.Append("Day(DATEADD(day,-number,getdate())) as Day,1 as IsUnOrder ");
             strSqlToName.Append("from master..spt_values ");
-            strSqlToName.Append("where type='p' ");
+            strSqlToName.Append("where type='p' and number>0 ");
             strSqlToName.Append("and DATEADD(day,-number,getdate())<=getdate() and DATEADD(day,-number,getdate())>getdate()-30 ");
-            strSqlToName.Append(" and not EXISTS(SELECT Date from Sys_Workday where Date =DATEADD(day,-number,getdate()) ) ");
+            strSqlToName.Append(" and not EXISTS(SELECT Date from Sys_Workday where Date =CAST(DATEADD(day,-number,getdate()) as date) ) ");
             int _ii = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSqlToName.ToString());
 
 
@@ -254,11 +254,11 @@ namespace DBUtility.WEBEditionName
                 {
 
                     strSqlToName.Append(" insert into Sys_WorkNotice(WorkDate,CreateDate,CustId,RealName,Address,Longitude,Latitude,CreateTime,Telephone,InputUser) ");
-                    strSqlToName.Append("values('" + SqlEscape(dt.Rows[i]["WorkId"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["CreateTime"].ToString()) + "','" + SqlEscape(dt.Rows[i]["CreateType"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["WorkTypeName"].ToString()) + "','" + SqlEscape(dt.Rows[i]["EmpName"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["WorkDate"].ToString()) + "','" + SqlEscape(dt.Rows[i]["Address"].ToString()) + "','"
-                        + SqlEscape(dt.Rows[i]["EmpName"].ToString()) + "','" + SqlEscape(eTypeid) + "');");
+                    strSqlToName.Append("values('" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_date"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["BusinessType_Id"].ToString()) + "','" + SqlEscape(dt.Rows[i]["RealName"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["DwellAddress"].ToString()) + "','" + SqlEscape(dt.Rows[i]["Longitude"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["Latitude"].ToString()) + "','" + SqlEscape(dt.Rows[i]["create_time"].ToString()) + "','"
+                        + SqlEscape(dt.Rows[i]["Telephone"].ToString()) + "','" + SqlEscape(eTypeid) + "');");
                 }
                 bool _is = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(strSqlToName.ToString()) > 0;
             }
