@@ -84,15 +84,10 @@ namespace DBUtility.WEBEditionName
                     // Every value is escaped because each row becomes literal SQL text; one
                     // unescaped quote in any column would break the whole batch below.
                     sbinsert.Append("'SQL30" + EscapeSqlValue(reportdetadt.Rows[i]["ImgIn"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["SQL32"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["billdate"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["viewId"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["TypeName"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Logname"].ToString()) + "',");
                     sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Times"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Address"].ToString()) + "',");
+                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Logname"].ToString()) + "',");
                     sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["TypeName"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(imgType) + "'");
+                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Address"].ToString()) + "'");
                     sbinsert.Append(");");
                 }
 
@@ -110,7 +105,7 @@ namespace DBUtility.WEBEditionName
             sbselect = new StringBuilder();
             // Groups staged rows by TypeName and Times so each pair becomes one dated entry,
             // skipping dates already recorded in belrator_UpimageTable.
-            sbselect.Append("SQLSELECT * FROM (SQLSELECT 0 viewId,a.TypeName viewName,a.Times billdate FROM belrator_UpimageTemp a   GROUP BY a.TypeName,a.Times ORDER BY a.Times ASC) d WHERE d.billdate not IN (SQLSELECT billdate FROM belrator_UpimageTable WHERE viewId='1') ORDER BY d.billdate  ");
+            sbselect.Append("SQLSELECT * FROM (SQLSELECT a.ImgIn viewId,a.TypeName viewName,a.Times billdate FROM belrator_UpimageTemp a   GROUP BY a.TypeName,a.Times ORDER BY a.Times ASC) d WHERE d.billdate not IN (SQLSELECT billdate FROM belrator_UpimageTable WHERE viewId='1') ORDER BY d.billdate  ");
             DataTable reportdt = SQLDBManger.getDbHelper(DbName).Query(sbselect.ToString()).Tables[0];
 
             List<Belrator_UpimageModel> reportlist = new List<Belrator_UpimageModel>();
@@ -119,7 +114,7 @@ namespace DBUtility.WEBEditionName
                 Belrator_UpimageModel reportmodel = new Belrator_UpimageModel();
                 for (int j = 0; j < reportdt.Rows.Count; j++)
                 {
-                    // The grouping query emits 0 as viewId for every row, so this test only lets
+                    // The grouping query takes viewId from ImgIn, so this test only lets
                     // through rows whose viewId string differs from "0".
                     if (reportdt.Rows[j]["viewId"].ToString() != "0")
                     {
