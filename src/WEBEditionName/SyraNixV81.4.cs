@@ -109,7 +109,7 @@ namespace DBUtility.WEBEditionName
                         + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                         + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
                         + userFilter + "u.userid "
-                        + leftKeyword + "join tbsysrights s on s.userid='" + EscapeSql(UserId) + "' where CommonCode='0'"
+                        + leftKeyword + "join tbsysrights s on s.RightsTypeId=a.GoodsPriceRightsTypeId and s.userid='" + EscapeSql(UserId) + "' where CommonCode='0'"
                         + where + " and a.Status=0 Order by " + rightsTypeColumn);
                 }
             }
@@ -176,12 +176,12 @@ namespace DBUtility.WEBEditionName
             rightsTypeColumn = "c.RightsTypeId";
             if (UserId == "system")
             {
-                strsql = string.Format("select 0 Selected,ltrim(ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
+                strsql = string.Format("select 0 Selected,ltrim(a.ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, a.RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
                     + leftKeyword + "join tbgoodspricetype b on b.ComTypeCode=a.ComTypeCode "
                     + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                     + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
                     + userFilter + "c.userid "
-                    + leftKeyword + "join tbsysrights s on s.ComTypeCode=a.ComTypeCode and s.userid='" + EscapeSql(UserId) + "' where CommonCode='0' and ComTypeCode<>''"
+                    + leftKeyword + "join tbsysrights s on s.ComTypeCode=a.ComTypeCode and s.userid='" + EscapeSql(UserId) + "' where a.CommonCode='0' and a.ComTypeCode<>''"
                     + where + " and a.Status=0 Order by " + rightsTypeColumn);
             }
             else
@@ -190,30 +190,30 @@ namespace DBUtility.WEBEditionName
                 string roleFlag = SQLDBManger.getDbHelper(DBName).sqltoname(roleSql, 0);
                 if (roleFlag == "1")
                 {
-                    strsql = string.Format("select ltrim(ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
+                    strsql = string.Format("select ltrim(a.ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, a.RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
                         + leftKeyword + "join tbgoodspricetype b on b.ComTypeCode=a.ComTypeCode "
                         + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                         + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
-                        + userFilter + "u.userid where CommonCode='0' and ComTypeCode<>''"
+                        + userFilter + "u.userid where a.CommonCode='0' and a.ComTypeCode<>''"
                         + where + " and a.Status=0 Order by " + rightsTypeColumn);
                 }
                 else if (roleFlag == "0")
                 {
-                    strsql = string.Format("select ltrim(ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
+                    strsql = string.Format("select ltrim(a.ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, a.RightsTypeName Name,1 as Favourable,1 as pearl from tbgoodspricetype a "
                         + leftKeyword + "join tbgoodspricetype b on b.ComTypeCode=a.ComTypeCode "
                         + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                         + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
-                        + userFilter + "u.userid where 1=1 and CommonCode='0' and ComTypeCode<>''"
+                        + userFilter + "u.userid where 1=1 and a.CommonCode='0' and a.ComTypeCode<>''"
                         + where + " and a.Status=0 Order by " + rightsTypeColumn);
                 }
                 else
                 {
-                    strsql = string.Format("select ltrim(ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, RightsTypeName Name,c.goodsfavorableprice as Favourable,c.goodspearlprice as pearl from tbgoodspricetype a "
+                    strsql = string.Format("select ltrim(a.ComTypeName) ComTypeName, a.ComTypeCode BZT, a.GoodsPriceRightsTypeId TypeId, a.RightsTypeName Name,c.goodsfavorableprice as Favourable,c.goodspearlprice as pearl from tbgoodspricetype a "
                         + leftKeyword + "join tbgoodspricetype b on b.ComTypeCode=a.ComTypeCode "
                         + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                         + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
                         + userFilter + "u.userid "
-                        + leftKeyword + "join tbsysrights s on s.userid='" + EscapeSql(UserId) + "' where CommonCode='0' and ComTypeCode<>''"
+                        + leftKeyword + "join tbsysrights s on s.userid='" + EscapeSql(UserId) + "' where a.CommonCode='0' and a.ComTypeCode<>''"
                         + where + " and a.Status=0 Order by " + rightsTypeColumn);
                 }
             }
