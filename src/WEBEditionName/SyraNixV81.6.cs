@@ -26,7 +26,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                pstrWhere = " Where (Right((select count(*) from T_Login where UPPER(ID)='" + ParId + "')),1)='1') )";
+                pstrWhere = " Where (Right((select count(*) from T_Login where UPPER(ID)='" + ParId + "'),1)='1')";
             }
             ptabname1 = "T_Login";
             ptabname2 = "T_Login as B";
@@ -276,7 +276,7 @@ namespace DBUtility.WEBEditionName
         /// <param name="DBName">数据源</param>
         public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
         {
-            string limitType = LimitType.Replace("'", ",");
+            string limitType = EscapeSqlLiteral(LimitType).Replace(",", "','");
             limitType = "'" + limitType + "'";
             string sql = string.Format("UPDATE Y_LimitGroupSet SET LimitValue='{0}' WHERE LimitId='{1}' AND LimitType IN ({2})", EscapeSqlLiteral(LimitValue), EscapeSqlLiteral(LimitId), limitType);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
