@@ -24,33 +24,33 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
         {
-            string[] aList = commodityBtypeid.Split(';');
+            string[] aList = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
             string sqldel = "UPDATE PType_Group_Set SET";
             string sqlINSRR = string.Format("INSERT INTO PType_Group_Set(p_Zu_ID,P_id,p_type_id,P_zucount,p_Zu_P_id,P_GroupId,p_Zu_LAstOperationDate)  VALUES('{0}',", SqlLiteral(ptypeid), System.DateTime.Now);
             for (int i = 0; i < aList.Length; i++)
             {
-                string s = aList[i].Substring(0, aList[i].IndexOf(','));
+                string s = aList[i].IndexOf(',') < 0 ? aList[i] : aList[i].Substring(0, aList[i].IndexOf(','));
                 if (string.IsNullOrEmpty(s) == true)
                 {
                     sqldel += string.Format(" [P_zucount] = {0}", 0);
-                    sqlINSRR += string.Format(" [P_zucount] = {0}", 0);
+                    sqlINSRR += i == 0 ? " 0" : " ,0";
                 }
                 else
                 {
                     if (i == 0)
                     {
                         sqldel += string.Format(" [P_zucount] = '{0}'", SqlLiteral(s));
-                        sqlINSRR += string.Format(" [P_zucount] = '{0}'", SqlLiteral(s));
+                        sqlINSRR += string.Format(" '{0}'", SqlLiteral(s));
                     }
                     else
                     {
                         sqldel += string.Format(" ,[P_zucount] = '{0}'", SqlLiteral(s));
-                        sqlINSRR += string.Format(" ,[P_zucount] = '{0}'", SqlLiteral(s));
+                        sqlINSRR += string.Format(" ,'{0}'", SqlLiteral(s));
                     }
                 }
             }
-            sqlINSRR += string.Format(", '{0}')", SqlLiteral(ptypeid));
+            sqlINSRR += string.Format(", '{0}', GETDATE())", SqlLiteral(ptypeid));
             string DELSQL = string.Format("{0} WHERE p_Zu_ID ='{1}'", sqldel, SqlLiteral(ptypeid));
             string INSQL = string.Format("{0}", sqlINSRR);
             int o = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(DELSQL);
