@@ -327,10 +327,10 @@ EscapeSql(typeid));
             if (!string.IsNullOrEmpty(nameORcode))
             {
                 if (selType == "0")
-                    wherestr = string.Format(@" where b.BTypeName like '{0}%' ", EscapeSql(nameORcode));
+                    wherestr = string.Format(@" where b.BTypeName like '{0}%' and b.[IS_HIDE]=0", EscapeSql(nameORcode));
                 else if (selType == "1")
 
-                    wherestr = string.Format(@" where b.BTypeID like '{0}%' ", EscapeSql(nameORcode));
+                    wherestr = string.Format(@" where b.BTypeID like '{0}%' and b.[IS_HIDE]=0 ", EscapeSql(nameORcode));
             }
 
             sql = @"select count(*) from tb_Btype b left join tb_irepshop s
