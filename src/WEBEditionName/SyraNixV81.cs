@@ -95,7 +95,7 @@ namespace DBUtility.WEBEditionName
                         DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sq).Tables[0];
                         if (dt.Rows.Count > 0)
                         {
-                            if (dt.Rows[0][0].ToString() == "3")
+                            if (dt.Rows[0][1].ToString() == "3")
                             {
                                 a = 1;
                             }
