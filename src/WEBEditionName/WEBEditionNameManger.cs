@@ -15,6 +15,8 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public static BaseWEBEditionName getPhoneInterfaceVersion(string Version)
         {
+            lock (objs)
+            {
             if (!operClassesDict.Keys.Contains(Version))
             {
                 Assembly assem = Assembly.GetExecutingAssembly();
@@ -31,6 +33,7 @@ namespace DBUtility.WEBEditionName
             object operClassesObj = new object();
             operClassesDict.TryGetValue(Version, out operClassesObj);
             return (BaseWEBEditionName)operClassesObj;
+            }
         }
     }
 }
