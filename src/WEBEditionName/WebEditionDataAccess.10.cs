@@ -130,21 +130,6 @@ WHERE billid = '" + EscapeSql(billid) + "' AND customerid = '" + EscapeSql(custo
 
         public override DataTable GetBelratorUserRight(int page, int pagesize, ref int count, string loginid, string DBName)
         {
-            string jursql = string.Format(@"SELECT  Zendemex_UserRights.total,
-            Zendemex_UserRights.storagesigin,
-            Zendemex_UserRights.storagesearch,
-            Zendemex_UserRights.addstorageSignIn,
-            Zendemex_UserRights.addCheckIn,
-            Zendemex_UserRights.customer,
-            Zendemex_UserRights.upd_marketingplanning,
-            projectscheduling.check AS old_check
-FROM    Zendemex_UserRights
-        INNER JOIN Zendemex_User ON Zendemex_UserRights.loginid = Zendemex_User.nub,
-        Zendemex_projectscheduling projectscheduling
-WHERE   loginid = '{0}'
-        AND projectscheduling.managername = Zendemex_UserRights.loginid", EscapeSql(loginid));
-            count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(jursql).ToString());
-
             StringBuilder sb = new StringBuilder();
             sb.Append(@"
 declare @pagesize int
@@ -231,21 +216,24 @@ select id_,
 	menuname,
 	loginid,
 	fullname,
-    rightstate AS operateusercode,
+    operateusercode,
 	operatefullname,
 	datasysdate,
-    operateusercode AS rightstate  into #temp1 from #temp
+    rightstate  into #temp1 from #temp
 where id_ IN(
 select idd from(
 select  ROW_NUMBER() over (partition by menucode order by datasysdate desc) as row_num,
 id_ as idd from #temp) as a
 where row_num=1)
 SELECT * FROM (SELECT ROW_NUMBER() OVER(ORDER BY id_) AS RowNumber,* from #temp1) AS x WHERE RowNumber BETWEEN (@page - 1) * @pagesize + 1 AND @page * @pagesize
+SELECT COUNT(*) FROM #temp1
 ");
             sb.Append(@"
 drop table #temp
 drop table #temp1");
-            return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
+            DataSet ds = SQLDBManger.getDbHelper(DBName).Query(sb.ToString());
+            count = Convert.ToInt32(ds.Tables[1].Rows[0][0]);
+            return ds.Tables[0];
         }
 
         public override DataTable GetTableBtypeLodeBysale(int page, int pagesize, ref int count, string strWhere, string DBName)
