@@ -20,19 +20,19 @@ namespace DBUtility.WEBEditionName
 			if (intfile == 1)
 			{
 				string sql = "select top 1 filename from tupianguanli where isstop<>'1' and isQD='1' and filename<>'' and filename<>'default.png' and filename in (select filename from tupianguanli where filename like '" + DBName + 1 + "%' except (select filename from tupianguanli where typeid=1 and ht='1'))"; //取得主页图
-				int intRow = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
+				int intRow = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0].Rows.Count;
 				return intRow > 0;
 			}
 			else if (intfile == 2)
 			{
 				string sql = "select top 1 filename from tupianguanli where isstop<>'1' and isQD='1' and filename<>'' and filename<>'default.png' and filename in (select filename from tupianguanli where filename like '" + DBName + 1 + "%' or filename like '" + DBName + 2 + "%' except (select filename from tupianguanli where typeid=2 and ht='1'))"; //取得左上logo
-				int intRow = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
+				int intRow = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0].Rows.Count;
 				return intRow > 0;
 			}
 			else if (intfile == 3)
 			{
 				string sql = "select top 1 filename from tupianguanli where isstop<>'1' and isQD='1' and filename<>'' and filename<>'default.png' and filename in (select filename from tupianguanli where filename like '" + DBName + 1 + "%' or filename like '" + DBName + 2 + "%' or filename like '" + DBName + 3 + "%' except (select filename from tupianguanli where typeid=3 and ht='1'))"; //取得右上logo
-				int intRow = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
+				int intRow = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0].Rows.Count;
 				return intRow > 0;
 			}
             else if (intfile == 0)//退出登陆 的时候执行
@@ -77,15 +77,15 @@ namespace DBUtility.WEBEditionName
 			{
 				if (aSel.Equals("xsfw"))
 				{
-					condition = string.Format(" and PtypeCode in ({0}) ", aCondition.Trim());
+					condition += string.Format(" and PtypeCode in ({0}) ", aCondition.Trim());
 				}
 				else if (aSel.Equals("rsfw"))
 				{
-					condition = string.Format(" and  PtypeCode in ({0}) ", aCondition.Trim());
+					condition += string.Format(" and  PtypeCode in ({0}) ", aCondition.Trim());
 				}
                 else if (aSel.Equals("cwfw"))
                 {
-                    condition = string.Format(" and  PtypeCode in ({0}) ", aCondition.Trim());
+                    condition += string.Format(" and  PtypeCode in ({0}) ", aCondition.Trim());
                 }
 			}
 			DataTable dt = new DataTable();
@@ -119,11 +119,11 @@ namespace DBUtility.WEBEditionName
 			{
 				if (selType.Equals("rsfw"))
 				{
-					condition = string.Format(" and dbo.fun_getSPelling(POAPNAME) like '%{0}%'", nameORcode.Replace("'", "''"));
+					condition += string.Format(" and dbo.fun_getSPelling(POAPNAME) like '%{0}%'", nameORcode.Replace("'", "''"));
 				}
 				else
 				{
-					condition = string.Format(" and (dbo.fun_getSPelling(POCode) like '%{0}%' or dbo.fun_getSPelling(POName) like '%{0}%')", nameORcode.Replace("'", "''"));
+					condition += string.Format(" and (dbo.fun_getSPelling(POCode) like '%{0}%' or dbo.fun_getSPelling(POName) like '%{0}%')", nameORcode.Replace("'", "''"));
 				}
 			}
 			string strsq = string.Format("select *,'' assist,'' division, '' branch from POffice where 1=1 {0} order by POCode desc", condition, pagesize, page);
@@ -151,11 +151,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (selType.Equals("rsfw"))
                 {
-                    parconditton = string.Format(" and dbo.fun_getSPelling(POAPNAME) like '%{0}%'", nameORcode.Replace("'", "''"));
+                    condition = string.Format(" and dbo.fun_getSPelling(POAPNAME) like '%{0}%'", nameORcode.Replace("'", "''"));
                 }
-                else if (selType.Equals("cwfw"))
+                else
                 {
-                    parconditton = string.Format(" and (dbo.fun_getSPelling(POCode) like '%{0}%' or dbo.fun_getSPelling(POName) like '%{0}%')", nameORcode.Replace("'", "''"));
+                    condition = string.Format(" and (dbo.fun_getSPelling(POCode) like '%{0}%' or dbo.fun_getSPelling(POName) like '%{0}%')", nameORcode.Replace("'", "''"));
                 }
             }
             string sqlStr = string.Format("select count(POCode) from POffice where 1=1 {0} {1}", condition, parconditton);
@@ -297,11 +297,11 @@ namespace DBUtility.WEBEditionName
 			}
 			if (aSel.Equals("xsfw") && aCondition != "")
 			{
-				condition = string.Format(" and POCode in ({0}) ", aCondition);
+				condition += string.Format(" and POCode in ({0}) ", aCondition);
 			}
 			else if (aSel.Equals("rsfw") && aCondition != "")
 			{
-				condition = string.Format(" and OCode in ({0}) ", aCondition);
+				condition += string.Format(" and OCode in ({0}) ", aCondition);
 			}
 			string strsql = string.Format("select * from (select '' hangye,'' jobduty,'' jobtask,'' emptypeid ,'' typebig,'' emptype,um.*,po.POName,po.POName POName1,ot.OTypeID,ot.OName,ot.OName OName1,'(-' + IsNull(po.POCode, '') + ') ' + IsNull(po.POAPNAME, '') PName,'(-' + IsNull(ot.OCode, '') + ') ' + IsNull(ot.OAPName, '') OName,'' assistant,'' division,'' main,'' branch from UserMessage um left join POffice po on um.orgid=po.POCode left join OttypeTopO ot on um.branch=ot.OCode) t where 1=1 {0}", condition);
 			return SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
