@@ -311,8 +311,8 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(Num) && !string.IsNullOrEmpty(Sort) && !string.IsNullOrEmpty(Numon) && !string.IsNullOrEmpty(Sorton))
             {
-                string sql = string.Format("UPDATE staticsetting SET sort='{0}' WHERE sort='{1}';", Convert.ToInt32(Sort) - 1, SqlEscape(Num));
-                sql += string.Format("UPDATE staticsetting SET sort='{0}' WHERE sort='{1}';", Convert.ToInt32(Sorton) + 1, SqlEscape(Numon));
+                string sql = string.Format("UPDATE staticsetting SET sort='{0}' WHERE num='{1}';", Convert.ToInt32(Sort) - 1, SqlEscape(Num));
+                sql += string.Format("UPDATE staticsetting SET sort='{0}' WHERE num='{1}';", Convert.ToInt32(Sorton) + 1, SqlEscape(Numon));
 
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 1;
             }
@@ -429,7 +429,7 @@ namespace DBUtility.WEBEditionName
             string sql = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                sql = " WHERE numone = '" + SqlEscape(btypeid) + "' ";
+                sql = " WHERE numon = '" + SqlEscape(btypeid) + "' ";
             }
 
             string strOldNo = string.Empty;
@@ -450,7 +450,7 @@ namespace DBUtility.WEBEditionName
                     string bm = Ptypes[i].Substring(0, Ptypes[i].IndexOf(','));
                     if (string.IsNullOrEmpty(bm))
                     {
-                        strOldNo = strOldNo + @"  ( select " + "0" + "  " + ")";
+                        strOldNo = strOldNo + (i == 0 ? "" : " union ") + @"  ( select " + "0" + "  " + ")";
                     }
                     else
                     {
@@ -472,11 +472,11 @@ namespace DBUtility.WEBEditionName
                                                         from 
                                                                (  select  x7 nums,0   lev   
                                                                   from(
-                                                                     select  t16.num as x7      from ptype t16 where ptype.uniqueid=',,1,1'                                                                                
+                                                                     select  t16.num as x7      from ptype t16 where t16.uniqueid=',,1,1'                                                                                
                                                                        union  
-                                                                     select  t17.num as x7      from  ptype   t17 where ptype.uniqueid=',,1,0'                                                         
+                                                                     select  t17.num as x7      from  ptype   t17 where t17.uniqueid=',,1,0'                                                         
                                                                        union              
-                                                                     select  t18.num as x7      from  ptype   t18 where ptype.uniqueid=',,0,0'                                                      
+                                                                     select  t18.num as x7      from  ptype   t18 where t18.uniqueid=',,0,0'                                                      
                                                                       union                     
                                                                      select  t1.num as x7      from t_cap_ptypeNub t1 inner join ptype t99 on t1.numon =t99.num   where t1.numon='{1}' 
                                                                   )v7                  
@@ -489,7 +489,7 @@ namespace DBUtility.WEBEditionName
                     string sqlins = string.Empty;
                     for (int k = 0; k < dtLevel.Rows.Count; k++)
                     {
-                        sqlins = sqlins + "insert into t_cap_ptypeNub(numon,numone) values('" + SqlEscape(sqlnub) + "','" + SqlEscape(dtLevel.Rows[k]["nums"].ToString()) + "');";
+                        sqlins = sqlins + "if not exists(select 1 from t_cap_ptypeNub where numon='" + SqlEscape(sqlnub) + "' and numone='" + SqlEscape(dtLevel.Rows[k]["nums"].ToString()) + "') insert into t_cap_ptypeNub(numon,numone) values('" + SqlEscape(sqlnub) + "','" + SqlEscape(dtLevel.Rows[k]["nums"].ToString()) + "');";
                     }
                     int iins = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlins);
                 }
