@@ -20,7 +20,7 @@ namespace DBUtility.WEBEditionName
                     string btp = strArrDbll[dl].IndexOf(',') > 0 ? strArrDbll[dl].Substring(0, strArrDbll[dl].IndexOf(',')) : strArrDbll[dl];
                     if (btp.Equals("0"))
                     {
-                        strPriceId += string.Format(@" or (price is null or price =0)", 0);
+                        strPriceId += string.Format(@"{0} (price is null or price =0)", dl == 0 ? " and (" : " or");
                     }
                     else
                     {
@@ -30,7 +30,7 @@ namespace DBUtility.WEBEditionName
                         }
                         else
                         {
-                            strPriceId += string.Format(@" or ({0}" + "  BETWEEN BeginPrice AND endprice", SqlNumber(btp));
+                            strPriceId += string.Format(@" or {0}" + "  BETWEEN BeginPrice AND endprice", SqlNumber(btp));
                         }
                     }
                 }
@@ -48,15 +48,15 @@ namespace DBUtility.WEBEditionName
                      "update produceteam set leavemoney={4}  where billnumberid='{5}';" +
                      "update indentteam set leavemoney=0,outquantity=0,sendquantity={6}, outbox={8} where billnumberid='{7}' and comcode='{9}';",
                      SqlText(billNid),
-                     string.IsNullOrEmpty(dtLdPRule.Rows[j]["typeid"].ToString()) ? Guid.NewGuid().ToString() : dtLdPRule.Rows[j]["typeid"],
-                     dtLdPRule.Rows[j]["procode"],
-                     dtLdPRule.Rows[j]["proname"],
+                     string.IsNullOrEmpty(dtLdPRule.Rows[j]["typeid"].ToString()) ? Guid.NewGuid().ToString() : SqlText(dtLdPRule.Rows[j]["typeid"].ToString()),
+                     SqlText(dtLdPRule.Rows[j]["procode"].ToString()),
+                     SqlText(dtLdPRule.Rows[j]["proname"].ToString()),
                      "0",
-                     dtLdPRule.Rows[j]["numberid"],
+                     SqlText(dtLdPRule.Rows[j]["numberid"].ToString()),
                      dtLdPRule.Rows[j]["limitnum"],
-                     dtLdPRule.Rows[j]["numberid"],
+                     SqlText(dtLdPRule.Rows[j]["numberid"].ToString()),
                      "0",
-                     dtLdPRule.Rows[j]["procode"]);
+                     SqlText(dtLdPRule.Rows[j]["procode"].ToString()));
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strInPStock) > 0;
             }
@@ -83,7 +83,7 @@ namespace DBUtility.WEBEditionName
             }
             string strSql = string.Format(@"select top {0} p.*,b.bQuantity from (
 select numberid,typeid,BTypeid,BTypeName,convert(decimal(15,2),(RegularPrice)) as RegularPrice,convert(decimal(15,2),specialprice)as specialprice,convert(decimal(15,2),(specialprice-RegularPrice)) as frmoney,
-convert(decimal(15,2),(specialprice-RegularPrice)*100.00/RegularPrice) as frZhe,0 as quantity,
+convert(decimal(15,2),(specialprice-RegularPrice)*100.00/NULLIF(RegularPrice,0)) as frZhe,0 as quantity,
 '' as remark,'' as brand,BTypeName,'' as unite
 from PromoBtype with(nolock) where billnumberid='{2}' and typeid not in(select top ({0}*({1}-1))typeid  from PromoBtype with(nolock) where billnumberid='{2}')) p 
  LEFT OUTER JOIN  (select  sum(outquantity-sendquantity) as bQuantity, comcode FROM indentteam  where billnumberid='{2}' and outquantity-sendquantity>0  group by comcode) b on p.btypeid = b.comcode", pagesize, page, SqlText(billNid));
@@ -164,10 +164,10 @@ from PromoBtype with(nolock) where billnumberid='{2}' and typeid not in(select t
                 string strPriceId = string.Empty;
                 for (int dl = 0; dl < strArrDbll.Length; dl++)
                 {
-                    string btp = strArrDbll[dl].Substring(0, strArrDbll[dl].IndexOf(','));
+                    string btp = strArrDbll[dl].IndexOf(',') > 0 ? strArrDbll[dl].Substring(0, strArrDbll[dl].IndexOf(',')) : strArrDbll[dl];
                     if (btp.Equals("0"))
                     {
-                        strPriceId += string.Format(@" or (price is null or price =0)", 0);
+                        strPriceId += string.Format(@"{0} (price is null or price =0)", dl == 0 ? " and (" : " or");
                     }
                     else
                     {
@@ -177,7 +177,7 @@ from PromoBtype with(nolock) where billnumberid='{2}' and typeid not in(select t
                         }
                         else
                         {
-                            strPriceId += string.Format(@" or ({0}" + "  BETWEEN BeginPrice AND endprice", SqlNumber(btp));
+                            strPriceId += string.Format(@" or {0}" + "  BETWEEN BeginPrice AND endprice", SqlNumber(btp));
                         }
                     }
                 }
@@ -192,10 +192,10 @@ from PromoBtype with(nolock) where billnumberid='{2}' and typeid not in(select t
                 {
                     strInPStock += string.Format(@"insert into [PromoEtype] (typeid,fname,purcode,fid,billNumberId) values('{1}','{2}','{3}','{4}','{0}');",
                      SqlText(billNid),
-                     dtLdPRule.Rows[j]["typeid"],
-                     dtLdPRule.Rows[j]["fname"],
-                     dtLdPRule.Rows[j]["fid"],
-                     dtLdPRule.Rows[j]["purcode"]);
+                     SqlText(dtLdPRule.Rows[j]["typeid"].ToString()),
+                     SqlText(dtLdPRule.Rows[j]["fname"].ToString()),
+                     SqlText(dtLdPRule.Rows[j]["purcode"].ToString()),
+                     SqlText(dtLdPRule.Rows[j]["fid"].ToString()));
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strInPStock) > 0;
             }
