@@ -17,8 +17,8 @@ namespace DBUtility.WEBEditionName
         public override bool UpdateOne(string imie, string VirualName, string DbName)
         {
             //增加中小页面开放数据中增加当前登录这新增的基础帐套
-            string qyData = "SELECT editionid FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%') and fzUser in (SELECT fzUser FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%')) and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工')" + EscapeSqlValue(imie) + "'";
-            string id = qyData + "UPDATE tb_permission SET editionid=editionid+'{0}' WHERE fzUser in (SELECT fzUser FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%')) and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工')" + EscapeSqlValue(imie) + "'";
+            string qyData = string.Format("SELECT editionid FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%') and fzUser in (SELECT fzUser FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%')) and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') ", EscapeSqlValue(imie));
+            string id = qyData + string.Format("UPDATE tb_permission SET editionid=editionid+'{0}' WHERE fzUser in (SELECT fzUser FROM tb_attribute_btype_sort WHERE (editionid LIKE '%{0}%')) and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工')", EscapeSqlValue(imie));
             return (DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(id) < 0) ? false : true;
         }
         #endregion
@@ -90,10 +90,10 @@ namespace DBUtility.WEBEditionName
         //获取赠送数据
         public override DataTable GetPromoGive(string ptypeId, string strDateLD, string endDateLD, string strDateCX, string endDateCX, int pageSize, int page, ref int counts, string DBName)
         {
-            string sWhere = string.Empty;
+            string sWhere = " WHERE 1=1 ";
             if (!string.IsNullOrEmpty(ptypeId))
             {
-                sWhere += string.Format(" WHERE ptypeid='{0}' ", EscapeSqlValue(ptypeId));
+                sWhere += string.Format(" and ptypeid='{0}' ", EscapeSqlValue(ptypeId));
             }
             if (!string.IsNullOrEmpty(strDateLD))
             {
@@ -194,7 +194,7 @@ namespace DBUtility.WEBEditionName
             string[] idlist = checkList.Split(',');
             string gaveSql =
              "update bg_promogiveties set Fullname='{0}',checkvalue='{1}',totalqty='{2}',Strdate='{3}' ,enddate='{4}',customername='{5}',billrate='{6}',remark='{7}',promoremark='{8}', unitprice='{9}',ecodes=customername+'|'+'{3}'+'|'+'{4}' where BillNumberID='{10}'";
-            gaveSql = string.Format(gaveSql, EscapeSqlValue(txtbfullname), EscapeSqlValue(check), idlist.Length, EscapeSqlValue(pmStartDate), EscapeSqlValue(pmEndDate), EscapeSqlValue(strdatename), EscapeSqlValue(enddatename), EscapeSqlValue(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlValue(billnumberId));
+            gaveSql = string.Format(gaveSql, EscapeSqlValue(txtbfullname), EscapeSqlValue(check), idlist.Length, EscapeSqlValue(pmStartDate), EscapeSqlValue(pmEndDate), EscapeSqlValue(strdatename), EscapeSqlValue(enddatename), EscapeSqlValue(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlValue(billnumberId), EscapeSqlValue(billnumberId));
             return (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(gaveSql) > 0);
         }
         #endregion
