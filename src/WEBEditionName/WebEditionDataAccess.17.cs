@@ -210,6 +210,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
+            if (strBtypeid.Contains("(siteno in")) strBtypeid += ")";
             string sqlBt = string.Format(@"select * from BTname where 1=1 and fullflag=1 {0}", strBtypeid);
 
             DataTable dthttpBt = SQLDBManger.getDbHelper(DBName).Query(sqlBt).Tables[0];
@@ -446,7 +447,7 @@ namespace DBUtility.WEBEditionName
             // An item is copied as a promotion only when qty, price and price5 are all non-zero,
             // price differs from price5 and promoflag is 1. Items with a null promoflag are
             // excluded.
-            string sql = string.Format(@"insert into Http_PromoPtype(BillnumberId,Ptypeid)(select '{0}' as BillnumberId,Ptypeid from Http_Ptype where qty <>'0' AND price<>'0' AND price5<>'0' and price<>price5 and isnull(promoflag,0)=1)", QuoteSafe(billNid));
+            string sql = string.Format(@"insert into Http_PromoPtype(BillnumberId,Ptypeid)(select '{0}' as BillnumberId,Ptypeid from Http_Ptype where billnumberid='{0}' and qty <>'0' AND price<>'0' AND price5<>'0' and price<>price5 and isnull(promoflag,0)=1)", QuoteSafe(billNid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 
         }
