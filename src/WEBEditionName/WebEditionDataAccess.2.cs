@@ -42,7 +42,6 @@ namespace DBUtility.WEBEditionName {
             {
                 count += 1;
             }
-            else
             {
                 StringBuilder sql = new StringBuilder();
                 sql.Append("insert into Tb_Images(nub,fcode,fdescribe,values1,values2,IsUpload,parid,btypeid,ictype,submitname) select 'SB_0_'||r.nub,r.ptypeid,'-'||i.fdescribe,'-'||i.values1,'-'||i.values2,'0',i.parid,r.ptypeid,'0',null from Tb_ClassRelationship r left join Tb_Images i on i.btypeid = r.btypeid where r.btypeid = '" + typeid + "' limit 1;");
@@ -50,7 +49,6 @@ namespace DBUtility.WEBEditionName {
                 {
                     count += 1;
                 }
-                else
                 {
                     StringBuilder auxsql = new StringBuilder();
                     auxsql.Append("insert into Tb_Auxiliary(nub,ptypeid,btypeid,parid) select 'D_0_'||x.nub,r.ptypeid,r.ptypeid,x.parid from Tb_Auxiliary x left join Tb_ClassRelationship r on r.btypeid = x.btypeid where x.btypeid = '" + typeid + "' limit 1;");
@@ -126,12 +124,12 @@ namespace DBUtility.WEBEditionName {
             Lat = EscapeSqlLiteral(Lat);
             Long = EscapeSqlLiteral(Long);
             typeid = EscapeSqlLiteral(typeid);
-            string updatesql = "update Tb_XFTCustomerInfo set FAddExtent='" + Long + "',FAddLongitude='" + Lat + "',times='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where FFGW='DWZ_2014081751440623' and nub in (select bti from Tb_ClassRelationship where btypeid='" + typeid + "');";
+            string updatesql = "update Tb_XFTCustomerInfo set FAddExtent='" + Lat + "',FAddLongitude='" + Long + "',times='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where FFGW='DWZ_2014081751440623' and nub in (select bti from Tb_ClassRelationship where btypeid='" + typeid + "');";
             int result = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(updatesql);
             if (result == 0)
             {
                 string inssql = "";
-                inssql = "insert into Tb_XFTCustomerInfo(nub,FAddExtent,FAddLongitude,times)values('" + typeid + "','" + Long + "','" + Lat + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
+                inssql = "insert into Tb_XFTCustomerInfo(nub,FAddExtent,FAddLongitude,times)values('" + typeid + "','" + Lat + "','" + Long + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "')";
                 result = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(inssql);
             }
             return result;
@@ -288,14 +286,14 @@ namespace DBUtility.WEBEditionName {
             {
                 StringBuilder sql = new StringBuilder();
                 sql.Append("insert into Tb_ClassInfo(nub,classname,FComment,fiscode,lb,ffgw,iorder,isview,state,times,introduction,levelnub)");
-                sql.Append(" values('" + nub + "','" + classname + "','" + comment + "','1',2,'ShopModelType_1',0,0,1,getdate(),'',0)");
+                sql.Append(" values('" + nub + "','" + classname + "','" + comment + "','1',2,'ShopModelType_1',0,0,1,'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','',0)");
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
 
             }
             else
             {
                 StringBuilder sql = new StringBuilder();
-                sql.Append("update Tb_ClassInfo set classname='" + classname + "',FComment='" + comment + "',times=getdate() where nub='" + nub + "'");
+                sql.Append("update Tb_ClassInfo set classname='" + classname + "',FComment='" + comment + "',times='" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "' where nub='" + nub + "'");
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
             }
         }
