@@ -42,7 +42,7 @@ namespace DBUtility.WEBEditionName
                     + "(a.ID)=1 and b.ID is not null,'" + Image
                     + "(a.id),'leaf') ImageUrl,a.fatherDelist from gy_AuthFormOME " + AType
                     + " a left join gy_AuthFormOME b on (a.id=b.ParentId) left join gy_AuthFormOME c on(b.id=c.ParentId) where exists (select 1 from gy_AuthFormOME where  id=b.Id and UserId='" + SqlEscape(UserId)
-                    + "' ) " + strWhere
+                    + "' ) and" + strWhere.Substring(5)
                     + " group by  a.L1name,a.ParentID,a.ID,a.Delist, a.fatherDelist Order By ParentID,a.Delist" + Del;
             }
             else
@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
                             + "(a.ID)=1 and b.ID is not null,'" + Image + @"(a.id),'leaf') ImageUrl,a.fatherDelist from gy_AuthFormOME
                     " + AType
                             + " a left join gy_AuthFormOME b on (a.id=b.ParentId) left join gy_AuthFormOME c on(b.id=c.ParentId) where exists (select 1 from gy_AuthFormOME where  id=b.Id and UserId='" + SqlEscape(UserId)
-                            + "' ) " + strWhere
+                            + "' ) and" + strWhere.Substring(5)
                             + " group by  a.L1name,a.ParentID,a.ID,a.Delist, a.fatherDelist Order By ParentID,a.Delist" + Del;
                     }
                 }
@@ -166,7 +166,7 @@ namespace DBUtility.WEBEditionName
                             + "(a.ID)=1 and b.ID is not null,'" + Image + @" Style
                     from " + tabelName
                             + " a left join gy_AuthFormOME b on (a.id=b.ParentId) left join gy_AuthFormOME c on(b.id=c.ParentId) where exists (select 1 from gy_AuthFormOME where  id=b.Id and UserId='" + SqlEscape(UserId)
-                            + "' ) " + where, new object[0]);
+                            + "' ) " + (where == "" ? "" : "and" + where.Substring(5)), new object[0]);
 
                     }
 
