@@ -26,7 +26,7 @@ WHERE Belrator_UserLimitType.Sort = '{0}'", EscapeSql(sort));
 
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
             sql = string.Format(@"SELECT
-t_App.*,dbo.Belrator_UserLimitGroupSet.LimitValue,row_number() over(order by Belrator_UserLimitType.NewTime desc) as rownumber
+t_App.*,dbo.Belrator_UserLimitGroupSet.LimitValue,row_number() over(order by t_App.NewTime desc) as rownumber
 FROM [dbo].[Belrator_UserLimitType]  t_App WITH(NOLOCK)
 left join dbo.Belrator_UserLimitGroupSet on t_App.LimitId = dbo.Belrator_UserLimitGroupSet.LimitType
 WHERE t_App.Sort ='{0}' and dbo.Belrator_UserLimitGroupSet.LimitId = '{3}'", EscapeSql(sort), pagesize, page, EscapeSql(LimitId));
@@ -110,7 +110,7 @@ row_number() over(order by [Belrator_PtypeGroupSet].id DESC) as rownumber
 from [dbo].[Belrator_PtypeGroupSet]
 LEFT JOIN [dbo].[Belrator_PtypeGroup] on Belrator_PtypeGroup.PtypeCode = Belrator_PtypeGroupSet.PtypeId
 left join t_App on Belrator_PtypeGroupSet.commodityBtypeid = t_App.CommodityBType
-WHERE Belrator_PtypeGroupSet.PtypeId = '{2}')T WHERE T.rownumber BETWEEN {0} AND {1}", pagesize, page, EscapeSql(PtypeCode));
+WHERE Belrator_PtypeGroupSet.PtypeId = '{2}')T WHERE T.rownumber BETWEEN {0} AND {1}", page + 1, page + pagesize, EscapeSql(PtypeCode));
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
@@ -169,7 +169,7 @@ VALUES
             string sql = @"SELECT
 Count(*)
 From [Belrator_PtypeGroup] WITH(NOLOCK)
-where [PtypeCode]='" + EscapeSql(ptypeCode) + @"' or [PtypeName] = '" + EscapeSql(ptypeName) + @"' and [PtypeId] <> '" + EscapeSql(ptypeId) + @"'";
+where ([PtypeCode]='" + EscapeSql(ptypeCode) + @"' or [PtypeName] = '" + EscapeSql(ptypeName) + @"') and [PtypeId] <> '" + EscapeSql(ptypeId) + @"'";
             int flag = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
 
             return (flag > 0);
@@ -227,7 +227,7 @@ WHERE [PtypeId] = '{3}'", EscapeSql(ptypeCode), EscapeSql(ptypeName), EscapeSql(
  [NewTime]
 )
 VALUES
-('{0}',", EscapeSql(ptypeid), DateTime.Now);
+", EscapeSql(ptypeid), DateTime.Now);
             string sql;
             string insertCommoditySupportPlatform;
             for (int i = 0; i < arr.Length; i++)
@@ -235,26 +235,26 @@ VALUES
                 string strMnemonic = arr[i].Substring(0, arr[i].IndexOf(",")); //商品编码
                 if (string.Format(@"{0}", strMnemonic) == string.Empty)  //如果商品编码为空
                 {
-                    deleteSql = deleteSql + string.Format(@"NULL,{0});", 0);
-                    insert = insert + string.Format(@"NULL,{0});", 0);
+                    deleteSql = deleteSql + (i == 0 ? " and commodityBtypeid in(NULL" : ",NULL");
+                    insert = insert + string.Format(@"{0}('{1}',NULL,'{2}')", i == 0 ? "" : ",", EscapeSql(ptypeid), DateTime.Now);
                 }
                 else
                 {
                     if (i == 0)  //有值则将商品编码进行拼接
                     {
-                        deleteSql = deleteSql + string.Format(@"'{0}'", EscapeSql(strMnemonic));
-                        insert = insert + string.Format(@"'{0}'", EscapeSql(strMnemonic));
+                        deleteSql = deleteSql + string.Format(@" and commodityBtypeid in('{0}'", EscapeSql(strMnemonic));
+                        insert = insert + string.Format(@"('{0}','{1}','{2}')", EscapeSql(ptypeid), EscapeSql(strMnemonic), DateTime.Now);
                     }
                     else
                     {
                         deleteSql = deleteSql + string.Format(@",'{0}'", EscapeSql(strMnemonic));
-                        insert = insert + string.Format(@",'{0}'", EscapeSql(strMnemonic));
+                        insert = insert + string.Format(@",('{0}','{1}','{2}')", EscapeSql(ptypeid), EscapeSql(strMnemonic), DateTime.Now);
                     }
                 }
             }
-            insert = insert + string.Format(@",'{0}')", EscapeSql(ptypeid));
+            insert = insert + ";";
             sql = string.Format(@"{0});", deleteSql, EscapeSql(ptypeid));
-            insertCommoditySupportPlatform = string.Format(@"{0})", insert);
+            insertCommoditySupportPlatform = string.Format(@"{0}", insert);
 
             bool flag = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(insertCommoditySupportPlatform) > 0;
