@@ -57,7 +57,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetAutoCheckInList(int page, int pagesize, ref int count, string DBName)
         {
-            string sb = string.Format("select count(x.数量) from (select 数量 from (SELECT count(*) as 数量 FROM [SYS_FORM] AUTOUSERS WHERE ALTERDATE IS NOT NULL AND STATE ='READ' AND AUTOUSERS.ALTERER = AUTOUSERS.LOGINID GROUP BY ALTERER,ALTERDATE) SS  GROUP BY 数量) x ");
+            string sb = string.Format("select count(*) from (SELECT count(*) as 数量 FROM [SYS_FORM] AUTOUSERS WHERE ALTERDATE IS NOT NULL AND STATE ='READ' AND AUTOUSERS.ALTERER = AUTOUSERS.LOGINID GROUP BY ALTERER,ALTERDATE) SS ");
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sb);
             StringBuilder sb1 = new StringBuilder();
             sb1.Append(string.Format("SELECT top  {0} * FROM (select *,ROW_NUMBER() OVER(order by 日期 DESC) as rowNumber FROM (SELECT ALTERDATE as 日期,COUNT(*) as 条数 ,ALTERER as 修改??FROM [SYS_FORM] AUTOUSERS WHERE ALTERDATE IS NOT NULL AND STATE ='READ' AND AUTOUSERS.ALTERER = AUTOUSERS.LOGINID GROUP BY ALTERER,ALTERDATE) SS )XM where rowNumber > ({1}-1)* {0}", pagesize, page));
@@ -164,7 +164,7 @@ namespace DBUtility.WEBEditionName
         public override int updatedata(string begindate, string enddate, string weeks, string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(" update  SYS_FORM   set ALTERDATE='" + " " + "" + SqlValue(begindate) + "',STATE='READ',ALTERER=LOGINID,alterer = ALERTYPE WHERE  STATE!='READ' and ENDDATE like '" + SqlValue(enddate) + "%' and [weeks] like '%" + SqlValue(weeks) + "%'");
+            sb.Append(" update  SYS_FORM   set ALTERDATE='" + " " + "" + SqlValue(begindate) + "',STATE='READ',ALTERER=LOGINID WHERE  STATE!='READ' and ENDDATE like '" + SqlValue(enddate) + "%' and [weeks] like '%" + SqlValue(weeks) + "%'");
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
@@ -192,7 +192,7 @@ namespace DBUtility.WEBEditionName
             string sb = "select COUNT(*) from SYS_FORM Where 1=1 " + where + "";
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sb);
             StringBuilder sb1 = new StringBuilder();
-            sb1.Append(string.Format("SELECT top {1} AUTOUSERS.*,login.SEQ FROM SYS_FORM AUTOUSERS ,(SELECT * FROM SYS_LOGIN" + " WHERE SYSTYPE !='1' " + "and LOGINNAME<>'USAU') LOGIN  where   AUTOUSERS.LOGINID=login.LOGINID and AUTOUSERS.SEQ not in (SELECT top ({1}*({2}-1))   AUTOUSERS.SEQ FROM SYS_FORM AUTOUSERS ,(SELECT * FROM SYS_LOGIN where SYSTYPE !='1' and LOGINNAME<>'USAU') LOGIN  where   AUTOUSERS.LOGINID=login.LOGINID ORDER BY AUTOUSERS.SEQ) ORDER BY AUTOUSERS.SEQ  ", where, pagesize, page));
+            sb1.Append(string.Format("SELECT top {1} AUTOUSERS.*,login.SEQ FROM SYS_FORM AUTOUSERS ,(SELECT * FROM SYS_LOGIN" + " WHERE SYSTYPE !='1' " + "and LOGINNAME<>'USAU') LOGIN  where   AUTOUSERS.LOGINID=login.LOGINID {0} and AUTOUSERS.SEQ not in (SELECT top ({1}*({2}-1))   AUTOUSERS.SEQ FROM SYS_FORM AUTOUSERS ,(SELECT * FROM SYS_LOGIN where SYSTYPE !='1' and LOGINNAME<>'USAU') LOGIN  where   AUTOUSERS.LOGINID=login.LOGINID {0} ORDER BY AUTOUSERS.SEQ) ORDER BY AUTOUSERS.SEQ  ", where, pagesize, page));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb1.ToString()).Tables[0];
         }
 
@@ -215,7 +215,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetAlertUserConfiguration(string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(" select name, nvl(description,' ')  description, value ");
+            sb.Append(" select name, isnull(description,' ')  description, value ");
             sb.Append(" FROM SYS_MENU                    ");
             sb.Append(" WHERE SYS_SYSTEM='1'             ");
             sb.Append(" AND GLOBALMENU='1'               ");
