@@ -239,7 +239,7 @@ namespace DBUtility.WEBEditionName
 
             strSql = string.Format(" select t.* from (select ROW_NUMBER() over(order by sid asc) num,f3 CLIENTCODE,f1 CLIENTNAME,parid PARENTCLIENTCODE,Zj CITYLEVELNAME "
                                         + ",youxiao YJ,zk KJZKSTATES,jd CSZKJGLX from t_customer "
-                                        + " where 1=1 {0} order by sid asc)t where t.num>{1} and t.num<={2}"
+                                        + " where 1=1 {0})t where t.num>{1} and t.num<={2} order by t.num asc"
                                     , sqlWhere, pagesize, page);
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
@@ -275,7 +275,7 @@ namespace DBUtility.WEBEditionName
         {
             if (string.IsNullOrEmpty(parid)) parid = "0";
             string strSql = string.Format(" select t.* from (select ROW_NUMBER() over(order by left3 asc) num,right3 Nodeid,right4 ParentNodeid,right5 NodeName,left4 "
-                                        + " from t_workflownodeset where right1='{2}' order by left3 asc)t where t.num>{0} and t.num<={1}", pagesize, page, EscapeSqlValue(parid));
+                                        + " from t_workflownodeset where right1='{2}')t where t.num>{0} and t.num<={1} order by t.num asc", pagesize, page, EscapeSqlValue(parid));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
 
