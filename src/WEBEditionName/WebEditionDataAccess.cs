@@ -132,7 +132,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder sb = new StringBuilder()
                 .Append("select ptypeid from dbo.p24photoes where ptypeid = '" + EscapeSql(ptypeid) + "' and nub = '" + EscapeSql(nubcount) + "'");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
+            return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0].Rows.Count;
         }
         /// <summary>
         ///  新增印章照片
