@@ -69,7 +69,7 @@ namespace DBUtility.WEBEditionName
             sb.Append(string.Format(@"  select top {0} a.lodeid,a.lodename,a.sort,a.stopflag,t.realname,a.madedate from   
 (select *,row_number() over(order by lodeid ) as rownumber from LodeType where billtype='CustomerType' and (stopflag!=1 or stopflag is null)  ) as a 
 left outer join seniormanpower as t on a.employee =t.loginid
-where rownumber > {1}  ", pagesize, page));
+where rownumber > {1} order by a.rownumber ", pagesize, page));
 
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
             return dt;
@@ -109,7 +109,7 @@ where rownumber > {1}  ", pagesize, page));
         /// </summary>
         public override DataTable GetBelratorUserRight(int page, int pagesize, ref int count,string loginid, string DBName)
         {
-            string strSql = string.Format("select count(ruleid) from BelratorUserRight where (stopflag!=1 or stopflag is null) and loginid='{0}' ", EscapeSqlLiteral(loginid));
+            string strSql = string.Format("select count(ruleid) from BelratorUserRight where (stopflag!=1 or stopflag is null) and (loginid='{0}' or employee='{0}') ", EscapeSqlLiteral(loginid));
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql);
             StringBuilder sb = new StringBuilder();
             // This filter deliberately leaves its parenthesis open. Each use is followed by an
@@ -118,7 +118,7 @@ where rownumber > {1}  ", pagesize, page));
 
             sb.Append("select top " + pagesize + " s.*,p.realname from (");
             sb.Append(@"
-select *,row_number() over(order by ruleid ) as rownumber from BelratorUserRight as s ");
+select *,row_number() over(order by ruleid desc ) as rownumber from BelratorUserRight as s ");
             sb.Append("where (stopflag!=1 or stopflag is null) ");
             sb.Append(userFilter);
             sb.Append(") ");
@@ -295,7 +295,7 @@ and RuleID='" + safeLodeid + "'");
             }
             else if (!strWhere.ToString().Trim().Equals(""))
             {
-                data = "select lodeid from LodeType where stopflag !=1 and lodename in (" + SqlLiteralList(strWhere) + ") or stopflag is null";
+                data = "select lodeid from LodeType where (stopflag !=1 or stopflag is null) and lodename in (" + SqlLiteralList(strWhere) + ")";
             }
             sb.Append("select a.lodeid from (" + data + ") as a where a.lodeid not in (select f.lodeid from Customer_Lode as f where f.lodeid=" + BtypeLode + ")");
             DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
