@@ -22,13 +22,13 @@ namespace DBUtility.WEBEditionName
 
             if (!string.IsNullOrEmpty(begindate))
             {
-                strWhere = strWhere + " AND CONVERT(date,BeginTime)='" + begindate + "'";  //增加转换convert(date,字段)
-                strWhere_TotalCount = strWhere_TotalCount + " AND CONVERT(date,BeginTime)='" + begindate + "'";  //增加转换convert(date,字段)
+                strWhere = strWhere + " AND CONVERT(date,BeginTime)>='" + begindate + "'";  //增加转换convert(date,字段)
+                strWhere_TotalCount = strWhere_TotalCount + " AND CONVERT(date,BeginTime)>='" + begindate + "'";  //增加转换convert(date,字段)
             }
             if (!string.IsNullOrEmpty(enddate))
             {
-                strWhere = strWhere + " AND CONVERT(date,BeginTime)='" + enddate + "'";//增加转换convert(date,字段)
-                strWhere_TotalCount = strWhere_TotalCount + " AND CONVERT(date,BeginTime)='" + enddate + "'";  //增加转换convert(date,字段)
+                strWhere = strWhere + " AND CONVERT(date,BeginTime)<='" + enddate + "'";//增加转换convert(date,字段)
+                strWhere_TotalCount = strWhere_TotalCount + " AND CONVERT(date,BeginTime)<='" + enddate + "'";  //增加转换convert(date,字段)
             }
 
             //-----查询总数
@@ -49,7 +49,7 @@ SELECT  cusidnum  FROM CustomerInfo WHERE 1=1{1}", strWhere, strWhere_TotalCount
 		WHEN total.date is null  then v.BeginTime  
 		WHEN v.BeginTime<=total.date then v.BeginTime else total.date
 		END) 拜访时间,
-isnull(CONVERT(nvarchar(20),CONVERT(timestamp,EndTime),8),'00:00') 结束时间,
+isnull(CONVERT(nvarchar(20),v.EndTime,8),'00:00') 结束时间,
 		CONVERT(DECIMAL(18,2),(isnull(DATEDIFF(SECOND,v.BeginTime,v.EndTime),0))/60.0) 停留时间,v.LocaX as 拜访经度,
 		v.LocaY as 拜访纬度,(CASE WHEN v.stopDown is null  THEN 0 ELSE v.stopDown END  )as IsExceptionDown  from  
 		 
@@ -60,7 +60,7 @@ ON ViewCusBaiFang.CusIDNum=a.MaxCusID
 WHERE neirong is null{4}
 GROUP BY MAXBack,neirong) a
 INNER JOIN
-(select BackID,BeginTime,EndTime,LocaX,LocaY from ViewCusBaiFang) v ON a.MAXBack=v.BackID RIGHT JOIN
+(select BackID,BeginTime,EndTime,LocaX,LocaY,CusIDNum,CusName,EmIDNum,EmName,stopDown from ViewCusBaiFang) v ON a.MAXBack=v.BackID RIGHT JOIN
 (SELECT MAX(CONVERT(DATE,CRDateTime)) date,CusIDNum FROM CustomerInfo WHERE  CONVERT(DATE,CRDateTime)  BETWEEN '{2}' AND '{3}' GROUP BY CusIDNum) total
 ON v.CusIDNum=total.CusIDNum
 
@@ -80,11 +80,11 @@ pagesize, page, begindate, enddate, strWhere);
             if (string.Compare(state, "working") == 0)
             {
                 StringBuilder strsql1 = new StringBuilder();
-                strsql1.Append(string.Format(@"SELECT CusIDNum FROM [dbo].[ViewCusBaiFang]
+                strsql1.Append(string.Format(@"SELECT [ViewCusBaiFang].CusIDNum FROM [dbo].[ViewCusBaiFang]
 LEFT  JOIN (select  CusIDNum,MAX(backid) MAXBACKID from [ViewCusBaiFang]
-GROUP BY [CusIDNum]) a on [CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
+GROUP BY [CusIDNum]) a on [ViewCusBaiFang].[CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
 WHERE EmIDNum='{0}' AND CONVERT(date,BeginTime)='{1}' and CONVERT(date,BeginTime)='{2}'
-GROUP BY CusIDNum
+GROUP BY [ViewCusBaiFang].CusIDNum
 UNION ALL
 SELECT CusIDNum FROM CustomerInfo WHERE EmIDNum='{0}' AND  CONVERT(DATE,CRDateTime)='{1}' AND CONVERT(DATE,CRDateTime)='{2}'", billid, billdate, enddate));
 
@@ -146,11 +146,11 @@ ORDER BY BeginTime
             {
                 //---------查询统计数
                 StringBuilder sb_count = new StringBuilder();
-                sb_count.Append(string.Format(@"SELECT CusIDNum FROM [dbo].[ViewCusBaiFang]
+                sb_count.Append(string.Format(@"SELECT [ViewCusBaiFang].CusIDNum FROM [dbo].[ViewCusBaiFang]
 LEFT  JOIN (select  CusIDNum,MAX(backid) MAXBACKID from [ViewCusBaiFang]
-GROUP BY [CusIDNum]) a on [CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
+GROUP BY [CusIDNum]) a on [ViewCusBaiFang].[CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
 WHERE EmIDNum='{0}' AND CONVERT(date,BeginTime)='{1}' and CONVERT(date,BeginTime)='{2}'
-GROUP BY CusIDNum
+GROUP BY [ViewCusBaiFang].CusIDNum
 UNION ALL
 SELECT CusIDNum FROM CustomerInfo WHERE EmIDNum='{0}' AND  CONVERT(DATE,CRDateTime)='{1}' AND CONVERT(DATE,CRDateTime)='{2}'", billid, billdate, enddate));
 
@@ -245,7 +245,7 @@ ORDER BY BeginTime
             string sql = string.Format(@"select count(*) from V_EMPLOINFORMATION {0}", strWhere);
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format(@"SELECT TOP {0} * FROM (SELECT ROW_NUMBER() OVER (ORDER BY EmIDNum) N,* FROM V_EMPLOINFORMATION) info WHERE info.N>({1}-1)*{0}", pagesize, page));
+            strSql.Append(string.Format(@"SELECT TOP {0} * FROM (SELECT ROW_NUMBER() OVER (ORDER BY EmIDNum) N,* FROM V_EMPLOINFORMATION{2}) info WHERE info.N>({1}-1)*{0}", pagesize, page, strWhere));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
