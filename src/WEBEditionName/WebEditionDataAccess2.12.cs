@@ -9,8 +9,8 @@ namespace DBUtility.WEBEditionName
         public override int DelCallPlanning(string billid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("delete * from CallPlanning where billid='" + EscapeSqlLiteral(billid) + "';");
-            strSql.Append("delete * from CallPlanningDetail where billid='" + EscapeSqlLiteral(billid) + "';");
+            strSql.Append("delete from CallPlanning where billid='" + EscapeSqlLiteral(billid) + "';");
+            strSql.Append("delete from CallPlanningDetail where billid='" + EscapeSqlLiteral(billid) + "';");
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
         public override DataTable GetCallPlanningDetailList(int page, int pagesize, ref int count, string loginid, string date, string DBName)
