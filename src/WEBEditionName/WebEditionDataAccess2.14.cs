@@ -18,21 +18,21 @@ namespace DBUtility.WEBEditionName
            string str = "";
            if (string.IsNullOrEmpty(parid))
            {
-               str = "Branch.DepartmentId <>'0'";
+               str = " and Branch.DepartmentId <>'0'";
            }
            else
            {
-               str = string.Format("{0}='{1}'", "Branch.DepartmentId", EscapeSql(parid));
+               str = string.Format(" and {0}='{1}'", "Branch.DepartmentId", EscapeSql(parid));
            }
            if (!string.IsNullOrEmpty(nameORcode))
            {
                if (selType == "0")
                {
-                   str = string.Format(" and Branch.DepartmentId='{0}'", EscapeSql(nameORcode));
+                   str += string.Format(" and Branch.DepartmentId='{0}'", EscapeSql(nameORcode));
                }
                else
                {
-                   str = string.Format(" and Branch.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode));
+                   str += string.Format(" and Branch.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode));
                }
 
            }
@@ -56,11 +56,11 @@ namespace DBUtility.WEBEditionName
            {
                if (selType == "0")
                {
-                   where = string.Format(" and Branch.DepartmentId='{0}'", EscapeSql(nameORcode)) + " ";
+                   where += string.Format(" and Branch.DepartmentId='{0}'", EscapeSql(nameORcode)) + " ";
                }
                else if (selType == "3")
                {
-                   where = string.Format(" and Branch.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode)) + " ";
+                   where += string.Format(" and Branch.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode)) + " ";
                }
            }
            tj = string.Format(@"{0} {1} order by 1", tj, where);
@@ -78,7 +78,7 @@ namespace DBUtility.WEBEditionName
        public override int GetStoreCountBack(string parid, string DBName)
        {
            string tj = "";
-           tj = string.Format(@"{0} and  Branch.DepartmentId<>'0' and Branch.ParentId ='{1}' order by 1", tj, EscapeSql(parid));
+           tj = string.Format(@"{0} Branch.DepartmentId<>'0' and Branch.ParentId ='{1}' order by 1", tj, EscapeSql(parid));
            return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell("select count(*) from Branch where " + tj));
 
        }
@@ -90,21 +90,21 @@ namespace DBUtility.WEBEditionName
            string str = "";
            if (string.IsNullOrEmpty(parid))
            {
-               str = "Department.DepartmentId <>'0'";
+               str = " and Department.DepartmentId <>'0'";
            }
            else
            {
-               str = string.Format("{0}='{1}'", "Department.DepartmentId", EscapeSql(parid));
+               str = string.Format(" and {0}='{1}'", "Department.DepartmentId", EscapeSql(parid));
            }
            if (!string.IsNullOrEmpty(nameORcode))
            {
                if (selType == "0")
                {
-                   str = string.Format(" and Department.DepartmentId='{0}'", EscapeSql(nameORcode));
+                   str += string.Format(" and Department.DepartmentId='{0}'", EscapeSql(nameORcode));
                }
                else
                {
-                   str = string.Format(" and Department.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode));
+                   str += string.Format(" and Department.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode));
                }
 
            }
@@ -128,11 +128,11 @@ namespace DBUtility.WEBEditionName
            {
                if (selType == "0")
                {
-                   where = string.Format(" and Department.DepartmentId='{0}'", EscapeSql(nameORcode)) + " ";
+                   where += string.Format(" and Department.DepartmentId='{0}'", EscapeSql(nameORcode)) + " ";
                }
                else if (selType == "3")
                {
-                   where = string.Format(" and Department.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode)) + " ";
+                   where += string.Format(" and Department.DepartmentShortName like '%{0}%'", EscapeSql(nameORcode)) + " ";
                }
            }
            tj = string.Format(@"{0} {1} order by 1", tj, where);
@@ -150,7 +150,7 @@ namespace DBUtility.WEBEditionName
        public override int GetBranchCountBack(string parid, string DBName)
        {
            string tj = "";
-           tj = string.Format(@"{0} and  Department.DepartmentId<>'0' and Department.ParentId ='{1}' order by 1", tj, EscapeSql(parid));
+           tj = string.Format(@"{0} Department.DepartmentId<>'0' and Department.ParentId ='{1}' order by 1", tj, EscapeSql(parid));
            return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell("select count(*) from Department where " + tj));
 
        }
@@ -170,14 +170,14 @@ namespace DBUtility.WEBEditionName
            {
                if (aCondition != "")
                {
-                   strWhere = string.Format(" and Employee.EmplId='{0}'", EscapeSql(aCondition));
+                   strWhere += string.Format(" and Employee.EmplId='{0}'", EscapeSql(aCondition));
                } 
            }
            else if (aSel == "2")
            {
                if (aCondition != "")
                {
-                   strWhere = string.Format(" and Employee.EmplName='{0}'", EscapeSql(aCondition));
+                   strWhere += string.Format(" and Employee.EmplName='{0}'", EscapeSql(aCondition));
                }
                
            }
