@@ -177,10 +177,10 @@ namespace DBUtility.WEBEditionName
             }
 
             string strSql1 = @"select m.*,q.QingjiaTs,m.ADResult,b.Department from [Attendance] m LEFT JOIN [map_Department_Employee] b  ON m.employee = b.employee and m.DBName = b.DBName 
- ,(select  ic, SUM(cast(qingjiats as decimal(18,2))) as qingjiats from [attendance] where type=9 group by ic)q where m.type<>9 " + attendance + " and m.ic=q.ic";
+ ,(select  ic, SUM(cast(qingjiats as decimal(18,2))) as qingjiats from [attendance] m where type=9 " + attendance + " group by ic)q where m.type<>9 " + attendance + " and m.ic=q.ic";
 
             // The total is counted by running the unpaged query and reading its row count. Here q
-            // sums leave over all type 9 rows, without the filter.
+            // sums leave over the type 9 rows that match the filter, as in the page query.
             count = SQLDBManger.getDbHelper(DBName).Query(strSql1).Tables[0].Rows.Count;
             // page is a row offset, not a page number. pagesize=10 and page=20 return RowNum 21 to
             // 30. The comma join to q works as an inner join, so an ic with no type 9 rows is left
@@ -224,9 +224,9 @@ namespace DBUtility.WEBEditionName
             strsql1 = new StringBuilder();
             // Rows match on employee plus DBName. An existing row has only BCWXJS refreshed; all
             // other columns are written only when the row is first inserted. If [Attendance] holds
-            // several rows for the same pair, SQL Server rejects the MERGE.
+            // several rows for the same pair, only the one with the latest starttime is used.
             strsql1.Append(@" MERGE INTO [Attendance_Statistic] as ST");
-            strsql1.Append(@" USING (SELECT * from [Attendance])  as SS");
+            strsql1.Append(@" USING (SELECT * from (SELECT *, ROW_NUMBER() OVER (PARTITION BY employee, DBName ORDER BY starttime DESC) AS SrcRowNum from [Attendance]) x where SrcRowNum = 1)  as SS");
             strsql1.Append(@" ON ( ST.employee = SS.employee and ST.DBName = SS.DBName )	");
             strsql1.Append(@" WHEN MATCHED THEN	");
             strsql1.Append(@" UPDATE SET ST.[BCWXJS]=SS.bcwxjs");
@@ -242,7 +242,7 @@ namespace DBUtility.WEBEditionName
 
             // The offset rule is the same as in GetAttendanceList: page is the number of rows
             // skipped, ordered by employee.
-            string sql1 = "select top " + pagesize + " * from ( select ROW_NUMBER() OVER ( ORDER BY employee) AS RowNum,* from [Attendance_Statistic]) m where RowNum > " + page + " order by RowNum";
+            string sql1 = "select top " + pagesize + " * from ( select ROW_NUMBER() OVER ( ORDER BY employee) AS RowNum,* from [Attendance_Statistic] where 1=1 " + attendance + ") m where RowNum > " + page + " order by RowNum";
             return SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
         }
       
