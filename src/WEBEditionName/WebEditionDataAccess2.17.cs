@@ -90,10 +90,10 @@ namespace DBUtility.WEBEditionName
                 int count1 = SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql.ToString());
             }
 
-            // Every call inserts one more row. Its value is the number of base tables whose names
+            // Every call replaces the single row. Its value is the number of base tables whose names
             // appear in ST_ImgType.typetablename.
             strSql = new StringBuilder();
-            strSql.Append("insert into ImgTemplate select ");
+            strSql.Append("delete from ImgTemplate; insert into ImgTemplate select ");
             strSql.Append(" count(TABLE_NAME)AS [RelateTable] ");
             strSql.Append(" from INFORMATION_SCHEMA.TABLES ");
             strSql.Append(" where table_name IN (select distinct typetablename from[ST_ImgType] ) ");
@@ -101,7 +101,7 @@ namespace DBUtility.WEBEditionName
             int count2 = SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql.ToString());
 
             strSql = new StringBuilder();
-            strSql.Append(" SELECT billid AS ImgBillID,typeid AS ImgTypeID,Path,ImgPath,ImgPreview,imgstyle,posterid,ImgTemplate.[StringFieldValue],ImgTemplate.[StringFieldName],ImgTemplate.[NumberFieldValue],ImgTemplate.[NumberFieldName],ImgTemplate.[TypeTableName],");
+            strSql.Append(" SELECT billid AS ImgBillID,typeid AS ImgTypeID,Path,ImgPath,ImgPreview,imgstyle,posterid,[StringFieldValue],[StringFieldName],[NumberFieldValue],[NumberFieldName],[TypeTableName],");
             strSql.Append(" ImgTemplate.RelateTable AS [RelateTable],");
             strSql.Append(" declaredate AS CreateDate,modifydate AS ModifyDate,posterid AS Poster,posterid AS Modifier,goodname,imgname from imgdata ");
             // The cross join pairs each imgdata row with every ImgTemplate row, so the result
@@ -110,10 +110,10 @@ namespace DBUtility.WEBEditionName
             strSql.Append(" where billid in(" + sqlstr);
             DataSet ds = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString());
 
-            // This keeps rows with rn > pagesize*(page-1); for example, pagesize 20 and page 3
-            // keep rn > 40. It reads imgdata without the filters above and has no upper bound, so
-            // every row after the offset is returned.
-            string sqlpage = "select * from (select row_number() Over(Order BY declaredate desc,goodname desc) as rn,* from imgdata) as b where rn > " + pagesize + "*(" + page + "-1)";
+            // This keeps rows with pagesize*(page-1) < rn <= pagesize*page; for example, pagesize
+            // 20 and page 3 keep rn 41 to 60. It reads imgdata with the filters and sort order
+            // above.
+            string sqlpage = "select * from (select row_number() Over(Order BY " + orderfiled + ") as rn,a.* from imgdata a where 1=1 " + emppower + ") as b where rn > " + pagesize + "*(" + page + "-1) and rn <= " + pagesize + "*" + page;
             return SQLDBManger.getDbHelper(DBName).Query(sqlpage.ToString()).Tables[0];
         }
 
@@ -149,15 +149,16 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool AddImgType(string typename, string DBName)
         {
-            // Number is expected to be "IMG" followed by an integer. The max is taken as text, so
-            // the highest string is used, not the highest number.
-            string sql = "select max(Number) from ST_ImgType where ISVirtual=0";
-            string number = SQLDBManger.getDbHelper(DBName).GetFirstCell(sql).ToString();
+            // Number is expected to be "IMG" followed by an integer. The longest, then highest,
+            // string is taken, which for that pattern is the highest number.
+            string sql = "select top 1 Number from ST_ImgType where ISVirtual=0 order by len(Number) desc,Number desc";
+            string number = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
             #region 图像表
             string num = string.Empty;
-            // For example, "IMG12" becomes "IMG13". Substring throws when the value is shorter
-            // than three characters, and int.Parse throws when the rest is not numeric.
-            int numid = int.Parse(number.Substring(3)) + 1;
+            // For example, "IMG12" becomes "IMG13", and an empty table gives "IMG1". Substring
+            // throws when the value is shorter than three characters, and int.Parse throws when
+            // the rest is not numeric.
+            int numid = string.IsNullOrEmpty(number) ? 1 : int.Parse(number.Substring(3)) + 1;
             num = "IMG" + numid;
             #endregion
             string sqlstr = string.Format("insert into ST_ImgType(ISTATE,Number,TypeName,TypeTableName,ISVirtual,isstop) values(0,'{0}','{1}','WudiTable',0,0)", num, EscapeSqlLiteral(typename));
