@@ -131,7 +131,7 @@ namespace DBUtility.WEBEditionName
                 virualname = "";
             }
             string sqlcmd = string.Format(@"select * from 
-                                                   PELTEZA_ClientInfo where Virname like '%' or Virname is null and Deleted=0 {0}", virualname);
+                                                   PELTEZA_ClientInfo where (Virname like '%' or Virname is null) and Deleted=0 {0}", virualname);
             DataTable pdtb = SQLDBManger.getDbHelper(DbName).Query(sqlcmd).Tables[0];
             return pdtb;
         }
@@ -152,7 +152,7 @@ namespace DBUtility.WEBEditionName
             }
             int num = 0;
             string sqlcmd = string.Format(@"select count(*) from 
-                                                   PELTEZA_ClientInfo where Virname like '%' or Virname is null and Deleted=0 {0}", VirualName);
+                                                   PELTEZA_ClientInfo where (Virname like '%' or Virname is null) and Deleted=0 {0}", VirualName);
             DataTable pdtb = SQLDBManger.getDbHelper(DbName).Query(sqlcmd).Tables[0];
             // count(*) always returns one row, so Rows[0] exists even for an empty table.
             num = int.Parse(pdtb.Rows[0][0].ToString());
@@ -292,7 +292,7 @@ namespace DBUtility.WEBEditionName
             // With pagesize 20 and page 3, the subquery drops 40 ids and the outer query returns
             // up to 20. The page is 1-based; page 1 gives TOP (0) in the subquery, so nothing is
             // skipped.
-            var sql = string.Format(@"SELECT TOP {1} * FROM base_customer WHERE cp_id NOT IN(SELECT TOP ({1}*({2}-1)) cp_id FROM base_customer WHERE 1=1 {0}) {0} ORDER BY cp_id DESC", str, pagesize, page);
+            var sql = string.Format(@"SELECT TOP {1} * FROM base_customer WHERE cp_id NOT IN(SELECT TOP ({1}*({2}-1)) cp_id FROM base_customer WHERE 1=1 {0} ORDER BY cp_id DESC) {0} ORDER BY cp_id DESC", str, pagesize, page);
             DataTable pdtb = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             return pdtb;
         }
@@ -377,7 +377,7 @@ namespace DBUtility.WEBEditionName
             cp_name_shortname not like '%公海类%' and Reason is not null and delFgs = 0 and bc.Cus_DelFgs=0 and bc.par_id = {0}
             and bi.cp_id not in(select top ({1} * ({2} - 1)) bi.cp_id from dbo.bi_aux_backcustomer  bi,base_customer bc
             where bi.cp_id = bc.cp_id and cp_name_shortname not like '%公海类%' and bc.par_id = {0} and bc.Cus_DelFgs = 0
-            and bi.delFgs = 0 and Reason IS NOT NULL))                  
+            and bi.delFgs = 0 and Reason IS NOT NULL order by back_date desc))                  
             aa order by back_date desc", SqlNumber(parid), pagesize, page);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
