@@ -27,7 +27,7 @@ namespace DBUtility.WEBEditionName
                 strWhere = strWhere + string.Format(@" AND A.FNumber = '{0}'", EscapeSqlText(nub));
             }
 
-            var sql = "SELECT COUNT(1) FROM ICPrePayBill A LEFT JOIN t_Contact B ON A.FTranType = B.FItemID " + strWhere;
+            var sql = "SELECT COUNT(1) FROM ICPrePayBill A LEFT JOIN t_Contact B ON A.FTranType = B.FItemID LEFT JOIN t_Emp JSR ON A.FManagerTo = JSR.FItemID WHERE 1=1 " + strWhere;
 
             DataTable dt_total = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             count = int.Parse(dt_total.Rows[0][0].ToString());//总条数
@@ -64,7 +64,7 @@ namespace DBUtility.WEBEditionName
             }
 
             string Sql = string.Format(@"EXEC SelectDataICMember1_PELTEZA_Proc10 {0},{1},'{2}'", pageSize, page, EscapeSqlText(strWhere));
-            string name = "SELECT COUNT(1) num FROM ICMember t " + strWhere;
+            string name = "SELECT COUNT(1) num FROM ICMember t WHERE 1=1 " + strWhere;
 
             DataTable Countdt = SQLDBManger.getDbHelper(DBName).Query(name).Tables[0];
             count = int.Parse(Countdt.Rows[0][0].ToString());
@@ -79,11 +79,11 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder sb = new StringBuilder();
             string isHasTmpTable = "";
-            string sql_index = @"select name from tempdb..sysobjects where id = object_Id('tempdb..TableTotal') and type='U'";
+            string sql_index = @"select name from sysobjects where id = object_Id('TableTotal') and type='U'";
             isHasTmpTable = SQLDBManger.getDbHelper(DBName).sqltoname(sql_index, 0);
             int flag;
             string sql;
-            if (isHasTmpTable == "#")
+            if (isHasTmpTable == "TableTotal")
             {
                 //drop表
                 sb = new StringBuilder();
@@ -210,11 +210,11 @@ namespace DBUtility.WEBEditionName
 
             StringBuilder sb = new StringBuilder();
             string isHasTmpTable = "";
-            string sql_index = @"select name from tempdb..sysobjects where id = object_Id('tempdb..TableTotal') and type='U'";
+            string sql_index = @"select name from sysobjects where id = object_Id('TableTotal') and type='U'";
             isHasTmpTable = SQLDBManger.getDbHelper(DBName).sqltoname(sql_index, 0);
             int flag;
 
-            if (isHasTmpTable == "#")
+            if (isHasTmpTable == "TableTotal")
             {
                 //drop表
                 sb = new StringBuilder();
