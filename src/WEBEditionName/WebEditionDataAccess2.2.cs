@@ -37,7 +37,7 @@ namespace DBUtility.WEBEditionName
                 for (int k = 0; k < ImgDt.Rows.Count; k++)
                 {
                     StringBuilder strSqlv = new StringBuilder();
-                    strSqlv.Append("Select [SJ-BinaryImg] From [SJ-WEB_WallShowPhotoes] Where  [SJ-PParID]=" + ToSqlNumber(typeid) + "");
+                    strSqlv.Append("Select [SJ-Img],[SJ-BinaryImg] From [SJ-WEB_WallShowPhotoes] Where  [SJ-PParID]=" + ToSqlNumber(typeid) + "");
                     DataTable imgurl = SQLDBManger.getDbHelper(DBName).Query(strSqlv.ToString()).Tables[0];
                     if (imgurl != null && imgurl.Rows.Count != 0)
                     {
@@ -84,7 +84,7 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql);
             //获取最终特定条数数据
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("Select * From [SJ-T_CustomersInfo] Where [SJ-PureEID] in ({0}) And  [SJ-PureEID] >{1} And [SJ-PureEID] <{2}", strSqlv, page + 1, page + pagesize));
+            sb.Append(string.Format("Select * From [SJ-T_CustomersInfo] Where [SJ-PureEID] in ({0}) And  [SJ-PureEID] >={1} And [SJ-PureEID] <={2}", strSqlv, page + 1, page + pagesize));
 
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
 
@@ -151,14 +151,14 @@ namespace DBUtility.WEBEditionName
             string level = contion;
             if (!string.IsNullOrEmpty(level) && level != "0")
             {
-                strSqlv = @"Select [SJ-PureEID] From [SJ-T_Commodities] Where [SJ-TypeID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID]=" + ToSqlNumber(typeid) + ") Or [SJ-TypeID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID]=" + ToSqlNumber(typeid) + ")) And [CommodityType]=2";
+                strSqlv = @"Select [SJ-PureEID] From [SJ-T_Commodities] Where ([SJ-TypeID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID]=" + ToSqlNumber(typeid) + ") Or [SJ-TypeID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID] in (Select [SJ-PureEID] From [SJ-T_CommoditiesTypeCatalogue] Where [SJ-ParID]=" + ToSqlNumber(typeid) + "))) And [CommodityType]=2";
             }
             string strSql = string.Format("Select Count(1) from [SJ-T_Commodities] Where [SJ-PureEID] in ({0})", strSqlv);
             //获取符合条件的总数
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql);
             //获取最终特定条数数据
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("Select * From [SJ-T_Commodities] Where [SJ-PureEID] in ({0}) And [SJ-PureEID] >{1} And [SJ-PureEID] <{2}", strSqlv, pagesize, page));
+            sb.Append(string.Format("Select * From [SJ-T_Commodities] Where [SJ-PureEID] in ({0}) And [SJ-PureEID] >={1} And [SJ-PureEID] <={2}", strSqlv, page + 1, page + pagesize));
 
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
@@ -197,7 +197,7 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strSql);
             //获取最终特定条数数据
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("Select * From [SJ-T_ClassSizeTitle] Where [SJ-PureEID] in ({0}) And [SJ-PureEID] >{1} And [SJ-PureEID] <{2}", strWhere, pagesize, page));
+            sb.Append(string.Format("Select * From [SJ-T_ClassSizeTitle] Where [SJ-PureEID] in ({0}) And [SJ-PureEID] >={1} And [SJ-PureEID] <={2}", strWhere, page + 1, page + pagesize));
 
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
 
