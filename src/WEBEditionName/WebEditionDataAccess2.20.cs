@@ -155,7 +155,7 @@ namespace DBUtility.WEBEditionName
             string btypename = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                btypename = "select * from jxc_BType where btypeid='" + SqlText(btypeid) + "'";
+                btypename = " and id in (select ptypeid from PtypeAlarmSetCus where btypeid='" + SqlText(btypeid) + "')";
             }
             #endregion
 
@@ -198,7 +198,7 @@ namespace DBUtility.WEBEditionName
                     string insert_sql = string.Empty;
                     for (int i = 0; i < dtproduct.Rows.Count; i++)
                     {
-                        insert_sql = insert_sql + "insert into PtypeAlarmSetCus(id,ptypeid,maxValue,minvalue) values('" + guid + "','" + dtproduct.Rows[i]["id"].ToString() + "',0,0);";
+                        insert_sql = insert_sql + "insert into PtypeAlarmSetCus(id,btypeid,ptypeid,maxValue,minvalue) values('" + guid + "','" + SqlText(btypeid) + "','" + SqlText(dtproduct.Rows[i]["id"].ToString()) + "',0,0);";
                     }
                     int idr = (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(insert_sql));
                 }
