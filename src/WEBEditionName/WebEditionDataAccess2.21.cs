@@ -345,10 +345,10 @@ namespace DBUtility.WEBEditionName
                     }
                     else
                     {
-                        if (i == 0)
+                        if (strSql.IndexOf('(') < 0)
                         {
                             // The first non-true entry opens the parenthesis, and later ones join
-                            // it with OR. The closing parenthesis is always appended below.
+                            // it with OR. The closing parenthesis is appended below when one was opened.
                             strSql = strSql + string.Format("and (ptypeSet.btypeid='{0}'", EscapeSqlLiteral(kFlag)); 
                         }
                         else
@@ -358,7 +358,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
                
-                strSql = strSql + " ) and ptypeSet.billNumberid not in (select billNumberid from Clientset where billNumberid='" + EscapeSqlLiteral(billNid) + "')";
+                strSql = strSql + (strSql.IndexOf('(') < 0 ? "" : " )") + " and ptypeSet.billNumberid not in (select billNumberid from Clientset where billNumberid='" + EscapeSqlLiteral(billNid) + "')";
                 DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
                 // No matching rows counts as success, since nothing needs to be inserted.
                 if (dt==null||dt.Rows.Count<1)
