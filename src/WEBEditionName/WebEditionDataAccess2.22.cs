@@ -165,7 +165,7 @@ namespace DBUtility.WEBEditionName
                     return new DataTable();
                 }
             }
-            var sql = string.Format(@"select * from (select a.*,row_number() over (order by billnumberid) as rwnum from PromoStock a  where contactno='{2}') as t where rwnum between {0}*({1}-1)+1 and {0}*{1}", pagesize, page, EscapeSql(billNid));
+            var sql = string.Format(@"select * from (select a.*,row_number() over (order by typeid) as rwnum from PromoStock a  where contactno='{2}') as t where rwnum between {0}*({1}-1)+1 and {0}*{1}", pagesize, page, EscapeSql(billNid));
             var sqlCount = string.Format(@"select count(1) from PromoStock a where contactno='{0}'", EscapeSql(billNid));
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlCount);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
@@ -177,7 +177,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool DelPromoStockByID(string typeid, string billNumberID, string DBName)
         {
-            var sql = string.Format(@" delete from PromoStock where typeid = '{0}' AND billnumberid = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
+            var sql = string.Format(@" delete from PromoStock where typeid = '{0}' AND contactno = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -249,7 +249,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
 
-                string promotionIdSql = string.Format(@"select * from btpromotype {0}  and contactno = '{1}' ", strSql, EscapeSql(billNid));
+                string promotionIdSql = string.Format(@"select * from (select * from btpromotype {0}) t where contactno = '{1}' ", strSql, EscapeSql(billNid));
 
                 DataTable dt = SQLDBManger.getDbHelper(DBName).Query(promotionIdSql).Tables[0];
                 if (dt == null || dt.Rows.Count < 1)
@@ -259,7 +259,7 @@ namespace DBUtility.WEBEditionName
                 string strsql = string.Empty;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    strsql += string.Format(@" insert into PromoPtype (contactno,pricelevel,discount,hantime,productid,weekday,isvalid) values ('{0}','{1}','{2} {3}','{5}{4}{7}','{6}','{9}','{8}')", EscapeSql(billNid),
+                    strsql += string.Format(@" insert into PromoPtype (contactno,pricelevel,discount,hantime,productid,weekday,isvalid,typeid) values ('{0}','{1}','{2} {3}','{5}{4}{7}','{6}','{9}','{8}','{10}')", EscapeSql(billNid),
                         string.IsNullOrEmpty(dt.Rows[i]["pricelevel"].ToString()) ? "0" : dt.Rows[i]["pricelevel"],//价格等级
                         dt.Rows[i]["ratetype"],
                         dt.Rows[i]["discount"],
@@ -268,7 +268,8 @@ namespace DBUtility.WEBEditionName
                         dt.Rows[i]["productid"],
                         dt.Rows[i]["endtime"],
                         "1",
-                        dt.Rows[i]["weekday"]);
+                        dt.Rows[i]["weekday"],
+                        dt.Rows[i]["typeid"]);
                 }
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql) > 0;
             }
@@ -303,7 +304,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool DelPromoPtypeByID(string typeid, string billNumberID, string DBName)
         {
-            var sql = string.Format(@" delete from PromoPtype where typeid = '{0}' AND billnumberid = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
+            var sql = string.Format(@" delete from PromoPtype where typeid = '{0}' AND contactno = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -381,7 +382,7 @@ namespace DBUtility.WEBEditionName
                 string sqlDels = string.Empty;
                 for (int i = 0; i < bTypeNo.Length; i++)
                 {
-                    string typeid = bTypeNo[i].Substring(0, bTypeNo[i].IndexOf(','));
+                    string typeid = bTypeNo[i].IndexOf(',') >= 0 ? bTypeNo[i].Substring(0, bTypeNo[i].IndexOf(',')) : bTypeNo[i];
                     if (typeid.Equals("0"))
                     {
                         sqlDels = sqlDels + string.Format(@"where 1=0 ");//为0的时候返回
@@ -398,7 +399,7 @@ namespace DBUtility.WEBEditionName
                         }
                     }
                 }
-                string employeeSql = string.Format(@"select * from DevPower {0} and contactno = '{1}' ", sqlDels, EscapeSql(billNid));
+                string employeeSql = string.Format(@"select * from (select * from DevPower {0}) t where contactno = '{1}' ", sqlDels, EscapeSql(billNid));
 
                 DataTable dt = SQLDBManger.getDbHelper(DBName).Query(employeeSql).Tables[0];
                 if (dt == null || dt.Rows.Count < 1)
@@ -447,7 +448,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool DelPromoEtype(string typeid, string billNumberID, string DBName)
         {
-            var sql = string.Format(@" delete from PromoEtype where typeid = '{0}' AND billnumberid = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
+            var sql = string.Format(@" delete from PromoEtype where typeid = '{0}' AND contactno = '{1}' ", EscapeSql(typeid), EscapeSql(billNumberID));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
