@@ -81,9 +81,9 @@ namespace DBUtility.WEBEditionName
             bool etypeSave = CreatePromoEtype(DBName);//增加促销业务员          
             bool PtypeSave_List = CreatePromoPtype_List(DBName);//增加以旧换新商品
 
-            // The sheet row is deleted by number before the staging rows are copied again. The
-            // later update targets the same key through KeyID.
-            string sqlstr = string.Format(@"delete from [PromoSheet]  where [number] ='{0}'", EscapeSqlValue(billnumberId));
+            // The detail rows of this period are deleted before the staging rows are copied again.
+            // The later update targets the sheet row through KeyID.
+            string sqlstr = string.Format(@"delete from [PromoStock] where [period] ='{0}' delete from [PromoBtype] where [period] ='{0}' delete from [PromoEmploee] where [period] ='{0}' delete from [PromoPtype] where [period] ='{0}'", EscapeSqlValue(billnumberId));
             int i = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlstr);
 
             
@@ -358,9 +358,8 @@ namespace DBUtility.WEBEditionName
                     return new DataTable();
                 }
             }
-            // `page` is a row offset too: the first `page` IDs of the whole table are excluded, in
-            // whatever order SQL Server returns them. The state filter applies only to the outer
-            // select. Only rows with state = 1 are returned.
+            // `page` is a row offset too: the first `page` IDs with state = 1 are excluded, in ID
+            // order. Only rows with state = 1 are returned.
             string sql = string.Format(@"select top {0}            [ID] as id 
                                       ,[period] as period
                                        ,[name] as name
@@ -374,7 +373,7 @@ namespace DBUtility.WEBEditionName
                                       ,[punit] as punit
                                       ,[trate] as trate
                                       ,[carid] as carid,*
-                                  from temp_PromoPtype_List where state = 1 and ID not IN(SELECT TOP {1} ID from temp_PromoPtype_List)", pagesize, page);
+                                  from temp_PromoPtype_List where state = 1 and ID not IN(SELECT TOP {1} ID from temp_PromoPtype_List where state = 1 order by ID) order by temp_PromoPtype_List.ID", pagesize, page);
             // The count is taken after SavePromoGive, so it includes any rows that call just
             // added.
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell("select count(*) from temp_PromoPtype_List where state = 1 ");
@@ -428,18 +427,18 @@ namespace DBUtility.WEBEditionName
             {
                 wheresr += string.Format(" and [time] <=  '{0}'", EscapeSqlValue(endDateCX));
             }
-            // Two ROW_NUMBER sequences are joined with UNION ALL, so the same row number appears
-            // once per half. Flags 0 and 2 form one half, flags 1 and 3 the other. The NOT IN
-            // filter drops every record whose number is among the first `page` numbers, in both
-            // halves. So `page` is a row offset, not a page index. For example, with page = 20 and
-            // pageSize = 10, rows 1–20 of each half are skipped and up to 10 later rows come back.
+            // Two ROW_NUMBER sequences are joined with UNION ALL. Flags 0 and 2 form one half,
+            // flags 1 and 3 the other; the second half's numbers continue after the first half's
+            // count, so every row number is unique. The NOT IN filter drops the first `page`
+            // numbers. So `page` is a row offset, not a page index. For example, with page = 20
+            // and pageSize = 10, rows 1–20 are skipped and up to 10 later rows come back.
             string sql3 = string.Format(@"select top {1} * from 
                                                           (Select ROW_NUMBER() OVER (ORDER BY pcode,operdate) as row,* from orderclientsplit where (flag = 0 or flag=2) {0}
                                                           union all 
-                                                          select ROW_NUMBER() OVER (ORDER BY pcode,operdate) AS row, * from orderclientsplit where (flag = 1 or flag=3) {0})a  WHERE row NOT IN(SELECT top {2} row from 
+                                                          select ROW_NUMBER() OVER (ORDER BY pcode,operdate) + (select count(*) from orderclientsplit where (flag = 0 or flag=2) {0}) AS row, * from orderclientsplit where (flag = 1 or flag=3) {0})a  WHERE row NOT IN(SELECT top {2} row from 
                                                      (Select ROW_NUMBER() OVER (ORDER BY pcode,operdate) as row,* from orderclientsplit where (flag = 0 or flag=2) {0}
                                                           union all 
-                                                          select ROW_NUMBER() OVER (ORDER BY pcode,operdate) AS row, * from orderclientsplit where (flag = 1 or flag=3) {0}) s)", wheresr, pageSize, page);
+                                                          select ROW_NUMBER() OVER (ORDER BY pcode,operdate) + (select count(*) from orderclientsplit where (flag = 0 or flag=2) {0}) AS row, * from orderclientsplit where (flag = 1 or flag=3) {0}) s order by row) order by row", wheresr, pageSize, page);
             // The count uses the same union as the page query, so it is the total before paging:
             // the rows of both flag halves added together.
             string sql2 = string.Format(@"select count(*) from (Select ROW_NUMBER() OVER (ORDER BY pcode,operdate) as row,* from orderclientsplit where (flag = 0 or flag=2) {0}
@@ -529,9 +528,9 @@ namespace DBUtility.WEBEditionName
         public override bool EditSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename,
                 string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName)
         {
-            // The sheet row is deleted before the copies run again. Rows that earlier saves put
-            // into the detail tables are not removed here.
-            string sql = string.Format(@"delete from [PromoSheet]  where [number] ='{0}'", EscapeSqlValue(billnumberId));
+            // Rows that earlier saves put into the detail tables are deleted before the copies run
+            // again. The sheet row is kept for the update below.
+            string sql = string.Format(@"delete from [PromoStock] where [period] ='{0}' delete from [PromoBtype] where [period] ='{0}' delete from [PromoEmploee] where [period] ='{0}' delete from [PromoPtype] where [period] ='{0}'", EscapeSqlValue(billnumberId));
             int i = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
 
 
