@@ -68,9 +68,10 @@ namespace DBUtility.WEBEditionName
                     secst.AppendFormat(@"and year(CreateTime)={0} and month(CreateTime)={1}", ye, mo);
                 }
 
-                // The OR branches appended below bind only to their left neighbour, because AND
-                // binds tighter than OR. Any reordering of this string changes which rows qualify.
-                dates = @" and convert(varchar(7),Punch_Time,120)=convert(varchar(7),ri.Completed_Time ,120)";
+                // The OR branches appended below are grouped with this first condition in one pair
+                // of parentheses, so the other AND filters apply to every branch. Any reordering of
+                // this string changes which rows qualify.
+                dates = @" and (convert(varchar(7),Punch_Time,120)=convert(varchar(7),ri.Completed_Time ,120)";
 
 
                 // 获取时间
@@ -88,6 +89,7 @@ namespace DBUtility.WEBEditionName
                                 time.Rows[i]["dates"].ToString() + "'),120)=convert(varchar(7),Punch_Time,120) and convert(varchar(7),Punch_Time,120)<=convert(varchar(7),ri.Completed_Time,120)  ) ";
                     }
                 }
+                dates = dates + ")";
 
             }
             else if (aType == "false")
@@ -142,18 +144,18 @@ namespace DBUtility.WEBEditionName
             // being null at that point.
             order1.Append(@"update Repair_Imform set SiteForProduction=sp.Position_Name
 											from 
-																       [JaltaTraModel].[dbo].[Xinghao_ZhiXing_Data1]  cs ON cs.Task_Id = Repair_Imform.Task_Id 
+																       Repair_Imform inner join [JaltaTraModel].[dbo].[Xinghao_ZhiXing_Data1]  cs ON cs.Task_Id = Repair_Imform.Task_Id 
 																	   Left join  Eg_Position sp on sp.Position_Id = cs.sitforproductionid  
                                                                        Left Join  [JaltaTraModel].[dbo].[Product_File_Data] p on p.Product_File_id = cs.Location_Zao 
                                                                        left join [JaltaTraModel].[dbo].[Type_Form] st ON st.Type_Form_Id = cs.Print_Tp_Chart_Id 
                                                                         where  cs.sitforproductionid is not null and not(cs.sitforproductionid ='99332-33CC-4B02-B277-6E8E2FB548F1')");
 
-            order1.Append(@"and Repair_Imform.sitforproduction is null");
+            order1.Append(@" and Repair_Imform.sitforproduction is null ");
 
             order1.Append(@"update Repair_Imform set [JaltaTraModel].[dbo].[Repair_Imform].Ware_House= wh.Wprefix,[JaltaTraModel].[dbo].[Repair_Imform].Village =distri.Distri_Name from
                                            Eg_Wareland_House wh ,[JaltaTraModel].[dbo].[tb_DataSourceCS] ds,Eg_District distri where  convert(decimal,ds.TaskOne)=convert(decimal,wh.Wnumber)
                                            and distri.District_Number = ds.DistriNameNumber
-                                            and ds.PunchID =  [JaltaTraModel].[dbo].[Repair_Imform].Punch_Id");
+                                            and ds.PunchID =  [JaltaTraModel].[dbo].[Repair_Imform].Punch_Id ");
 
             order1.Append(@"update Repair_Imform set Repair_Imform.Location_Zao = p.Product_File_Code
                                                    from 
@@ -169,7 +171,7 @@ namespace DBUtility.WEBEditionName
                           inner JOIN JaltaTraModel.dbo.Material_Sect_Data msd ON msd.Material_Sect_Id = pfd.Material_Sect_Id
                           LEFT JOIN JaltaTraModel.dbo.Eg_Format ef ON ef.Format_Id = msd.Format_Id 
                           left join [JaltaTraModel].dbo.Eg_List l2 on l2.Easycode = ef.Easycode
-                                                   where (sitforproduction is null or sitforproduction=0) and amendInfoDate=NULL and Task_Type=2");
+                                                   where (sitforproduction is null or sitforproduction=0) and amendInfoDate is NULL and Task_Type=2 ");
 
             order1.Append(@"UPDATE p
                                      SET p.Muntin_Bar = l.Value2,p.Bottom_Conn = l3.Value2 
@@ -194,7 +196,7 @@ namespace DBUtility.WEBEditionName
             // only touch rows where sitforproduction is still null.
             order1.Append(@"update Repair_Imform set [JaltaTraModel].[dbo].[Repair_Imform].sitforproduction=sp.Position_Id
 											from 
-																       [JaltaTraModel].[dbo].[Xinghao_ZhiXing_Data1]  cs ON cs.Task_Id = Repair_Imform.Task_Id 
+																       Repair_Imform inner join [JaltaTraModel].[dbo].[Xinghao_ZhiXing_Data1]  cs ON cs.Task_Id = Repair_Imform.Task_Id 
 																	   left join  Eg_Position sp on sp.Position_Id = cs.sitforproductionid 
                                                                        inner join [JaltaTraModel].[dbo].[Rec_Punch] up ON Repair_Imform.punch_id=up.Punch_Id
                           inner JOIN [JaltaTraModel].[dbo].Product_File_Data p ON   up.Product_File_id=p.Product_File_id
@@ -226,9 +228,9 @@ namespace DBUtility.WEBEditionName
                                             and	   (Task_State = '3' or Task_State = '12')  and (tbTask_Id is not NUll and tbTask_Id != '')  and Task_Type=2
                                             ");
 
-            order1.Append(@"update Repair_Imform set Wheel_Brand_Code=Sharxinghao_Id,Wheel_Brand=Sharxinghao_Name from tb_cuttingmachine where Wheel_Brand = Sharpening_device and Wheel_Brand_Code is null");
+            order1.Append(@"update Repair_Imform set Wheel_Brand_Code=Sharxinghao_Id,Wheel_Brand=Sharxinghao_Name from tb_cuttingmachine where Wheel_Brand = Sharpening_device and Wheel_Brand_Code is null ");
 
-            order1.Append(@"update Repair_Imform set Wheel_Brand_Code=Sharxinghao_Id,Wheel_Brand=Sharxinghao_Name from tb_cuttingmachine where Wheel_Brand = Sharpening_device and Wheel_Brand_Code is null");
+            order1.Append(@"update Repair_Imform set Wheel_Brand_Code=Sharxinghao_Id,Wheel_Brand=Sharxinghao_Name from tb_cuttingmachine where Wheel_Brand = Sharpening_device and Wheel_Brand_Code is null ");
 
             order1.Append(" update Repair_Imform set Branch_Name =ee.Position_Name from Repair_Imform ri inner join Karsk_ZhiXing_Data sz on ri.Task_Id=sz.Task_Id inner join Eg_Position ee on  sz.CompanyProductionSite = ee.Position_Id");
 
