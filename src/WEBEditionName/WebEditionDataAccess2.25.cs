@@ -56,7 +56,10 @@ namespace DBUtility.WEBEditionName
             }
             // This drops the trailing "or" of the last condition. For example, "AB,2;CD,1" gives "
             // (UPPER(Comment) like '%AB%') or (UPPER(Comment) like '%CD') ".
-            strwhere = strwhere.Remove(strwhere.Length - 2, 2);
+            if (arrwhere.Length > 0)
+            {
+                strwhere = strwhere.Remove(strwhere.Length - 2, 2);
+            }
 
             strSql.Append("select ID,SearchKey,FullName,"
                                    + "(select TypeName from t_BType where t_BType.ID= t_Customer.TypeID) TypeID ,"
@@ -122,7 +125,7 @@ namespace DBUtility.WEBEditionName
                                     + " (select top 1 AreaID from t_NextUpAndDown"
                                     + "  where ClientID=" + SqlValueList(id) + " order by AreaID) where Name = '" + SqlText(name) + "';"
                                     + " update t_PDA_DealerUsers set NextName = "
-                                    + " (select top 1 (select FullName from t_Customer where ID=ClientID) from t_NextUpAndDown"
+                                    + " (select top 1 (select FullName from t_Customer where ID=t_NextUpAndDown.AreaID) from t_NextUpAndDown"
                                     + " where ClientID=" + SqlValueList(id) + " order by AreaID) where Name = '" + SqlText(name) + "'; ");
 
 
@@ -157,7 +160,7 @@ namespace DBUtility.WEBEditionName
 
             // Every value is written as a quoted text literal after its quotes are doubled.
             strSql.Append(string.Format("update t_PDA_DealerUsers set ClientID = '{0}',ClientName = '{1}',EmpID = '{2}',EmpName = '{3}',"
-                                                + "DeptID = '{4}',DeptName = '{5}',PW = '{6}',Comment = '{7}' where LoginName = '{8}'", SqlText(clientname), SqlText(clientid), SqlText(empname), SqlText(empid), SqlText(salname), SqlText(salid), SqlText(password), SqlText(comment), SqlText(LoginName)));
+                                                + "DeptID = '{4}',DeptName = '{5}',PW = '{6}',Comment = '{7}' where LoginName = '{8}'", SqlText(clientid), SqlText(clientname), SqlText(empid), SqlText(empname), SqlText(salid), SqlText(salname), SqlText(password), SqlText(comment), SqlText(LoginName)));
 
 
 
@@ -178,7 +181,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql1 = new StringBuilder();
 
 
-            strSql1.Append(" and t_PDA_DealerRights.Node = 'minus' or t_PDA_DealerRights.Node ='add' or t_PDA_DealerRights.Node = 'server' ");
+            strSql1.Append(" and (t_PDA_DealerRights.Node = 'minus' or t_PDA_DealerRights.Node ='add' or t_PDA_DealerRights.Node = 'server') ");
 
 
             if (parid.Trim() != "")
@@ -192,7 +195,7 @@ namespace DBUtility.WEBEditionName
             {
 
                 // SetUserTypeID must be a valid value list.
-                strWhere.Append(" and t_PDA_DealerUsers.ClientID in (" + SqlValueList(SetUserTypeID) + ")");
+                string strUserWhere = " and t_PDA_DealerUsers.ClientID in (" + SqlValueList(SetUserTypeID) + ")";
                 strSql.Append(" select '' as EmpID ,'未授权用户' as EmpName, '' as DeptID,'' as DeptName ,'' as ClientID ,'' as ClientName"
                                          + ",LoginName ,'4' as ParID"
                                          + ",[ID],[LoginName],[DlrFuncRight] as FunctionRights,[Node],[SysType]"
@@ -205,7 +208,7 @@ namespace DBUtility.WEBEditionName
                                          + "  union all "
                                          + "  select EmpID,EmpName,DeptID,DeptName,ClientID,ClientName,LoginName,'3' as ParID "
                                          + "  ,'' as ID,(select top 1 FullName from t_BType where ID= (select TypeID from t_Customer where ID = ClientID)) as LoginName,'' as DlrFuncRight,'' as Node,'' as SysType "
-                                         + " from t_PDA_DealerUsers where Enable = 1 ");
+                                         + " from t_PDA_DealerUsers where Enable = 1 " + strUserWhere);
 
 
 
@@ -219,7 +222,7 @@ namespace DBUtility.WEBEditionName
                                          + " union all "
                                          + " select EmpID,EmpName,DeptID,DeptName,ClientID,ClientName,LoginName,'3' as ParID"
                                          + " ,'' as ID,(select top 1 FullName from t_BType where ID=( select TypeID from t_Customer where ID = ClientID) ) as LoginName ,'' as DlrFuncRight,'' as Node,'' as SysType"
-                                         + " from t_PDA_DealerUsers where Enable = 1 " + strWhere.ToString() + strSql1.ToString() + " ");
+                                         + " from t_PDA_DealerUsers where Enable = 1 " + strWhere.ToString() + " and LoginName in (select LoginName from t_PDA_DealerRights where 1=1" + strSql1.ToString() + ") ");
 
 
 
