@@ -229,7 +229,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = "COMPANYTABLENAME";
             }
-            string strSql = string.Concat("update COMPANYTABLENAME set used=1 where uniqueid='", EscapeSqlText(imie),"' and deleted=0 and  customertype='2' and used<2", VirualName);
+            string strSql = string.Concat("update ", VirualName, " set used=1 where uniqueid='", EscapeSqlText(imie),"' and deleted=0 and  customertype='2' and used<2");
             int result = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql);
             return (result > 0 ? true : false);
         }
@@ -248,7 +248,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = "COMPANYTABLENAME";
             }
             //连接数据源
-            string[] data = { "update COMPANYTABLENAME set deleted='", EscapeSqlText(deleted), "' where guid='", EscapeSqlText(Guid), "' and customertype='2' and used<2", VirualName };
+            string[] data = { "update ", VirualName, " set deleted='", EscapeSqlText(deleted), "' where guid='", EscapeSqlText(Guid), "' and customertype='2' and used<2" };
             string strSql = string.Concat(data);
             int iResult = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql);
             return (iResult > 0 ? true : false);
