@@ -35,10 +35,11 @@ namespace DBUtility.WEBEditionName
             // datecond is chosen from two fixed column names and never from caller text, so it can
             // be concatenated without escaping; the chosen column is aliased fdate, which later
             // groups and orders the staged rows.
-            string sql1 = @"  SELECT  t1.imgIn,t5.typename,t1.ImgType,t1.ImgTime,t1.loginname,t1.remarks, " + datecond + @" fdate
+            string sql1 = @"  SELECT  t1.imgIn,t5.typename,t1.ImgType,t1.ImgTime,t1.loginname,t1.remarks,t1.ViewId,t6.viewName, " + datecond + @" fdate
                             FROM belrator_upimage t1 LEFT JOIN Belrator_uploadview t2  ON   t1.ViewId=t2.ViewId LEFT JOIN Belrator_uploadtype t3 
                                   ON   t2.outlinkId=t3.typeid LEFT JOIN Belrator_uploadbill t4 ON  t3.outlinkId=t4.billno
                           LEFT JOIN Belrator_sortedtype t5 ON t1.ImgType=t5.typeid
+                          LEFT JOIN Belrator_uploadbill t6 ON t1.ViewId=t6.billno
                               where t3.typeid='" + EscapeSqlValue(bTypeid) + @"' And  t1.TypeId='279693052085638' order by t3.sortcode ";
             // Both queries below read column "ViewId" from dt, so sql1 has to return a ViewId
             // column for the staging insert to work.
@@ -172,9 +173,9 @@ namespace DBUtility.WEBEditionName
                 }
             }
             sb = new StringBuilder();
-            // Only Belrator_paixu is cleared on exit; Belrator_uploadbillorder keeps its rows, so
-            // the next call reads them again alongside the new ones.
-            sb.Append("delete from Belrator_paixu");
+            // Both Belrator_paixu and Belrator_uploadbillorder are cleared on exit, so the next
+            // call reads only its own rows.
+            sb.Append("delete from Belrator_paixu ;delete from Belrator_uploadbillorder");
             back = (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0) ? true : false;
 
             return list;
@@ -196,7 +197,7 @@ namespace DBUtility.WEBEditionName
                 datecond = "t1.createtime";
             }
 
-            string sql1 = @"  SELECT  t1.imgIn,t5.typename,t1.ImgType,t1.ImgTime,t1.loginname,t1.remarks,  " + datecond + @" fdate
+            string sql1 = @"  SELECT  t1.imgIn,t5.typename,t1.ImgType,t1.ImgTime,t1.loginname,t1.remarks,t1.ViewId,  " + datecond + @" fdate
                             FROM belrator_upimage t1 LEFT JOIN Belrator_uploadview t2  ON   t1.ViewId=t2.ViewId LEFT JOIN Belrator_uploadtype t3 
                                   ON   t2.outlinkId=t3.typeid LEFT JOIN Belrator_uploadbill t4 ON  t3.outlinkId=t4.billno
                           LEFT JOIN Belrator_sortedtype t5 ON t1.ImgType=t5.typeid
