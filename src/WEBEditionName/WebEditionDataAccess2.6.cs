@@ -44,8 +44,8 @@ namespace DBUtility.WEBEditionName
             {
                 string[] Title = new string[16]
                 {
-                    "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH ", orderPart,
-                    " BRANCHCODE) and BRANCHCODE in (", selectPart, " BRANCHCODE from B_USER where SYRYID in (", UserId, ")) and BRANCHCODE in (", DeptId_where, ") ", wherePart
+                    "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH", "",
+                    ") and BRANCHCODE in (", selectPart, " BRANCHCODE from B_USER where SYRYID in (", UserId, ")) and BRANCHCODE in (", DeptId_where, ") ", string.Concat(orderPart, " BRANCHCODE")
                 };
                 sql = string.Concat(Title);
             }
@@ -55,20 +55,20 @@ namespace DBUtility.WEBEditionName
                 string str = SQLDBManger.getDbHelper(DBName).sqltoname(deptid, 0);
                 if (str == "2102")
                 {
-                    string[] ErrUp = new string[12] { "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH ", orderPart, " BRANCHCODE) and BRANCHCODE in (", DeptId_where, ") ", wherePart };
+                    string[] ErrUp = new string[12] { "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH", "", ") and BRANCHCODE in (", DeptId_where, ") ", string.Concat(orderPart, " BRANCHCODE") };
                     sql = string.Concat(ErrUp);
                 }
                 else if (str == "0018")
                 {
-                    string[] Title = new string[12] { "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH ", orderPart, " BRANCHCODE) and BRANCHCODE in (", DeptId_where, ") ", wherePart };
+                    string[] Title = new string[12] { "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH", "", ") and BRANCHCODE in (", DeptId_where, ") ", string.Concat(orderPart, " BRANCHCODE") };
                     sql = string.Concat(Title);
                 }
                 else
                 {
                     string[] Title2 = new string[16]
                     {
-                        "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH ", orderPart,
-                        " BRANCHCODE) and BRANCHCODE in (", selectPart, " BRANCHCODE from B_USER where SYRYID in (", UserId, ")) and BRANCHCODE in (", DeptId_where, ") ", wherePart
+                        "select * ", fromPart, " ", wherePart, " BRANCHCODE in (", selectPart, " BRANCHCODE from B_BRANCH", "",
+                        ") and BRANCHCODE in (", selectPart, " BRANCHCODE from B_USER where SYRYID in (", UserId, ")) and BRANCHCODE in (", DeptId_where, ") ", string.Concat(orderPart, " BRANCHCODE")
                     };
                     sql = string.Concat(Title2);
                 }
@@ -220,12 +220,13 @@ namespace DBUtility.WEBEditionName
         public override int UpdateRALMEVELPriceRights(string _LoginID, string FromID, string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            string[] parts = new string[7]
+            string[] parts = new string[9]
             {
                 "update V_RALMEVEL_STAFFRIGHT set SYED='' where PARENTSYRYID='", _LoginID,
                 "' and QXLB='107';update V_RALMEVEL_STAFFRIGHT set SYED='' where PARENTSYRYID='", _LoginID,
-                "' and QXLB='108';insert into V_RALMEVEL_STAFFRIGHT  SELECT SYRYID,107,BZ,MKDM,'',PZT from QA_STAFFRIGHT where SYRYID in ('", FromID,
-                "');"
+                "' and QXLB='108';insert into V_RALMEVEL_STAFFRIGHT  SELECT '", _LoginID,
+                "',QXLB,BZ,MKDM,'',PZT from QA_STAFFRIGHT where SYRYID in ('", FromID,
+                "') and QXLB in ('107','108');"
             };
             sb.Append(string.Concat(parts));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
@@ -305,7 +306,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
         {
-            string limitTypes = LimitType.Replace("full", "full");
+            string limitTypes = LimitType.Replace(",", "','");
             limitTypes = string.Concat("'", limitTypes, "'");
             string sql = string.Format("update Solvotec_UserLimitType set LimitValue='{0}',LimitGroup={1} where LimitType in ({2})", LimitValue, LimitId, limitTypes);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
@@ -351,7 +352,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool InsertCheckPtypeCode(string ptypeCode, string ptypeName, string DBName)
         {
-            string[] parts = new string[5] { "select count(PId) from ZGZKind where Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "')and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='" };
+            string[] parts = new string[7] { "select count(PId) from ZGZKind where Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "')and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", ptypeName, "'))" };
             string sql = string.Concat(parts);
             return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql) > 0;
         }
@@ -367,7 +368,7 @@ namespace DBUtility.WEBEditionName
         public override bool AddPtypeGroup(string ptypeCode, string ptypeName, string comment, string DBName)
         {
             string sql = "insert into ZGZKind(Pcode,Pname,P_identitycode,Pgroupcode,Sort,Comment ,rowguid)values('{0}',(select Pname from ZGZKindGroup where PgroupId='{1}'),'{2}',(select Pgroupcode from ZGZKindGroup where PgroupId='{1}'),0,'{3}','{4}')";
-            object[] args = new object[5] { ptypeCode, ptypeName, 0, comment, DateTime.Now.ToString() };
+            object[] args = new object[5] { EscapeSqlLiteral(ptypeCode), EscapeSqlLiteral(ptypeName), 0, EscapeSqlLiteral(comment), DateTime.Now.ToString() };
             sql = string.Format(sql, args);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
@@ -382,7 +383,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool EditCheckPtypeCode(string ptypeId, string ptypeCode, string ptypeName, string DBName)
         {
-            string[] parts = new string[7] { "select count(PId) from ZGZKind where Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "') and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", ptypeId, "' and PId!=" };
+            string[] parts = new string[8] { "select count(PId) from ZGZKind where (Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "') and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", ptypeName, "'))) and PId!=", ptypeId };
             string sql = string.Concat(parts);
             return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql) > 0;
         }
@@ -412,8 +413,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool DelPtypeGroup(string ptypeId, string DBName)
         {
-            string sql = string.Concat("select Status from ZGZKind where PId=", ptypeId, " ");
-            sql = string.Concat(sql, "and PId!=", ptypeId, " ");
+            string sql = string.Concat("delete from ZGZKind where PId=", ptypeId, " ");
+            sql = string.Concat(sql, "and PId=", ptypeId, " ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
     }
