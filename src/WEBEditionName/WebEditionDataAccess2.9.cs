@@ -109,7 +109,10 @@ namespace DBUtility.WEBEditionName
                     // LateNum is SearchTime minus SetClockTime, rounded to whole minutes. 90
                     // seconds late gives 1.5, shown as "2 min"; checking in early gives a negative
                     // number.
-                    dt.Rows[i]["LateNum"] = double.Parse((ts.TotalMinutes).ToString()).ToString("#0") + " min";
+                    if (dt.Rows[i]["LateNum"].ToString() == "")
+                    {
+                        dt.Rows[i]["LateNum"] = double.Parse((ts.TotalMinutes).ToString()).ToString("#0") + " min";
+                    }
                     // The last row on a page has no following row to compare with. The pairing
                     // therefore only sees rows that are on the same page.
                     if (i != dt.Rows.Count - 1)
