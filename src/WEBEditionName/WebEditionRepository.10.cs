@@ -3,6 +3,7 @@ using Support;
 using System;
 using System.Data;
 using System.Data.SQLite;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -26,18 +27,18 @@ namespace DBUtility.WEBEditionName
                 {
                     if (EtypeId == loginid)
                     {
-                        _str = string.Format("and (bank_table_id='{0}' or collect_name='{1}')", "916302017010a0332b0b72040a5f08f2", EtypeId);
-                        str = string.Format(" and (a.UserID='{0}' or b.UserID='{1}' {2} )", loginid, loginid, _str);
+                        _str = string.Format("and (bank_table_id='{0}' or collect_name='{1}')", "916302017010a0332b0b72040a5f08f2", EscapeSql(EtypeId));
+                        str = string.Format(" and (a.UserID='{0}' or b.UserID='{1}' {2} )", EscapeSql(loginid), EscapeSql(loginid), _str);
                     }
                     else
                     {
-                        _str = string.Format("and (bank_table_id='{0}' or collect_name='{1}')", "916302017010a0332b0b72040a5f08f2", EtypeId);
-                        str = string.Format(" and (b.UserID='{0}' {1})", loginid, _str);
+                        _str = string.Format("and (bank_table_id='{0}' or collect_name='{1}')", "916302017010a0332b0b72040a5f08f2", EscapeSql(EtypeId));
+                        str = string.Format(" and (b.UserID='{0}' {1})", EscapeSql(loginid), _str);
                     }
                 }
                 else
                 {
-                    str = string.Format(" and (a.UserID='{0}' or b.UserID='{1}' or (a.UserID is null and b.UserID is null))", loginid, loginid);
+                    str = string.Format(" and (a.UserID='{0}' or b.UserID='{1}' or (a.UserID is null and b.UserID is null))", EscapeSql(loginid), EscapeSql(loginid));
                 }
 
             }
@@ -45,25 +46,25 @@ namespace DBUtility.WEBEditionName
             //如果所选择的合同类型不为空
             if (!string.IsNullOrEmpty(BtypeId))
             {
-                str += string.Format(@" and file_type_name like '%{0}%'", BtypeId);
+                str += string.Format(@" and file_type_name like '%{0}%'", EscapeSql(BtypeId));
             }
             //如果起始时间不为空
             if (!string.IsNullOrEmpty(BeginTime))
             {
-                str += string.Format(@" and signing_time>'{0}'", BeginTime);
+                str += string.Format(@" and signing_time>'{0}'", EscapeSql(BeginTime));
             }
             //如果截至时间不为空
             if (!string.IsNullOrEmpty(EndTime))
             {
-                str += string.Format(@" and signing_time<'{0}'", EndTime);
+                str += string.Format(@" and signing_time<'{0}'", EscapeSql(EndTime));
             }
             if (!string.IsNullOrEmpty(minAccuracy))
             {
-                str += StringTable.GetString2(100686) + minAccuracy;
+                str += StringTable.GetString2(100686) + double.Parse(minAccuracy, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
             }
             if (!string.IsNullOrEmpty(maxAccuracy))
             {
-                str += StringTable.GetString2(100721) + maxAccuracy;
+                str += StringTable.GetString2(100721) + double.Parse(maxAccuracy, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
             }
             sb.Append(StringTable.GetString2(100756));
             sb.Append(StringTable.GetString2(101024));
@@ -111,17 +112,17 @@ namespace DBUtility.WEBEditionName
             //如果中文名
             if (!string.IsNullOrEmpty(fullname))
             {
-                str += string.Format(@" and real_user_name='{0}'", fullname);
+                str += string.Format(@" and real_user_name='{0}'", EscapeSql(fullname));
             }
             //如果登陆名
             if (!string.IsNullOrEmpty(loginname))
             {
-                str += string.Format(@" and user_name='{0}'", loginname);
+                str += string.Format(@" and user_name='{0}'", EscapeSql(loginname));
             }
             //如果查询条件为用户名
             if (!string.IsNullOrEmpty(usercode))
             {
-                str += StringTable.GetString2(103391) + usercode + StringTable.GetString2(103335);
+                str += StringTable.GetString2(103391) + EscapeSql(usercode) + StringTable.GetString2(103335);
             }
             StringBuilder sb = new StringBuilder();
 
@@ -136,7 +137,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override int DeleteCollectionInfo(string nub, string DBName)
         {
-            string sql = string.Format(@"delete from v_web_bank_ca_record WHERE user_account_id='{0}'", nub);
+            string sql = string.Format(@"delete from v_web_bank_ca_record WHERE user_account_id='{0}'", EscapeSql(nub));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
         }
         /// <summary>
@@ -145,7 +146,7 @@ namespace DBUtility.WEBEditionName
         public override int DelCollection(string nub, string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(@"UPDATE v_web_bank_ca_record set del_flag=1 where bank_file_id='{0}'", nub));
+            sb.Append(string.Format(@"UPDATE v_web_bank_ca_record set del_flag=1 where bank_file_id='{0}'", EscapeSql(nub)));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
@@ -171,16 +172,16 @@ namespace DBUtility.WEBEditionName
                 {
                     btypeid = StringTable.GetString2(28461);
                 }
-                str = string.Format(" and signature_id='{0}' ", btypeid);
+                str = string.Format(" and signature_id='{0}' ", EscapeSql(btypeid));
             }
             else
             {
                 //如果不是预处理订单
                 if (!string.IsNullOrEmpty(btypeid))
                 {
-                    str = StringTable.GetString2(104089) + btypeid + StringTable.GetString2(104120);
-                    str1 = StringTable.GetString2(104159) + btypeid + StringTable.GetString2(3548);
-                    str2 = StringTable.GetString2(104188) + btypeid + StringTable.GetString2(3548);
+                    str = StringTable.GetString2(104089) + EscapeSql(btypeid) + StringTable.GetString2(104120);
+                    str1 = StringTable.GetString2(104159) + EscapeSql(btypeid) + StringTable.GetString2(3548);
+                    str2 = StringTable.GetString2(104188) + EscapeSql(btypeid) + StringTable.GetString2(3548);
                 }
             }
             //如果签章模板
@@ -196,14 +197,14 @@ namespace DBUtility.WEBEditionName
             //签章开始时间
             if (!string.IsNullOrEmpty(starttime))
             {
-                str1 += string.Format(@" and create_time>'{0}'", starttime);
-                str2 += StringTable.GetString2(435813) + starttime + StringTable.GetString2(3548);
+                str1 += string.Format(@" and create_time>'{0}'", EscapeSql(starttime));
+                str2 += StringTable.GetString2(435813) + EscapeSql(starttime) + StringTable.GetString2(3548);
             }
             //签章结束时间
             if (!string.IsNullOrEmpty(endtime))
             {
-                str1 += string.Format(@" and create_time<'{0}'", endtime);
-                str2 += StringTable.GetString2(435904) + endtime + StringTable.GetString2(4510);
+                str1 += string.Format(@" and create_time<'{0}'", EscapeSql(endtime));
+                str2 += StringTable.GetString2(435904) + EscapeSql(endtime) + StringTable.GetString2(4510);
             }
             string str11 = string.Empty;
             if (chk1 == "chk1")
