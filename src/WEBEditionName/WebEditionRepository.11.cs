@@ -59,7 +59,7 @@ namespace DBUtility.WEBEditionName
             string sql = string.Format("select count(*) from Btypelode");
             count = Convert.ToInt32(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select * from Btypelode t where  fnumber >=" + (page + 1) + " and fnumber <=" + (page + pagesize) + "");
+            strSql.Append("select * from (select row_number() over(order by t.fnumber) as rownum,t.* from Btypelode t) as t where rownum>=" + (page + 1) + " and rownum<=" + (page + pagesize) + "");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         public override int ifExistLodeName(string lodeName, string type, string etypeid, string DBName)
@@ -102,7 +102,7 @@ namespace DBUtility.WEBEditionName
             string sql = string.Format("select count(*) from Btypelode t where Btypecategory='{0}'", EscapeSqlValue(strWhere));
             count = Convert.ToInt32(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sql));
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select * from Btypelode t where  Btypecategory='" + EscapeSqlValue(strWhere) + "' and fnumber >=" + (page + 1) + " and fnumber <=" + (page + pagesize) + "");
+            strSql.Append("select * from (select row_number() over(order by t.fnumber) as rownum,t.* from Btypelode t where Btypecategory='" + EscapeSqlValue(strWhere) + "') as t where rownum>=" + (page + 1) + " and rownum<=" + (page + pagesize) + "");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -161,7 +161,7 @@ namespace DBUtility.WEBEditionName
             strSql1.Append("select count(*) as total from  Btypelodeentry where fnumber=" + SqlLiteral(strWhere) + " and fcustomerid=" + SqlLiteral(BtypeLode) + "");
             DataTable d1 = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0];
             int result = 0;
-            if (d1.Rows.Count <= 0)
+            if (Convert.ToInt32(d1.Rows[0][0]) <= 0)
             {
                 a = a + 1;
                 StringBuilder strSqlInsert = new StringBuilder();
@@ -234,12 +234,12 @@ namespace DBUtility.WEBEditionName
                 sql2 = string.Format("{0} and a.FStartTime<='{1}'", sql2, EscapeSqlValue(enddate));
             }
             string tsql = string.Format(@"select * from(
-select c.FDate as Fdate,remark=case isnull(b.Fmemo,'') when '' then '拜访' else '电话拜访'end
+select c.FDate as Fdate,remark=case isnull(b.Fmemo,'') when '' then '拜访' else '电话拜访'end,a.FMarket
 from Customers c
 left join PlanningDetail b on c.FCustomerId=b.Fcusid
 left join Planning a on a.FNumber=b.FNumber 
 union all
-select a.FStartTime as Fdate,remark=case a.FRemindType when '2' then '电话拜访' else '拜访' end
+select a.FStartTime as Fdate,remark=case a.FRemindType when '2' then '电话拜访' else '拜访' end,a.FFollowMan as FMarket
 from FollowRecord a 
 left join Customers b on a.FCustomerID=b.FCustomerID where 1=1{1}) as t where 1=1{0}", sql1, sql2);
 
