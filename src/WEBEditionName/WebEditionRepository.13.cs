@@ -100,7 +100,7 @@ namespace DBUtility.WEBEditionName
                 + " T_LodeCusList AS A JOIN CustomerSD AS E ON E.BOID=A.BOID "
                 + " WHERE A.BillID='" + EscapeSqlLiteral(billid) + "'");
             DataTable dtcount = SQLDBManger.getDbHelper(DBName).Query(count.ToString()).Tables[0];
-            sort = dtcount.Rows.Count;
+            sort = Convert.ToInt32(dtcount.Rows[0]["counts"]);
 
             StringBuilder sb = new StringBuilder();
             sb.Append(" SELECT * FROM T_SimpleCallPlanning A"
@@ -300,11 +300,11 @@ INNER JOIN tdRatingSorts as d ON c.categoryid=d.id WHERE  a.BillID='{0}' ORDER B
             {
                 string scc = str[i];
                 string[] sb2 = scc.Split(',');
-                if (sb2[1] == "") { where = where + " OR   (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND a.etypeid='') "; }
-                else if (sb2[0] == "") { where = where + " OR    (a.etypeid='') "; }
-                else { where = where + " OR   (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND a.etypeid='') "; }
+                if (sb2[1] == "") { where = where + " (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND Z.etypeid='') OR"; }
+                else if (sb2[0] == "") { where = where + " (Z.etypeid='') OR"; }
+                else { where = where + " (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND Z.etypeid='') OR"; }
             }
-            where = where.Remove(where.Length - 2, 2);
+            where = string.IsNullOrEmpty(customerid) ? where.Remove(where.Length - 2, 2) : " AND (" + where.Remove(where.Length - 2, 2) + ") ";
             sb.Append(string.Format(@" 
       SELECT T.id,T.code,T.name,T.Mobileno,T.departname,T.Executor,T.categoryname,T.CustomerTypeID,T.CustomerTypeName,L.SORT AS cusSort FROM (
       SELECT distinct B.id AS id,b.code AS code,B.name as name,B.boid AS boid, B.defineString1 as Mobileno ,p.Name AS departname,U.name AS Executor,g.Name AS categoryname,Z.typeid AS CustomerTypeID,t.Name AS CustomerTypeName
@@ -347,11 +347,11 @@ INNER JOIN tdRatingSorts as d ON c.categoryid=d.id WHERE  a.BillID='{0}' ORDER B
             {
                 string scc = str[i];
                 string[] sb2 = scc.Split(',');
-                if (sb2[1] == "") { where = where + " OR   (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND a.etypeid='') "; }
-                else if (sb2[0] == "") { where = where + " OR    (a.etypeid='') "; }
-                else { where = where + " OR   (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND a.etypeid='') "; }
+                if (sb2[1] == "") { where = where + " (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND Z.etypeid='') OR"; }
+                else if (sb2[0] == "") { where = where + " (Z.etypeid='') OR"; }
+                else { where = where + " (B.id='" + EscapeSqlLiteral(sb2[0]) + "' AND Z.etypeid='') OR"; }
             }
-            where = where.Remove(where.Length - 2, 2);
+            where = string.IsNullOrEmpty(customerid) ? where.Remove(where.Length - 2, 2) : " AND (" + where.Remove(where.Length - 2, 2) + ") ";
             sb.Append(" SELECT  DISTINCT B.id AS id,b.code AS code,B.name AS name,B.DefineDate1 AS DefineDate1 FROM V_EmployeeCustomer  Z inner join Customerd B ON Z.customerid=B.ID where 1=1 " + where + "  and z.typeid  not in ('123','456','789','010','011','012')");
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
