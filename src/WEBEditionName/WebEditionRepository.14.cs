@@ -155,27 +155,24 @@ namespace DBUtility.WEBEditionName
             {
                 if (parid.Length>0)
                 {
-                    aNew = string.Format(@"select * from t_Pgoodstype where PidS='{0}' order by  fInt", EscapeSqlText(parid));
+                    aNew = string.Format(@"where PidS='{0}'", EscapeSqlText(parid));
                 } 
             }
             else
-                aNew = "select * from t_Pgoodstype where PidS IS NULL order by  fInt";
+                aNew = "where PidS IS NULL";
             if (!string.IsNullOrEmpty(aSel) && !string.IsNullOrEmpty(aCondition))
             {
                 if (aSel == "cName")   //按分类名称相匹配
                 {
-                    aNew = string.Format(@"select * from t_Pgoodstype where cName like '%{0}%' and PidS IS NULL 
-                                            order by  fInt", EscapeSqlText(aCondition.Trim()));
+                    aNew = string.Format(@"where cName like '%{0}%' and PidS IS NULL", EscapeSqlText(aCondition.Trim()));
                 }
                 else if (aSel == "cCode")    //按分类编号相匹配
                 {
-                    aNew = string.Format(@"select * from t_Pgoodstype where cCode like '%{0}%' and PidS IS NULL             
-                                             order by  fInt", EscapeSqlText(aCondition.Trim()));
+                    aNew = string.Format(@"where cCode like '%{0}%' and PidS IS NULL", EscapeSqlText(aCondition.Trim()));
                 }
                 else if (aSel == "cNameor")    //按分类名称相匹配含下级
                 {
-                    aNew = string.Format(@"select * from t_Pgoodstype where cName like '%{0}%' 
-                                                 order by  fInt", EscapeSqlText(aCondition.Trim()));
+                    aNew = string.Format(@"where cName like '%{0}%'", EscapeSqlText(aCondition.Trim()));
                 }
             }
             string sql = string.Format(@"
