@@ -25,17 +25,17 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                sqlWhere = string.Format("a.hpgrp={0}&&a.hpflag=0", parid);
+                sqlWhere = string.Format("a.hpgrp='{0}' and a.hpflag=0", parid.Replace("'", "''"));
             }
             if (!string.IsNullOrEmpty(nameORcode))
             {
                 if (selType == "strName")
                 {
-                    sqlWhere = string.Format("&&a.hpname like '%{0}%'", nameORcode.Replace("'", "''"));
+                    sqlWhere += string.Format(" and a.hpname like '%{0}%'", nameORcode.Replace("'", "''"));
                 }
                 else if (selType == "strCode")
                 {
-                    sqlWhere = string.Format("&&a.hpbh like '%{0}%'", nameORcode.Replace("'", "''"));
+                    sqlWhere += string.Format(" and a.hpbh like '%{0}%'", nameORcode.Replace("'", "''"));
                 }
             }
             sqlSelect = string.Format("select count(*) from [hp] a where {0} ", sqlWhere);
@@ -53,7 +53,7 @@ namespace DBUtility.WEBEditionName
             string sqlSelect = "select * from (select row_number()over(order by a.hpbh) rownumber,a.ID aid,a.Hpbh,a.Hpname,a.Hpjb,a.Hpgrp,a.Hpflag,a.HpTel,a.HpFax,a.hpcc,a.hpsj,a.hplx,a.hpmmcd,a.hpchuname,a.hpconnman,a.hpdizhi,a.hpzjhm";
             sqlSelect += ",a.hptzxe,a.hptzze,a.hpdhzj,a.hphtbh,a.hpqyrq,a.hplxman,a.hpqybb,a.hpfwqk,a.hpqyje,a.hpqyfs,a.hpqyzh,a.hpstate,a.Id";
             sqlSelect += " from hp a";
-            sqlSelect += " where a.hpgrp=" + parid + " and a.hpflag=0";
+            sqlSelect += " where a.hpgrp='" + (parid ?? "").Replace("'", "''") + "' and a.hpflag=0";
             sqlSelect += ") tt where rownumber>=" + (page + 1) + " and rownumber<=" + (page + pagesize);
             return SQLDBManger.getDbHelper(DBName).Query(sqlSelect).Tables[0];
         }
@@ -65,7 +65,7 @@ namespace DBUtility.WEBEditionName
         public override int GetBranchCountBack(string parid, string DBName)
         {
             string sqlSelect = "";
-            sqlSelect = string.Format("select count(*) from [hp] where hpgrp={0} and hpflag=0 ", parid);
+            sqlSelect = string.Format("select count(*) from [hp] where hpgrp='{0}' and hpflag=0 ", (parid ?? "").Replace("'", "''"));
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlSelect));
         }
         /// <summary>
@@ -88,11 +88,11 @@ namespace DBUtility.WEBEditionName
             }
             if (aSel == "strName" && aCondition != "")
             {
-                strWhere = string.Format(" and hpname ={0}", aCondition);
+                strWhere += string.Format(" and hpname ='{0}'", (aCondition ?? "").Replace("'", "''"));
             }
             else if (aSel == "strCode" && aCondition != "")
             {
-                strWhere = string.Format(" and hpbh={0}", aCondition);
+                strWhere += string.Format(" and hpbh='{0}'", (aCondition ?? "").Replace("'", "''"));
             }
             string strSql = string.Format("select *  from hp {0} order by hpbh", strWhere);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
@@ -112,7 +112,7 @@ namespace DBUtility.WEBEditionName
             }
             else if (aSel == "strCode")
             {
-                strWhere = string.Format("{0}and hpbh={1}", strWhere, aCondition);
+                strWhere = string.Format("{0}and hpbh='{1}'", strWhere, (aCondition ?? "").Replace("'", "''"));
             }
             string strSql = string.Format("select * from hp where 1=1 {0}", strWhere);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
@@ -127,11 +127,11 @@ namespace DBUtility.WEBEditionName
             string aSql = string.Empty;
             if (aSel == "strName")
             {
-                aSql = string.Format("{0} and a.hpname={1}", aSql, aCondition);
+                aSql = string.Format("{0} and a.hpname='{1}'", aSql, (aCondition ?? "").Replace("'", "''"));
             }
             else if (aSel == "strCode")
             {
-                aSql = string.Format("{0} and a.hpbh={1}", aSql, aCondition);
+                aSql = string.Format("{0} and a.hpbh='{1}'", aSql, (aCondition ?? "").Replace("'", "''"));
             }
             string strSql = string.Format("select *  from hp a where 1=1{0}", aSql);
             if (strWhere != "")
