@@ -5,7 +5,7 @@ namespace DBUtility.WEBEditionName
 	{
 		public override System.Data.DataTable GetPhotosById(string BillId, string typename, string DBName)
 		{
-			string cmdText = string.Format(Support.StringTable.GetString2(190315), BillId, typename);
+			string cmdText = string.Format(Support.StringTable.GetString2(190315), EscapeSqlText(BillId), EscapeSqlText(typename));
 			return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(cmdText).Tables[0];
 		}
 		public override System.Data.DataTable GetRALMEVELUserRegisterInfo(string DbName)
@@ -339,9 +339,9 @@ namespace DBUtility.WEBEditionName
 			string cmdText = Support.StringArrayConcat.Concatenate(new string[]
 			{
 				Support.StringTable.GetString2(195857),
-				deleted,
+				EscapeSqlText(deleted),
 				Support.StringTable.GetString2(195944),
-				Guid,
+				EscapeSqlText(Guid),
 				Support.StringTable.GetString2(193489),
 				VirualName,
 				Support.StringTable.GetString2(193504)
