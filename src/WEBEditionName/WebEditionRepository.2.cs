@@ -40,7 +40,7 @@ namespace DBUtility.WEBEditionName
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    string TagsNumber = dt.Rows[i]["TagsNumber"].ToString();
+                    string TagsNumber = EscapeSqlLiteral(dt.Rows[i]["TagsNumber"].ToString());
                     string sql = string.Format("SELECT BigPicAddress,imgFile FROM T_PPhoto WHERE [TagsNumber]='{0}'", TagsNumber);
                     DataTable dtid = SQLDBManger.getDbHelper(DBName).Query(sql.ToString()).Tables[0];
                     if(dtid!=null && dtid.Rows.Count!=0)
@@ -96,7 +96,7 @@ namespace DBUtility.WEBEditionName
             "p.IsStop as TStatus, p.Level as TLevel, p.SortNumber as TOrder,  p.BTypeID as TBTypeID , p.ImageAddress as TImg,p.Contact as TContact,p.Tel as TTel," +
             "p.Email as TMail,p.PCAddress as TAddress,p.BZComment as TRemark,p.CreateUserID as TCreateUserId,p.CreateTime as TCreateTime," +
             "p.ModifyUserID as TUpdateUserId,p.ModifyTime as TUpdateTime,p.Sales as TValue1,p.QtySum as TValue2,p.Pathings as TPath FROM t_PType p " +
-           " WHERE {0}) A ) T where T.RowNumber > {1} and T.RowNumber <= {2} ORDER BY T.TOrder ",strwhere,(page + 1),(page + pagesize)));
+           " WHERE {0}) A ) T where T.RowNumber > {1} and T.RowNumber <= {2} ORDER BY T.TOrder ",strwhere,page,(page + pagesize)));
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
 
@@ -152,7 +152,7 @@ namespace DBUtility.WEBEditionName
 
         public override int SaveStockStandard(string value1, string value2, string typeid, string DBName)
         {
-            string sql = string.Format("IF NOT EXISTS (SELECT PTypeID FROM T_PType WHERE PTypeID = '{0}') ",EscapeSqlLiteral(typeid));
+            string sql = string.Format("IF EXISTS (SELECT PTypeID FROM T_PType WHERE PTypeID = '{0}') UPDATE T_PType SET StockMax='{1}', Reorder='{2}' WHERE PTypeID = '{0}' ELSE ",EscapeSqlLiteral(typeid),EscapeSqlLiteral(value1),EscapeSqlLiteral(value2));
             sql = sql + "INSERT INTO T_PType (PTypeID,StockMax,Reorder) VALUES ('" + EscapeSqlLiteral(typeid) + "','" + EscapeSqlLiteral(value1) + "','" + EscapeSqlLiteral(value2) + "')";
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
         }
@@ -178,7 +178,7 @@ namespace DBUtility.WEBEditionName
                        + "p.CreateTime as TCreateTime,p.ModifyUserID as TUpdateUserId,p.ModifyTime as TUpdateTime,p.Sales as TValue1,"
                        + "p.QtySum as TValue2,p.AssistUnit as TBTypeID,p.AssistUnitRate as TupStock ,t.Number as TParLastCode,t.Name as TParLastName,ut.Name as TUnitName,t.Field6 as TPrice1"
                        + " FROM t_PType p left join t_Type t on p.PTypeID=t.TypeID inner join T_MeaUnit as ut on t.UnitGroupID=ut.Number WHERE {0})T) A where RowNumber>{1} and RowNumber <= {2} ",
-                      strwhere, (page + 1), (page + pagesize)));
+                      strwhere, page, (page + pagesize)));
             return SQLDBManger.getDbHelper(DBName).Query(sbs.ToString()).Tables[0];
         }
 
@@ -230,7 +230,7 @@ namespace DBUtility.WEBEditionName
                       "SELECT ClassID,TagsNumber,TagsName,SortNumber,ImageAddress,ImageAddress,IsStop,Helpstr,Comment,CreateUserID ,CreateTime ,ModifyUserID ,ModifyTime FROM ( "
                        + "select *, ROW_NUMBER() OVER(ORDER BY SortNumber) AS RowNumber from ("
                        + "SELECT ClassID,TagsNumber,TagsName,SortNumber,ImageAddress,IsStop,Helpstr,Comment,CreateUserID ,CreateTime ,ModifyUserID ,ModifyTime FROM T_PTags where IsStop=0 {0})T) A where RowNumber>{1} and RowNumber <= {2} ",
-                      strWhere, (page + 1), (page + pagesize)));
+                      strWhere, page, (page + pagesize)));
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
 
