@@ -52,15 +52,15 @@ namespace DBUtility.WEBEditionName
             affected = SQLDBManger.getDbHelper(DBName).ExecuteSql(updateSql);
 
             sb = new StringBuilder();
-            sb.Append(@"Insert into BillListrecordCount(fnumber,FBilltype,Fconut,AtypeName,Initems,Combinat,InTotal,Fname,FWebsite,Fzeronum,FisTrudg,FTE,FBillID,FCell,FCreateDate,Remark,IsLocking,IsLock,DataState,FShortName,tabettime,FInternal)
+            sb.Append(@"
                 Select top " + pageSize + @" BData.fnumber as fnumber,BData.FBilltype as FBilltype,BData.Fconut as Fconut,BData.AtypeName as AtypeName,BData.Initems as Initems,BData.Combinat as Combinat,BData.InTotal as InTotal,BData.Fname as Fname,BData.Website as FWebsite,
                 BData.Zeronum as Fzeronum,BData.Isdg as FisTrudg,BData.TEName as FTE,BData.BillID as FBillID,BData.FCell as FCell,BData.CreateDate as FCreateDate,BData.Remark as Remark,
                 BData.IsLocking as IsLocking ,BData.IsLock as IsLock ,BData.DataState as DataState ,BData.FShortName as FShortName,BDatasp.eventime as tabettime,BData.FInternal From BData
                 Left Join BAssistant On BData.FBilltype = BAssistant.FItemID Left Join BDatasp on BData.BillID=BDatasp.Fid");
             sb.Append(" Where BData.BillID Not In (Select top " + pageSize * (pIndex - 1) + " BData.BillID From BData");
-            sb.Append(@" Left Join BAssistant On BData.FBilltype = BAssistant.FItemID Left Join BDatasp on BData.BillID=BDatasp.Fid)");
-            sb.Append(" Order By BData.UpCount Desc");
-            string getCountName = string.Format(" select distinct BData.BillID From BData LEFT Join BAssistant On BData.FBilltype = BAssistant.FItemID ");
+            sb.Append(@" Left Join BAssistant On BData.FBilltype = BAssistant.FItemID Left Join BDatasp on BData.BillID=BDatasp.Fid Where 1=1" + filterBill + " Order By BData.UpCount Desc, BData.BillID Desc)" + filterBill);
+            sb.Append(" Order By BData.UpCount Desc, BData.BillID Desc");
+            string getCountName = string.Format(" select distinct BData.BillID From BData LEFT Join BAssistant On BData.FBilltype = BAssistant.FItemID Where 1=1{0}", filterBill);
             DataTable dt_py = SQLDBManger.getDbHelper(DBName).Query(getCountName).Tables[0];
             recordCount = dt_py.Rows.Count;
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
@@ -125,7 +125,7 @@ namespace DBUtility.WEBEditionName
         public override int SaveHoliday(string KaoqinDate, string type, string DBName)
         {
             string selSql = @"SELECT * from BHoliday WHERE DataState=0 AND hdate='" + EscapeSqlText(KaoqinDate) + "' AND htype='" + EscapeSqlText(type) + "' ";
-            selSql += @"UNION SELECT * from BHolidaydel WHERE EndState=0 AND hdate=" + EscapeSqlText(KaoqinDate) + " AND htype='" + EscapeSqlText(type) + "' AND SaveTime=" + DateTime.Now.ToString("yyyyMMdd") + " ";
+            selSql += @"UNION SELECT * from BHolidaydel WHERE EndState=0 AND hdate='" + EscapeSqlText(KaoqinDate) + "' AND htype='" + EscapeSqlText(type) + "' AND SaveTime=" + DateTime.Now.ToString("yyyyMMdd") + " ";
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(selSql);
         }
         /// <summary>
