@@ -75,13 +75,12 @@ namespace DBUtility.WEBEditionName
                     {
                         // A "title" item adds "then 0" branches in place of id matches. The CASE
                         // evaluates to 1 only for ids named in the list and to 0 otherwise.
-                        queryPtype = queryPtype + string.Format(@" Case when(p.fullname!{0}) then 0", 0);
+                        queryPtype = queryPtype + (queryPtype.Length == 0 ? " Case" : "") + " When(1=0) then 0";
                     }
                     else
                     {
-                        // Only the first item opens the CASE and the rest add WHEN branches. A
-                        // "title" item in a later position opens a second CASE inside the first.
-                        if (cus == 0)
+                        // Only the first item opens the CASE and the rest add WHEN branches.
+                        if (queryPtype.Length == 0)
                         {
                             queryPtype = queryPtype + string.Format(@" Case when(p.id='{0}') then 1", EscapeSqlValue(queryPtye));
                         }
@@ -91,8 +90,8 @@ namespace DBUtility.WEBEditionName
                         }
                     }
                 }
-                // The CASE result is only labelled khptype. The rows are not filtered on it, so
-                // every matching product row is taken, not only the listed ones.
+                // The CASE result is labelled khptype. Rows are filtered on it when inserting,
+                // so only the listed products are taken.
                 string strSql1 = string.Format(@" select p.id as ""name""" +
                                                @",({0} else 0 End)as khptype from ptype as p" +
                                                @" left join ptypeset as pt on pt.name=p.id" +
@@ -101,13 +100,14 @@ namespace DBUtility.WEBEditionName
 
                 if (dt2.Rows.Count > 0)
                 {
-                    string sqlInsert = string.Empty;
+                    string sqlInsert = @"delete from ptypeset where name='" + EscapeSqlValue(ptypesetid) + @"' and type=2;";
                     for (int i = 0; i < dt2.Rows.Count; i++)
                     {
                         // All detail inserts are batched into one semicolon-separated command, so
                         // one product row costs one statement rather than one round trip.
-                        // Repeating the call for the same customer inserts the same rows again,
-                        // because nothing is deleted first.
+                        // Earlier detail rows for the customer are deleted first, so repeating the
+                        // call does not duplicate them.
+                        if (dt2.Rows[i]["khptype"].ToString() != "1") continue;
                         sqlInsert = sqlInsert + @"insert into ptypeset(name,type2,type) values('" + ptypesetid + @"','" + EscapeSqlValue(dt2.Rows[i]["name"].ToString()) + @"',2);";
                     }
                     int num4 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlInsert);
@@ -259,11 +259,10 @@ namespace DBUtility.WEBEditionName
             StringBuilder str = new StringBuilder();
             for (int i = 0; i < LoginID.Length; i++)
             {
-                str.Append(string.Format(@"Delete From sysusers WHERE person='{0}'", EscapeSqlValue(LoginID[i])));
-                // The delete and the insert are joined with no separator. The insert keyword
-                // directly follows the closing quote of the delete.
+                str.Append(string.Format(@"Delete From sysusers WHERE person='{0}';", EscapeSqlValue(LoginID[i])));
+                // The delete and the insert are each ended with a semicolon.
                 str.Append(@"INSERT into sysusers(person,username,indate,stype,flag)
-                                values('" + EscapeSqlValue(LoginID[i]) + @"','" + EscapeSqlValue(LoginName[i]) + @"','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + @"','3','0')");
+                                values('" + EscapeSqlValue(LoginID[i]) + @"','" + EscapeSqlValue(LoginName[i]) + @"','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + @"','3','0');");
 
             }
             // The return value is whatever ExcueNoQuery reports for the whole batch, covering both
