@@ -61,19 +61,19 @@ namespace DBUtility.WEBEditionName
                     string str1 = arrstr[i].Substring(0, arrstr[i].IndexOf(','));
                     if (StringPlus.Check(str1, "10100"))
                     {
-                        str += string.Format("(BTypeID='{0}') OR ", 0);
+                        str += string.Format("{0}(BTypeID='{1}')", str.Length == 0 ? "" : " OR ", 0);
                         continue;
                     }
-                    if (i == 0)
+                    if (str.Length == 0)
                     {
-                        str += string.Format("(BTypeID='{0}'", EscapeSqlValue(str1));
+                        str += string.Format("(BTypeID='{0}')", EscapeSqlValue(str1));
                     }
                     else
                     {
-                        str += string.Format(" OR (BTypeID='{0}'", EscapeSqlValue(str1));
+                        str += string.Format(" OR (BTypeID='{0}')", EscapeSqlValue(str1));
                     }
                 }
-                string sqlQuery = string.Format(@"SELECT distinct BTypeID FROM BType WHERE {0}", str);
+                string sqlQuery = string.Format(@"SELECT distinct BTypeID,BTypeFullName,DateLastEdit,UserID FROM BType WHERE {0}", str);
                 DataTable dtBtype = DBManager.SQLDBManger.getDbHelper(DBName).Query(sqlQuery).Tables[0];
                 string strInsert = string.Empty;
                 for (int i = 0; i < dtBtype.Rows.Count; i++)
@@ -121,7 +121,7 @@ namespace DBUtility.WEBEditionName
             bool r_list = CreatePromoPtype_List(DBName);
             string billId = EscapeSqlValue(billNumberID);
             string strCopySql = string.Format("INSERT INTO Promo_P_List(BillNumberID,PromoGoodsID,PromoGoodsUnitID) SELECT '{0}',GoodsID,UnitID FROM Promo_P  WHERE BillNumberID='{0}';", billId)
-            + string.Format("INSERT INTO Promo_B (BillNumberID,BTypeID,BTypeFullName,IsAccordance,DisXCount,DisXFold,DateLastEdit,BTypeType,UserID)(SELECT '{0}',BTypeID,BTypeFullName,IsAccordance,DisXCount,DisXFold,DateLastEdit,BTypeType,UserID FROM BType WHERE IsUserr = '1' AND IsDelete=0);", billId) +
+            + string.Format("INSERT INTO Promo_B (BillNumberID,BTypeID,BTypeFullName,IsAccordance,DisXCount,DisXFold,DateLastEdit,BTypeType,UserID)(SELECT '{0}',BTypeID,BTypeFullName,IsAccordance,DisXCount,DisXFold,DateLastEdit,BTypeType,UserID FROM BType WHERE IsUserr = '0' AND IsDelete=0);", billId) +
                 string.Format("INSERT INTO Promo_Stock (BillNumberID,BTypeID,SiteCode,SiteFullName,DateLastEdit,Remark,UserID,IsCheck) SELECT '{0}',BTypeID,SiteCode,SiteFullName,DateLastEdit,Remark,UserID,IsCheck FROM Promo_Site;", billId) +
                 string.Format("INSERT INTO Promo_ImportWaysOfGiving (BillNumberID,DetailGuid,DateLastEdit,Flag,TypeFullName,SupTypeFullName,TypeID,SupTypeID,ExecutePoliciesOfTime,PendingPoliciesOfTime,IntentionDegree,NumberofCustomers,LimitGift,DiscountRatio,Details,LimitGift2) SELECT '{0}',SDetailID,getdate (),Flag,STypeFullName,SupTypeFullName,STypeID,SupTypeID,ExecutePoliciesOfTime,PendingPoliciesOfTime,IntentionDegree,NumberofCustomers,LimitGift,DiscountRatio,Details,LimitGift2 FROM ImportWaysOfGiving WHERE Flag <= 2", billId) +
                 string.Format("INSERT INTO Promo_PTO_P (BillNumberID, GoodsID, GiftNumber, GiftAmount, ConversionFactor, CheXiaoID, XiaPiID, IsCheck, GoodsPackSpec, GoodsOfState, GoodsOfType, PromoReplaceSql, PromoReplaceSqlTitle) SELECT '{0}',GoodsID, GiftNumber, GiftAmount, FigureGS, CheXiaoID, XiaPiID, IsCheck, GoodsPackSpec, GoodsOfState, GoodsOfType, PromoReplaceSql, PromoReplaceSqlTitle FROM Promo_P WHERE BillNumberID = '{0}'", billId);
@@ -195,7 +195,7 @@ namespace DBUtility.WEBEditionName
             string[] strArr = check.Split(',');
             string strSql = string.Format(@"insert PromoOthers (LoginID,ChangeGoods,GoodsCount,DateStart,DateEnd,Tiem,Time2,CuXiaoDesge,Fall,BillNumberID,PromoID)
                 values('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}')",
-                EscapeSqlValue(txtbfullname), EscapeSqlValue(check), strArr.Length, EscapeSqlValue(pmStartDate), EscapeSqlValue(pmEndDate), EscapeSqlValue(strdatename), EscapeSqlValue(enddatename), EscapeSqlValue(rsRemark), SavePromoPtype(billnumberId, DBName), EscapeSqlValue(billnumberId), EscapeSqlValue(DBName));
+                EscapeSqlValue(LoginId), EscapeSqlValue(check), strArr.Length, EscapeSqlValue(pmStartDate), EscapeSqlValue(pmEndDate), EscapeSqlValue(strdatename), EscapeSqlValue(enddatename), EscapeSqlValue(rsRemark), SavePromoPtype(billnumberId, DBName), EscapeSqlValue(billnumberId), EscapeSqlValue(billNid));
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
         }
         /// <summary>
@@ -310,7 +310,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool UpdateOne(string imie, string VirualName, string DbName)
         {
-            string str = "Select COUNT(BTypeIMEI) AS ID FROM BType inner join DT_User dt" + EscapeSqlValue(imie) + " ";
+            string str = "Select COUNT(BTypeIMEI) AS ID FROM BType inner join DT_User dt on dt.UserID=BType.UserID ";
             str += "WHERE (BType.BTypeIMEI = '" + EscapeSqlValue(imie) + "' AND  dt.SqlTNCode ='null')";
             return (DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(str) >= 0) ? true : false;
         }
@@ -342,7 +342,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append("[PromoGive3] [numeric](18, 2) NULL DEFAULT ((0)),");
             strSql.Append("CONSTRAINT [PK_Promo_P_List] PRIMARY KEY CLUSTERED");
             strSql.Append("(");
-            strSql.Append("[BillNumberID] ASC");
+            strSql.Append("[BillNumberID] ASC, [PromoGoodsID] ASC, [PromoGoodsUnitID] ASC");
             strSql.Append(")");
             strSql.Append("WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]");
             strSql.Append(") ON [PRIMARY]");
@@ -361,8 +361,8 @@ namespace DBUtility.WEBEditionName
             }
             string sqlstr = string.Format("SELECT * FROM (SELECT ROW_NUMBER ()"
                 + " OVER (ORDER BY Promo_P_List_Give.PromoGoodsID ASC) AS rowcount,Promo_P_List_Give.RuleID,Promo_P_List_Give.PromoGoodsID,"
-                + " PromoGive1,PromoGive2,PromoGive3 FROM Promo_P_List_Give ) as PromoGive WHERE PromoGive.rowcount BETWEEN {0} AND {1}", page + 1, page + pagesize);
-            count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell("select count(BillNumberID) from Promo_P_List_Give");
+                + " PromoGive1,PromoGive2,PromoGive3 FROM Promo_P_List_Give WHERE Promo_P_List_Give.BillNumberID='{2}') as PromoGive WHERE PromoGive.rowcount BETWEEN {0} AND {1}", page + 1, page + pagesize, EscapeSqlValue(billNid));
+            count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(string.Format("select count(BillNumberID) from Promo_P_List_Give where BillNumberID='{0}'", EscapeSqlValue(billNid)));
 
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sqlstr).Tables[0];
         }
