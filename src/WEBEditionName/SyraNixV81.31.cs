@@ -222,20 +222,12 @@ namespace DBUtility.WEBEditionName
                 for (int i = 0; i < reportdetadt.Rows.Count; i++)
                 {
                     sbinsert.Append("insert into belrator_UpimageTemp(");                                //拼接sql语句
-                    sbinsert.Append("ImgIn,Times,Logname,TypeName,Address)");
+                    sbinsert.Append("ImgIn,Times,Logname,TypeName)");
                     sbinsert.Append(" values(");
                     sbinsert.Append("'SQL30" + EscapeSqlValue(reportdetadt.Rows[i]["ImgIn"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["SQL32"].ToString()) + "',");
-                    // Date fills the third column here, where the category method uses billdate
-                    // instead.
-                    sbinsert.Append("'" + EscapeSqlValue(Date) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["billdate"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["viewId"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["TypeName"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Logname"].ToString()) + "',");
                     sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Times"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["billdate"].ToString()) + "',");
-                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["billdate"].ToString()) + "'");
+                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["Logname"].ToString()) + "',");
+                    sbinsert.Append("'" + EscapeSqlValue(reportdetadt.Rows[i]["TypeName"].ToString()) + "'");
                     sbinsert.Append(");");
                 }
 
@@ -249,7 +241,7 @@ namespace DBUtility.WEBEditionName
             bool reso = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sbselect.ToString()) > 0 ? true : false;
 
             sbselect = new StringBuilder();
-            sbselect.Append("SQLSELECT * FROM (SQLSELECT 0 viewId,a.TypeName viewName,a.Times billdate FROM belrator_UpimageTemp a   GROUP BY a.TypeName,a.Times ORDER BY a.Times ASC) d WHERE d.billdate not IN (SQLSELECT billdate FROM belrator_UpimageTable WHERE viewId='1') ORDER BY d.billdate  ");
+            sbselect.Append("SQLSELECT * FROM (SQLSELECT a.ImgIn viewId,a.TypeName viewName,a.Times billdate FROM belrator_UpimageTemp a   GROUP BY a.TypeName,a.Times ORDER BY a.Times ASC) d WHERE d.billdate not IN (SQLSELECT billdate FROM belrator_UpimageTable WHERE viewId='1') ORDER BY d.billdate  ");
             DataTable reportdt = SQLDBManger.getDbHelper(DbName).Query(sbselect.ToString()).Tables[0];
 
             List<Belrator_UpimageModel> reportlist = new List<Belrator_UpimageModel>();
