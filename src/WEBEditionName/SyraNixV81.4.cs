@@ -213,7 +213,7 @@ namespace DBUtility.WEBEditionName
                         + leftJoin + "tbsysrights c on a.GoodsPriceRightsTypeId=" + rightsTypeColumn + " "
                         + leftKeyword + "join tbsysrights u on u.RightsTypeId=c.RightsTypeId "
                         + userFilter + "u.userid "
-                        + leftKeyword + "join tbsysrights s on s.userid='" + EscapeSql(UserId) + "' where a.CommonCode='0' and a.ComTypeCode<>''"
+                        + leftKeyword + "join tbsysrights s on s.ComTypeCode=a.ComTypeCode and s.userid='" + EscapeSql(UserId) + "' where a.CommonCode='0' and a.ComTypeCode<>''"
                         + where + " and a.Status=0 Order by " + rightsTypeColumn);
                 }
             }
