@@ -38,7 +38,7 @@ namespace DBUtility.WEBEditionName
             {
                 if (count.Equals("1"))
                 {
-                    sbn.Append("UPDATE PriceType SET UseScale=0,RankCount=CONVERT(INT,PriceType.PriceType.value('." + ptypeid + "[1]','nvarchar(50)'),0), PriceType.modify('replace value of .[1] with "
+                    sbn.Append("UPDATE PriceType SET UseScale=0,RankCount=CONVERT(INT,PriceType.PriceType.value('.[1]','nvarchar(50)'),0), PriceType.modify('replace value of .[1] with "
                     + "if ( sql:column(\"RankCount\") < sql:column(\"RankCount3\") )then (if (sql:column(\"RankCount3\") = 0 )then sql:column(\"RankCount\") else sql:column(\"RankCount3\"))"
                     + "else sql:column(\"RankCount\")')"
                     + " WHERE ptypeid='" + ptypeid + "' and  PriceType LIKE '普通价%'");
@@ -58,7 +58,7 @@ namespace DBUtility.WEBEditionName
             }
             else if (rows == 1)
             {
-                sbn.Append("UPDATE PriceType SET UseScale=0,RankCount=CONVERT(INT,PriceType.PriceType.value('." + ptypeid + "[1]','nvarchar(50)'),0), PriceType.modify('replace value of .[1] with "
+                sbn.Append("UPDATE PriceType SET UseScale=0,RankCount=CONVERT(INT,PriceType.PriceType.value('.[1]','nvarchar(50)'),0), PriceType.modify('replace value of .[1] with "
                     + "if ( sql:column(\"RankCount\") < sql:column(\"RankCount3\") )then (if (sql:column(\"RankCount3\") = 0 )then sql:column(\"RankCount\") else sql:column(\"RankCount3\"))"
                     + "else sql:column(\"RankCount\")')"
                     + " WHERE  PriceType LIKE '普通价%'");
