@@ -61,7 +61,7 @@ namespace DBUtility.WEBEditionName
                 sbn.Append("UPDATE PriceType SET UseScale=0,RankCount=CONVERT(INT,PriceType.PriceType.value('.[1]','nvarchar(50)'),0), PriceType.modify('replace value of .[1] with "
                     + "if ( sql:column(\"RankCount\") < sql:column(\"RankCount3\") )then (if (sql:column(\"RankCount3\") = 0 )then sql:column(\"RankCount\") else sql:column(\"RankCount3\"))"
                     + "else sql:column(\"RankCount\")')"
-                    + " WHERE  PriceType LIKE '普通价%'");
+                    + " WHERE ptypeid='" + ptypeid + "' and  PriceType LIKE '普通价%'");
             }
             else
             {
