@@ -221,7 +221,7 @@ namespace DBUtility.WEBEditionName
 				(
 				    SELECT *, ROW_NUMBER() OVER(ORDER BY importtime desc,guid) AS RowNumber FROM RightsGroup where Array='{2}' 
 				)
-				 AS a WHERE a.RowNumber>={0}*{1} AND a.RowNumber<(({0}*{1}+{1}+1)-1)", pagesize, page, "物流系统");
+				 AS a WHERE a.RowNumber>{0}*{1} AND a.RowNumber<=({0}*{1}+{0})", pagesize, page, "物流系统");
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql).Tables[0];
         }
@@ -289,7 +289,7 @@ namespace DBUtility.WEBEditionName
 				(
 				    SELECT *, ROW_NUMBER() OVER(ORDER BY guid) AS RowNumber FROM RightsGroup WHERE Array='联盟系统'
 				)
-				 AS a WHERE a.RowNumber>={0}*{1} AND a.RowNumber<(({0}*{1}+{1})-1)", pagesize, page);
+				 AS a WHERE a.RowNumber>{0}*{1} AND a.RowNumber<=({0}*{1}+{0})", pagesize, page);
 
             string sqlCount = string.Format(@"select count(*) from RightsGroup where Array='联盟系统'");
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlCount);
@@ -314,7 +314,7 @@ namespace DBUtility.WEBEditionName
 				(
 				    SELECT a.*,ROW_NUMBER() OVER(ORDER BY a.guid) AS RowNumber FROM rightsGroup AS a WHERE 1=1 {0}
 				)
-				 AS a WHERE a.RowNumber>={1}*{2} AND a.RowNumber<(({1}*{2}+{1})-1)", strWhere, pagesize, page));
+				 AS a WHERE a.RowNumber>{1}*{2} AND a.RowNumber<=({1}*{2}+{1})", strWhere, pagesize, page));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
