@@ -346,12 +346,12 @@ namespace DBUtility.WEBEditionName
             //删除角色
             string strSql = string.Format(@"update LimitRalation set LimitID= '0' where LimitID = '{0}'", id);
 
-            if (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0)
+            if (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) >= 0)
             {
 
                 strSql = string.Format(@"delete from RightsGroup where id = '{0}'", id);
                 int i = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
-                return true;
+                return i > 0;
 
             }
 
