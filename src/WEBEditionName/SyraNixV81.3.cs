@@ -388,7 +388,7 @@ FROM Limits  where machinetype='物流系统';
             if (result)
             {
                 //保存权限默认
-                strSql = string.Format(@"insert into LimitRalation (LimitId, LoginId, LoginLimits) values ('{0}', 'admin', '')", limitCode);
+                strSql = string.Format(@"insert into LimitRalation (LimitId, LoginId, LoginLimits) select id, 'admin', '' from RightsGroup where LimitCode = '{0}'", limitCode);
                 return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0 ? true : false;
             }
             return result;
