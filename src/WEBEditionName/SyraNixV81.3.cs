@@ -477,9 +477,7 @@ FROM Limits  where machinetype='联盟系统后台' and SetUp='false'
 (select distinct at.atypeid from RightsGroupRel as rg
  inner join FastSetRightsGroup as fr on fr.AccountID=rg.AccountID 
  inner join atype as at on at.atypeid=rg.types 
- where rg.AccountID='
-"+userid+@"
-' and (fr.FoodSettings='''1'''
+ where rg.AccountID='"+userid+@"' and (fr.FoodSettings='''1'''
 or fr.InventorySettings='''1'''
 or fr.PriceSettings='''1'''
 or fr.ClientSettings='''1'''
@@ -493,9 +491,7 @@ select * from atype where parentid=
 (select distinct at.atypeid from RightsGroupRel as rg
  inner join FastSetRightsGroup as fr on fr.AccountID=rg.AccountID 
  inner join atype as at on at.atypeid=rg.types 
- where rg.AccountID='
-"+userid+@"
-' and (fr.RouteMArk='''1'''
+ where rg.AccountID='"+userid+@"' and (fr.RouteMArk='''1'''
 or fr.RouteAppMarker='''1'''))
 
 ");
