@@ -50,7 +50,7 @@ namespace DBUtility.WEBEditionName
             else if (!string.IsNullOrEmpty(OperationType) && OperationType.Equals("UPDATE"))
             {
                 str_sql.Append("update [DataTransaction].dbo.userlevel set billtype='A' where loginid='" + EscapeSqlText(LoginID) + "';");
-                str_sql.Append("update [DataTransaction].dbo.sysEmployee set LoginID='" + EscapeSqlText(LoginID) + "',LoginName='" + EscapeSqlText(LoginName) + "',empre='" + EscapeSqlText(sZHName[0]) + "',empore='" + EscapeSqlText(sZHName[1]) + "',loginet='" + EscapeSqlText(sZHName[0]) + "," + EscapeSqlText(sZHName[1]) + "',password='" + EscapeSqlText(PassWord) + "',comment='" + EscapeSqlText(Comment) + "' where [LoginID]='" + EscapeSqlText(LoginID) + "';");
+                str_sql.Append("update [DataTransaction].dbo.sysEmployee set LoginID='" + EscapeSqlText(LoginID) + "',LoginName='" + EscapeSqlText(LoginName) + "',empre='" + EscapeSqlText(sZHName[0]) + "',empore='" + EscapeSqlText(sZHName[1]) + "',loginet='" + EscapeSqlText(loginset) + "',password='" + EscapeSqlText(PassWord) + "',comment='" + EscapeSqlText(Comment) + "' where [LoginID]='" + EscapeSqlText(LoginID) + "';");
                 str_sql.Append("ALTER LOGIN [" + EscapeSqlName(LoginID) + "] WITH DEFAULT_DATABASE = [SyraNixV5];ALTER LOGIN [" + EscapeSqlName(LoginID) + "] WITH CHECK_POLICY = OFF;");
                 str_sql.Append("USE SyraNixV5;DROP USER [" + EscapeSqlName(LoginID) + "];CREATE USER [" + EscapeSqlName(LoginID) + "];");
                 str_sql.Append("ALTER ROLE [db_owner] ADD MEMBER [" + EscapeSqlName(LoginID) + "];ALTER USER [" + EscapeSqlName(LoginID) + "] WITH DEFAULT_SCHEMA = [dbo];");
