@@ -42,7 +42,7 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(OperationType) && OperationType.Equals("NEW"))
             {
                 str_sql.Append("INSERT INTO [DataTransaction].dbo.sysEmployee(sysType,LoginID,LoginName,empre,empore,password,loginet,sdttime,comment,State)VALUES('"
-                    + SysType + "','" + EscapeSqlText(LoginID) + "','" + EscapeSqlText(LoginName) + "','" + EscapeSqlText(sZHName[0]) + "','" + EscapeSqlText(sZHName[1]) + "','" + EscapeSqlText(PassWord) + "','" + EscapeSqlText(sZHName[0]) + "," + EscapeSqlText(sZHName[1]) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','" + EscapeSqlText(Comment) + "','0');");
+                    + SysType + "','" + EscapeSqlText(LoginID) + "','" + EscapeSqlText(LoginName) + "','" + EscapeSqlText(sZHName[0]) + "','" + EscapeSqlText(sZHName[1]) + "','" + EscapeSqlText(PassWord) + "','" + EscapeSqlText(loginset) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','" + EscapeSqlText(Comment) + "','0');");
                 str_sql.Append("delete from [DataTransaction].dbo.userlevel where loginid='" + EscapeSqlText(LoginID) + "';" +
                     "USE SyraNixV5;IF DATABASE_PRINCIPAL_ID(N'" + EscapeSqlText(LoginID) + "') IS NOT NULL DROP USER [" + EscapeSqlName(LoginID) + "];");
                 str_sql.Append(string.Format("insert into [DataTransaction].dbo.userlevel(loginid ,inputtime,billtype) values('" + EscapeSqlText(LoginID) + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','A');"));
