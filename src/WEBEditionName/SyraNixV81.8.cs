@@ -210,7 +210,7 @@ namespace DBUtility.WEBEditionName
             string str_sql = "SELECT COUNT(0) FROM [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID left join [dbo].syssendnumber y on h.Num=y.num where " + @where;
             count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(str_sql).ToString());
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format("select s.empore,y.vipnum,h.Num,h.recdate from  [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID left join [dbo].syssendnumber y on h.Num=y.num WHERE convert(NVARCHAR(10),Recdate,111)icode in (select top {1} icode from (select ROW_NUMBER() OVER( ORDER BY h.Num desc) rn,convert(NVARCHAR(10),h.Recdate,111) as icode from  [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID  left join [dbo].syssendnumber y on h.Num=y.num where {0}) as A where rn>{2} ORDER BY icode desc ) ", @where, pagesize, page));
+            strSql.Append(string.Format("select s.empore,y.vipnum,h.Num,h.recdate from  [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID left join [dbo].syssendnumber y on h.Num=y.num WHERE convert(NVARCHAR(10),Recdate,111) in (select top {1} icode from (select ROW_NUMBER() OVER( ORDER BY h.Num desc) rn,convert(NVARCHAR(10),h.Recdate,111) as icode from  [SyraNixV5]..hiddevice h left join sysemployee s on h.icode=s.LoginID  left join [dbo].syssendnumber y on h.Num=y.num where {0}) as A where rn>{2} ORDER BY icode desc ) ", @where, pagesize, page));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
