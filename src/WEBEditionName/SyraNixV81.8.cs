@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
             string str_sql = @"select count(0) from [DataTransaction].dbo.vwcountpeople";
             count = int.Parse(SQLDBManger.getDbHelper(DBName).GetFirstCell(str_sql).ToString());
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("SELECT Num,Flag from [DataTransaction].dbo.vwcountpeople WHERE CONVERT(varchar,Num)icode in (select top " + pagesize + @" icode from (select ROW_NUMBER() OVER( ORDER BY icode desc) rn,icode from [DataTransaction].dbo.vwcountpeople ) as A where rn>" + page + " ORDER BY icode desc )");
+            strSql.Append("SELECT Num,Flag from [DataTransaction].dbo.vwcountpeople WHERE CONVERT(varchar,Num) in (select top " + pagesize + @" icode from (select ROW_NUMBER() OVER( ORDER BY icode desc) rn,icode from [DataTransaction].dbo.vwcountpeople ) as A where rn>" + page + " ORDER BY icode desc )");
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         /// <summary>
