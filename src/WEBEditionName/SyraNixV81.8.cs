@@ -265,7 +265,7 @@ namespace DBUtility.WEBEditionName
         public override bool SaveSetting(string DBName, string TypeName, string TypeValues)
         {
             StringBuilder query_Sql =
-                new StringBuilder(string.Format(@"update [dbo].sysfrontdesk set Values = '{0}' where Tpye = '{1}'", EscapeSqlText(TypeValues), EscapeSqlText(TypeName)));
+                new StringBuilder(string.Format(@"update [dbo].sysfrontdesk set [Values] = '{0}' where Tpye = '{1}'", EscapeSqlText(TypeValues), EscapeSqlText(TypeName)));
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(query_Sql.ToString()) > 0)
             {
                 return true;
