@@ -310,6 +310,7 @@ namespace DBUtility.WEBEditionName
                         }
                     }
                 }
+                if (strpTypeid.Contains("(fullSpell in")) strpTypeid += ")";
                 // Each matching barcode row becomes one order item with a new id, quantity 1 and
                 // price 0, all linked to billNid.
                 string sbsql = String.Format(@"select newid(),ptypeid,1,0,'{1}' from PTypeBarInfo where 1=1 and fullflag=1 {0}", strpTypeid, QuoteSafe(billNid));
