@@ -209,11 +209,11 @@ namespace DBUtility.WEBEditionName
 			{
 				if (selType.Equals("rsfw"))
 				{
-					condition = string.Format(" and dbo.fun_getSPelling(OAPName) like '%{0}%' ", nameORcode.Replace("'", "''"));
+					condition += string.Format(" and dbo.fun_getSPelling(OAPName) like '%{0}%' ", nameORcode.Replace("'", "''"));
 				}
 				else
 				{
-					condition = string.Format(" and (dbo.fun_getSPelling(OCode) like '%{0}%' or dbo.fun_getSPelling(OName) like '%{0}%') ", nameORcode.Replace("'", "''"));
+					condition += string.Format(" and (dbo.fun_getSPelling(OCode) like '%{0}%' or dbo.fun_getSPelling(OName) like '%{0}%') ", nameORcode.Replace("'", "''"));
 				}
 			}
             string strsql = "select * from (select ROW_NUMBER() over(order by OCode) as rowindex,* from OttypeTopO where 1=1 " + condition + ") t  where rowindex between " + (page + 1) + " and " + (page + pagesize);
@@ -242,11 +242,11 @@ namespace DBUtility.WEBEditionName
 			{
 				if (selType.Equals("rsfw"))
 				{
-					parconditton = string.Format(" and dbo.fun_getSPelling(OAPName) like '%{0}%' ", nameORcode.Replace("'", "''"));
+					condition = string.Format(" and dbo.fun_getSPelling(OAPName) like '%{0}%' ", nameORcode.Replace("'", "''"));
 				}
-				else if (selType.Equals("cwfw"))
+				else
 				{
-					parconditton = string.Format(" and (dbo.fun_getSPelling(OCode) like '%{0}%' or dbo.fun_getSPelling(OName) like '%{0}%') ", nameORcode.Replace("'", "''"));
+					condition = string.Format(" and (dbo.fun_getSPelling(OCode) like '%{0}%' or dbo.fun_getSPelling(OName) like '%{0}%') ", nameORcode.Replace("'", "''"));
 				}
 			}
 			string sqlStr = string.Format("select count(1) from OttypeTopO where 1=1 {0} {1}", condition, parconditton);
