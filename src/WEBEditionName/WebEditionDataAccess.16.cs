@@ -24,7 +24,7 @@ namespace DBUtility.WEBEditionName
                 {
                     // Each row adds two statements: an Emp row and an Att_Security row with PCode
                     // set to the same EmpID. Both go to the server in one batch.
-                    strSql.Append("insert into Emp(Parid,ID,FullName,Station,IsBranchAdmin,WorkDate,CountKepp,Comment,Tel,Valid,S_ID) " +
+                    strSql.Append("insert into Emp(Parid,ID,FullName,IsBranchAdmin,WorkDate,CountKepp,Station,Comment,Tel,Valid,S_ID) " +
                                   "values('002','" + EscapeSqlLiteral(dt.Rows[i]["EmpID"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpName"].ToString())
                                   + "',0,'" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','5','" + EscapeSqlLiteral(dt.Rows[i]["EmpPosition"].ToString()) + "','" + EscapeSqlLiteral(dt.Rows[i]["EmpName"].ToString()) + "','13943','1','LogicSys.SuperUser'); ");
                     //插入Att_Security
