@@ -262,10 +262,6 @@ namespace DBUtility.WEBEditionName
             {
                 strWhere.Append("and title like '%" + EscapeSqlLiteral(title) + "%' "  );
             }
-            else
-            {
-                    strWhere.Append("order by title");
-            }
             #endregion
             #region 统计记录数
             StringBuilder strCount = new StringBuilder();
