@@ -480,7 +480,7 @@ namespace DBUtility.WEBEditionName
                                                                       union                     
                                                                      select  t1.num as x7      from t_cap_ptypeNub t1 inner join ptype t99 on t1.numon =t99.num   where t1.numon='{1}' 
                                                                   )v7                  
-                                                                  union {0}
+                                                                  union select x7, 0 from ({0}) g(x7)
                                                                  )  a    inner join dbo.ptype c on a.nums=c.num                                 
                                                         ) b", strOldNo, SqlEscape(btypeid));
                 DataTable dtLevel = SQLDBManger.getDbHelper(DBName).Query(sqlsel).Tables[0];
