@@ -32,11 +32,11 @@ namespace DBUtility.WEBEditionName
             }
 
             //-----查询总数
-            string sql_count = string.Format(@"SELECT CusIDNum FROM [dbo].[ViewCusBaiFang]
+            string sql_count = string.Format(@"SELECT [ViewCusBaiFang].CusIDNum FROM [dbo].[ViewCusBaiFang]
 LEFT  JOIN (select  CusIDNum,MAX(backid) MAXBACKID from [ViewCusBaiFang]
-GROUP BY [CusIDNum]) a on [CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
+GROUP BY [CusIDNum]) a on [ViewCusBaiFang].[CusIDNum]=a.CusIDNum  and backid=a.MAXBACKID
 where 1=1{0}
-GROUP BY CusIDNum
+GROUP BY [ViewCusBaiFang].CusIDNum
 UNION ALL
 SELECT  cusidnum  FROM CustomerInfo WHERE 1=1{1}", strWhere, strWhere_TotalCount);
             count = SQLDBManger.getDbHelper(DBName).Query(sql_count).Tables[0].Rows.Count;
