@@ -316,7 +316,7 @@ namespace DBUtility.WEBEditionName
                     secst.AppendFormat(@"and year(CreateTime)={0} and month(CreateTime)={1}", ye, mo);
                 }
 
-                dates = @" and convert(varchar(7),Punch_Time,120)=convert(varchar(7),ri.Completed_Time ,120)";
+                dates = @" and (convert(varchar(7),Punch_Time,120)=convert(varchar(7),ri.Completed_Time ,120)";
                 // 获取时间
                 DataTable time = GetDayRecords("近2个月", nowDate, DBName);
                 if (time.Rows.Count > 0)
@@ -328,6 +328,7 @@ namespace DBUtility.WEBEditionName
                                 time.Rows[i]["dates"].ToString() + "'),120)=convert(varchar(7),Punch_Time,120) and convert(varchar(7),Punch_Time,120)<=convert(varchar(7),ri.Completed_Time,120)  ) ";
                     }
                 }
+                dates = dates + ")";
 
             }
             else if (aType == "false")
