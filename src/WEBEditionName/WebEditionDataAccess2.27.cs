@@ -209,7 +209,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = "COMPANYTABLENAME";
             }
             //连接数据源
-            string[] data = { "update COMPANYTABLENAME set parentguid = '", EscapeSqlText(upid), "' where deleted=0 and guid='", EscapeSqlText(Guid) ,"' and  customertype='2' and used<2", VirualName };
+            string[] data = { "update ", VirualName, " set parentguid = '", EscapeSqlText(upid), "' where deleted=0 and guid='", EscapeSqlText(Guid) ,"' and  customertype='2' and used<2" };
             string strSql = string.Concat(data);
             int iResult = SQLDBManger.getDbHelper(DbName).ExecuteSql(strSql);
             return (iResult > 0 ? true : false);
