@@ -352,7 +352,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool InsertCheckPtypeCode(string ptypeCode, string ptypeName, string DBName)
         {
-            string[] parts = new string[7] { "select count(PId) from ZGZKind where Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "')and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", ptypeName, "'))" };
+            string[] parts = new string[7] { "select count(PId) from ZGZKind where Pcode='", EscapeSqlLiteral(ptypeCode), "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", EscapeSqlLiteral(ptypeName), "')and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", EscapeSqlLiteral(ptypeName), "'))" };
             string sql = string.Concat(parts);
             return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql) > 0;
         }
@@ -383,7 +383,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool EditCheckPtypeCode(string ptypeId, string ptypeCode, string ptypeName, string DBName)
         {
-            string[] parts = new string[8] { "select count(PId) from ZGZKind where (Pcode='", ptypeCode, "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", ptypeName, "') and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", ptypeName, "'))) and PId!=", ptypeId };
+            string[] parts = new string[8] { "select count(PId) from ZGZKind where (Pcode='", EscapeSqlLiteral(ptypeCode), "' or (Pname=(select Pname from ZGZKindGroup where PgroupId='", EscapeSqlLiteral(ptypeName), "') and Pgroupcode=(select Pgroupcode from ZGZKindGroup where PgroupId='", EscapeSqlLiteral(ptypeName), "'))) and PId!=", ptypeId };
             string sql = string.Concat(parts);
             return (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql) > 0;
         }
@@ -400,7 +400,7 @@ namespace DBUtility.WEBEditionName
         public override bool EditPtypeGroup(string ptypeId, string ptypeCode, string ptypeName, string comment, string DBName)
         {
             string sql = "update ZGZKind set Pcode='{0}',Pname=(select Pname from  ZGZKindGroup where PgroupId='{1}'),Pgroupcode=(select Pgroupcode from  ZGZKindGroup where PgroupId='{1}'),Comment ='{2}'  where PId={3}";
-            object[] args = new object[4] { ptypeCode, ptypeName, comment, ptypeId };
+            object[] args = new object[4] { EscapeSqlLiteral(ptypeCode), EscapeSqlLiteral(ptypeName), EscapeSqlLiteral(comment), ptypeId };
             sql = string.Format(sql, args);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
