@@ -310,9 +310,9 @@ namespace DBUtility.WEBEditionName
                 }
             }
             sb = new StringBuilder();
-            sb.Append("delete from Belrator_paixu");
-            // As in the customer path, only the summary table is cleared; the staged order rows
-            // stay for later calls.
+            sb.Append("delete from Belrator_paixu ;delete from Belrator_uploadbillorder");
+            // As in the customer path, both the summary table and the staged order rows are
+            // cleared, so the next call reads only its own rows.
             back = (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sb.ToString()) > 0) ? true : false;
 
             return list;
