@@ -247,15 +247,14 @@ namespace DBUtility.WEBEditionName
                     billWhere = string.Concat(billWhere, " and BillNumber='", SqlText(btypeId), "'");
                     empWhere = string.Concat(empWhere, " and BillNumber='", SqlText(btypeId), "'");
                 }
-                // Each filter fragment begins with " and", so the "where {0} {1} and Row..." text
-                // depends on at least one filter being present.
+                // Each filter fragment begins with " and", so the where text starts with 1=1.
                 if (string.IsNullOrEmpty(firstEmpId) || table.Rows[0]["Empid"].ToString().Contains("'"))
                 {
                     // Rows are selected from page+1 through page+pagesize, so page is used as a
                     // row offset, not a page number. For example, page 20 with pagesize 10 gives
                     // rows 21 to 30.
                     strSql = string.Format("select EmpId as billID,EmpCode as billNumber,EmpName as userID,parentId as relative, BillID as saleType,totalAmount as amount, totalPrice as price,typeId,typeCode,typeName,\r\n"
-                        + "isSame, EmpName from (  select ROW_NUMBER() Over(Order By Empid) As Row,EmpId,EmpCode,EmpName,BillID,totalAmount,totalPrice,typeId,typeCode,typeName,isSame from allTable) T  where {0} {1}  and Row>= {2} and Row<={3}   Order By Empid", new object[] { billWhere, empWhere, page + 1, page + pagesize });
+                        + "isSame, EmpName from (  select ROW_NUMBER() Over(Order By Empid) As Row,EmpId,EmpCode,EmpName,BillID,totalAmount,totalPrice,typeId,typeCode,typeName,isSame from allTable) T  where 1=1 {0} {1}  and Row>= {2} and Row<={3}   Order By Empid", new object[] { billWhere, empWhere, page + 1, page + pagesize });
                 }
                 else
                 {
@@ -270,14 +269,13 @@ namespace DBUtility.WEBEditionName
                         // The first comma-separated part of min(EmpId) is inserted unquoted, both
                         // as the ROW_NUMBER sort expression and in the IN list.
                         strSql = string.Format("select EmpId as billID,EmpCode as billNumber,EmpName as userID,parentId as relative, BillID as saleType,totalAmount as amount, totalPrice as price,typeId,typeCode,typeName,\r\n"
-                            + "isSame, EmpName from (  select ROW_NUMBER() Over(ORDER BY {0} ) As Row,* from allTable where EmpId in ({0})) T where  {1} {2} and Row>= {3} and Row<={4}   Order By Empid", new object[] { minEmpId, billWhere, empWhere, page + 1, page + pagesize });
+                            + "isSame, EmpName from (  select ROW_NUMBER() Over(ORDER BY {0} ) As Row,* from allTable where EmpId in ({0})) T where 1=1 {1} {2} and Row>= {3} and Row<={4}   Order By Empid", new object[] { minEmpId, billWhere, empWhere, page + 1, page + pagesize });
                     }
                 }
                 table = SQLDBManger.getDbHelper(DbName).Query(strSql).Tables[0];
             }
-            // empWhere begins with " and" with no where before it, so any non-empty filter follows
-            // the alias T directly.
-            string countSql = string.Format("SELECT * FROM allTable T {0} ", empWhere);
+            // empWhere begins with " and", so it follows a where 1=1 after the alias T.
+            string countSql = string.Format("SELECT * FROM allTable T where 1=1 {0} ", empWhere);
             DataTable countTable = SQLDBManger.getDbHelper(DbName).Query(countSql).Tables[0];
             count = countTable.Rows.Count;
             return table;
