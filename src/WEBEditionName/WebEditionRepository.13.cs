@@ -48,7 +48,7 @@ namespace DBUtility.WEBEditionName
             if (dt.Rows.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
-                if (string.IsNullOrEmpty(dt.Rows[0]["lodeid"].ToString()))
+                if (string.IsNullOrEmpty(dt.Rows[0]["cusSort"].ToString()))
                 {
                     int num = 0;
                     for (int i = 0; i < dt.Rows.Count; i++)
