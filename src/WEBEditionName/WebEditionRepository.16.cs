@@ -59,13 +59,13 @@ namespace DBUtility.WEBEditionName
             // Month length decides which date columns are cleared and inserted; for example
             // 2024-02 gives 29 days.
             int days = System.Threading.Thread.CurrentThread.CurrentUICulture.Calendar.GetDaysInMonth(year, m);
-            // The dayflag fields only matter through dayflag3, which names the single extra date
-            // column used in the insert.
+            // The dayflag fields only matter through dayflag3, which names the extra date
+            // columns used in the insert.
             if (days == 30)
             {
                 dayflag1 = "DATE31";
                 dayflag2 = "DATE30";
-                dayflag3 = "DATE28";
+                dayflag3 = "DATE29,DATE30";
                 dayflag4 = "DATE29";
             }
             else if (days == 29)
@@ -79,7 +79,7 @@ namespace DBUtility.WEBEditionName
             {
                 dayflag1 = "DATE30";
                 dayflag2 = "DATE31";
-                dayflag3 = "DATE29";
+                dayflag3 = "DATE29,DATE30,DATE31";
                 dayflag4 = "DATE28";
             }
             StringBuilder builder11 = new StringBuilder();
@@ -320,7 +320,7 @@ namespace DBUtility.WEBEditionName
                 {
                     // Days 29 to 31 are quoted separately because the insert column list is fixed
                     // up to date28 and extended by dayflag3 only. For a 30 or 31 day month
-                    // dayvalues holds two or three values, while dayflag3 adds one column, so the
+                    // dayvalues holds two or three values, and dayflag3 adds as many columns, so the
                     // counts must stay aligned with the column list.
                     if (days == 30)
                     {
