@@ -394,11 +394,11 @@ namespace DBUtility.WEBEditionName
             // count is the full row count of LingQianTable, taken before paging, so callers can
             // size the pager.
             count = dtt.Rows.Count;
-            // The page window starts at workday + page + 1 and ends at page + pagesize, so page is
-            // a row offset rather than a page number; with workday 0, page 20 and pagesize 10 it
+            // The page window starts at page + 1 and ends at page + pagesize, so page is
+            // a row offset rather than a page number; with page 20 and pagesize 10 it
             // returns rows 21 to 30 ordered by ke_hao.
             sqlFrist1 = @"select * from(SELECT LingQianTable.*, row_number() over(Order By LingQianTable.ke_hao asc) as rowNumber 
-	 FROM LingQianTable ) as t where t.rowNumber between " + workday + "+" + (page + 1) + @"
+	 FROM LingQianTable ) as t where t.rowNumber between " + (page + 1) + @"
                 and " + (page + pagesize);
             dtt = SQLDBManger.getDbHelper(DBName).Query(sqlFrist1).Tables[0];
             StringBuilder builder14 = new StringBuilder();
