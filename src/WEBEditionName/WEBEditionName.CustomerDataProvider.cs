@@ -23,7 +23,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetLodeCusListByLodeid(string where, string billid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select * from (" + where + ") where BILLID='" + (billid ?? string.Empty).Replace("'", "''") + "' order by RN");
+            strSql.Append("select * from (" + where + ") t where BILLID='" + (billid ?? string.Empty).Replace("'", "''") + "' order by RN");
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
