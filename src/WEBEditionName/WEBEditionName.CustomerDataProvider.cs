@@ -75,7 +75,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
 
-            strwhere = strwhere.Remove(strwhere.Length - 3, 3);
+            strwhere = strwhere.Remove(strwhere.Length - (strwhere.EndsWith("and ") ? 4 : 3));
 
             strSql.Append("select WEBOrderMainID,hd.phelpid, BILLID,hd.PHelpName,hd.PInBillID,RIGHT('000' + convert(varchar(100),ROW_NUMBER() OVER (ORDER BY BILLID DESC)),3) as RN,PDeAddress, InvName,mb.PCompanyName,InvSpec,CreateDate, CustomerID,CashDiscount, PImportType,InvType,InvTimes ,pCustomerName,PTransType,PIssueBusType into #temp From dbo.T_WEBOrderMainHD hd left join dbo.T_OutBusinessHD ohd on ohd.PInBillID=hd.BILLID   left join t_inventory i on i.invid=ohd.invid left join T_MRelationSHD MB on MB.PCompanyNO=hd.PCompanyNO where (" + strwhere + ") and BILLID='" + (billid ?? string.Empty).Replace("'", "''") + "' and isnull(ohd.PIfDoneBill,0)=0;" +
                            "select WEBOrderMainDetailID, WEBOrderMainID, BILLID,hd.InvID, hd.InvTimes,InvPrice,PayKindNum, FiToTal,Fimony,FMemo,RN from dbo.T_WEBOrderMainBD hd left join (select * from #temp) ht on hd.WEBOrderMainID=ht.WEBOrderMainID;" +
@@ -151,7 +151,7 @@ namespace DBUtility.WEBEditionName
 
                 }
             }
-            strwhere = strwhere.Remove(strwhere.Length - 3, 3);
+            strwhere = strwhere.Remove(strwhere.Length - (strwhere.EndsWith("and ") ? 4 : 3));
             strSql.Append("select CustomerID,KeyWord,ShortName,CustomerName,CreateBy,DiscountBalance  from dbo.Customers where (" + strwhere + ")");
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
