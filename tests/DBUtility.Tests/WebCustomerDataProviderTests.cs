@@ -843,4 +843,256 @@ namespace DBUtility.Tests
             Assert.Empty(edition.GetCollectionInfoList("", "ls", "", db).Rows);
         }
     }
+
+    /// <summary>
+    /// WebEditionRepository's mends (issue 35): paging by row position, counts read from the
+    /// count, filters joined into valid SQL, and the listed values kept; with
+    /// CustomerDataProvider's empty customer list.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryMendsA
+    {
+        private static BaseWEBEditionName Repository
+        {
+            get { return WdFamily.Edition("WebEditionRepository"); }
+        }
+
+        [Fact]
+        public void GetTableBtypeLodePagesTheGroupsByRowPositionWhenTheirNumbersHaveGaps()
+        {
+            string db = "g7_btypelode";
+            TestDb.Run(db,
+                "create table Btypelode (fnumber int, lodename nvarchar(20), Btypecategory nvarchar(20))",
+                "insert into Btypelode values (3, N'东区', 'E1')",
+                "insert into Btypelode values (5, N'西区', 'E1')",
+                "insert into Btypelode values (9, N'南区', 'E2')");
+            int count = 0;
+
+            Assert.Equal(new[] { "3", "5" }, TestDb.Column(Repository.GetTableBtypeLode(0, 2, ref count, db), "fnumber"));
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "9" }, TestDb.Column(Repository.GetTableBtypeLode(2, 2, ref count, db), "fnumber"));
+            Assert.Equal(new[] { "5" }, TestDb.Column(Repository.GetTableBtypeLodeBysale(1, 2, ref count, "E1", db), "fnumber"));
+            Assert.Equal(2, count);
+        }
+
+        [Fact]
+        public void GetViewCusBaiFangListCountsTheVisitsOfTheUserGiven()
+        {
+            string db = "g7_viewcusbaifang";
+            TestDb.Run(db,
+                "create table Customers (FCustomerId nvarchar(20), FDate nvarchar(20), FAbbrName nvarchar(20), FLinkMan1 nvarchar(20), FTel nvarchar(20), FAddress nvarchar(20))",
+                "create table PlanningDetail (FNumber nvarchar(20), Fcusid nvarchar(20), Fmemo nvarchar(20))",
+                "create table Planning (FNumber nvarchar(20), FMarket nvarchar(20), FID int, FStartTime nvarchar(20), FEndtime nvarchar(20), FAgenda nvarchar(20))",
+                "create table FollowRecord (FCustomerID nvarchar(20), FStartTime nvarchar(20), FRemindType nvarchar(5), FFollowMan nvarchar(20), FID int, FEndtime nvarchar(20), FAgenda nvarchar(20), FAddress nvarchar(20), FEditFds nvarchar(20))",
+                "create table SolvotecUserInfo (FName nvarchar(20), FGXr nvarchar(20), FCompanyID nvarchar(20), FDepartment nvarchar(20), FAddress nvarchar(20))",
+                "create table CompanyInfo (FCompanyID nvarchar(20), FCompanyName nvarchar(20), FAddress nvarchar(20))",
+                "insert into Customers values ('c1', '2024-05-01', N'东店', '', '', '')",
+                "insert into PlanningDetail values ('p1', 'c1', '')",
+                "insert into Planning values ('p1', 'u1', 1, '2024-05-01', '2024-05-01', '')",
+                "insert into FollowRecord values ('c1', '2024-05-02', '2', 'u1', 2, '2024-05-02', '', '', '')",
+                "insert into FollowRecord values ('c1', '2024-05-03', '1', 'u2', 3, '2024-05-03', '', '', '')");
+            int count = 0;
+
+            Repository.GetViewCusBaiFangList(0, 10, ref count, "u1", "", "", db);
+
+            Assert.Equal(2, count);
+        }
+
+        [Fact]
+        public void GetCusByLodeNumbersTheCustomersOfTheManagerWhenTheyHaveNoSortYet()
+        {
+            string db = "g7_cusbylode";
+            TestDb.Run(db,
+                "create table V_EmployeeCustomer (customerid nvarchar(20), departmentid nvarchar(20), lodeid nvarchar(20), typeid nvarchar(20), Sort int, etypeid nvarchar(20))",
+                "create table Customerd (ID nvarchar(20), code nvarchar(20), name nvarchar(20), defineString1 nvarchar(20), categoryid nvarchar(20), OnFlow nvarchar(20))",
+                "create table Department (id nvarchar(20), Name nvarchar(20))",
+                "create table tdRatingSorts (id nvarchar(20), Name nvarchar(20), sigKind nvarchar(20))",
+                "create table EmployeeSD (id nvarchar(20), userboid nvarchar(20))",
+                "create table DataDictionaryDetail (ID nvarchar(20), Name nvarchar(20), TypeID nvarchar(20))",
+                "create table UserData (boid nvarchar(20), name nvarchar(20))",
+                "insert into V_EmployeeCustomer values ('c1', 'd1', 'E1', 't1', null, '')",
+                "insert into V_EmployeeCustomer values ('c2', 'd1', 'E1', 't1', null, '')",
+                "insert into V_EmployeeCustomer values ('c3', 'd1', 'E2', 't1', null, '')",
+                "insert into Customerd values ('c1', 'K1', N'甲', '', '', '')",
+                "insert into Customerd values ('c2', 'K2', N'乙', '', '', '')",
+                "insert into Customerd values ('c3', 'K3', N'丙', '', '', '')",
+                "insert into Department values ('d1', N'一部')");
+
+            DataTable customers = Repository.GetCusByLode(" and lodeid='E1'", db);
+
+            Assert.Equal(new[] { "c1", "c2" }, TestDb.Column(customers, "customerid"));
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(customers, "cusSort"));
+            Assert.Equal(new[] { "" }, TestDb.Column(TestDb.Rows(db, "select Sort from V_EmployeeCustomer where lodeid = 'E2'"), "Sort"));
+        }
+
+        [Fact]
+        public void GetEmBaiCusPlanByIdGivesTheNumberOfCustomersOfThePlan()
+        {
+            string db = "g7_embaicusplan";
+            TestDb.Run(db,
+                "create table T_LodeCusList (BillID nvarchar(20), BOID nvarchar(20))",
+                "create table CustomerSD (BOID nvarchar(20), id nvarchar(20))",
+                "create table T_SimpleCallPlanning (BillID nvarchar(20), Name nvarchar(20))",
+                "insert into T_LodeCusList values ('b1', 'o1')",
+                "insert into T_LodeCusList values ('b1', 'o2')",
+                "insert into T_LodeCusList values ('b2', 'o1')",
+                "insert into CustomerSD values ('o1', 'c1')",
+                "insert into CustomerSD values ('o2', 'c2')",
+                "insert into T_SimpleCallPlanning values ('b1', N'周一')");
+            int sort = 0;
+
+            DataTable plan = Repository.GetEmBaiCusPlanById("b1", ref sort, db);
+
+            Assert.Equal(2, sort);
+            Assert.Equal(new[] { "周一" }, TestDb.Column(plan, "Name"));
+        }
+
+        [Fact]
+        public void GetSimpleCustomeresListsOnlyTheChosenCustomers()
+        {
+            string db = "g7_simplecustomeres";
+            TestDb.Run(db,
+                "create table V_EmployeeCustomer (customerid nvarchar(20), typeid nvarchar(20), etypeid nvarchar(20))",
+                "create table Customerd (ID nvarchar(20), code nvarchar(20), name nvarchar(20), DefineDate1 nvarchar(20))",
+                "insert into V_EmployeeCustomer values ('c1', 't1', '')",
+                "insert into V_EmployeeCustomer values ('c2', 't1', '')",
+                "insert into V_EmployeeCustomer values ('c3', 't1', '')",
+                "insert into Customerd values ('c1', 'K1', N'甲', '')",
+                "insert into Customerd values ('c2', 'K2', N'乙', '')",
+                "insert into Customerd values ('c3', 'K3', N'丙', '')");
+
+            DataTable customers = Repository.GetSimpleCustomeres("c1,;c3,", db);
+
+            Assert.Equal(new[] { "c1", "c3" }, TestDb.Column(customers, "id").OrderBy(id => id).ToArray());
+        }
+
+        [Fact]
+        public void GetBranchCountCountsTheBranchesOfTheParentByName()
+        {
+            string db = "g7_branchcount";
+            TestDb.Run(db,
+                "create table hp (ID int, Hpbh nvarchar(20), Hpname nvarchar(20), Hpgrp nvarchar(20), Hpflag int)",
+                "insert into hp values (1, '001', N'东店', 'P1', 0)",
+                "insert into hp values (2, '002', N'西店', 'P1', 0)",
+                "insert into hp values (3, '003', N'东区', 'P2', 0)");
+
+            Assert.Equal(2, Repository.GetBranchCount("strName", "", "P1", db));
+            Assert.Equal(1, Repository.GetBranchCount("strName", "东", "P1", db));
+            Assert.Equal(2, Repository.GetBranchCount("strName", "东", "", db));
+        }
+
+        [Fact]
+        public void GetEmployeeListFindsTheEmployeeOfTheBranchByName()
+        {
+            string db = "g7_employeelist";
+            TestDb.Run(db,
+                "create table hp (ID int, Hpbh nvarchar(20), Hpname nvarchar(20), Hpgrp int, Hpflag int)",
+                "insert into hp values (1, '001', N'张三', 5, 0)",
+                "insert into hp values (2, '002', N'李四', 5, 0)",
+                "insert into hp values (3, '003', N'张三', 6, 0)");
+
+            DataTable employees = Repository.GetEmployeeList("strName", "张三", "5", db);
+
+            Assert.Equal(new[] { "001" }, TestDb.Column(employees, "Hpbh"));
+        }
+
+        [Fact]
+        public void GetTagsListPagesTheTagsFromTheRowOffset()
+        {
+            string db = "g7_tagslist";
+            TestDb.Run(db,
+                "create table T_PTags (ClassID nvarchar(20), TagsNumber nvarchar(20), TagsName nvarchar(20), SortNumber int, ImageAddress nvarchar(20), IsStop int, Helpstr nvarchar(20), Comment nvarchar(20), CreateUserID nvarchar(20), CreateTime nvarchar(20), ModifyUserID nvarchar(20), ModifyTime nvarchar(20))",
+                "insert into T_PTags (TagsNumber, SortNumber, IsStop) values ('t1', 1, 0)",
+                "insert into T_PTags (TagsNumber, SortNumber, IsStop) values ('t2', 2, 0)",
+                "insert into T_PTags (TagsNumber, SortNumber, IsStop) values ('t3', 3, 0)");
+            int count = 0;
+
+            Assert.Equal(new[] { "t1", "t2" }, TestDb.Column(Repository.GetTagsList(0, 2, ref count, "", db), "TagsNumber"));
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "t3" }, TestDb.Column(Repository.GetTagsList(2, 2, ref count, "", db), "TagsNumber"));
+        }
+
+        [Fact]
+        public void SaveStockStandardUpdatesTheLimitsOfAProductAlreadySaved()
+        {
+            string db = "g7_stockstandard";
+            TestDb.Run(db, "create table T_PType (PTypeID nvarchar(20), StockMax nvarchar(20), Reorder nvarchar(20))");
+
+            Repository.SaveStockStandard("10", "2", "5", db);
+            Assert.Equal(1, Repository.SaveStockStandard("20", "4", "5", db));
+
+            DataTable rows = TestDb.Rows(db, "select StockMax, Reorder from T_PType where PTypeID = '5'");
+            Assert.Equal(new[] { "20" }, TestDb.Column(rows, "StockMax"));
+            Assert.Equal(new[] { "4" }, TestDb.Column(rows, "Reorder"));
+        }
+
+        [Fact]
+        public void GetCusPtypeAlarmSetSavesOnlyTheListedProductsAndOnceWhenSavedAgain()
+        {
+            string db = "g7_cusptypealarmset";
+            TestDb.Run(db,
+                "create table ptype (id nvarchar(20), pid nvarchar(20), name nvarchar(20), fullname nvarchar(20), state int, indate nvarchar(20))",
+                "create table ptypeset (id nvarchar(20), name nvarchar(20), type int, type2 nvarchar(20))",
+                "insert into ptype values ('a', '0', 'n1', 'f1', 0, '1')",
+                "insert into ptype values ('b', '0', 'n2', 'f2', 0, '2')",
+                "insert into ptype values ('c', '0', 'n3', 'f3', 0, '3')",
+                "insert into ptypeset values ('H1', '', 1, null)",
+                "insert into ptypeset (name, type, type2) values ('a', 0, '')",
+                "insert into ptypeset (name, type, type2) values ('b', 0, '')",
+                "insert into ptypeset (name, type, type2) values ('c', 0, '')");
+
+            Repository.GetCusPtypeAlarmSet("", "a,1;c,1", db);
+            Repository.GetCusPtypeAlarmSet("", "a,1;c,1", db);
+
+            DataTable saved = TestDb.Rows(db, "select type2 from ptypeset where name = 'H1' and type = 2 order by type2");
+            Assert.Equal(new[] { "a", "c" }, TestDb.Column(saved, "type2"));
+        }
+
+        [Fact]
+        public void GetNoEmployeeAddsTheEmployeesOfTheListedTypes()
+        {
+            string db = "g7_noemployee";
+            TestDb.Run(db,
+                "create table BType (BTypeID nvarchar(20), BTypeFullName nvarchar(20), DateLastEdit nvarchar(30), UserID nvarchar(20))",
+                "create table Promo_E (BillNumberID nvarchar(20), ETypeID nvarchar(10), EFullName nvarchar(50), DateLastEdit nvarchar(30), UserID nvarchar(20))",
+                "insert into BType values ('B1', N'张三', '2024-05-01', 'u1')",
+                "insert into BType values ('B2', N'李四', '2024-05-02', 'u2')",
+                "insert into BType values ('B3', N'王五', '2024-05-03', 'u3')");
+
+            Assert.True(((WebEditionRepository)Repository).GetNoEmployee("B1,1;B3,1", "P1", db));
+
+            DataTable added = TestDb.Rows(db, "select ETypeID, EFullName, UserID from Promo_E where BillNumberID = 'P1' order by ETypeID");
+            Assert.Equal(new[] { "B1", "B3" }, TestDb.Column(added, "ETypeID"));
+            Assert.Equal(new[] { "张三", "王五" }, TestDb.Column(added, "EFullName"));
+            Assert.Equal(new[] { "u1", "u3" }, TestDb.Column(added, "UserID"));
+        }
+
+        [Fact]
+        public void GetCollectionInfoListFindsTheStaffByANameWithAnApostrophe()
+        {
+            string db = "g7_collectioninfo";
+            TestDb.Run(db,
+                "create table v_web_bank_ca_record (user_account_id nvarchar(20), user_name nvarchar(20), real_user_name nvarchar(20), account_name nvarchar(20), credential_no nvarchar(20), account_nickname nvarchar(20), nation_name nvarchar(20), mobile_phone_no nvarchar(20), email_address nvarchar(20), file_count int, invalid_date nvarchar(20))",
+                "insert into v_web_bank_ca_record (user_account_id, user_name, real_user_name) values ('1', 'oneil', N'O''Neil')",
+                "insert into v_web_bank_ca_record (user_account_id, user_name, real_user_name) values ('2', 'ls', N'李四')");
+
+            DataTable staff = Repository.GetCollectionInfoList("O'Neil", "", "", db);
+
+            Assert.Equal(new[] { "oneil" }, TestDb.Column(staff, "PersonName"));
+        }
+
+        [Fact]
+        public void CustomerDataProviderGetSimpleCustomeresWithNoCustomerChosenListsTheCustomersOfType102()
+        {
+            string db = "g7_cdp_simplecustomeres";
+            TestDb.Run(db,
+                "create table Customers (CustomerID nvarchar(20), KeyWord nvarchar(20), ShortName nvarchar(20), CustomerName nvarchar(20), CreateBy nvarchar(20), DiscountBalance int, PIssueBusType int)",
+                "insert into Customers values ('k1', '', '', N'甲', '', 0, 102)",
+                "insert into Customers values ('k2', '', '', N'乙', '', 0, null)");
+
+            DataTable customers = WdFamily.Edition("CustomerDataProvider").GetSimpleCustomeres("", db);
+
+            Assert.Equal(new[] { "k1" }, TestDb.Column(customers, "CustomerID"));
+        }
+    }
 }

@@ -78,7 +78,7 @@ namespace DBUtility.Tests
         public void AddPtypeGroupAddsTheGroupThatEditCheckPtypeCodeThenFinds()
         {
             TestDb.Run("wa_w5_group",
-                "create table Belrator_PtypeGroup (PtypeId nvarchar(20), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))");
+                "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))");
             BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV80");
 
             Assert.True(edition.AddPtypeGroup("G01", "饮料", "夏季", "wa_w5_group"));
@@ -331,7 +331,7 @@ namespace DBUtility.Tests
             DataTable first = edition.GetCustomer("", 10, 1, "5", "wa_w1_customer");
             Assert.Equal(new[] { 2, 1 }, first.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["cp_id"])).ToArray());
             DataTable second = edition.GetCustomer("", 1, 2, "5", "wa_w1_customer");
-            Assert.Equal(2, Convert.ToInt32(second.Rows.Cast<DataRow>().Single()["cp_id"]));
+            Assert.Equal(1, Convert.ToInt32(second.Rows.Cast<DataRow>().Single()["cp_id"]));
             Assert.Equal(2, edition.GetCustomerCount("", "5", "wa_w1_customer"));
         }
 
@@ -736,6 +736,818 @@ namespace DBUtility.Tests
 
             Assert.Equal(2, WaDb.Edition("WebEditionRepository").PLImportEmploee("wsb_import_repo", ref fullName, "E1,张三;E3,王五"));
             Assert.Equal(new[] { "E1:GA", "E2:", "E3:GA" }, TestDb.Rows("wsb_import_repo", "select id, vipleveid from employee order by id").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+    }
+
+    /// <summary>
+    /// Mends of issue 35 in WebEditionDataAccess (parts 11, 12, 14, 15, 16 and 17), each shown on
+    /// plain input.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionDataAccessMendsA
+    {
+        private static BaseWEBEditionName Edition
+        {
+            get { return WaDb.Edition("WebEditionDataAccess"); }
+        }
+
+        // .11: a main picture of the database is found (the select ran as a non-query and counted none)
+        [Fact]
+        public void LoadMainImageFindsTheMainPictureOfTheDatabase()
+        {
+            TestDb.Run("g2_mainimage",
+                "create table tupianguanli (filename nvarchar(50), isstop nvarchar(5), isQD nvarchar(5), typeid int, ht nvarchar(5))",
+                "insert into tupianguanli values ('g2_mainimage1.png', '0', '1', 1, '0')");
+
+            Assert.True(Edition.LoadMainImage("g2_mainimage", 1));
+        }
+
+        // .12: the two report settings are found by their numbers, not by a sort equal to a number
+        [Fact]
+        public void TabSetMoveSwapsTheTwoReportSettingsByTheirNumbers()
+        {
+            TestDb.Run("g2_tabsetmove",
+                "create table staticsetting (num nvarchar(10), sort nvarchar(10))",
+                "insert into staticsetting values ('A', '2')",
+                "insert into staticsetting values ('B', '1')");
+
+            Assert.True(Edition.TabSetMove("A", "2", "B", "1", "g2_tabsetmove"));
+            Assert.Equal(new[] { "A:1", "B:2" }, TestDb.Rows("g2_tabsetmove", "select num, sort from staticsetting order by num").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+
+        // .12: a customer's alarm settings are the rows stored under the customer (numon)
+        [Fact]
+        public void GetCusPtypeAlarmSetListsTheSettingsStoredUnderTheCustomer()
+        {
+            TestDb.Run("g2_cusalarm",
+                "create table t_cap_ptypeNub (numon nvarchar(40), numone nvarchar(20), btypeid nvarchar(20), Fdate nvarchar(30))",
+                "create table ptypeNub (numon nvarchar(20), numone nvarchar(20), Billnbr nvarchar(20), typeNub nvarchar(10), num int)",
+                "create table ptype (num nvarchar(20), Pname nvarchar(20))",
+                "insert into ptype values ('P1', N'可乐')",
+                "insert into ptype values ('P2', N'雪碧')",
+                "insert into ptypeNub values ('C1', 'P1', 'N1', '5', 1)",
+                "insert into ptypeNub values ('C2', 'P2', 'N2', '6', 2)");
+
+            DataTable set = Edition.GetCusPtypeAlarmSet("C1", "", "g2_cusalarm");
+
+            Assert.Equal(new[] { "P1:N1" }, set.Rows.Cast<DataRow>().Select(r => r["nums"] + ":" + r["Billnbr"]).ToArray());
+        }
+
+        // .14: the ladder rules of every price given become promotion products, a name with an
+        // apostrophe among them
+        [Fact]
+        public void GetPeriodPromotionCopiesTheRulesOfEveryGivenPrice()
+        {
+            TestDb.Run("g2_period",
+                "create table LadderPriceRule (price decimal(10,2), BeginPrice decimal(10,2), endprice decimal(10,2), billnumberid nvarchar(10), typeid nvarchar(40), procode nvarchar(10), proname nvarchar(20), numberid nvarchar(10), limitnum int)",
+                "insert into LadderPriceRule values (5, 1, 10, 'B1', 'T1', 'P1', N'Kellogg''s', 'N1', 3)",
+                "insert into LadderPriceRule values (5, 11, 30, 'B1', 'T2', 'P2', N'雪碧', 'N1', 4)",
+                "insert into LadderPriceRule values (5, 31, 50, 'B1', 'T3', 'P3', N'芬达', 'N1', 5)",
+                "create table PromoBtype (numberid nvarchar(10), typeid nvarchar(40), btypeid nvarchar(10), btypename nvarchar(20), billNumberId nvarchar(10), datecreated nvarchar(30), specialprice decimal(10,2), RegularPrice decimal(10,2))",
+                "create table produceteam (leavemoney int, billnumberid nvarchar(10))",
+                "create table indentteam (leavemoney int, outquantity int, sendquantity int, outbox int, billnumberid nvarchar(10), comcode nvarchar(10))");
+
+            Assert.True(((WebEditionDataAccess)Edition).GetPeriodPromotion("5,a;20,b", "B1", "g2_period"));
+            Assert.Equal(new[] { "P1:Kellogg's", "P2:雪碧" }, TestDb.Rows("g2_period", "select btypeid, btypename from PromoBtype order by btypeid").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+
+        // .14: a zero price (an entry without a comma) and a price take only the rules of this
+        // bill, and each rule's purchase code and id keep their own columns
+        [Fact]
+        public void GetNoEmployeeTakesAZeroPriceOfThisBillAndKeepsPurcodeAndFidApart()
+        {
+            TestDb.Run("g2_noemployee",
+                "create table LadderPriceRule (price decimal(10,2), BeginPrice decimal(10,2), endprice decimal(10,2), billnumberid nvarchar(10), typeid nvarchar(40), fname nvarchar(20), fid nvarchar(10), purcode nvarchar(10))",
+                "insert into LadderPriceRule values (0, 100, 200, 'B1', 'T1', N'张三', 'F1', 'PC1')",
+                "insert into LadderPriceRule values (5, 11, 30, 'B1', 'T2', N'李四', 'F2', 'PC2')",
+                "insert into LadderPriceRule values (5, 31, 50, 'B1', 'T3', N'王五', 'F3', 'PC3')",
+                "insert into LadderPriceRule values (0, 11, 30, 'B2', 'T4', N'赵六', 'F4', 'PC4')",
+                "create table PromoEtype (typeid nvarchar(40), fname nvarchar(20), purcode nvarchar(10), fid nvarchar(10), billNumberId nvarchar(10))");
+
+            Assert.True(((WebEditionDataAccess)Edition).GetNoEmployee("0;20,b", "B1", "g2_noemployee"));
+            Assert.Equal(new[] { "T1:PC1:F1:B1", "T2:PC2:F2:B1" }, TestDb.Rows("g2_noemployee", "select typeid, purcode, fid, billNumberId from PromoEtype order by typeid").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2] + ":" + r[3]).ToArray());
+        }
+
+        // .15: the promotions given are filtered by date also when no product is named
+        [Fact]
+        public void GetPromoGiveWithoutAProductFiltersByTheStartDate()
+        {
+            TestDb.Run("g2_promogive",
+                "create table tb_promotype (ptypeid nvarchar(20), Ptypename nvarchar(50), Strdate datetime, enddate datetime, adddate datetime, Isstop int, operationid nvarchar(20), remark nvarchar(50), pqty int, [unit] nvarchar(10), [bathno] nvarchar(20), [enableqty] int)",
+                "insert into tb_promotype (ptypeid, Ptypename, Strdate, enddate, adddate) values ('P1', N'可乐', '2024-03-01', '2024-03-31', '2024-02-20')",
+                "insert into tb_promotype (ptypeid, Ptypename, Strdate, enddate, adddate) values ('P2', N'雪碧', '2023-12-01', '2023-12-31', '2023-11-20')");
+            int counts = 0;
+
+            DataTable rows = Edition.GetPromoGive("", "2024-01-01", "", "", "", 10, 1, ref counts, "g2_promogive");
+
+            Assert.Equal(1, counts);
+            Assert.Equal("P1", rows.Rows.Cast<DataRow>().Single()["ptypeid"]);
+        }
+
+        // .15: the account set is added to the permissions of the employees that have it
+        [Fact]
+        public void UpdateOneAddsTheAccountSetToThePermissionsOfItsEmployees()
+        {
+            TestDb.Run("g2_updateone",
+                "create table tb_attribute (attributeid nvarchar(10), category nvarchar(10))",
+                "create table tb_attribute_btype_sort (editionid nvarchar(50), fzUser nvarchar(10), attributeid nvarchar(10))",
+                "create table tb_permission (editionid nvarchar(50), fzUser nvarchar(10), attributeid nvarchar(10))",
+                "insert into tb_attribute values ('A1', N'员工')",
+                "insert into tb_attribute_btype_sort values ('E1,', 'U1', 'A1')",
+                "insert into tb_permission values ('E0,', 'U1', 'A1')",
+                "insert into tb_permission values ('E0,', 'U2', 'A1')");
+
+            Assert.True(Edition.UpdateOne("E1", "", "g2_updateone"));
+            Assert.Equal(new[] { "U1:E0,E1", "U2:E0," }, TestDb.Rows("g2_updateone", "select fzUser, editionid from tb_permission order by fzUser").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+
+        // .16: each dealer user's values go to their own Emp columns
+        [Fact]
+        public void InsertDealerUsersPutsThePositionInStationAndTheTimeInWorkDate()
+        {
+            TestDb.Run("g2_dealerusers",
+                "create table Emp (Parid nvarchar(10), ID nvarchar(10), FullName nvarchar(20), Station nvarchar(20), IsBranchAdmin nvarchar(30), WorkDate nvarchar(30), CountKepp nvarchar(20), Comment nvarchar(20), Tel nvarchar(20), Valid nvarchar(5), S_ID nvarchar(30))",
+                "create table Att_Security (ParId nvarchar(10), PCode nvarchar(10), PyCode nvarchar(10), Valid nvarchar(5), Comment nvarchar(10), UserName nvarchar(10), LoginName nvarchar(10), UserPwd nvarchar(10), CutOut nvarchar(5), S_ID nvarchar(30))");
+            DataTable users = new DataTable();
+            users.Columns.Add("EmpID");
+            users.Columns.Add("EmpName");
+            users.Columns.Add("EmpPosition");
+            users.Rows.Add("E1", "张三", "经理");
+
+            Edition.InsertDealerUsers(users, "g2_dealerusers");
+
+            DataRow emp = TestDb.Rows("g2_dealerusers", "select ID, Station, IsBranchAdmin, CountKepp, WorkDate from Emp").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "E1", "经理", "0", "5" }, emp.ItemArray.Take(4).ToArray());
+            Assert.InRange(DateTime.Parse(emp["WorkDate"].ToString()), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        }
+
+        // .17: ordinary site and product ids (not the catch-all 10000) are closed into one bracket
+        [Fact]
+        public void CopyHttpbillAndSaveHttpPtypeTakeTheChosenOrdinaryIds()
+        {
+            TestDb.Run("g2_httpids",
+                "create table BTname (cid nvarchar(20), siteno nvarchar(10), fullflag int)",
+                "insert into BTname values ('C1', '1', 1)",
+                "insert into BTname values ('C2', '2', 1)",
+                "insert into BTname values ('C3', '3', 1)",
+                "create table Http_BTname (Billnumberid nvarchar(20), Cbycustomeid nvarchar(20), createtime nvarchar(40), httpid nvarchar(40))",
+                "create table PTypeBarInfo (ptypeid nvarchar(10), fullSpell nvarchar(10), fullflag int)",
+                "insert into PTypeBarInfo values ('P1', 'kl', 1)",
+                "insert into PTypeBarInfo values ('P2', 'xb', 1)",
+                "insert into PTypeBarInfo values ('P3', 'fd', 1)",
+                "create table Http_Ptype (cid nvarchar(40), ptypeid nvarchar(10), qty nvarchar(10), price nvarchar(10), billnumberid nvarchar(20))");
+
+            Assert.True(Edition.CopyHttpbill("1,甲;3,丙", "H1", "g2_httpids"));
+            Assert.Equal(new[] { "C1", "C3" }, TestDb.Column(TestDb.Rows("g2_httpids", "select Cbycustomeid from Http_BTname where Billnumberid = 'H1' order by Cbycustomeid"), "Cbycustomeid"));
+            Assert.True(Edition.SaveHttpPtype("kl,可乐;fd,芬达", "H1", "g2_httpids"));
+            Assert.Equal(new[] { "P1", "P3" }, TestDb.Column(TestDb.Rows("g2_httpids", "select ptypeid from Http_Ptype where billnumberid = 'H1' order by ptypeid"), "ptypeid"));
+        }
+
+        // .17: only the items of this order become its promotion items
+        [Fact]
+        public void SavePromoHttpPtpypeTakesOnlyTheItemsOfThisOrder()
+        {
+            TestDb.Run("g2_promohttp",
+                "create table sysCreateTableID (cid nvarchar(5), isystemId int)",
+                "insert into sysCreateTableID values ('1', 13194)",
+                "create table Http_PromoPtype (cid nvarchar(40), BillnumberId nvarchar(40), Ptypeid nvarchar(40))",
+                "create table Http_Ptype (cid nvarchar(40), ptypeid nvarchar(10), qty nvarchar(10), price nvarchar(10), price5 nvarchar(10), promoflag int, billnumberid nvarchar(20))",
+                "insert into Http_Ptype values ('x1', 'P1', '2', '10', '8', 1, 'H1')",
+                "insert into Http_Ptype values ('x2', 'P2', '2', '10', '8', 1, 'H2')");
+
+            Assert.True(Edition.SavePromoHttpPtpype("H1", "g2_promohttp"));
+            Assert.Equal(new[] { "H1:P1" }, TestDb.Rows("g2_promohttp", "select BillnumberId, Ptypeid from Http_PromoPtype").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+    }
+
+    /// <summary>
+    /// The mends of issue 35 to WebEditionDataAccess (.2, .7, .8): each case fails without its mend.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionDataAccessMendsB
+    {
+        // .2: a copy whose relationship insert succeeds goes on to copy the images and auxiliary rows
+        [Fact]
+        public void InsertImagesCopiesTheImagesAndAuxiliaryRowsAfterTheRelationship()
+        {
+            TestDb.Run("g3_insertimages",
+                "create table Tb_ClassRelationship (nub nvarchar(40), ptypeid nvarchar(40), btypeid nvarchar(40))",
+                "insert into Tb_ClassRelationship values ('R1', 'P1', 'T1')",
+                "create table Tb_Images (nub nvarchar(40), fcode nvarchar(40), fdescribe nvarchar(40), values1 nvarchar(40), values2 nvarchar(40), IsUpload nvarchar(5), parid nvarchar(40), btypeid nvarchar(40), ictype nvarchar(5), submitname nvarchar(20))",
+                "insert into Tb_Images values ('I1', 'P1', 'front', 'a', 'b', '1', 'X1', 'T1', '0', 'wang')",
+                "create table Tb_Auxiliary (nub nvarchar(40), ptypeid nvarchar(40), btypeid nvarchar(40), parid nvarchar(40))",
+                "insert into Tb_Auxiliary values ('A1', 'P1', 'T1', 'X1')");
+
+            Assert.Equal(3, WaDb.Edition("WebEditionDataAccess").InsertImages("T1", "g3_insertimages"));
+            Assert.Equal(2, TestDb.Rows("g3_insertimages", "select nub from Tb_Images").Rows.Count);
+            Assert.Equal(2, TestDb.Rows("g3_insertimages", "select nub from Tb_Auxiliary").Rows.Count);
+        }
+
+        // .2: SaveLatLong keeps the latitude in FAddExtent and the longitude in FAddLongitude, as
+        // GetAddressResolution and UpdateResolutionAddress do
+        [Fact]
+        public void SaveLatLongKeepsTheLatitudeInFAddExtentAsTheOtherAddressMethods()
+        {
+            TestDb.Run("g3_latlong",
+                "create table Tb_ClassRelationship (nub nvarchar(40), bti nvarchar(40), btypeid nvarchar(40))",
+                "create table Tb_XFTCustomerInfo (nub nvarchar(40), FAddExtent nvarchar(20), FAddLongitude nvarchar(20), times nvarchar(30), FFGW nvarchar(40))");
+
+            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess").SaveLatLong("32.04", "118.78", "C1", "g3_latlong"));
+
+            DataRow row = TestDb.Rows("g3_latlong", "select FAddExtent, FAddLongitude from Tb_XFTCustomerInfo").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "32.04", "118.78" }, row.ItemArray);
+        }
+
+        // .7: page of GetPtypeGroupSet is a row offset (rows page + 1 to page + pagesize), as in its twins
+        [Fact]
+        public void GetPtypeGroupSetTakesPageAsARowOffset()
+        {
+            TestDb.Run("g3_groupset",
+                "create table Belrator_PtypeGroupSet (id int, PtypeId nvarchar(10), commodityBtypeid nvarchar(10), SupportPlatform nvarchar(5))",
+                "insert into Belrator_PtypeGroupSet values (1, 'G01', 'C1', '0'), (2, 'G01', 'C2', '0'), (3, 'G01', 'C3', '0'), (4, 'G02', 'C4', '0')",
+                "create table Belrator_PtypeGroup (PtypeId int, PtypeCode nvarchar(10), PtypeName nvarchar(20), CreateTime nvarchar(30), Comment nvarchar(20))",
+                "insert into Belrator_PtypeGroup values (1, 'G01', N'饮料', '2024-01-01', '')",
+                "create table t_App (CommodityBType nvarchar(10), CommodityMnemonicCode nvarchar(10))");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+            int count = 0;
+
+            Assert.Equal(new[] { "C3", "C2" }, TestDb.Column(edition.GetPtypeGroupSet("G01", 2, 0, ref count, "g3_groupset"), "commodityBtypeid"));
+            Assert.Equal(new[] { "C1" }, TestDb.Column(edition.GetPtypeGroupSet("G01", 2, 2, ref count, "g3_groupset"), "commodityBtypeid"));
+            Assert.Equal(3, count);
+        }
+
+        // .7: a group edited with its own code (and a new name) is no duplicate
+        [Fact]
+        public void EditCheckPtypeCodeLeavesOutTheGroupBeingEdited()
+        {
+            TestDb.Run("g3_editcheck",
+                "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))",
+                "insert into Belrator_PtypeGroup (PtypeCode, PtypeName) values ('G01', N'饮料'), ('G02', N'零食')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+
+            Assert.False(edition.EditCheckPtypeCode("1", "G01", "果汁", "g3_editcheck"));
+            Assert.True(edition.EditCheckPtypeCode("1", "G02", "果汁", "g3_editcheck"));
+        }
+
+        // .8: the page of GetNewAutoCheckInPersonList takes the filter its count takes
+        [Fact]
+        public void GetNewAutoCheckInPersonListFiltersThePageAsTheCount()
+        {
+            TestDb.Run("g3_autocheckin",
+                "create table SYS_FORM (SEQ int, LOGINID nvarchar(10), weeks nvarchar(20))",
+                "insert into SYS_FORM values (1, 'u1', '1,2'), (2, 'u2', '3,4'), (3, 'u3', '1,5')",
+                "create table SYS_LOGIN (SEQ int, LOGINID nvarchar(10), LOGINNAME nvarchar(20), SYSTYPE nvarchar(5))",
+                "insert into SYS_LOGIN values (1, 'u1', 'zhang', '0'), (2, 'u2', 'li', '0'), (3, 'u3', 'wang', '0')");
+            int count = 0;
+
+            DataTable rows = WaDb.Edition("WebEditionDataAccess").GetNewAutoCheckInPersonList(1, 10, ref count, " and weeks like '%1%'", "g3_autocheckin");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "u1", "u3" }, TestDb.Column(rows, "LOGINID"));
+        }
+
+        // .8: the alert settings are read with isnull (SQL Server has no nvl)
+        [Fact]
+        public void GetAlertUserConfigurationReadsTheGlobalSettings()
+        {
+            TestDb.Run("g3_alertconfig",
+                "create table SYS_MENU (name nvarchar(20), description nvarchar(20), [value] nvarchar(20), SYS_SYSTEM nvarchar(5), GLOBALMENU nvarchar(5))",
+                "insert into SYS_MENU values ('house', null, '1', '1', '1'), ('other', 'x', '2', '1', '0')");
+
+            DataRow row = WaDb.Edition("WebEditionDataAccess").GetAlertUserConfiguration("g3_alertconfig").Rows.Cast<DataRow>().Single();
+
+            Assert.Equal(new object[] { "house", " " }, new[] { row["name"], row["description"] });
+        }
+    }
+
+    /// <summary>
+    /// The reviewed mends of issue 35 in WebEditionDataAccess2 (pieces 10 to 18), each case on
+    /// the input its fault names.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionDataAccess2MendsA
+    {
+        // 2.10: the chosen category names, and no other category without a stopflag, are added
+        [Fact]
+        public void GetAreaSelectoneByLodeAddsOnlyTheChosenCategories()
+        {
+            TestDb.Run("g4_lode_select",
+                "create table LodeType (lodeid int, lodename nvarchar(20), stopflag int)",
+                "insert into LodeType values (1, N'超市', 0)",
+                "insert into LodeType values (2, N'便利店', NULL)",
+                "insert into LodeType values (3, N'批发', NULL)",
+                "create table Customer_Lode (LodeID nvarchar(10), CustomerID nvarchar(10), Employee nvarchar(20), MadeDate nvarchar(30), SortID int)");
+
+            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess2").GetAreaSelectoneByLode("'超市'", "u1", "10", "g4_lode_select"));
+
+            Assert.Equal(new[] { "1" }, TestDb.Column(TestDb.Rows("g4_lode_select", "select LodeID from Customer_Lode"), "LodeID"));
+        }
+
+        // 2.10: the count takes the rules the user is employee of, and the second page goes on
+        // from the first, newest rule first
+        [Fact]
+        public void GetBelratorUserRightCountsEveryRuleOfTheUserAndPagesOn()
+        {
+            TestDb.Run("g4_userright",
+                "create table BelratorUserRight (ruleid int, loginid nvarchar(10), employee nvarchar(10), stopflag int)",
+                "insert into BelratorUserRight values (1, 'u1', '', 0)",
+                "insert into BelratorUserRight values (2, 'u1', '', 0)",
+                "insert into BelratorUserRight values (3, 'u1', '', 0)",
+                "insert into BelratorUserRight values (4, 'u2', 'u1', 0)",
+                "insert into BelratorUserRight values (5, 'u2', 'u2', 0)",
+                "create table seniormanpower (loginid nvarchar(10), realname nvarchar(20))",
+                "insert into seniormanpower values ('u1', N'张三')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            int count = 0;
+
+            DataTable first = edition.GetBelratorUserRight(0, 2, ref count, "u1", "g4_userright");
+            DataTable second = edition.GetBelratorUserRight(2, 2, ref count, "u1", "g4_userright");
+
+            Assert.Equal(4, count);
+            Assert.Equal(new[] { "4", "3" }, TestDb.Column(first, "ruleid"));
+            Assert.Equal(new[] { "2", "1" }, TestDb.Column(second, "ruleid"));
+        }
+
+        // 2.12: the plan and its details are deleted
+        [Fact]
+        public void DelCallPlanningDeletesThePlanAndItsDetails()
+        {
+            TestDb.Run("g4_delplan",
+                "create table CallPlanning (billid nvarchar(10))",
+                "insert into CallPlanning values ('B1'), ('B2')",
+                "create table CallPlanningDetail (billid nvarchar(10), customerid nvarchar(10))",
+                "insert into CallPlanningDetail values ('B1', 'C1'), ('B1', 'C2'), ('B2', 'C1')");
+
+            WaDb.Edition("WebEditionDataAccess2").DelCallPlanning("B1", "g4_delplan");
+
+            Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g4_delplan", "select billid from CallPlanning"), "billid"));
+            Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g4_delplan", "select billid from CallPlanningDetail"), "billid"));
+        }
+
+        // 2.14: stores are listed without a search text, a search keeps the parent filter, and
+        // a search is counted
+        [Fact]
+        public void GetStoreListsAndCountsByParentAndName()
+        {
+            TestDb.Run("g4_store",
+                "create table Branch (DepartmentId nvarchar(10), DepartmentShortName nvarchar(20), HeadId nvarchar(10), ParentId nvarchar(10))",
+                "insert into Branch values ('0', N'总部', '', '')",
+                "insert into Branch values ('1', N'东区店', '', '0')",
+                "insert into Branch values ('2', N'西区店', '', '0')",
+                "insert into Branch values ('3', N'东城店', '', '1')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+
+            Assert.Equal(new[] { "1", "2", "3" }, TestDb.Column(edition.GetStore("3", "", 10, 0, "", "g4_store"), "DepartmentId"));
+            Assert.Equal(new[] { "1" }, TestDb.Column(edition.GetStore("3", "东", 10, 0, "1", "g4_store"), "DepartmentId"));
+            Assert.Equal(2, edition.GetStoreCount("3", "东", "", "g4_store"));
+        }
+
+        // 2.14: the report back end counts the stores and the branches under a parent
+        [Fact]
+        public void GetStoreCountBackAndGetBranchCountBackCountTheChildrenOfTheParent()
+        {
+            TestDb.Run("g4_storeback",
+                "create table Branch (DepartmentId nvarchar(10), ParentId nvarchar(10))",
+                "insert into Branch values ('1', '0'), ('2', '0'), ('3', '1')",
+                "create table Department (DepartmentId nvarchar(10), ParentId nvarchar(10))",
+                "insert into Department values ('1', '0'), ('2', '1')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+
+            Assert.Equal(2, edition.GetStoreCountBack("0", "g4_storeback"));
+            Assert.Equal(1, edition.GetBranchCountBack("0", "g4_storeback"));
+        }
+
+        // 2.14: an employee searched by name is looked for in the given branch
+        [Fact]
+        public void GetEmployeeListFindsTheNamedEmployeeInTheBranch()
+        {
+            TestDb.Run("g4_employees",
+                "create table Employee (EmplId nvarchar(10), EmplName nvarchar(20), PositionId nvarchar(10))",
+                "insert into Employee values ('E1', N'张三', 'P1'), ('E2', N'张三', 'P2'), ('E3', N'李四', 'P1')",
+                "create table [Position] (PositionId nvarchar(10), DepartmentId nvarchar(10))",
+                "insert into [Position] values ('P1', '1'), ('P2', '2')",
+                "create table Branch (DepartmentId nvarchar(10), DepartmentShortName nvarchar(20))",
+                "insert into Branch values ('1', N'东区店'), ('2', N'西区店')");
+
+            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetEmployeeList("2", "张三", "1", "g4_employees");
+
+            Assert.Equal(new[] { "E1" }, TestDb.Column(rows, "EmplId"));
+        }
+
+        // 2.16: with a date range, the count is the number of rows the pages hold
+        [Fact]
+        public void GetAttendanceListCountsTheRowsItPages()
+        {
+            TestDb.Run("g4_attendance",
+                "create table Attendance (ic nvarchar(10), employee nvarchar(10), DBName nvarchar(10), type int, starttime nvarchar(20), qingjiats nvarchar(10), ZT nvarchar(10), ADResult nvarchar(10))",
+                "insert into Attendance values ('A', 'zhang', 'd', 1, '2024-05-02', '0', '', '')",
+                "insert into Attendance values ('A', 'zhang', 'd', 9, '2024-05-03', '1', '', '')",
+                "insert into Attendance values ('B', 'li', 'd', 1, '2024-05-02', '0', '', '')",
+                "insert into Attendance values ('B', 'li', 'd', 9, '2024-06-10', '2', '', '')",
+                "create table map_Department_Employee (employee nvarchar(10), DBName nvarchar(10), Department nvarchar(20))");
+            int count = 0;
+
+            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetAttendanceList("2024-05-01", "2024-05-31", "", "", 10, 0, ref count, "g4_attendance");
+
+            Assert.Equal(new[] { "A" }, TestDb.Column(rows, "ic"));
+            Assert.Equal(1, count);
+        }
+
+        // 2.17: a new image type takes the number after the highest, IMG11 after IMG10, and IMG1
+        // in an empty table
+        [Fact]
+        public void AddImgTypeNumbersAfterTheHighestNumber()
+        {
+            TestDb.Run("g4_imgtype",
+                "create table ST_ImgType (ISTATE int, Number nvarchar(20), TypeName nvarchar(50), TypeTableName nvarchar(50), ISVirtual int, isstop int)",
+                "insert into ST_ImgType values (0, 'IMG9', N'门头', 'WudiTable', 0, 0)",
+                "insert into ST_ImgType values (0, 'IMG10', N'陈列', 'WudiTable', 0, 0)");
+            TestDb.Run("g4_imgtype_empty",
+                "create table ST_ImgType (ISTATE int, Number nvarchar(20), TypeName nvarchar(50), TypeTableName nvarchar(50), ISVirtual int, isstop int)");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+
+            Assert.True(edition.AddImgType("堆头", "g4_imgtype"));
+            Assert.True(edition.AddImgType("堆头", "g4_imgtype_empty"));
+
+            Assert.Equal("IMG11", TestDb.Rows("g4_imgtype", "select Number from ST_ImgType where TypeName = '堆头'").Rows[0][0]);
+            Assert.Equal("IMG1", TestDb.Rows("g4_imgtype_empty", "select Number from ST_ImgType").Rows[0][0]);
+        }
+
+        // 2.18: the clients of one directory are counted and read without the deleted ones and
+        // those of other directories
+        [Fact]
+        public void GetUserRegisterCountAndGetDataByTakeTheDirectorysLiveClients()
+        {
+            TestDb.Run("g4_register",
+                "create table PELTEZA_ClientInfo (uniqueid nvarchar(10), virname nvarchar(20), Deleted int)",
+                "insert into PELTEZA_ClientInfo values ('U1', 'shop', 0)",
+                "insert into PELTEZA_ClientInfo values ('U2', 'shop', 1)",
+                "insert into PELTEZA_ClientInfo values ('U3', 'other', 0)");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+
+            Assert.Equal(1, edition.GetUserRegisterCount("shop", "g4_register"));
+            Assert.Equal(new[] { "U1" }, TestDb.Column(edition.GetDataBy("shop", "g4_register"), "uniqueid"));
+        }
+
+        // 2.18: the second page of returned customers goes on from the first, latest return first
+        [Fact]
+        public void GetCustomerBackPagesOnByReturnDate()
+        {
+            TestDb.Run("g4_customerback",
+                "create table bi_aux_backcustomer (cp_id int, back_date nvarchar(20), Reason nvarchar(20), delFgs int)",
+                "insert into bi_aux_backcustomer values (1, '2024-05-01', N'关店', 0)",
+                "insert into bi_aux_backcustomer values (2, '2024-05-03', N'关店', 0)",
+                "insert into bi_aux_backcustomer values (3, '2024-05-02', N'关店', 0)",
+                "create table base_customer (cp_id int, cp_name_shortname nvarchar(20), par_id int, Cus_DelFgs int, cp_phone_people_two nvarchar(20), pastmail nvarchar(20), cp_mobile_number nvarchar(20), cp_addr nvarchar(20), cp_phone_first nvarchar(20), recd_cus_date nvarchar(20), Pastdate nvarchar(20), userNameGroup nvarchar(20))",
+                "insert into base_customer (cp_id, cp_name_shortname, par_id, Cus_DelFgs) values (1, 'a', 5, 0), (2, 'b', 5, 0), (3, 'c', 5, 0)");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+
+            Assert.Equal(new[] { "2" }, TestDb.Column(edition.GetCustomerBack(1, 1, "5", "g4_customerback"), "cp_id"));
+            Assert.Equal(new[] { "3" }, TestDb.Column(edition.GetCustomerBack(1, 2, "5", "g4_customerback"), "cp_id"));
+        }
+    }
+
+    /// <summary>
+    /// The mends of issue 35 in WebEditionDataAccess2.19, .2, .20, .22 and .23: each case fails
+    /// with the code as it was before its mend.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionDataAccess2MendsB
+    {
+        private static BaseWEBEditionName Edition
+        {
+            get { return WaDb.Edition("WebEditionDataAccess2"); }
+        }
+
+        // the first column of each row ([SJ-PureEID]: the stand-in gives such names no spelling)
+        private static string[] Ids(DataTable dt)
+        {
+            return dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+        }
+
+        // 2.19: the counts take their filters after a WHERE, and the handler's filter finds its
+        // table (the lists themselves come from procedures that the stand-in has not got)
+        [Fact]
+        public void GetContentAndGetCustomerCardCountTheFilteredRows()
+        {
+            TestDb.Run("g5_content",
+                "create table ICPrePayBill (FInterID int, FNumber nvarchar(10), FTranType int, FManagerTo int)",
+                "create table t_Contact (FItemID int, FullName nvarchar(20))",
+                "create table t_Emp (FItemID int, Number nvarchar(10))",
+                "insert into ICPrePayBill values (1, 'N1', 10, 100), (2, 'N2', 11, 100), (3, 'N3', 10, 101)",
+                "insert into t_Contact values (10, N'华联超市'), (11, N'大润发')",
+                "insert into t_Emp values (100, 'E01'), (101, 'E02')",
+                "create table ICMember (FCompanyID nvarchar(10), FUserID nvarchar(10), Fdate nvarchar(20))",
+                "insert into ICMember values ('C1', 'U1', '2024-05-01'), ('C1', 'U2', '2024-04-01'), ('C2', 'U1', '2024-05-02')");
+            int count = -1;
+
+            Assert.ThrowsAny<Exception>(() => Edition.GetContent("E01", "华联", "", 10, 1, ref count, "g5_content"));
+            Assert.Equal(1, count);
+            count = -1;
+            Assert.ThrowsAny<Exception>(() => Edition.GetCustomerCard("2024-05-01", "", "C1", "", 10, 1, ref count, "g5_content"));
+            Assert.Equal(1, count);
+        }
+
+        // 2.2: page is a row offset (page + 1 .. page + pagesize, both ends kept), and a level
+        // keeps the commodity type filter on both branches
+        [Fact]
+        public void CustomersCommoditiesAndTagsArePagedFromTheRowOffset()
+        {
+            TestDb.Run("g5_pages",
+                "create table [SJ-T_CustomersInfo] ([SJ-PureEID] int, [SJ-TypeID] int)",
+                "insert into [SJ-T_CustomersInfo] values (1, 7), (2, 7), (3, 7), (4, 8)",
+                "create table [SJ-T_CommoditiesTypeCatalogue] ([SJ-PureEID] int, [SJ-ParID] int)",
+                "insert into [SJ-T_CommoditiesTypeCatalogue] values (20, 9), (21, 20)",
+                "create table [SJ-T_Commodities] ([SJ-PureEID] int, [SJ-ParID] int, [SJ-TypeID] int, [CommodityType] int)",
+                "insert into [SJ-T_Commodities] values (1, 9, 20, 2), (2, 9, 21, 2), (3, 9, 20, 1)",
+                "create table [SJ-T_ClassSizeTitle] ([SJ-PureEID] int, [SJ-ClassName] nvarchar(20))",
+                "insert into [SJ-T_ClassSizeTitle] values (1, N'常客'), (2, N'新客')");
+            int count = 0;
+
+            Assert.Equal(new[] { "1", "2" }, Ids(Edition.GetCustomersInfo(0, 2, ref count, "7", "", "g5_pages")));
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "3" }, Ids(Edition.GetCustomersInfo(2, 2, ref count, "7", "", "g5_pages")));
+            Assert.Equal(new[] { "1", "2" }, Ids(Edition.GetCommoditiesInfo(0, 10, ref count, "9", "9", "1", "", "g5_pages")));
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "1", "2" }, Ids(Edition.GetTagsList(0, 10, ref count, "select [SJ-PureEID] from [SJ-T_ClassSizeTitle]", "g5_pages")));
+        }
+
+        // 2.20: the products are those set for the customer, and the rows added for it carry its
+        // id, so a second call adds none
+        [Fact]
+        public void GetCusPtypeAlarmSetListsTheCustomersProductsAndAddsThemOnce()
+        {
+            TestDb.Run("g5_alarm",
+                "create table jxc_ptype (id nvarchar(10), is_stop int, lsjje decimal(18,2))",
+                "insert into jxc_ptype values ('P1', 0, 3), ('P2', 0, 2), ('P3', 0, 1), ('P4', 1, 0)",
+                "create table PtypeAlarmSetCus (id nvarchar(40), btypeid nvarchar(10), ptypeid nvarchar(20), maxValue decimal(18,2), minvalue decimal(18,2))");
+
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(new[] { "P2", "P3" }, TestDb.Column(Edition.GetCusPtypeAlarmSet("B1", "P1,x", "g5_alarm"), "id"));
+            }
+
+            DataTable rows = TestDb.Rows("g5_alarm", "select btypeid, ptypeid from PtypeAlarmSetCus where ptypeid <> '000000000000000000' order by ptypeid");
+            Assert.Equal(new[] { "B1:P2", "B1:P3", "B1:P4" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+
+        // 2.22: a group's promotion rows are deleted from the bill they belong to (contactno)
+        [Fact]
+        public void DelPromoStockPtypeAndEtypeDeleteTheGroupOfTheBill()
+        {
+            TestDb.Run("g5_promodel",
+                "create table PromoStock (typeid nvarchar(10), contactno nvarchar(10), sid nvarchar(10), productid nvarchar(10))",
+                "create table PromoPtype (typeid nvarchar(10), contactno nvarchar(10), pricelevel nvarchar(1))",
+                "create table PromoEtype (typeid nvarchar(10), contactno nvarchar(10), sid nvarchar(10))",
+                "insert into PromoStock values ('G1', 'B1', 'S1', 'P1'), ('G1', 'B2', 'S1', 'P1')",
+                "insert into PromoPtype values ('G1', 'B1', '1'), ('G1', 'B2', '1')",
+                "insert into PromoEtype values ('G1', 'B1', 'S1'), ('G1', 'B2', 'S1')");
+
+            Assert.True(Edition.DelPromoStockByID("G1", "B1", "g5_promodel"));
+            Assert.True(Edition.DelPromoPtypeByID("G1", "B1", "g5_promodel"));
+            Assert.True(Edition.DelPromoEtype("G1", "B1", "g5_promodel"));
+
+            foreach (string table in new[] { "PromoStock", "PromoPtype", "PromoEtype" })
+            {
+                Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g5_promodel", "select contactno from " + table), "contactno"));
+            }
+        }
+
+        // 2.22: the price-level promotions of the listed groups are copied from this bill only,
+        // each with its group
+        [Fact]
+        public void GetPromoPtypeCopiesTheListedGroupsOfTheBillWithTheirGroup()
+        {
+            TestDb.Run("g5_promoptype",
+                "create table sys_tables (name nvarchar(50))",
+                "insert into sys_tables values ('PromoPtype')",
+                "create table PromoPtype (typeid nvarchar(10), contactno nvarchar(10), pricelevel nvarchar(1), discount nvarchar(20), hantime nvarchar(20), productid nvarchar(10), weekday nvarchar(20), isvalid nvarchar(1))",
+                "create table btpromotype (typeid nvarchar(10), contactno nvarchar(10), pricelevel nvarchar(1), ratetype nvarchar(5), discount nvarchar(5), imsdat nvarchar(10), productid nvarchar(10), endtime nvarchar(10), weekday nvarchar(20))",
+                "insert into btpromotype values ('G1', 'B1', '1', '1', '9', '10:00', 'P1', '12:00', '1:1:1:1:1:1:1'), ('G1', 'B2', '1', '1', '8', '10:00', 'P2', '12:00', '1:1:1:1:1:1:1'), ('G2', 'B1', '2', '1', '7', '10:00', 'P3', '12:00', '1:1:1:1:1:1:1')");
+            int count = 0;
+
+            Edition.GetPromoPtype("G1,01;G2,01", "B1", 10, 1, ref count, "g5_promoptype");
+
+            DataTable rows = TestDb.Rows("g5_promoptype", "select typeid, productid from PromoPtype where contactno = 'B1' order by productid");
+            Assert.Equal(new[] { "G1:P1", "G2:P3" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+            Assert.Equal(2, count);
+        }
+
+        // 2.22: the employee promotions of the listed groups are copied from this bill only, and a
+        // list that ends with ';' (as the documented format does) is read
+        [Fact]
+        public void GetPromoEtypeCopiesTheListedGroupsOfTheBillFromAListEndingInASemicolon()
+        {
+            TestDb.Run("g5_promoetype",
+                "create table sys_tables (name nvarchar(50))",
+                "insert into sys_tables values ('PromoEtype')",
+                "create table PromoEtype (typeid nvarchar(10), contactno nvarchar(10), sid nvarchar(10))",
+                "create table DevPower (typeid nvarchar(10), contactno nvarchar(10), productid nvarchar(10), etypeid nvarchar(10), Sid nvarchar(10))",
+                "insert into DevPower values ('G1', 'B1', 'P1', 'E1', 'S1'), ('G1', 'B2', 'P1', 'E1', 'S2'), ('G2', 'B1', 'P2', 'E2', 'S3')");
+            int count = 0;
+
+            Edition.GetPromoEtype("G1,E1;G2,E2;", "B1", 10, 1, ref count, "g5_promoetype");
+
+            Assert.Equal(new[] { "S1", "S3" }, TestDb.Column(TestDb.Rows("g5_promoetype", "select sid from PromoEtype where contactno = 'B1' order by sid"), "sid"));
+            Assert.Equal(2, count);
+        }
+
+        // 2.23: the trade-in list skips the first `page` rows of state 1, in ID order
+        [Fact]
+        public void SavePromoGiveSkipsTheFirstRowsOfTheListedState()
+        {
+            TestDb.Run("g5_promogive",
+                "create table sysobjects (name nvarchar(50), xtype nvarchar(5))",
+                "insert into sysobjects values ('temp_PromoPtype_List', 'U')",
+                "create table temp_PromoPtype_List ([ID] int, [period] nvarchar(50), [code] nvarchar(50), [name] nvarchar(100), [unit] nvarchar(20), [rate] decimal(18,4), [price] decimal(18,4), [ptypeID] nvarchar(50), [pname] nvarchar(100), [pqty] decimal(18,4), [punit] nvarchar(20), [trate] decimal(18,4), [carid] nvarchar(50), [billID] nvarchar(50), [Nid] nvarchar(50), [state] int)",
+                "insert into temp_PromoPtype_List (ID, code, state) values (1, 'c1', 0), (2, 'c2', 1), (3, 'c3', 1), (4, 'c4', 1)");
+            int count = 0;
+
+            DataTable page = Edition.SavePromoGive(ref count, "", "", 2, 1, "g5_promogive");
+
+            Assert.Equal(new[] { "c3", "c4" }, TestDb.Column(page, "code"));
+            Assert.Equal(3, count);
+        }
+    }
+
+    /// <summary>
+    /// The reviewed mends of issue 35 in WebEditionDataAccess2 (pieces 2.25, 2.27, 2.28, 2.30, 2.6)
+    /// and the same faults beside them in those pieces.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionDataAccess2MendsC
+    {
+        private static BaseWEBEditionName Wa2 { get { return WaDb.Edition("WebEditionDataAccess2"); } }
+
+        // 2.25: with no id list only the ParID condition is left, and its parenthesis stays
+        [Fact]
+        public void GetCustomerByIdWithNoIdsListsTheCustomersOfTheDefaultParent()
+        {
+            TestDb.Run("g6_customerbyid",
+                "create table t_Customer (ID int, SearchKey nvarchar(20), FullName nvarchar(20), TypeID int, CustomerSort int, SalesID int, HRManagerID int, Tel nvarchar(20), Mobile nvarchar(20), TaxID nvarchar(20), "
+                + "BankName nvarchar(20), AccountNo nvarchar(20), Address nvarchar(20), EcommerceUrl nvarchar(20), Email nvarchar(20), ParID int, Comment nvarchar(50))",
+                "create table t_BType (ID int, TypeName nvarchar(20))",
+                "create table t_Dept (ID int, FullName nvarchar(20))",
+                "create table t_HRDept (ID int, FullName nvarchar(20))",
+                "insert into t_Customer (ID, FullName, TypeID, ParID, Comment) values (1, N'甲店', 5, -331322, 'AB'), (2, N'乙店', 5, 0, 'CD')",
+                "insert into t_BType values (5, N'零售')");
+
+            DataTable dt = Wa2.GetCustomerById("", "g6_customerbyid");
+
+            Assert.Equal(new[] { "1" }, TestDb.Column(dt, "ID"));
+            Assert.Equal(new[] { "零售" }, TestDb.Column(dt, "TypeID"));
+        }
+
+        // 2.25: each id and name goes to its own column
+        [Fact]
+        public void UpdateDealerUserRightsStoresEachIdAndNameInItsOwnColumn()
+        {
+            TestDb.Run("g6_dealerrights",
+                "create table t_PDA_DealerUsers (LoginName nvarchar(20), ClientID nvarchar(20), ClientName nvarchar(20), EmpID nvarchar(20), EmpName nvarchar(20), DeptID nvarchar(20), DeptName nvarchar(20), PW nvarchar(20), Comment nvarchar(20))",
+                "insert into t_PDA_DealerUsers (LoginName) values ('d1')");
+
+            Assert.Equal(1, Wa2.UpdateDealerUserRights("d1", "E1", "张三", "S1", "销售部", "K01", "花店", "pw", "note", "g6_dealerrights"));
+
+            DataRow user = TestDb.Rows("g6_dealerrights", "select ClientID, ClientName, EmpID, EmpName, DeptID, DeptName, PW, Comment from t_PDA_DealerUsers").Rows[0];
+            Assert.Equal(new object[] { "K01", "花店", "E1", "张三", "S1", "销售部", "pw", "note" }, user.ItemArray);
+        }
+
+        // 2.25: the rights tree runs with and without a user type id; only the rights of the
+        // nodes minus, add and server count, and a dealer user's own rights are not listed as
+        // those of an unauthorised login
+        [Fact]
+        public void GetRightsTableListsListsTheTypesTheDealerUsersAndTheUnauthorisedRights()
+        {
+            TestDb.Run("g6_rightstree",
+                "create table t_BType (ID int, BTypeName nvarchar(20), FullName nvarchar(20), CoType nvarchar(10), Enabled int)",
+                "create table t_Customer (ID int, TypeID int)",
+                "create table t_PDA_DealerUsers (LoginName nvarchar(20), EmpID nvarchar(10), EmpName nvarchar(20), DeptID nvarchar(10), DeptName nvarchar(20), ClientID int, ClientName nvarchar(20), Enable int)",
+                "create table t_PDA_DealerRights (ID int, LoginName nvarchar(20), DlrFuncRight nvarchar(20), Node nvarchar(10), SysType nvarchar(10))",
+                "insert into t_BType values (5, N'经销商', N'一级', '1000', 1)",
+                "insert into t_Customer values (1, 5), (2, 5)",
+                "insert into t_PDA_DealerUsers values ('d1', 'E1', N'张三', 'D1', N'销售部', 1, N'甲店', 1), ('d2', 'E2', N'李四', 'D1', N'销售部', 2, N'乙店', 1)",
+                "insert into t_PDA_DealerRights values (1, 'd1', 'F1', 'add', 'sys'), (2, 'd2', 'F2', 'other', 'sys'), (3, 'x9', 'F3', 'server', 'sys'), (4, 'x8', 'F4', 'other', 'sys')");
+
+            DataTable byType = Wa2.GetRightsTableLists("1", "", "g6_rightstree");
+            Assert.Equal(new[] { "张三", "未授权用户", "经销商" }, TestDb.Column(byType, "EmpName").OrderBy(n => n, StringComparer.Ordinal).ToArray());
+            Assert.Equal(new[] { "x9" }, byType.Rows.Cast<DataRow>().Where(r => r["EmpName"].ToString() == "未授权用户").Select(r => r["LoginName"].ToString()).ToArray());
+
+            DataTable all = Wa2.GetRightsTableLists("", "", "g6_rightstree");
+            Assert.Equal(new[] { "张三", "经销商" }, TestDb.Column(all, "EmpName").OrderBy(n => n, StringComparer.Ordinal).ToArray());
+        }
+
+        // 2.27: the device, parent and leaving updates name the table they update (here the
+        // default one, with no virtual name)
+        [Fact]
+        public void UpdateDealersOneUpIDAndLeavingUpdateTheRegisteredDevice()
+        {
+            TestDb.Run("g6_dealers",
+                "create table COMPANYTABLENAME (guid nvarchar(10), uniqueid nvarchar(10), parentguid nvarchar(10), used int, deleted int, customertype nvarchar(5))",
+                "insert into COMPANYTABLENAME values ('G1', 'I1', '', 0, 0, '2'), ('G2', 'I2', '', 0, 0, '2')");
+
+            Assert.True(Wa2.UpdateDealersOne("I1", "", "g6_dealers"));
+            Assert.True(Wa2.UpdateDealersUserUpID("G1", "P9", "", "g6_dealers"));
+            Assert.True(Wa2.DealersLeavingorRestore("G1", "1", "", "g6_dealers"));
+
+            DataTable rows = TestDb.Rows("g6_dealers", "select guid, used, parentguid, deleted from COMPANYTABLENAME order by guid");
+            Assert.Equal(new[] { "G1:1:P9:1", "G2:0::0" }, rows.Rows.Cast<DataRow>().Select(r => string.Join(":", r.ItemArray)).ToArray());
+        }
+
+        // 2.28: the photo query gives the view id and name the staging reads, and a second call
+        // lists the photos once, not again beside the first call's rows
+        [Fact]
+        public void GetDataByCusDetailAndGetDataByEmpDetailListTheViewsPhotosOnceOnEveryCall()
+        {
+            TestDb.Run("g6_photodetail",
+                "create table belrator_upimage (imgIn nvarchar(20), ImgType nvarchar(20), ImgTime nvarchar(20), loginname nvarchar(20), remarks nvarchar(20), ViewId nvarchar(20), TypeId nvarchar(20), createtime nvarchar(20), creatdate nvarchar(20), length int)",
+                "create table Belrator_uploadview (ViewId nvarchar(20), outlinkId nvarchar(20))",
+                "create table Belrator_uploadtype (typeid nvarchar(20), outlinkId nvarchar(20), sortcode int)",
+                "create table Belrator_uploadbill (billno nvarchar(20), viewName nvarchar(20), code nvarchar(20), maxclientId nvarchar(20), maxClientName nvarchar(20), maxorgId nvarchar(20), maxorgName nvarchar(20), maxUpTime nvarchar(20))",
+                "create table Belrator_sortedtype (typeid nvarchar(20), typename nvarchar(20))",
+                "create table Belrator_paixu (viewId nvarchar(20), viewName nvarchar(20), billno nvarchar(20), code nvarchar(20), maxclientId nvarchar(20), maxClientName nvarchar(20), maxorgId nvarchar(20), maxorgName nvarchar(20), maxUpTime nvarchar(20), Col_length int)",
+                "create table Belrator_uploadbillorder (imgIn nvarchar(20), viewId nvarchar(20), fdate nvarchar(20), ImgType nvarchar(20), typename nvarchar(20), loginname nvarchar(20), ImgTime nvarchar(20), remarks nvarchar(20), viewName nvarchar(20), publicId nvarchar(20), flag nvarchar(10))",
+                "create table Belrator_subject (viewid nvarchar(20))",
+                "insert into belrator_upimage values ('a.jpg', 'T1', '09:00', 'wang', N'南京路', 'V1', '279693052085638', '2024-05-06', '2024-05-06', 3)",
+                "insert into Belrator_uploadview values ('V1', 'K1')",
+                "insert into Belrator_uploadtype values ('K1', 'B9', 1)",
+                "insert into Belrator_uploadbill values ('V1', N'门头', '', '', '', '', '', '')",
+                "insert into Belrator_sortedtype values ('T1', N'门头照')",
+                "insert into Belrator_subject values ('V1')");
+
+            for (int call = 0; call < 2; call++)
+            {
+                var cus = Wa2.GetDataByCusDetail("K1", "", "c", "g6_photodetail");
+                Assert.Equal(new[] { "V1:门头IVIEW2024-05-06:1" }, cus.Select(m => m.viewId + ":" + m.viewName + ":" + m.Lupimage.Count).ToArray());
+                var emp = Wa2.GetDataByEmpDetail("K1", "", "e", "g6_photodetail");
+                Assert.Equal(new[] { "V1:wangIVIEW2024-05-06:1" }, emp.Select(m => m.viewId + ":" + m.viewName + ":" + m.Lupimage.Count).ToArray());
+            }
+        }
+
+        // 2.6: the staff rights query of a W role lists the branches of the user, in code order
+        [Fact]
+        public void GetRALMEVELStaffMemberRightsListsTheBranchesOfTheUser()
+        {
+            TestDb.Run("g6_staffrights",
+                "create table WLTUSER (syryid nvarchar(10), syjs nvarchar(10))",
+                "create table WLTROLE (syjs nvarchar(10), stype nvarchar(5))",
+                "create table B_BRANCH (BRANCHCODE nvarchar(10), BRANCHNAME nvarchar(20))",
+                "create table B_USER (SYRYID int, BRANCHCODE nvarchar(10), PARENTBRANCHCODE nvarchar(10))",
+                "insert into WLTUSER values ('7', 'R1')",
+                "insert into WLTROLE values ('R1', 'W')",
+                "insert into B_BRANCH values ('03', N'三部'), ('01', N'一部'), ('02', N'二部')",
+                "insert into B_USER values (7, '03', ''), (7, '01', ''), (8, '02', '')");
+
+            DataTable dt = Wa2.GetRALMEVELStaffMemberRights("", "7", "g6_staffrights");
+
+            Assert.Equal(new[] { "01", "03" }, TestDb.Column(dt, "BRANCHCODE"));
+        }
+
+        // 2.6: every type of the comma list gets the value
+        [Fact]
+        public void UpdateLimitGroupSetListSetsEachTypeOfTheList()
+        {
+            TestDb.Run("g6_limittypes",
+                "create table Solvotec_UserLimitType (LimitType nvarchar(20), LimitValue nvarchar(10), LimitGroup int)",
+                "insert into Solvotec_UserLimitType values ('price', '0', 0), ('stock', '0', 0), ('cost', '0', 0)");
+
+            Assert.True(Wa2.UpdateLimitGroupSetList("1", "5", "price,stock", "g6_limittypes"));
+
+            DataTable rows = TestDb.Rows("g6_limittypes", "select LimitType, LimitValue, LimitGroup from Solvotec_UserLimitType order by LimitType");
+            Assert.Equal(new[] { "cost:0:0", "price:1:5", "stock:1:5" }, rows.Rows.Cast<DataRow>().Select(r => string.Join(":", r.ItemArray)).ToArray());
+        }
+
+        // 2.6: a certificate type whose code and comment hold a quote is added, and the
+        // duplicate checks find it by code or by group, leaving out the type being edited
+        [Fact]
+        public void AddPtypeGroupAddsTheTypeThatTheDuplicateChecksFind()
+        {
+            TestDb.Run("g6_certtypes",
+                "create table ZGZKindGroup (PgroupId nvarchar(10), Pname nvarchar(20), Pgroupcode nvarchar(10))",
+                "create table ZGZKind (PId int identity(1,1), Pcode nvarchar(20), Pname nvarchar(20), P_identitycode nvarchar(10), Pgroupcode nvarchar(10), Sort int, Comment nvarchar(50), rowguid nvarchar(40))",
+                "insert into ZGZKindGroup values ('G1', N'电工证', 'DG'), ('G2', N'焊工证', 'HG')");
+
+            Assert.True(Wa2.AddPtypeGroup("O'Neil", "G1", "Tom's", "g6_certtypes"));
+            DataRow row = TestDb.Rows("g6_certtypes", "select Pcode, Pname, Pgroupcode, Comment from ZGZKind").Rows[0];
+            Assert.Equal(new object[] { "O'Neil", "电工证", "DG", "Tom's" }, row.ItemArray);
+
+            Assert.True(Wa2.InsertCheckPtypeCode("O'Neil", "G2", "g6_certtypes"));
+            Assert.True(Wa2.InsertCheckPtypeCode("X1", "G1", "g6_certtypes"));
+            Assert.False(Wa2.InsertCheckPtypeCode("X1", "G2", "g6_certtypes"));
+            Assert.False(Wa2.EditCheckPtypeCode("1", "O'Neil", "G2", "g6_certtypes"));
+            Assert.True(Wa2.EditCheckPtypeCode("2", "O'Neil", "G2", "g6_certtypes"));
+        }
+
+        // 2.6: deleting a certificate type removes it
+        [Fact]
+        public void DelPtypeGroupDeletesTheType()
+        {
+            TestDb.Run("g6_certdelete",
+                "create table ZGZKind (PId int, Pcode nvarchar(20), Status int)",
+                "insert into ZGZKind values (1, 'A1', 0), (2, 'A2', 0)");
+
+            Assert.True(Wa2.DelPtypeGroup("1", "g6_certdelete"));
+
+            Assert.Equal(new[] { "2" }, TestDb.Column(TestDb.Rows("g6_certdelete", "select PId from ZGZKind"), "PId"));
         }
     }
 }

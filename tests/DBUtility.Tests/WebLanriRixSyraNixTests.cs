@@ -1387,4 +1387,210 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "2024-03-04", "2024-03-05" }, TestDb.Column(dt, "Month").OrderBy(m => m));
         }
     }
+
+    /// <summary>
+    /// Mends of issue 35 in SyraNixV81 (parts 3, 4, 7, 8, 28, 29, 30 and the root part), each shown on plain input.
+    /// </summary>
+    [Collection("Database")]
+    public class WcSyraNixV81MendsC
+    {
+        private static BaseWEBEditionName Syra
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("SyraNixV81"); }
+        }
+
+        [Fact]
+        public void M28_CopyHttpbillTakesAListThatBeginsWithAnXsItem()
+        {
+            TestDb.Run("g1_copyhttpbill",
+                "create table t_httpPType (bill_ptypeid nvarchar(10))",
+                "create table t_httpBillPtype (bill_id nvarchar(10), bill_ptypeId nvarchar(10), creater_date nvarchar(30), sys_row_id nvarchar(20))",
+                "insert into t_httpPType values ('0'), ('P1'), ('P2')");
+
+            Assert.True(Syra.CopyHttpbill("XS,a;P1,b", "H1", "g1_copyhttpbill"));
+
+            Assert.Equal(new[] { "0", "P1" }, TestDb.Column(TestDb.Rows("g1_copyhttpbill", "select bill_ptypeId from t_httpBillPtype where bill_id = 'H1' order by bill_ptypeId"), "bill_ptypeId"));
+        }
+
+        [Fact]
+        public void M28_IntoHttpBillFindsAnArrivalBetweenTheTwoDates()
+        {
+            TestDb.Run("g1_intohttpbill",
+                "create table T_CalendarBillArrive (Bill_NID nvarchar(10), edate nvarchar(20), IsDelete int)",
+                "create table t_httpBill (bill_number nvarchar(10), bill_endate nvarchar(20))",
+                "insert into T_CalendarBillArrive values ('N1', '2024-03-10', 0)",
+                "insert into t_httpBill values ('N1', '2024-04-30')");
+
+            Assert.True(Syra.IntoHttpBill("2024-03-01", "2024-03-31", "", "N1", "g1_intohttpbill"));
+            Assert.False(Syra.IntoHttpBill("2024-04-01", "2024-04-20", "", "N1", "g1_intohttpbill"));
+        }
+
+        [Fact]
+        public void M29_DealersLeavingorRestoreSetsTheStatusInTheDealersDatabase()
+        {
+            // The dealer's tables are in the database the virtual name gives ([v<name>]).
+            TestDb.Run("vg1_dealers",
+                "create table user_register (Guid nvarchar(10), Cusercode nvarchar(10), Deleted int, Cstation nvarchar(10))",
+                "insert into user_register values ('G1', 'A1', 0, ''), ('G2', 'A1', 0, '')");
+
+            Assert.True(Syra.DealersLeavingorRestore("G2", "离职", "g1_dealers", "g1_dealersmain"));
+
+            DataTable dt = TestDb.Rows("vg1_dealers", "select Cstation from user_register order by Guid");
+            Assert.Equal(new[] { "", "离职" }, TestDb.Column(dt, "Cstation"));
+        }
+
+        [Fact]
+        public void M30_GetDataByCusDetailWritesTheNoticeOfTheOrderAndAddsTodayOnce()
+        {
+            TestDb.Run("g1_cusdetail",
+                "create table User_OrderMain (BusinessType_Id nvarchar(10), create_time datetime, Telephone nvarchar(20))",
+                "create table User_BusinessInfo (BusinessType_Id nvarchar(10), BusinessName nvarchar(20), BusinessLogo nvarchar(20), RealName nvarchar(20), "
+                + "DwellAddress nvarchar(20), Longitude nvarchar(20), Latitude nvarchar(20), Telephone nvarchar(20), Gps_time nvarchar(20))",
+                "create table Sys_Workday (Date nvarchar(30), Month nvarchar(10), Day int, IsUnOrder int)",
+                "create table spt_values (number int, type nvarchar(2))",
+                "create table Sys_WorkNotice (WorkId int identity(1,1), WorkDate nvarchar(30), CreateDate nvarchar(30), CustId nvarchar(10), RealName nvarchar(20), Address nvarchar(20), "
+                + "Longitude nvarchar(20), Latitude nvarchar(20), CreateTime nvarchar(30), Telephone nvarchar(20), InputUser nvarchar(10), CreateType int, IsSysDeal int, Error nvarchar(20))",
+                "create table Sys_Work (WorkId int, WorkDate nvarchar(30), WorkType int, WorkTypeName nvarchar(20), EmpName nvarchar(20), Address nvarchar(20))",
+                "insert into User_OrderMain values ('B1', '2024-05-06 10:30:00', '139')",
+                "insert into User_BusinessInfo values ('B1', N'小店', '', N'王五', N'南京路', '118.7', '32.0', '139', '')");
+
+            var list = Syra.GetDataByCusDetail("B1", "d", "0", "g1_cusdetail");
+            Syra.GetDataByCusDetail("B1", "d", "0", "g1_cusdetail");
+
+            Assert.Single(list);
+            Assert.StartsWith("王五", list[0].viewName);
+            DataTable notice = TestDb.Rows("g1_cusdetail", "select CustId, RealName, Address from Sys_WorkNotice where WorkId = 1");
+            Assert.Equal(new object[] { "B1", "王五", "南京路" }, notice.Rows[0].ItemArray);
+            Assert.Equal(1, TestDb.Rows("g1_cusdetail", "select * from Sys_Workday").Rows.Count);
+        }
+
+        [Fact]
+        public void M4_TheRightsListsGiveEachTypeOnceToAUserWithSeveralRightsRows()
+        {
+            TestDb.Run("g1_rightslists",
+                "create table tbgoodspricetype (GoodsPriceRightsTypeId int, PriceTypeName nvarchar(20), PriceTypeCode nvarchar(10), ComTypeName nvarchar(20), ComTypeCode nvarchar(10), "
+                + "RightsTypeName nvarchar(20), CommonCode nvarchar(5), Status int)",
+                "create table tbpriceattr (GoodsPriceRightsTypeId int, PriceID int)",
+                "create table tbsysrights (userid nvarchar(10), RightsTypeId int, goodsfavorableprice int, goodspearlprice int, ComTypeCode nvarchar(10))",
+                "insert into tbgoodspricetype values (1126, N'零售价', 'P1', '', '', N'商品', '0', 0), (1127, '', '', N'甲公司', 'C1', N'公司', '0', 0)",
+                "insert into tbpriceattr values (1126, 1)",
+                "insert into tbsysrights values ('UR1', 1126, 1, 1, ''), ('UR1', 1127, 1, 1, 'C1')");
+
+            Assert.Equal(new[] { "P1" }, TestDb.Column(Syra.GetRALMEVELCommoditiesRightsList("", "", "", "UR1", "g1_rightslists"), "PZT"));
+            Assert.Equal(new[] { "C1" }, TestDb.Column(Syra.GetWTCompaniesRights("", "", "", "UR1", "g1_rightslists"), "BZT"));
+        }
+
+        [Fact]
+        public void M7_AddPtypeGroupSetInsertsTheListEvenWhenItEndsWithASemicolon()
+        {
+            TestDb.Run("g1_ptypegroupset",
+                "create table PType_Group_Set (p_Zu_ID nvarchar(10), P_id nvarchar(10), p_type_id nvarchar(10), P_zucount nvarchar(10), p_Zu_P_id nvarchar(10), "
+                + "P_GroupId nvarchar(10), p_Zu_LAstOperationDate datetime)");
+
+            Assert.True(Syra.AddPtypeGroupSet("G1", "P1,a;T1,b;3,c;Z1,d;", "g1_ptypegroupset"));
+
+            DataTable dt = TestDb.Rows("g1_ptypegroupset", "select * from PType_Group_Set");
+            Assert.Equal(new object[] { "G1", "P1", "T1", "3", "Z1", "G1" }, dt.Rows[0].ItemArray.Take(6).ToArray());
+        }
+
+        [Fact]
+        public void M0_OpenMessageRightsGrantsAUserWhoseAuthorityFlagIs3()
+        {
+            TestDb.Run("g1_openmessage",
+                "create table sal_authority2 (loginid nvarchar(10), JuRiName nvarchar(10))",
+                "create table sal_loginpsd (LoginId nvarchar(10), authority_JunShi nvarchar(10))",
+                "insert into sal_authority2 values ('', '3')",
+                "insert into sal_loginpsd values ('u1', '3'), ('u2', '0')");
+
+            Assert.Equal(1, Syra.OpenMessageRights("u1", "g1_openmessage"));
+            Assert.Equal(0, Syra.OpenMessageRights("u2", "g1_openmessage"));
+        }
+
+        [Fact]
+        public void S3_GetRALMEVELRightsSettingGivesPagesizeRowsPerPageFromPage0()
+        {
+            TestDb.Run("g1_rightssetting",
+                "create table rightsGroup (guid nvarchar(10), LimitCode nvarchar(10))",
+                "insert into rightsGroup values ('g1', 'A'), ('g2', 'B'), ('g3', 'C')");
+            int count = 0;
+
+            Assert.Equal(new[] { "A", "B" }, TestDb.Column(Syra.GetRALMEVELRightsSetting(0, 2, ref count, "", "g1_rightssetting"), "LimitCode"));
+            Assert.Equal(new[] { "C" }, TestDb.Column(Syra.GetRALMEVELRightsSetting(1, 2, ref count, "", "g1_rightssetting"), "LimitCode"));
+            Assert.Equal(3, count);
+        }
+
+        [Fact]
+        public void S3_DelLimitGroupDeletesAGroupThatNoRelationRowPointsAt()
+        {
+            TestDb.Run("g1_dellimitgroup",
+                "create table RightsGroup (id nvarchar(10), LimitCode nvarchar(10))",
+                "create table LimitRalation (LimitId nvarchar(10), LoginId nvarchar(10))",
+                "insert into RightsGroup values ('5', 'A'), ('6', 'B')",
+                "insert into LimitRalation values ('6', 'admin')");
+
+            Assert.True(Syra.DelLimitGroup("5", "g1_dellimitgroup"));
+
+            Assert.Equal(new[] { "6" }, TestDb.Column(TestDb.Rows("g1_dellimitgroup", "select id from RightsGroup"), "id"));
+        }
+
+        [Fact]
+        public void S3_AddLimitGroupLinksTheDefaultRightsByTheGroupsId()
+        {
+            TestDb.Run("g1_addlimitgroup",
+                "create table RightsGroup (id int identity(1,1), LimitCode nvarchar(10), LimitName nvarchar(20), Comment nvarchar(20), AddTime nvarchar(30))",
+                "create table LimitRalation (LimitId nvarchar(10), LoginId nvarchar(10), LoginLimits nvarchar(10))",
+                "insert into RightsGroup (LimitCode, LimitName, Comment, AddTime) values ('C1', N'旧组', '', '')");
+
+            Assert.True(Syra.AddLimitGroup("C2", "新组", "", "g1_addlimitgroup"));
+
+            Assert.Equal(new[] { "2" }, TestDb.Column(TestDb.Rows("g1_addlimitgroup", "select LimitId from LimitRalation where LoginId = 'admin'"), "LimitId"));
+        }
+
+        [Fact]
+        public void S3_GetRALMEVELPriceRightsListFindsTheTypesOfTheUser()
+        {
+            TestDb.Run("g1_pricerights",
+                "create table atype (atypeid nvarchar(10), parentid nvarchar(10), title nvarchar(20))",
+                "create table RightsGroupRel (AccountID nvarchar(10), types nvarchar(10))",
+                "create table FastSetRightsGroup (AccountID nvarchar(10), FoodSettings nvarchar(10), InventorySettings nvarchar(10), PriceSettings nvarchar(10), "
+                + "ClientSettings nvarchar(10), BasicUnitSettings nvarchar(10), RouteMArk nvarchar(10), RouteAppMarker nvarchar(10))",
+                "insert into atype values ('1', '0', N'联盟系统'), ('2', '0', N'物流系统'), ('11', '1', N'价格'), ('21', '2', N'路线')",
+                "insert into RightsGroupRel values ('U1', '11'), ('U1', '21')",
+                "insert into FastSetRightsGroup values ('U1', '''1''', '', '', '', '', '''1''', '')");
+
+            Assert.Equal(new[] { "11", "21" }, TestDb.Column(Syra.GetRALMEVELPriceRightsList("U1", "g1_pricerights"), "atypeid"));
+        }
+
+        [Fact]
+        public void S8_TheSignatureAndCheckInListsCountAndListTheirRows()
+        {
+            TestDb.Run("g1_signatures",
+                "create table hiddevice (icode nvarchar(10), Num nvarchar(10), recdate datetime)",
+                "create table sysemployee (LoginID nvarchar(10), empore nvarchar(10))",
+                "create table syssendnumber (num nvarchar(10), vipnum nvarchar(10))",
+                "create table vwcountpeople (Num int, Flag int, icode nvarchar(10))",
+                "insert into hiddevice values ('E1', 'N1', '2024-05-01 09:00:00'), ('E2', 'N2', '2024-05-02 09:00:00'), ('E1', 'N3', '2024-05-03 09:00:00')",
+                "insert into sysemployee values ('E1', N'张三'), ('E2', N'李四')",
+                "insert into vwcountpeople values (1, 0, '1'), (2, 1, '2'), (3, 0, '3')");
+            int count = 0;
+
+            DataTable signatures = Syra.GetNewAutoCheckInPersonList(0, 2, ref count, "1=1", "g1_signatures");
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "N2", "N3" }, TestDb.Column(signatures, "Num").OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "2", "3" }, TestDb.Column(Syra.GetAutoCheckInList(0, 2, ref count, "g1_signatures"), "Num").OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void S8_SaveSettingSavesTheValueOfTheSetting()
+        {
+            TestDb.Run("g1_savesetting",
+                "create table sysfrontdesk (Tpye nvarchar(10), [Values] nvarchar(10))",
+                "insert into sysfrontdesk values ('T1', 'a'), ('T2', 'a')");
+
+            Assert.True(Syra.SaveSetting("g1_savesetting", "T1", "b"));
+
+            Assert.Equal(new[] { "b", "a" }, TestDb.Column(TestDb.Rows("g1_savesetting", "select [Values] from sysfrontdesk order by Tpye"), "Values"));
+        }
+    }
 }
