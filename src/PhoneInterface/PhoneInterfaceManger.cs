@@ -27,6 +27,8 @@ namespace DBUtility.PhoneInterface
         /// </summary>
         public static BasePhoneInterface getPhoneInterfaceVersion(string editionname)
         {
+            lock (objs)
+            {
             if (!operClassesDict.Keys.Contains(editionname))
             {
                 Assembly assem = Assembly.GetExecutingAssembly();
@@ -43,6 +45,7 @@ namespace DBUtility.PhoneInterface
             object operClassesObj = new object();
             operClassesDict.TryGetValue(editionname, out operClassesObj);
             return (BasePhoneInterface)operClassesObj;
+            }
         }
     }
 }
