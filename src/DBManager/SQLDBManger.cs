@@ -19,6 +19,8 @@ namespace DBUtility.DBManager
         {
             // One helper is kept per database name, so callers with the same name share its
             // connection string.
+            lock (obj)
+            {
             if (operClassesDict.Keys.Contains<string>(DBName) == false)
             {
                 DbHelperSQL dbsql_item = new DbHelperSQL();
@@ -43,6 +45,7 @@ namespace DBUtility.DBManager
                 operClassesDict.TryGetValue(DBName, out item);
                 // This yields null if the stored value is not a DbHelperSQL.
                 return item as DbHelperSQL;
+            }
             }
         }
         #endregion
