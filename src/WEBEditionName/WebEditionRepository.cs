@@ -177,7 +177,7 @@ namespace DBUtility.WEBEditionName
             // through EscapeSqlLiteral. A non-numeric nubcount throws before the database is
             // reached.
             strSql.Append("Select s7.http_list" + ImageColumnIndex(nubcount) + " from UfPtype as s5 inner join UfCommoditiesPhotoes as s7 on s5.ptypeid=s7.ptypeid where s5.ptypeid='" + EscapeSqlLiteral(ptypeid) + "'");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
+            return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0].Rows.Count;
         }
 
         /// <summary> 
