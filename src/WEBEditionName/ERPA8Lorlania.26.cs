@@ -88,7 +88,10 @@ namespace DBUtility.WEBEditionName
 
 
             }
-            id = id.Remove((id.Length - 2), 2);
+            if (strIDs.Length > 0)
+            {
+                id = id.Remove((id.Length - 2), 2);
+            }
             strSql.Append(StringTable.GetString2(313794));
             strSql.Append("isnull(txt3,'') as txt,isnull(name1,'') as wldwmc from [PriviVio].[dbo].Web_UserInfo ");
             strSql.Append(StringTable.GetString2(314360));
