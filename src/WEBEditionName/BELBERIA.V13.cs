@@ -107,7 +107,7 @@ namespace DBUtility.WEBEditionName
                     temp += "(customerid = '" + EscapeSql(k[0]) + "' and areaname = '租赁系统') or ";
                 }
             }
-            temp = temp.Remove(temp.Length - 3, 3);
+            temp = customerids.Length > 0 ? temp.Remove(temp.Length - 3, 3) : string.Empty;
             strSql.Append(" " + temp + " ");
             strSql.Append("select * from ly_userdata where isdelete = 0 and type = 'A' order by disorder");
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
