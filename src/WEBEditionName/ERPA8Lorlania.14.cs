@@ -39,7 +39,7 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(customerid))
                 customeridarr = customerid.Split(';');
             else
-                where = "AND 1=2";
+                where = " 1=2 OR ";
             StringBuilder strmain = new StringBuilder();
             for (int i = 0; i < customeridarr.Length; i++)
             {
@@ -115,7 +115,7 @@ namespace DBUtility.WEBEditionName
             if (!string.IsNullOrEmpty(customerid))
                 customeridarr = customerid.Split(';');
             else
-                where = "AND 1=2";
+                where = " 1=2 OR ";
             StringBuilder strSimpleCustomeres = new StringBuilder();
             for (int i = 0; i < customeridarr.Length; i++)
             {
