@@ -18,7 +18,7 @@ namespace DBUtility.WEBEditionName
             DataTable dtCount = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sbCount.ToString()).Tables[0];
             if (dtCount.Rows.Count > 0)
             {
-                countClear = dtCount.Rows.Count;
+                countClear = Convert.ToInt32(dtCount.Rows[0]["number"]);
             }
             System.Text.StringBuilder sbCountClear = new StringBuilder();
             sbCountClear.AppendFormat(@"SELECT String8 FROM u8a950x.dbo.ufCRM_OtherInfoH WHERE String8='{0}' AND String16='{1}' ", EscapeSqlText(strWhere), EscapeSqlText(BtypeLode));
