@@ -125,7 +125,7 @@ on t_BelratorLimitType.LimitId='{1}' and t_BelratorLimitType.LimitSort=x.LimitSo
         //添加商品分类（货源）
         public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
         {
-            string[] strArray = commodityBtypeid.Split(';');
+            string[] strArray = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string str = @"select t.Did from (";
             // The insert statement and the select list are built side by side from the same ids.
             // Each id becomes one row of a derived table t.
@@ -133,10 +133,9 @@ on t_BelratorLimitType.LimitId='{1}' and t_BelratorLimitType.LimitSort=x.LimitSo
             string strSql, strSql1;
             for (int i = 0; i < strArray.Length; i++)
             {
-                // Each entry must hold a comma, and only the part before the first comma is used.
-                // For example, "15,Name" gives id 15, and an entry with no comma makes Substring
-                // throw.
-                string id = strArray[i].Substring(0, strArray[i].IndexOf(','));
+                // Only the part before the first comma is used. For example, "15,Name" gives id
+                // 15, and an entry with no comma is taken whole.
+                string id = strArray[i].IndexOf(',') < 0 ? strArray[i] : strArray[i].Substring(0, strArray[i].IndexOf(','));
                 // The GroupNull entry stands for the id 0 row. It is added with a leading
                 // UNION unless it is the first entry.
                 if (id.Equals("GroupNull"))
