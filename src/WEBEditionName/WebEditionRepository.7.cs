@@ -35,7 +35,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
         {
-            string temp = EscapeSqlLiteral(LimitType).Replace("，", ",");
+            string temp = EscapeSqlLiteral(LimitType).Replace("，", ",").Replace(",", "','");
             temp = "'" + temp + "'";
             string strSql = string.Format("update B_LimitPtypeGroupSet set LimitValue='{0}',LimitId='{1}' where LimitType in ({2})", EscapeSqlLiteral(LimitValue), EscapeSqlLiteral(LimitId), temp);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql) > 0;
