@@ -144,10 +144,9 @@ namespace DBUtility.WEBEditionName
         {
             ptypeid = EscapeSqlLiteral(ptypeid);
             string insertString = commodityBtypeid;
-            // Each ';'-separated item must contain a comma, and only the text before the first
-            // comma is used as the partner code. An item with no comma makes Substring throw,
-            // because IndexOf returns -1.
-            string[] ins = insertString.Split(';');
+            // Only the text before the first comma of each ';'-separated item is used as the
+            // partner code (an item without a comma is the code itself); empty items are skipped.
+            string[] ins = insertString.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string sqlDel = "delete from B_PtypeGroupSet where 1=1";
             string sqlIns = string.Format("select BtypeCode,'{0}','1','{1}' from Btype where 1=1", ptypeid, DateTime.Now);
             string strSqlOne;
@@ -155,7 +154,7 @@ namespace DBUtility.WEBEditionName
             // 遍历要插入的数据
             for (int i = 0; i < ins.Length; i++)
             {
-                string typecode = EscapeSqlLiteral(ins[i].Substring(0, ins[i].IndexOf(',')));
+                string typecode = EscapeSqlLiteral(ins[i].IndexOf(',') < 0 ? ins[i] : ins[i].Substring(0, ins[i].IndexOf(',')));
                 // The "00=" marker switches the filter from listed codes to every code other than
                 // 0.
                 if (typecode == "00=")
