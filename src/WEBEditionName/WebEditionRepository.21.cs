@@ -45,9 +45,8 @@ namespace DBUtility.WEBEditionName
             // row.
             if (!string.IsNullOrEmpty(btypeid))
             {
-                // The filter text begins with "select", not "and", and is appended straight after
-                // "where 1=1".
-                str = string.Format("select * from ptypeset where id<>'{0}' and type=2 order by id", EscapeSqlValue(btypeid));
+                // Only the products of the customer's alert list (type=2 rows under its header).
+                str = string.Format(" and id in (select type2 from ptypeset where name='{0}' and type=2)", EscapeSqlValue(ptypesetid));
             }
             string queryPtype = string.Empty;
             string strPtype = string.Empty;
