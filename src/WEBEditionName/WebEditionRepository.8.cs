@@ -187,7 +187,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override DataTable GetNewAutoCheckInPersonList(int page, int pagesize, ref int count, string where, string DBName)
         {
-            string strCountSql = string.Format(@"SELECT sum(OPCID) FROM ooutsysuserp where Type=1 {0}", where);
+            string strCountSql = string.Format(@"SELECT count(1) FROM ooutsysuserp where Type=1 {0}", where);
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strCountSql);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"SELECT TOP {1}  Identification,AutoID,Account,accessory2,aXX0107,
