@@ -28,12 +28,12 @@ namespace DBUtility.WEBEditionName
             {
                 stroff = stroff + string.Format(@" and Tel ='{0}'", EscapeSqlValue(nub));
             }
-            string sql = "SELECT count(1) FROM dbo.Customer" + stroff;
+            string sql = "SELECT count(1) FROM dbo.Customer where 1=1" + stroff;
             DataTable dtcount = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             count = int.Parse(dtcount.Rows[0][0].ToString());
             string strsql = string.Format(@"SELECT * FROM dbo.Customer where NumberId in (
             SELECT TOP {0} c.NumberId FROM ( 
-            SELECT TOP {1} NumberId from dbo.Customer {2} 
+            SELECT TOP {1} NumberId from dbo.Customer where 1=1 {2} 
             ORDER BY NumberId ASC
             ) as c 
             ORDER BY NumberId DESC ) ORDER BY NumberId ASC ", pageSize, page, stroff);
