@@ -51,7 +51,7 @@ namespace DBUtility.WEBEditionName
             string stroff = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                stroff = string.Concat(stroff, @"g.BTypeId=", QuoteSqlValue(btypeid), "");
+                stroff = string.Concat(stroff, @" and g.BTypeId=", QuoteSqlValue(btypeid), "");
             }
             if (!string.IsNullOrEmpty(loginid))
             {
@@ -100,7 +100,7 @@ namespace DBUtility.WEBEditionName
              JOIN ST_SaleGather g ON b.Interid=g.InterID
             JOIN deptlist d1 on b.DeptID=d1.DeptID
             join client ON client.Number=b.CustomerNumber
-            WHERE {2}
+            WHERE 1=1 {2}
             ) as cno
             ) as tbs   where rownumber >{1} order by GoodsCount desc
             ", pageSize, page,
@@ -108,7 +108,7 @@ namespace DBUtility.WEBEditionName
             string strcount = string.Format(@"SELECT count(1) FROM icsale b
             join client ON client.Number=b.CustomerNumber
             JOIN  ST_SaleGather g ON b.Interid=g.InterID
-            WHERE {0}",stroff);
+            WHERE 1=1 {0}",stroff);
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(strcount).Tables[0];
             count = int.Parse(dt.Rows[0][0].ToString());
             return   SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
@@ -216,7 +216,7 @@ namespace DBUtility.WEBEditionName
             string stroff = "";
             if (!string.IsNullOrEmpty(btypeid))
             {
-                stroff = string.Concat(stroff, @"g.BTypeId=", QuoteSqlValue(btypeid), "");
+                stroff = string.Concat(stroff, @" and g.BTypeId=", QuoteSqlValue(btypeid), "");
             }
             if (!string.IsNullOrEmpty(loginid))
             {
@@ -263,7 +263,7 @@ namespace DBUtility.WEBEditionName
              JOIN ST_SaleGather g ON b.Interid=g.InterID
             JOIN deptlist d1 on b.DeptID=d1.DeptID
             join client ON client.Number=b.CustomerNumber
-            WHERE {0}
+            WHERE 1=1 {0}
             ) as cno
 ", stroff);
             return SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
