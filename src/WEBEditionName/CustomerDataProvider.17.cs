@@ -338,7 +338,7 @@ namespace DBUtility.WEBEditionName
             {
                 condition = string.Format("{0} and NoticeId='{1}'", condition, EscapeSqlTextAndBackslash(nub));
             }
-            string countStr = "select count(*) from noticeaffiche " + condition;
+            string countStr = "select count(*) from noticeaffiche where 1=1 " + condition;
             DataTable dtCount = DBManager.SQLDBManger.getDbHelper(DBName).Query(countStr).Tables[0];
             count = int.Parse(dtCount.Rows[0][0].ToString());
             string str = string.Format(StringTable.GetString2(206433), pageSize, page, condition);
