@@ -337,7 +337,7 @@ namespace DBUtility.WEBEditionName
 			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sql);
 
 			sql = string.Format(" SELECT * FROM (SELECT ROW_NUMBER() OVER(ORDER BY PTYPECODE DESC) AS num,* FROM dt_ptypegroupset WHERE PTYPECODE = '{2}') AS tt " +
-					"WHERE tt.num BETWEEN {0} AND {1} * {0} ", pagesize, page, SqlText(PtypeCode));
+					"WHERE tt.num BETWEEN ({1} - 1) * {0} + 1 AND {1} * {0} ", pagesize, page, SqlText(PtypeCode));
 
 			return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
 		}
