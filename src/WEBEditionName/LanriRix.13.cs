@@ -152,15 +152,15 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
             {
                 if (aSel == "condition")
                 {
-                    strParam = string.Format(@" and b.WName like '{0}' ", EscapeSql(aCondition.Trim()) + "%");
+                    strParam += string.Format(@" and b.WName like '{0}' ", EscapeSql(aCondition.Trim()) + "%");
                 }
                 else if (aSel == "query")
                 {
-                    strParam = string.Format(@" and b.WName like '{0}' ", "%" + EscapeSql(aCondition.Trim()) + "%");
+                    strParam += string.Format(@" and b.WName like '{0}' ", "%" + EscapeSql(aCondition.Trim()) + "%");
                 }
                 else if (aSel == "querybycode")
                 {
-                    strParam = string.Format(@" and b.WNo like '{0}' ", EscapeSql(aCondition.Trim()) + "%");
+                    strParam += string.Format(@" and b.WNo like '{0}' ", EscapeSql(aCondition.Trim()) + "%");
                 }
             }
             string check_bill_sql = string.Format(@"select b.WName,t.PeopleType AS PType,t.ENo 
@@ -283,11 +283,11 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
             }
             if (aSel == "condition" && aCondition != "")
             {
-                strParam = string.Format(@" and e.EName like '{0}'", EscapeSql(aCondition) + "%");
+                strParam += string.Format(@" and e.EName like '{0}'", EscapeSql(aCondition) + "%");
             }
             else if (aSel == "query" && aCondition != "")
             {
-                strParam = string.Format(@" and e.EName like '{0}'", "%" + EscapeSql(aCondition) + "%");
+                strParam += string.Format(@" and e.EName like '{0}'", "%" + EscapeSql(aCondition) + "%");
             }
             string check_bill_sql = string.Format(@"select e.EName,t.PeopleType AS PType,t.ENo  from BasicEmployeePeopleType  t inner join
                                                   BasicEmployee e on t.ENo=e.ENo {0}", strParam);
