@@ -84,13 +84,13 @@ namespace DBUtility.WEBEditionName
             //新方法和01的旧数据有重复，#拼接全部Bid，全部删除后在新增===========
 
             ptypeid = SqlNumber(ptypeid);
-            string[] CommidtyArr = commodityBtypeid.Split(';');
+            string[] CommidtyArr = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string sqlDelWhereStr = StringTable.GetString2(905079);
             string sqlAddStr = string.Format(StringTable.GetString2(905174), ptypeid, System.DateTime.Now);
             string vCommidtyBtypeid, vAddIn;
             for (int i = 0; i < CommidtyArr.Length; i++)
             {
-                string t = EscapeSql(CommidtyArr[i].Substring(0, CommidtyArr[i].IndexOf(',')));
+                string t = EscapeSql(CommidtyArr[i].IndexOf(',') < 0 ? CommidtyArr[i] : CommidtyArr[i].Substring(0, CommidtyArr[i].IndexOf(',')));
                 if (t == StringTable.GetString2(28461))
                 {
                     sqlDelWhereStr = sqlDelWhereStr + string.Format(" or {0}", 0);
