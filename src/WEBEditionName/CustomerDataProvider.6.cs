@@ -215,7 +215,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
         {
-            string[] list = commodityBtypeid.Split(';');
+            string[] list = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string DelSql = "DELETE FROM Belrator_PtypeGroupSet WHERE PtypeId=";
             string AddSql = string.Format(@" INSERT INTO Belrator_PtypeGroupSet (PtypeId,PtypeCode,CommodityCode,UpdateTime)
                                             SELECT {0},b.PtypeCode,a.CommodityId,'{1}'
@@ -223,7 +223,7 @@ namespace DBUtility.WEBEditionName
                                             WHERE a.CommodityId IN ", ptypeid, DateTime.Now);
             for (int i = 0; i < list.Length; i++)
             {
-                string st = list[i].Substring(0, list[i].IndexOf(','));
+                string st = list[i].IndexOf(',') < 0 ? list[i] : list[i].Substring(0, list[i].IndexOf(','));
                 if (st == "")
                 {
                     DelSql = string.Format(@"{0}({1})", DelSql, 0);
