@@ -160,9 +160,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder strsql = new StringBuilder();
             strsql.Append(string.Format("Select count(*) from  MIS11010D_序列_图片存放 where N3='{0}' and N6='{1}'", EscapeSql(ptypeid), EscapeSql(nubcount)));
-            // The count comes from ExcueNoQuery, not from reading the query result, so the return
-            // value depends on what that helper reports for a SELECT.
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql.ToString());
+            return Convert.ToInt32(DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql.ToString()));
         }
 
         /// <summary>
