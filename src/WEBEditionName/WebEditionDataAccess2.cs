@@ -143,7 +143,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder strSql1 = new StringBuilder();
             strSql1.Append("select * from [Sjk_PicImage] where PV_Fripartsnumber='" + SqlEscape(ptypeid) + "' and PV_Num='" + SqlEscape(nubcount) + "'");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql1.ToString());
+            return SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0].Rows.Count;
         }
         #endregion
 
