@@ -178,11 +178,11 @@ promation.P_Address,promation.Contact,promation.Linkman, promation.Duties,promat
             Lat = EscapeQuotes(Lat);
             Long = EscapeQuotes(Long);
             typeid = EscapeQuotes(typeid);
-            string strSql = "update Providerinformation set Manage_Y='" + Long + "', Manage_X='" + Lat + "',TDate='" + DateTime.Now.ToString("yyyy-MM-dd") + "' where  ProviderID ='" + typeid + "' ";
+            string strSql = "update Providerinformation set Manage_Y='" + Lat + "', Manage_X='" + Long + "',TDate='" + DateTime.Now.ToString("yyyy-MM-dd") + "' where  ProviderID ='" + typeid + "' ";
             int i = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
             if (i == 0)
             {
-                strSql = "insert into Providerinformation(ProviderID,Manage_Y,Manage_X,TDate) select '" + typeid + "','" + Long + "' ,'" + Lat + "', '" + DateTime.Now.ToString("yyyy-MM-dd") + "'";
+                strSql = "insert into Providerinformation(ProviderID,Manage_Y,Manage_X,TDate) select '" + typeid + "','" + Lat + "' ,'" + Long + "', '" + DateTime.Now.ToString("yyyy-MM-dd") + "'";
                 i = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql);
             }
             return i;
