@@ -115,13 +115,13 @@ namespace DBUtility.WEBEditionName
 			string[] array = commodityBtypeid.Split(new char[]
 			{
 				';'
-			});
+			}, StringSplitOptions.RemoveEmptyEntries);
 			string text = StringTable.GetString2(548196);
 			ptypeid = EscapeSqlLiteral(ptypeid);
 			string text2 = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
 			for (int i = 0; i < array.Length; i++)
 			{
-				string text3 = EscapeSqlLiteral(array[i].Substring(0, array[i].IndexOf(',')));
+				string text3 = EscapeSqlLiteral(array[i].IndexOf(',') < 0 ? array[i] : array[i].Substring(0, array[i].IndexOf(',')));
 				if (string.Equals(text3, StringTable.GetString2(28461)))
 				{
 					text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61683), 0));
