@@ -15,14 +15,14 @@ namespace DBUtility.WEBEditionName
         public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
         {
             ptypeid = EscapeSqlValue(ptypeid);
-            // Each entry must contain a comma, and only the text before the first comma is used as
-            // the group id. An entry with no comma makes Substring throw.
-            string[] arrygid = commodityBtypeid.Split(';');
+            // Only the text before the first comma of an entry is used as the group id; an entry
+            // with no comma is used whole, and empty entries are skipped.
+            string[] arrygid = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             string deSql = "Delete from PtypeGroupSet where ";
             string inSql = string.Format("insert into PtypeGroupSet(PtypeId,typeid,isLastData) values('{0}','30489ba1-3c57-4daf-af5b-ea00023262d9','{1}'),", ptypeid, DateTime.Now);
             for (int i = 0; i < arrygid.Length; i++)
             {
-                string gid = EscapeSqlValue(arrygid[i].Substring(0, arrygid[i].IndexOf(',')));
+                string gid = EscapeSqlValue(arrygid[i].IndexOf(',') < 0 ? arrygid[i] : arrygid[i].Substring(0, arrygid[i].IndexOf(',')));
                 if (gid == "30489ba1-3c57-4daf-af5b-ea00023262d9")
                 {
                     deSql += string.Format("PtypeId='{0}' and ", 0);
