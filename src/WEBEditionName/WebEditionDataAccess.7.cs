@@ -217,7 +217,7 @@ WHERE [PtypeId] = '{3}'", EscapeSql(ptypeCode), EscapeSql(ptypeName), EscapeSql(
         /// <returns></returns>
         public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
         {
-            string[] arr = commodityBtypeid.Split(';');
+            string[] arr = commodityBtypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             //新增产品先把原来本身（如果有的话）的分组成员移除
             string deleteSql = @"DELETE [Belrator_PtypeGroupSet] WITH(READPAST) where PtypeId in(select [PtypeId] from [Belrator_PtypeGroup])";
             //进行新增分组成员
@@ -232,7 +232,7 @@ VALUES
             string insertCommoditySupportPlatform;
             for (int i = 0; i < arr.Length; i++)
             {
-                string strMnemonic = arr[i].Substring(0, arr[i].IndexOf(",")); //商品编码
+                string strMnemonic = arr[i].IndexOf(",") < 0 ? arr[i] : arr[i].Substring(0, arr[i].IndexOf(",")); //商品编码
                 if (string.Format(@"{0}", strMnemonic) == string.Empty)  //如果商品编码为空
                 {
                     deleteSql = deleteSql + (i == 0 ? " and commodityBtypeid in(NULL" : ",NULL");
