@@ -234,7 +234,7 @@ namespace DBUtility.WEBEditionName
         public override bool DelLimitGroup(string id, string DBName)
         {
             string querySql = string.Format("select count(*) from Wl_Employee a where a.RightsGroup ='{0}';", id);
-            if (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(querySql) > 0)
+            if ((int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(querySql) > 0)
             {
                 string sql = string.Format("update Wl_Employee set RightsGroup ='0' where RightsGroup='{0}'", id);
                 int resq = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
