@@ -1095,4 +1095,84 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "k1" }, TestDb.Column(customers, "CustomerID"));
         }
     }
+
+    /// <summary>
+    /// Faults of WebEditionRepository that its twins in other editions had mended (issue 35):
+    /// a comma list of limit types, a group list ending in ';', the customer filter of the alert
+    /// products, and the count of the signature list.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryTwinFaults
+    {
+        private static BaseWEBEditionName Repository
+        {
+            get { return WdFamily.Edition("WebEditionRepository"); }
+        }
+
+        [Fact]
+        public void UpdateLimitGroupSetListSetsEachTypeOfACommaList()
+        {
+            string db = "t2_limitgroupsetlist";
+            TestDb.Run(db,
+                "create table B_LimitPtypeGroupSet (LimitType nvarchar(20), LimitValue nvarchar(20), LimitId nvarchar(20))",
+                "insert into B_LimitPtypeGroupSet values ('price', '0', '')",
+                "insert into B_LimitPtypeGroupSet values ('stock', '0', '')",
+                "insert into B_LimitPtypeGroupSet values ('other', '0', '')");
+
+            Assert.True(Repository.UpdateLimitGroupSetList("1", "L1", "price,stock", db));
+
+            DataTable set = TestDb.Rows(db, "select LimitType from B_LimitPtypeGroupSet where LimitValue = '1' and LimitId = 'L1' order by LimitType");
+            Assert.Equal(new[] { "price", "stock" }, TestDb.Column(set, "LimitType"));
+        }
+
+        [Fact]
+        public void AddPtypeGroupSetLinksTheListedPartnersOfAListEndingWithASemicolon()
+        {
+            string db = "t2_ptypegroupset";
+            TestDb.Run(db,
+                "create table Btype (BtypeCode nvarchar(20))",
+                "create table B_PtypeGroupSet (BtypeCode nvarchar(20), Ptypeid nvarchar(20), modifier nvarchar(20), modified nvarchar(40))",
+                "insert into Btype values ('P1')",
+                "insert into Btype values ('T1')");
+
+            Assert.True(Repository.AddPtypeGroupSet("G1", "P1,a;T1,b;", db));
+
+            DataTable set = TestDb.Rows(db, "select distinct BtypeCode from B_PtypeGroupSet where Ptypeid = 'G1' order by BtypeCode");
+            Assert.Equal(new[] { "P1", "T1" }, TestDb.Column(set, "BtypeCode"));
+        }
+
+        [Fact]
+        public void GetCusPtypeAlarmSetListsTheProductsOfTheCustomersAlertList()
+        {
+            string db = "t2_cusptypealarmset";
+            TestDb.Run(db,
+                "create table ptype (id nvarchar(20), pid nvarchar(20), name nvarchar(20), fullname nvarchar(20), state int, indate nvarchar(20))",
+                "create table ptypeset (id nvarchar(20), name nvarchar(20), type int, type2 nvarchar(20))",
+                "insert into ptype values ('a', '0', 'n1', 'f1', 0, '1')",
+                "insert into ptype values ('b', '0', 'n2', 'f2', 0, '2')",
+                "insert into ptypeset values ('H1', 'C1', 1, null)",
+                "insert into ptypeset values ('H2', 'C2', 1, null)",
+                "insert into ptypeset values ('', 'H1', 2, 'a')",
+                "insert into ptypeset values ('', 'H2', 2, 'b')");
+
+            Assert.Equal(new[] { "a" }, TestDb.Column(Repository.GetCusPtypeAlarmSet("C1", "", db), "id"));
+        }
+
+        [Fact]
+        public void GetNewAutoCheckInPersonListCountsTheMatchingSignatures()
+        {
+            string db = "t2_newautocheckin";
+            TestDb.Run(db,
+                "create table ooutsysuserp (Identification int, AutoID int, Type int, Account nvarchar(20), accessory2 nvarchar(20), aXX0107 nvarchar(20), oldPassword nvarchar(20), Equipment nvarchar(20), epassword nvarchar(20), Comment nvarchar(20), UpdateTime nvarchar(20))",
+                "create table ooutsystimespanp (Identification int, tTime nvarchar(20))",
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account) values (1, 1, 1, 'u1')",
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account) values (2, 2, 1, 'u2')",
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account) values (3, 3, 1, 'v3')");
+            int count = 0;
+
+            Repository.GetNewAutoCheckInPersonList(0, 10, ref count, " and Account like 'u%'", db);
+
+            Assert.Equal(2, count);
+        }
+    }
 }

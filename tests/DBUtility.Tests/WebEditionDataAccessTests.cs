@@ -1550,4 +1550,58 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "2" }, TestDb.Column(TestDb.Rows("g6_certdelete", "select PId from ZGZKind"), "PId"));
         }
     }
+
+    /// <summary>
+    /// The same faults as mends of issue 35 (WebEditionDataAccess, WebEditionDataAccess.2,
+    /// SyraNixV81.3), where they are in the twin methods of the other editions.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionTwinFaultsC
+    {
+        // As WebEditionDataAccess: the images found are counted (a SELECT run as a non-query gives -1)
+        [Fact]
+        public void IfCommoditiesImagesExistsCountsTheImagesFound()
+        {
+            TestDb.Run("t4_imagesexist",
+                "create table MIS11010D_序列_图片存放 (N3 nvarchar(10), N6 nvarchar(10))",
+                "insert into MIS11010D_序列_图片存放 values ('P1', '1'), ('P2', '1')",
+                "create table Sjk_PicImage (PV_Fripartsnumber nvarchar(10), PV_Num nvarchar(10))",
+                "insert into Sjk_PicImage values ('P1', '1'), ('P2', '1')");
+
+            Assert.Equal(1, WaDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
+            Assert.Equal(0, WaDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
+            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
+            Assert.Equal(0, WaDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
+        }
+
+        // As WebEditionDataAccess.2: SaveLatLong keeps the longitude in Manage_X and the latitude in
+        // Manage_Y, as GetAddressResolution and UpdateResolutionAddress do
+        [Fact]
+        public void SaveLatLongKeepsTheLongitudeInManageXAsTheOtherAddressMethods()
+        {
+            TestDb.Run("t4_latlong",
+                "create table Providerinformation (ProviderID nvarchar(10), Manage_X nvarchar(20), Manage_Y nvarchar(20), TDate nvarchar(20))",
+                "insert into Providerinformation values ('C2', '', '', '')");
+            BaseWEBEditionName edition = WaDb.Edition("ERPV3DravoZo90");
+
+            Assert.Equal(1, edition.SaveLatLong("32.04", "118.78", "C1", "t4_latlong"));
+            Assert.Equal(1, edition.SaveLatLong("32.05", "118.79", "C2", "t4_latlong"));
+
+            DataTable rows = TestDb.Rows("t4_latlong", "select ProviderID, Manage_X, Manage_Y from Providerinformation order by ProviderID");
+            Assert.Equal(new[] { "C1:118.78:32.04", "C2:118.79:32.05" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]).ToArray());
+        }
+
+        // As SyraNixV81.3: deleting a role group takes its employees out of it
+        [Fact]
+        public void DelLimitGroupTakesTheEmployeesOutOfTheGroup()
+        {
+            TestDb.Run("t4_dellimitgroup",
+                "create table Wl_Employee (id int, RightsGroup nvarchar(10))",
+                "insert into Wl_Employee values (1001, '5'), (1002, '6')");
+
+            Assert.True(WaDb.Edition("WebEditionDataAccess").DelLimitGroup("5", "t4_dellimitgroup"));
+
+            Assert.Equal(new[] { "0", "6" }, TestDb.Column(TestDb.Rows("t4_dellimitgroup", "select RightsGroup from Wl_Employee order by id"), "RightsGroup"));
+        }
+    }
 }

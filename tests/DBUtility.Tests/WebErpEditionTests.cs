@@ -1334,4 +1334,62 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "U1", "U3" }, TestDb.Column(Lanri.GetRALMEVELUserRightsList(1, 2, ref count, "wsfa_lanrirightspaging"), "loginid"));
         }
     }
+
+    /// <summary>
+    /// Issue 35, second round: the faults mended elsewhere that stood in twins of ERPA8Lorlania
+    /// (pieces 7, 12, 14) and BELBERIA.V13 (WebEditionRepository), on plain input.
+    /// </summary>
+    [Collection("Database")]
+    public class WeLorlaniaTwinFaults
+    {
+        private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
+
+        [Fact]
+        public void GetSimpleCustomeresWithNoCustomerGivenListsNone()
+        {
+            TestDb.Run("t1_a8simplecustomeres",
+                "create table DM_CarScheduleC_B (LodeId nvarchar(10), CustCode nvarchar(10), CustName nvarchar(20), Quantity int, Barcodes nvarchar(10), Remarks nvarchar(20))",
+                "create table DM_CustList (CL_CusCode nvarchar(10), D16 nvarchar(10), D18 nvarchar(10))",
+                "insert into DM_CarScheduleC_B values ('S1', 'C1', N'甲店', 1, '1', '')",
+                "insert into DM_CustList values ('C1', '', '')");
+
+            Assert.Empty(A8.GetSimpleCustomeres("", "t1_a8simplecustomeres").Rows);
+        }
+
+        [Fact]
+        public void GetOneAreaSelectByLodeSortsTheNewCustomerAfterTheAreasOwn()
+        {
+            TestDb.Run("t1_a8oneareaselect",
+                "create table ufCRM_OtherInfoH (String8 nvarchar(10), String16 nvarchar(10), Creator nvarchar(10), CreateTime nvarchar(30), Sort int, BillClass int, Flag nvarchar(5))",
+                "insert into ufCRM_OtherInfoH values ('C1', '10', 'u1', '', 1, 801, '#'), ('C2', '10', 'u1', '', 2, 801, '#'), ('C9', '20', 'u1', '', 1, 801, '#')");
+
+            Assert.Equal(1, A8.GetOneAreaSelectByLode("C3", "u1", "10", "t1_a8oneareaselect"));
+
+            Assert.Equal(new[] { "3" }, TestDb.Column(TestDb.Rows("t1_a8oneareaselect", "select Sort from ufCRM_OtherInfoH where String8 = 'C3'"), "Sort"));
+        }
+
+        [Fact]
+        public void AddPtypeGroupSetTakesAListEndingWithASemicolon()
+        {
+            TestDb.Run("t1_a8ptypegroupset",
+                "create table t_BelratorCommodityMeasureSet (PtypeId nvarchar(10), BtypeId nvarchar(10), TraceTime nvarchar(30))");
+
+            Assert.True(A8.AddPtypeGroupSet("P1", "B1,甲;B2,乙;", "t1_a8ptypegroupset"));
+
+            Assert.Equal(new[] { "B1", "B2" }, TestDb.Column(TestDb.Rows("t1_a8ptypegroupset", "select BtypeId from t_BelratorCommodityMeasureSet order by BtypeId"), "BtypeId"));
+        }
+
+        [Fact]
+        public void GetCustomerByIdOfWebEditionRepositoryWithNoIdListsTheUsersUnchanged()
+        {
+            TestDb.Run("t1_belberiacustomer",
+                "create table ly_userdata (customerid nvarchar(10), areaname nvarchar(20), area nvarchar(20), isdelete int, type nvarchar(5), disorder int)",
+                "insert into ly_userdata values ('K1', N'租赁系统', N'', 0, 'A', 1), ('K2', N'租赁系统', N'', 0, 'A', 2)");
+
+            DataTable users = WebErpDb.Edition("WebEditionRepository").GetCustomerById("", "t1_belberiacustomer");
+
+            Assert.Equal(new[] { "K1", "K2" }, TestDb.Column(users, "customerid"));
+            Assert.Equal(new[] { "", "" }, TestDb.Column(users, "area"));
+        }
+    }
 }

@@ -1593,4 +1593,76 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "b", "a" }, TestDb.Column(TestDb.Rows("g1_savesetting", "select [Values] from sysfrontdesk order by Tpye"), "Values"));
         }
     }
+
+    /// <summary>
+    /// Second round of issue 35: the faults of the mended twins where they stood in LanriRix as well.
+    /// </summary>
+    [Collection("Database")]
+    public class WcLanriRixTwinFaults
+    {
+        private static BaseWEBEditionName Lanri
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("LanriRix"); }
+        }
+
+        [Fact]
+        public void T1_GetContentCountsAndListsTheCustomersOfTheLogin()
+        {
+            TestDb.Run("t3_content",
+                "create table Customer (NumberId int, LoginId nvarchar(10), Company nvarchar(20), Tel nvarchar(20))",
+                "insert into Customer values (1, 'L1', N'华联', '1'), (2, 'L2', N'大润发', '2'), (3, 'L1', N'苏果', '3')");
+            int count = 0;
+
+            DataTable dt = Lanri.GetContent("L1", "", "", 10, 10, ref count, "t3_content");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "1", "3" }, TestDb.Column(dt, "NumberId"));
+        }
+
+        [Fact]
+        public void T2_GetCustomerCardCountsTheSalesOfADayWithoutACustomerGiven()
+        {
+            TestDb.Run("t3_customercard",
+                "create table icsale (InterID int, CustomerNumber nvarchar(10), BillDate nvarchar(20))",
+                "create table client (Number nvarchar(10))",
+                "create table ST_SaleGather (InterID int, BTypeId nvarchar(10))",
+                "insert into icsale values (1, 'K1', '2024-05-01'), (2, 'K1', '2024-04-01'), (3, 'K2', '2024-05-02')",
+                "insert into client values ('K1'), ('K2')",
+                "insert into ST_SaleGather values (1, 'B1'), (2, 'B1'), (3, 'B2')");
+            int count = -1;
+
+            // the count runs first; the list itself reads a derived table's column that the stand-in cannot bind
+            Record.Exception(() => Lanri.GetCustomerCard("2024-05-01", "", "", "", 10, 0, ref count, "t3_customercard"));
+
+            Assert.Equal(2, count);
+        }
+
+        [Fact]
+        public void T4_GetPtypeGroupSetGivesPagesizeRowsFromPage1()
+        {
+            TestDb.Run("t3_ptypegroupset",
+                "create table dt_ptypegroupset (PTYPECODE nvarchar(10), PTYPENAME nvarchar(20))",
+                "insert into dt_ptypegroupset values ('G1', 'a'), ('G1', 'b'), ('G1', 'c'), ('G2', 'd')");
+            int count = 0;
+
+            DataTable first = Lanri.GetPtypeGroupSet("G1", 2, 1, ref count, "t3_ptypegroupset");
+            DataTable second = Lanri.GetPtypeGroupSet("G1", 2, 2, ref count, "t3_ptypegroupset");
+
+            Assert.Equal(3, count);
+            Assert.Equal(2, first.Rows.Count);
+            Assert.Equal(new[] { "a", "b", "c" }, TestDb.Column(first, "PTYPENAME").Concat(TestDb.Column(second, "PTYPENAME")).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void T5_GetEmployeeListSearchesTheNameWithinThePeopleType()
+        {
+            TestDb.Run("t3_employees",
+                "create table BasicEmployeePeopleType (ENo nvarchar(10), PType nvarchar(10), PeopleType nvarchar(20))",
+                "create table BasicEmployee (ENo nvarchar(10), EName nvarchar(20))",
+                "insert into BasicEmployeePeopleType values ('E1', '12', N'业务员'), ('E2', '13', N'仓管'), ('E3', '12', N'业务员')",
+                "insert into BasicEmployee values ('E1', N'张三'), ('E2', N'张四'), ('E3', N'王五')");
+
+            Assert.Equal(new[] { "E1" }, TestDb.Column(Lanri.GetEmployeeList("query", "张", null, "t3_employees"), "ENo"));
+        }
+    }
 }
