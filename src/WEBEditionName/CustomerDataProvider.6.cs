@@ -223,7 +223,7 @@ namespace DBUtility.WEBEditionName
                                             WHERE a.CommodityId IN ", ptypeid, DateTime.Now);
             for (int i = 0; i < list.Length; i++)
             {
-                string st = list[i].IndexOf(',') < 0 ? list[i] : list[i].Substring(0, list[i].IndexOf(','));
+                string st = list[i].Split(',')[0];
                 if (st == "")
                 {
                     DelSql = string.Format(@"{0}({1})", DelSql, 0);

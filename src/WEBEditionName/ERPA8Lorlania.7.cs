@@ -135,7 +135,7 @@ on t_BelratorLimitType.LimitId='{1}' and t_BelratorLimitType.LimitSort=x.LimitSo
             {
                 // Only the part before the first comma is used. For example, "15,Name" gives id
                 // 15, and an entry with no comma is taken whole.
-                string id = strArray[i].IndexOf(',') < 0 ? strArray[i] : strArray[i].Substring(0, strArray[i].IndexOf(','));
+                string id = strArray[i].Split(',')[0];
                 // The GroupNull entry stands for the id 0 row. It is added with a leading
                 // UNION unless it is the first entry.
                 if (id.Equals("GroupNull"))

@@ -121,7 +121,7 @@ namespace DBUtility.WEBEditionName
 			string text2 = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
 			for (int i = 0; i < array.Length; i++)
 			{
-				string text3 = EscapeSqlLiteral(array[i].IndexOf(',') < 0 ? array[i] : array[i].Substring(0, array[i].IndexOf(',')));
+				string text3 = EscapeSqlLiteral(array[i].Split(',')[0]);
 				if (string.Equals(text3, StringTable.GetString2(28461)))
 				{
 					text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61683), 0));

@@ -90,7 +90,7 @@ namespace DBUtility.WEBEditionName
             string vCommidtyBtypeid, vAddIn;
             for (int i = 0; i < CommidtyArr.Length; i++)
             {
-                string t = EscapeSql(CommidtyArr[i].IndexOf(',') < 0 ? CommidtyArr[i] : CommidtyArr[i].Substring(0, CommidtyArr[i].IndexOf(',')));
+                string t = EscapeSql(CommidtyArr[i].Split(',')[0]);
                 if (t == StringTable.GetString2(28461))
                 {
                     sqlDelWhereStr = sqlDelWhereStr + string.Format(" or {0}", 0);

@@ -30,7 +30,7 @@ namespace DBUtility.WEBEditionName
             string sqlINSRR = string.Format("INSERT INTO PType_Group_Set(p_Zu_ID,P_id,p_type_id,P_zucount,p_Zu_P_id,P_GroupId,p_Zu_LAstOperationDate)  VALUES('{0}',", SqlLiteral(ptypeid), System.DateTime.Now);
             for (int i = 0; i < aList.Length; i++)
             {
-                string s = aList[i].IndexOf(',') < 0 ? aList[i] : aList[i].Substring(0, aList[i].IndexOf(','));
+                string s = aList[i].Split(',')[0];
                 if (string.IsNullOrEmpty(s) == true)
                 {
                     sqldel += string.Format(" [P_zucount] = {0}", 0);

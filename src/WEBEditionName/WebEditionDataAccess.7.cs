@@ -232,7 +232,7 @@ VALUES
             string insertCommoditySupportPlatform;
             for (int i = 0; i < arr.Length; i++)
             {
-                string strMnemonic = arr[i].IndexOf(",") < 0 ? arr[i] : arr[i].Substring(0, arr[i].IndexOf(",")); //商品编码
+                string strMnemonic = arr[i].Split(',')[0]; //商品编码
                 if (string.Format(@"{0}", strMnemonic) == string.Empty)  //如果商品编码为空
                 {
                     deleteSql = deleteSql + (i == 0 ? " and commodityBtypeid in(NULL" : ",NULL");

@@ -382,7 +382,7 @@ namespace DBUtility.WEBEditionName
                 string sqlDels = string.Empty;
                 for (int i = 0; i < bTypeNo.Length; i++)
                 {
-                    string typeid = bTypeNo[i].IndexOf(',') >= 0 ? bTypeNo[i].Substring(0, bTypeNo[i].IndexOf(',')) : bTypeNo[i];
+                    string typeid = bTypeNo[i].Split(',')[0];
                     if (typeid.Equals("0"))
                     {
                         sqlDels = sqlDels + string.Format(@"where 1=0 ");//为0的时候返回

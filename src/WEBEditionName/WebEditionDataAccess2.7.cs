@@ -22,7 +22,7 @@ namespace DBUtility.WEBEditionName
             string inSql = string.Format("insert into PtypeGroupSet(PtypeId,typeid,isLastData) values('{0}','30489ba1-3c57-4daf-af5b-ea00023262d9','{1}'),", ptypeid, DateTime.Now);
             for (int i = 0; i < arrygid.Length; i++)
             {
-                string gid = EscapeSqlValue(arrygid[i].IndexOf(',') < 0 ? arrygid[i] : arrygid[i].Substring(0, arrygid[i].IndexOf(',')));
+                string gid = EscapeSqlValue(arrygid[i].Split(',')[0]);
                 if (gid == "30489ba1-3c57-4daf-af5b-ea00023262d9")
                 {
                     deSql += string.Format("PtypeId='{0}' and ", 0);

@@ -154,7 +154,7 @@ namespace DBUtility.WEBEditionName
             // 遍历要插入的数据
             for (int i = 0; i < ins.Length; i++)
             {
-                string typecode = EscapeSqlLiteral(ins[i].IndexOf(',') < 0 ? ins[i] : ins[i].Substring(0, ins[i].IndexOf(',')));
+                string typecode = EscapeSqlLiteral(ins[i].Split(',')[0]);
                 // The "00=" marker switches the filter from listed codes to every code other than
                 // 0.
                 if (typecode == "00=")
