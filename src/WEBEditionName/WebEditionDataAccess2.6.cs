@@ -414,7 +414,6 @@ namespace DBUtility.WEBEditionName
         public override bool DelPtypeGroup(string ptypeId, string DBName)
         {
             string sql = string.Concat("delete from ZGZKind where PId=", ptypeId, " ");
-            sql = string.Concat(sql, "and PId=", ptypeId, " ");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
     }
