@@ -28,15 +28,7 @@ namespace DBUtility.DBManager
                 // table, then the database name.
                 dbsql_item.connectionString = PubConstant.ConnectionDBString + Support.StringTable.GetString2(3104060) + DBName;
 
-                lock (obj)
-                {
-                    // This is checked again inside the lock because Dictionary.Add throws if
-                    // another thread already added this name.
-                    if (operClassesDict.Keys.Contains<string>(DBName) == false)
-                    {
-                        operClassesDict.Add(DBName, dbsql_item);
-                    }
-                }
+                operClassesDict.Add(DBName, dbsql_item);
                 return dbsql_item;
             }
             else

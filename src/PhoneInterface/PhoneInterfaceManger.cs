@@ -33,13 +33,7 @@ namespace DBUtility.PhoneInterface
             {
                 Assembly assem = Assembly.GetExecutingAssembly();
                 BasePhoneInterface baseObj = (BasePhoneInterface)assem.CreateInstance(("DBUtility.PhoneInterface." + editionname) ?? "");
-                lock (objs)
-                {
-                    if (!operClassesDict.Keys.Contains(editionname))
-                    {
-                        operClassesDict.Add(editionname, baseObj);
-                    }
-                }
+                operClassesDict.Add(editionname, baseObj);
                 return baseObj;
             }
             object operClassesObj = new object();

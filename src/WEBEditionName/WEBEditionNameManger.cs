@@ -21,13 +21,7 @@ namespace DBUtility.WEBEditionName
             {
                 Assembly assem = Assembly.GetExecutingAssembly();
                 BaseWEBEditionName baseObj = (BaseWEBEditionName)assem.CreateInstance(("DBUtility.WEBEditionName." + Version) ?? "");
-                lock (objs)
-                {
-                    if (!operClassesDict.Keys.Contains(Version))
-                    {
-                        operClassesDict.Add(Version, baseObj);
-                    }
-                }
+                operClassesDict.Add(Version, baseObj);
                 return baseObj;
             }
             object operClassesObj = new object();
