@@ -152,10 +152,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool EditSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName)
         {
-            // The PromoGive rows for this bill number are deleted before the related lists are
-            // saved again.
-            string strsql = string.Format(@" delete PromoGive where pmnumberid='{0}' ", EscapeSqlLiteral(billnumberId));
-            int rs = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql);
+            // The related lists for this bill number are saved again before the PromoGive row is
+            // updated.
 
             //插入listrule
             bool pmrl = SavePromoRule_list(billnumberId, DBName);
@@ -169,12 +167,12 @@ namespace DBUtility.WEBEditionName
             // As when adding, pmPreValue is the entry count of check, and the full check text goes
             // into pmPrDetailID.
             string[] comzs = check.Split(',');
-            string sql = string.Format(@" UPDATE PromoGive SET pmMaker='{0}', pmPrDetailID='{1}',pmPreValue={2},pmStartDate='{3}',
+            string sql = string.Format(@" UPDATE PromoGive SET pmName='{0}', pmMaker='{10}', pmPrDetailID='{1}',pmPreValue={2},pmStartDate='{3}',
                                           pmEndDate='{4}',pmSStartDate='{5}',pmCondition='{6}',pmDescript='{7}', ptypeid='{8}'
                                           where pmnumberid='{9}'"
                                           , EscapeSqlLiteral(txtbfullname), EscapeSqlLiteral(check), comzs.Length
                                           , EscapeSqlLiteral(pmStartDate), EscapeSqlLiteral(pmEndDate), EscapeSqlLiteral(strdatename), EscapeSqlLiteral(enddatename)
-                                          , EscapeSqlLiteral(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlLiteral(billnumberId));
+                                          , EscapeSqlLiteral(rsRemark), SavePromoPtype(billnumberId, DBName).ToString(), EscapeSqlLiteral(billnumberId), EscapeSqlLiteral(loginid));
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 
@@ -244,16 +242,14 @@ namespace DBUtility.WEBEditionName
                 }
                 // This text is placed right after hru.band_date in the select list, so it must
                 // begin with a comma.
-                band_name = ",";//班期
+                band_name = ", 0 AS band_rest";//班期
                 // The rest-day lookup always uses the month of aStrDate, or the current month when
                 // aStrDate is empty.
                 DataTable dta = GetDayRecords("hpbb.band_times", monthar, DBName);
                 if (dta.Rows.Count > 0)
                 {
-                    for (int i = 0; i < dta.Rows.Count; i++)
-                    {
-                        band_name = band_name + "case when PARSENAME(''+hru.band_times+'', 1) = '" + dta.Rows[i]["band_tmsname"].ToString() + "' THEN 1 ELSE 0 END AS band_rest";
-                    }
+                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => r["band_tmsname"].ToString()));
+                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + ToSqlInList(restNames) + ") THEN 1 ELSE 0 END AS band_rest";
                 }
             }
             else if (aType == @"2")//日查询
@@ -273,7 +269,7 @@ namespace DBUtility.WEBEditionName
             }
 
             //查询班次类型组合
-            string sql = string.Format(@" SELECT * INTO [dbo].[hr_attendence_punch_list] FROM (
+            string sql = string.Format(@" SELECT * INTO #hr_attendence_punch_list FROM (
 SELECT  hru.user_id,hru.user_name ,hb.band_name, hru.attendence_time ,ha.punchclock_count,hbt.band_tms_name,hd.department_name
    , hru.band_date {3}
 FROM    hr_user hru with(NoLock) 
@@ -287,8 +283,8 @@ WHERE 1=1  {2} ) x order by band_date,user_id ", strDate, strCount, strUser, ban
             //查询是否存在
 
             string sql2 = @"   select 1 from sysobjects where id = object_id(N'[dbo].[hr_attendence_punchclock_now]') and OBJECTPROPERTY(id, N'IsProcedure') = 1";
-            string exists = SQLDBManger.getDbHelper(DBName).GetFirstCell(sql2).ToString();
-            if (exists.Equals("2"))
+            string exists = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql2));
+            if (exists.Equals("1"))
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(@"  drop PROCEDURE [dbo].hr_attendence_punchclock_now");
@@ -308,22 +304,22 @@ WHERE 1=1  {2} ) x order by band_date,user_id ", strDate, strCount, strUser, ban
   WHERE YEAR(punch_date)=@now_year AND  punch_date<=@now_date");
             int rs1 = SQLDBManger.getDbHelper(DBName).ExecuteSql(sbin.ToString());
 
-            // Dropping and refilling happen in one batch, so the count and page queries below read
-            // rows from this call.
-            string joinsql = @" IF OBJECT_ID(N'[dbo].[hr_attendence_punch_list]') IS NOT NULL DROP TABLE [dbo].[hr_attendence_punch_list]; " + sql;
+            // Filling, counting and paging happen in one batch on a table private to this call,
+            // so the count and page queries below read rows from this call.
+            string joinsql = sql + "; ";
 
-            //执行语句
-            DataSet dt = SQLDBManger.getDbHelper(DBName).Query(joinsql);
             // The total is read from the filled table, so it matches the rows paged below.
-            string str2 = @"  SELECT COUNT(*) FROM [dbo].[hr_attendence_punch_list] ";
-            DataTable countTable = SQLDBManger.getDbHelper(DBName).Query(str2).Tables[0];
-            int resultCount = int.Parse(countTable.Rows[0][0].ToString());
-            recordCount = resultCount;
+            string str2 = @"  SELECT COUNT(*) FROM #hr_attendence_punch_list; ";
             // Paging orders by band_date,user_id, the same order the table was filled in, and uses
             // the same offset rule as GetPromoGive: page=20, pageSize=10 gives rows 21 to 30.
-            str2 = string.Format(@" select * from(select *,ROW_NUMBER() over(order by band_date,user_id) as rowIndex from [dbo].[hr_attendence_punch_list] X )V where V.rowIndex Between {0} and {1}; 
+            str2 += string.Format(@" select * from(select *,ROW_NUMBER() over(order by band_date,user_id) as rowIndex from #hr_attendence_punch_list X )V where V.rowIndex Between {0} and {1}; 
                                      ", page + 1, page + pageSize);
-            countTable = SQLDBManger.getDbHelper(DBName).Query(str2).Tables[0];
+            //执行语句
+            DataSet dt = SQLDBManger.getDbHelper(DBName).Query(joinsql + str2 + " DROP TABLE #hr_attendence_punch_list; ");
+            DataTable countTable = dt.Tables[0];
+            int resultCount = int.Parse(countTable.Rows[0][0].ToString());
+            recordCount = resultCount;
+            countTable = dt.Tables[1];
             return countTable;
         }
 
@@ -374,14 +370,12 @@ WHERE 1=1  {2} ) x order by band_date,user_id ", strDate, strCount, strUser, ban
                     strDate.AppendFormat(" and year(hru.date_time)={0} and month(hru.date_time)={1} ", int.Parse(month[0]), int.Parse(month[1]));
                     strCount.AppendFormat(" and year(a.punch_date )={0} and month(a.punch_date )={1} ", int.Parse(month[0]), int.Parse(month[1]));
                 }
-                band_name = ",";//班期
+                band_name = ", 0 AS band_rest";//班期
                 DataTable dta = GetDayRecords("hpbb.band_times", monthar, DBName);
                 if (dta.Rows.Count > 0)
                 {
-                    for (int i = 0; i < dta.Rows.Count; i++)
-                    {
-                        band_name = band_name + "case when PARSENAME(''+hru.band_times+'', 1) = '" + dta.Rows[i]["band_tmsname"].ToString() + "' THEN 1 ELSE 0 END AS band_rest";
-                    }
+                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => r["band_tmsname"].ToString()));
+                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + ToSqlInList(restNames) + ") THEN 1 ELSE 0 END AS band_rest";
                 }
             }
             else if (aType == @"2")//日查询
