@@ -29,7 +29,7 @@ namespace DBUtility.WEBEditionName
 
                if (parid != "")//如果不是经销商登录的 再加判断                  
                {
-                   pwhere = "pcategory=" + parid + "'";
+                   pwhere = "pcategory=" + SqlLiteral(parid);
                }
 
                if (parid == "")
@@ -316,7 +316,7 @@ WHERE    PTYPE=3 AND PARLEVEL=0 AND PSTATE =1 ORDER BY PID DESC,ORDERSN");
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(@"insert into Management_Dealer_Notices(NoticeID,CreaterId,CreateTime,Begin_Date,End_Date,Title,Content,ImageBytes,IsSystem) 
-                        values('" + (noticeid ?? "").Replace("'", "''") + "','" + (loginid ?? "").Replace("'", "''") + "','" + (createtime ?? "").Replace("'", "''") + "','" + (begindate ?? "").Replace("'", "''") + "','" + (enddate ?? "").Replace("'", "''") + "','" + (title ?? "").Replace("'", "''") + "','" + (content ?? "").Replace("'", "''") + "','" + (imageBytes ?? "").Replace("'", "''") + "','" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',1)");
+                        values('" + (noticeid ?? "").Replace("'", "''") + "','" + (loginid ?? "").Replace("'", "''") + "','" + (createtime ?? "").Replace("'", "''") + "','" + (begindate ?? "").Replace("'", "''") + "','" + (enddate ?? "").Replace("'", "''") + "','" + (title ?? "").Replace("'", "''") + "','" + (content ?? "").Replace("'", "''") + "','" + (imageBytes ?? "").Replace("'", "''") + "',1)");
             return DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
     }
