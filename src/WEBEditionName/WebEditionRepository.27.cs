@@ -157,6 +157,7 @@ where LoginID='{0}' and QDType='{1}' and left(QDate,10) = '{2}'", EscapeSql(logi
         {
             string[] sarry = btypeid.Split(';');
             string where = string.Empty;
+            string inList = string.Empty;
             for (int i = 0; i < sarry.Length; i++)
             { 
                 // Each ';'-separated item must hold a comma, with the id before it. An item
@@ -168,18 +169,19 @@ where LoginID='{0}' and QDType='{1}' and left(QDate,10) = '{2}'", EscapeSql(logi
                     where += string.Format(@" and STID != '{0}'", 0);
                 }
                 else {
-                    if (i == 0)
+                    if (inList.Length == 0)
                     {
-                        where += string.Format(@" and STID in('{0}'", EscapeSql(id));
+                        inList += string.Format(@" and STID in('{0}'", EscapeSql(id));
                     }
                     else {
-                        where += string.Format(@",'{0}'", EscapeSql(id));
+                        inList += string.Format(@",'{0}'", EscapeSql(id));
                     }
                 }
             }
 
-            // The closing parenthesis here ends the in( list opened by the first item.
-            string sql = string.Format(@"select STID from PP_Type where 1=1 {0})", where);
+            // The closing parenthesis here ends the in( list opened by the first non-zero item.
+            if (inList.Length > 0) where += inList + ")";
+            string sql = string.Format(@"select STID from PP_Type where 1=1 {0}", where);
 
             DataTable dtPtype = SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
             if (dtPtype != null && dtPtype.Rows.Count > 0)
@@ -203,8 +205,8 @@ where LoginID='{0}' and QDType='{1}' and left(QDate,10) = '{2}'", EscapeSql(logi
             StringBuilder strSql = new StringBuilder();
             string name = "PP_PromoPtype";
             string chkSql = @"select [name] from sysobjects where xtype ='U' and name = 'PP_PromoPtype'";
-            name =  SQLDBManger.getDbHelper(DBName).GetFirstCell(chkSql).ToString();
-            if (string.Equals(name, "B"))
+            name =  Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(chkSql));
+            if (string.Equals(name, "PP_PromoPtype", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -233,6 +235,7 @@ where LoginID='{0}' and QDType='{1}' and left(QDate,10) = '{2}'", EscapeSql(logi
 
                 string[] sarry = ptypeId.Split(';');
                 string where = string.Empty;
+                string inList = string.Empty;
                 for (int i = 0; i < sarry.Length; i++)
                 {
                     string id = sarry[i].Substring(0, sarry[i].IndexOf(','));
@@ -242,22 +245,23 @@ where LoginID='{0}' and QDType='{1}' and left(QDate,10) = '{2}'", EscapeSql(logi
                     }
                     else
                     {
-                        if (i == 0)
+                        if (inList.Length == 0)
                         {
-                            where += string.Format(@" and STID in('{0}'", EscapeSql(id));
+                            inList += string.Format(@" and STID in('{0}'", EscapeSql(id));
                         }
                         else
                         {
-                            where += string.Format(@",'{0}'", EscapeSql(id));
+                            inList += string.Format(@",'{0}'", EscapeSql(id));
                         }
                     }
                 }
 
                 // Categories already attached to this bill are excluded, so repeated calls add no
-                // duplicates. The inserted columns come from PP_Type in its column order.
-                string sqlInsert = string.Format(@"select * from PP_Type where 1=1 {0}) and STID not in(select STID from PP_PromoPtype where STImageNumberID = '{1}')", where, EscapeSql(billNid));
+                // duplicates. Each inserted row takes its STID from PP_Type and the bill id from billNid.
+                if (inList.Length > 0) where += inList + ")";
+                string sqlInsert = string.Format(@"select STID,'{1}' from PP_Type where 1=1 {0} and STID not in(select STID from PP_PromoPtype where STImageNumberID = '{1}')", where, EscapeSql(billNid));
 
-                string sql = string.Format(@"insert PP_PromoPtype {0}", sqlInsert);
+                string sql = string.Format(@"insert PP_PromoPtype(STID,STImageNumberID) {0}", sqlInsert);
                 int a = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
 
                 
@@ -397,9 +401,9 @@ values('{0}','{1}','{2}','{3}','{4}','{5}','{6}')", EscapeSql(billnumberId), Esc
         public override bool SavePromoHttpPtpype(string billNid,string DBName)
         {
             bool brol = CreateHttpPromoPtype(DBName);
-            // The bill id is put before each PP_Type row as the first column. Categories the bill
+            // Each PP_Type category is added with the bill id. Categories the bill
             // already has are skipped.
-            string sql = string.Format(@"insert PP_PromoPtype select '{0}',* from PP_Type where STID not in(select STID from PP_PromoPtype where STImageNumberID ='{0}')",EscapeSql(billNid));
+            string sql = string.Format(@"insert PP_PromoPtype(STImageNumberID,STID) select '{0}',STID from PP_Type where STID not in(select STID from PP_PromoPtype where STImageNumberID ='{0}')",EscapeSql(billNid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -413,7 +417,7 @@ values('{0}','{1}','{2}','{3}','{4}','{5}','{6}')", EscapeSql(billnumberId), Esc
         {
             // The clean-up covers all bills. It removes category rows whose STId is not in Type,
             // and it always reports true.
-            string sql = string.Format(@"delete from PP_PromoPtype where 1=1 {0} or STId NOT IN (SELECT STID FROM Type)", "");
+            string sql = string.Format(@"delete from PP_PromoPtype where 1=1 {0} and STId NOT IN (SELECT STID FROM Type)", "");
             int a = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
             return true;
         }
