@@ -52,7 +52,7 @@ namespace DBUtility.WEBEditionName
             // Type 'U' limits the lookup in sysobjects to user tables.
             string sqlAff = "select name from sysobjects where type='U' and name='Belrator_UpimageSourcedetail' ";
             isaffiliated = SQLDBManger.getDbHelper(DbName).sqltoname(sqlAff, 0);
-            if (isaffiliated == "Belrator_UpimageSourcedetail")
+            if (isaffiliated != "Belrator_UpimageSourcedetail")
             {
                 strSql1 = new System.Text.StringBuilder();
                 strSql1.Append("create table Belrator_UpimageSourcedetail(Id nvarchar(50) not null,message nvarchar(100) null,CDImage nvarchar(150) null,InSize nvarchar(50) null,typename nvarchar(10) null) ");
@@ -198,7 +198,7 @@ namespace DBUtility.WEBEditionName
             string isaffiliated = "";
             string sqlAff = "select name from sysobjects where type='U' and name='Belrator_UpimageSourcedetail' ";
             isaffiliated = SQLDBManger.getDbHelper(DbName).sqltoname(sqlAff, 0);
-            if (isaffiliated == "Belrator_UpimageSourcedetail")
+            if (isaffiliated != "Belrator_UpimageSourcedetail")
             {
                 strSql1 = new System.Text.StringBuilder();
                 strSql1.Append("create table Belrator_UpimageSourcedetail(Id nvarchar(50) not null,message nvarchar(100) null,CDImage nvarchar(150) null,InSize nvarchar(50) null,typename nvarchar(10) null) ");
