@@ -41,10 +41,10 @@ namespace DBUtility.WEBEditionName
             StringBuilder strcg = new StringBuilder();
             string typenuame = "";
             // The existence probe looks up a user table (type 'U') by name in sys.objects. The
-            // truncate below runs only when the probe result equals "-1".
+            // truncate below runs only when the probe finds the table; the create skips it then.
             string strtype = "select name c  from sys.objects where name='Belrator_Bigimage_Bigtype' and type='U' ";
             typenuame = SQLDBManger.getDbHelper(DbName).sqltoname(strtype, 0);
-            if (typenuame.Equals("-1"))
+            if (typenuame.Equals("Belrator_Bigimage_Bigtype"))
             {
                 strcg = new StringBuilder ();
                 strcg.Append("truncate table Belrator_Bigimage_Bigtype");
@@ -53,7 +53,7 @@ namespace DBUtility.WEBEditionName
             strcg = new StringBuilder();
             // The scratch layout limits staged text to 32 characters per column, or 10 for ImgIn.
             // Img is varbinary(MAX) so the large picture can be copied in whole.
-            strcg.Append("create table Belrator_Bigimage_Bigtype (");
+            strcg.Append("if object_id('Belrator_Bigimage_Bigtype','U') is null create table Belrator_Bigimage_Bigtype (");
             strcg.Append("ID int IDENTITY (1,1) PRIMARY KEY NOT NULL,");
             strcg.Append("ImgIn VARCHAR (10),");
             strcg.Append("Img varbinary (MAX),");
@@ -195,14 +195,14 @@ namespace DBUtility.WEBEditionName
             string typenuame = "";
             string strtype = "select name c  from sys.objects where name='Belrator_Bigimage_Bigtype' and type='U' ";
             typenuame = SQLDBManger.getDbHelper(DbName).sqltoname(strtype, 0);
-            if (typenuame.Equals("-1"))
+            if (typenuame.Equals("Belrator_Bigimage_Bigtype"))
             {
                 strcg = new StringBuilder();
                 strcg.Append("truncate table Belrator_Bigimage_Bigtype");
                 bool bisok = SQLDBManger.getDbHelper(DbName).ExecuteSql(strcg.ToString()) > 0 ? true : false;
             }
             strcg = new StringBuilder();
-            strcg.Append("create table Belrator_Bigimage_Bigtype (");
+            strcg.Append("if object_id('Belrator_Bigimage_Bigtype','U') is null create table Belrator_Bigimage_Bigtype (");
             strcg.Append("ID int IDENTITY (1,1) PRIMARY KEY NOT NULL,");
             strcg.Append("ImgIn VARCHAR (10),");
             strcg.Append("Img varbinary (MAX),");
