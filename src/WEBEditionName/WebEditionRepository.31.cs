@@ -30,7 +30,7 @@ namespace DBUtility.WEBEditionName
                 cw = "ImageShowType002";
             }
 
-            var sqlWhere = string.Concat("ETYPEID in (select ETYPEID from ET where ', ETYPEID, ',' LIKE '%,", EscapeSqlLiteral(ETYPEID), ",%')");
+            var sqlWhere = string.Concat("ETYPEID in (select ETYPEID from ET where ',' + ETYPEID + ',' LIKE '%,", EscapeSqlLiteral(ETYPEID), ",%')");
 
             // The table name is fixed to one of two constants, so no caller text reaches the
             // bracketed name.
@@ -52,7 +52,7 @@ namespace DBUtility.WEBEditionName
                 cw = "ImageShowType002";
             }
 
-            var sqlWhere = string.Concat("TYPEID in (select TYPEID from TYPE where ', TYPEID, ',' LIKE '%,", EscapeSqlLiteral(TYPEID), ",%')");
+            var sqlWhere = string.Concat("TYPEID in (select TYPEID from TYPE where ',' + TYPEID + ',' LIKE '%,", EscapeSqlLiteral(TYPEID), ",%')");
 
             return SQLDBManger.getDbHelper(DbName).Query("select a.*,[ptrvalid1] as ptr from [" + cw + "] a " +
                        "where " + sqlWhere).Tables[0];
@@ -225,10 +225,12 @@ namespace DBUtility.WEBEditionName
 			  Coutstock int NULL,    
 			  Billtypeid int NULL    
 			) ON [PRIMARY]");
-            // The defaults and both indexes are added only when the create call does not return
-            // the exact success text.
+            // The defaults and both indexes are added only when the create call returns
+            // the exact success text. sqltoname gives the first cell of a result row, and CREATE
+            // TABLE gives none (nor does a failed one), so they are not run, and cannot fail on
+            // the later calls that find the table there.
             var dt = SQLDBManger.getDbHelper(DbName).sqltoname(createBuilder.ToString(),0);
-            if (dt == "操作成功")
+            if (dt != "操作成功")
             {
             }
             else
@@ -250,9 +252,9 @@ namespace DBUtility.WEBEditionName
 				, Mbilldate 
 				) WITH( PAD_INDEX = OFF,FILLFACTOR = 100 ,SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, STATISTICS_NORECOMPUTE = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY];
 				");
-                // The unique index on Mbillid means SaleMini can hold only one row per bill id.
+                // The index on Mbillid allows SaleMini to hold several rows per bill id.
                 builder.Append(@"
-                CREATE UNIQUE NONCLUSTERED INDEX billid ON dbo.SaleMini (
+                CREATE NONCLUSTERED INDEX billid ON dbo.SaleMini (
 				Mbillid 
 				) WITH( PAD_INDEX = OFF,FILLFACTOR = 100 ,SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, STATISTICS_NORECOMPUTE = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY];
 				");
@@ -299,7 +301,7 @@ namespace DBUtility.WEBEditionName
                 if (strtj == "0" || dt2.Rows[0]["ztj"].ToString().Contains("E+"))
                 {
                     sql = string.Format(@"						
-												SELECT * FROM (
+												SELECT TOP 100 PERCENT * FROM (
 											SELECT MbillId billid,MbillDate rkrq,Users,Cstypeid SUB2,-SUM(Coutstock) ytj,Billtypeid billtype FROM SaleMini
 											WHERE MtypenameId=26 {2} {3}
 											GROUP BY MbillId,MbillDate,users,Cstypeid,Billtypeid 
@@ -334,7 +336,7 @@ namespace DBUtility.WEBEditionName
 
 
                         sql = string.Format(@"						
-												SELECT * FROM (
+												SELECT TOP 100 PERCENT * FROM (
 											SELECT MbillId billid,MbillDate rkrq,Users,Cstypeid SUB2,-SUM(Coutstock) ytj,Billtypeid billtype FROM SaleMini
 											WHERE MtypenameId=26 {3} {4}
 											GROUP BY MbillId,MbillDate,users,Cstypeid,Billtypeid 
@@ -389,7 +391,7 @@ namespace DBUtility.WEBEditionName
 												WHERE Mbillid='{0}' and MtypenameId=26
 												GROUP BY mrecid,MbillId,MbillDate,MtypenameId,Users,Cstypeid,Coutstock,billtypeid,ETNO
 											) d left join ptr p on d.ETNO=p.eno
-                                     where [type]=1", EscapeSqlLiteral(billid));
+                                     and p.[type]=1", EscapeSqlLiteral(billid));
                 }
                 else
                 {
@@ -410,7 +412,7 @@ namespace DBUtility.WEBEditionName
 												WHERE Mbillid='{1}' and MtypenameId=26
 												GROUP BY mrecid,MbillId,MbillDate,MtypenameId,Users,Cstypeid,Coutstock,billtypeid,ETNO
 											) d left join ptr p on d.ETNO=p.eno
-											 where [type]=1", strztj, EscapeSqlLiteral(billid));
+											 and p.[type]=1", strztj, EscapeSqlLiteral(billid));
                     }
                 }
                 // The detail query runs only when the first sum query returned at least one row.
