@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
             string lj2 = "";
             if (ParId != "")
             {
-                strParid = " AND a.typecode in (Select distinct(typecode) from commodities where ID in( " + ParId + ")) ";
+                strParid = " AND a.typecode in (Select distinct(typecode) from commodities where ID in( " + SqlLiteralList(ParId) + ")) ";
             }
             if (ParId == "")
             {
@@ -58,7 +58,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string typecode = "select Top 1 Typecode from Rights_Temp where ID=" + UserId + " and CommodityID='CMBV13'";
+                string typecode = "select Top 1 Typecode from Rights_Temp where ID=" + SqlLiteral(UserId) + " and CommodityID='CMBV13'";
                 string sqlIsTypeCode = SQLDBManger.getDbHelper(DBName).sqltoname(typecode, 0);
                 if (sqlIsTypeCode == "CMT_LMG")
                 {
@@ -122,7 +122,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetCommoditiesByGroup(string PtypeCode, string DBName)
         {
             StringBuilder selectString = new StringBuilder();
-            selectString.Append(string.Format("     Select id,commodityshortname as name from commodities where groupid = {0}  and communitycode is not null and communitycode<>'' and delflag = 0", PtypeCode));
+            selectString.Append(string.Format("     Select id,commodityshortname as name from commodities where groupid = {0}  and communitycode is not null and communitycode<>'' and delflag = 0", SqlLiteral(PtypeCode)));
             DataTable dt = SQLDBManger.getDbHelper(DBName).Query(selectString.ToString()).Tables[0];
             return dt;
         }
@@ -148,7 +148,7 @@ namespace DBUtility.WEBEditionName
             string lj2 = "";
             if (ParId != "")
             {
-                strParid = " AND a.communitycode in (Select distinct(communitycode) from commodities where ID in( " + ParId + ")) ";
+                strParid = " AND a.communitycode in (Select distinct(communitycode) from commodities where ID in( " + SqlLiteralList(ParId) + ")) ";
             }
             if (ParId == "")
             {
@@ -181,7 +181,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string typecode = "select Top 1 Typecode from Rights_Temp where ID=" + UserId + " and CommodityID='CMBV13'";
+                string typecode = "select Top 1 Typecode from Rights_Temp where ID=" + SqlLiteral(UserId) + " and CommodityID='CMBV13'";
                 string sqlIsTypeCode = SQLDBManger.getDbHelper(DBName).sqltoname(typecode, 0);
                 if (sqlIsTypeCode == "CMT_LMG")
                 {
