@@ -271,7 +271,7 @@ namespace DBUtility.WEBEditionName
                 }
                 else if (selType == "JP")
                 {
-                    strWhere = string.Format("  AND PYM  = '{0}'", EscapeSqlValue(nameORcode));
+                    strWhere = string.Format("  AND PYM  LIKE'%{0}%'", EscapeSqlValue(nameORcode));
                 }
             }
 
@@ -306,6 +306,8 @@ namespace DBUtility.WEBEditionName
         public override int GetBackcustomerSelect(string parid, string DBName)
         {
             #region
+            if (string.IsNullOrEmpty(parid))
+                parid = "root";
             string strWheres = "";
             if (string.IsNullOrEmpty(parid))
             {
