@@ -248,10 +248,8 @@ namespace DBUtility.WEBEditionName
         public override bool EditSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename,
                                                string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName)
         {
-            // Removes the PromoList rows for these bills first, then refills the related tables
-            // through the same helpers used by AddSavePromoGive.
-            string sql2 = string.Format("delete from PromoList where billnumberid in ({0})", ToSqlInList(billnumberId));
-            int ret2 = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql2);
+            // Refills the related tables through the same helpers used by AddSavePromoGive, then
+            // updates the PromoList rows of these bills.
             bool ret1 = SavePromoRule_list(billnumberId, DBName);
             bool ret3 = SavePromoStock(billnumberId, DBName);
             bool ret4 = SavePromoBtype(billnumberId, DBName);
