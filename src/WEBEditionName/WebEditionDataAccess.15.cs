@@ -184,8 +184,6 @@ namespace DBUtility.WEBEditionName
 
         public override bool EditSavePromoGive(string check, string pmStartDate, string pmEndDate, string strdatename, string enddatename, string txtbfullname, string rsRemark, string billNid, string billnumberId, string loginid, string DBName)
         {
-            string deleteSql = string.Format("delete  from bg_promogiveties where BillNumberID='{0}' ", EscapeSqlValue(billnumberId));
-            int n_finishflg = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(deleteSql);
             bool saveresult = SavePromoRule_list(billnumberId, DBName);
             bool saveresult2 = SavePromoStock(billnumberId, DBName);
             bool saveresult3 = SavePromoBtype(billnumberId, DBName);
