@@ -1175,4 +1175,75 @@ namespace DBUtility.Tests
             Assert.Equal(2, count);
         }
     }
+
+    /// <summary>
+    /// WebEditionRepository's mends of issue 37 (piece .24): the punch-list export builds its
+    /// rest-day column when the month has no rest day; and editing a gift promotion keeps the row
+    /// it updates, shown on the twins in WebEditionDataAccess and ERPA8Lorlania (the stand-in
+    /// cannot run WebEditionRepository's own SavePromoPtype insert).
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryMendsB
+    {
+        private static BaseWEBEditionName Repository
+        {
+            get { return WdFamily.Edition("WebEditionRepository"); }
+        }
+
+        [Fact]
+        public void EditSavePromoGiveOfTheTwinEditionsUpdatesTheKeptPromotion()
+        {
+            string db = "g1_37_editpromo_weda";
+            TestDb.Run(db,
+                "create table promostock (numberid nvarchar(20), typeid nvarchar(40), stocktype int, datecreated nvarchar(40), billnumberid nvarchar(20), isotherinwh int)",
+                "create table LadderPriceRule (billnumberid nvarchar(20), datereceive nvarchar(40), PromoStatus int)",
+                "create table bg_promogiveties (BillNumberID nvarchar(20), Fullname nvarchar(20), checkvalue nvarchar(20), totalqty nvarchar(20), Strdate nvarchar(20), enddate nvarchar(20), customername nvarchar(20), billrate nvarchar(20), remark nvarchar(20), promoremark nvarchar(20), unitprice nvarchar(20), ecodes nvarchar(60))",
+                "insert into promostock (billnumberid, stocktype, isotherinwh) values ('PM1', 3, 0)",
+                "insert into bg_promogiveties (BillNumberID, Fullname, Strdate) values ('PM1', N'张三', '2024-05-01')");
+
+            Assert.True(WdFamily.Edition("WebEditionDataAccess").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "PM1", "u1", db));
+            DataTable promo = TestDb.Rows(db, "select Fullname, Strdate from bg_promogiveties where BillNumberID = 'PM1'");
+            Assert.Equal(new[] { "李四" }, TestDb.Column(promo, "Fullname"));
+            Assert.Equal(new[] { "2024-06-01" }, TestDb.Column(promo, "Strdate"));
+
+            db = "g1_37_editpromo_a8";
+            TestDb.Run(db,
+                "create table DMSPromoRule_List (CustGroupID nvarchar(40), BillNumberID nvarchar(20), ItemID int, ItemType nvarchar(5), VirtualWarehouseID nvarchar(40))",
+                "create table CustObj (ID int)",
+                "create table DMSPromoEmploee (CustGroupID nvarchar(40), BillNumberID nvarchar(20), UID int, Modified nvarchar(40))",
+                "create table UserInfo (UID int)",
+                "create table ST_PROMO_BTYPE_temp (ATTACH_ID nvarchar(40), BILL_NID int, TRDATE nvarchar(40))",
+                "create table ST_PROMO_BTYPE_assist (ID int, ATTACH_ID nvarchar(40), BILL_NID int, TRDATE nvarchar(40), OrderNo int)",
+                "create table ST_PROMO_PTYPE_assist (ATTACH_ID nvarchar(40), BILL_NID int, TRDATE nvarchar(40))",
+                "create table PromoList (BillNumberID nvarchar(20), ckcreateman nvarchar(20), typeid nvarchar(20), typecount int, FBeginDate nvarchar(20), FEndDate nvarchar(20), FBeginDateck nvarchar(20), FEndDateck nvarchar(20), FNote nvarchar(20), FType nvarchar(20))",
+                "insert into PromoList (BillNumberID, ckcreateman, FBeginDate) values ('1001', N'张三', '2024-05-01')");
+
+            Assert.True(WdFamily.Edition("ERPA8Lorlania").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "1001", "u1", db));
+            promo = TestDb.Rows(db, "select ckcreateman, FBeginDate from PromoList where BillNumberID = '1001'");
+            Assert.Equal(new[] { "李四" }, TestDb.Column(promo, "ckcreateman"));
+            Assert.Equal(new[] { "2024-06-01" }, TestDb.Column(promo, "FBeginDate"));
+        }
+
+        [Fact]
+        public void GetExcelPunchListByUserForAMonthWithoutRestDaysMarksNoDayAsRest()
+        {
+            string db = "g1_37_excelpunchlist";
+            TestDb.Run(db,
+                "create table hr_user (user_id nvarchar(20), user_name nvarchar(20), band_id nvarchar(20), band_id_2 nvarchar(20), band_times nvarchar(20), attendence_time nvarchar(20), user_department nvarchar(20), band_date nvarchar(20))",
+                "create table hr_attendence_punchclock (user_id nvarchar(20), punchclock_money int, punch_date nvarchar(20))",
+                "create table hr_band (band_id nvarchar(20), band_name nvarchar(20))",
+                "create table hr_band_tms (band_tms_id nvarchar(20), band_tms nvarchar(20), band_tms_name nvarchar(20))",
+                "create table hr_department (department_id nvarchar(20), department_name nvarchar(20))",
+                "create table hr_band_plan_base (band_user nvarchar(20), band_id nvarchar(20), band_tms nvarchar(20), band_times nvarchar(20), rest_time nvarchar(20))",
+                "insert into hr_user values ('u1', N'张三', 'b1', 't1', 'x.t1', '08:30', 'd1', '2024-05-06')",
+                "insert into hr_attendence_punchclock values ('u1', 2, '2024-05-06')",
+                "insert into hr_band values ('b1', N'早班')",
+                "insert into hr_department values ('d1', N'销售部')");
+
+            DataTable list = Repository.GetExcelPunchListByUser("", "", "", "1", "", db);
+
+            Assert.Equal(new[] { "u1" }, TestDb.Column(list, "user_id"));
+            Assert.Equal(new[] { "0" }, TestDb.Column(list, "band_rest"));
+        }
+    }
 }
