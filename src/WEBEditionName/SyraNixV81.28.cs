@@ -224,9 +224,9 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             string flag = "0";
             string sql1 = "select 1 from dbo.sysobjects where id= object_id(N't_httpPromoPtype');";
-            // The probe returns an empty cell when the table does not exist; the check relies on
-            // GetFirstCell turning that into an empty string rather than null.
-            flag = SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1).ToString();
+            // The probe returns no row when the table does not exist; Convert.ToString turns the
+            // null cell into an empty string.
+            flag = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql1));
             if (flag.Equals(""))
             {
                 strSql = new StringBuilder();
