@@ -159,7 +159,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder builder = new StringBuilder();
             string s = "0";
             string strsql = "select 1 from sys.tables where name='QPHToBillListTemp'";
-            s = SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql).ToString();
+            s = Convert.ToString(SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql));
             if (s.Equals("1"))
             {
                 return true;
