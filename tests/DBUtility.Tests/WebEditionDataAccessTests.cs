@@ -1604,4 +1604,116 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "0", "6" }, TestDb.Column(TestDb.Rows("t4_dellimitgroup", "select RightsGroup from Wl_Employee order by id"), "RightsGroup"));
         }
     }
+
+    /// <summary>
+    /// Mends of issue 37 to WebEditionRepository.26, .27 and .29 (the dealer notice insert, the
+    /// promotion category table PP_PromoPtype, the picture staging table), and the same null
+    /// probe in SyraNixV81's CreateHttpPromoPtype. sysobjects is a plain table here, as the
+    /// stand-in has no catalog.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryMendsC
+    {
+        private static readonly string[] PromoTables =
+        {
+            "create table sysobjects (name nvarchar(50), xtype nvarchar(5))",
+            "insert into sysobjects values ('PP_PromoPtype', 'U')",
+            "create table PP_PromoPtype (ID int IDENTITY(1,1) PRIMARY KEY, STID varchar(18), STImageNumberID varchar(15), Price decimal(15,4), Qty decimal(15,4), Tag1 varchar(255), Tag2 varchar(255), Tag10 varchar(255))",
+            "create table PP_Type (STID varchar(18), STName nvarchar(20))",
+            "insert into PP_Type values ('0', N'全部'), ('5', N'饮料'), ('7', N'零食')",
+        };
+
+        // .26: a new notice is stored (the insert gave ten values for nine columns)
+        [Fact]
+        public void NewNoticeStoresTheDealerNotice()
+        {
+            TestDb.Run("g2_37_notice",
+                "create table Management_Dealer_Notices (NoticeID nvarchar(20), CreaterId nvarchar(20), CreateTime nvarchar(30), Begin_Date nvarchar(30), End_Date nvarchar(30), Title nvarchar(50), Content nvarchar(200), ImageBytes nvarchar(200), IsSystem int)");
+
+            Assert.Equal(1, WaDb.Edition("WebEditionRepository").NewNotice("N1", "五一放假", "2024-05-01", "2024-05-05", "2024-04-28", "放假五天", "admin", "", "g2_37_notice"));
+
+            DataRow row = TestDb.Rows("g2_37_notice", "select NoticeID, CreaterId, Title, IsSystem from Management_Dealer_Notices").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "N1", "admin", "五一放假", 1 }, row.ItemArray);
+        }
+
+        // .27: a category list led by id 0 (all but 0), alone or with other ids, is a valid filter
+        [Fact]
+        public void CopyHttpbillTakesACategoryListLedByIdZero()
+        {
+            TestDb.Run("g2_37_copybill", PromoTables);
+            TestDb.Run("g2_37_copybill", "create table PP_Bill (STImageNumberID varchar(15), STID varchar(18), SDate nvarchar(30), LoginID nvarchar(40))");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+
+            Assert.True(edition.CopyHttpbill("0,全部", "B1", "g2_37_copybill"));
+            Assert.True(edition.CopyHttpbill("0,全部;5,饮料", "B2", "g2_37_copybill"));
+
+            DataTable rows = TestDb.Rows("g2_37_copybill", "select STImageNumberID, STID from PP_Bill order by STImageNumberID, STID");
+            Assert.Equal(new[] { "B1:5", "B1:7", "B2:5" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
+        }
+
+        // .27: with PP_PromoPtype there, the chosen categories are saved under the bill and paged by it
+        [Fact]
+        public void GetHttpPtypeSavesTheChosenCategoriesUnderTheBill()
+        {
+            TestDb.Run("g2_37_httpptype", PromoTables);
+            int count = 0;
+
+            DataTable page = WaDb.Edition("WebEditionRepository").GetHttpPtype("0,全部", "B1", 10, 0, ref count, "g2_37_httpptype");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "5", "7" }, TestDb.Column(page, "STID").OrderBy(s => s).ToArray());
+        }
+
+        // .27: all categories are added with the bill id in STImageNumberID, and the clean-up drops
+        // only the rows whose category is not in Type
+        [Fact]
+        public void SavePromoHttpPtpypeFilesEachCategoryUnderTheBillAndTheCleanUpKeepsKnownOnes()
+        {
+            TestDb.Run("g2_37_promoclear", PromoTables);
+            TestDb.Run("g2_37_promoclear", "create table Type (STID varchar(18))", "insert into Type values ('5')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+            const string OfBill = "select STID from PP_PromoPtype where STImageNumberID = 'B2' order by STID";
+
+            Assert.True(edition.SavePromoHttpPtpype("B2", "g2_37_promoclear"));
+            Assert.Equal(new[] { "0", "5", "7" }, TestDb.Column(TestDb.Rows("g2_37_promoclear", OfBill), "STID"));
+
+            Assert.True(edition.ClearHttpPromoPtype("g2_37_promoclear"));
+            Assert.Equal(new[] { "5" }, TestDb.Column(TestDb.Rows("g2_37_promoclear", OfBill), "STID"));
+        }
+
+        // .29: the staging table is made when missing and emptied and refilled when there
+        [Fact]
+        public void GetDataByCusDetailMakesTheStagingTableOnceAndRefillsIt()
+        {
+            TestDb.Run("g2_37_staging",
+                "create table sysobjects (name nvarchar(50), type nvarchar(5))",
+                "create table Belrator_UnitInfo (Id nvarchar(10), LoginName nvarchar(20), unitName nvarchar(20))",
+                "create table Belrator_UpimageIn (Id nvarchar(10), InSize nvarchar(20))",
+                "insert into Belrator_UpimageIn values ('I1', '800x600')",
+                "create table Belrator_Upimage (Id nvarchar(10), Belrator_UpimageID nvarchar(10), Billclass int, BillId nvarchar(10), loginid nvarchar(10), message nvarchar(100), CDImage nvarchar(150), typename nvarchar(10), ImgIn nvarchar(10), note nvarchar(50), pickingtime nvarchar(30), address nvarchar(50), flags nvarchar(10), shootingid nvarchar(10), pages int)",
+                "insert into Belrator_Upimage (Id, Belrator_UpimageID, Billclass, CDImage, typename) values ('U1', 'I1', 801, 'a.jpg', 'T1')");
+            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+            const string Staged = "select Id from Belrator_UpimageSourcedetail";
+
+            edition.GetDataByCusDetail("C1", "19", "cus", "g2_37_staging");
+            Assert.Equal(new[] { "U1" }, TestDb.Column(TestDb.Rows("g2_37_staging", Staged), "Id"));
+
+            TestDb.Run("g2_37_staging",
+                "insert into sysobjects values ('Belrator_UpimageSourcedetail', 'U')",
+                "insert into Belrator_Upimage (Id, Belrator_UpimageID, Billclass, CDImage, typename) values ('U2', 'I1', 801, 'b.jpg', 'T1')");
+            edition.GetDataByCusDetail("C1", "19", "cus", "g2_37_staging");
+            Assert.Equal(new[] { "U2" }, TestDb.Column(TestDb.Rows("g2_37_staging", Staged), "Id"));
+        }
+
+        // As .27, in SyraNixV81: a missing t_httpPromoPtype is created (its probe returns no row)
+        [Fact]
+        public void SyraNixCreateHttpPromoPtypeCreatesTheMissingTable()
+        {
+            TestDb.Run("g2_37_syrapromo", "create table sysobjects (id int, name nvarchar(50))");
+
+            Assert.True(WaDb.Edition("SyraNixV81").CreateHttpPromoPtype("g2_37_syrapromo"));
+
+            Assert.Empty(TestDb.Rows("g2_37_syrapromo", "select * from t_httpPromoPtype").Rows);
+        }
+    }
 }
