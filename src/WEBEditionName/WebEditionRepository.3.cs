@@ -33,10 +33,10 @@ namespace DBUtility.WEBEditionName
             {
                 if (count == "admin,user1,FastSet")
                 {
-                    strSql3.Append("insert into commodities_smallphoto(ptypeid,smallphoto)values('").Append(ToSqlText(ptypeid)).Append("',(select Path from vch_photo where ptypeid='").Append(ToSqlText(ptypeid)).Append("'))");
+                    strSql3.Append("insert into commodities_smallphoto(ptypeid,smallphoto)values('").Append(ToSqlText(ptypeid)).Append("',(select top 1 Path from vch_photo where ptypeid='").Append(ToSqlText(ptypeid)).Append("'))");
                 }
                 else if (count == "ALL") {
-                    strSql3.Append("update commodities_smallphoto set smallphoto=(select Path from vch_photo where vch_photo.ptypeid=commodities_smallphoto.ptypeid) where ptypeid='").Append(ToSqlText(ptypeid)).Append("'");
+                    strSql3.Append("update commodities_smallphoto set smallphoto=(select top 1 Path from vch_photo where vch_photo.ptypeid=commodities_smallphoto.ptypeid) where ptypeid='").Append(ToSqlText(ptypeid)).Append("'");
                 }
                 else
                 {
@@ -94,10 +94,10 @@ namespace DBUtility.WEBEditionName
             string etypeidtype = string.Empty;
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] Employeeids =  etypeid.Split(';');
+                string[] Employeeids =  etypeid.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < Employeeids.Length; i++)
                 {
-                    string id = Employeeids[i].Substring(0, Employeeids[i].IndexOf(","));
+                    string id = Employeeids[i].Split(',')[0];
                     if (id.Equals("user1"))
                     {
                         etypeidtype = etypeidtype + string.Format("B.id='{0}' or ", 0);
@@ -179,7 +179,7 @@ namespace DBUtility.WEBEditionName
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql);
             StringBuilder sb = new StringBuilder();
             sb.Append(string.Format("select A.*,B.fullname as empl_name,B.leveName from vipuserrelation A inner join ( SELECT e.id, e.fullname, vl.fullname AS leveName FROM Employee e INNER JOIN (SELECT DISTINCT empl_id FROM vipuserrelation) vu  ON e.id = vu.empl_id INNER JOIN viplevel vl ON e.vipleveid = vl.id)B  on A.empl_id=B.id " +
-                    "ORDER BY A.user_id ,limitvalue limit {0} offset {1}", (page + 1), (page + pagesize)));
+                    "ORDER BY A.user_id ,limitvalue limit {0} offset {1}", pagesize, page));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
         public override DataTable GetisstopUserRegister(string typeid, string VirualName, string DBName)
@@ -232,7 +232,7 @@ namespace DBUtility.WEBEditionName
         /// <returns>微联通用户分组列表</returns>
         public override DataTable GetRightsGroup(string DBName,int pagesize,int page,ref int count)
         {
-            string strsql = string.Format("select * from vipuserlimit limit {0} offset {1}", (page + 1), (page + pagesize));
+            string strsql = string.Format("select * from vipuserlimit limit {0} offset {1}", pagesize, page);
             string strsqlCount = string.Format("select count(1) from vipuserlimit where  limittype='类型1'");
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strsqlCount);
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(strsql).Tables[0];
@@ -251,7 +251,7 @@ namespace DBUtility.WEBEditionName
             string strsql = "select count(1) from vipuserlimit where " + strWhere;
             count = (int)DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(strsql);
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format(" select * from vipuserlimit where " + strWhere + " order by limitcode ,limitvalue limit {0} offset {1}", (page + 1), (page + pagesize)));
+            sb.Append(string.Format(" select * from vipuserlimit where " + strWhere + " order by limitcode ,limitvalue limit {0} offset {1}", pagesize, page));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
         /// <summary>
@@ -320,7 +320,7 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool AddLimitGroup(string limitCode, string limitName, string comment,string DBName)
         {
-            string sql = string.Format("insert into vipuserlimit(limitcode,limitname,bcheck,comment,limittype,createdate) values('{0}','{1}','{3}','{2}','类型1','{3}')", ToSqlText(limitCode), ToSqlText(limitName), ToSqlText(comment), DateTime.Now.ToString());
+            string sql = string.Format("insert into vipuserlimit(limitcode,limitname,bcheck,comment,limittype,createdate) values('{0}','{1}',0,'{2}','类型1','{3}')", ToSqlText(limitCode), ToSqlText(limitName), ToSqlText(comment), DateTime.Now.ToString());
             bool res = DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
             if (res)
             {
@@ -373,7 +373,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetRightsByRightsGroupId(string id, string DBName)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("select * from vipuserlimitgroup where {0} order by limitcode ,limitvalue", id));
+            sb.Append(string.Format("select * from vipuserlimitgroup where limitid='{0}' order by limitcode ,limitvalue", ToSqlText(id)));
             return DBManager.SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
         /// <summary>
