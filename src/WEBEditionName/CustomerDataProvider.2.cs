@@ -93,10 +93,10 @@ namespace DBUtility.WEBEditionName
             string sqlWhere = string.Empty;
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] idArr = etypeid.Split(';');
+                string[] idArr = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < idArr.Length; i++)
                 {
-                    string eidStr = idArr[i].Substring(0, idArr[i].IndexOf(','));
+                    string eidStr = idArr[i].Split(',')[0];
                     if (eidStr.Equals("a"))
                     {
                         sqlWhere += string.Format(i == 0 ? "({0}=BType.BtypeId)" : " or ({0}=BType.BtypeId)", 0);

@@ -106,10 +106,10 @@ namespace DBUtility.WEBEditionName
             //处理EtypeId与PtypeId转SQL
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] sArray = etypeid.Split(';');
+                string[] sArray = etypeid.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
                 for (int j = 0; j < sArray.Length; j++)
                 {
-                    string etype = sArray[j].Substring(0, sArray[j].IndexOf(','));
+                    string etype = sArray[j].Split(',')[0];
 
                     if (etype.Equals("Select selectvalue"))
                     {

@@ -84,10 +84,10 @@ namespace DBUtility.WEBEditionName
             string ruleCodeEtype = ""; string sql = "";
             if (!string.IsNullOrEmpty(etypeid))
             {
-                var arrayT = etypeid.Split(';');
+                var arrayT = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < arrayT.Length; i++)
                 {
-                    var typeid = arrayT[i].Substring(0, arrayT[i].IndexOf(','));
+                    var typeid = arrayT[i].Split(',')[0];
                     if (string.Equals(typeid, "-1"))//情况一：类别为-1，导入数据的EtypeID为0
                     {
                         ruleCodeEtype = string.Concat(ruleCodeEtype, string.Format("EtypeID='{0}' or ", 0));

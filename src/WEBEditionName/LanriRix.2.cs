@@ -99,10 +99,10 @@ namespace DBUtility.WEBEditionName
 
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] ids = etypeid.Split(';');
+                string[] ids = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < ids.Length; i++)
                 {
-                    string btypeid = ids[i].Substring(0, ids[i].IndexOf(','));
+                    string btypeid = ids[i].Split(',')[0];
                     if (btypeid == "\r\n1")
                     {
                         sqltxt += string.Format(" and ((btypeid!='0') And (btypeid!='{0}'))", 0);

@@ -114,10 +114,10 @@ namespace DBUtility.WEBEditionName
             string strEtypeIds = string.Empty;
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] strDepts = etypeid.Split(';');
+                string[] strDepts = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < strDepts.Length; i++)
                 {
-                    string strDeptId = EscapeSqlValue(strDepts[i].Substring(0, strDepts[i].IndexOf(',')));
+                    string strDeptId = EscapeSqlValue(strDepts[i].Split(',')[0]);
                     if (strDeptId.Equals("-1"))
                     {
                         strEtypeIds += " or etypeid=" + 0;

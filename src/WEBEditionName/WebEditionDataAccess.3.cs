@@ -72,11 +72,11 @@ namespace DBUtility.WEBEditionName
             string strWhere = string.Empty;
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] rows = etypeid.Split(';');
+                string[] rows = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int s = 0; s < rows.Length; s++)
                 {
                     string row = rows[s];
-                    string name = row.Substring(0, row.IndexOf(','));
+                    string name = row.Split(',')[0];
                     if (name == "")
                     {
                         strWhere += string.Format(" or realname =''", 0);

@@ -100,10 +100,10 @@ namespace DBUtility.WEBEditionName
             string where = string.Empty;
             if (!string.IsNullOrEmpty(etypeid))
             {
-                string[] split = etypeid.Split(';');
+                string[] split = etypeid.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < split.Length; i++)
                 {
-                    string etype = split[i].Substring(0, split[i].IndexOf(','));
+                    string etype = split[i].Split(',')[0];
                     if (etype == "0")
                     { where = where + string.Format(@" or BillName={0}", 0); }
                     else
