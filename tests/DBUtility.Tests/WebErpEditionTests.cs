@@ -1392,4 +1392,113 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "", "" }, TestDb.Column(users, "area"));
         }
     }
+
+    /// <summary>
+    /// Issue 37, WebEditionRepository pieces 3, 31 and 9 on plain input: an id list ending with
+    /// ';', the rights lists paged from a row offset, a new limit group left unchecked and its
+    /// rights found by the group's id, the picture lookups by id, the sales report on a later call
+    /// and its bill lines without a ptr row, and the customer count by part of a short code.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryMendsD
+    {
+        private static readonly BaseWEBEditionName Repo = WebErpDb.Edition("WebEditionRepository");
+
+        [Fact]
+        public void PLImportEmploeeTakesAListEndingWithASemicolon()
+        {
+            TestDb.Run("g3_37_plimport",
+                "create table employee (id nvarchar(10), shortnumber nvarchar(10), fullname nvarchar(20), PhoneNumber nvarchar(20), phone nvarchar(20), sex nvarchar(5), vedit nvarchar(20), existvip nvarchar(20), vipleveid nvarchar(5))",
+                "insert into employee (id, shortnumber, fullname, PhoneNumber, existvip) values ('E1', 'e1', N'张三', '1', 'E1'), ('E2', 'e2', N'李四', '2', 'E2')",
+                "create table vipuserrelation (user_id nvarchar(10), empl_id nvarchar(10))");
+            string fullName = "";
+
+            Assert.Equal(2, Repo.PLImportEmploee("g3_37_plimport", ref fullName, "E1,张三;E2,李四;"));
+        }
+
+        [Fact]
+        public void TheRightsListsTakePageAsARowOffset()
+        {
+            string db = "g3_37_rightspaging";
+            TestDb.Run(db,
+                "create table vipuserlimit (id int, limitcode nvarchar(10), limitvalue nvarchar(10), limittype nvarchar(10))",
+                "insert into vipuserlimit values (1, 'G1', 'v', N'类型1'), (2, 'G2', 'v', N'类型1'), (3, 'G3', 'v', N'类型1')",
+                "create table vipuserrelation (user_id nvarchar(10), empl_id nvarchar(10), limitvalue nvarchar(10))",
+                "insert into vipuserrelation values ('U1', 'E1', 'a'), ('U2', 'E1', 'a'), ('U3', 'E1', 'a')",
+                "create table Employee (id nvarchar(10), fullname nvarchar(20), vipleveid nvarchar(5))",
+                "insert into Employee values ('E1', N'张三', 'GA')",
+                "create table viplevel (id nvarchar(5), fullname nvarchar(20))",
+                "insert into viplevel values ('GA', N'金卡')");
+            int count = 0;
+
+            Assert.Equal(new[] { "G1", "G2" }, TestDb.Column(Repo.GetRightsGroup(db, 2, 0, ref count), "limitcode"));
+            Assert.Equal(new[] { "G3" }, TestDb.Column(Repo.GetRightsGroup(db, 2, 2, ref count), "limitcode"));
+            Assert.Equal(new[] { "G2", "G3" }, TestDb.Column(Repo.GetRALMEVELRightsSetting(1, 2, ref count, "1=1", db), "limitcode"));
+            Assert.Equal(new[] { "U2", "U3" }, TestDb.Column(Repo.GetRALMEVELUserRightsList(1, 2, ref count, db), "user_id"));
+        }
+
+        [Fact]
+        public void AddLimitGroupLeavesTheGroupUncheckedAndTheRightsOfAGroupAreFoundByItsId()
+        {
+            string db = "g3_37_limitgroup";
+            TestDb.Run(db,
+                "create table vipuserlimit (id int identity(1,1), limitcode nvarchar(10), limitname nvarchar(20), bcheck int, comment nvarchar(20), limittype nvarchar(10), createdate nvarchar(30))",
+                "create table vipuserlimitgroup (limitid nvarchar(10), grouptype nvarchar(10), ischeck int, limitcode nvarchar(10), limitname nvarchar(20), limittype nvarchar(10), limitvalue nvarchar(10))");
+
+            Assert.True(Repo.AddLimitGroup("G1", "组一", "", db));
+            Assert.Equal(new[] { "0" }, TestDb.Column(TestDb.Rows(db, "select bcheck from vipuserlimit"), "bcheck"));
+
+            TestDb.Run(db, "insert into vipuserlimitgroup (limitid, limitcode, limitvalue) values ('5', 'A', 'a'), ('5', 'B', 'b'), ('6', 'C', 'c')");
+            Assert.Equal(new[] { "A", "B" }, TestDb.Column(Repo.GetRightsByRightsGroupId("5", db), "limitcode"));
+        }
+
+        [Fact]
+        public void ThePictureLookupsFindTheGivenEmployeeAndType()
+        {
+            string db = "g3_37_images";
+            TestDb.Run(db,
+                "create table ET (ETYPEID nvarchar(10))",
+                "insert into ET values ('E1'), ('E2')",
+                "create table TYPE (TYPEID nvarchar(10))",
+                "insert into TYPE values ('T1'), ('T2')",
+                "create table ImageShowType001 (ETYPEID nvarchar(10), TYPEID nvarchar(10), ptrvalid1 nvarchar(10))",
+                "insert into ImageShowType001 values ('E1', 'T1', 'a.jpg'), ('E2', 'T2', 'b.jpg')");
+
+            Assert.Equal(new[] { "a.jpg" }, TestDb.Column(Repo.GetImageByEmpDetail("E1", "001", db), "ptr"));
+            Assert.Equal(new[] { "b.jpg" }, TestDb.Column(Repo.GetImageByTypeDetail("T2", "001", db), "ptr"));
+        }
+
+        [Fact]
+        public void TheSalesReportListsTheBillsOnALaterCallAndKeepsLinesWithoutAPtrRow()
+        {
+            string db = "g3_37_salereport";
+            TestDb.Run(db,
+                "create table emi (tj int, billtype int, rkrq nvarchar(20))",
+                "create table SaleMini (mrecid int, Mbillid nvarchar(10), Mbilldate nvarchar(20), Users int, MtypenameId int, Cstypeid int, Coutstock int, Billtypeid int, ETNO nvarchar(10))",
+                "insert into SaleMini values (1, '1', '2024-05-01', 7, 26, 3, 2, 11, 'E1'), (2, '1', '2024-05-01', 7, 26, 3, 1, 11, 'E2'), (3, '2', '2024-05-02', 7, 26, 3, 4, 11, 'E1')",
+                "create table ptr (eno nvarchar(10), [type] int, ptrvalid3 nvarchar(5))",
+                "insert into ptr values ('E1', 1, '0')");
+            int count = 0;
+
+            Repo.GetSaleReportPriceList("", "", "", "", 10, 1, ref count, db);
+            DataTable page = Repo.GetSaleReportPriceList("", "", "", "", 10, 1, ref count, db);
+
+            Assert.Equal(new[] { "2", "1" }, TestDb.Column(page, "billid"));
+            Assert.Equal(2, count);
+            DataRow[] lines = Repo.GetSaleReportPriceDetail("1", db).Select("", "ETNO");
+            Assert.Equal(new[] { "E1:0", "E2:1" }, Array.ConvertAll(lines, r => r["ETNO"] + ":" + r["pricetax"]));
+        }
+
+        [Fact]
+        public void GetcustomerSelectCountsTheCustomersFoundByPartOfTheShortCode()
+        {
+            string db = "g3_37_customercount";
+            TestDb.Run(db,
+                "create table BType (id int, FullName nvarchar(20), SortFlag nvarchar(10), Address nvarchar(20), PYM nvarchar(10), Tel nvarchar(10), Taxrate nvarchar(5), FatherID nvarchar(10), LastModifyTime nvarchar(20), TypeID int)",
+                "insert into BType (id, FullName, SortFlag, PYM, FatherID, TypeID) values (1, N'张三', 'K1', 'zsan', 'root', 29228), (2, N'张松', 'K2', 'zsong', 'root', 29229), (3, N'李四', 'K3', 'ls', 'root', 29228)");
+
+            Assert.Equal(2, Repo.GetcustomerSelect("JP", "zs", 10, 0, "", db).Rows.Count);
+            Assert.Equal(2, Repo.GetcustomerSelect("JP", "zs", "", db));
+        }
+    }
 }
