@@ -27,7 +27,7 @@ namespace DBUtility.WEBEditionName
             {
                 strSql.Append("insert into ooutsysuserp(Identification, Type, Account, accessory2,oldPassword,Equipment,Password,aXX0107,epassword,CreateTime,Comment)values(" + SysType + ",'1','" + SqlText(LoginID) + "','" + SqlText(LoginName) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + SqlText(PassWord) + "','" + SqlText(pmp[0]) + "','" + SqlText(pmp[1]) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + SqlText(Comment) + "'); ");
                 strSql.Append(@"DELETE FROM InterfacePermissionInfoP WHERE Account='" + SqlText(LoginID) + "' AND Identification IN (SELECT Identification FROM InterfacePermissionInfoM WHERE Account='" + SqlText(LoginID) + "'); ");
-                strSql.Append(string.Format(@"INSERT INTO InterfacePermissionInfoP SELECT sysid,Identification,RDept,WDept,Account,StartTime,EndTime,'" + SqlText(LoginID) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "' ,ModeFlag,FuncID,DispSeq,'',Type,VIID,AppList,PLProdLst,Pricing,Enable,SecLevel FROM InterfacePermissionInfoM; "));
+                strSql.Append(string.Format(@"INSERT INTO InterfacePermissionInfoP SELECT sysid,Identification,RDept,WDept,Account,StartTime,EndTime,'" + SqlText(LoginID) + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "' ,ModeFlag,FuncID,DispSeq,'',Type,VIID,AppList,PLProdLst,Pricing,Enable,SecLevel FROM InterfacePermissionInfoM WHERE Account='" + SqlText(LoginID) + "'; "));
             }
             else if (!string.IsNullOrEmpty(OperationType) && OperationType == "2")
             {
@@ -56,8 +56,8 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strCountSql);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"SELECT TOP {1}  Identification,AutoID,Account,accessory2,aXX0107,
-                oldPassword,Equipment,epassword,Comment,UpdateTime,Expr1=(SELECT tTime FROM ooutsystimespanp WHERE ooutsystimespanp.Identification =ooutsysuserp.Identification AND ooutsysuserp.Type=0) FROM ooutsysuserp WHERE accessory2 IS NOT NULL 
-                and AutoID NOT IN(SELECT TOP {0} AutoID from ooutsysuserp WHERE accessory2 IS NOT NULL)  AND Type=1 ORDER BY AutoID", page + 1, page + pagesize));
+                oldPassword,Equipment,epassword,Comment,UpdateTime,Expr1=(SELECT tTime FROM ooutsystimespanp WHERE ooutsystimespanp.Identification =ooutsysuserp.Identification AND ooutsysuserp.Type=1) FROM ooutsysuserp WHERE accessory2 IS NOT NULL 
+                and AutoID NOT IN(SELECT TOP {0} AutoID from ooutsysuserp WHERE accessory2 IS NOT NULL AND Type=1 ORDER BY AutoID)  AND Type=1 ORDER BY AutoID", page, pagesize));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 
@@ -151,7 +151,7 @@ namespace DBUtility.WEBEditionName
             {
                 for (int i = 0; i < LoginID.Length; i++)
                 {
-                    strSql.Append(@"UPDATE ooutsysuserp SET accessory2='" + SqlText(LoginID[i]) + "',aXX0107='" + SqlText(LoginName[i]) + "' ");
+                    strSql.Append(@"UPDATE ooutsysuserp SET accessory2='" + SqlText(LoginID[i]) + "',aXX0107='" + SqlText(LoginName[i]) + "' WHERE Account='" + SqlText(LoginID[i]) + "'; ");
                 }
             }
             if (!string.IsNullOrEmpty(Operation))
@@ -192,7 +192,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"SELECT TOP {1}  Identification,AutoID,Account,accessory2,aXX0107,
                 oldPassword,Equipment,epassword,Comment,UpdateTime,Expr1=(SELECT tTime FROM ooutsystimespanp WHERE ooutsystimespanp.Identification =ooutsysuserp.Identification AND ooutsysuserp.Type=0) FROM ooutsysuserp WHERE 1=1
-               {0} AND AutoID NOT IN(SELECT TOP {2} AutoID from ooutsysuserp WHERE 1=1 {0})  AND Type=1 ORDER BY AutoID", where, page + 1, page + pagesize));
+               {0} AND AutoID NOT IN(SELECT TOP {2} AutoID from ooutsysuserp WHERE 1=1 {0} AND Type=1 ORDER BY AutoID)  AND Type=1 ORDER BY AutoID", where, pagesize, page));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
         #endregion
