@@ -191,7 +191,7 @@ namespace DBUtility.WEBEditionName
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(strCountSql);
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Format(@"SELECT TOP {1}  Identification,AutoID,Account,accessory2,aXX0107,
-                oldPassword,Equipment,epassword,Comment,UpdateTime,Expr1=(SELECT tTime FROM ooutsystimespanp WHERE ooutsystimespanp.Identification =ooutsysuserp.Identification AND ooutsysuserp.Type=0) FROM ooutsysuserp WHERE 1=1
+                oldPassword,Equipment,epassword,Comment,UpdateTime,Expr1=(SELECT tTime FROM ooutsystimespanp WHERE ooutsystimespanp.Identification =ooutsysuserp.Identification AND ooutsysuserp.Type=1) FROM ooutsysuserp WHERE 1=1
                {0} AND AutoID NOT IN(SELECT TOP {2} AutoID from ooutsysuserp WHERE 1=1 {0} AND Type=1 ORDER BY AutoID)  AND Type=1 ORDER BY AutoID", where, pagesize, page));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
