@@ -353,9 +353,9 @@ namespace DBUtility.WEBEditionName
                 int resqu = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlqu.ToString());
             }
             StringBuilder strSqlq = new StringBuilder();
-            // This update has no WHERE clause, so it touches every row of UfImageHides.
-            strSqlq.Append("update UfImageHides set http_list2=@PicStream");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSqlq.ToString());
+            // The image goes to the rows whose http_list2 is empty.
+            strSqlq.Append("update UfImageHides set http_list2=@PicStream where http_list2 is NULL");
+            return SQLDBManger.getDbHelper(DBName).WriteImage(strSqlq.ToString(), imageBytes);
         }
 
         /// <summary>
@@ -377,9 +377,9 @@ namespace DBUtility.WEBEditionName
                 int resqu = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlqu.ToString());
             }
             StringBuilder strSql = new StringBuilder();
-            // This update has no WHERE clause, so it touches every row of UfImageHides.
-            strSql.Append("update UfImageHides set http_list3=@PicStream ");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
+            // The image goes to the rows whose http_list3 is empty.
+            strSql.Append("update UfImageHides set http_list3=@PicStream where http_list3 is NULL");
+            return SQLDBManger.getDbHelper(DBName).WriteImage(strSql.ToString(), imageBytes);
         }
 
         /// <summary> 
