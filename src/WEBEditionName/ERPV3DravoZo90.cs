@@ -344,7 +344,7 @@ namespace DBUtility.WEBEditionName
             // Only the newest row, the one with the highest ID_IDENTITY among rows with 序列=1, gets
             // 截图2.
             strsql1.Append(string.Format("update  XSE_retail  set 截图2=@imgData where ID_IDENTITY=(SELECT MAX(ID_IDENTITY) from XSE_retail where 序列=1 and ID号码_IP3='111')"));
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql1.ToString());
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).WriteImage(strsql1.ToString(), imageBytes);
         }
         /// <summary>
         /// 修改补偿单图片3
@@ -369,7 +369,7 @@ namespace DBUtility.WEBEditionName
 
             StringBuilder strsql1 = new StringBuilder();
             strsql1.Append(string.Format("update  XSE_retail  set 截图3=@imgData where ID_IDENTITY=(SELECT MAX(ID_IDENTITY) from XSE_retail where 序列=2 and ID号码_IP3='111')"));
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql1.ToString());
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).WriteImage(strsql1.ToString(), imageBytes);
         }
         /// <summary>
         /// 更改商品照片（1.代表商品图片 2.代表商品编码，）
