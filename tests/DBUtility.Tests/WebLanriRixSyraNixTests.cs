@@ -1665,4 +1665,123 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "E1" }, TestDb.Column(Lanri.GetEmployeeList("query", "张", null, "t3_employees"), "ENo"));
         }
     }
+
+    /// <summary>
+    /// Issue 37, WebEditionRepository.8.cs and .cs (and the ERPV3DravoZo90 twin): a new user's
+    /// permissions copied for that account only, the auto check-in lists paged by row offset, the
+    /// check-in setting written to its own row, and the second and third seal image bound and
+    /// stored in the empty slot.
+    /// </summary>
+    [Collection("Database")]
+    public class WebEditionRepositoryMendsE
+    {
+        private static BaseWEBEditionName Repository
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("WebEditionRepository"); }
+        }
+
+        private static BaseWEBEditionName V3
+        {
+            get { return WEBEditionNameManger.getPhoneInterfaceVersion("ERPV3DravoZo90"); }
+        }
+
+        private const string CheckInUsers = "create table ooutsysuserp (Identification int, AutoID int, Type int, Account nvarchar(20), accessory2 nvarchar(20), aXX0107 nvarchar(20), oldPassword nvarchar(20), Equipment nvarchar(20), epassword nvarchar(20), Comment nvarchar(20), UpdateTime nvarchar(20))";
+
+        [Fact]
+        public void NewOrUpdateUserCopiesThePermissionsOfTheNewAccountOnly()
+        {
+            string db = "g4_37_newuser";
+            TestDb.Run(db,
+                "create table ooutsysuserp (AutoID int, Identification nvarchar(5), Type nvarchar(5), Account nvarchar(20), accessory2 nvarchar(20), aXX0107 nvarchar(20), Equipment nvarchar(20), oldPassword nvarchar(20), epassword nvarchar(20), Password nvarchar(20), Comment nvarchar(20), CreateTime nvarchar(30), UpdateTime nvarchar(30))",
+                "create table InterfacePermissionInfoM (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))",
+                "create table InterfacePermissionInfoP (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), Creator nvarchar(20), CreateTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Memo nvarchar(5), Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))",
+                "insert into InterfacePermissionInfoM (sysid, Identification, Account) values (1, '1', 'li'), (2, '1', 'zhang')");
+
+            Repository.NewOrUpdateUser("1", 1, "zhang", "张三", "pw", "A01,G01", "1", "", db);
+
+            Assert.Equal(new[] { "2" }, TestDb.Column(TestDb.Rows(db, "select sysid from InterfacePermissionInfoP"), "sysid"));
+        }
+
+        [Fact]
+        public void GetAutoCheckInListPagesByRowOffset()
+        {
+            string db = "g4_37_autocheckin";
+            TestDb.Run(db, CheckInUsers,
+                "create table ooutsystimespanp (Identification int, tTime nvarchar(20))",
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account, accessory2) values (1, 1, 1, 'u1', 'u1'), (1, 2, 1, 'u2', 'u2'), (1, 3, 1, 'u3', 'u3')");
+            int count = 0;
+
+            DataTable first = Repository.GetAutoCheckInList(0, 2, ref count, db);
+            DataTable second = Repository.GetAutoCheckInList(2, 2, ref count, db);
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "1", "2" }, TestDb.Column(first, "AutoID"));
+            Assert.Equal(new[] { "3" }, TestDb.Column(second, "AutoID"));
+        }
+
+        [Fact]
+        public void GetNewAutoCheckInPersonListPagesTheFilteredRowsByRowOffset()
+        {
+            string db = "g4_37_newautocheckin";
+            TestDb.Run(db, CheckInUsers,
+                "create table ooutsystimespanp (Identification int, tTime nvarchar(20))",
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account) values (1, 1, 1, 'u1'), (1, 2, 1, 'v2'), (1, 3, 1, 'u3'), (1, 4, 1, 'u4')");
+            int count = 0;
+
+            DataTable first = Repository.GetNewAutoCheckInPersonList(0, 2, ref count, " and Account like 'u%'", db);
+            DataTable second = Repository.GetNewAutoCheckInPersonList(2, 2, ref count, " and Account like 'u%'", db);
+
+            Assert.Equal(3, count);
+            Assert.Equal(new[] { "1", "3" }, TestDb.Column(first, "AutoID"));
+            Assert.Equal(new[] { "4" }, TestDb.Column(second, "AutoID"));
+        }
+
+        [Fact]
+        public void UpdateAutoCheckInPersonSetsTheRowOfEachLogin()
+        {
+            string db = "g4_37_setcheckin";
+            TestDb.Run(db, CheckInUsers,
+                "insert into ooutsysuserp (Identification, AutoID, Type, Account) values (1, 1, 1, 'u1'), (1, 2, 1, 'u2')");
+
+            Repository.UpdateAutoCheckInPerson("", new[] { "u2" }, new[] { "李四" }, db);
+
+            DataTable rows = TestDb.Rows(db, "select Account, accessory2, aXX0107 from ooutsysuserp order by AutoID");
+            Assert.Equal(new[] { "", "u2" }, TestDb.Column(rows, "accessory2"));
+            Assert.Equal(new[] { "", "李四" }, TestDb.Column(rows, "aXX0107"));
+        }
+
+        [Fact]
+        public void UpdateSealStoresTheSecondAndThirdImageInTheEmptySlot()
+        {
+            byte[] image = { 0x89, 0x50, 0x4e, 0x47, 1, 2 };
+            byte[] old = { 7, 7 };
+            DbHelperSQL one = TestDb.Run("g4_37_seal_one",
+                "create table UfImageHides (sgid nvarchar(40), ptypeid nvarchar(10), nub nvarchar(5), http_list1 image, http_list2 image, http_list3 image)",
+                "insert into UfImageHides (sgid) values ('A')");
+            DbHelperSQL two = TestDb.Run("g4_37_seal_two",
+                "create table UfImageHides (sgid nvarchar(40), ptypeid nvarchar(10), nub nvarchar(5), http_list1 image, http_list2 image, http_list3 image)",
+                "insert into UfImageHides (sgid) values ('B')");
+            two.Write("insert into UfImageHides (sgid, http_list3) values ('A', @PicStream)", old);
+
+            Assert.Equal(1, Repository.UpdateSeal(image, "1", 1, "g4_37_seal_one"));
+            Assert.Equal(1, Repository.UpdateSeal(image, "1", 1, "g4_37_seal_two"));
+
+            Assert.Equal(image, (byte[])one.GetSingle("select http_list2 from UfImageHides where sgid = 'A'"));
+            Assert.Equal(image, (byte[])two.GetSingle("select http_list3 from UfImageHides where sgid = 'B'"));
+            Assert.Equal(old, (byte[])two.GetSingle("select http_list3 from UfImageHides where sgid = 'A'"));
+        }
+
+        [Fact]
+        public void V3UpdateImage2StoresTheImageInTheNewestRow()
+        {
+            byte[] image = { 0x89, 0x50, 0x4e, 0x47, 1, 2 };
+            DbHelperSQL db = TestDb.Run("g4_37_v3image",
+                "create table XSE_retail (ID_IDENTITY int, 序列 int, ID号码_IP3 nvarchar(10), 截图2 image)",
+                "insert into XSE_retail (ID_IDENTITY, 序列, ID号码_IP3) values (1, 1, '111'), (2, 1, '111'), (3, 2, '111')");
+
+            Assert.Equal(1, V3.UpdateImage2(image, "g4_37_v3image"));
+
+            Assert.Equal(image, (byte[])db.GetSingle("select 截图2 from XSE_retail where ID_IDENTITY = 2"));
+        }
+    }
 }
