@@ -248,8 +248,8 @@ namespace DBUtility.WEBEditionName
                 DataTable dta = GetDayRecords("hpbb.band_times", monthar, DBName);
                 if (dta.Rows.Count > 0)
                 {
-                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => r["band_tmsname"].ToString()));
-                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + ToSqlInList(restNames) + ") THEN 1 ELSE 0 END AS band_rest";
+                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => "'" + EscapeSqlLiteral(r["band_tmsname"].ToString()) + "'"));
+                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + restNames + ") THEN 1 ELSE 0 END AS band_rest";
                 }
             }
             else if (aType == @"2")//日查询
@@ -374,8 +374,8 @@ WHERE 1=1  {2} ) x order by band_date,user_id ", strDate, strCount, strUser, ban
                 DataTable dta = GetDayRecords("hpbb.band_times", monthar, DBName);
                 if (dta.Rows.Count > 0)
                 {
-                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => r["band_tmsname"].ToString()));
-                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + ToSqlInList(restNames) + ") THEN 1 ELSE 0 END AS band_rest";
+                    string restNames = string.Join(",", dta.Rows.Cast<DataRow>().Select(r => "'" + EscapeSqlLiteral(r["band_tmsname"].ToString()) + "'"));
+                    band_name = ", case when PARSENAME(''+hru.band_times+'', 1) IN (" + restNames + ") THEN 1 ELSE 0 END AS band_rest";
                 }
             }
             else if (aType == @"2")//日查询
