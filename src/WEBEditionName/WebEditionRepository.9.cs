@@ -308,15 +308,7 @@ namespace DBUtility.WEBEditionName
             #region
             if (string.IsNullOrEmpty(parid))
                 parid = "root";
-            string strWheres = "";
-            if (string.IsNullOrEmpty(parid))
-            {
-                strWheres = "";
-            }
-            else
-            {
-                strWheres = string.Format(" AND  FatherID LIKE '{0}'", EscapeSqlValue(parid));
-            }
+            string strWheres = string.Format(" AND  FatherID LIKE '{0}'", EscapeSqlValue(parid));
             string sql = @"WITH GMT_CTE(ID, ChineseName,FatherID,DisLevel,PATH) 
                             AS (SELECT ID, FullName,FatherID,DisplayLevel,FatherID  FROM dbo.BType WHERE 1=1 {0}
                                   UNION ALL 
