@@ -1,7 +1,7 @@
 namespace DBUtility
 {
     /// <summary>
-    /// SQL texts, table and column names behind aliases (CustomerDataProvider.23.cs). Their text is
+    /// SQL texts, table and column names behind aliases (CustomerDataProvider.DealerUsers.cs). Their text is
     /// hidden, so each is declared empty. The two edition names used as case labels must differ
     /// from each other: they take their own names, which match no edition.
     /// </summary>

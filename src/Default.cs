@@ -2,7 +2,7 @@ namespace DBUtility
 {
     /// <summary>
     /// 默认值: the default names and values that the attendance cross table compares and writes
-    /// (WebEditionRepository.16.cs), and the database of the account-set check (TestZT.cs). Their
+    /// (WebEditionRepository.AttendanceCount.cs), and the database of the account-set check (TestZT.cs). Their
     /// text is not given by the code, so each is declared empty.
     /// </summary>
     public class Default

@@ -1,7 +1,7 @@
 namespace DBUtility
 {
     /// <summary>
-    /// The attendance and picture SQL templates of the T3000 edition (CustomerDataProvider.15.cs):
+    /// The attendance and picture SQL templates of the T3000 edition (CustomerDataProvider.AttendanceAndImageType.cs):
     /// their text is hidden, so each is declared empty.
     /// </summary>
     public class T3000SQL

@@ -323,7 +323,7 @@ left outer join VIP_XFJL_XSD c on a.vipcardcode=c.VipCardCode and a.BillNumber= 
         }
 
         /// <summary>
-        /// 管理员的用户ID: the login that sees every supplier and stock type (LanriRix.3 checks the
+        /// 管理员的用户ID: the login that sees every supplier and stock type (LanriRix.CostReportAndBtype.cs checks the
         /// same login as "admin").
         /// </summary>
         private const string SETTING_UserAdminID = "admin";

@@ -46,7 +46,7 @@ namespace DBUtility.WEBEditionName
         #endregion
 
         #region ERPA8Lorlania 的 SQL 模板
-        // The SQL templates and fragments that ERPA8Lorlania (ERPA8Lorlania.17.cs) formats: their
+        // The SQL templates and fragments that ERPA8Lorlania (ERPA8Lorlania.AttendanceAndImageType.cs) formats: their
         // text is hidden, so each is declared empty.
         public const string SelectHoliday1 = "";
         public const string SelectWeeks = "";
