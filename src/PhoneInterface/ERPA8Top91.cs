@@ -99,14 +99,14 @@ namespace DBUtility.PhoneInterface
 
             //用户名
             IDataParameter[] sp = new IDataParameter[8];
-            sp[0] = new SqlParameter("@cPsn_Num", (object)OperatorId);
-            sp[1] = new SqlParameter("@BeginDate", (object)StartDate);
-            sp[2] = new SqlParameter("@EndDate", (object)EndDate);
-            sp[3] = new SqlParameter("@BillCode", (object)BillCode);
-            sp[4] = new SqlParameter("@iBillType", (object)BillTypeID);
-            sp[5] = new SqlParameter("@STypeID_", (object)STypeID_);
-            sp[6] = new SqlParameter("@Comment", (object)Comment);
-            sp[7] = new SqlParameter("@AudState", (object)AudState);
+            sp[0] = new SqlParameter("@cPsn_Num", OperatorId);
+            sp[1] = new SqlParameter("@BeginDate", StartDate);
+            sp[2] = new SqlParameter("@EndDate", EndDate);
+            sp[3] = new SqlParameter("@BillCode", BillCode);
+            sp[4] = new SqlParameter("@iBillType", BillTypeID);
+            sp[5] = new SqlParameter("@STypeID_", STypeID_);
+            sp[6] = new SqlParameter("@Comment", Comment);
+            sp[7] = new SqlParameter("@AudState", AudState);
             DataTable dt = new DataTable();
             return SQLDBManger.getDbHelper(DbName).RunProcedure("sp_GetNoApproved", sp, dt);
         }

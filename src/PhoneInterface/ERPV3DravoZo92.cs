@@ -311,13 +311,13 @@ namespace DBUtility.PhoneInterface
                 BillTypeID = ("'3204'");
             }
             IDataParameter[] parameters = new IDataParameter[8];
-            parameters[0] = new System.Data.SqlClient.SqlParameter("@OperatorId", (object)OperatorId);
-            parameters[1] = new System.Data.SqlClient.SqlParameter("@StartDate", (object)StartDate);
-            parameters[2] = new System.Data.SqlClient.SqlParameter("@EndDate", (object)EndDate);
-            parameters[3] = new System.Data.SqlClient.SqlParameter("@BillCode", (object)BillCode);
-            parameters[4] = new System.Data.SqlClient.SqlParameter("@BillTypeID", (object)BillTypeID);
-            parameters[5] = new System.Data.SqlClient.SqlParameter("@Comment", (object)Comment);
-            parameters[6] = new System.Data.SqlClient.SqlParameter("@AudState", (object)AudState);
+            parameters[0] = new System.Data.SqlClient.SqlParameter("@OperatorId", OperatorId);
+            parameters[1] = new System.Data.SqlClient.SqlParameter("@StartDate", StartDate);
+            parameters[2] = new System.Data.SqlClient.SqlParameter("@EndDate", EndDate);
+            parameters[3] = new System.Data.SqlClient.SqlParameter("@BillCode", BillCode);
+            parameters[4] = new System.Data.SqlClient.SqlParameter("@BillTypeID", BillTypeID);
+            parameters[5] = new System.Data.SqlClient.SqlParameter("@Comment", Comment);
+            parameters[6] = new System.Data.SqlClient.SqlParameter("@AudState", AudState);
             DataTable dt = new DataTable();
           
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).RunProcedure("Food_GetBillNoApproved", parameters, dt);

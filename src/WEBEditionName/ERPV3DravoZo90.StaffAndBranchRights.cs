@@ -121,11 +121,11 @@ namespace DBUtility.WEBEditionName
 
             string sqlstr = "Update pz_atype set pztypeid=@pztypeid,usids=@usids where id=@id and EditionName=@EditionName";
             IDataParameter[] parameters = new IDataParameter[] {
-                     new SqlParameter("@usids", (object)sqlstr),
-                     new SqlParameter("@id", (object)UserId),
-                     new SqlParameter("@pztypeid", (object)AtypeId),
-                     new SqlParameter("@flws", (object)PZT),
-                    new SqlParameter("@EditionName", (object)EditionName)};
+                     new SqlParameter("@usids", sqlstr),
+                     new SqlParameter("@id", UserId),
+                     new SqlParameter("@pztypeid", AtypeId),
+                     new SqlParameter("@flws", PZT),
+                    new SqlParameter("@EditionName", EditionName)};
             if (SQLDBManger.getDbHelper(DBName).IsRunProcedure("proc_UpdateStaffMemberRights", parameters))
                 return 1;
             else
@@ -214,7 +214,7 @@ namespace DBUtility.WEBEditionName
         {
             string sqlstr = "Update dw_org set  pubvar=@pubvar  where code=@code and EditionName=@EditionName ";
 
-            if (SQLDBManger.getDbHelper(DBName).ExecuteSql(sqlstr, new SqlParameter("@pubvar", (object)PZT), new SqlParameter("@code", (object)PCode), new SqlParameter("@EditionName", (object)EditionName)) > 0)
+            if (SQLDBManger.getDbHelper(DBName).ExecuteSql(sqlstr, new SqlParameter("@pubvar", PZT), new SqlParameter("@code", PCode), new SqlParameter("@EditionName", EditionName)) > 0)
                 return 1;
             else
                 return 0;

@@ -177,11 +177,11 @@ namespace DBUtility.WEBEditionName
             // Parameters are bound by name, so each name here must match a parameter of the
             // procedure. The value strBm is fixed and does not come from the caller.
             IDataParameter[] parameter ={
-				new SqlParameter(StringTable.GetString2(40203),(object)strBm),
-				new SqlParameter(StringTable.GetString2(40224),(object)UserId),
-				new SqlParameter(StringTable.GetString2(40241),(object)SCode),
-				new SqlParameter(StringTable.GetString2(40260),(object)SZT),
-				new SqlParameter(StringTable.GetString2(40275),(object)EditionName)
+				new SqlParameter(StringTable.GetString2(40203),strBm),
+				new SqlParameter(StringTable.GetString2(40224),UserId),
+				new SqlParameter(StringTable.GetString2(40241),SCode),
+				new SqlParameter(StringTable.GetString2(40260),SZT),
+				new SqlParameter(StringTable.GetString2(40275),EditionName)
 			};
             // Returns 1 when the helper reports the procedure ran and 0 otherwise. No row count is
             // returned.
