@@ -15,7 +15,7 @@ namespace DBUtility.Tests
     /// The data-access classes beside the phone family (P-D). The start makes them by name, so the
     /// tests make them with new; each test has a database of its own, named "pd_…".
     /// </summary>
-    internal static class PdDb
+    internal static class PhoneDataAccessDb
     {
         /// <summary>
         /// The folder of the phone's data files: the LocalPgsqlDb / fileurl setting less its
@@ -30,7 +30,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PdLoginJobs
+    public class LoginIFJobs
     {
         [Fact]
         public void GetLoginIsTrueOnlyForTheUsersOwnPassword()
@@ -73,7 +73,7 @@ namespace DBUtility.Tests
     /// Registration, binding and trial checks (P1): they stay in force and refuse.
     /// </summary>
     [Collection("Database")]
-    public class PdRegistrationChecks
+    public class PhoneRegistrationChecks
     {
         [Fact]
         public void BelratorDataRefusesAPhoneBoundToAUserWhoHasLeft()
@@ -141,7 +141,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PdBillJobs
+    public class PhoneBillIndexAndSubmitJobs
     {
         [Fact]
         public void InsertBillIndexWritesTheHeaderAndItsLines()
@@ -211,7 +211,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PdPhoneJobs
+    public class PhoneAttendanceNoticeAndLookupJobs
     {
         [Fact]
         public void SubmitUserKaoQinRecordsTheSignOutWithItsPlace()
@@ -288,7 +288,7 @@ namespace DBUtility.Tests
         public void GetTimesGivesTheServerTimeOnlyOnceTheUpdateFileExists()
         {
             TestDb.Run("pd_time", "create table BasicInformation (Id int)", "insert into BasicInformation values (1)");
-            string marker = Path.Combine(PdDb.DataFolder("fileurl"), "pd_timeSupdate.xml");
+            string marker = Path.Combine(PhoneDataAccessDb.DataFolder("fileurl"), "pd_timeSupdate.xml");
             File.Delete(marker);
             GetDBtime time = new GetDBtime();
 
@@ -317,7 +317,7 @@ namespace DBUtility.Tests
     /// The base data for the phone as a SQLite file (P29) and the sync by table (P30).
     /// </summary>
     [Collection("Database")]
-    public class PdSyncJobs
+    public class PhoneBaseDataSyncJobs
     {
         [Fact]
         public void SQLServerReadToSQLiteKeepsTheCountedSalesWhenNoStockCheckWasMade()
@@ -327,7 +327,7 @@ namespace DBUtility.Tests
                 "create table StockCheckDetail (Checkupdate datetime)",
                 "insert into T_Sales values (1, '2024-05-06 09:00:00', N'注码')",
                 "insert into T_Sales values (2, '2024-05-07 09:00:00', N'销售')");
-            string file = Path.Combine(PdDb.DataFolder("LocalPgsqlDb"), "pd_clearsales.db");
+            string file = Path.Combine(PhoneDataAccessDb.DataFolder("LocalPgsqlDb"), "pd_clearsales.db");
 
             DbTable.SQLServerReadToSQLite_Public("BasicLight", "pd_clearsales", "", "Data Source=" + file, "");
 
@@ -343,7 +343,7 @@ namespace DBUtility.Tests
                 "insert into tb_Attach (AttachUID, Attachname, ProcID, OriFileName, FileSize) values ('u2', 'back.jpg', '2015v2.1.8', 'f2.jpg', 20)",
                 "insert into tb_Attach (AttachUID, Attachname, ProcID, OriFileName, FileSize) values ('u3', 'old.jpg', '2014v1', 'f3.jpg', 30)",
                 "insert into tb_Attach (AttachUID, Attachname, ProcID, SpecCode, OriFileName, FileSize) values ('u4', 'spec.jpg', '2015v2.1.9', 'S', 'f4.jpg', 40)");
-            string folder = PdDb.DataFolder("LocalPgsqlDb");
+            string folder = PhoneDataAccessDb.DataFolder("LocalPgsqlDb");
 
             string zip = new UpdateRalmevelDatabase().UpdateRalmevelPicDatabases("pd_export", "LanriRix");
 

@@ -11,7 +11,7 @@ namespace DBUtility.Tests
     /// editions built on them: each job goes PhoneInterfaceManger → the edition → DbHelperSQL → the
     /// SQL Server stand-in, on tables each test creates in a database of its own.
     /// </summary>
-    internal static class PcErp
+    internal static class PhoneErpEditions
     {
         public static BasePhoneInterface Edition(string name)
         {
@@ -19,7 +19,7 @@ namespace DBUtility.Tests
         }
     }
 
-    public class PcErpEditionFactory
+    public class PhoneEditionFactoryTests
     {
         [Theory]
         [InlineData("ERPA8Lorlania")]
@@ -58,16 +58,16 @@ namespace DBUtility.Tests
         [InlineData("DraviDexPhoneInterface")]
         public void TheFactoryMakesEachEditionByItsName(string edition)
         {
-            BasePhoneInterface made = PcErp.Edition(edition);
+            BasePhoneInterface made = PhoneErpEditions.Edition(edition);
 
             Assert.Equal(edition, made.GetType().Name);
             Assert.Equal(edition, made.EditionName);
-            Assert.Same(made, PcErp.Edition(edition));
+            Assert.Same(made, PhoneErpEditions.Edition(edition));
         }
     }
 
     [Collection("Database")]
-    public class PcErpCustomerJobs
+    public class PhoneErpCustomerJobs
     {
         // P5: DraviDex looks the customer up by code or name; a known customer gives its id back and
         // is linked to the visit route (one not yet in the handbook gets a change request to approve).
@@ -81,7 +81,7 @@ namespace DBUtility.Tests
                 "create table T_B_BusinessHandBook_UpdateBTemp (LegalPerson nvarchar(20), MobileNumber nvarchar(20), TypeName nvarchar(50), TypeId nvarchar(20), ChangeTypeID nvarchar(20), OldAddress nvarchar(50), NewAddress nvarchar(50), ModifyReason nvarchar(50), LineId nvarchar(20), UpdateDate nvarchar(20), Longitude nvarchar(20), Latitude nvarchar(20), Distance nvarchar(20), Operator nvarchar(20), OperateDate nvarchar(20), DataFlag nvarchar(20), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), OperateTime nvarchar(20), Operatorid nvarchar(20), pricetype nvarchar(20), EditionName nvarchar(20), SCDUpDate nvarchar(20), shenhe nvarchar(20), fullname nvarchar(50))",
                 "create table t_r_coustmerupdate (ubtypeid nvarchar(20), ubserverid nvarchar(20), hostname nvarchar(20), uploadstatus nvarchar(10), loginid nvarchar(20))");
 
-            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype", "DraviDexPhoneInterface", "0", "C007", "城南超市", "南京路1号", "王五", "13900000000", "", "", "", "", "", "", "", "", "", "", "", "L1", "u1", "");
+            string id = PhoneErpEditions.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype", "DraviDexPhoneInterface", "0", "C007", "城南超市", "南京路1号", "王五", "13900000000", "", "", "", "", "", "", "", "", "", "", "", "L1", "u1", "");
 
             Assert.Equal("7", id);
             DataTable route = db.Query("select ubtypeid, ubserverid, loginid from t_r_coustmerupdate").Tables[0];
@@ -98,7 +98,7 @@ namespace DBUtility.Tests
                 "create table ET_BType (BTypeID int, UserCode nvarchar(20), FullName nvarchar(50), BillTypeID nvarchar(5))",
                 "insert into ET_BType values (7, N'C007', N'城南超市', '4')");
 
-            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_new", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
+            string id = PhoneErpEditions.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_new", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
 
             Assert.Equal("fullname", id);
         }
@@ -113,7 +113,7 @@ namespace DBUtility.Tests
                 "insert into ET_BType values (3, N'C007', N'城南仓库', '4')",
                 "insert into ET_BType values (7, N'C007', N'城南超市', '5')");
 
-            string id = PcErp.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_type", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
+            string id = PhoneErpEditions.Edition("DraviDexPhoneInterface").AddBtype("pc_addbtype_type", "DraviDexPhoneInterface", "0", "C007", "城南超市", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "u1", "");
 
             Assert.Equal("7", id);
         }
@@ -132,7 +132,7 @@ namespace DBUtility.Tests
                 "insert into Base_Contact values ('C1', '0101', N'城南超市', '021-1', N'南京路', 'CNCS', 'G1', '1')",
                 "insert into Base_Contact values ('C2', '0102', N'城北超市', '021-2', N'北京路', 'CBCS', 'G1', '0')",
                 "insert into Base_Contact values ('C3', '0201', N'江北超市', '025-1', N'中山路', 'JBCS', 'G2', '1')");
-            BasePhoneInterface edition = PcErp.Edition("DraviDexPhoneInterface");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("DraviDexPhoneInterface");
 
             DataTable underG1 = edition.GetCustomerList("pc_customers", "u1", "G1", "", "", "", "");
             DataTable byCode = edition.GetCustomerList("pc_customers", "u1", "G1", "0201", "江北超市", "", "JBCS");
@@ -157,7 +157,7 @@ namespace DBUtility.Tests
                 "insert into Base_Contact values ('G1', '01', N'华东区', '', '', 'HDQ', '0', '1')",
                 "insert into Base_Contact values ('C1', '0101', N'城南超市', '021-1', N'南京路', 'CNCS', 'G1', '1')");
 
-            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetCustomerList("pc_customers_type", "u1", "G1", "", "", "", "");
+            DataTable dt = PhoneErpEditions.Edition("DraviDexPhoneInterface").GetCustomerList("pc_customers_type", "u1", "G1", "", "", "", "");
 
             Assert.Equal(new[] { "01", "0101" }, TestDb.Column(dt, "ContactCode"));
         }
@@ -173,14 +173,14 @@ namespace DBUtility.Tests
                 "insert into Base_Department values ('D3', 'D1', '0102', N'二组', 0)",
                 "insert into Base_Department values ('D4', 'D2', '010101', N'小组', 1)");
 
-            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetDepartmentList("pc_dept", "u1", "D1");
+            DataTable dt = PhoneErpEditions.Edition("DraviDexPhoneInterface").GetDepartmentList("pc_dept", "u1", "D1");
 
             Assert.Equal(new[] { "01", "0101" }, TestDb.Column(dt, "DepartmentCode").OrderBy(c => c).ToArray());
         }
     }
 
     [Collection("Database")]
-    public class PcErpProductJobs
+    public class PhoneErpProductJobs
     {
         // P8: the product's first picture as Base64, or the "no picture" answer.
         [Fact]
@@ -191,7 +191,7 @@ namespace DBUtility.Tests
             byte[] picture = { 1, 2, 3, 250 };
             db.Writre("insert into at_tbPTypeImages (ETypeId, ImageType, deflag, Picture) values ('P1', 0, 0, @Picture)", picture);
 
-            BasePhoneInterface edition = PcErp.Edition("DraviDexPhoneInterface");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("DraviDexPhoneInterface");
 
             Assert.Equal(Convert.ToBase64String(picture), edition.images("pc_images", "P1"));
             Assert.Equal("没有图片", edition.images("pc_images", "P2"));
@@ -210,7 +210,7 @@ namespace DBUtility.Tests
                 + "\"Unit1\":\"\",\"Unit2\":\"\",\"Unit3\":\"\",\"SalePrice1\":\"1999\",\"SalePrice2\":\"1899\",\"SalePrice3\":\"0\",\"SalePrice4\":\"0\",\"SalePrice5\":\"0\",\"SalePrice6\":\"0\",\"SalePrice7\":\"0\",\"SalePrice8\":\"0\",\"SalePrice9\":\"0\",\"SalePrice10\":\"0\","
                 + "\"RetailPrice\":\" 2099 \",\"TopSalePrice\":\"2199\",\"LowSalePrice\":\"1799\",\"ImageList\":[]}";
 
-            Assert.Equal("OK", PcErp.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype", json));
+            Assert.Equal("OK", PhoneErpEditions.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype", json));
 
             DataRow p1 = db.Query("select * from pType where PtypeID = 'P1'").Tables[0].Rows[0];
             Assert.Equal("新手机", p1["FullName"]);
@@ -236,7 +236,7 @@ namespace DBUtility.Tests
                 "insert into t_QtyUnit values (N'箱', N'箱', '12')");
             string json = "{\"PtypeID\":\"P1\",\"FullName\":\"新名\",\"Unit1\":\"箱\",\"Unit2\":\"\",\"Unit3\":\"\",\"SalePrice1\":\"5\",\"SalePrice2\":\"\",\"SalePrice3\":\"\",\"SalePrice4\":\"\",\"SalePrice5\":\"\",\"SalePrice6\":\"\",\"SalePrice7\":\"\",\"SalePrice8\":\"\",\"SalePrice9\":\"\",\"SalePrice10\":\"\",\"RetailPrice\":\"\",\"TopSalePrice\":\"\",\"LowSalePrice\":\"\",\"ImageList\":[]}";
 
-            PcErp.Edition("ERPA8Lorlania").UpdatePtype("pc_updateunit", json);
+            PhoneErpEditions.Edition("ERPA8Lorlania").UpdatePtype("pc_updateunit", json);
 
             Assert.Equal(new[] { "箱" }, TestDb.Column(db.Query("select UnitCode from t_Unit where PtypeID = 'P1'").Tables[0], "UnitCode"));
             Assert.Equal(new[] { "12" }, TestDb.Column(db.Query("select DetailContent from t_ptypeunit where PtypeID = 'P1' and DetailType = N'规格1'").Tables[0], "DetailContent"));
@@ -256,7 +256,7 @@ namespace DBUtility.Tests
                 + "\"Unit1\":\"\",\"Unit2\":\"箱\",\"UnitRate2\":\"12\",\"Unit3\":\"\",\"SalePrice1\":\"0\",\"SalePrice2\":\"0\",\"SalePrice3\":\"0\",\"SalePrice4\":\"0\",\"SalePrice5\":\"0\",\"SalePrice6\":\"0\",\"SalePrice7\":\"0\",\"SalePrice8\":\"0\",\"SalePrice9\":\"0\",\"SalePrice10\":\"0\","
                 + "\"RetailPrice\":\"0\",\"TopSalePrice\":\"0\",\"LowSalePrice\":\"0\",\"ImageList\":[]}";
 
-            Assert.Equal("OK", PcErp.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype_unit", json));
+            Assert.Equal("OK", PhoneErpEditions.Edition("ERPV3DravoZo90").UpdatePtype("pc_updateptype_unit", json));
 
             DataRow linked = db.Query("select PtypeID, UnitID, UnitName, TransferType, Rate from ptUnit where PtypeID = 'P1'").Tables[0].Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "P1", "箱", "箱", "M", "12" }, linked.ItemArray);
@@ -275,7 +275,7 @@ namespace DBUtility.Tests
                 "create table PTypeUnit (PTypeID nvarchar(10), Unit nvarchar(10), Ordinal int)",
                 "create table PTypePrice (PTypeID nvarchar(10), PriceName nvarchar(20), Price nvarchar(10))");
             string json = "{\"PtypeID\":\"P1\",\"FullName\":\"可乐\",\"Unit1\":\"瓶\",\"Unit2\":\"{0}\",\"Unit3\":\"\",\"RetailPrice\":\"{1}\",\"SalePrice1\":\"\",\"SalePrice2\":\"\",\"SalePrice3\":\"\"}";
-            BasePhoneInterface edition = PcErp.Edition("LanriRix");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("LanriRix");
 
             edition.UpdatePtype("pc_updateptype_lr", json.Replace("{0}", "箱").Replace("{1}", "3"));
             edition.UpdatePtype("pc_updateptype_lr", json.Replace("{0}", "件").Replace("{1}", "3.5"));
@@ -293,7 +293,7 @@ namespace DBUtility.Tests
                 "insert into PType values ('P1', N'手机', 'N1', 'sj', 10, 9, 12, 8, 7, 6, 5, 4)",
                 "insert into PType values ('P2', N'无码', 'N2', '', 1, 1, 1, 1, 1, 1, 1, 1)");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack", "P1", "", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack", "P1", "", "");
 
             Assert.Equal(new[] { "销售价格", "批发价格", "加盟价格", "特约价格", "会员一", "频道价格", "预付价格" }, TestDb.Column(dt, "BtypePrice"));
             Assert.Equal(new[] { 10m, 9m, 8m, 7m, 6m, 5m, 4m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["StandardPrice"])).ToArray());
@@ -310,7 +310,7 @@ namespace DBUtility.Tests
                 "insert into PType values ('P1', N'手机', 'N1', 'sj', 10, 9, 12, 8, 7, 6, 5, 4)",
                 "insert into PType values ('P3', N'耳机', 'N3', 'ej', 1, 1, 1, 1, 1, 1, 1, 1)");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack_one", "P1", "", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetPriceTrackOnLine("pc_pricetrack_one", "P1", "", "");
 
             Assert.Equal(Enumerable.Repeat("P1", 7), TestDb.Column(dt, "PTypeID"));
         }
@@ -324,7 +324,7 @@ namespace DBUtility.Tests
                 "insert into PBase01 values (1, 'SN001', 'K1')",
                 "insert into PBase01 values (2, 'SN001', 'K2')");
 
-            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetSerial("pc_serial", "", "K2", "SN001");
+            DataTable dt = PhoneErpEditions.Edition("DraviDexPhoneInterface").GetSerial("pc_serial", "", "K2", "SN001");
 
             Assert.Single(dt.Rows);
             Assert.Equal("2", dt.Rows[0]["ID"].ToString());
@@ -349,7 +349,7 @@ namespace DBUtility.Tests
                 "insert into HHPC_Stock values ('P3', 'K1', 'PCS', 100, 0, 0, 0, 0, 0, 0, 0, 0)",
                 "insert into HHPC_Stock values ('P1', 'K2', 'PCS', 1000, 0, 0, 0, 0, 0, 0, 0, 0)");
 
-            DataTable dt = PcErp.Edition("LanriRix").GetStockGoodsNumber("pc_stocknum", "K1", "0001");
+            DataTable dt = PhoneErpEditions.Edition("LanriRix").GetStockGoodsNumber("pc_stocknum", "K1", "0001");
 
             Assert.Equal(29m, Convert.ToDecimal(dt.Rows[0]["S_ALLQty"]));
         }
@@ -366,14 +366,14 @@ namespace DBUtility.Tests
                 "insert into HHPC_Stock values ('P1', 'K1', 'BOX', 0, 1, 2, 0, 0, 0, 0, 3, 0)",
                 "insert into HHPC_Stock values ('P2', 'K1', 'PCS', 0, 0, 1, 0, 0, 0, 0, 5, 0)");
 
-            DataTable dt = PcErp.Edition("LanriRix").GetStockGoodsNumber("pc_stockavail", "K1", "");
+            DataTable dt = PhoneErpEditions.Edition("LanriRix").GetStockGoodsNumber("pc_stockavail", "K1", "");
 
             Assert.Equal(28m, Convert.ToDecimal(dt.Rows[0]["S_KCYQty"]));
         }
     }
 
     [Collection("Database")]
-    public class PcErpBillJobs
+    public class PhoneErpBillJobs
     {
         // P14: a contract bill counts as taken once its state is past 1 (types 1700/2500), or any
         // state other than 1 for other bill types.
@@ -384,7 +384,7 @@ namespace DBUtility.Tests
                 "create table tb_contractbill (vchcode int, estate int)",
                 "insert into tb_contractbill values (10, 0)",
                 "insert into tb_contractbill values (11, 2)");
-            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPV3DravoZo90");
 
             Assert.False(edition.ifztExists("pc_ifzt", "1700", "10"));
             Assert.True(edition.ifztExists("pc_ifzt", "1700", "11"));
@@ -396,7 +396,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IfoverAndIfusedExistsOfOtherBillTypesAnswerFalse()
         {
-            BasePhoneInterface edition = PcErp.Edition("ERPA8Lorlania");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPA8Lorlania");
 
             Assert.False(edition.ifoverExists("pc_ifover", "0101", "V1"));
             Assert.False(edition.ifusedExists("pc_ifover", "0101", "V1"));
@@ -410,7 +410,7 @@ namespace DBUtility.Tests
             TestDb.Run("pc_ifover",
                 "create table tb_contractbill (vchcode int, estate int)",
                 "insert into tb_contractbill values (10, 1)");
-            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPV3DravoZo90");
 
             Assert.True(edition.ifoverExists("pc_ifover", "1700", "10"));
             Assert.False(edition.ifoverExists("pc_ifover", "11", "10"));
@@ -424,7 +424,7 @@ namespace DBUtility.Tests
             TestDb.Run("pc_ifaudit",
                 "create table Person (PersonID int, EMail nvarchar(50))",
                 "insert into Person values (1, 'a@x.cn')");
-            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPV3DravoZo90");
 
             Assert.True(edition.GetIfAudit("pc_ifaudit", "a@x.cn"));
             Assert.False(edition.GetIfAudit("pc_ifaudit", "b@x.cn"));
@@ -442,7 +442,7 @@ namespace DBUtility.Tests
                 "insert into Base_BillNumber values ('B2', 'CG-0002', 2, 0)",
                 "insert into Base_BillType values ('XS', N'销售单')");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetBillLookFujin("pc_fujin_v3", "B1");
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetBillLookFujin("pc_fujin_v3", "B1");
 
             Assert.Equal(new[] { "XS-0001" }, TestDb.Column(dt, "Number"));
             Assert.Equal("1", dt.Rows[0]["Checked"].ToString());
@@ -458,7 +458,7 @@ namespace DBUtility.Tests
                 "insert into PhotoStreamA values ('B1', '/p/1.jpg', N'门头', '/t/1.jpg')",
                 "insert into PhotoStreamA values ('B2', '/p/2.jpg', N'货架', '/t/2.jpg')");
 
-            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetBillLookFujin("pc_fujin", "B1");
+            DataTable dt = PhoneErpEditions.Edition("ERPA8Lorlania").GetBillLookFujin("pc_fujin", "B1");
 
             Assert.Equal(new[] { "/p/1.jpg" }, TestDb.Column(dt, "Body"));
             Assert.Equal("门头", dt.Rows[0]["Top_Title"]);
@@ -466,7 +466,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PcErpReportJobs
+    public class PhoneErpReportJobs
     {
         // P18: sales detail lines in the period and of the product, customer, warehouse and
         // salesperson the caller's conditions name.
@@ -481,7 +481,7 @@ namespace DBUtility.Tests
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (3, 'XS-3', '2024-05-03', 3, 6, 7, 1, 0, 1, 100)",
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (4, 'XS-4', '2024-05-04', 3, 5, 7, 1, 2, 1, 100)");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail", "", "", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail", "", "", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
 
             Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
             Assert.Equal("1", dt.Rows[0]["PFlag"].ToString());
@@ -497,7 +497,7 @@ namespace DBUtility.Tests
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BillTag, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (1, 'XS-1', '2024-05-02', 2, 3, 5, 7, 1, 1, 2, 200)",
                 "insert into v3_SaleDetail (BILLID, BillCode, BillDate, BillTag, BTypeID, PTypeID, ETypeID, KTypeID, Flag, Qty, Amount) values (2, 'TH-1', '2024-05-03', 6, 3, 5, 7, 1, 1, 1, 100)");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail_type", "", "= 2", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetSaleDetailReport("pc_saledetail_type", "", "= 2", "2024-05-01", "2024-05-31", "> 0", "= 5", "> 0", "= 3", "1", "", "", "", 0);
 
             Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
         }
@@ -524,7 +524,7 @@ namespace DBUtility.Tests
                 "insert into ETLBillInfo values (11, 667, 'B1')",
                 "insert into ETLBillInfo values (12, 667, 'B1')");
 
-            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetBTypeAPTotalLinerReport("pc_aptotal", "", "B1", 0, "0", "");
+            DataTable dt = PhoneErpEditions.Edition("DraviDexPhoneInterface").GetBTypeAPTotalLinerReport("pc_aptotal", "", "B1", 0, "0", "");
 
             Assert.Equal(40m, Convert.ToDecimal(dt.Rows[0]["APTotal"]));
             Assert.Equal(5m, Convert.ToDecimal(dt.Rows[0]["WarehShipsl"]));
@@ -549,7 +549,7 @@ namespace DBUtility.Tests
                 "insert into hhpc_ptype (B_TypeID, S_TypeID, K_TypeID, OprNO, OprTime, Updater, GatherBType) values ('B1', 'S1', 'K1', 'F-2', '2024-05-03', 'u9', 0)",
                 "insert into hhpc_ptype (B_TypeID, S_TypeID, K_TypeID, OprNO, OprTime, Updater, GatherBType) values ('B1', 'S1', 'K1', 'F-3', '2024-05-04', 'u9', 1)");
 
-            DataTable dt = PcErp.Edition("LanriRix").GetCostReport("pc_cost", "", "", "", "", "", "admin");
+            DataTable dt = PhoneErpEditions.Edition("LanriRix").GetCostReport("pc_cost", "", "", "", "", "", "admin");
 
             Assert.Equal(new[] { "F-2", "F-1" }, TestDb.Column(dt, "OprNO"));
             Assert.Equal("赵六", dt.Rows[0]["Updaters"]);
@@ -561,7 +561,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PcErpVipJobs
+    public class PhoneErpVipJobs
     {
         // P27: a VIP card's purchases, each marked whether its receipt and its payment are handled.
         [Fact]
@@ -577,7 +577,7 @@ namespace DBUtility.Tests
                 "insert into VIP_XFJL_SKD values ('V1', 'X1', 11)",
                 "insert into VIP_XFJL_XSD values ('V1', 'X2', 21)");
 
-            DataTable dt = PcErp.Edition("LanriRix").GetVipCardConsumption("pc_vipuse", "V1", "u1", "2024-05-01", "2024-05-31", "", "", "");
+            DataTable dt = PhoneErpEditions.Edition("LanriRix").GetVipCardConsumption("pc_vipuse", "V1", "u1", "2024-05-01", "2024-05-31", "", "", "");
 
             Assert.Equal(new[] { "100.00", "50.00" }, dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).Select(r => Convert.ToDecimal(r["BillAmount"]).ToString("0.00")).ToArray());
             DataRow first = dt.Rows.Cast<DataRow>().OrderBy(r => r["SendDate"]).First();
@@ -597,7 +597,7 @@ namespace DBUtility.Tests
                 "insert into t_vip_vipcard values ('V1', 'G1', 1, 100, 10, 1, '13800001111')",
                 "insert into t_vip_vipcard values ('V2', 'G1', 1, 50, 5, 1, '13900002222')");
 
-            DataTable dt = PcErp.Edition("LanriRix").GetVipCard("pc_vipcard", "", "", "0000111", "", "", "", "", "");
+            DataTable dt = PhoneErpEditions.Edition("LanriRix").GetVipCard("pc_vipcard", "", "", "0000111", "", "", "", "", "");
 
             Assert.Equal(new[] { "V1" }, TestDb.Column(dt, "VipCardCode"));
             Assert.Equal("金卡", dt.Rows[0]["VipCardName"]);
@@ -605,7 +605,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PcErpVisitJobs
+    public class PhoneErpVisitJobs
     {
         // P22: this month's settled receipts of the salesperson and the people below them; with no
         // name, of everybody.
@@ -626,7 +626,7 @@ namespace DBUtility.Tests
                 "create table StockServe (ContractID int, Number int, Estuff nvarchar(10))",
                 "create table Contract (ContractID int, SignTime datetime)");
 
-            BasePhoneInterface edition = PcErp.Edition("ERPA8Lorlania");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPA8Lorlania");
 
             Assert.Equal(150m, Convert.ToDecimal(edition.GetXuyifang("张三", "2024-05-31", "pc_xuyifang").Rows[0]["ReceipMoney"]));
             Assert.Equal(220m, Convert.ToDecimal(edition.GetXuyifang("", "2024-05-31", "pc_xuyifang").Rows[0]["ReceipMoney"]));
@@ -643,7 +643,7 @@ namespace DBUtility.Tests
                 "insert into vw_StatViewStockTotalDetail2 values ('B1', 2, 7)",
                 "create table vw_StatViewAgeTtl2 (BNum nvarchar(10), KNum int, Qty int)");
 
-            DataSet ds = PcErp.Edition("ERPA8Lorlania").GetListBySignType("pc_signtype", "Qty > 5", "2");
+            DataSet ds = PhoneErpEditions.Edition("ERPA8Lorlania").GetListBySignType("pc_signtype", "Qty > 5", "2");
 
             Assert.Equal(new[] { "7", "6" }, TestDb.Column(ds.Tables[0], "Qty"));
         }
@@ -660,7 +660,7 @@ namespace DBUtility.Tests
                 "insert into SELReplyTable values (2, '2024-05-02', 'E1', N'已补货', 3, 9, '2024-05-02')",
                 "insert into SELReplyTable values (3, '2024-05-02', 'E1', N'别家', 1, 8, '2024-05-02')");
 
-            DataTable dt = PcErp.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "2024-05-02", "2024-05-31", "3", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").LookBTypeNote("pc_note", "E1", "9", "2024-05-02", "2024-05-31", "3", "");
 
             Assert.Equal(new[] { "已补货" }, TestDb.Column(dt, "Comments"));
             Assert.Equal("张三", dt.Rows[0]["EmployeeName"]);
@@ -678,7 +678,7 @@ namespace DBUtility.Tests
                 "insert into Shop_ShopImageBox values (4, 'C2', 'u1', 1, '2024-05-02')",
                 "insert into Shop_ShopImageBox values (5, 'C1', 'u1', 1, '2024-06-02')");
 
-            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos", "2024-05-01", "2024-05-31", "1,2", "u1", "C1", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPA8Lorlania").GetPhotoList("pc_photos", "2024-05-01", "2024-05-31", "1,2", "u1", "C1", "");
 
             Assert.Equal(new[] { "2", "1" }, TestDb.Column(dt, "Id"));
         }
@@ -693,14 +693,14 @@ namespace DBUtility.Tests
                 "insert into Shop_ShopImageBox values (2, 'C1', 'u1', 1, '2024-05-03')",
                 "insert into Shop_ShopImageBox values (3, 'C1', 'u1', 1, '2024-06-02')");
 
-            DataTable dt = PcErp.Edition("ERPA8Lorlania").GetPhotoList("pc_photos_from", "2024-05-02", "", "", "u1", "C1", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPA8Lorlania").GetPhotoList("pc_photos_from", "2024-05-02", "", "", "u1", "C1", "");
 
             Assert.Equal(new[] { "3", "2" }, TestDb.Column(dt, "Id"));
         }
     }
 
     [Collection("Database")]
-    public class PcErpSyncJobs
+    public class PhoneErpSyncJobs
     {
         // P30: the products of the incremental sync, by the caller's condition.
         [Fact]
@@ -711,7 +711,7 @@ namespace DBUtility.Tests
                 "insert into PTypeCy values (1, 'P1', N'手机', 1)",
                 "insert into PTypeCy values (2, 'P2', N'耳机', 2)");
 
-            DataTable dt = PcErp.Edition("DraviDexPhoneInterface").GetPTypeCYList("pc_ptypecy", "KTypeID = 2");
+            DataTable dt = PhoneErpEditions.Edition("DraviDexPhoneInterface").GetPTypeCYList("pc_ptypecy", "KTypeID = 2");
 
             Assert.Equal(new[] { "P2" }, TestDb.Column(dt, "Pnum"));
         }
@@ -725,7 +725,7 @@ namespace DBUtility.Tests
                 "insert into t_Department values (1, '01', N'销售部', 1, 1, 0)",
                 "insert into t_Department values (2, '02', N'旧部门', 1, 1, 1)");
 
-            DataTable dt = PcErp.Edition("ERPA8Top96").GetDepartmentCYList("pc_deptcy", "");
+            DataTable dt = PhoneErpEditions.Edition("ERPA8Top96").GetDepartmentCYList("pc_deptcy", "");
 
             Assert.Equal(new[] { "01" }, TestDb.Column(dt, "UserCode"));
         }
@@ -737,7 +737,7 @@ namespace DBUtility.Tests
             DbHelperSQL db = TestDb.Run("pc_times",
                 "create table IFCSystemValue (FunctionId_ int, SystemParaID_ int, Interfacevalue nvarchar(30))",
                 "insert into IFCSystemValue values (507, 105, '2024-05-06')");
-            BasePhoneInterface edition = PcErp.Edition("ERPV3DravoZo90");
+            BasePhoneInterface edition = PhoneErpEditions.Edition("ERPV3DravoZo90");
 
             Assert.Equal("2024-05-06", edition.GetTimes("pc_times"));
             db.ExcueNoQuery("update IFCSystemValue set Interfacevalue = ''");

@@ -11,7 +11,7 @@ namespace DBUtility.Tests
     /// Shared set-up of the P-B family's tests: the edition as PhoneInterfaceManger makes it, and a
     /// database of the stand-in with the tables a job reads.
     /// </summary>
-    internal static class PbSetup
+    internal static class PhoneEditionSetup
     {
         public static BasePhoneInterface Edition(string name)
         {
@@ -28,7 +28,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PbReportPhoneJobs
+    public class ReportPhoneInterfaceJobs
     {
         private const string Settings = "create table Sys_Setting (Select_Key varchar(10), Select_Type varchar(10), Select_Value varchar(10))";
         private const string SelectTypes = "create table Sys_SelectType (Slt_Kind varchar(20), Slt_VKey varchar(10), Slt_VType varchar(10), Slt_RemoteFlag int, Slt_IsUse int, Slt_Value varchar(10))";
@@ -43,9 +43,9 @@ namespace DBUtility.Tests
                 "insert into Sys_Customer values ('1', '1', 'C01', N'东方超市', 'DFCS', '0', 'True'), ('2', '2', 'C02', N'西城商店', 'XCSD', '0', 'True'), ('3', '3', 'C03', N'南门批发', 'NMPF', '0', 'False')",
                 "insert into Sys_CustomerRelationUser values ('2', 'u1')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers", "u1", "0", "", "", "", "");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers", "u1", "0", "", "", "", "");
 
-            Assert.Equal(new[] { "C02" }, PbSetup.Column(rows, "Customer_Code"));
+            Assert.Equal(new[] { "C02" }, PhoneEditionSetup.Column(rows, "Customer_Code"));
         }
 
         [Fact]
@@ -57,9 +57,9 @@ namespace DBUtility.Tests
                 "insert into Sys_Customer values ('5', '5', 'C05', N'总店', 'ZD', '0', 'True'), ('1', '1', 'C01', N'东方超市', 'DFCS', '5', 'True'), ('2', '2', 'C02', N'西城商店', 'XCSD', '5', 'True'), ('3', '3', 'C03', N'南门批发', 'NMPF', '1', 'True')",
                 "insert into Sys_CustomerRelationUser values ('1', 'u1')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers_parent", "u1", "5", "", "", "", "");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers_parent", "u1", "5", "", "", "", "");
 
-            Assert.Equal(new[] { "C01" }, PbSetup.Column(rows, "Customer_Code"));
+            Assert.Equal(new[] { "C01" }, PhoneEditionSetup.Column(rows, "Customer_Code"));
         }
 
         [Fact]
@@ -69,9 +69,9 @@ namespace DBUtility.Tests
                 "insert into Sys_Setting values ('321', '3', '0')",
                 "insert into Sys_Customer values ('1', '1', 'C01', N'东方超市', 'DFCS', '0', 'True'), ('2', '2', 'C02', N'东方商店', 'DFSD', '0', 'True'), ('3', '3', 'C11', N'东方批发', 'DFPF', '0', 'True')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers_open", "u1", "0", "C0", "东方", "", "DF");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetCustomerList("pb_customers_open", "u1", "0", "C0", "东方", "", "DF");
 
-            Assert.Equal(new[] { "C01", "C02" }, PbSetup.Column(rows, "Customer_Code").OrderBy(c => c).ToArray());
+            Assert.Equal(new[] { "C01", "C02" }, PhoneEditionSetup.Column(rows, "Customer_Code").OrderBy(c => c).ToArray());
         }
 
         [Fact]
@@ -82,7 +82,7 @@ namespace DBUtility.Tests
                 "insert into PType values ('P1', 'A01', N'旧名', '', '', 0), ('P2', 'A02', N'别的', '', '', 0)");
             string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A01\",\"FullName\":\"新名\",\"Barcode\":\"6901\",\"Img\":\"\"}";
 
-            PbSetup.Edition("ReportPhoneInterface").UpdatePtype("pb_updateptype", json);
+            PhoneEditionSetup.Edition("ReportPhoneInterface").UpdatePtype("pb_updateptype", json);
 
             DataRow row = db.Query("select FullName, Barcode from PType where PTypeID = 'P1'").Tables[0].Rows[0];
             Assert.Equal("新名", row["FullName"]);
@@ -97,7 +97,7 @@ namespace DBUtility.Tests
                 "insert into PType values ('P1', 'A01', N'旧名', '', '', 0), ('P2', 'A02', N'别的', '', '', 0)");
             string json = "{\"PtypeID\":\"P1\",\"UserCode\":\"A02\",\"FullName\":\"新名\",\"Barcode\":\"\",\"Img\":\"\"}";
 
-            string answer = PbSetup.Edition("ReportPhoneInterface").UpdatePtype("pb_updateptype_clash", json);
+            string answer = PhoneEditionSetup.Edition("ReportPhoneInterface").UpdatePtype("pb_updateptype_clash", json);
 
             Assert.Equal("与现有款号冲突！", answer);
             Assert.Equal("A01", db.GetFirstCell("select UserCode from PType where PTypeID = 'P1'"));
@@ -111,7 +111,7 @@ namespace DBUtility.Tests
                 "create table ICASTSOTOGENERALBILL (csodefine8 varchar(20))",
                 "insert into st_saleorder values ('V1')",
                 "insert into ICASTSOTOGENERALBILL values ('V2')");
-            BasePhoneInterface edition = PbSetup.Edition("ReportPhoneInterface");
+            BasePhoneInterface edition = PhoneEditionSetup.Edition("ReportPhoneInterface");
 
             Assert.True(edition.ifztExists("pb_ifzt", ufbilltype.BILL, "V1"));
             Assert.False(edition.ifztExists("pb_ifzt", ufbilltype.PBILL, "V2"));
@@ -145,7 +145,7 @@ namespace DBUtility.Tests
                 "insert into ptypemap values ('P1', 'u1'), ('P2', 'u1')",
                 "insert into btypemap values ('B1', 'u1')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetFZSaleDetailReport("pb_fzsale", "", "S1", "2024-05-01", "2024-05-31", "", "", "", "", "u1", "", "", "");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetFZSaleDetailReport("pb_fzsale", "", "S1", "2024-05-01", "2024-05-31", "", "", "", "", "u1", "", "", "");
 
             Assert.Equal(new[] { "XS1 销售出库 衬衫 张三 M 红 100", "LS1 销售单 裤子 张三 M 红 30" },
                 rows.Rows.Cast<DataRow>().Select(r => string.Join(" ", r["VchNum"], r["TypeName"], r["PFullName"], r["Writer"], r["SizeName"], r["ColorName"], Convert.ToDecimal(r["Amt"]).ToString("0"))).ToArray());
@@ -174,7 +174,7 @@ namespace DBUtility.Tests
             Dealers("pb_dealers");
 
             // "-1" is the administrator, who sees every employee's receivables
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers", "", "D1", 0, "-1");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers", "", "D1", 0, "-1");
 
             DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
             Assert.Equal("一号经销商 总部 1", row["BName"] + " " + row["STypeName"] + " " + row["Grade"]);
@@ -187,7 +187,7 @@ namespace DBUtility.Tests
         {
             Dealers("pb_dealers_user");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers_user", "", "D1", 0, "u2");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetDealersBTypeAPTotalReport("pb_dealers_user", "", "D1", 0, "u2");
 
             Assert.Empty(rows.Rows);
         }
@@ -199,9 +199,9 @@ namespace DBUtility.Tests
                 "create table fz_s_GetPriceTrackOnLineBillType (object_id int, object_name nvarchar(20), tableName varchar(20), ppricetypeid int, PriceName nvarchar(20), BTypeID varchar(10), PtypeId varchar(10))",
                 "insert into fz_s_GetPriceTrackOnLineBillType values (1, N'销售单', 'T1', 1, N'批发价', 'B1', 'P1'), (2, N'销售单', 'T2', 1, N'批发价', 'B1', 'P2'), (3, N'销售单', 'T3', 1, N'批发价', 'B1', 'P3')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetPriceTrackOnLine("pb_pricetrack_bars", "P1|P2", "B1", "");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetPriceTrackOnLine("pb_pricetrack_bars", "P1|P2", "B1", "");
 
-            Assert.Equal(new[] { "T1", "T2" }, PbSetup.Column(rows, "TableName").OrderBy(t => t).ToArray());
+            Assert.Equal(new[] { "T1", "T2" }, PhoneEditionSetup.Column(rows, "TableName").OrderBy(t => t).ToArray());
         }
 
         [Fact]
@@ -215,9 +215,9 @@ namespace DBUtility.Tests
                 "insert into T_Base_User values (1, 'E01'), (2, 'E02')",
                 "insert into T_Base_Emp values ('E01', 10)");
 
-            DataTable rows = PbSetup.Edition("PhoneBTypeApTotalReport").GetXuyifang("E01", "2024-05-02", "pb_xuyifang");
+            DataTable rows = PhoneEditionSetup.Edition("PhoneBTypeApTotalReport").GetXuyifang("E01", "2024-05-02", "pb_xuyifang");
 
-            Assert.Equal(new[] { "我的费用单", "部门费用单", "部门费用单" }, PbSetup.Column(rows, "shuoming"));
+            Assert.Equal(new[] { "我的费用单", "部门费用单", "部门费用单" }, PhoneEditionSetup.Column(rows, "shuoming"));
         }
 
         [Fact]
@@ -227,10 +227,10 @@ namespace DBUtility.Tests
                 "create table v_ProductionAuditBillCount (BillCode varchar(20), BillDate varchar(20))",
                 "insert into v_ProductionAuditBillCount values ('B1', '2024-01-02'), ('B2', '2024-03-01'), ('B3', '2024-02-01')");
 
-            DataSet all = PbSetup.Edition("ReportPhoneInterface").GetListBySignType("pb_signtype", "", "ALL");
-            DataSet none = PbSetup.Edition("ReportPhoneInterface").GetListBySignType("pb_signtype", "BillCode = 'B1'", "-2");
+            DataSet all = PhoneEditionSetup.Edition("ReportPhoneInterface").GetListBySignType("pb_signtype", "", "ALL");
+            DataSet none = PhoneEditionSetup.Edition("ReportPhoneInterface").GetListBySignType("pb_signtype", "BillCode = 'B1'", "-2");
 
-            Assert.Equal(new[] { "B2", "B3", "B1" }, PbSetup.Column(all.Tables[0], "BillCode"));
+            Assert.Equal(new[] { "B2", "B3", "B1" }, PhoneEditionSetup.Column(all.Tables[0], "BillCode"));
             Assert.Empty(none.Tables[0].Rows);
         }
 
@@ -243,9 +243,9 @@ namespace DBUtility.Tests
                 "insert into PhotoRecord values ('S1', 'm1', '2024-05-02 10:00:00', 'a.jpg', '7', 'u7', N'记录人', 'T1'), ('S1', 'm2', '2024-05-03 09:00:00', 'b.jpg', '0', 'u7', N'店员', 'T1'), ('S1', 'm3', '2024-06-01 09:00:00', 'c.jpg', '7', 'u7', N'记录人', 'T1'), ('S1', 'm4', '2024-05-02 11:00:00', 'd.jpg', '7', 'u8', N'他人', 'T1')",
                 "insert into Personnel values ('u7', N'张三')");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetPhotoList("pb_photos", "2024-05-01", "2024-05-31", "", "u7", "", "");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetPhotoList("pb_photos", "2024-05-01", "2024-05-31", "", "u7", "", "");
 
-            Assert.Equal(new[] { "a.jpg", "b.jpg" }, PbSetup.Column(rows, "PhotoPath").OrderBy(p => p).ToArray());
+            Assert.Equal(new[] { "a.jpg", "b.jpg" }, PhoneEditionSetup.Column(rows, "PhotoPath").OrderBy(p => p).ToArray());
             Assert.Equal("张三", rows.Select("PhotoPath = 'a.jpg'")[0]["UserName"]);
             Assert.Equal("店员", rows.Select("PhotoPath = 'b.jpg'")[0]["UserName"]);
         }
@@ -256,7 +256,7 @@ namespace DBUtility.Tests
             TestDb.Run("pb_insertvip",
                 "create table VIPCard (ID varchar(36), CardNo varchar(20), Names nvarchar(20), Photo image)",
                 "insert into VIPCard (ID, CardNo, Names) values ('7F1C', 'V001', N'王五')");
-            BasePhoneInterface edition = PbSetup.Edition("PhoneBTypeApTotalReport");
+            BasePhoneInterface edition = PhoneEditionSetup.Edition("PhoneBTypeApTotalReport");
 
             Assert.Equal("7F1C", edition.InsertVipCard("pb_insertvip", new Model.InsertVip { CardNO = "V001", Person = "王五", PWD = "" }));
             Assert.Equal("-101", edition.InsertVipCard("pb_insertvip", new Model.InsertVip { CardNO = "V002", Person = "王五", PWD = "" }));
@@ -269,15 +269,15 @@ namespace DBUtility.Tests
                 "create table v_fzbtypedealers2 (BTypeId varchar(10), UnitName nvarchar(20), FullName nvarchar(50), Number varchar(10), SimpleSpell varchar(10), Image1 varchar(10), LineName nvarchar(10), Address nvarchar(20), LinkMan nvarchar(10), LinkMan1 nvarchar(10), LinkMobile1 varchar(20), IsStop int)",
                 "insert into v_fzbtypedealers2 values ('B1', null, N'西城', 'N1', 'XC', '', '', '', '', '', '', 0), ('B2', N'东', N'东城', 'N2', 'DC', '', '', '', '', '', '', 0), ('B3', '', N'北城', 'N3', 'BC', '', '', '', '', '', '', 1)");
 
-            DataTable rows = PbSetup.Edition("ReportPhoneInterface").GetBTypeCYList("pb_btypecy", "where IsStop = 0");
+            DataTable rows = PhoneEditionSetup.Edition("ReportPhoneInterface").GetBTypeCYList("pb_btypecy", "where IsStop = 0");
 
-            Assert.Equal(new[] { "B2", "B1" }, PbSetup.Column(rows, "BTypeId"));
+            Assert.Equal(new[] { "B2", "B1" }, PhoneEditionSetup.Column(rows, "BTypeId"));
             Assert.Equal("", rows.Rows[1]["UnitName"]);
         }
     }
 
     [Collection("Database")]
-    public class PbSolnoRenJobs
+    public class SolnoRenPhoneInterfaceJobs
     {
         [Fact]
         public void P8_GetPtypeListGivesTheProductsInUse()
@@ -287,9 +287,9 @@ namespace DBUtility.Tests
                 "create table T_BAS_Stock_Product_Info (PTypeID varchar(10), PTypeParentID varchar(10), PTypeCode varchar(10), PTypeName nvarchar(20), PYCode varchar(10), PTypeModel varchar(10), IsDeleted int, UseState int)",
                 "insert into T_BAS_Stock_Product_Info values ('P1', '0', 'A1', N'手机', 'SJ', 'M1', 0, 1), ('P2', '0', 'A2', N'耳机', 'EJ', 'M2', 1, 1), ('P3', '0', 'A3', N'充电器', 'CDQ', 'M3', 0, 10), ('P4', '0', 'A4', N'手表', 'SB', 'M4', 0, 0)");
 
-            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetPtypeList("pb_ptypelist", "u1", "", "", "", "", "", "");
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetPtypeList("pb_ptypelist", "u1", "", "", "", "", "", "");
 
-            Assert.Equal(new[] { "P1", "P4" }, PbSetup.Column(rows, "PTypeID").OrderBy(p => p).ToArray());
+            Assert.Equal(new[] { "P1", "P4" }, PhoneEditionSetup.Column(rows, "PTypeID").OrderBy(p => p).ToArray());
         }
 
         [Fact]
@@ -299,7 +299,7 @@ namespace DBUtility.Tests
                 "create table PriceCommon (BTypeID varchar(10), PTypeID varchar(10), SaleSPrice1 decimal(18,2), SaleSPrice2 decimal(18,2), SaleSPrice3 decimal(18,2), SaleSPrice4 decimal(18,2), SaleSPrice5 decimal(18,2), SaleSPrice6 decimal(18,2), SaleSPrice7 decimal(18,2), SaleSPrice8 decimal(18,2), SaleSPrice9 decimal(18,2), SaleSPrice10 decimal(18,2))",
                 "insert into PriceCommon values ('B1', 'P1', 10, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B1', 'P2', 20, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B1', 'P3', 30, 0, 0, 0, 0, 0, 0, 0, 0, 0), ('B2', 'P1', 11, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
 
-            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetPriceTrackOnLine("pb_pricetrack", "P1,P2", "B1", "");
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetPriceTrackOnLine("pb_pricetrack", "P1,P2", "B1", "");
 
             Assert.Equal(new[] { "10.00", "20.00" }, rows.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["SaleSPrice1"]).ToString("0.00")).OrderBy(p => p).ToArray());
         }
@@ -317,7 +317,7 @@ namespace DBUtility.Tests
                 "insert into View_VipCardInfo values ('V1', N'王五', '139', 1, 1, '2024-01-01', 0, 0, 0, 0, 0), ('V2', N'赵六', '138', 1, 1, '2024-01-01', 0, 0, 0, 0, 0)",
                 "insert into PaymentType values (1, N'现金')");
 
-            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetVipCardRecharge("pb_recharge", "V1", "u1", "2024-05-01", "2024-05-31");
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetVipCardRecharge("pb_recharge", "V1", "u1", "2024-05-01", "2024-05-31");
 
             DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
             Assert.Equal(200m, Convert.ToDecimal(row["Money"]));
@@ -340,9 +340,9 @@ namespace DBUtility.Tests
                 "insert into ETL_EmpRight values ('E1', 'GO-ck-allmemo')",
                 "insert into yz_ck_finishmandeBill values (1, 'CK1', '2024-05-02', 1, 1, '', 0, 2, '', 'E1', ''), (2, 'CK2', '2024-05-03', 1, 1, '', 0, 3, '', 'E2', '')");
 
-            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetStockList("pb_stocklist", "E1", "j0001");
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetStockList("pb_stocklist", "E1", "j0001");
 
-            Assert.Equal(new[] { "CK1", "CK2" }, PbSetup.Column(rows, "BillNo").OrderBy(b => b).ToArray());
+            Assert.Equal(new[] { "CK1", "CK2" }, PhoneEditionSetup.Column(rows, "BillNo").OrderBy(b => b).ToArray());
         }
 
         [Fact]
@@ -356,10 +356,10 @@ namespace DBUtility.Tests
                 "create table fafixrc (RcVchCode varchar(10))",
                 "insert into inout values ('V1', 81, 1, '2024-05-02', 'B1', 'E1', 'K1', 'K2', 'P1', 1, 10), ('V2', 81, 1, '2024-05-03', 'B2', 'E1', 'K1', 'K2', 'P2', 1, 10)");
 
-            DataTable rows = PbSetup.Edition("SolnoRenPhoneInterface").GetFZFZGetBillCourse("pb_billcourse", "", "", "所有", "", "", "", "", "P2", "", "", "u1", "");
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetFZFZGetBillCourse("pb_billcourse", "", "", "所有", "", "", "", "", "P2", "", "", "u1", "");
 
             Assert.NotEmpty(rows.Rows);
-            Assert.All(PbSetup.Column(rows, "BillCode"), code => Assert.Equal("B2", code));
+            Assert.All(PhoneEditionSetup.Column(rows, "BillCode"), code => Assert.Equal("B2", code));
         }
 
         [Fact]
@@ -368,7 +368,7 @@ namespace DBUtility.Tests
             TestDb.Run("pb_ifzt",
                 "create table Sporderinf (id int, vch varchar(10), UploadStatus int, UsedStatus int)",
                 "insert into Sporderinf values (1, 'V1', 0, 1), (2, 'V2', 0, 0)");
-            BasePhoneInterface edition = PbSetup.Edition("SolnoRenPhoneInterface");
+            BasePhoneInterface edition = PhoneEditionSetup.Edition("SolnoRenPhoneInterface");
 
             Assert.True(edition.ifztExists("pb_ifzt", "9999", "V1"));
             Assert.False(edition.ifztExists("pb_ifzt", "9999", "V2"));
@@ -376,7 +376,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PbSqliteExportJobs
+    public class SolnoRenSqliteExportJobs
     {
         [Fact]
         public void P29_FillSqliteStopsWhenTheDatabaseReportsNoRowsForItsFirstStatement()
@@ -390,7 +390,7 @@ namespace DBUtility.Tests
                 "insert into v_BasicInfo_Release values ('R1', N'甲', 1)");
             string file = Path.Combine(Path.GetTempPath(), "pb_fillsqlite_" + Guid.NewGuid().ToString("N") + ".db");
 
-            bool done = PbSetup.Edition("SolnoRenPhoneInterface").Belrator_PriceType_BasicInfoData_FillSqlite("pb_fillsqlite", "Data Source=" + file, "1", "SolnoRenPhoneInterface");
+            bool done = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").Belrator_PriceType_BasicInfoData_FillSqlite("pb_fillsqlite", "Data Source=" + file, "1", "SolnoRenPhoneInterface");
 
             Assert.False(done);
             Assert.False(File.Exists(file));
@@ -399,7 +399,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PbBillCourseJobs
+    public class BillCourseReaderJobs
     {
         private static void Bills(string db)
         {
@@ -420,7 +420,7 @@ namespace DBUtility.Tests
 
         private static DataTable Course(string db, string state)
         {
-            return PbSetup.Edition("BillCourseReader").GetFZFZGetBillCourse(db, "2024-05-01", "2024-05-31", state, "", "", "", "", "", "", "", "U1", "");
+            return PhoneEditionSetup.Edition("BillCourseReader").GetFZFZGetBillCourse(db, "2024-05-01", "2024-05-31", state, "", "", "", "", "", "", "", "U1", "");
         }
 
         [Fact]
@@ -430,7 +430,7 @@ namespace DBUtility.Tests
 
             DataTable rows = Course("pb_billcourse", "");
 
-            Assert.Equal(new[] { "DB01", "DB02" }, PbSetup.Column(rows, "BillCode").OrderBy(c => c).ToArray());
+            Assert.Equal(new[] { "DB01", "DB02" }, PhoneEditionSetup.Column(rows, "BillCode").OrderBy(c => c).ToArray());
             DataRow first = rows.Select("BillCode = 'DB01'")[0];
             Assert.Equal("已审核", first["Flag"]);
             Assert.Equal(2, Convert.ToInt32(first["TheCount"]));
@@ -445,7 +445,7 @@ namespace DBUtility.Tests
 
             DataTable rows = Course("pb_billcourse_state", "1");
 
-            Assert.Equal(new[] { "DB01", "DB03" }, PbSetup.Column(rows, "BillCode").OrderBy(c => c).ToArray());
+            Assert.Equal(new[] { "DB01", "DB03" }, PhoneEditionSetup.Column(rows, "BillCode").OrderBy(c => c).ToArray());
         }
 
         [Fact]
@@ -458,7 +458,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class PbPhoneDataSyncerJobs
+    public class PhoneDataSyncerJobs
     {
         [Fact]
         public void GetRalvetixOfAHandlerNameListsThePosSalesThatEmployeeHandled()
@@ -477,7 +477,7 @@ namespace DBUtility.Tests
                 "insert into tCM_VipCard values ('K1', 'BR1'), ('K2', 'BR2')",
                 "insert into tB_Brand values ('BR1', N'品牌甲'), ('BR2', N'品牌乙')");
 
-            DataTable rows = PbSetup.Edition("PhoneDataSyncer").GetRalvetix("张三", "2024-05-01", "pb_syncer_ralvetix");
+            DataTable rows = PhoneEditionSetup.Edition("PhoneDataSyncer").GetRalvetix("张三", "2024-05-01", "pb_syncer_ralvetix");
 
             DataRow row = Assert.Single(rows.Rows.Cast<DataRow>());
             Assert.Equal("品牌甲 张三", row["BrandName"] + " " + row["HandlerName"]);

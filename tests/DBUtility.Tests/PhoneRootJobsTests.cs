@@ -20,7 +20,7 @@ namespace DBUtility.Tests
 
         public static BasePhoneInterface Phone
         {
-            get { return PaDb.Edition("SqlPhoneInterface"); }
+            get { return PhoneEditions.Edition("SqlPhoneInterface"); }
         }
 
         public static void SetPoint(string virtualName, int isshow, int ifdel, string translate, string registration, string forbid, string copies)

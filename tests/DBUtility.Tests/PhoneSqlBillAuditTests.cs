@@ -11,7 +11,7 @@ namespace DBUtility.Tests
     /// The P-A family's edition as the factory makes it for the start; each test's tables are made
     /// through the project's own helper (TestDb).
     /// </summary>
-    internal static class PaDb
+    internal static class PhoneEditions
     {
         public static BasePhoneInterface Edition(string name)
         {
@@ -25,7 +25,7 @@ namespace DBUtility.Tests
     /// Jobs of SqlPhoneInterface and the editions built on it (SyraNixV81 …).
     /// </summary>
     [Collection("Database")]
-    public class PaSqlPhoneJobs
+    public class SqlPhoneInterfaceJobs
     {
         // P14
         [Fact]
@@ -37,7 +37,7 @@ namespace DBUtility.Tests
                 "insert into CK_SellProduct values ('XS-1', 'GC-1')",
                 "insert into CK_SellProductSheetNumber values ('GC-1', 1)",
                 "insert into CK_SellProductSheetNumber values ('XS-2', 1)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.True(phone.ifztExists("pa_ifzt", "236", "XS-1"));
             Assert.False(phone.ifztExists("pa_ifzt", "236", "XS-2"));
@@ -51,7 +51,7 @@ namespace DBUtility.Tests
                 "create table CK_SellProductSheetNumber (BinSaleBillNumber_ nvarchar(30), Statue_ int)",
                 "insert into CK_SellProductSheetNumber values ('GC-1', 1)",
                 "insert into CK_SellProductSheetNumber values ('GC-2', 0)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.True(phone.ifztExists("pa_ifzt2", "11", "GC-1"));
             Assert.False(phone.ifztExists("pa_ifzt2", "11", "GC-2"));
@@ -68,7 +68,7 @@ namespace DBUtility.Tests
                 "insert into GoodsEntries values (1, 7, 1, 'SN-1', 3)",
                 "insert into GoodsEntries values (2, 7, 0, 'SN-1', 3)",
                 "insert into GoodsEntries values (3, 7, 1, 'SN-1', 4)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetSerial("pa_serial", "", "3", "SN-1");
 
@@ -81,7 +81,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("pa_images", "create table Goods (PTypeID int, Thumbnail image)");
             SQLDBManger.getDbHelper("pa_images").Writre("insert into Goods (PTypeID, Thumbnail) values (5, @Thumbnail)", new byte[] { 1, 2, 3 });
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.Equal("AQID", phone.images("pa_images", "5"));
             Assert.Equal("null", phone.images("pa_images", "6"));
@@ -98,7 +98,7 @@ namespace DBUtility.Tests
                 "insert into StockAccrualsFifo values ('7', '', '', '', 4, '2024-03-03')",
                 "insert into StockAccrualsFifo values ('25', '', '', '', 3, '2024-03-03')",
                 "insert into StockAccrualsFifo values ('7', '', 'FP-3', '', 100, '2024-04-01')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataRow row = phone.TodayDataa("pa_today", "", "2024-03-01", "2024-03-31").Rows[0];
 
@@ -119,7 +119,7 @@ namespace DBUtility.Tests
                 "insert into tbStorageR values (10, N'签到', '2024-05-06 09:30:00', 1, 1, 'B1')",
                 "insert into tbStorageR values (11, N'拜访', '2024-05-07 10:00:00', 1, 0, 'B2')",
                 "insert into tbStorageR values (12, N'未开', '2024-05-07 10:00:00', 2, 0, 'B1')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetBtypeSignData("pa_sign", "2024-05-01", "2024-05-31", "", "B1", "");
 
@@ -138,7 +138,7 @@ namespace DBUtility.Tests
                 "insert into Gallery values (1, '/img/', 'a', '2024-05-06', 'B1', 'U1', 'T1')",
                 "insert into Gallery values (2, '/img/', 'b', '2024-05-07', 'B1', 'U1', 'T1')",
                 "insert into Gallery values (3, '/img/', 'a', '2024-05-07', 'B2', 'U1', 'T1')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetPhotoList("pa_photo", "", "", "T1", "", "B1", "");
 
@@ -152,7 +152,7 @@ namespace DBUtility.Tests
                 "create table ygendTaking (fitemid int, ExplainStr nvarchar(20))",
                 "insert into ygendTaking values (2, N'收货二')",
                 "insert into ygendTaking values (1, N'收货一')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataSet ds = phone.GetListBySignType("pa_signtype", "", "Taking");
 
@@ -171,7 +171,7 @@ namespace DBUtility.Tests
                 "insert into SaleOrderMain values ('S1', '2024-05-06', 100, N'已收款', 'A', 'E1', 1)",
                 "insert into SaleOrderDetail values ('S1', 5)",
                 "insert into SaleOrderDetail values ('S1', 6)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataRow day = Assert.Single(phone.JsonGetXuyifang("pa_xuyifang", "E1", "2024-05-01", "2024-05-31").Rows.Cast<DataRow>());
 
@@ -190,7 +190,7 @@ namespace DBUtility.Tests
                 "insert into SaleOrderMain values ('L1', '2024-05-06 15:00:00', 'A', N'已审核', 'E1')",
                 "insert into SaleOrderMain values ('L2', '2024-05-07 15:00:00', 'A', N'已审核', 'E1')",
                 "insert into SaleOrderMain values ('L2', '2024-05-07 16:00:00', 'A', N'草拟', 'E1')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.JsonGetWeifang("pa_weifang", "E1", "2024-05-01", "2024-05-31");
 
@@ -207,7 +207,7 @@ namespace DBUtility.Tests
                 "insert into Users values ('L1', 1, '2024-05-06', 'E1')",
                 "insert into SaleOrderMain values ('L1', '2024-05-06 09:00:00', 'A', N'已审核', 'E1')",
                 "insert into SaleOrderMain values ('L2', '2024-05-07 15:00:00', 'A', N'已审核', 'E1')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.JsonGetWeifang("pa_weifang2", "E1", "2024-05-01", "2024-05-31");
 
@@ -231,7 +231,7 @@ namespace DBUtility.Tests
                 "insert into pos_View_StockWithPrice values (1, 1, 11, 10, 2, 3)",
                 "insert into pos_View_StockWithPrice values (2, 1, 11, 5, 4, 6)",
                 "insert into pos_View_StockWithPrice values (2, 1, 14502, 100, 1, 1)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataRow admin = phone.GetStockARTotalReport("pa_stock", "", "", "admin").Rows[0];
             DataRow user = phone.GetStockARTotalReport("pa_stock", "", "", "U1").Rows[0];
@@ -255,7 +255,7 @@ namespace DBUtility.Tests
                 "insert into pos_K_Type values ('2')",
                 "insert into pos_View_StockWithPrice values ('1', 1, 11, 10, 2, 3)",
                 "insert into pos_View_StockWithPrice values ('2', 1, 11, 5, 4, 6)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataRow row = phone.GetStockARTotalReport("pa_stock_kt", "", "1", "admin").Rows[0];
 
@@ -272,7 +272,7 @@ namespace DBUtility.Tests
                 "insert into GoodsEntries values (1, 3, 5)",
                 "insert into GoodsEntries values (1, 3, 2)",
                 "insert into GoodsEntries values (1, 4, 9)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetStockGoodsNumber("pa_stockgoods", "3", "1");
 
@@ -294,7 +294,7 @@ namespace DBUtility.Tests
                 "insert into Pos_K_Type values ('K1', '01', N'总仓')",
                 "insert into pos_S_Divide values ('S1', 'P1', 250, 1.5)",
                 "insert into Pos_View_StockWithPrice values ('K1', 'S1', 'P1', 11, 4)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetXNStockAreaReport("pa_xnstock", "", "", "K1", "P1", "", "", "admin");
 
@@ -322,7 +322,7 @@ namespace DBUtility.Tests
                 "insert into Sizes values (1, 1, 'M')",
                 "insert into EmpStores values (3, 9)",
                 "insert into GoodsGift values (1, 8, '2000-01-01', '2999-12-31')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetPriceTrackOnLine("pa_ptrack", "1", "2", "");
 
@@ -356,7 +356,7 @@ namespace DBUtility.Tests
                 "insert into PS_Sale_Cash values (100, 'V001', 1)",
                 "insert into PS_Sale_Cash_Detail values (100, 9, 30)",
                 "insert into PS_Sale_Cash_Detail values (100, 9, 12.5)");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             DataTable dt = phone.GetVipCard("pa_vip", "", "", "138", "", "", "", "", "");
 
@@ -378,7 +378,7 @@ namespace DBUtility.Tests
                 "insert into datatable values (1, 3, 30, 0, N'未回', 0, '', 0, '', 0, '2024-05-07', 0)",
                 "insert into datatable values (1, 2, 20, 0, '', 0, '', 0, '', 0, '2024-05-07', 1)",
                 "insert into datatable values (1, 9, 90, 0, '', 0, '', 0, '', 0, '2024-06-01', 0)");
-            BasePhoneInterface phone = PaDb.Edition("SyraNixV81");
+            BasePhoneInterface phone = PhoneEditions.Edition("SyraNixV81");
 
             DataTable dt = phone.GetSaleTotalReport("pa_saletotal", "2", "2024-05-01", "2024-05-31");
 
@@ -401,7 +401,7 @@ namespace DBUtility.Tests
                 "insert into PTypeView values (1, 'P01', N'笔', '2030-01-01')",
                 "insert into datatable values (1, 5, 50, 1, '', 0, '', 0, '', 0, '2024-05-06', 0)");
 
-            DataTable dt = PaDb.Edition("SyraNixV81").GetSaleTotalReport("pa31_saletotal", "2", "2024-05-01", "2024-05-31");
+            DataTable dt = PhoneEditions.Edition("SyraNixV81").GetSaleTotalReport("pa31_saletotal", "2", "2024-05-01", "2024-05-31");
 
             Assert.Equal(5, Convert.ToInt32(dt.Rows[0]["TotalNumber"]));
         }
@@ -411,7 +411,7 @@ namespace DBUtility.Tests
     /// CMBNETV135 …), and of PhoneBillAuditService's ProductionPhoneInterface.
     /// </summary>
     [Collection("Database")]
-    public class PaBillAuditJobs
+    public class BillAuditPhoneInterfaceJobs
     {
         // P7
         [Fact]
@@ -422,7 +422,7 @@ namespace DBUtility.Tests
                 "insert into dictionary_search_employeetype values (11, 901, 'D1', N'销售部', 5, 0)",
                 "insert into dictionary_search_employeetype values (12, 902, 'D2', N'财务部', 5, 1)",
                 "insert into dictionary_search_employeetype values (13, 903, 'D3', N'仓库', 6, 0)");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             DataTable dt = phone.GetDepartmentList("pa_dept", "1", "5");
 
@@ -434,7 +434,7 @@ namespace DBUtility.Tests
         [Fact]
         public void GetDepartmentListRefusesAParentThatIsNoNumber()
         {
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             Assert.Throws<FormatException>(() => phone.GetDepartmentList("pa_dept_bad", "1", "5 or 1=1"));
         }
@@ -451,7 +451,7 @@ namespace DBUtility.Tests
                 "insert into gysxx_zysz values (1)",
                 "insert into tb_para_system values (1389, 1, 7)",
                 "insert into dictionary_search_employee values (21, 'C01', N'城南超市', 'CNCS')");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             DataTable dt = phone.GetCustomerList("pa_custlist", "7", "", "C01", "", "", "");
 
@@ -468,7 +468,7 @@ namespace DBUtility.Tests
                 "insert into Product_Type values (8, N'旧名', '', '', 'P8', '', '', '')",
                 "insert into Product_Type values (9, N'别的', '', '', 'P9', '', '', '')",
                 "insert into Product_Type_Unit values (8, N'个', 1, 1, 1, 1, 1, 1)");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
             string json = "{\"PtypeID\":\"8\",\"FullName\":\"新名\",\"Comment\":\"O'K\",\"NamePy\":\"xm\",\"UserCode\":\"P8\",\"Standard\":\"500ml\",\"Type\":\"饮料\",\"Area\":\"华东\","
                 + "\"Unit1\":\"箱\",\"SalePrice1\":\"12.5\",\"SalePrice2\":\"\",\"SalePrice3\":\"11\",\"SalePrice4\":\"9\",\"RetailPrice\":\"15\",\"ImageList\":[]}";
 
@@ -497,7 +497,7 @@ namespace DBUtility.Tests
                 "insert into PriceTrack values ('P1', 'B1', 'E1', '2024-05-01', 10)",
                 "insert into PriceTrack values ('P1', 'B1', 'E1', '2024-05-03', 11)",
                 "insert into PriceTrack values ('P1', 'B2', 'E1', '2024-05-03', 12)");
-            BasePhoneInterface phone = PaDb.Edition("BTypePhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BTypePhoneInterface");
 
             DataTable dt = phone.GetPriceTrackOnLine("pa_pricetrack", "P1", "B1", "");
 
@@ -516,7 +516,7 @@ namespace DBUtility.Tests
                 "insert into PriceTrackDetail values ('P2', 'B1', 'E1', 8)",
                 "insert into PriceTrackDetail values ('P3', 'B1', 'E1', 7)");
 
-            DataTable dt = PaDb.Edition("BTypePhoneInterface").GetPriceTrackOnLine("pa_pricetrack2", "P1,P2", "B1", "");
+            DataTable dt = PhoneEditions.Edition("BTypePhoneInterface").GetPriceTrackOnLine("pa_pricetrack2", "P1,P2", "B1", "");
 
             Assert.Equal(new[] { "P1", "P2" }, TestDb.Column(dt, "PTypeID").OrderBy(x => x));
         }
@@ -530,7 +530,7 @@ namespace DBUtility.Tests
                 "create table t_BillApproveIDList (ID int, Name nvarchar(10), BillType nvarchar(20), BillNumber int)",
                 "create table Sale (FID int, ParentID int, Status int, FOptionModel nvarchar(5))",
                 "insert into Sale values (31, 0, 0, 'A')");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             Assert.True(phone.IsAudit("pa_isaudit", "", "3", "31", "Sale"));
         }
@@ -538,7 +538,7 @@ namespace DBUtility.Tests
         [Fact]
         public void IsAnditsRefusesAnOperatorThatIsNoNumber()
         {
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             ArgumentException e = Assert.Throws<ArgumentException>(() => phone.IsAndits("pa_isandits", "", "1 or 1=1", "B-1", "615"));
             Assert.Equal("OperatorId", e.ParamName);
@@ -563,7 +563,7 @@ namespace DBUtility.Tests
                 "insert into Z_HXSeparate values (30, 3, 0, 200, 100, 1, 11)",
                 "insert into Z_HXSeparate values (50, 3, 1, 200, 100, 1, 11)",
                 "insert into Z_HXSeparate values (20, 4, 0, 100, 0, 1, 11)");
-            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+            BasePhoneInterface phone = PhoneEditions.Edition("CMBNETV135");
 
             DataTable dt = phone.GetBTypeAPTotalReport("pa_aptotal", "", "100", 1, "", "admin", "9");
 
@@ -587,7 +587,7 @@ namespace DBUtility.Tests
                 "insert into Z_HXSeparate values (30, 3, 0, 200, 100, 1, 11)",
                 "insert into Z_HXSeparate values (40, 3, 0, 500, 100, 1, 11)",
                 "insert into Z_HXSeparate values (50, 3, 0, 600, 100, 1, 11)");
-            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+            BasePhoneInterface phone = PhoneEditions.Edition("CMBNETV135");
 
             DataTable dt = phone.GetBTypeAPTotalReport("pa_aptotal_user", "", "100", 1, "", "7", "9");
 
@@ -598,7 +598,7 @@ namespace DBUtility.Tests
         public void CMBNETV135GetBTypeAPTotalReportRefusesACustomerThatIsNoNumber()
         {
             TestDb.RightsTables("pa_aptotal_bad");
-            BasePhoneInterface phone = PaDb.Edition("CMBNETV135");
+            BasePhoneInterface phone = PhoneEditions.Edition("CMBNETV135");
 
             Assert.Throws<FormatException>(() => phone.GetBTypeAPTotalReport("pa_aptotal_bad", "", "100 or 1=1", 1, "", "admin", "9"));
         }
@@ -618,7 +618,7 @@ namespace DBUtility.Tests
                 "insert into t_Ck_Sale values ('2024-05-06', 2, 1, 1, 30, 40, 'V1', 5, 1)",
                 "insert into t_Ck_Sale values ('2024-05-07', 1, 1, 2, 99, 99, 'V2', 5, 1)",
                 "insert into t_Ck_Sale values ('2024-06-07', 1, 1, 1, 99, 99, 'V3', 5, 1)");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
             DataTable total = new DataTable();
 
             DataTable dt = phone.GetATypeTotalDetailList("pa_atype", "2024-05-01", "2024-05-31", "", "1,2", "U1", ref total);
@@ -648,7 +648,7 @@ namespace DBUtility.Tests
                 "insert into ucBillBody values (1, 2, 10)",
                 "insert into ucBillBody values (2, 1, 1)",
                 "insert into ucBillBody values (3, 1, 1)");
-            BasePhoneInterface phone = PaDb.Edition("BillAuditPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
 
             DataTable dt = phone.GetProcurementSupplierStat("pa_procure", "", "2024-05-01", "2024-05-31", "", "", "", "", "", 0, "admin");
 
@@ -670,7 +670,7 @@ namespace DBUtility.Tests
                 "insert into Task values ('T-1', '2024-05-06', N'裁剪', 'N1', 1, 'S1', 'W1', 'P1', '', 0)",
                 "insert into Task values ('T-2', '2024-05-07', N'缝制', 'N2', 1, 'S2', 'W2', 'P1', '', 0)",
                 "insert into Task values ('T-3', '2024-06-01', N'裁剪', 'N3', 1, 'S3', 'W1', 'P1', '', 0)");
-            BasePhoneInterface phone = PaDb.Edition("ProductionPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("ProductionPhoneInterface");
 
             DataTable dt = phone.GetProductionBillList("pa_prod", "1", "2024-05-01", "2024-05-31", "", "W1", "", "", "");
 
@@ -699,7 +699,7 @@ namespace DBUtility.Tests
             TestDb.Run("pa_dstance",
                 "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
                 "insert into Belrator_Signing values ('E1', '" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', '116', '39', '0', '100')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
             Model.Belrator_Signing model = new Model.Belrator_Signing { EmployeeID = "E1", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), longitude = "116", latitude = "40" };
 
             string[] distance = phone.GetDstance("pa_dstance", model);
@@ -714,7 +714,7 @@ namespace DBUtility.Tests
             TestDb.Run("pa_dstance0",
                 "create table Belrator_Signing (EmployeeID nvarchar(10), time datetime, longitude nvarchar(20), latitude nvarchar(20), distance nvarchar(20), distancrsum nvarchar(20))",
                 "insert into Belrator_Signing values ('E1', '2020-01-01', '116', '39', '0', '100')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
             Model.Belrator_Signing model = new Model.Belrator_Signing { EmployeeID = "E1", Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), longitude = "116", latitude = "40" };
 
             Assert.Equal(new[] { "0", "0" }, phone.GetDstance("pa_dstance0", model));
@@ -732,7 +732,7 @@ namespace DBUtility.Tests
                 "insert into Belrator_Bill values (200, 0, 'U2')",
                 "insert into Belrator_OpenBill values (300, 0, '2024-01-01 10:00:00', 'U2', 'U1')",
                 "insert into Belrator_OpenBill values (300, 0, '1900-01-01 00:00:00', 'U1', '')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
             string p = "", b = "", k = "", a = "", s = "", e = "";
 
             phone.getUserPower("pa_power", "U1", ref p, ref b, ref k, ref a, ref s, ref e);
@@ -743,7 +743,7 @@ namespace DBUtility.Tests
         [Fact]
         public void ZtUniqueAnswersNothingWhenTheServerLacksTheDateFunction()
         {
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.Equal("", phone.ZtUnique("pa_ztunique"));
         }
@@ -754,7 +754,7 @@ namespace DBUtility.Tests
             TestDb.Run("pa_handbook",
                 "create table t_b_businesshandbook (id int, TypeId nvarchar(10))",
                 "insert into t_b_businesshandbook values (1, 'B1')");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.True(phone.UpdateCustomerifexists("pa_handbook", "B1"));
             Assert.False(phone.UpdateCustomerifexists("pa_handbook", "B2"));
@@ -773,7 +773,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run(db,
                 "create table S_CustomerUpdate (CustomerName nvarchar(50), CustomerPhone nvarchar(50), Contacts nvarchar(50), Telephone nvarchar(50), Longitude nvarchar(50), Latitude nvarchar(50), Distance nvarchar(50), LineID nvarchar(50), OldAddress nvarchar(50), NewAddress nvarchar(50), ETypeID nvarchar(50), UpdateReason nvarchar(50), AddDate nvarchar(50), Image1 nvarchar(50), Image2 nvarchar(50), Image3 nvarchar(50), Pricetype nvarchar(50), BTypeID nvarchar(50))");
-            BasePhoneInterface phone = PaDb.Edition("SqlPhoneInterface");
+            BasePhoneInterface phone = PhoneEditions.Edition("SqlPhoneInterface");
 
             Assert.True(phone.UpdateCustomerupdate(db, "B1", "E1", "old", "new", "moved", "联系人", "139", image1, image2, image3, "116", "39", "5", "L1", "门店", "010", "2"));
 

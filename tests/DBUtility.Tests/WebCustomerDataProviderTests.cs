@@ -11,7 +11,7 @@ namespace DBUtility.Tests
     /// BillRecordSyncer.cs) as the web start joins it: WEBEditionNameManger → the edition →
     /// DbHelperSQL → the SQL Server stand-in.
     /// </summary>
-    internal static class WdFamily
+    internal static class WebCustomerDataEditions
     {
         public static BaseWEBEditionName Edition(string name)
         {
@@ -20,7 +20,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdCustomerJobs
+    public class CustomerDataProviderCustomerJobs
     {
         [Fact]
         public void GetcustomerSelectPagesTheLiveCustomersOfTheParentAndCountsThem()
@@ -34,7 +34,7 @@ namespace DBUtility.Tests
                 "insert into Erp_BaseType_Btype values ('t3', N'丙', 'B03', 1, '02', 0, 1, 0)",
                 "insert into Erp_BaseType_Btype values ('t4', N'丁', 'B04', 1, '01', 1, 1, 0)",
                 "insert into Erp_BaseType_Btype_Parent values ('01', N'批发', 'P1')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             DataTable page = edition.GetcustomerSelect("", "", 10, 0, "01", db);
 
@@ -56,7 +56,7 @@ namespace DBUtility.Tests
                 "insert into BType values (5, N'张三', 146)");
             string fullName = "";
 
-            Assert.Equal(0, WdFamily.Edition("CustomerDataProvider").PLImportEmploee(db, ref fullName, "7,x"));
+            Assert.Equal(0, WebCustomerDataEditions.Edition("CustomerDataProvider").PLImportEmploee(db, ref fullName, "7,x"));
         }
 
         [Fact]
@@ -73,7 +73,7 @@ namespace DBUtility.Tests
                 "insert into CALLPLANNINGLINE values ('b1', 'k1')",
                 "insert into CUSTOMERS values ('k1', N'东街')");
 
-            DataTable plan = WdFamily.Edition("CustomerDataProvider").GetSimpleCallPlanningList("", "", "", "k1", db);
+            DataTable plan = WebCustomerDataEditions.Edition("CustomerDataProvider").GetSimpleCallPlanningList("", "", "", "k1", db);
 
             Assert.Equal(new[] { "张三" }, TestDb.Column(plan, "stct_ENAME"));
         }
@@ -86,7 +86,7 @@ namespace DBUtility.Tests
                 "create table RALMEVEL_ApplicationsWarehouse (OID int, BillId nvarchar(20), LmName nvarchar(20), AppellationImg nvarchar(20), AppellationHeight nvarchar(20), deleted int)",
                 "insert into RALMEVEL_ApplicationsWarehouse (OID, BillId, LmName) values (1, 'b1', N'门头照')",
                 "insert into RALMEVEL_ApplicationsWarehouse (OID, BillId, LmName) values (2, 'b1', N'陈列照')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(new[] { "1" }, TestDb.Column(edition.GetPhotosById("b1", "门头", db), "OID"));
             Assert.Equal(2, edition.GetPhotosById("b1", "", db).Rows.Count);
@@ -99,7 +99,7 @@ namespace DBUtility.Tests
             TestDb.Run(db,
                 "create table ic_promotion_btype (code nvarchar(50), name nvarchar(50), ParentID nvarchar(36), isFilter int, btypeid nvarchar(36))",
                 "insert into ic_promotion_btype (code, ParentID) values ('K1', 'p0')");
-            CustomerDataProvider edition = (CustomerDataProvider)WdFamily.Edition("CustomerDataProvider");
+            CustomerDataProvider edition = (CustomerDataProvider)WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.CreatePromoBtype(db));
             Assert.True(edition.GetNoClient("全部,0", "p1", db));
@@ -121,7 +121,7 @@ namespace DBUtility.Tests
                 "create table qn_promo (sWOGID nvarchar(20), sBornBrandID nvarchar(20), sBornShopID nvarchar(20))",
                 "insert into qn_promo values ('g1', 'BR1', 'SH1')",
                 "create table pos_promo_Ptype (billnumberId nvarchar(20), cardDType nvarchar(20), cardMType nvarchar(20), bornBrandId nvarchar(20), bornShopId nvarchar(20), scope nvarchar(20), remark nvarchar(20), modifyDate nvarchar(40))");
-            CustomerDataProvider edition = (CustomerDataProvider)WdFamily.Edition("CustomerDataProvider");
+            CustomerDataProvider edition = (CustomerDataProvider)WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.SavePromoRule_list("r1", db));
             Assert.Equal("2", TestDb.Rows(db, "select lockStatus from qn_promoRule_list").Rows[0][0].ToString());
@@ -141,7 +141,7 @@ namespace DBUtility.Tests
                 "insert into Erp_BaseType_Btype values ('t1', N'老店', 'C1', 'B1')",
                 "insert into Erp_BaseType_Btype_Modify (ChangeID, TypeID, BTypeName, UploadLoginId, UploadDate) values ('c1', 't1', N'新店', 'u1', '2024-05-01')",
                 "insert into Erp_BaseType_Btype_Modify (ChangeID, TypeID, BTypeName, UploadLoginId, UploadDate) values ('c2', 't1', N'新店二', 'u2', '2024-05-02')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.CustomerCheck("c1", "boss", db));
             Assert.False(edition.CustomerCheck("nope", "boss", db));
@@ -167,7 +167,7 @@ namespace DBUtility.Tests
                 "create table CALLPLANNINGLINE (BILLID nvarchar(20), CUSTOMERID nvarchar(20), NUM int)",
                 "insert into CALLPLANNINGLINE values ('b1', 'k1', 1)",
                 "insert into CALLPLANNINGLINE values ('b1', 'k2', 2)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             DataTable route = edition.GetCusByLode("'u1'", db);
 
@@ -190,7 +190,7 @@ namespace DBUtility.Tests
                 "insert into Dealers_Notice values ('n2', '2024-06-02', N'放假')");
             int count = 0;
 
-            DataTable list = WdFamily.Edition("CustomerDataProvider").DealersNoticesList(1, 10, ref count, "", "", "新品", db);
+            DataTable list = WebCustomerDataEditions.Edition("CustomerDataProvider").DealersNoticesList(1, 10, ref count, "", "", "新品", db);
 
             Assert.Equal(1, count);
             Assert.Equal(new[] { "n1" }, TestDb.Column(list, "NoticeID"));
@@ -205,7 +205,7 @@ namespace DBUtility.Tests
                 "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k1', 'a', 7, 'L1')",
                 "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k2', 'b', 7, 'L2')",
                 "insert into ClientInfo (ID, name, ztidend, CBILLTYPEID) values ('k3', 'c', 8, 'L1')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
             int count = 0;
 
             Assert.Equal(new[] { "k2", "k1" }, TestDb.Column(edition.GetCustomersInfo(0, 10, ref count, "7", "", db), "ID"));
@@ -225,7 +225,7 @@ namespace DBUtility.Tests
                 "insert into Inventories (ID, pid, ztidend, fstatus) values ('g3', 'p2', 7, '1')");
             int count = 0;
 
-            DataTable rows = WdFamily.Edition("CustomerDataProvider").GetCommoditiesInfo(0, 10, ref count, "p1", "7", "1", "", db);
+            DataTable rows = WebCustomerDataEditions.Edition("CustomerDataProvider").GetCommoditiesInfo(0, 10, ref count, "p1", "7", "1", "", db);
 
             Assert.Equal(1, count);
             Assert.Equal(new[] { "g1" }, TestDb.Column(rows, "ID"));
@@ -236,7 +236,7 @@ namespace DBUtility.Tests
         {
             string db = "wd_stockstandard";
             TestDb.Run(db, "create table Inventories (ID nvarchar(20), FMaxInvAmount nvarchar(20), FMinInvAmount nvarchar(20))");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             edition.SaveStockStandard("10", "2", "5", db);
             Assert.Equal(1, edition.SaveStockStandard("20", "4", "5", db));
@@ -248,7 +248,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdBillRecordSyncJobs
+    public class BillRecordSyncerJobs
     {
         private const string Tables =
             "create table commbillinfotype (typeid nvarchar(20), isuse int, MainTableName nvarchar(50), StorageMainBillCode nvarchar(50), FirstColumn nvarchar(50), SourceTableName nvarchar(50), SourceBillCode nvarchar(50), BillTableName nvarchar(50), DetailTableName nvarchar(50), DetailBillCode nvarchar(50), BillTypeName nvarchar(50), CheckState nvarchar(20), datachangedate nvarchar(20), memo nvarchar(50), check8 nvarchar(20))";
@@ -265,7 +265,7 @@ namespace DBUtility.Tests
                 "insert into SrcBill values ('S1', '2024-01-02', '11', 1)",
                 "insert into SrcBill values ('', '2024-01-03', '11', 1)",
                 "insert into SrcBill values ('S3', '2024-01-04', '12', 1)");
-            BaseWEBEditionName syncer = WdFamily.Edition("BillRecordSyncer");
+            BaseWEBEditionName syncer = WebCustomerDataEditions.Edition("BillRecordSyncer");
 
             Assert.True(syncer.PLTJData("11", db));
 
@@ -293,7 +293,7 @@ namespace DBUtility.Tests
                 "insert into commbillinfotype (typeid, isuse) values ('12', 0)",
                 "insert into billtypeinfo (typeid, MainTableName, DetailTableName, StorageMainBillCode, isuse) values ('11', 'SaleBill', 'OldDetail', 'x', 1)",
                 "insert into SrcBill values ('S1', '2024-01-02', '11', 1)");
-            BaseWEBEditionName syncer = WdFamily.Edition("ExtendedBillRecordSyncer");
+            BaseWEBEditionName syncer = WebCustomerDataEditions.Edition("ExtendedBillRecordSyncer");
 
             Assert.True(syncer.PLTJData("11", db));
             DataTable info = helper.Query("select DetailTableName, StorageMainBillCode from billtypeinfo").Tables[0];
@@ -306,7 +306,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdPromotionImportJobs
+    public class PromotionImporterJobs
     {
         private static DbHelperSQL Erp(string db)
         {
@@ -336,7 +336,7 @@ namespace DBUtility.Tests
                 "insert into ErpOriginalDocumentDetail (berpbillcode, rowguid, ptypeid, btypeid) values ('E1', 'r2', 'P2', 'C1')",
                 "insert into ErpOriginalDocumentMain (berpbillcode) values ('E1')",
                 "insert into TempCustomerInfo values ('KHDR" + DateTime.Now.ToString("yyyyMMdd") + "00007')");
-            BaseWEBEditionName importer = WdFamily.Edition("PromotionImporter");
+            BaseWEBEditionName importer = WebCustomerDataEditions.Edition("PromotionImporter");
 
             Assert.True(importer.ImportPeriodPromotionData("", "", "", "", "boss", db));
 
@@ -364,7 +364,7 @@ namespace DBUtility.Tests
             TestDb.Run(db,
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E1', 'C1', '1011', N'进')",
                 "insert into ErpOriginalDocumentInfo (berpbillcode, btypeid, type, remark3) values ('E2', 'C2', '1012', N'退')");
-            BaseWEBEditionName importer = WdFamily.Edition("GroupPromotionImporter");
+            BaseWEBEditionName importer = WebCustomerDataEditions.Edition("GroupPromotionImporter");
 
             Assert.True(importer.ImportPeriodPromotionData("", "", "", "1011,0", "boss", db));
             Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from PromotionByPeriods")));
@@ -375,7 +375,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdProductAndReportJobs
+    public class CustomerDataProviderProductAndReportJobs
     {
         [Fact]
         public void GetBranchPagesTheBranchesUnderTheParentAndFindsThemByCode()
@@ -387,7 +387,7 @@ namespace DBUtility.Tests
                 "insert into f_Branch values (1, 'B01', N'西城店', 'p')",
                 "insert into f_Branch values (3, 'B03', N'南城店', 'p')",
                 "insert into f_Branch values (4, 'X01', N'别处', 'q')");
-            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("WebEditionRepository");
 
             Assert.Equal(new[] { "B01", "B02" }, TestDb.Column(edition.GetBranch("", "", 2, 0, "p", db), "cCode"));
             Assert.Equal(new[] { "B03" }, TestDb.Column(edition.GetBranch("", "", 2, 2, "p", db), "cCode"));
@@ -399,7 +399,7 @@ namespace DBUtility.Tests
         {
             string db = "wd_ptypegroup";
             TestDb.Run(db, "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PTypeCode nvarchar(20), PTypeName nvarchar(50), Sort int, Comment nvarchar(50), UpdateTime datetime)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.AddPtypeGroup("G1", "饮料", "冷柜", db));
 
@@ -419,7 +419,7 @@ namespace DBUtility.Tests
                 "create table t_SetCusMinUnitQty (billnumberid nvarchar(20), BTypeId nvarchar(20), stamount nvarchar(10), stamount3 nvarchar(10))",
                 "insert into t_SetCusMinUnitQty values ('n1', 'C1', '0', '0')",
                 "insert into t_SetCusMinUnitQty values ('n2', 'C2', '0', '0')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "5", "7", "1", "n1", db));
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C2", "9", "", "3", "n2", db));
@@ -442,7 +442,7 @@ namespace DBUtility.Tests
                 "insert into A_SaleDetail values ('w', 'P1', '', 10, 'o1', '1', '2024-03-01', 'C1', 'u1')",
                 "insert into A_SaleDetail values ('w', 'P2', '', 20, 'o2', '2', '2024-03-09', 'C1', 'u1')",
                 "insert into A_SaleDetail values ('w', 'P3', '', 30, 'o3', '3', '2024-03-02', 'C2', 'u1')");
-            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("WebEditionRepository");
 
             DataTable card = edition.GetExcelCustomerCard("2024-03-01", "2024-03-05", "C1", "u1", db);
 
@@ -458,7 +458,7 @@ namespace DBUtility.Tests
                 "create table PricePriorityInfo (DefPriceID nvarchar(10), PricePriority nvarchar(10))",
                 "insert into PricePriorityInfo values ('retail', '2')",
                 "insert into PricePriorityInfo values ('whole', '1')");
-            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("WebEditionRepository");
 
             Assert.False(edition.PricePrioritySetMove("retail", "", "whole", "1", db));
             Assert.True(edition.PricePrioritySetMove("retail", "2", "whole", "1", db));
@@ -475,7 +475,7 @@ namespace DBUtility.Tests
                 "create table CWinterFaceConnect (Y_FBILLNO nvarchar(20), isCheck int)",
                 "insert into CWinterFaceConnect values ('B1', 1)",
                 "insert into CWinterFaceConnect values ('B2', 1)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.IsCheckReport("B1", db));
             Assert.False(edition.IsCheckReport("B9", db));
@@ -484,7 +484,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdSettingJobs
+    public class CustomerDataProviderSettingJobs
     {
         [Fact]
         public void TabSetMoveSwapsTheSortOfTwoBillTypes()
@@ -494,7 +494,7 @@ namespace DBUtility.Tests
                 "create table M_BillType (BillNum nvarchar(10), Sort int)",
                 "insert into M_BillType values ('11', 2)",
                 "insert into M_BillType values ('45', 1)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.TabSetMove("11", "2", "45", "1", db));
             Assert.False(edition.TabSetMove("11", "", "45", "1", db));
@@ -505,15 +505,15 @@ namespace DBUtility.Tests
         [Fact]
         public void IsOrStopBranchTellsTheEditionsWithBranches()
         {
-            Assert.True(WdFamily.Edition("WebEditionRepository").IsOrStopBranch("IMP_long"));
-            Assert.False(WdFamily.Edition("WebEditionRepository").IsOrStopBranch("ErpV40超市"));
-            Assert.True(WdFamily.Edition("CustomerDataProvider").IsOrStopBranch("ErpV40超市"));
-            Assert.False(WdFamily.Edition("CustomerDataProvider").IsOrStopBranch("IMP_long"));
+            Assert.True(WebCustomerDataEditions.Edition("WebEditionRepository").IsOrStopBranch("IMP_long"));
+            Assert.False(WebCustomerDataEditions.Edition("WebEditionRepository").IsOrStopBranch("ErpV40超市"));
+            Assert.True(WebCustomerDataEditions.Edition("CustomerDataProvider").IsOrStopBranch("ErpV40超市"));
+            Assert.False(WebCustomerDataEditions.Edition("CustomerDataProvider").IsOrStopBranch("IMP_long"));
         }
     }
 
     [Collection("Database")]
-    public class WdOrderAndPromotionJobs
+    public class CustomerDataProviderOrderAndPromotionJobs
     {
         [Fact]
         public void IntoHttpBillTakesTheCustomersLiveItemsIntoTheWebOrder()
@@ -526,7 +526,7 @@ namespace DBUtility.Tests
                 "insert into QPInvInfo values (2, 'I2', 'u1', 3, '2024-03-01', '2024-03-31', 'C1')",
                 "insert into QPInvInfo values (3, 'I3', 'u1', 0, '2024-04-01', '2024-04-30', 'C1')",
                 "insert into QPInvInfo values (4, 'I4', 'u1', 0, '2024-03-01', '2024-03-31', 'C2')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.False(edition.IntoHttpBill("2024-03-05", "", "", "H1", db));
             Assert.True(edition.IntoHttpBill("2024-03-05", "", "C1", "H1", db));
@@ -547,7 +547,7 @@ namespace DBUtility.Tests
                 "insert into QPInvInfo values ('1', 'I1')",
                 "insert into QPInvInfo values ('2', 'I2')",
                 "insert into QPInvInfo values ('3', 'I3')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.CopyHttpbill("1,a;3,c", "H1", db));
 
@@ -563,14 +563,14 @@ namespace DBUtility.Tests
             string[] tables = { PubConstant.ClearPromo_pos_promoRule_list, PubConstant.ClearPromo_pos_promoRule, PubConstant.ClearPromo_pos_promoMagBet, PubConstant.ClearPromo_pos_promo, PubConstant.ClearPromo_pos_promoUse };
             DbHelperSQL helper = TestDb.Run(db, tables.SelectMany(t => new[] { "create table " + t + " (id int)", "insert into " + t + " values (1)" }).ToArray());
 
-            Assert.True(WdFamily.Edition("CustomerDataProvider").ClearPromo(db));
+            Assert.True(WebCustomerDataEditions.Edition("CustomerDataProvider").ClearPromo(db));
 
             Assert.All(tables, t => Assert.Equal(0, Convert.ToInt32(helper.GetFirstCell("select count(*) from " + t))));
         }
     }
 
     [Collection("Database")]
-    public class WdAttendanceAndVisitJobs
+    public class CustomerDataProviderAttendanceAndVisitJobs
     {
         [Fact]
         public void SaveAttendanceDataAddsTheSettingsOnceAndThenUpdatesThem()
@@ -578,7 +578,7 @@ namespace DBUtility.Tests
             string db = "wd_saveattendance";
             DbHelperSQL helper = TestDb.Run(db,
                 "create table jcKaoqin (kaoqinWeeks nvarchar(20), KaoqinEndTime nvarchar(10), KaoqinLAteTime nvarchar(10), KaoqinLAteTime2 nvarchar(10), KaoqinoverTime nvarchar(10), KaoqinoverTime2 nvarchar(10), Kaoqincompanyaddress nvarchar(50), kaoqincompanylat nvarchar(50), KaoqinBeginTime nvarchar(10), billdate nvarchar(20), kaoqinrange nvarchar(10), ifphoto nvarchar(5))");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.SaveAttendanceData("1,2,3,4,5", "08:30", "17:30", "10", "20", "30", "60", "人民路1号", "30.1,120.2", "200", "1", db));
             Assert.True(edition.SaveAttendanceData("1,2,3,4,5,6", "09:00", "18:00", "10", "20", "30", "60", "人民路2号", "30.1,120.2", "300", "0", db));
@@ -599,7 +599,7 @@ namespace DBUtility.Tests
             TestDb.Run(db,
                 "create table AttPbFixHoliday (Id int, BeginDate datetime, EndDate datetime)",
                 "insert into AttPbFixHoliday values (1, '2024-05-01', '2024-05-05')");
-            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("WebEditionRepository");
 
             Assert.True(edition.ifdate("2024-05-02", db));
             Assert.False(edition.ifdate("2024-05-08", db));
@@ -615,7 +615,7 @@ namespace DBUtility.Tests
                 "insert into CALLPLANNING values ('b1')",
                 "insert into CALLPLANNINGLINE values ('b1', 'k1', 1)",
                 "insert into CALLPLANNINGLINE values ('b1', 'k2', 2)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(1, edition.DelCallPlanningCustomer("b1", "k1", "1", db));
             DataTable line = helper.Query("select CUSTOMERID, NUM from CALLPLANNINGLINE").Tables[0];
@@ -635,7 +635,7 @@ namespace DBUtility.Tests
                 "create table T_QP_acceptance_Type (TypeId nvarchar(20), TypeName nvarchar(20), Type nvarchar(5), ParentType nvarchar(5), isstop nvarchar(5), num nvarchar(5))",
                 "insert into T_QP_acceptance_Type values ('QPT05', N'门头', '0', '-1', '1', '1')",
                 "insert into T_QP_acceptance_Type values ('Monitoring', N'监控', '0', '-1', '1', '0')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.AddImgType("货架", db));
 
@@ -654,7 +654,7 @@ namespace DBUtility.Tests
                 "insert into PType_PType values (7, 1)",
                 "insert into PType_PType values (7, 2)",
                 "insert into pType values (7, 'a.jpg', 'b.jpg', '')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(1, edition.DeleteCommoditiesPhotoes("7", "1", db));
 
@@ -665,7 +665,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdUserAndRightsJobs
+    public class CustomerDataProviderUserAndRightsJobs
     {
         [Fact]
         public void GetEmployeeListListsTheWorkingEmployeesOrFindsOneByBarcode()
@@ -677,7 +677,7 @@ namespace DBUtility.Tests
                 "insert into 员工表 values ('g2', 'e02', '222', 0, 0, 0)",
                 "insert into 员工表 values ('g1', 'e01', '111', 0, 0, 0)",
                 "insert into 员工表 values ('g3', 'e03', '333', 1, 0, 0)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(new[] { "e01", "e02" }, TestDb.Column(edition.GetEmployeeList("", "", "", db), "NameID"));
             Assert.Equal(new[] { "e02" }, TestDb.Column(edition.GetEmployeeList("条码", "222", "", db), "NameID"));
@@ -690,7 +690,7 @@ namespace DBUtility.Tests
             DbHelperSQL helper = TestDb.Run(db,
                 "create table Software_obriVo (scismulti nvarchar(5), delleaveorrestore nvarchar(5))",
                 "insert into Software_obriVo values ('1', 'x')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal("", edition.GetTijiao(db));
             helper.ExcueNoQuery("insert into Software_obriVo (scismulti) values ('0')");
@@ -704,7 +704,7 @@ namespace DBUtility.Tests
             DbHelperSQL helper = TestDb.Run(db,
                 "create table Software_obriVo (softwaretype nvarchar(10), uniqueid nvarchar(20), pcid nvarchar(20), scIsMulti nvarchar(5), scOrgName nvarchar(50), scArea nvarchar(20), scAreaFinest nvarchar(20), scPerson nvarchar(20), scPersonMan nvarchar(20), scNumNew nvarchar(10), scNumNewall nvarchar(10), scNowNew nvarchar(10), scEditdate datetime, delleaveorrestore nvarchar(5), VirtualName nvarchar(20))",
                 "insert into Software_obriVo (uniqueid, scIsMulti, scOrgName, VirtualName) values ('U1', '0', N'老公司', 'v1')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.UpdateRegisterData("web", "U1", "pc", "1", "新公司", "浙江", "杭州", "李", "138", "5", "100", "8.0", "v1", db));
             Assert.Equal("老公司", helper.GetFirstCell("select scOrgName from Software_obriVo"));
@@ -724,7 +724,7 @@ namespace DBUtility.Tests
                 "create table ly_login (loginname nvarchar(20), loginset nvarchar(20), isstop nvarchar(20))",
                 "insert into ly_login values ('d1', '', '')",
                 "insert into ly_login values ('d2', '', '')");
-            BaseWEBEditionName edition = WdFamily.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("WebEditionRepository");
 
             Assert.Equal(1, edition.DealerLoginSet("d1", "整体监督组", db));
             Assert.Equal(1, edition.DealerIsStop("d1", "整体监督组", db));
@@ -745,7 +745,7 @@ namespace DBUtility.Tests
                 "insert into Users_Rights values (15, 'u1', 0, '2024-01-01')",
                 "insert into Users_Rights values (16, 'u1', 1, '2024-01-01')",
                 "insert into Users_Rights values (15, 'u2', 1, '2024-01-01')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             edition.CopyBasicRights("u2", "u1", db);
 
@@ -763,7 +763,7 @@ namespace DBUtility.Tests
                 "insert into Belrator_UserLimitType values (5, 2, 0)",
                 "insert into Belrator_UserLimitType values (5, 3, 0)",
                 "insert into Belrator_UserLimitType values (6, 2, 0)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.True(edition.UpdateLimitGroupSetList("1", "5", "2;3", db));
             Assert.False(edition.UpdateLimitGroupSetList("1", "9", "2", db));
@@ -776,7 +776,7 @@ namespace DBUtility.Tests
         [Fact]
         public void AddFastSetRightsGroupTakesOnlyNumbers()
         {
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Contains("TypeID=0))", edition.AddFastSetRightsGroup("3", "1", "7"));
             Assert.Contains("TypeID=2))", edition.AddFastSetRightsGroup("3", "2", "7"));
@@ -785,7 +785,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WdNoticeAndTagJobs
+    public class CustomerDataProviderNoticeAndTagJobs
     {
         [Fact]
         public void NewNoticeAddsTheDealersNoticeAndGetNoticeByIdReadsANotice()
@@ -795,7 +795,7 @@ namespace DBUtility.Tests
                 "create table Dealers_Notice (NoticeID nvarchar(20), NoticePubLoginId nvarchar(20), NoticeCreateTime nvarchar(20), NoticeBeginDate nvarchar(20), NoticeEndDate nvarchar(20), NoticeTitle nvarchar(50), NoticeContent nvarchar(200), NoticeVoice nvarchar(50), NoticeAddTime nvarchar(20))",
                 "create table notice (noticeid nvarchar(20), title nvarchar(50))",
                 "insert into notice values ('n9', N'放假')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(1, edition.NewNotice("n1", "新品", "2024-06-01", "2024-06-30", "2024-05-30", "O'Neil 的新品", "u1", "", db));
 
@@ -814,7 +814,7 @@ namespace DBUtility.Tests
                 "create table AssistTypeText (ClassID nvarchar(20), FDEFINE2 nvarchar(20), FDEFINE3 nvarchar(50))",
                 "create table ClassTypeAll (id int, Name nvarchar(20), SearchKeywords nvarchar(50), creator nvarchar(20), modifiedTime nvarchar(30))",
                 "insert into ClassTypeAll (id, Name) values (4, N'旧')");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(1, edition.UpdateTags("Modify", "T1", "热销", "夏季", db));
             Assert.Equal(1, edition.UpdateTags("Rename", "4", "新", "关键字", db));
@@ -837,7 +837,7 @@ namespace DBUtility.Tests
                 "insert into Sh_T_InvCollectionSh values (1, 1, 3)",
                 "insert into Sh_T_InvCollectionSh values (2, 1, 0)",
                 "insert into Sh_T_InvCollectionSh values (2, 0, 3)");
-            BaseWEBEditionName edition = WdFamily.Edition("CustomerDataProvider");
+            BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
 
             Assert.Equal(new[] { "张三" }, TestDb.Column(edition.GetCollectionInfoList("", "", "", db), "FullName"));
             Assert.Empty(edition.GetCollectionInfoList("", "ls", "", db).Rows);
@@ -850,11 +850,11 @@ namespace DBUtility.Tests
     /// CustomerDataProvider's empty customer list.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryMendsA
+    public class WebEditionRepositoryPagingAndCountFaults
     {
         private static BaseWEBEditionName Repository
         {
-            get { return WdFamily.Edition("WebEditionRepository"); }
+            get { return WebCustomerDataEditions.Edition("WebEditionRepository"); }
         }
 
         [Fact]
@@ -1090,7 +1090,7 @@ namespace DBUtility.Tests
                 "insert into Customers values ('k1', '', '', N'甲', '', 0, 102)",
                 "insert into Customers values ('k2', '', '', N'乙', '', 0, null)");
 
-            DataTable customers = WdFamily.Edition("CustomerDataProvider").GetSimpleCustomeres("", db);
+            DataTable customers = WebCustomerDataEditions.Edition("CustomerDataProvider").GetSimpleCustomeres("", db);
 
             Assert.Equal(new[] { "k1" }, TestDb.Column(customers, "CustomerID"));
         }
@@ -1102,11 +1102,11 @@ namespace DBUtility.Tests
     /// products, and the count of the signature list.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryTwinFaults
+    public class WebEditionRepositoryListAndFilterFaults
     {
         private static BaseWEBEditionName Repository
         {
-            get { return WdFamily.Edition("WebEditionRepository"); }
+            get { return WebCustomerDataEditions.Edition("WebEditionRepository"); }
         }
 
         [Fact]
@@ -1183,11 +1183,11 @@ namespace DBUtility.Tests
     /// cannot run WebEditionRepository's own SavePromoPtype insert).
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryMendsB
+    public class WebEditionRepositoryPunchListAndGiftPromotionFaults
     {
         private static BaseWEBEditionName Repository
         {
-            get { return WdFamily.Edition("WebEditionRepository"); }
+            get { return WebCustomerDataEditions.Edition("WebEditionRepository"); }
         }
 
         [Fact]
@@ -1201,7 +1201,7 @@ namespace DBUtility.Tests
                 "insert into promostock (billnumberid, stocktype, isotherinwh) values ('PM1', 3, 0)",
                 "insert into bg_promogiveties (BillNumberID, Fullname, Strdate) values ('PM1', N'张三', '2024-05-01')");
 
-            Assert.True(WdFamily.Edition("WebEditionDataAccess").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "PM1", "u1", db));
+            Assert.True(WebCustomerDataEditions.Edition("WebEditionDataAccess").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "PM1", "u1", db));
             DataTable promo = TestDb.Rows(db, "select Fullname, Strdate from bg_promogiveties where BillNumberID = 'PM1'");
             Assert.Equal(new[] { "李四" }, TestDb.Column(promo, "Fullname"));
             Assert.Equal(new[] { "2024-06-01" }, TestDb.Column(promo, "Strdate"));
@@ -1218,7 +1218,7 @@ namespace DBUtility.Tests
                 "create table PromoList (BillNumberID nvarchar(20), ckcreateman nvarchar(20), typeid nvarchar(20), typecount int, FBeginDate nvarchar(20), FEndDate nvarchar(20), FBeginDateck nvarchar(20), FEndDateck nvarchar(20), FNote nvarchar(20), FType nvarchar(20))",
                 "insert into PromoList (BillNumberID, ckcreateman, FBeginDate) values ('1001', N'张三', '2024-05-01')");
 
-            Assert.True(WdFamily.Edition("ERPA8Lorlania").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "1001", "u1", db));
+            Assert.True(WebCustomerDataEditions.Edition("ERPA8Lorlania").EditSavePromoGive("1,2", "2024-06-01", "2024-06-30", "", "", "李四", "", "N1", "1001", "u1", db));
             promo = TestDb.Rows(db, "select ckcreateman, FBeginDate from PromoList where BillNumberID = '1001'");
             Assert.Equal(new[] { "李四" }, TestDb.Column(promo, "ckcreateman"));
             Assert.Equal(new[] { "2024-06-01" }, TestDb.Column(promo, "FBeginDate"));

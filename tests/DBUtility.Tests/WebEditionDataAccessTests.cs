@@ -10,7 +10,7 @@ namespace DBUtility.Tests
     /// The web family WebEditionDataAccess / WebEditionDataAccess2 and the editions beside them,
     /// each created by WEBEditionNameManger by its own name, as the start (web/Web.ashx) does.
     /// </summary>
-    internal static class WaDb
+    internal static class WebEditionDataAccessDb
     {
         public static BaseWEBEditionName Edition(string name)
         {
@@ -32,7 +32,7 @@ namespace DBUtility.Tests
                 "insert into t_customer values (1, N'华联超市', 'K001', 'P1', 't_branchbtype', 0)",
                 "insert into t_customer values (2, N'华润万家', 'K002', 'P1', 't_branchbtype', 0)",
                 "insert into t_customer values (3, N'华夏商场', 'K003', 'P2', 't_branchbtype', 1)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesPJ55");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesPJ55");
 
             Assert.Equal(2, edition.GetcustomerSelect("name", "华", "", "wa_w1_select"));
             Assert.Equal(1, edition.GetcustomerSelect("code", "K002", "", "wa_w1_select"));
@@ -48,7 +48,7 @@ namespace DBUtility.Tests
                 "insert into T_Customer (clientcode, UploadLoginName) values ('K001', 'zhang')",
                 "insert into T_Customer (clientcode, UploadLoginName) values ('K002', 'li')");
 
-            Assert.True(WaDb.Edition("WebEditionQueriesSIIV30").CustomerCheck("K001", "wang", "wa_w2_check"));
+            Assert.True(WebEditionDataAccessDb.Edition("WebEditionQueriesSIIV30").CustomerCheck("K001", "wang", "wa_w2_check"));
             DataTable rows = TestDb.Rows("wa_w2_check", "select clientcode, modifyUserName, RecentlyModifiedBy, CheckTime from T_Customer order by clientcode");
             Assert.Equal("zhang", rows.Rows[0]["modifyUserName"]);
             Assert.Equal("wang", rows.Rows[0]["RecentlyModifiedBy"]);
@@ -65,7 +65,7 @@ namespace DBUtility.Tests
                 "insert into OttypeTopO values (0, 'B02', N'华东分部', 'HDFB')",
                 "insert into OttypeTopO values (0, 'B01', N'总部', 'ZB')",
                 "insert into OttypeTopO values (1, 'B03', N'上海门店', 'SHMD')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV54");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesSIIV54");
 
             DataTable top = edition.GetBranch("", "", 10, 0, "", "wa_w4_branch");
             Assert.Equal(new[] { "B01", "B02" }, top.Rows.Cast<DataRow>().Select(r => (string)r["OCode"]).OrderBy(c => c).ToArray());
@@ -79,7 +79,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("wa_w5_group",
                 "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesSIIV80");
 
             Assert.True(edition.AddPtypeGroup("G01", "饮料", "夏季", "wa_w5_group"));
             DataRow row = TestDb.Rows("wa_w5_group", "select PtypeCode, PtypeName, SupportPlatform, Comment from Belrator_PtypeGroup").Rows[0];
@@ -97,7 +97,7 @@ namespace DBUtility.Tests
                 "insert into ptypeNub (numon, numone, BillNbr) values ('C1', 'P1', 'N001')",
                 "insert into ptypeNub (numon, numone, BillNbr) values ('C1', '', 'N002')",
                 "insert into ptypeNub (numon, numone, BillNbr) values ('C2', 'P1', 'N003')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV85");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesSIIV85");
 
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "12", "", "prepare", "P1", "wa_w6_alarm"));
             Assert.Equal(1, edition.UpdatePtypeAlarmSetValue("C1", "3", "", "takestock", "P1", "wa_w6_alarm"));
@@ -117,7 +117,7 @@ namespace DBUtility.Tests
                 "create table SYS_SETCOMBO (ID nvarchar(20), SORT nvarchar(10))",
                 "insert into SYS_SETCOMBO values ('P1', '2')",
                 "insert into SYS_SETCOMBO values ('P2', '1')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesSIIV87");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesSIIV87");
 
             Assert.True(edition.PricePrioritySetMove("P1", "2", "P2", "1", "wa_w8_priority"));
             DataTable rows = TestDb.Rows("wa_w8_priority", "select ID, SORT from SYS_SETCOMBO order by ID");
@@ -139,7 +139,7 @@ namespace DBUtility.Tests
                 "create table ppropbill (billno nvarchar(20), deleted int)",
                 "insert into ppropbill values ('B1', 1)",
                 "insert into ppropbill values ('B2', 0)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesVariant66");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesVariant66");
 
             Assert.True(edition.CopyHttpbill("10000,全部", "B1", "wa_w10_http"));
             DataRow copied = TestDb.Rows("wa_w10_http", "select Billnumberid, Cbycustomeid from Http_BTname").Rows.Cast<DataRow>().Single();
@@ -159,7 +159,7 @@ namespace DBUtility.Tests
                 "insert into tb_promotype (ptypeid, Ptypename, Strdate, enddate, adddate) values ('P2', N'雪碧', '2024-03-01', '2024-03-31', '2024-02-21')");
             int counts = 0;
 
-            DataTable rows = WaDb.Edition("WebEditionQueriesVariant81").GetPromoGive("P1", "2024-01-01", "", "", "", 10, 1, ref counts, "wa_w11_promo");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionQueriesVariant81").GetPromoGive("P1", "2024-01-01", "", "", "", 10, 1, ref counts, "wa_w11_promo");
 
             Assert.Equal(1, counts);
             Assert.Equal("可乐", rows.Rows.Cast<DataRow>().Single()["Ptypename"]);
@@ -176,7 +176,7 @@ namespace DBUtility.Tests
                 "insert into Promo_BillNum values ('CX0004', 'false', '1')",
                 "insert into Promo_BillNum values ('CX0009', 'false', '2')");
 
-            DataTable max = WaDb.Edition("WebEditionQueriesVariant90").GetMaxBIllcode("1", "wa_w12_code");
+            DataTable max = WebEditionDataAccessDb.Edition("WebEditionQueriesVariant90").GetMaxBIllcode("1", "wa_w12_code");
 
             Assert.Equal("CX0004", max.Rows.Cast<DataRow>().Single()["BillCode"]);
         }
@@ -189,7 +189,7 @@ namespace DBUtility.Tests
                 "create table CA_Setting (id int, KaoqinWeeks nvarchar(20), KaoqinBeginTime nvarchar(10), KaoqinEndTime nvarchar(10), KaoqinLAteTime nvarchar(10), KaoqinLAteTime2 nvarchar(10), KaoqinoverTime nvarchar(10), KaoqinoverTime2 nvarchar(10), Kaoqincompanyaddress nvarchar(50), kaoqincompanylat nvarchar(50), UpdateTime nvarchar(30), Kaoqinrange nvarchar(10), ifPhoto nvarchar(5), latitudeLongitude nvarchar(50))",
                 "insert into CA_Setting (id, KaoqinWeeks) values (1, '1,2,3')");
 
-            Assert.True(WaDb.Edition("WebEditionQueriesVariant93").SaveAttendanceData("1,2,3,4,5", "08:30", "17:30", "5", "30", "18:00", "21:00", "人民路1号", "31.2,121.4", "500", "1", "wa_w14_setting"));
+            Assert.True(WebEditionDataAccessDb.Edition("WebEditionQueriesVariant93").SaveAttendanceData("1,2,3,4,5", "08:30", "17:30", "5", "30", "18:00", "21:00", "人民路1号", "31.2,121.4", "500", "1", "wa_w14_setting"));
 
             DataRow row = TestDb.Rows("wa_w14_setting", "select * from CA_Setting").Rows.Cast<DataRow>().Single();
             Assert.Equal("1,2,3,4,5", row["KaoqinWeeks"]);
@@ -209,7 +209,7 @@ namespace DBUtility.Tests
                 "insert into Wl_Employee (id, ename, realname, pwd, loginname) values (5, 'admin', N'管理员', '000', 'admin')");
             string fullName = "";
 
-            int count = WaDb.Edition("FZBANV55").PLImportEmploee("wa_w19_import", ref fullName, "张三,1001");
+            int count = WebEditionDataAccessDb.Edition("FZBANV55").PLImportEmploee("wa_w19_import", ref fullName, "张三,1001");
 
             Assert.Equal(1, count);
             Assert.Equal("张三", fullName);
@@ -223,7 +223,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("wa_w22_price",
                 "create table Wl_TypePricelimitusers (etypeid nvarchar(20), pricetypeid nvarchar(20), name nvarchar(20))");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesVariant96");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesVariant96");
 
             Assert.Equal(1, edition.UpdateRALMEVELPriceRights("E1", "PT1", "零售价", "add", "wa_w22_price"));
             Assert.Equal(1, edition.UpdateRALMEVELPriceRights("E1", "PT2", "批发价", "add", "wa_w22_price"));
@@ -242,7 +242,7 @@ namespace DBUtility.Tests
                 "insert into Belrator_UserLimitGroupSet values ('L1', 'cost', '0')",
                 "insert into Belrator_UserLimitGroupSet values ('L2', 'price', '0')");
 
-            Assert.True(WaDb.Edition("FZBANV30").UpdateLimitGroupSetList("1", "L1", "price,stock", "wa_w23_limit"));
+            Assert.True(WebEditionDataAccessDb.Edition("FZBANV30").UpdateLimitGroupSetList("1", "L1", "price,stock", "wa_w23_limit"));
 
             DataTable rows = TestDb.Rows("wa_w23_limit", "select LimitId, LimitType from Belrator_UserLimitGroupSet where LimitValue = '1' order by LimitType");
             Assert.Equal(new[] { "L1:price", "L1:stock" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
@@ -257,7 +257,7 @@ namespace DBUtility.Tests
                 "create table nt_notice (id int, noticeType nvarchar(10), imagebytes nvarchar(50), dbegin nvarchar(30), dend nvarchar(30), cname nvarchar(50), cmemo nvarchar(200), deleted int)",
                 "insert into nt_notice (id, cname, deleted) values (1, N'五一放假', 1)",
                 "insert into nt_notice (id, cname, deleted) values (2, N'旧公告', 0)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionQueriesPJ55");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionQueriesPJ55");
 
             Assert.Equal(1, edition.NewNotice("N1", "五一放假", "2024-05-01", "2024-05-05", "2024-04-28", "放假五天", "admin", "", "wa_w24_notice"));
             DataRow stored = TestDb.Rows("wa_w24_notice", "select noticeid, name, title, content from Notice").Rows[0];
@@ -273,7 +273,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("wa_w25_tags",
                 "create table Tb_ClassInfo (nub nvarchar(20), classname nvarchar(50), FComment nvarchar(50), fiscode nvarchar(5), lb int, ffgw nvarchar(30), iorder int, isview int, state int, times datetime, introduction nvarchar(50), levelnub int)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess");
 
             Assert.Equal(1, edition.UpdateTags("0", "T1", "新品", "", "wa_w25_tags"));
             Assert.Equal(1, edition.UpdateTags("1", "T1", "热销", "夏季", "wa_w25_tags"));
@@ -290,7 +290,7 @@ namespace DBUtility.Tests
                 "create table Zendemex_User (fullname nvarchar(20), loginname nvarchar(20), usercode nvarchar(20))",
                 "insert into Zendemex_User values (N'张三', 'zs', 'U1')",
                 "insert into Zendemex_User values (N'李四', 'ls', 'U2')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess");
 
             Assert.Equal(2, edition.GetCollectionInfoList("", "", "", "wa_w25_collect").Rows.Count);
             Assert.Equal("U2", edition.GetCollectionInfoList("", "ls", "", "wa_w25_collect").Rows.Cast<DataRow>().Single()["usercode"]);
@@ -306,7 +306,7 @@ namespace DBUtility.Tests
             source.Columns.Add("Mark");
             source.Rows.Add("E1", "01", "1");
 
-            DataTable pivot = WaDb.Edition("WebEditionDataAccess").GetCrossTable(source, "Emp", "Day", "Mark");
+            DataTable pivot = WebEditionDataAccessDb.Edition("WebEditionDataAccess").GetCrossTable(source, "Emp", "Day", "Mark");
 
             Assert.Empty(pivot.Columns);
             Assert.Empty(pivot.Rows);
@@ -326,7 +326,7 @@ namespace DBUtility.Tests
                 "insert into base_customer values (2, N'华润万家', 5)",
                 "insert into base_customer values (3, N'大润发', 6)",
                 "insert into base_customer values (4, N'华夏商场', 6)");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess80");
 
             DataTable first = edition.GetCustomer("", 10, 1, "5", "wa_w1_customer");
             Assert.Equal(new[] { 2, 1 }, first.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["cp_id"])).ToArray());
@@ -344,7 +344,7 @@ namespace DBUtility.Tests
                 "insert into base_customer values (1, N'华联超市', 5)",
                 "insert into base_customer values (3, N'大润发', 6)",
                 "insert into base_customer values (4, N'华夏商场', 6)");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess80");
 
             Assert.Equal(2, edition.GetCustomerCount("华", "5", "wa_w1_rules"));
             Assert.Equal(0, edition.GetCustomerCount("", "x5", "wa_w1_rules"));
@@ -358,7 +358,7 @@ namespace DBUtility.Tests
             TestDb.Run("wa_w2_trade",
                 "create table vip_customer_class (Cla_ID int identity(1,1), cla_name nvarchar(50), Cla_State int default 0)",
                 "insert into vip_customer_class (cla_name, Cla_State) values (N'批发', 1)");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess90");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess90");
 
             Assert.True(edition.AddTrade("零售", "wa_w2_trade"));
             Assert.False(edition.AddTrade("零售", "wa_w2_trade"));
@@ -378,7 +378,7 @@ namespace DBUtility.Tests
                 "insert into CallPlanningDetail values ('B1', 'C2', 2)",
                 "insert into CallPlanningDetail values ('B2', 'C1', 1)");
 
-            Assert.Equal(2, WaDb.Edition("AltPhotoEditionAccess80").UpOrDown("B1", 2, "C2", "C1", "up", "wa_w3_route"));
+            Assert.Equal(2, WebEditionDataAccessDb.Edition("AltPhotoEditionAccess80").UpOrDown("B1", 2, "C2", "C1", "up", "wa_w3_route"));
 
             DataTable rows = TestDb.Rows("wa_w3_route", "select billid, customerid, sort from CallPlanningDetail order by billid, sort");
             Assert.Equal(new[] { "B1:C2:1", "B1:C1:2", "B2:C1:1" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]).ToArray());
@@ -400,7 +400,7 @@ namespace DBUtility.Tests
                 "insert into View_errcode values (3, 'T2', '2024-03-02', 'C2', 'E1')",
                 "insert into jxc_ptype (id, TypeID, ptypename, stocknum, UnitID) values (4, 'T3', N'芬达', 6, 9)");
 
-            DataTable rows = WaDb.Edition("AltPhotoEditionAccess90").GetExcelPtypeStock("", "", "", "", "wa_w7_stock");
+            DataTable rows = WebEditionDataAccessDb.Edition("AltPhotoEditionAccess90").GetExcelPtypeStock("", "", "", "", "wa_w7_stock");
 
             Assert.Equal(new[] { "T1:7", "T2:5" }, rows.Rows.Cast<DataRow>().Select(r => r["xtypeid"] + ":" + r["stocknum"]).OrderBy(s => s).ToArray());
             Assert.Equal("可口可乐", rows.Rows[0]["brandName"]);
@@ -424,7 +424,7 @@ namespace DBUtility.Tests
                 "create table Employee (EmpID int, EName nvarchar(20))",
                 "insert into Employee values (7, N'王五')");
 
-            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetSaleReportPriceDetail("XS-1", "wa_w8_detail");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionDataAccess2").GetSaleReportPriceDetail("XS-1", "wa_w8_detail");
 
             DataRow row = rows.Rows.Cast<DataRow>().Single();
             Assert.Equal("可乐", row["TypeName"]);
@@ -442,7 +442,7 @@ namespace DBUtility.Tests
                 "insert into bi_Customer_Survey values (1, 5, N'华联超市', 11)",
                 "insert into bi_Customer_Survey values (2, 5, N'华润万家', 12)",
                 "insert into bi_Customer_Survey values (3, 6, N'大润发', 13)");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess80");
             int count = 0;
 
             DataTable rows = edition.GetData("5", "", "", 10, 0, ref count, "wa_w9_survey");
@@ -464,7 +464,7 @@ namespace DBUtility.Tests
                 "insert into btype (id, CustomerName) values ('C1', N'华联')",
                 "create table employees (cid nvarchar(20), pid nvarchar(20), dh nvarchar(20), excetionid nvarchar(20))");
 
-            Assert.True(WaDb.Edition("PhotoEditionAccess90").PLTJData("C1", "wa_w13_push"));
+            Assert.True(WebEditionDataAccessDb.Edition("PhotoEditionAccess90").PLTJData("C1", "wa_w13_push"));
 
             DataRow customer = TestDb.Rows("wa_w13_push", "select CustomerName, CellPhone, Adress from btype").Rows[0];
             Assert.Equal(new object[] { "华联超市", "13800000000", "人民路1号" }, customer.ItemArray);
@@ -478,7 +478,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("wa_w14_attendance",
                 "create table attendance (F_Id nvarchar(50), F_Weeks nvarchar(20), F_BeginTime nvarchar(10), F_EndTime nvarchar(10), F_LaterTime nvarchar(10), F_LaterTime2 nvarchar(10), F_OverTime nvarchar(10), F_OverTime2 nvarchar(10), F_CompanyAddress nvarchar(50), F_CompanyLat nvarchar(50), F_Range nvarchar(10), F_LastModifyTime nvarchar(30), F_If_photo nvarchar(5))");
-            BaseWEBEditionName edition = WaDb.Edition("AltPhotoEditionAccess80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("AltPhotoEditionAccess80");
 
             Assert.True(edition.SaveAttendanceData("1,2,3", "08:30", "17:30", "5", "30", "18:00", "21:00", "人民路1号", "31.2,121.4", "500", "1", "wa_w14_attendance"));
             Assert.True(edition.SaveAttendanceData("1,2,3,4,5", "09:00", "18:00", "5", "30", "18:30", "21:00", "人民路1号", "31.2,121.4", "300", "0", "wa_w14_attendance"));
@@ -495,7 +495,7 @@ namespace DBUtility.Tests
                 "create table T_Holiday (KaoqinDate nvarchar(20), [type] nvarchar(10), addtime nvarchar(30))",
                 "create table t_attendancejiari (jiari datetime, fxrq nvarchar(20))",
                 "insert into t_attendancejiari values ('2024-05-01', 'x')");
-            BaseWEBEditionName edition = WaDb.Edition("AltPhotoEditionAccess90");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("AltPhotoEditionAccess90");
 
             Assert.Equal(1, edition.SaveHoliday("2024-05-01", "0", "wa_w15_holiday"));
             edition.SaveHoliday("2024-05-01", "0", "wa_w15_holiday");
@@ -517,7 +517,7 @@ namespace DBUtility.Tests
                 "insert into V_userspectype values (4, 1013, 'U1', '2024-03-07', 'N4')");
             int count = 0;
 
-            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetCallPlanningList(1, 10, ref count, "U1", "", "", "wa_w16_plan");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionDataAccess2").GetCallPlanningList(1, 10, ref count, "U1", "", "", "wa_w16_plan");
 
             Assert.Equal(2, count);
             Assert.Equal(new[] { 2, 1 }, rows.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["id"])).ToArray());
@@ -533,7 +533,7 @@ namespace DBUtility.Tests
                 "insert into ST_ImgType values (0, 'IMG12', N'陈列', 'WudiTable', 0, 0)",
                 "insert into ST_ImgType values (0, 'IMG99', N'虚拟', 'WudiTable', 1, 0)");
 
-            Assert.True(WaDb.Edition("PhotoEditionAccess80").AddImgType("门头照", "wa_w17_imgtype"));
+            Assert.True(WebEditionDataAccessDb.Edition("PhotoEditionAccess80").AddImgType("门头照", "wa_w17_imgtype"));
 
             Assert.Equal("IMG13", TestDb.Rows("wa_w17_imgtype", "select Number from ST_ImgType where TypeName = '门头照'").Rows[0][0]);
         }
@@ -547,7 +547,7 @@ namespace DBUtility.Tests
                 "insert into Picture values ('2.0401.01', 'wa_w18_logo1.png')",
                 "insert into Picture values ('2.0401.01', 'wa_w18_logo2.png')",
                 "insert into Picture values ('1.01', 'other.png')");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess90");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess90");
 
             Assert.True(edition.LoadMainImage("wa_w18_logo", 1));
             Assert.Equal(new[] { "wa_w18_logo2.png", "other.png" }, TestDb.Rows("wa_w18_logo", "select path from Picture").Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray());
@@ -564,7 +564,7 @@ namespace DBUtility.Tests
                 "create table ixledex_attendance (F_LoginId nvarchar(20), F_UserName nvarchar(20))",
                 "insert into ixledex_attendance values ('zs', N'张三')");
 
-            DataRow row = WaDb.Edition("AltPhotoEditionAccess80").GetPersonList("wa_w19_person").Rows.Cast<DataRow>().Single();
+            DataRow row = WebEditionDataAccessDb.Edition("AltPhotoEditionAccess80").GetPersonList("wa_w19_person").Rows.Cast<DataRow>().Single();
 
             Assert.Equal(new object[] { "zs", "张三" }, row.ItemArray);
         }
@@ -578,7 +578,7 @@ namespace DBUtility.Tests
                 "insert into PELTEZA_ClientInfo (uniqueid, Deleted, virname, Company) values ('U1', 0, 'shop', N'华联')",
                 "create table RALMEVEL_USER_REGSTER (cusercode nvarchar(20))",
                 "insert into RALMEVEL_USER_REGSTER values ('ifnot')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.True(edition.UpdateRegisterData("1", "U1", "PC9", "K9", "别家", "", "", "", "", "5", "", "", "shop", "wa_w20_register"));
             Assert.Equal("华联", TestDb.Rows("wa_w20_register", "select Company from PELTEZA_ClientInfo").Rows[0][0]);
@@ -598,7 +598,7 @@ namespace DBUtility.Tests
                 "create table Eg_Enterprise (LoginId nvarchar(20), IsStop int, Handle_Value nvarchar(20))",
                 "insert into Eg_Enterprise values ('d1', 0, '0')",
                 "insert into Eg_Enterprise values ('d2', 0, '0')");
-            BaseWEBEditionName edition = WaDb.Edition("AltPhotoEditionAccess90");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("AltPhotoEditionAccess90");
 
             Assert.Equal(1, edition.DealerIsStop("d1", "true", "wa_w21_dealer"));
             Assert.Equal(1, edition.DealerLoginSet("d1", "true", "wa_w21_dealer"));
@@ -615,7 +615,7 @@ namespace DBUtility.Tests
                 "create table pggr (ptypeid int)",
                 "insert into pggr values (5)",
                 "insert into pggr values (6)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.Equal(1, edition.DelCollection("5", "wa_w25_delete"));
             Assert.Throws<ArgumentException>(() => edition.DelCollection("6 or 1=1", "wa_w25_delete"));
@@ -630,7 +630,7 @@ namespace DBUtility.Tests
                 "create table T_TableName (num nvarchar(10), Sort int)",
                 "insert into T_TableName values ('A', 2)",
                 "insert into T_TableName values ('B', 1)");
-            BaseWEBEditionName edition = WaDb.Edition("PhotoEditionAccess80");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("PhotoEditionAccess80");
 
             Assert.True(edition.TabSetMove("A", "2", "B", "1", "wa_w26_tabs"));
             Assert.Equal(new[] { "A:1", "B:2" }, TestDb.Rows("wa_w26_tabs", "select num, Sort from T_TableName order by num").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
@@ -646,7 +646,7 @@ namespace DBUtility.Tests
                 "insert into Setting_Sys (DefaultStock, UsePriceTrack) values ('S0', '0')",
                 "create table ConfigurationTable (ItemEN nvarchar(20), ItemValue nvarchar(10))",
                 "insert into ConfigurationTable values ('HouseOpen', 'True')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.True(edition.SaveUserConfiguration("S1", "", "", "", "P2", "", "", "", "wa_w26_config"));
 
@@ -667,7 +667,7 @@ namespace DBUtility.Tests
             source.Rows.Add("E1", "02", "0");
             source.Rows.Add("E2", "01", "1");
 
-            DataTable pivot = WaDb.Edition("PhotoEditionAccess90").GetCrossTable(source, "Emp", "Day", "Mark");
+            DataTable pivot = WebEditionDataAccessDb.Edition("PhotoEditionAccess90").GetCrossTable(source, "Emp", "Day", "Mark");
 
             Assert.Equal(new[] { "Emp", "01", "02" }, pivot.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
             Assert.Equal(new object[] { "E1", "1", "0" }, pivot.Rows[0].ItemArray);
@@ -681,7 +681,7 @@ namespace DBUtility.Tests
     /// ERPV3DravoZo90.3), where they are in the other editions.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionSameFaultsB
+    public class WebEditionNoticeUserAndImportFaults
     {
         // As SyraNixV81.2: the time a notice is sent is kept on the 24-hour clock (a run
         // between 13:00 and 00:59 shows a 12-hour time twelve hours off)
@@ -692,7 +692,7 @@ namespace DBUtility.Tests
                 "create table Notice (noticeid nvarchar(10), name nvarchar(20), createtime nvarchar(30), begindate nvarchar(30), enddate nvarchar(30), title nvarchar(20), content nvarchar(50), NoticeImage nvarchar(50), submittime nvarchar(30), Remark nvarchar(10))");
 
             DateTime before = DateTime.Now;
-            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess").NewNotice("N1", "t", "2026-01-01", "2026-01-31", "2026-01-01", "c", "zhang", "", "wsb_notice"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("WebEditionDataAccess").NewNotice("N1", "t", "2026-01-01", "2026-01-31", "2026-01-01", "c", "zhang", "", "wsb_notice"));
 
             DateTime submit = DateTime.Parse(TestDb.Rows("wsb_notice", "select submittime from Notice").Rows[0][0].ToString());
             Assert.InRange(submit, before.AddSeconds(-1), DateTime.Now.AddSeconds(1));
@@ -708,7 +708,7 @@ namespace DBUtility.Tests
                 "create table InterfacePermissionInfoM (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))",
                 "create table InterfacePermissionInfoP (sysid int, Identification nvarchar(5), RDept nvarchar(5), WDept nvarchar(5), Account nvarchar(20), StartTime nvarchar(30), EndTime nvarchar(30), Creator nvarchar(20), CreateTime nvarchar(30), ModeFlag nvarchar(5), FuncID nvarchar(5), DispSeq int, Memo nvarchar(5), Type nvarchar(5), VIID nvarchar(5), AppList nvarchar(5), PLProdLst nvarchar(5), Pricing nvarchar(5), Enable nvarchar(5), SecLevel nvarchar(5))");
 
-            WaDb.Edition("WebEditionRepository").NewOrUpdateUser("1", 1, "zhang", "张三", "pw", "A01,G01", "1", "memo", "wsb_newuser");
+            WebEditionDataAccessDb.Edition("WebEditionRepository").NewOrUpdateUser("1", 1, "zhang", "张三", "pw", "A01,G01", "1", "memo", "wsb_newuser");
 
             DataRow user = TestDb.Rows("wsb_newuser", "select Account, accessory2, aXX0107, Equipment, Password, Comment from ooutsysuserp").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "zhang", "张三", "A01", "G01", "pw", "memo" }, user.ItemArray);
@@ -725,7 +725,7 @@ namespace DBUtility.Tests
                 "create table FastSetRightsGroup (AccountID nvarchar(10), AddTime nvarchar(30))");
             string fullName = "";
 
-            Assert.Equal(2, WaDb.Edition("SyraNixV81").PLImportEmploee("wsb_import_syra", ref fullName, "1,一部;3,三部"));
+            Assert.Equal(2, WebEditionDataAccessDb.Edition("SyraNixV81").PLImportEmploee("wsb_import_syra", ref fullName, "1,一部;3,三部"));
             Assert.Equal(new[] { "1", "3" }, TestDb.Column(TestDb.Rows("wsb_import_syra", "select guid from SZXMTUser order by guid"), "guid"));
 
             TestDb.Run("wsb_import_repo",
@@ -734,7 +734,7 @@ namespace DBUtility.Tests
                 "create table vipuserrelation (user_id nvarchar(10), empl_id nvarchar(10))");
             fullName = "";
 
-            Assert.Equal(2, WaDb.Edition("WebEditionRepository").PLImportEmploee("wsb_import_repo", ref fullName, "E1,张三;E3,王五"));
+            Assert.Equal(2, WebEditionDataAccessDb.Edition("WebEditionRepository").PLImportEmploee("wsb_import_repo", ref fullName, "E1,张三;E3,王五"));
             Assert.Equal(new[] { "E1:GA", "E2:", "E3:GA" }, TestDb.Rows("wsb_import_repo", "select id, vipleveid from employee order by id").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
     }
@@ -744,11 +744,11 @@ namespace DBUtility.Tests
     /// plain input.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionDataAccessMendsA
+    public class WebEditionDataAccessPromotionOrderAndSettingFaults
     {
         private static BaseWEBEditionName Edition
         {
-            get { return WaDb.Edition("WebEditionDataAccess"); }
+            get { return WebEditionDataAccessDb.Edition("WebEditionDataAccess"); }
         }
 
         // .11: a main picture of the database is found (the select ran as a non-query and counted none)
@@ -924,7 +924,7 @@ namespace DBUtility.Tests
     /// The mends of issue 35 to WebEditionDataAccess (.2, .7, .8): each case fails without its mend.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionDataAccessMendsB
+    public class WebEditionDataAccessImageGroupAndCheckInFaults
     {
         // .2: a copy whose relationship insert succeeds goes on to copy the images and auxiliary rows
         [Fact]
@@ -938,7 +938,7 @@ namespace DBUtility.Tests
                 "create table Tb_Auxiliary (nub nvarchar(40), ptypeid nvarchar(40), btypeid nvarchar(40), parid nvarchar(40))",
                 "insert into Tb_Auxiliary values ('A1', 'P1', 'T1', 'X1')");
 
-            Assert.Equal(3, WaDb.Edition("WebEditionDataAccess").InsertImages("T1", "g3_insertimages"));
+            Assert.Equal(3, WebEditionDataAccessDb.Edition("WebEditionDataAccess").InsertImages("T1", "g3_insertimages"));
             Assert.Equal(2, TestDb.Rows("g3_insertimages", "select nub from Tb_Images").Rows.Count);
             Assert.Equal(2, TestDb.Rows("g3_insertimages", "select nub from Tb_Auxiliary").Rows.Count);
         }
@@ -952,7 +952,7 @@ namespace DBUtility.Tests
                 "create table Tb_ClassRelationship (nub nvarchar(40), bti nvarchar(40), btypeid nvarchar(40))",
                 "create table Tb_XFTCustomerInfo (nub nvarchar(40), FAddExtent nvarchar(20), FAddLongitude nvarchar(20), times nvarchar(30), FFGW nvarchar(40))");
 
-            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess").SaveLatLong("32.04", "118.78", "C1", "g3_latlong"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("WebEditionDataAccess").SaveLatLong("32.04", "118.78", "C1", "g3_latlong"));
 
             DataRow row = TestDb.Rows("g3_latlong", "select FAddExtent, FAddLongitude from Tb_XFTCustomerInfo").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "32.04", "118.78" }, row.ItemArray);
@@ -968,7 +968,7 @@ namespace DBUtility.Tests
                 "create table Belrator_PtypeGroup (PtypeId int, PtypeCode nvarchar(10), PtypeName nvarchar(20), CreateTime nvarchar(30), Comment nvarchar(20))",
                 "insert into Belrator_PtypeGroup values (1, 'G01', N'饮料', '2024-01-01', '')",
                 "create table t_App (CommodityBType nvarchar(10), CommodityMnemonicCode nvarchar(10))");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess");
             int count = 0;
 
             Assert.Equal(new[] { "C3", "C2" }, TestDb.Column(edition.GetPtypeGroupSet("G01", 2, 0, ref count, "g3_groupset"), "commodityBtypeid"));
@@ -983,7 +983,7 @@ namespace DBUtility.Tests
             TestDb.Run("g3_editcheck",
                 "create table Belrator_PtypeGroup (PtypeId int identity(1,1), PtypeCode nvarchar(20), PtypeName nvarchar(50), SupportPlatform nvarchar(10), Comment nvarchar(100), CreateTime nvarchar(40))",
                 "insert into Belrator_PtypeGroup (PtypeCode, PtypeName) values ('G01', N'饮料'), ('G02', N'零食')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess");
 
             Assert.False(edition.EditCheckPtypeCode("1", "G01", "果汁", "g3_editcheck"));
             Assert.True(edition.EditCheckPtypeCode("1", "G02", "果汁", "g3_editcheck"));
@@ -1000,7 +1000,7 @@ namespace DBUtility.Tests
                 "insert into SYS_LOGIN values (1, 'u1', 'zhang', '0'), (2, 'u2', 'li', '0'), (3, 'u3', 'wang', '0')");
             int count = 0;
 
-            DataTable rows = WaDb.Edition("WebEditionDataAccess").GetNewAutoCheckInPersonList(1, 10, ref count, " and weeks like '%1%'", "g3_autocheckin");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionDataAccess").GetNewAutoCheckInPersonList(1, 10, ref count, " and weeks like '%1%'", "g3_autocheckin");
 
             Assert.Equal(2, count);
             Assert.Equal(new[] { "u1", "u3" }, TestDb.Column(rows, "LOGINID"));
@@ -1014,7 +1014,7 @@ namespace DBUtility.Tests
                 "create table SYS_MENU (name nvarchar(20), description nvarchar(20), [value] nvarchar(20), SYS_SYSTEM nvarchar(5), GLOBALMENU nvarchar(5))",
                 "insert into SYS_MENU values ('house', null, '1', '1', '1'), ('other', 'x', '2', '1', '0')");
 
-            DataRow row = WaDb.Edition("WebEditionDataAccess").GetAlertUserConfiguration("g3_alertconfig").Rows.Cast<DataRow>().Single();
+            DataRow row = WebEditionDataAccessDb.Edition("WebEditionDataAccess").GetAlertUserConfiguration("g3_alertconfig").Rows.Cast<DataRow>().Single();
 
             Assert.Equal(new object[] { "house", " " }, new[] { row["name"], row["description"] });
         }
@@ -1025,7 +1025,7 @@ namespace DBUtility.Tests
     /// the input its fault names.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionDataAccess2MendsA
+    public class WebEditionDataAccess2ListAndCountFaults
     {
         // 2.10: the chosen category names, and no other category without a stopflag, are added
         [Fact]
@@ -1038,7 +1038,7 @@ namespace DBUtility.Tests
                 "insert into LodeType values (3, N'批发', NULL)",
                 "create table Customer_Lode (LodeID nvarchar(10), CustomerID nvarchar(10), Employee nvarchar(20), MadeDate nvarchar(30), SortID int)");
 
-            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess2").GetAreaSelectoneByLode("'超市'", "u1", "10", "g4_lode_select"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("WebEditionDataAccess2").GetAreaSelectoneByLode("'超市'", "u1", "10", "g4_lode_select"));
 
             Assert.Equal(new[] { "1" }, TestDb.Column(TestDb.Rows("g4_lode_select", "select LodeID from Customer_Lode"), "LodeID"));
         }
@@ -1057,7 +1057,7 @@ namespace DBUtility.Tests
                 "insert into BelratorUserRight values (5, 'u2', 'u2', 0)",
                 "create table seniormanpower (loginid nvarchar(10), realname nvarchar(20))",
                 "insert into seniormanpower values ('u1', N'张三')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
             int count = 0;
 
             DataTable first = edition.GetBelratorUserRight(0, 2, ref count, "u1", "g4_userright");
@@ -1078,7 +1078,7 @@ namespace DBUtility.Tests
                 "create table CallPlanningDetail (billid nvarchar(10), customerid nvarchar(10))",
                 "insert into CallPlanningDetail values ('B1', 'C1'), ('B1', 'C2'), ('B2', 'C1')");
 
-            WaDb.Edition("WebEditionDataAccess2").DelCallPlanning("B1", "g4_delplan");
+            WebEditionDataAccessDb.Edition("WebEditionDataAccess2").DelCallPlanning("B1", "g4_delplan");
 
             Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g4_delplan", "select billid from CallPlanning"), "billid"));
             Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g4_delplan", "select billid from CallPlanningDetail"), "billid"));
@@ -1095,7 +1095,7 @@ namespace DBUtility.Tests
                 "insert into Branch values ('1', N'东区店', '', '0')",
                 "insert into Branch values ('2', N'西区店', '', '0')",
                 "insert into Branch values ('3', N'东城店', '', '1')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.Equal(new[] { "1", "2", "3" }, TestDb.Column(edition.GetStore("3", "", 10, 0, "", "g4_store"), "DepartmentId"));
             Assert.Equal(new[] { "1" }, TestDb.Column(edition.GetStore("3", "东", 10, 0, "1", "g4_store"), "DepartmentId"));
@@ -1111,7 +1111,7 @@ namespace DBUtility.Tests
                 "insert into Branch values ('1', '0'), ('2', '0'), ('3', '1')",
                 "create table Department (DepartmentId nvarchar(10), ParentId nvarchar(10))",
                 "insert into Department values ('1', '0'), ('2', '1')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.Equal(2, edition.GetStoreCountBack("0", "g4_storeback"));
             Assert.Equal(1, edition.GetBranchCountBack("0", "g4_storeback"));
@@ -1129,7 +1129,7 @@ namespace DBUtility.Tests
                 "create table Branch (DepartmentId nvarchar(10), DepartmentShortName nvarchar(20))",
                 "insert into Branch values ('1', N'东区店'), ('2', N'西区店')");
 
-            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetEmployeeList("2", "张三", "1", "g4_employees");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionDataAccess2").GetEmployeeList("2", "张三", "1", "g4_employees");
 
             Assert.Equal(new[] { "E1" }, TestDb.Column(rows, "EmplId"));
         }
@@ -1147,7 +1147,7 @@ namespace DBUtility.Tests
                 "create table map_Department_Employee (employee nvarchar(10), DBName nvarchar(10), Department nvarchar(20))");
             int count = 0;
 
-            DataTable rows = WaDb.Edition("WebEditionDataAccess2").GetAttendanceList("2024-05-01", "2024-05-31", "", "", 10, 0, ref count, "g4_attendance");
+            DataTable rows = WebEditionDataAccessDb.Edition("WebEditionDataAccess2").GetAttendanceList("2024-05-01", "2024-05-31", "", "", 10, 0, ref count, "g4_attendance");
 
             Assert.Equal(new[] { "A" }, TestDb.Column(rows, "ic"));
             Assert.Equal(1, count);
@@ -1164,7 +1164,7 @@ namespace DBUtility.Tests
                 "insert into ST_ImgType values (0, 'IMG10', N'陈列', 'WudiTable', 0, 0)");
             TestDb.Run("g4_imgtype_empty",
                 "create table ST_ImgType (ISTATE int, Number nvarchar(20), TypeName nvarchar(50), TypeTableName nvarchar(50), ISVirtual int, isstop int)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.True(edition.AddImgType("堆头", "g4_imgtype"));
             Assert.True(edition.AddImgType("堆头", "g4_imgtype_empty"));
@@ -1183,7 +1183,7 @@ namespace DBUtility.Tests
                 "insert into PELTEZA_ClientInfo values ('U1', 'shop', 0)",
                 "insert into PELTEZA_ClientInfo values ('U2', 'shop', 1)",
                 "insert into PELTEZA_ClientInfo values ('U3', 'other', 0)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.Equal(1, edition.GetUserRegisterCount("shop", "g4_register"));
             Assert.Equal(new[] { "U1" }, TestDb.Column(edition.GetDataBy("shop", "g4_register"), "uniqueid"));
@@ -1200,7 +1200,7 @@ namespace DBUtility.Tests
                 "insert into bi_aux_backcustomer values (3, '2024-05-02', N'关店', 0)",
                 "create table base_customer (cp_id int, cp_name_shortname nvarchar(20), par_id int, Cus_DelFgs int, cp_phone_people_two nvarchar(20), pastmail nvarchar(20), cp_mobile_number nvarchar(20), cp_addr nvarchar(20), cp_phone_first nvarchar(20), recd_cus_date nvarchar(20), Pastdate nvarchar(20), userNameGroup nvarchar(20))",
                 "insert into base_customer (cp_id, cp_name_shortname, par_id, Cus_DelFgs) values (1, 'a', 5, 0), (2, 'b', 5, 0), (3, 'c', 5, 0)");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionDataAccess2");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionDataAccess2");
 
             Assert.Equal(new[] { "2" }, TestDb.Column(edition.GetCustomerBack(1, 1, "5", "g4_customerback"), "cp_id"));
             Assert.Equal(new[] { "3" }, TestDb.Column(edition.GetCustomerBack(1, 2, "5", "g4_customerback"), "cp_id"));
@@ -1212,11 +1212,11 @@ namespace DBUtility.Tests
     /// with the code as it was before its mend.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionDataAccess2MendsB
+    public class WebEditionDataAccess2PromotionAndPagingFaults
     {
         private static BaseWEBEditionName Edition
         {
-            get { return WaDb.Edition("WebEditionDataAccess2"); }
+            get { return WebEditionDataAccessDb.Edition("WebEditionDataAccess2"); }
         }
 
         // the first column of each row ([SJ-PureEID]: the stand-in gives such names no spelling)
@@ -1375,9 +1375,9 @@ namespace DBUtility.Tests
     /// and the same faults beside them in those pieces.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionDataAccess2MendsC
+    public class WebEditionDataAccess2DealerRightsAndCertificateFaults
     {
-        private static BaseWEBEditionName Wa2 { get { return WaDb.Edition("WebEditionDataAccess2"); } }
+        private static BaseWEBEditionName Wa2 { get { return WebEditionDataAccessDb.Edition("WebEditionDataAccess2"); } }
 
         // 2.25: with no id list only the ParID condition is left, and its parenthesis stays
         [Fact]
@@ -1556,7 +1556,7 @@ namespace DBUtility.Tests
     /// SyraNixV81.3), where they are in the twin methods of the other editions.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionTwinFaultsC
+    public class WebEditionImageLocationAndLimitGroupFaults
     {
         // As WebEditionDataAccess: the images found are counted (a SELECT run as a non-query gives -1)
         [Fact]
@@ -1568,10 +1568,10 @@ namespace DBUtility.Tests
                 "create table Sjk_PicImage (PV_Fripartsnumber nvarchar(10), PV_Num nvarchar(10))",
                 "insert into Sjk_PicImage values ('P1', '1'), ('P2', '1')");
 
-            Assert.Equal(1, WaDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
-            Assert.Equal(0, WaDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
-            Assert.Equal(1, WaDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
-            Assert.Equal(0, WaDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
+            Assert.Equal(0, WebEditionDataAccessDb.Edition("ERPV3DravoZo90").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "1", "t4_imagesexist"));
+            Assert.Equal(0, WebEditionDataAccessDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
         }
 
         // As WebEditionDataAccess.2: SaveLatLong keeps the longitude in Manage_X and the latitude in
@@ -1582,7 +1582,7 @@ namespace DBUtility.Tests
             TestDb.Run("t4_latlong",
                 "create table Providerinformation (ProviderID nvarchar(10), Manage_X nvarchar(20), Manage_Y nvarchar(20), TDate nvarchar(20))",
                 "insert into Providerinformation values ('C2', '', '', '')");
-            BaseWEBEditionName edition = WaDb.Edition("ERPV3DravoZo90");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("ERPV3DravoZo90");
 
             Assert.Equal(1, edition.SaveLatLong("32.04", "118.78", "C1", "t4_latlong"));
             Assert.Equal(1, edition.SaveLatLong("32.05", "118.79", "C2", "t4_latlong"));
@@ -1599,7 +1599,7 @@ namespace DBUtility.Tests
                 "create table Wl_Employee (id int, RightsGroup nvarchar(10))",
                 "insert into Wl_Employee values (1001, '5'), (1002, '6')");
 
-            Assert.True(WaDb.Edition("WebEditionDataAccess").DelLimitGroup("5", "t4_dellimitgroup"));
+            Assert.True(WebEditionDataAccessDb.Edition("WebEditionDataAccess").DelLimitGroup("5", "t4_dellimitgroup"));
 
             Assert.Equal(new[] { "0", "6" }, TestDb.Column(TestDb.Rows("t4_dellimitgroup", "select RightsGroup from Wl_Employee order by id"), "RightsGroup"));
         }
@@ -1612,7 +1612,7 @@ namespace DBUtility.Tests
     /// stand-in has no catalog.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryMendsC
+    public class WebEditionRepositoryNoticeWebOrderAndPhotoFaults
     {
         private static readonly string[] PromoTables =
         {
@@ -1630,7 +1630,7 @@ namespace DBUtility.Tests
             TestDb.Run("g2_37_notice",
                 "create table Management_Dealer_Notices (NoticeID nvarchar(20), CreaterId nvarchar(20), CreateTime nvarchar(30), Begin_Date nvarchar(30), End_Date nvarchar(30), Title nvarchar(50), Content nvarchar(200), ImageBytes nvarchar(200), IsSystem int)");
 
-            Assert.Equal(1, WaDb.Edition("WebEditionRepository").NewNotice("N1", "五一放假", "2024-05-01", "2024-05-05", "2024-04-28", "放假五天", "admin", "", "g2_37_notice"));
+            Assert.Equal(1, WebEditionDataAccessDb.Edition("WebEditionRepository").NewNotice("N1", "五一放假", "2024-05-01", "2024-05-05", "2024-04-28", "放假五天", "admin", "", "g2_37_notice"));
 
             DataRow row = TestDb.Rows("g2_37_notice", "select NoticeID, CreaterId, Title, IsSystem from Management_Dealer_Notices").Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "N1", "admin", "五一放假", 1 }, row.ItemArray);
@@ -1642,7 +1642,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("g2_37_copybill", PromoTables);
             TestDb.Run("g2_37_copybill", "create table PP_Bill (STImageNumberID varchar(15), STID varchar(18), SDate nvarchar(30), LoginID nvarchar(40))");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionRepository");
 
             Assert.True(edition.CopyHttpbill("0,全部", "B1", "g2_37_copybill"));
             Assert.True(edition.CopyHttpbill("0,全部;5,饮料", "B2", "g2_37_copybill"));
@@ -1658,7 +1658,7 @@ namespace DBUtility.Tests
             TestDb.Run("g2_37_httpptype", PromoTables);
             int count = 0;
 
-            DataTable page = WaDb.Edition("WebEditionRepository").GetHttpPtype("0,全部", "B1", 10, 0, ref count, "g2_37_httpptype");
+            DataTable page = WebEditionDataAccessDb.Edition("WebEditionRepository").GetHttpPtype("0,全部", "B1", 10, 0, ref count, "g2_37_httpptype");
 
             Assert.Equal(2, count);
             Assert.Equal(new[] { "5", "7" }, TestDb.Column(page, "STID").OrderBy(s => s).ToArray());
@@ -1671,7 +1671,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("g2_37_promoclear", PromoTables);
             TestDb.Run("g2_37_promoclear", "create table Type (STID varchar(18))", "insert into Type values ('5')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionRepository");
             const string OfBill = "select STID from PP_PromoPtype where STImageNumberID = 'B2' order by STID";
 
             Assert.True(edition.SavePromoHttpPtpype("B2", "g2_37_promoclear"));
@@ -1692,7 +1692,7 @@ namespace DBUtility.Tests
                 "insert into Belrator_UpimageIn values ('I1', '800x600')",
                 "create table Belrator_Upimage (Id nvarchar(10), Belrator_UpimageID nvarchar(10), Billclass int, BillId nvarchar(10), loginid nvarchar(10), message nvarchar(100), CDImage nvarchar(150), typename nvarchar(10), ImgIn nvarchar(10), note nvarchar(50), pickingtime nvarchar(30), address nvarchar(50), flags nvarchar(10), shootingid nvarchar(10), pages int)",
                 "insert into Belrator_Upimage (Id, Belrator_UpimageID, Billclass, CDImage, typename) values ('U1', 'I1', 801, 'a.jpg', 'T1')");
-            BaseWEBEditionName edition = WaDb.Edition("WebEditionRepository");
+            BaseWEBEditionName edition = WebEditionDataAccessDb.Edition("WebEditionRepository");
             const string Staged = "select Id from Belrator_UpimageSourcedetail";
 
             edition.GetDataByCusDetail("C1", "19", "cus", "g2_37_staging");
@@ -1711,7 +1711,7 @@ namespace DBUtility.Tests
         {
             TestDb.Run("g2_37_syrapromo", "create table sysobjects (id int, name nvarchar(50))");
 
-            Assert.True(WaDb.Edition("SyraNixV81").CreateHttpPromoPtype("g2_37_syrapromo"));
+            Assert.True(WebEditionDataAccessDb.Edition("SyraNixV81").CreateHttpPromoPtype("g2_37_syrapromo"));
 
             Assert.Empty(TestDb.Rows("g2_37_syrapromo", "select * from t_httpPromoPtype").Rows);
         }

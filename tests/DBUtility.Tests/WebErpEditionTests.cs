@@ -627,7 +627,7 @@ namespace DBUtility.Tests
 
     /// <summary>Mends of ERPA8Lorlania pieces 10, 11, 13, 14 and 17 (issue 31, group g5).</summary>
     [Collection("Database")]
-    public class WeLorlaniaG5Jobs
+    public class WebErpA8LorlaniaListAndCountFaults
     {
         private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
 
@@ -747,7 +747,7 @@ namespace DBUtility.Tests
     /// ERPA8Lorlania, pieces .2 and .19 to .25: the jobs that failed or wrote the wrong rows.
     /// </summary>
     [Collection("Database")]
-    public class WeLorlaniaPartBJobs
+    public class WebErpA8LorlaniaPromotionAndRightsFaults
     {
         private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
         private static readonly ERPA8Lorlania Lorlania = (ERPA8Lorlania)A8;
@@ -895,7 +895,7 @@ namespace DBUtility.Tests
     /// ERPA8Lorlania pieces .cs, .5–.9 and .28–.33: the mended jobs a run can show.
     /// </summary>
     [Collection("Database")]
-    public class WeLorlaniaPartCJobs
+    public class WebErpA8LorlaniaCustomerAndUserFaults
     {
         private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
 
@@ -990,7 +990,7 @@ namespace DBUtility.Tests
     /// ERPV3DravoZo90 pieces .14–.17, .21, .23, .25 and .27: the mended jobs a run can show.
     /// </summary>
     [Collection("Database")]
-    public class WebErpV3DravoZo90MendsA
+    public class WebErpV3DravoZo90CallPlanningAndSettingFaults
     {
         private static readonly BaseWEBEditionName V3 = WebErpDb.Edition("ERPV3DravoZo90");
 
@@ -1116,7 +1116,7 @@ namespace DBUtility.Tests
     /// Issue 33, ERPV3DravoZo90 pieces .24, .29, .3, .30, .32, .35, .4, .7, .8, .9: the mended jobs a run can show.
     /// </summary>
     [Collection("Database")]
-    public class WebErpV3DravoZo90MendsB
+    public class WebErpV3DravoZo90PromotionRightsAndDealerFaults
     {
         private static readonly BaseWEBEditionName V3 = WebErpDb.Edition("ERPV3DravoZo90");
 
@@ -1311,7 +1311,7 @@ namespace DBUtility.Tests
     /// Issue 33, same faults as mended elsewhere that a run can show: LanriRix.2 paging (as LanriRix.7).
     /// </summary>
     [Collection("Database")]
-    public class WebEditionSameFaultsA
+    public class WebLanriRixRightsPagingFaults
     {
         private static readonly BaseWEBEditionName Lanri = WebErpDb.Edition("LanriRix");
 
@@ -1340,7 +1340,7 @@ namespace DBUtility.Tests
     /// (pieces 7, 12, 14) and BELBERIA.V13 (WebEditionRepository), on plain input.
     /// </summary>
     [Collection("Database")]
-    public class WeLorlaniaTwinFaults
+    public class WebErpA8LorlaniaCustomerAndGroupListFaults
     {
         private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
 
@@ -1400,7 +1400,7 @@ namespace DBUtility.Tests
     /// and its bill lines without a ptr row, and the customer count by part of a short code.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryMendsD
+    public class WebEditionRepositoryRightsReportAndListFaults
     {
         private static readonly BaseWEBEditionName Repo = WebErpDb.Edition("WebEditionRepository");
 

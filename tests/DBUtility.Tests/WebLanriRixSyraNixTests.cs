@@ -10,7 +10,7 @@ namespace DBUtility.Tests
     /// The web editions LanriRix and SyraNixV81 (issue 9) and the classes that take all of their
     /// behaviour from them, each created by name as the start creates them.
     /// </summary>
-    public class WcWebEditionFactory
+    public class LanriRixSyraNixFactoryTests
     {
         [Theory]
         [InlineData("LanriRix", "LanriRix")]
@@ -60,7 +60,7 @@ namespace DBUtility.Tests
     }
 
     [Collection("Database")]
-    public class WcWebEditionJobs
+    public class LanriRixSyraNixJobs
     {
         private static BaseWEBEditionName Lanri
         {
@@ -551,7 +551,7 @@ namespace DBUtility.Tests
     /// fails on the code before its mend.
     /// </summary>
     [Collection("Database")]
-    public class WcLanriRixMendsA
+    public class WebLanriRixCustomerAndAlarmFaults
     {
         private static BaseWEBEditionName Lanri
         {
@@ -710,7 +710,7 @@ namespace DBUtility.Tests
     /// was before its mend.
     /// </summary>
     [Collection("Database")]
-    public class WcLanriRixMendsB
+    public class WebLanriRixPromotionAndDealerFaults
     {
         private static LanriRix Lanri
         {
@@ -878,7 +878,7 @@ namespace DBUtility.Tests
     /// without its mend.
     /// </summary>
     [Collection("Database")]
-    public class WcLanriRixMendsC
+    public class WebLanriRixCustomerImageAndCommodityFaults
     {
         private static BaseWEBEditionName Lanri
         {
@@ -1039,7 +1039,7 @@ namespace DBUtility.Tests
     /// shown on the edition as the start creates it.
     /// </summary>
     [Collection("Database")]
-    public class WcSyraNixV81MendsA
+    public class WebSyraNixV81RouteStoreAndSearchFaults
     {
         private static BaseWEBEditionName Syra
         {
@@ -1166,7 +1166,7 @@ namespace DBUtility.Tests
     /// Mends of issue 33 in SyraNixV81 (parts 2, 18, 20, 22, 23, 24 and 25), each shown on plain input.
     /// </summary>
     [Collection("Database")]
-    public class WcSyraNixV81MendsB
+    public class WebSyraNixV81LocationCardAndPromotionFaults
     {
         private static BaseWEBEditionName Syra
         {
@@ -1392,7 +1392,7 @@ namespace DBUtility.Tests
     /// Mends of issue 35 in SyraNixV81 (parts 3, 4, 7, 8, 28, 29, 30 and the root part), each shown on plain input.
     /// </summary>
     [Collection("Database")]
-    public class WcSyraNixV81MendsC
+    public class WebSyraNixV81WebOrderRightsAndSettingFaults
     {
         private static BaseWEBEditionName Syra
         {
@@ -1598,7 +1598,7 @@ namespace DBUtility.Tests
     /// Second round of issue 35: the faults of the mended twins where they stood in LanriRix as well.
     /// </summary>
     [Collection("Database")]
-    public class WcLanriRixTwinFaults
+    public class WebLanriRixCountAndPagingFaults
     {
         private static BaseWEBEditionName Lanri
         {
@@ -1673,7 +1673,7 @@ namespace DBUtility.Tests
     /// stored in the empty slot.
     /// </summary>
     [Collection("Database")]
-    public class WebEditionRepositoryMendsE
+    public class WebEditionRepositoryCheckInAndSealFaults
     {
         private static BaseWEBEditionName Repository
         {
