@@ -561,7 +561,7 @@ namespace DBUtility.Tests
         private const string UserRegester = "create table user_Regester (Id int, Uid nvarchar(20), ParentID nvarchar(20), RegionUserId nvarchar(20), remark nvarchar(50), CreatDate datetime)";
 
         [Fact]
-        public void M1_PLImportEmploeeLeavesOutTheChosenBrands()
+        public void PLImportEmploeeLeavesOutTheChosenBrands()
         {
             TestDb.Run("wcm_plimport",
                 "create table ibrand (btypeid nvarchar(10), fullname nvarchar(20), shortname nvarchar(20), letterview nvarchar(50), archivetime nvarchar(30))",
@@ -575,7 +575,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M2_AddLimitGroupStoresTheGroupAndReportsSuccess()
+        public void AddLimitGroupStoresTheGroupAndReportsSuccess()
         {
             TestDb.Run("wcm_limitgroup",
                 "create table TLimitType (typeid int identity(1,1), typecode nvarchar(20), typename nvarchar(20), comment nvarchar(50), Type nvarchar(20), Archivetime nvarchar(30))");
@@ -588,7 +588,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M3_GetCusSignimageCountListWithoutABtypeCountsTheSignedSitesForEitherIfs()
+        public void GetCusSignimageCountListWithoutABtypeCountsTheSignedSitesForEitherIfs()
         {
             TestDb.Run("wcm_signcount",
                 "create table t_btype (FATYPEID nvarchar(10), FBILLER nvarchar(10))",
@@ -619,7 +619,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M4_GetlodecusPagesTheCustomersWithTheWhereFragment()
+        public void GetlodecusPagesTheCustomersWithTheWhereFragment()
         {
             TestDb.Run("wcm_lodecus",
                 "create table t_customer (cid nvarchar(10))",
@@ -635,7 +635,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M5_GetSimpleCustomeresListsTheChosenStores()
+        public void GetSimpleCustomeresListsTheChosenStores()
         {
             TestDb.Run("wcm_simplecus",
                 "create table dealers (customerid nvarchar(10), customername nvarchar(20), customerpk nvarchar(10), DeletionMark int, disabledmark int)",
@@ -647,7 +647,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M6_GetCustomerAddsOfTheRootListsEveryOtherRegion()
+        public void GetCustomerAddsOfTheRootListsEveryOtherRegion()
         {
             TestDb.Run("wcm_customeradds", UserRegester,
                 "insert into user_Regester values (1, '1001', '', null, N'总部', '2024-01-01'), (2, 'R1', '1001', null, N'华北', '2024-01-01'), (3, 'R2', 'R1', null, N'北京', '2024-01-01')");
@@ -658,7 +658,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M7_GetCustomerCountWithoutAParentCountsTheRowsGetCustomerLists()
+        public void GetCustomerCountWithoutAParentCountsTheRowsGetCustomerLists()
         {
             TestDb.Run("wcm_customercount", UserRegester,
                 "insert into user_Regester values (1, 'R0', '', null, N'总部', '2024-01-01'), (2, 'R9', '1002', null, N'其他', '2024-01-01'), "
@@ -671,7 +671,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M8_GetPtypeByIdReadsTheAlarmSetWithTheCustomersTime()
+        public void GetPtypeByIdReadsTheAlarmSetWithTheCustomersTime()
         {
             TestDb.Run("wcm_ptypebyid",
                 "create table Ptype_Alarm_Set (BillNumberID nvarchar(10), Type_BillNumberID nvarchar(10), OwnKindId nvarchar(10))",
@@ -686,7 +686,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M9_GetCusPtypeAlarmSetWithoutChosenProductsListsTheUnlockedOnes()
+        public void GetCusPtypeAlarmSetWithoutChosenProductsListsTheUnlockedOnes()
         {
             TestDb.Run("wcm_cusalarm",
                 "create table CusStandard (BillNumberID nvarchar(40), BTypeID nvarchar(10), CreateTime datetime)",
@@ -886,7 +886,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L8_GetModifyCustomerListWithTheNotUploadedFilterListsTheRowsNotUploaded()
+        public void GetModifyCustomerListWithTheNotUploadedFilterListsTheRowsNotUploaded()
         {
             TestDb.Run("wcc_modifylist",
                 "create table btypemodify (id_code nvarchar(20), whyl_code nvarchar(20), btype_code nvarchar(20), btype_nnme nvarchar(20), r_name nvarchar(20), tel nvarchar(20), address nvarchar(50), "
@@ -899,7 +899,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L31_DeleteImageWithOnlyATypeDeletesTheAdvertsOfThatType()
+        public void DeleteImageWithOnlyATypeDeletesTheAdvertsOfThatType()
         {
             TestDb.Run("wcc_deleteimage",
                 "create table Belrator_Publicity (PUBLICITY_ID nvarchar(10), BTYPE_ID nvarchar(10))",
@@ -911,7 +911,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L9_GetcustomerSelectCountsTheCustomersFoundByNameOrCode()
+        public void GetcustomerSelectCountsTheCustomersFoundByNameOrCode()
         {
             TestDb.Run("wcc_customercount",
                 "create table Customer (ParentId nvarchar(10), Name nvarchar(20), Code nvarchar(10), TypeCode nvarchar(10), isDelete int)",
@@ -922,7 +922,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L9_GetBackcustomerSelectCountsTheDefaultParentForAnEmptyParent()
+        public void GetBackcustomerSelectCountsTheDefaultParentForAnEmptyParent()
         {
             TestDb.Run("wcc_backcount",
                 "create table Customer (ParentId nvarchar(10), Name nvarchar(20), Code nvarchar(10), TypeCode nvarchar(10), isDelete int)",
@@ -933,7 +933,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L7_UploadImageSealsReplacesAStoredSeal()
+        public void UploadImageSealsReplacesAStoredSeal()
         {
             TestDb.Run("wcc_seal",
                 "create table Sys_SetHardDetail (Sys_Type int, DetailName nvarchar(20), [Description] nvarchar(20), DetailValue varbinary(max))",
@@ -947,7 +947,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L32_GetSaleReportPriceListFiltersByTheClient()
+        public void GetSaleReportPriceListFiltersByTheClient()
         {
             TestDb.Run("wcc_pricelist",
                 "create table ICPRICELIST (name nvarchar(20), prcList nvarchar(20), remark nvarchar(20), num nvarchar(10), [day] nvarchar(10), client nvarchar(10), creater nvarchar(10), KIS_CLASS nvarchar(50))",
@@ -961,7 +961,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L0_GetWallShowPhotoesListsTheShownPicturesOfTheTypes()
+        public void GetWallShowPhotoesListsTheShownPicturesOfTheTypes()
         {
             TestDb.Run("wcc_wallphotos",
                 "create table each_pic (p_name nvarchar(20), pic_name nvarchar(20), pic_id nvarchar(10), ptypeid int, isbz nvarchar(1), tnum int)",
@@ -973,7 +973,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L0_InsertImagesDeletesTheRowsOfEveryTable()
+        public void InsertImagesDeletesTheRowsOfEveryTable()
         {
             TestDb.Run("wcc_insertimages",
                 "create table each_otherservice (typeid int)",
@@ -990,7 +990,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L0_GetCustomersInfoCountsAndPagesTheHouse()
+        public void GetCustomersInfoCountsAndPagesTheHouse()
         {
             TestDb.Run("wcc_customersinfo",
                 "create table each_houses (p_id nvarchar(10), p_type nvarchar(10), p_name nvarchar(20), P_address nvarchar(20), P_Longitude nvarchar(10), P_Latitude nvarchar(10), share_pic_id nvarchar(10), share_intro nvarchar(10), "
@@ -1005,7 +1005,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L0_SaveStockStandardOverwritesTheTypesStandard()
+        public void SaveStockStandardOverwritesTheTypesStandard()
         {
             TestDb.Run("wcc_stockstandard", "create table Each_Stock (typeid nvarchar(10), Value1 nvarchar(10), Value2 nvarchar(10))");
 
@@ -1018,7 +1018,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void L0_GetCommoditiesInfoCountsAndPagesTheCommodities()
+        public void GetCommoditiesInfoCountsAndPagesTheCommodities()
         {
             TestDb.Run("wcc_commodities",
                 "create table each_totaldata_extensiondata (ptypeid int, typeid int, [dateTime] nvarchar(20))",
@@ -1052,7 +1052,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M11_BindingCustomersToARegionNumbersThemAfterThatRegionsOwnRows()
+        public void BindingCustomersToARegionNumbersThemAfterThatRegionsOwnRows()
         {
             TestDb.Run("wca_lodecus",
                 "create table t_btype_customers (BillID int, CustomerID nvarchar(10), localId int, CreateBy nvarchar(10), CreateDate nvarchar(30), Sort int)",
@@ -1069,7 +1069,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M13_DelNewSimpleCallPlanningRenumbersTheRestAndDropsTheEmptiedSimplePlan()
+        public void DelNewSimpleCallPlanningRenumbersTheRestAndDropsTheEmptiedSimplePlan()
         {
             TestDb.Run("wca_simpleplan",
                 "create table SphdCusTomSub (spid nvarchar(10), customerid nvarchar(10), sort nvarchar(5), discount nvarchar(5))",
@@ -1100,7 +1100,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M15_GetStoreAndItsCountSearchOnlyUnderTheParent()
+        public void GetStoreAndItsCountSearchOnlyUnderTheParent()
         {
             ShopTables("wca_storesearch");
 
@@ -1111,7 +1111,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M15_GetBranchBackListsTheTimeSegmentsLinkedToTheShop()
+        public void GetBranchBackListsTheTimeSegmentsLinkedToTheShop()
         {
             TestDb.Run("wca_branchback",
                 "create table Dis_DispatcherTimeSeg (DisPatcherTimeSegCode nvarchar(10), TimeSegName nvarchar(20), Flag int)",
@@ -1126,7 +1126,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M15_EmployeeAndUserSearchesFindTheUsersByName()
+        public void EmployeeAndUserSearchesFindTheUsersByName()
         {
             TestDb.Run("wca_usersearch",
                 "create table Sys_Op (UserCode nvarchar(10), UserName nvarchar(20), Shopcode nvarchar(10), flag int)",
@@ -1137,7 +1137,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M17_GetAttendanceStatLatOfADayGivesThatDaysRecord()
+        public void GetAttendanceStatLatOfADayGivesThatDaysRecord()
         {
             TestDb.Run("wca_statlat",
                 "create table Att_Attendance (EmployeeID nvarchar(10), dtAttendance datetime, timeWork nvarchar(10), Lat nvarchar(20), UploadPictureHairOnWork nvarchar(50), "
@@ -1152,7 +1152,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M15_LanriRixGetStoreCountSearchesUnderThePeopleType()
+        public void LanriRixGetStoreCountSearchesUnderThePeopleType()
         {
             TestDb.Run("wca_lanristore",
                 "create table BasicEmployee (ENo nvarchar(10), WName nvarchar(20), WNo nvarchar(10), ptype nvarchar(5), PlatNo int)",
@@ -1174,7 +1174,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M2_SaveLatLongSavedTwiceForANewCustomerKeepsOneRow()
+        public void SaveLatLongSavedTwiceForANewCustomerKeepsOneRow()
         {
             TestDb.Run("wcb_latlong",
                 "create table tcust (FNUM nvarchar(20), ptypeid nvarchar(20), FLongitude nvarchar(20), FLatitude nvarchar(20), ModifyTime nvarchar(30), CreateTime nvarchar(30))");
@@ -1188,7 +1188,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M2_GetAddressResolutionKeepsTheRecentAddressesOfOtherEntities()
+        public void GetAddressResolutionKeepsTheRecentAddressesOfOtherEntities()
         {
             string yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
             TestDb.Run("wcb_tracking",
@@ -1201,7 +1201,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M18_AddImgTypeGivesTheNextTwoDigitCode()
+        public void AddImgTypeGivesTheNextTwoDigitCode()
         {
             TestDb.Run("wcb_imgtype",
                 "create table ImgType (typeusercode nvarchar(10), typename nvarchar(20), isstop int, upinfostr1 nvarchar(10), upinfostr2 nvarchar(10))",
@@ -1217,7 +1217,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M20_GetContentFiltersTheRechargeBillsByNumber()
+        public void GetContentFiltersTheRechargeBillsByNumber()
         {
             TestDb.Run("wcb_content",
                 "create table stockbill (BillNumberId nvarchar(20), Type nvarchar(10), Name nvarchar(20), Remark nvarchar(20), loginid nvarchar(20), FilingTime datetime)",
@@ -1233,7 +1233,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M20_GetCustomerCardPagesFromTheNewestRecord()
+        public void GetCustomerCardPagesFromTheNewestRecord()
         {
             TestDb.Run("wcb_customercard",
                 "create table Balance (BillNumberId nvarchar(20), Type nvarchar(10), CardNumberId nvarchar(20), loginid nvarchar(20), HappenTime datetime, FilingTime datetime)",
@@ -1247,7 +1247,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M20_GetExcelCustomerCardExportsOnlyTheRecordsOfTheType()
+        public void GetExcelCustomerCardExportsOnlyTheRecordsOfTheType()
         {
             TestDb.Run("wcb_excelcard",
                 "create table Balance (CardNumberId nvarchar(20), Type nvarchar(10), Amount decimal(18,2), ObjectName nvarchar(20), plusamount decimal(18,2), PlusIntegration decimal(18,2), "
@@ -1262,7 +1262,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M22_UpdateLatitudeLongitudeSavesTheLocationInTheAttendanceSettings()
+        public void UpdateLatitudeLongitudeSavesTheLocationInTheAttendanceSettings()
         {
             TestDb.Run("wcb_lonlat",
                 "create table KaoqinSetTime (id int, longitudelatitude nvarchar(50))",
@@ -1277,7 +1277,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M23_GetPromoBtypeGivesTheSecondPageInRowOrder()
+        public void GetPromoBtypeGivesTheSecondPageInRowOrder()
         {
             TestDb.Run("wcb_promobtype",
                 "create table CusPtypeAlarmSet (btypeid nvarchar(10), type nvarchar(20))",
@@ -1294,7 +1294,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M23_TheSelectorsClearTheFlagOfTheRowsLeftOutOfTheirList()
+        public void TheSelectorsClearTheFlagOfTheRowsLeftOutOfTheirList()
         {
             TestDb.Run("wcb_selectors",
                 "create table etype (id int, Ma_id nvarchar(10), Etypeid nvarchar(10))",
@@ -1346,7 +1346,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M24_AddSavePromoGiveFillsTheBillsTablesAndCountsItsProducts()
+        public void AddSavePromoGiveFillsTheBillsTablesAndCountsItsProducts()
         {
             PromoTables("wcb_addpromo");
 
@@ -1360,7 +1360,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M24_EditSavePromoGiveTwiceKeepsOneSetOfRows()
+        public void EditSavePromoGiveTwiceKeepsOneSetOfRows()
         {
             PromoTables("wcb_editpromo");
             TestDb.Run("wcb_editpromo", "insert into PromoMactrl (BillNumberID, BillNID, Maker, IsDel) values ('PM1', 'N1', N'张三', '0')");
@@ -1376,7 +1376,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M25_QueryDayRecordsGivesTheDaysOfTheLatestBatchStartedByTheMonth()
+        public void QueryDayRecordsGivesTheDaysOfTheLatestBatchStartedByTheMonth()
         {
             TestDb.Run("wcb_daterecords",
                 "create table Att_checkmonth (start nvarchar(10), before nvarchar(10), Month nvarchar(10))",
@@ -1400,7 +1400,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M28_CopyHttpbillTakesAListThatBeginsWithAnXsItem()
+        public void CopyHttpbillTakesAListThatBeginsWithAnXsItem()
         {
             TestDb.Run("g1_copyhttpbill",
                 "create table t_httpPType (bill_ptypeid nvarchar(10))",
@@ -1413,7 +1413,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M28_IntoHttpBillFindsAnArrivalBetweenTheTwoDates()
+        public void IntoHttpBillFindsAnArrivalBetweenTheTwoDates()
         {
             TestDb.Run("g1_intohttpbill",
                 "create table T_CalendarBillArrive (Bill_NID nvarchar(10), edate nvarchar(20), IsDelete int)",
@@ -1426,7 +1426,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M29_DealersLeavingorRestoreSetsTheStatusInTheDealersDatabase()
+        public void DealersLeavingorRestoreSetsTheStatusInTheDealersDatabase()
         {
             // The dealer's tables are in the database the virtual name gives ([v<name>]).
             TestDb.Run("vg1_dealers",
@@ -1440,7 +1440,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M30_GetDataByCusDetailWritesTheNoticeOfTheOrderAndAddsTodayOnce()
+        public void GetDataByCusDetailWritesTheNoticeOfTheOrderAndAddsTodayOnce()
         {
             TestDb.Run("g1_cusdetail",
                 "create table User_OrderMain (BusinessType_Id nvarchar(10), create_time datetime, Telephone nvarchar(20))",
@@ -1465,7 +1465,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M4_TheRightsListsGiveEachTypeOnceToAUserWithSeveralRightsRows()
+        public void TheRightsListsGiveEachTypeOnceToAUserWithSeveralRightsRows()
         {
             TestDb.Run("g1_rightslists",
                 "create table tbgoodspricetype (GoodsPriceRightsTypeId int, PriceTypeName nvarchar(20), PriceTypeCode nvarchar(10), ComTypeName nvarchar(20), ComTypeCode nvarchar(10), "
@@ -1481,7 +1481,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M7_AddPtypeGroupSetInsertsTheListEvenWhenItEndsWithASemicolon()
+        public void AddPtypeGroupSetInsertsTheListEvenWhenItEndsWithASemicolon()
         {
             TestDb.Run("g1_ptypegroupset",
                 "create table PType_Group_Set (p_Zu_ID nvarchar(10), P_id nvarchar(10), p_type_id nvarchar(10), P_zucount nvarchar(10), p_Zu_P_id nvarchar(10), "
@@ -1494,7 +1494,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void M0_OpenMessageRightsGrantsAUserWhoseAuthorityFlagIs3()
+        public void OpenMessageRightsGrantsAUserWhoseAuthorityFlagIs3()
         {
             TestDb.Run("g1_openmessage",
                 "create table sal_authority2 (loginid nvarchar(10), JuRiName nvarchar(10))",
@@ -1507,7 +1507,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S3_GetRALMEVELRightsSettingGivesPagesizeRowsPerPageFromPage0()
+        public void GetRALMEVELRightsSettingGivesPagesizeRowsPerPageFromPage0()
         {
             TestDb.Run("g1_rightssetting",
                 "create table rightsGroup (guid nvarchar(10), LimitCode nvarchar(10))",
@@ -1520,7 +1520,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S3_DelLimitGroupDeletesAGroupThatNoRelationRowPointsAt()
+        public void DelLimitGroupDeletesAGroupThatNoRelationRowPointsAt()
         {
             TestDb.Run("g1_dellimitgroup",
                 "create table RightsGroup (id nvarchar(10), LimitCode nvarchar(10))",
@@ -1534,7 +1534,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S3_AddLimitGroupLinksTheDefaultRightsByTheGroupsId()
+        public void AddLimitGroupLinksTheDefaultRightsByTheGroupsId()
         {
             TestDb.Run("g1_addlimitgroup",
                 "create table RightsGroup (id int identity(1,1), LimitCode nvarchar(10), LimitName nvarchar(20), Comment nvarchar(20), AddTime nvarchar(30))",
@@ -1547,7 +1547,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S3_GetRALMEVELPriceRightsListFindsTheTypesOfTheUser()
+        public void GetRALMEVELPriceRightsListFindsTheTypesOfTheUser()
         {
             TestDb.Run("g1_pricerights",
                 "create table atype (atypeid nvarchar(10), parentid nvarchar(10), title nvarchar(20))",
@@ -1562,7 +1562,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S8_TheSignatureAndCheckInListsCountAndListTheirRows()
+        public void TheSignatureAndCheckInListsCountAndListTheirRows()
         {
             TestDb.Run("g1_signatures",
                 "create table hiddevice (icode nvarchar(10), Num nvarchar(10), recdate datetime)",
@@ -1582,7 +1582,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void S8_SaveSettingSavesTheValueOfTheSetting()
+        public void SaveSettingSavesTheValueOfTheSetting()
         {
             TestDb.Run("g1_savesetting",
                 "create table sysfrontdesk (Tpye nvarchar(10), [Values] nvarchar(10))",
@@ -1606,7 +1606,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void T1_GetContentCountsAndListsTheCustomersOfTheLogin()
+        public void GetContentCountsAndListsTheCustomersOfTheLogin()
         {
             TestDb.Run("t3_content",
                 "create table Customer (NumberId int, LoginId nvarchar(10), Company nvarchar(20), Tel nvarchar(20))",
@@ -1620,7 +1620,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void T2_GetCustomerCardCountsTheSalesOfADayWithoutACustomerGiven()
+        public void GetCustomerCardCountsTheSalesOfADayWithoutACustomerGiven()
         {
             TestDb.Run("t3_customercard",
                 "create table icsale (InterID int, CustomerNumber nvarchar(10), BillDate nvarchar(20))",
@@ -1638,7 +1638,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void T4_GetPtypeGroupSetGivesPagesizeRowsFromPage1()
+        public void GetPtypeGroupSetGivesPagesizeRowsFromPage1()
         {
             TestDb.Run("t3_ptypegroupset",
                 "create table dt_ptypegroupset (PTYPECODE nvarchar(10), PTYPENAME nvarchar(20))",
@@ -1654,7 +1654,7 @@ namespace DBUtility.Tests
         }
 
         [Fact]
-        public void T5_GetEmployeeListSearchesTheNameWithinThePeopleType()
+        public void GetEmployeeListSearchesTheNameWithinThePeopleType()
         {
             TestDb.Run("t3_employees",
                 "create table BasicEmployeePeopleType (ENo nvarchar(10), PType nvarchar(10), PeopleType nvarchar(20))",
