@@ -12,7 +12,7 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// The data-access classes beside the phone family (P-D). The start makes them by name, so the
+    /// The data-access classes beside the phone family. The start makes them by name, so the
     /// tests make them with new; each test has a database of its own, named "pd_…".
     /// </summary>
     internal static class PhoneDataAccessDb

@@ -8,8 +8,9 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// Shared set-up of the P-B family's tests: the edition as PhoneInterfaceManger makes it, and a
-    /// database of the stand-in with the tables a job reads.
+    /// Shared set-up of the tests of ReportPhoneInterface, SolnoRenPhoneInterface, BillCourseReader
+    /// and PhoneDataSyncer: the edition as PhoneInterfaceManger makes it, and a database of the
+    /// stand-in with the tables a job reads.
     /// </summary>
     internal static class PhoneEditionSetup
     {

@@ -64,7 +64,7 @@ namespace DBUtility.Tests
     [Collection("Database")]
     public class PhoneRootJobs
     {
-        // P1
+        // P1 registration: the trial, the binding of a phone and the registration counts
         [Fact]
         public void RegisterRefusesAPhoneOnceTheTrialIsOver()
         {
@@ -126,7 +126,7 @@ namespace DBUtility.Tests
             Assert.Equal("2", PhoneRootDb.Phone.GetZhuceCount("root_zhuce"));
         }
 
-        // P2
+        // P2 login: the dealer's login and password
         [Fact]
         public void GetDelarsLoginTakesTheUserNameWithTheRightPasswordOnly()
         {
@@ -152,7 +152,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "L1 new", "L2 old" }, PhoneRootDb.Rows("root_pwd", "select * from S_user order by LoginID").Select(r => r["LoginID"] + " " + r["PassWord"]));
         }
 
-        // P3
+        // P3 user rights: the limits of a user
         [Fact]
         public void GetUserLimitListListsTheActiveLimitsThatMatch()
         {
@@ -167,7 +167,7 @@ namespace DBUtility.Tests
             Assert.Equal("YC", Assert.Single(dt.Rows.Cast<DataRow>())["LimitID"]);
         }
 
-        // P4
+        // P4 WeChat reports: the limits and the user of a WeChat login
         [Fact]
         public void GetListWeChatAnswers0000WhenThePersonsLimitIsYC()
         {
@@ -209,7 +209,7 @@ namespace DBUtility.Tests
             Assert.Equal("李", Assert.Single(dt.Rows.Cast<DataRow>())["UserName"]);
         }
 
-        // P10
+        // P10 favourites
         [Fact]
         public void GetPtypeCollectionListsTheFavouritesThatMatch()
         {
@@ -238,7 +238,7 @@ namespace DBUtility.Tests
             Assert.Equal("N3", Assert.Single(PhoneRootDb.Rows("root_collectdel", "select * from Belrator_PtypeCollection"))["NoteID"]);
         }
 
-        // P22
+        // P22 visits: the visit plan and its customers
         [Fact]
         public void VisitPlanStoresThePlanAndItsCustomers()
         {
@@ -260,7 +260,7 @@ namespace DBUtility.Tests
                 PhoneRootDb.Rows("root_visitplan", "select * from Belrator_EmBaiCusPlan_list order by Customerid").Select(r => r["Billid"] + " " + r["Customerid"] + " " + r["CustomerName"]));
         }
 
-        // P23
+        // P23 sign-in: the day's sign-in and the sign-in at a customer
         [Fact]
         public void TodayExistsFindsTheEmployeesSignInOfTheDay()
         {
@@ -291,7 +291,7 @@ namespace DBUtility.Tests
                 PhoneRootDb.Rows("root_btypesign", "select * from Belrator_Signing order by id").Select(r => r["id"] + " " + r["btypeId"] + " " + r["Time"] + " " + r["Remarks"]));
         }
 
-        // P24
+        // P24 customer notes: a note and its completion
         [Fact]
         public void InsertDataStoresTheNoteOfTheCustomer()
         {
@@ -319,7 +319,7 @@ namespace DBUtility.Tests
                 PhoneRootDb.Rows("root_finish", "select * from Finish order by NoteID").Select(r => r["NoteID"] + " " + r["LoginID"] + " " + r["Comment"]));
         }
 
-        // P25
+        // P25 photos: the sign-in pictures of a bill and the customers of a plan
         [Fact]
         public void UploadImageExistsFindsTheSignInPicturesOfTheBill()
         {
@@ -385,7 +385,7 @@ namespace DBUtility.Tests
             Assert.Equal("货架", Assert.Single(dt.Rows.Cast<DataRow>())["ImgType"]);
         }
 
-        // P26
+        // P26 notices: the notices, promotions and recommendations
         [Fact]
         public void ManageNoticeGetListGivesTheNoticesWithTheirPeriodAndAuthor()
         {

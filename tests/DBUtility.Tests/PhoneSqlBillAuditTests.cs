@@ -8,8 +8,8 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// The P-A family's edition as the factory makes it for the start; each test's tables are made
-    /// through the project's own helper (TestDb).
+    /// A phone edition as the factory (PhoneInterfaceManger) makes it for the start; each test's
+    /// tables are made through the project's own helper (TestDb).
     /// </summary>
     internal static class PhoneEditions
     {
@@ -27,7 +27,7 @@ namespace DBUtility.Tests
     [Collection("Database")]
     public class SqlPhoneInterfaceJobs
     {
-        // P14
+        // P14 bill numbers
         [Fact]
         public void IfztExistsCountsTheSheetNumbersOfTheBillCode()
         {
@@ -57,7 +57,7 @@ namespace DBUtility.Tests
             Assert.False(phone.ifztExists("pa_ifzt2", "11", "GC-2"));
         }
 
-        // P12
+        // P12 serial numbers
         [Fact]
         public void GetSerialCountsTheStockEntriesOfTheSerialInTheStore()
         {
@@ -75,7 +75,7 @@ namespace DBUtility.Tests
             Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["Balance"]));
         }
 
-        // P8
+        // P8 product info
         [Fact]
         public void ImagesGivesTheThumbnailAsBase64OrNull()
         {
@@ -87,7 +87,7 @@ namespace DBUtility.Tests
             Assert.Equal("null", phone.images("pa_images", "6"));
         }
 
-        // P17
+        // P17 bill history
         [Fact]
         public void TodayDataaSumsTheProfitOfEachKindInThePeriod()
         {
@@ -107,7 +107,7 @@ namespace DBUtility.Tests
             Assert.Equal(3m, Convert.ToDecimal(row["otherOutProffit"]));
         }
 
-        // P23
+        // P23 sign-in and attendance
         [Fact]
         public void GetBtypeSignDataListsTheBillsOfOpenPeriodsWithTheirSource()
         {
@@ -129,7 +129,7 @@ namespace DBUtility.Tests
             Assert.Equal("2024-05-06", row["DDate"]);
         }
 
-        // P25
+        // P25 photos
         [Fact]
         public void GetPhotoListBuildsThePathsOfTheCustomersPhotos()
         {
@@ -179,7 +179,7 @@ namespace DBUtility.Tests
             Assert.Equal(1, Convert.ToInt32(day["rfkbf"]));
         }
 
-        // P22
+        // P22 visits
         [Fact]
         public void JsonGetWeifangCountsTheCheckedOrdersPerLoginAndDay()
         {
@@ -214,7 +214,7 @@ namespace DBUtility.Tests
             Assert.Equal("L2", Assert.Single(dt.Rows.Cast<DataRow>())["LoginID"]);
         }
 
-        // P13
+        // P13 stock
         [Fact]
         public void GetStockARTotalReportTotalsTheStockOfTheWarehouses()
         {
@@ -333,7 +333,7 @@ namespace DBUtility.Tests
             Assert.Equal(13m, Convert.ToDecimal(row["Price2"]));
         }
 
-        // P27
+        // P27 VIP cards
         [Fact]
         public void GetVipCardListsTheActiveCardsThatMatch()
         {
@@ -366,7 +366,7 @@ namespace DBUtility.Tests
             Assert.Equal("金卡", row["CardType"]);
             Assert.Equal(42.5m, Convert.ToDecimal(row["xiaofei"]));
         }
-        // P18
+        // P18 sales report
         [Fact]
         public void SyraNixV81GetSaleTotalReportTotalsTheSalesOfEachProduct()
         {
@@ -391,7 +391,8 @@ namespace DBUtility.Tests
             Assert.Equal(10, Convert.ToInt32(sold["AllTotalNumber"]));
         }
 
-        // Issue 31 (SyraNixV81)
+        // SyraNixV81 GetSaleTotalReport filters on the dates of the sales, also when the product
+        // has a date of its own
         [Fact]
         public void SyraNixV81GetSaleTotalReportTakesTheDatesOfTheSalesWhenTheProductHasOneToo()
         {
@@ -413,7 +414,7 @@ namespace DBUtility.Tests
     [Collection("Database")]
     public class BillAuditPhoneInterfaceJobs
     {
-        // P7
+        // P7 pickers
         [Fact]
         public void GetDepartmentListListsTheDepartmentsUnderTheParent()
         {
@@ -458,7 +459,7 @@ namespace DBUtility.Tests
             Assert.Equal("城南超市", Assert.Single(dt.Rows.Cast<DataRow>())["itemname"]);
         }
 
-        // P9
+        // P9 update a product
         [Fact]
         public void UpdatePtypeWritesTheProductAndItsUnitPrices()
         {
@@ -485,7 +486,7 @@ namespace DBUtility.Tests
             Assert.Equal(15m, Convert.ToDecimal(u["RetailPrice"]));
         }
 
-        // P11
+        // P11 price history
         [Fact]
         public void BTypePhoneInterfaceGetPriceTrackOnLineGivesThePricesWithTheirReplies()
         {
@@ -521,7 +522,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "P1", "P2" }, TestDb.Column(dt, "PTypeID").OrderBy(x => x));
         }
 
-        // P16
+        // P16 bill audit
         [Fact]
         public void IsAuditPassesABillThatNoApprovalWaitsFor()
         {
@@ -544,7 +545,7 @@ namespace DBUtility.Tests
             Assert.Equal("OperatorId", e.ParamName);
         }
 
-        // P19
+        // P19 receivables
         [Fact]
         public void CMBNETV135GetBTypeAPTotalReportGivesWhatTheCustomerOwes()
         {
@@ -603,7 +604,7 @@ namespace DBUtility.Tests
             Assert.Throws<FormatException>(() => phone.GetBTypeAPTotalReport("pa_aptotal_bad", "", "100 or 1=1", 1, "", "admin", "9"));
         }
 
-        // P20
+        // P20 expenses
         [Fact]
         public void GetATypeTotalDetailListListsTheSalesOfTheAccountsTheUserMaySee()
         {
@@ -630,7 +631,7 @@ namespace DBUtility.Tests
             Assert.Equal(20m, Convert.ToDecimal(row["RetailPrice"]));
         }
 
-        // P21
+        // P21 purchasing
         [Fact]
         public void GetProcurementSupplierStatSumsTheCheckedPurchaseBills()
         {
@@ -659,7 +660,7 @@ namespace DBUtility.Tests
             Assert.Equal(35m, Convert.ToDecimal(row["G2"]));
         }
 
-        // P28
+        // P28 production bills
         [Fact]
         public void GetProductionBillListListsTheTasksInTheDates()
         {

@@ -7,8 +7,8 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// The W-D family (CustomerDataProvider, WebEditionRepository and the classes of
-    /// BillRecordSyncer.cs) as the web start joins it: WEBEditionNameManger → the edition →
+    /// CustomerDataProvider, WebEditionRepository and the classes built on it (BillRecordSyncer,
+    /// PromotionImporter …) as the web start joins them: WEBEditionNameManger → the edition →
     /// DbHelperSQL → the SQL Server stand-in.
     /// </summary>
     internal static class WebCustomerDataEditions
@@ -845,9 +845,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// WebEditionRepository's mends (issue 35): paging by row position, counts read from the
-    /// count, filters joined into valid SQL, and the listed values kept; with
-    /// CustomerDataProvider's empty customer list.
+    /// WebEditionRepository: paging by row position, counts read from the count, filters joined
+    /// into valid SQL, and the listed values kept; with CustomerDataProvider's empty customer list.
     /// </summary>
     [Collection("Database")]
     public class WebEditionRepositoryPagingAndCountFaults
@@ -1097,9 +1096,9 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Faults of WebEditionRepository that its twins in other editions had mended (issue 35):
-    /// a comma list of limit types, a group list ending in ';', the customer filter of the alert
-    /// products, and the count of the signature list.
+    /// Faults that WebEditionRepository shared with the same methods of other editions: a comma
+    /// list of limit types, a group list ending in ';', the customer filter of the alert products,
+    /// and the count of the signature list.
     /// </summary>
     [Collection("Database")]
     public class WebEditionRepositoryListAndFilterFaults
@@ -1177,10 +1176,10 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// WebEditionRepository's mends of issue 37 (piece .24): the punch-list export builds its
-    /// rest-day column when the month has no rest day; and editing a gift promotion keeps the row
-    /// it updates, shown on the twins in WebEditionDataAccess and ERPA8Lorlania (the stand-in
-    /// cannot run WebEditionRepository's own SavePromoPtype insert).
+    /// WebEditionRepository: the punch-list export (GetExcelPunchListByUser) builds its rest-day
+    /// column when the month has no rest day; and editing a gift promotion (EditSavePromoGive)
+    /// keeps the row it updates, shown on the same method of WebEditionDataAccess and ERPA8Lorlania
+    /// (the stand-in cannot run WebEditionRepository's own SavePromoPtype insert).
     /// </summary>
     [Collection("Database")]
     public class WebEditionRepositoryPunchListAndGiftPromotionFaults

@@ -677,14 +677,14 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The same faults as the reviewed mends of issue 33 (SyraNixV81.2, ERPV3DravoZo90.9,
-    /// ERPV3DravoZo90.3), where they are in the other editions.
+    /// Faults put right in SyraNixV81 (the 24-hour times of SaveLatLong and GetAddressResolution)
+    /// and ERPV3DravoZo90 (NewOrUpdateUser, PLImportEmploee), where the other editions have them too.
     /// </summary>
     [Collection("Database")]
     public class WebEditionNoticeUserAndImportFaults
     {
-        // As SyraNixV81.2: the time a notice is sent is kept on the 24-hour clock (a run
-        // between 13:00 and 00:59 shows a 12-hour time twelve hours off)
+        // As SyraNixV81's SaveLatLong and GetAddressResolution: the time a notice is sent is kept on
+        // the 24-hour clock (a run between 13:00 and 00:59 shows a 12-hour time twelve hours off)
         [Fact]
         public void NewNoticeKeepsTheSubmitTimeOnThe24HourClock()
         {
@@ -698,8 +698,8 @@ namespace DBUtility.Tests
             Assert.InRange(submit, before.AddSeconds(-1), DateTime.Now.AddSeconds(1));
         }
 
-        // As ERPV3DravoZo90.9: a new user is inserted with as many values as columns, each where
-        // the update branch writes it
+        // As ERPV3DravoZo90's NewOrUpdateUser: a new user is inserted with as many values as
+        // columns, each where the update branch writes it
         [Fact]
         public void NewOrUpdateUserCreatesTheNewUser()
         {
@@ -714,7 +714,7 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "zhang", "张三", "A01", "G01", "pw", "memo" }, user.ItemArray);
         }
 
-        // As ERPV3DravoZo90.3: a list of two types imports the employees of both
+        // As ERPV3DravoZo90's PLImportEmploee: a list of two types imports the employees of both
         [Fact]
         public void PLImportEmploeeImportsEveryTypeOfTheList()
         {
@@ -740,8 +740,9 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Mends of issue 35 in WebEditionDataAccess (parts 11, 12, 14, 15, 16 and 17), each shown on
-    /// plain input.
+    /// WebEditionDataAccess: the main picture, the report and alarm settings, the period and
+    /// employee promotions, the account-set permissions, the dealer users and the web-order items,
+    /// each shown on plain input.
     /// </summary>
     [Collection("Database")]
     public class WebEditionDataAccessPromotionOrderAndSettingFaults
@@ -751,7 +752,8 @@ namespace DBUtility.Tests
             get { return WebEditionDataAccessDb.Edition("WebEditionDataAccess"); }
         }
 
-        // .11: a main picture of the database is found (the select ran as a non-query and counted none)
+        // LoadMainImage: a main picture of the database is found (the select ran as a non-query and
+        // counted none)
         [Fact]
         public void LoadMainImageFindsTheMainPictureOfTheDatabase()
         {
@@ -762,7 +764,7 @@ namespace DBUtility.Tests
             Assert.True(Edition.LoadMainImage("g2_mainimage", 1));
         }
 
-        // .12: the two report settings are found by their numbers, not by a sort equal to a number
+        // TabSetMove: the two report settings are found by their numbers, not by a sort equal to a number
         [Fact]
         public void TabSetMoveSwapsTheTwoReportSettingsByTheirNumbers()
         {
@@ -775,7 +777,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "A:1", "B:2" }, TestDb.Rows("g2_tabsetmove", "select num, sort from staticsetting order by num").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
-        // .12: a customer's alarm settings are the rows stored under the customer (numon)
+        // GetCusPtypeAlarmSet: a customer's alarm settings are the rows stored under the customer (numon)
         [Fact]
         public void GetCusPtypeAlarmSetListsTheSettingsStoredUnderTheCustomer()
         {
@@ -793,8 +795,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "P1:N1" }, set.Rows.Cast<DataRow>().Select(r => r["nums"] + ":" + r["Billnbr"]).ToArray());
         }
 
-        // .14: the ladder rules of every price given become promotion products, a name with an
-        // apostrophe among them
+        // GetPeriodPromotion: the ladder rules of every price given become promotion products, a
+        // name with an apostrophe among them
         [Fact]
         public void GetPeriodPromotionCopiesTheRulesOfEveryGivenPrice()
         {
@@ -811,8 +813,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "P1:Kellogg's", "P2:雪碧" }, TestDb.Rows("g2_period", "select btypeid, btypename from PromoBtype order by btypeid").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
-        // .14: a zero price (an entry without a comma) and a price take only the rules of this
-        // bill, and each rule's purchase code and id keep their own columns
+        // GetNoEmployee: a zero price (an entry without a comma) and a price take only the rules of
+        // this bill, and each rule's purchase code and id keep their own columns
         [Fact]
         public void GetNoEmployeeTakesAZeroPriceOfThisBillAndKeepsPurcodeAndFidApart()
         {
@@ -828,7 +830,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "T1:PC1:F1:B1", "T2:PC2:F2:B1" }, TestDb.Rows("g2_noemployee", "select typeid, purcode, fid, billNumberId from PromoEtype order by typeid").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2] + ":" + r[3]).ToArray());
         }
 
-        // .15: the promotions given are filtered by date also when no product is named
+        // GetPromoGive: the promotions given are filtered by date also when no product is named
         [Fact]
         public void GetPromoGiveWithoutAProductFiltersByTheStartDate()
         {
@@ -844,7 +846,7 @@ namespace DBUtility.Tests
             Assert.Equal("P1", rows.Rows.Cast<DataRow>().Single()["ptypeid"]);
         }
 
-        // .15: the account set is added to the permissions of the employees that have it
+        // UpdateOne: the account set is added to the permissions of the employees that have it
         [Fact]
         public void UpdateOneAddsTheAccountSetToThePermissionsOfItsEmployees()
         {
@@ -861,7 +863,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "U1:E0,E1", "U2:E0," }, TestDb.Rows("g2_updateone", "select fzUser, editionid from tb_permission order by fzUser").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
-        // .16: each dealer user's values go to their own Emp columns
+        // InsertDealerUsers: each dealer user's values go to their own Emp columns
         [Fact]
         public void InsertDealerUsersPutsThePositionInStationAndTheTimeInWorkDate()
         {
@@ -881,7 +883,8 @@ namespace DBUtility.Tests
             Assert.InRange(DateTime.Parse(emp["WorkDate"].ToString()), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
-        // .17: ordinary site and product ids (not the catch-all 10000) are closed into one bracket
+        // CopyHttpbill and SaveHttpPtype: ordinary site and product ids (not the catch-all 10000)
+        // are closed into one bracket
         [Fact]
         public void CopyHttpbillAndSaveHttpPtypeTakeTheChosenOrdinaryIds()
         {
@@ -903,7 +906,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "P1", "P3" }, TestDb.Column(TestDb.Rows("g2_httpids", "select ptypeid from Http_Ptype where billnumberid = 'H1' order by ptypeid"), "ptypeid"));
         }
 
-        // .17: only the items of this order become its promotion items
+        // SavePromoHttpPtpype: only the items of this order become its promotion items
         [Fact]
         public void SavePromoHttpPtpypeTakesOnlyTheItemsOfThisOrder()
         {
@@ -921,12 +924,14 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The mends of issue 35 to WebEditionDataAccess (.2, .7, .8): each case fails without its mend.
+    /// WebEditionDataAccess: the copied images, the saved coordinates, the product groups, the
+    /// check-in page and the alert settings; each case fails on the faulty code.
     /// </summary>
     [Collection("Database")]
     public class WebEditionDataAccessImageGroupAndCheckInFaults
     {
-        // .2: a copy whose relationship insert succeeds goes on to copy the images and auxiliary rows
+        // InsertImages: a copy whose relationship insert succeeds goes on to copy the images and
+        // auxiliary rows
         [Fact]
         public void InsertImagesCopiesTheImagesAndAuxiliaryRowsAfterTheRelationship()
         {
@@ -943,7 +948,7 @@ namespace DBUtility.Tests
             Assert.Equal(2, TestDb.Rows("g3_insertimages", "select nub from Tb_Auxiliary").Rows.Count);
         }
 
-        // .2: SaveLatLong keeps the latitude in FAddExtent and the longitude in FAddLongitude, as
+        // SaveLatLong keeps the latitude in FAddExtent and the longitude in FAddLongitude, as
         // GetAddressResolution and UpdateResolutionAddress do
         [Fact]
         public void SaveLatLongKeepsTheLatitudeInFAddExtentAsTheOtherAddressMethods()
@@ -958,7 +963,7 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "32.04", "118.78" }, row.ItemArray);
         }
 
-        // .7: page of GetPtypeGroupSet is a row offset (rows page + 1 to page + pagesize), as in its twins
+        // GetPtypeGroupSet: page is a row offset (rows page + 1 to page + pagesize), as in the other editions
         [Fact]
         public void GetPtypeGroupSetTakesPageAsARowOffset()
         {
@@ -976,7 +981,7 @@ namespace DBUtility.Tests
             Assert.Equal(3, count);
         }
 
-        // .7: a group edited with its own code (and a new name) is no duplicate
+        // EditCheckPtypeCode: a group edited with its own code (and a new name) is no duplicate
         [Fact]
         public void EditCheckPtypeCodeLeavesOutTheGroupBeingEdited()
         {
@@ -989,7 +994,7 @@ namespace DBUtility.Tests
             Assert.True(edition.EditCheckPtypeCode("1", "G02", "果汁", "g3_editcheck"));
         }
 
-        // .8: the page of GetNewAutoCheckInPersonList takes the filter its count takes
+        // GetNewAutoCheckInPersonList: the page takes the filter its count takes
         [Fact]
         public void GetNewAutoCheckInPersonListFiltersThePageAsTheCount()
         {
@@ -1006,7 +1011,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "u1", "u3" }, TestDb.Column(rows, "LOGINID"));
         }
 
-        // .8: the alert settings are read with isnull (SQL Server has no nvl)
+        // GetAlertUserConfiguration: the alert settings are read with isnull (SQL Server has no nvl)
         [Fact]
         public void GetAlertUserConfigurationReadsTheGlobalSettings()
         {
@@ -1021,13 +1026,15 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The reviewed mends of issue 35 in WebEditionDataAccess2 (pieces 10 to 18), each case on
-    /// the input its fault names.
+    /// WebEditionDataAccess2: the lists and counts of categories, user rights, call plans, stores,
+    /// branches, employees, attendance, image types, registered clients and returned customers,
+    /// each case on the input its fault names.
     /// </summary>
     [Collection("Database")]
     public class WebEditionDataAccess2ListAndCountFaults
     {
-        // 2.10: the chosen category names, and no other category without a stopflag, are added
+        // GetAreaSelectoneByLode: the chosen category names, and no other category without a
+        // stopflag, are added
         [Fact]
         public void GetAreaSelectoneByLodeAddsOnlyTheChosenCategories()
         {
@@ -1043,8 +1050,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "1" }, TestDb.Column(TestDb.Rows("g4_lode_select", "select LodeID from Customer_Lode"), "LodeID"));
         }
 
-        // 2.10: the count takes the rules the user is employee of, and the second page goes on
-        // from the first, newest rule first
+        // GetBelratorUserRight: the count takes the rules the user is employee of, and the second
+        // page goes on from the first, newest rule first
         [Fact]
         public void GetBelratorUserRightCountsEveryRuleOfTheUserAndPagesOn()
         {
@@ -1068,7 +1075,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "2", "1" }, TestDb.Column(second, "ruleid"));
         }
 
-        // 2.12: the plan and its details are deleted
+        // DelCallPlanning: the plan and its details are deleted
         [Fact]
         public void DelCallPlanningDeletesThePlanAndItsDetails()
         {
@@ -1084,8 +1091,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "B2" }, TestDb.Column(TestDb.Rows("g4_delplan", "select billid from CallPlanningDetail"), "billid"));
         }
 
-        // 2.14: stores are listed without a search text, a search keeps the parent filter, and
-        // a search is counted
+        // GetStore and GetStoreCount: stores are listed without a search text, a search keeps the
+        // parent filter, and a search is counted
         [Fact]
         public void GetStoreListsAndCountsByParentAndName()
         {
@@ -1102,7 +1109,8 @@ namespace DBUtility.Tests
             Assert.Equal(2, edition.GetStoreCount("3", "东", "", "g4_store"));
         }
 
-        // 2.14: the report back end counts the stores and the branches under a parent
+        // GetStoreCountBack and GetBranchCountBack: the report back end counts the stores and the
+        // branches under a parent
         [Fact]
         public void GetStoreCountBackAndGetBranchCountBackCountTheChildrenOfTheParent()
         {
@@ -1117,7 +1125,7 @@ namespace DBUtility.Tests
             Assert.Equal(1, edition.GetBranchCountBack("0", "g4_storeback"));
         }
 
-        // 2.14: an employee searched by name is looked for in the given branch
+        // GetEmployeeList: an employee searched by name is looked for in the given branch
         [Fact]
         public void GetEmployeeListFindsTheNamedEmployeeInTheBranch()
         {
@@ -1134,7 +1142,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "E1" }, TestDb.Column(rows, "EmplId"));
         }
 
-        // 2.16: with a date range, the count is the number of rows the pages hold
+        // GetAttendanceList: with a date range, the count is the number of rows the pages hold
         [Fact]
         public void GetAttendanceListCountsTheRowsItPages()
         {
@@ -1153,8 +1161,8 @@ namespace DBUtility.Tests
             Assert.Equal(1, count);
         }
 
-        // 2.17: a new image type takes the number after the highest, IMG11 after IMG10, and IMG1
-        // in an empty table
+        // AddImgType: a new image type takes the number after the highest, IMG11 after IMG10, and
+        // IMG1 in an empty table
         [Fact]
         public void AddImgTypeNumbersAfterTheHighestNumber()
         {
@@ -1173,8 +1181,8 @@ namespace DBUtility.Tests
             Assert.Equal("IMG1", TestDb.Rows("g4_imgtype_empty", "select Number from ST_ImgType").Rows[0][0]);
         }
 
-        // 2.18: the clients of one directory are counted and read without the deleted ones and
-        // those of other directories
+        // GetUserRegisterCount and GetDataBy: the clients of one directory are counted and read
+        // without the deleted ones and those of other directories
         [Fact]
         public void GetUserRegisterCountAndGetDataByTakeTheDirectorysLiveClients()
         {
@@ -1189,7 +1197,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "U1" }, TestDb.Column(edition.GetDataBy("shop", "g4_register"), "uniqueid"));
         }
 
-        // 2.18: the second page of returned customers goes on from the first, latest return first
+        // GetCustomerBack: the second page of returned customers goes on from the first, latest return first
         [Fact]
         public void GetCustomerBackPagesOnByReturnDate()
         {
@@ -1208,8 +1216,9 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The mends of issue 35 in WebEditionDataAccess2.19, .2, .20, .22 and .23: each case fails
-    /// with the code as it was before its mend.
+    /// WebEditionDataAccess2: the filtered counts of the content and the customer cards, the pages
+    /// of customers, commodities and tags, a customer's alarm products and the promotions of a bill;
+    /// each case fails with the faulty code.
     /// </summary>
     [Collection("Database")]
     public class WebEditionDataAccess2PromotionAndPagingFaults
@@ -1225,8 +1234,8 @@ namespace DBUtility.Tests
             return dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
         }
 
-        // 2.19: the counts take their filters after a WHERE, and the handler's filter finds its
-        // table (the lists themselves come from procedures that the stand-in has not got)
+        // GetContent and GetCustomerCard: the counts take their filters after a WHERE, and the handler's
+        // filter finds its table (the lists themselves come from procedures that the stand-in has not got)
         [Fact]
         public void GetContentAndGetCustomerCardCountTheFilteredRows()
         {
@@ -1248,8 +1257,9 @@ namespace DBUtility.Tests
             Assert.Equal(1, count);
         }
 
-        // 2.2: page is a row offset (page + 1 .. page + pagesize, both ends kept), and a level
-        // keeps the commodity type filter on both branches
+        // GetCustomersInfo, GetCommoditiesInfo and GetTagsList: page is a row offset
+        // (page + 1 .. page + pagesize, both ends kept), and a level keeps the commodity type filter
+        // on both branches
         [Fact]
         public void CustomersCommoditiesAndTagsArePagedFromTheRowOffset()
         {
@@ -1272,8 +1282,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "1", "2" }, Ids(Edition.GetTagsList(0, 10, ref count, "select [SJ-PureEID] from [SJ-T_ClassSizeTitle]", "g5_pages")));
         }
 
-        // 2.20: the products are those set for the customer, and the rows added for it carry its
-        // id, so a second call adds none
+        // GetCusPtypeAlarmSet: the products are those set for the customer, and the rows added for
+        // it carry its id, so a second call adds none
         [Fact]
         public void GetCusPtypeAlarmSetListsTheCustomersProductsAndAddsThemOnce()
         {
@@ -1291,7 +1301,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "B1:P2", "B1:P3", "B1:P4" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
-        // 2.22: a group's promotion rows are deleted from the bill they belong to (contactno)
+        // DelPromoStockByID, DelPromoPtypeByID and DelPromoEtype: a group's promotion rows are
+        // deleted from the bill they belong to (contactno)
         [Fact]
         public void DelPromoStockPtypeAndEtypeDeleteTheGroupOfTheBill()
         {
@@ -1313,8 +1324,8 @@ namespace DBUtility.Tests
             }
         }
 
-        // 2.22: the price-level promotions of the listed groups are copied from this bill only,
-        // each with its group
+        // GetPromoPtype: the price-level promotions of the listed groups are copied from this bill
+        // only, each with its group
         [Fact]
         public void GetPromoPtypeCopiesTheListedGroupsOfTheBillWithTheirGroup()
         {
@@ -1333,8 +1344,8 @@ namespace DBUtility.Tests
             Assert.Equal(2, count);
         }
 
-        // 2.22: the employee promotions of the listed groups are copied from this bill only, and a
-        // list that ends with ';' (as the documented format does) is read
+        // GetPromoEtype: the employee promotions of the listed groups are copied from this bill
+        // only, and a list that ends with ';' (as the documented format does) is read
         [Fact]
         public void GetPromoEtypeCopiesTheListedGroupsOfTheBillFromAListEndingInASemicolon()
         {
@@ -1352,7 +1363,7 @@ namespace DBUtility.Tests
             Assert.Equal(2, count);
         }
 
-        // 2.23: the trade-in list skips the first `page` rows of state 1, in ID order
+        // SavePromoGive: the trade-in list skips the first `page` rows of state 1, in ID order
         [Fact]
         public void SavePromoGiveSkipsTheFirstRowsOfTheListedState()
         {
@@ -1371,15 +1382,16 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The reviewed mends of issue 35 in WebEditionDataAccess2 (pieces 2.25, 2.27, 2.28, 2.30, 2.6)
-    /// and the same faults beside them in those pieces.
+    /// WebEditionDataAccess2: the customers by id, the dealer users' rights and devices, the photo
+    /// views, the staff rights, the limit types and the certificate types, and the same faults in
+    /// the methods beside them.
     /// </summary>
     [Collection("Database")]
     public class WebEditionDataAccess2DealerRightsAndCertificateFaults
     {
         private static BaseWEBEditionName Wa2 { get { return WebEditionDataAccessDb.Edition("WebEditionDataAccess2"); } }
 
-        // 2.25: with no id list only the ParID condition is left, and its parenthesis stays
+        // GetCustomerById: with no id list only the ParID condition is left, and its parenthesis stays
         [Fact]
         public void GetCustomerByIdWithNoIdsListsTheCustomersOfTheDefaultParent()
         {
@@ -1398,7 +1410,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "零售" }, TestDb.Column(dt, "TypeID"));
         }
 
-        // 2.25: each id and name goes to its own column
+        // UpdateDealerUserRights: each id and name goes to its own column
         [Fact]
         public void UpdateDealerUserRightsStoresEachIdAndNameInItsOwnColumn()
         {
@@ -1412,9 +1424,9 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "K01", "花店", "E1", "张三", "S1", "销售部", "pw", "note" }, user.ItemArray);
         }
 
-        // 2.25: the rights tree runs with and without a user type id; only the rights of the
-        // nodes minus, add and server count, and a dealer user's own rights are not listed as
-        // those of an unauthorised login
+        // GetRightsTableLists: the rights tree runs with and without a user type id; only the
+        // rights of the nodes minus, add and server count, and a dealer user's own rights are not
+        // listed as those of an unauthorised login
         [Fact]
         public void GetRightsTableListsListsTheTypesTheDealerUsersAndTheUnauthorisedRights()
         {
@@ -1436,8 +1448,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "张三", "经销商" }, TestDb.Column(all, "EmpName").OrderBy(n => n, StringComparer.Ordinal).ToArray());
         }
 
-        // 2.27: the device, parent and leaving updates name the table they update (here the
-        // default one, with no virtual name)
+        // UpdateDealersOne, UpdateDealersUserUpID and DealersLeavingorRestore: the device, parent and
+        // leaving updates name the table they update (here the default one, with no virtual name)
         [Fact]
         public void UpdateDealersOneUpIDAndLeavingUpdateTheRegisteredDevice()
         {
@@ -1453,8 +1465,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "G1:1:P9:1", "G2:0::0" }, rows.Rows.Cast<DataRow>().Select(r => string.Join(":", r.ItemArray)).ToArray());
         }
 
-        // 2.28: the photo query gives the view id and name the staging reads, and a second call
-        // lists the photos once, not again beside the first call's rows
+        // GetDataByCusDetail and GetDataByEmpDetail: the photo query gives the view id and name the
+        // staging reads, and a second call lists the photos once, not again beside the first call's rows
         [Fact]
         public void GetDataByCusDetailAndGetDataByEmpDetailListTheViewsPhotosOnceOnEveryCall()
         {
@@ -1483,7 +1495,8 @@ namespace DBUtility.Tests
             }
         }
 
-        // 2.6: the staff rights query of a W role lists the branches of the user, in code order
+        // GetRALMEVELStaffMemberRights: the staff rights query of a W role lists the branches of
+        // the user, in code order
         [Fact]
         public void GetRALMEVELStaffMemberRightsListsTheBranchesOfTheUser()
         {
@@ -1502,7 +1515,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "01", "03" }, TestDb.Column(dt, "BRANCHCODE"));
         }
 
-        // 2.6: every type of the comma list gets the value
+        // UpdateLimitGroupSetList: every type of the comma list gets the value
         [Fact]
         public void UpdateLimitGroupSetListSetsEachTypeOfTheList()
         {
@@ -1516,8 +1529,9 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "cost:0:0", "price:1:5", "stock:1:5" }, rows.Rows.Cast<DataRow>().Select(r => string.Join(":", r.ItemArray)).ToArray());
         }
 
-        // 2.6: a certificate type whose code and comment hold a quote is added, and the
-        // duplicate checks find it by code or by group, leaving out the type being edited
+        // AddPtypeGroup, InsertCheckPtypeCode and EditCheckPtypeCode: a certificate type whose code
+        // and comment hold a quote is added, and the duplicate checks find it by code or by group,
+        // leaving out the type being edited
         [Fact]
         public void AddPtypeGroupAddsTheTypeThatTheDuplicateChecksFind()
         {
@@ -1537,7 +1551,7 @@ namespace DBUtility.Tests
             Assert.True(Wa2.EditCheckPtypeCode("2", "O'Neil", "G2", "g6_certtypes"));
         }
 
-        // 2.6: deleting a certificate type removes it
+        // DelPtypeGroup: deleting a certificate type removes it
         [Fact]
         public void DelPtypeGroupDeletesTheType()
         {
@@ -1552,13 +1566,14 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The same faults as mends of issue 35 (WebEditionDataAccess, WebEditionDataAccess.2,
-    /// SyraNixV81.3), where they are in the twin methods of the other editions.
+    /// Faults put right in WebEditionDataAccess (IfCommoditiesImagesExists, SaveLatLong) and
+    /// SyraNixV81 (DelLimitGroup), where they stood in the same methods of the other editions.
     /// </summary>
     [Collection("Database")]
     public class WebEditionImageLocationAndLimitGroupFaults
     {
-        // As WebEditionDataAccess: the images found are counted (a SELECT run as a non-query gives -1)
+        // As WebEditionDataAccess's IfCommoditiesImagesExists: the images found are counted (a
+        // SELECT run as a non-query gives -1)
         [Fact]
         public void IfCommoditiesImagesExistsCountsTheImagesFound()
         {
@@ -1574,8 +1589,8 @@ namespace DBUtility.Tests
             Assert.Equal(0, WebEditionDataAccessDb.Edition("WebEditionDataAccess2").IfCommoditiesImagesExists("P1", "2", "t4_imagesexist"));
         }
 
-        // As WebEditionDataAccess.2: SaveLatLong keeps the longitude in Manage_X and the latitude in
-        // Manage_Y, as GetAddressResolution and UpdateResolutionAddress do
+        // As in WebEditionDataAccess: SaveLatLong keeps the longitude in Manage_X and the latitude
+        // in Manage_Y, as GetAddressResolution and UpdateResolutionAddress do
         [Fact]
         public void SaveLatLongKeepsTheLongitudeInManageXAsTheOtherAddressMethods()
         {
@@ -1591,7 +1606,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "C1:118.78:32.04", "C2:118.79:32.05" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1] + ":" + r[2]).ToArray());
         }
 
-        // As SyraNixV81.3: deleting a role group takes its employees out of it
+        // As SyraNixV81's DelLimitGroup: deleting a role group takes its employees out of it
         [Fact]
         public void DelLimitGroupTakesTheEmployeesOutOfTheGroup()
         {
@@ -1606,10 +1621,10 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Mends of issue 37 to WebEditionRepository.26, .27 and .29 (the dealer notice insert, the
-    /// promotion category table PP_PromoPtype, the picture staging table), and the same null
-    /// probe in SyraNixV81's CreateHttpPromoPtype. sysobjects is a plain table here, as the
-    /// stand-in has no catalog.
+    /// WebEditionRepository: the dealer notice insert (NewNotice), the promotion category table
+    /// PP_PromoPtype (CopyHttpbill, GetHttpPtype, SavePromoHttpPtpype, ClearHttpPromoPtype) and
+    /// the picture staging table (GetDataByCusDetail), and the same null probe in SyraNixV81's
+    /// CreateHttpPromoPtype. sysobjects is a plain table here, as the stand-in has no catalog.
     /// </summary>
     [Collection("Database")]
     public class WebEditionRepositoryNoticeWebOrderAndPhotoFaults
@@ -1623,7 +1638,7 @@ namespace DBUtility.Tests
             "insert into PP_Type values ('0', N'全部'), ('5', N'饮料'), ('7', N'零食')",
         };
 
-        // .26: a new notice is stored (the insert gave ten values for nine columns)
+        // NewNotice: a new notice is stored (the insert gave ten values for nine columns)
         [Fact]
         public void NewNoticeStoresTheDealerNotice()
         {
@@ -1636,7 +1651,7 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "N1", "admin", "五一放假", 1 }, row.ItemArray);
         }
 
-        // .27: a category list led by id 0 (all but 0), alone or with other ids, is a valid filter
+        // CopyHttpbill: a category list led by id 0 (all but 0), alone or with other ids, is a valid filter
         [Fact]
         public void CopyHttpbillTakesACategoryListLedByIdZero()
         {
@@ -1651,7 +1666,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "B1:5", "B1:7", "B2:5" }, rows.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]).ToArray());
         }
 
-        // .27: with PP_PromoPtype there, the chosen categories are saved under the bill and paged by it
+        // GetHttpPtype: with PP_PromoPtype there, the chosen categories are saved under the bill
+        // and paged by it
         [Fact]
         public void GetHttpPtypeSavesTheChosenCategoriesUnderTheBill()
         {
@@ -1664,8 +1680,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "5", "7" }, TestDb.Column(page, "STID").OrderBy(s => s).ToArray());
         }
 
-        // .27: all categories are added with the bill id in STImageNumberID, and the clean-up drops
-        // only the rows whose category is not in Type
+        // SavePromoHttpPtpype and ClearHttpPromoPtype: all categories are added with the bill id in
+        // STImageNumberID, and the clean-up drops only the rows whose category is not in Type
         [Fact]
         public void SavePromoHttpPtpypeFilesEachCategoryUnderTheBillAndTheCleanUpKeepsKnownOnes()
         {
@@ -1681,7 +1697,7 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "5" }, TestDb.Column(TestDb.Rows("g2_37_promoclear", OfBill), "STID"));
         }
 
-        // .29: the staging table is made when missing and emptied and refilled when there
+        // GetDataByCusDetail: the staging table is made when missing and emptied and refilled when there
         [Fact]
         public void GetDataByCusDetailMakesTheStagingTableOnceAndRefillsIt()
         {
@@ -1705,7 +1721,8 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "U2" }, TestDb.Column(TestDb.Rows("g2_37_staging", Staged), "Id"));
         }
 
-        // As .27, in SyraNixV81: a missing t_httpPromoPtype is created (its probe returns no row)
+        // As WebEditionRepository's CreateHttpPromoPtype, in SyraNixV81: a missing t_httpPromoPtype
+        // is created (its probe returns no row)
         [Fact]
         public void SyraNixCreateHttpPromoPtypeCreatesTheMissingTable()
         {

@@ -6,9 +6,10 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// The web editions ERPV3DravoZo90 and ERPA8Lorlania (W-B), each reached as the start reaches
-    /// it: WEBEditionNameManger by name → the edition → DbHelperSQL → the SQL Server stand-in.
-    /// One test per job of JOBS.md whose SQL is readable, on table data each test makes itself.
+    /// The web editions ERPV3DravoZo90 and ERPA8Lorlania, each reached as the start reaches it:
+    /// WEBEditionNameManger by name → the edition → DbHelperSQL → the SQL Server stand-in.
+    /// One test per web job of the README (W1 … W27) whose SQL is readable, on table data each
+    /// test makes itself.
     /// </summary>
     internal static class WebErpDb
     {
@@ -305,7 +306,8 @@ namespace DBUtility.Tests
             Assert.Equal("5", db.GetFirstCell("select FDataSort from Customfield where FDataName = 'Address'"));
         }
 
-        // Issue 31 (ERPV3DravoZo90.10-12)
+        // The customer change and sign-in lists and the account rights (GetModifyCustomerList,
+        // GetBackcustomerSelect, GetBtypeSignList, GetBelratorUserRight)
         [Fact]
         public void GetModifyCustomerListListsTheUploadedCustomersBesideTheChanges()
         {
@@ -625,7 +627,10 @@ namespace DBUtility.Tests
         }
     }
 
-    /// <summary>Mends of ERPA8Lorlania pieces 10, 11, 13, 14 and 17 (issue 31, group g5).</summary>
+    /// <summary>
+    /// ERPA8Lorlania: the counts and pages of the sign-in, route, user-right, call-planning and
+    /// customer lists, and the code of a new image type.
+    /// </summary>
     [Collection("Database")]
     public class WebErpA8LorlaniaListAndCountFaults
     {
@@ -744,7 +749,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// ERPA8Lorlania, pieces .2 and .19 to .25: the jobs that failed or wrote the wrong rows.
+    /// ERPA8Lorlania's employee import, limit groups, user rights, holidays, promotions and login
+    /// data: the jobs that failed or wrote the wrong rows.
     /// </summary>
     [Collection("Database")]
     public class WebErpA8LorlaniaPromotionAndRightsFaults
@@ -892,7 +898,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// ERPA8Lorlania pieces .cs, .5–.9 and .28–.33: the mended jobs a run can show.
+    /// ERPA8Lorlania's customer coordinates, levels and changes, product groups, web users and
+    /// dealer registrations: the faults a run can show.
     /// </summary>
     [Collection("Database")]
     public class WebErpA8LorlaniaCustomerAndUserFaults
@@ -987,7 +994,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// ERPV3DravoZo90 pieces .14–.17, .21, .23, .25 and .27: the mended jobs a run can show.
+    /// ERPV3DravoZo90's call planning, main image, simple customer list, hidden fields, holidays,
+    /// user approval and dealer login: the faults a run can show.
     /// </summary>
     [Collection("Database")]
     public class WebErpV3DravoZo90CallPlanningAndSettingFaults
@@ -1113,7 +1121,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Issue 33, ERPV3DravoZo90 pieces .24, .29, .3, .30, .32, .35, .4, .7, .8, .9: the mended jobs a run can show.
+    /// ERPV3DravoZo90's promotion templates, employee import, rights, dealers, image types, report
+    /// checks and new users: the faults a run can show.
     /// </summary>
     [Collection("Database")]
     public class WebErpV3DravoZo90PromotionRightsAndDealerFaults
@@ -1308,7 +1317,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Issue 33, same faults as mended elsewhere that a run can show: LanriRix.2 paging (as LanriRix.7).
+    /// LanriRix's rights lists (GetRightsGroup, GetRALMEVELRightsSetting, GetRALMEVELUserRightsList)
+    /// take page as a row offset, as its GetAutoCheckInList and GetNewAutoCheckInPersonList do.
     /// </summary>
     [Collection("Database")]
     public class WebLanriRixRightsPagingFaults
@@ -1336,8 +1346,9 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Issue 35, second round: the faults mended elsewhere that stood in twins of ERPA8Lorlania
-    /// (pieces 7, 12, 14) and BELBERIA.V13 (WebEditionRepository), on plain input.
+    /// Faults put right in other editions that stood in the same methods of ERPA8Lorlania
+    /// (GetSimpleCustomeres, GetOneAreaSelectByLode, AddPtypeGroupSet) and WebEditionRepository
+    /// (GetCustomerById), on plain input.
     /// </summary>
     [Collection("Database")]
     public class WebErpA8LorlaniaCustomerAndGroupListFaults
@@ -1394,10 +1405,10 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Issue 37, WebEditionRepository pieces 3, 31 and 9 on plain input: an id list ending with
-    /// ';', the rights lists paged from a row offset, a new limit group left unchecked and its
-    /// rights found by the group's id, the picture lookups by id, the sales report on a later call
-    /// and its bill lines without a ptr row, and the customer count by part of a short code.
+    /// WebEditionRepository on plain input: an id list ending with ';', the rights lists paged from
+    /// a row offset, a new limit group left unchecked and its rights found by the group's id, the
+    /// picture lookups by id, the sales report on a later call and its bill lines without a ptr
+    /// row, and the customer count by part of a short code.
     /// </summary>
     [Collection("Database")]
     public class WebEditionRepositoryRightsReportAndListFaults

@@ -7,7 +7,7 @@ using Xunit;
 namespace DBUtility.Tests
 {
     /// <summary>
-    /// The web editions LanriRix and SyraNixV81 (issue 9) and the classes that take all of their
+    /// The web editions LanriRix and SyraNixV81 and the classes that take all of their
     /// behaviour from them, each created by name as the start creates them.
     /// </summary>
     public class LanriRixSyraNixFactoryTests
@@ -547,8 +547,9 @@ namespace DBUtility.Tests
 
 
     /// <summary>
-    /// Issue 33: the mends of LanriRix.2, .10, .12, .18 and .20, each shown on plain input. Each case
-    /// fails on the code before its mend.
+    /// LanriRix: the employee import, limit groups, sign-image counts, route customers, customer
+    /// lists and counts and alarm settings, each shown on plain input. Each case fails on the
+    /// faulty code.
     /// </summary>
     [Collection("Database")]
     public class WebLanriRixCustomerAndAlarmFaults
@@ -706,8 +707,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The mends of issue 33 in LanriRix.21 to LanriRix.29: each case fails with the code as it
-    /// was before its mend.
+    /// LanriRix: promotions, web orders, customers by id, dealer users and notices; each case fails
+    /// with the faulty code.
     /// </summary>
     [Collection("Database")]
     public class WebLanriRixPromotionAndDealerFaults
@@ -874,8 +875,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The mends of issue 33 to LanriRix (LanriRix.cs, .7, .8, .9, .30, .31, .32): each case fails
-    /// without its mend.
+    /// LanriRix: customer changes and counts, images and seals, the sales price report, the house
+    /// and commodity pages and the stock standards; each case fails with the faulty code.
     /// </summary>
     [Collection("Database")]
     public class WebLanriRixCustomerImageAndCommodityFaults
@@ -1035,8 +1036,9 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// The mends of issue 33 in SyraNixV81.10 to .17 (and the same faults in their twins), each
-    /// shown on the edition as the start creates it.
+    /// SyraNixV81: customers bound to a region, simple call plans, the store, branch and user
+    /// searches and a day's attendance (and the same fault in LanriRix's GetStoreCount), each shown
+    /// on the edition as the start creates it.
     /// </summary>
     [Collection("Database")]
     public class WebSyraNixV81RouteStoreAndSearchFaults
@@ -1163,7 +1165,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Mends of issue 33 in SyraNixV81 (parts 2, 18, 20, 22, 23, 24 and 25), each shown on plain input.
+    /// SyraNixV81: saved locations, image types, recharge and customer cards, the attendance
+    /// location, the promotion selectors, gift promotions and day records, each shown on plain input.
     /// </summary>
     [Collection("Database")]
     public class WebSyraNixV81LocationCardAndPromotionFaults
@@ -1389,7 +1392,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Mends of issue 35 in SyraNixV81 (parts 3, 4, 7, 8, 28, 29, 30 and the root part), each shown on plain input.
+    /// SyraNixV81: web orders, dealers, the photo notices, rights lists and limit groups, product
+    /// group sets, message rights, check-in lists and settings, each shown on plain input.
     /// </summary>
     [Collection("Database")]
     public class WebSyraNixV81WebOrderRightsAndSettingFaults
@@ -1595,7 +1599,8 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Second round of issue 35: the faults of the mended twins where they stood in LanriRix as well.
+    /// Faults put right in other editions that stood in the same methods of LanriRix as well: the
+    /// content and customer-card counts, the product-group pages and the employee search.
     /// </summary>
     [Collection("Database")]
     public class WebLanriRixCountAndPagingFaults
@@ -1667,7 +1672,7 @@ namespace DBUtility.Tests
     }
 
     /// <summary>
-    /// Issue 37, WebEditionRepository.8.cs and .cs (and the ERPV3DravoZo90 twin): a new user's
+    /// WebEditionRepository (and ERPV3DravoZo90's UpdateImage2): a new user's
     /// permissions copied for that account only, the auto check-in lists paged by row offset, the
     /// check-in setting written to its own row, and the second and third seal image bound and
     /// stored in the empty slot.
