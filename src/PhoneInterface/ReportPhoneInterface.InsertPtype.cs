@@ -17,27 +17,25 @@ namespace DBUtility.PhoneInterface
 
 		public override string InsertPtype(string DbName, string BelratorValue)
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			DataTable dataTable = new DataTable();
+			Dictionary<string, object> parameters = new Dictionary<string, object>();
+			DataTable goodsTable = new DataTable();
 			Model.JsonClass.InsertP insertP = (Model.JsonClass.InsertP)global::Newtonsoft.Json.JsonConvert.DeserializeObject(BelratorValue, typeof(Model.JsonClass.InsertP));
 			try
 			{
 				if (insertP.UserCode.ToString() != "")
 				{
-					string text = "select count(*) as codeCount from FZIC_SECRITY where FCode ='" + EscapeSql(insertP.UserCode.ToString()) + "'";
-					DataTable dataTable2 = SQLDBManger.getDbHelper(DbName).Query(text).Tables[0];
-					bool flag = int.Parse(dataTable2.Rows[0][0].ToString()) > 0;
-					if (flag)
+					string codeCountSql = "select count(*) as codeCount from FZIC_SECRITY where FCode ='" + EscapeSql(insertP.UserCode.ToString()) + "'";
+					DataTable codeCountTable = SQLDBManger.getDbHelper(DbName).Query(codeCountSql).Tables[0];
+					if (int.Parse(codeCountTable.Rows[0][0].ToString()) > 0)
 					{
 						return "100sI3";
 					}
 				}
 				if (insertP.Barcode.ToString() != "")
 				{
-					string text2 = "select count(*) from wl_styleInfo where Barcode='" + EscapeSql(insertP.Barcode) + "'";
-					DataTable dataTable3 = SQLDBManger.getDbHelper(DbName).Query(text2).Tables[0];
-					bool flag3 = int.Parse(dataTable3.Rows[0][0].ToString()) > 0;
-					if (flag3)
+					string barcodeCountSql = "select count(*) from wl_styleInfo where Barcode='" + EscapeSql(insertP.Barcode) + "'";
+					DataTable barcodeCountTable = SQLDBManger.getDbHelper(DbName).Query(barcodeCountSql).Tables[0];
+					if (int.Parse(barcodeCountTable.Rows[0][0].ToString()) > 0)
 					{
 						return "100s25";
 					}
@@ -46,63 +44,54 @@ namespace DBUtility.PhoneInterface
 			catch
 			{
 			}
-			string text3 = "";
-			string text4 = "";
-			bool flag5 = object.Equals(insertP.BarPlan, "150sI1");
-			if (flag5)
+			string priceText = "";
+			string barPlanFilter = "";
+			if (object.Equals(insertP.BarPlan, "150sI1"))
 			{
-				text4 = "100sI5";
+				barPlanFilter = "100sI5";
 			}
 			else
 			{
-				bool flag6 = object.Equals(insertP.BarPlan, "100s1I");
-				if (flag6)
+				if (object.Equals(insertP.BarPlan, "100s1I"))
 				{
-					text4 = "100s11";
+					barPlanFilter = "100s11";
 				}
 				else
 				{
-					bool flag7 = object.Equals(insertP.BarPlan, "100s25");
-					if (flag7)
+					if (object.Equals(insertP.BarPlan, "100s25"))
 					{
-						text4 = "100sI6";
+						barPlanFilter = "100sI6";
 					}
 				}
 			}
-			DataTable dataTable4 = SQLDBManger.getDbHelper(DbName).Query(" select Fid   from FZIC_INSERT  left join fzrk_mainbarcode on code01=FID where Checked=0  And isMainbarCode=1 and location ='0'" + (text4 == "" ? "" : " and " + text4) + " ").Tables[0];
-			bool flag8 = dataTable4.Rows.Count > 0;
-			if (flag8)
+			DataTable insertTable = SQLDBManger.getDbHelper(DbName).Query(" select Fid   from FZIC_INSERT  left join fzrk_mainbarcode on code01=FID where Checked=0  And isMainbarCode=1 and location ='0'" + (barPlanFilter == "" ? "" : " and " + barPlanFilter) + " ").Tables[0];
+			if (insertTable.Rows.Count > 0)
 			{
-				bool flag9 = dataTable4.Rows[0][0].ToString() != "";
-				if (flag9)
+				if (insertTable.Rows[0][0].ToString() != "")
 				{
-					text3 = dataTable4.Rows[0][0].ToString();
+					priceText = insertTable.Rows[0][0].ToString();
 				}
 				else
 				{
-					text3 = "150sI1";
+					priceText = "150sI1";
 				}
 			}
 			else
 			{
-				text3 = "150sI1";
+				priceText = "150sI1";
 			}
 			string fss1 = "2997";
-			bool flag10 = insertP.ColorIdList.ToString().Trim() == "";
-			if (flag10)
+			if (insertP.ColorIdList.ToString().Trim() == "")
 			{
 				insertP.ColorIdList = "150sI1";
 			}
-			bool flag11 = insertP.SizeIdList.ToString().Trim() == "";
-			if (flag11)
+			if (insertP.SizeIdList.ToString().Trim() == "")
 			{
 				insertP.SizeIdList = "150sI1";
 			}
-			bool flag12 = object.Equals(insertP.ColorIdList, "150sI1");
-			if (flag12)
+			if (object.Equals(insertP.ColorIdList, "150sI1"))
 			{
-				bool flag13 = object.Equals(insertP.SizeIdList, "150sI1");
-				if (flag13)
+				if (object.Equals(insertP.SizeIdList, "150sI1"))
 				{
 					fss1 = "100s25";
 				}
@@ -113,126 +102,123 @@ namespace DBUtility.PhoneInterface
 			}
 			else
 			{
-				bool flag14 = object.Equals(insertP.SizeIdList, "150sI1");
-				if (flag14)
+				if (object.Equals(insertP.SizeIdList, "150sI1"))
 				{
 					fss1 = "150sI1";
 				}
 			}
-			dictionary["FMainId"] = insertP.Parid;
-			dictionary["FMainCode"] = "100sFj";
-			dictionary["FMainName"] = insertP.FullName;
-			dictionary["FMainProName"] = insertP.NamePy;
-			dictionary["FPriceMode"] = insertP.UserCode;
-			dictionary["FTypeID"] = insertP.Standard;
-			dictionary["FMainModel"] = insertP.Type;
-			dictionary["FMainUnit"] = insertP.Area;
-			dictionary["FMainUnitID"] = insertP.Unit1;
-			dictionary["FUnitID1"] = insertP.Unit2;
-			dictionary["FDefaultUnitID"] = "150sI1";
-			dictionary["FUnitRate3"] = insertP.UnitRate3;
-			dictionary["FMainSalePrice"] = insertP.SalePrice1;
-			dictionary["FMainSalePrice2"] = insertP.SalePrice2;
-			dictionary["FMainSalePrice3"] = insertP.SalePrice3;
-			dictionary["FMainSalePrice4"] = insertP.SalePrice4;
-			dictionary["FMainOrgPrice"] = (insertP.RetailPrice == "" ? "2997" : insertP.RetailPrice);
-			dictionary["FMainPurPrice"] = (insertP.RetailPrice == "" ? "2997" : insertP.LowSalePrice);
-			dictionary["FFlag"] = "150sI1";
-			dictionary["FCheckMan"] = "150sI1";
-			dictionary["FRemark"] = "2997";
-			dictionary["FMainDesc"] = insertP.Comment;
-			dictionary["FMainNamePy"] = insertP.NamePy;
-			dictionary["FMainBarCode"] = insertP.Barcode;
-			dictionary["FMultiSitType"] = insertP.Sizegroupid;
-			dictionary["FIsMultiUnit"] = "150sI1";
-			dictionary["FDefaultColor"] = "2997";
-			dictionary["FPriceText"] = text3;
-			dictionary["FColorIDList"] = fss1;
-			dictionary["FSizeIDList"] = "";
-			dictionary["FBarCodeCheck"] = "";
-			dictionary["FSplRateCheck"] = "";
-			dictionary["FIsPrintTag"] = "";
-			dictionary["FBarCodeRule"] = "";
-			dictionary["FColorCheck"] = "";
-			dictionary["FSizeCheck"] = "";
-			dictionary["FGetPrinter"] = "150sI1";
-			dictionary["FBKbarccode"] = "150sI1";
-			dictionary["FIsNoColor"] = "150sI1";
-			dictionary["FDealScan"] = "150sI1";
-			dictionary["FMainOrgKPrice"] = "";
-			dictionary["FCalColor"] = "100s1";
-			dictionary["FcolorList"] = insertP.ColorIdList;
-			dictionary["FSizeList"] = insertP.SizeIdList;
-			dictionary["Fspare1"] = "2997";
-			dictionary["Fspare2"] = "2997";
-			dictionary["Fspare3"] = "2997";
-			dictionary["Fspare4"] = "2997";
-			dictionary["FEntryTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
-			dictionary["FTypeID1"] = insertP.BTypeID;
-			dictionary["FCalCost"] = "100s25";
-			dictionary["Fext01"] = "";
-			dictionary["Fext02"] = "";
-			dictionary["Fext03"] = "";
-			dictionary["Fext04"] = "";
-			dictionary["Fext05"] = "";
-			dictionary["Fext06"] = "2997";
-			dictionary["Fext07"] = "150sI1";
-			dictionary["Fext08"] = "150sI1";
-			dictionary["Fext09"] = "150sI1";
-			dictionary["Fext10"] = "150sI1";
-			dictionary["Fext11"] = "";
-			dictionary["Fext12"] = "";
-			dictionary["Fext13"] = "";
-			dictionary["Fext14"] = "";
-			dictionary["Fext15"] = "";
-			dictionary["Fext16"] = "";
-			dictionary["Fext17"] = "";
-			dictionary["Fext18"] = "";
-			dataTable = SQLDBManger.getDbHelper(DbName).sql_table_fzpu("pub_goodsInfo", dataTable, dictionary).Copy();
-			string text5 = "";
-			string text6 = "select * from FZIC_SECRITY where FCode ='" + EscapeSql(insertP.UserCode) + "' and FName='" + EscapeSql(insertP.FullName) + "'";
-			DataTable dataTable5 = SQLDBManger.getDbHelper(DbName).Query(text6).Tables[0];
-			bool flag15 = dataTable5.Rows.Count == 1;
-			if (flag15)
+			parameters["FMainId"] = insertP.Parid;
+			parameters["FMainCode"] = "100sFj";
+			parameters["FMainName"] = insertP.FullName;
+			parameters["FMainProName"] = insertP.NamePy;
+			parameters["FPriceMode"] = insertP.UserCode;
+			parameters["FTypeID"] = insertP.Standard;
+			parameters["FMainModel"] = insertP.Type;
+			parameters["FMainUnit"] = insertP.Area;
+			parameters["FMainUnitID"] = insertP.Unit1;
+			parameters["FUnitID1"] = insertP.Unit2;
+			parameters["FDefaultUnitID"] = "150sI1";
+			parameters["FUnitRate3"] = insertP.UnitRate3;
+			parameters["FMainSalePrice"] = insertP.SalePrice1;
+			parameters["FMainSalePrice2"] = insertP.SalePrice2;
+			parameters["FMainSalePrice3"] = insertP.SalePrice3;
+			parameters["FMainSalePrice4"] = insertP.SalePrice4;
+			parameters["FMainOrgPrice"] = (insertP.RetailPrice == "" ? "2997" : insertP.RetailPrice);
+			parameters["FMainPurPrice"] = (insertP.RetailPrice == "" ? "2997" : insertP.LowSalePrice);
+			parameters["FFlag"] = "150sI1";
+			parameters["FCheckMan"] = "150sI1";
+			parameters["FRemark"] = "2997";
+			parameters["FMainDesc"] = insertP.Comment;
+			parameters["FMainNamePy"] = insertP.NamePy;
+			parameters["FMainBarCode"] = insertP.Barcode;
+			parameters["FMultiSitType"] = insertP.Sizegroupid;
+			parameters["FIsMultiUnit"] = "150sI1";
+			parameters["FDefaultColor"] = "2997";
+			parameters["FPriceText"] = priceText;
+			parameters["FColorIDList"] = fss1;
+			parameters["FSizeIDList"] = "";
+			parameters["FBarCodeCheck"] = "";
+			parameters["FSplRateCheck"] = "";
+			parameters["FIsPrintTag"] = "";
+			parameters["FBarCodeRule"] = "";
+			parameters["FColorCheck"] = "";
+			parameters["FSizeCheck"] = "";
+			parameters["FGetPrinter"] = "150sI1";
+			parameters["FBKbarccode"] = "150sI1";
+			parameters["FIsNoColor"] = "150sI1";
+			parameters["FDealScan"] = "150sI1";
+			parameters["FMainOrgKPrice"] = "";
+			parameters["FCalColor"] = "100s1";
+			parameters["FcolorList"] = insertP.ColorIdList;
+			parameters["FSizeList"] = insertP.SizeIdList;
+			parameters["Fspare1"] = "2997";
+			parameters["Fspare2"] = "2997";
+			parameters["Fspare3"] = "2997";
+			parameters["Fspare4"] = "2997";
+			parameters["FEntryTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
+			parameters["FTypeID1"] = insertP.BTypeID;
+			parameters["FCalCost"] = "100s25";
+			parameters["Fext01"] = "";
+			parameters["Fext02"] = "";
+			parameters["Fext03"] = "";
+			parameters["Fext04"] = "";
+			parameters["Fext05"] = "";
+			parameters["Fext06"] = "2997";
+			parameters["Fext07"] = "150sI1";
+			parameters["Fext08"] = "150sI1";
+			parameters["Fext09"] = "150sI1";
+			parameters["Fext10"] = "150sI1";
+			parameters["Fext11"] = "";
+			parameters["Fext12"] = "";
+			parameters["Fext13"] = "";
+			parameters["Fext14"] = "";
+			parameters["Fext15"] = "";
+			parameters["Fext16"] = "";
+			parameters["Fext17"] = "";
+			parameters["Fext18"] = "";
+			goodsTable = SQLDBManger.getDbHelper(DbName).sql_table_fzpu("pub_goodsInfo", goodsTable, parameters).Copy();
+			string result = "";
+			string sql = "select * from FZIC_SECRITY where FCode ='" + EscapeSql(insertP.UserCode) + "' and FName='" + EscapeSql(insertP.FullName) + "'";
+			DataTable securityTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+			if (securityTable.Rows.Count == 1)
 			{
-				string text7 = "select count(*) from wl_styleInfo where Barcode='" + dataTable5.Rows[0][0].ToString() + "' or Fid='" + dataTable5.Rows[0][0].ToString() + "'";
-				DataTable dataTable6 = SQLDBManger.getDbHelper(DbName).Query(text7).Tables[0];
-				bool flag16 = int.Parse(dataTable6.Rows[0][0].ToString()) > 0;
-				if (flag16)
+				string styleCountSql = "select count(*) from wl_styleInfo where Barcode='" + securityTable.Rows[0][0].ToString() + "' or Fid='" + securityTable.Rows[0][0].ToString() + "'";
+				DataTable styleCountTable = SQLDBManger.getDbHelper(DbName).Query(styleCountSql).Tables[0];
+				if (int.Parse(styleCountTable.Rows[0][0].ToString()) > 0)
 				{
-					text5 = "100s25";
+					result = "100s25";
 				}
 				else
 				{
 					try
 					{
-						dictionary = new Dictionary<string, object>();
-						dictionary["FPriceText"] = text3;
-						dictionary["FMainid"] = dataTable5.Rows[0][0].ToString();
-						dictionary["FColorIDList"] = "2997";
-						dictionary["FMainBarCode"] = insertP.Barcode;
-						dictionary["FcolorList"] = (insertP.ColorIdList.ToString() == "" ? "150sI1" : insertP.ColorIdList.ToString());
-						dictionary["FSizeList"] = (insertP.SizeIdList == "" ? "150sI1" : insertP.SizeIdList.ToString());
-						dictionary["Fext11"] = "2997";
-						dictionary["Fext12"] = "2997";
-						dictionary["Fext13"] = "2997";
-						dictionary["Fext14"] = "2997";
-						dictionary["Fext15"] = "2997";
-						dictionary["Fext16"] = "2997";
-						dictionary["Fext17"] = "2997";
-						dictionary["Fext18"] = "2997";
-						dictionary["FUnitName2"] = "2997";
-						dictionary["FUnitID0"] = "2997";
-						dictionary["FUnitID"] = "2997";
-						dictionary["FUnitID1s"] = "2997";
-						dictionary["FUnitID2"] = "2997";
-						dictionary["FUnitRate"] = "2997";
-						dictionary["FSpec"] = "2997";
-						dictionary["FUnitRate2"] = "2997";
-						dictionary["FBarCodeRule"] = "";
-						dictionary["FSizeGrpCodelist"] = "";
-						dictionary["FSizeGrpIDlist"] = "2997";
-						bool flag17 = SQLDBManger.getDbHelper(DbName).sql_table_runfz("wl_styleInfo_insert", dictionary);
+						parameters = new Dictionary<string, object>();
+						parameters["FPriceText"] = priceText;
+						parameters["FMainid"] = securityTable.Rows[0][0].ToString();
+						parameters["FColorIDList"] = "2997";
+						parameters["FMainBarCode"] = insertP.Barcode;
+						parameters["FcolorList"] = (insertP.ColorIdList.ToString() == "" ? "150sI1" : insertP.ColorIdList.ToString());
+						parameters["FSizeList"] = (insertP.SizeIdList == "" ? "150sI1" : insertP.SizeIdList.ToString());
+						parameters["Fext11"] = "2997";
+						parameters["Fext12"] = "2997";
+						parameters["Fext13"] = "2997";
+						parameters["Fext14"] = "2997";
+						parameters["Fext15"] = "2997";
+						parameters["Fext16"] = "2997";
+						parameters["Fext17"] = "2997";
+						parameters["Fext18"] = "2997";
+						parameters["FUnitName2"] = "2997";
+						parameters["FUnitID0"] = "2997";
+						parameters["FUnitID"] = "2997";
+						parameters["FUnitID1s"] = "2997";
+						parameters["FUnitID2"] = "2997";
+						parameters["FUnitRate"] = "2997";
+						parameters["FSpec"] = "2997";
+						parameters["FUnitRate2"] = "2997";
+						parameters["FBarCodeRule"] = "";
+						parameters["FSizeGrpCodelist"] = "";
+						parameters["FSizeGrpIDlist"] = "2997";
+						bool styleInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfz("wl_styleInfo_insert", parameters);
 					}
 					catch
 					{
@@ -240,23 +226,21 @@ namespace DBUtility.PhoneInterface
 				}
 				try
 				{
-					bool flag18 = insertP.ColorIdList.Trim().Length > 0;
-					if (flag18)
+					if (insertP.ColorIdList.Trim().Length > 0)
 					{
-						bool flag19 = insertP.ColorIdList.Contains(",");
-						if (flag19)
+						if (insertP.ColorIdList.Contains(","))
 						{
-							foreach (string text8 in insertP.ColorIdList.Split(new char[]
+							foreach (string colorId in insertP.ColorIdList.Split(new char[]
 							{
 								','
 							}))
 							{
-								int num = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(1,'" + dataTable5.Rows[0][0].ToString() + "','" + EscapeSql(text8) + "')");
+								int rows = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(1,'" + securityTable.Rows[0][0].ToString() + "','" + EscapeSql(colorId) + "')");
 							}
 						}
 						else
 						{
-							SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(1,'" + dataTable5.Rows[0][0].ToString() + "','" + EscapeSql(insertP.ColorIdList) + "')");
+							SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(1,'" + securityTable.Rows[0][0].ToString() + "','" + EscapeSql(insertP.ColorIdList) + "')");
 						}
 					}
 				}
@@ -265,145 +249,132 @@ namespace DBUtility.PhoneInterface
 				}
 				try
 				{
-					bool flag20 = insertP.SizeIdList.Trim().Length > 0;
-					if (flag20)
+					if (insertP.SizeIdList.Trim().Length > 0)
 					{
-						bool flag21 = insertP.SizeIdList.Contains(",");
-						if (flag21)
+						if (insertP.SizeIdList.Contains(","))
 						{
-							foreach (string text9 in insertP.SizeIdList.Split(new char[]
+							foreach (string sizeId in insertP.SizeIdList.Split(new char[]
 							{
 								','
 							}))
 							{
-								int num2 = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(2,'" + dataTable5.Rows[0][0].ToString() + "','" + EscapeSql(text9) + "')");
+								int rows = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(2,'" + securityTable.Rows[0][0].ToString() + "','" + EscapeSql(sizeId) + "')");
 							}
 						}
 						else
 						{
-							int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(2,'" + dataTable5.Rows[0][0].ToString() + "','" + EscapeSql(insertP.SizeIdList) + "')");
+							int rows = SQLDBManger.getDbHelper(DbName).ExecuteSql("insert into wl_colorSize_insert(Ftype,Fmainid,Fitemid)values(2,'" + securityTable.Rows[0][0].ToString() + "','" + EscapeSql(insertP.SizeIdList) + "')");
 						}
 					}
 				}
 				catch
 				{
 				}
-				dictionary = new Dictionary<string, object>();
-				dictionary["FMainid"] = dataTable5.Rows[0][0].ToString();
-				bool flag22 = SQLDBManger.getDbHelper(DbName).sql_table_runfz("wl_goodsPrice_delete", dictionary);
-				bool flag23 = insertP.RetailPrice != "";
-				if (flag23)
+				parameters = new Dictionary<string, object>();
+				parameters["FMainid"] = securityTable.Rows[0][0].ToString();
+				bool pricesDeleted = SQLDBManger.getDbHelper(DbName).sql_table_runfz("wl_goodsPrice_delete", parameters);
+				if (insertP.RetailPrice != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100s11";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.RetailPrice;
-					bool flag24 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100s11";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.RetailPrice;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag25 = insertP.SalePrice1 != "";
-				if (flag25)
+				if (insertP.SalePrice1 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI7";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice1;
-					bool flag26 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI7";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice1;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag27 = insertP.SalePrice2 != "";
-				if (flag27)
+				if (insertP.SalePrice2 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI8";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice2;
-					bool flag28 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI8";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice2;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag29 = insertP.SalePrice3 != "";
-				if (flag29)
+				if (insertP.SalePrice3 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI9";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice3;
-					bool flag30 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI9";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice3;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag31 = insertP.SalePrice4 != "";
-				if (flag31)
+				if (insertP.SalePrice4 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100s1I";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice4;
-					bool flag32 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100s1I";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice4;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag33 = insertP.SalePrice5 != "";
-				if (flag33)
+				if (insertP.SalePrice5 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI5";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice5;
-					bool flag34 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI5";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice5;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag35 = insertP.SalePrice6 != "";
-				if (flag35)
+				if (insertP.SalePrice6 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI6";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.SalePrice6;
-					bool flag36 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI6";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.SalePrice6;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag37 = insertP.BuyPrice1 != "";
-				if (flag37)
+				if (insertP.BuyPrice1 != "")
 				{
-					dictionary = new Dictionary<string, object>();
-					dictionary["Fprice"] = "100sI2";
-					dictionary["FmainID"] = dataTable5.Rows[0][0].ToString();
-					dictionary["FPrice2"] = insertP.BuyPrice1;
-					bool flag38 = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", dictionary);
+					parameters = new Dictionary<string, object>();
+					parameters["Fprice"] = "100sI2";
+					parameters["FmainID"] = securityTable.Rows[0][0].ToString();
+					parameters["FPrice2"] = insertP.BuyPrice1;
+					bool priceInserted = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("wl_goodsPrice_insert", parameters);
 				}
-				bool flag39 = insertP.Img != "";
-				if (flag39)
+				if (insertP.Img != "")
 				{
 					try
 					{
-						byte[] array = global::System.Convert.FromBase64String(insertP.Img);
-						global::System.IO.MemoryStream memoryStream = new global::System.IO.MemoryStream(array);
+						byte[] imageBytes = global::System.Convert.FromBase64String(insertP.Img);
+						global::System.IO.MemoryStream memoryStream = new global::System.IO.MemoryStream(imageBytes);
 						global::System.Drawing.Bitmap bitmap = (global::System.Drawing.Bitmap)global::System.Drawing.Image.FromStream(memoryStream);
-						string text10 = global::System.Web.HttpRuntime.AppDomainAppPath + "\\images\\";
-						bool flag40 = !global::System.IO.Directory.Exists(text10);
-						if (flag40)
+						string imageFolder = global::System.Web.HttpRuntime.AppDomainAppPath + "\\images\\";
+						if (!global::System.IO.Directory.Exists(imageFolder))
 						{
-							global::System.IO.DirectoryInfo directoryInfo = global::System.IO.Directory.CreateDirectory(text10);
+							global::System.IO.DirectoryInfo directoryInfo = global::System.IO.Directory.CreateDirectory(imageFolder);
 						}
-						string text11 = global::System.Web.HttpRuntime.AppDomainAppPath + "\\images\\" + insertP.FullName + insertP.UserCode + ".jpg";
-						string text12 = "\\images\\" + insertP.FullName + insertP.UserCode + ".jpg";
-						string savePath = global::System.Web.HttpContext.Current.Server.MapPath(text12);
+						string imagePath = global::System.Web.HttpRuntime.AppDomainAppPath + "\\images\\" + insertP.FullName + insertP.UserCode + ".jpg";
+						string virtualPath = "\\images\\" + insertP.FullName + insertP.UserCode + ".jpg";
+						string savePath = global::System.Web.HttpContext.Current.Server.MapPath(virtualPath);
 						string saveFolder = global::System.Web.HttpContext.Current.Server.MapPath("\\images\\");
-						if (!IsInsideFolder(text11, text10) || !IsInsideFolder(savePath, saveFolder))
+						if (!IsInsideFolder(imagePath, imageFolder) || !IsInsideFolder(savePath, saveFolder))
 						{
 							bitmap.Dispose();
 							throw new ArgumentException("Invalid image file name.");
 						}
 						bitmap.Save(savePath);
 						bitmap.Dispose();
-						global::System.IO.FileStream fileStream = new global::System.IO.FileStream(text11, global::System.IO.FileMode.Open);
-						byte[] array2 = new byte[fileStream.Length];
+						global::System.IO.FileStream fileStream = new global::System.IO.FileStream(imagePath, global::System.IO.FileMode.Open);
+						byte[] picBytes = new byte[fileStream.Length];
 						global::System.IO.BinaryReader binaryReader = new global::System.IO.BinaryReader(fileStream);
-						array2 = binaryReader.ReadBytes(global::System.Convert.ToInt32(fileStream.Length));
+						picBytes = binaryReader.ReadBytes(global::System.Convert.ToInt32(fileStream.Length));
 						binaryReader.Close();
 						try
 						{
-							string text13 = "select count(*) from pub_goodsInfoPicinfo where Fid=" + dataTable5.Rows[0][0].ToString() + " and FsmallBigType='" + 1 + "'";
-							DataTable dataTable7 = SQLDBManger.getDbHelper(DbName).Query(text13).Tables[0];
-							bool flag41 = int.Parse(dataTable7.Rows[0][0].ToString()) > 0;
-							if (flag41)
+							string picSql = "select count(*) from pub_goodsInfoPicinfo where Fid=" + securityTable.Rows[0][0].ToString() + " and FsmallBigType='" + 1 + "'";
+							DataTable picCountTable = SQLDBManger.getDbHelper(DbName).Query(picSql).Tables[0];
+							if (int.Parse(picCountTable.Rows[0][0].ToString()) > 0)
 							{
-								text13 = string.Concat(new object[]
+								picSql = string.Concat(new object[]
 								{
 									"update pub_goodsInfoPicinfo set FGoodPic=@picContent where Fid=",
-									dataTable5.Rows[0][0].ToString(),
+									securityTable.Rows[0][0].ToString(),
 									" and FsmallBigType='",
 									1,
 									"'"
@@ -411,9 +382,9 @@ namespace DBUtility.PhoneInterface
 							}
 							else
 							{
-								text13 = string.Format("insert into pub_goodsInfoPicinfo(Fid,FGoodPic,FsmallBigType,FEntryTime)values({0},@picContent,{1},'{2}')", dataTable5.Rows[0][0].ToString(), 1, DateTime.Now.ToString());
+								picSql = string.Format("insert into pub_goodsInfoPicinfo(Fid,FGoodPic,FsmallBigType,FEntryTime)values({0},@picContent,{1},'{2}')", securityTable.Rows[0][0].ToString(), 1, DateTime.Now.ToString());
 							}
-							int num4 = SQLDBManger.getDbHelper(DbName).Writre(text13, array2);
+							int rows = SQLDBManger.getDbHelper(DbName).Writre(picSql, picBytes);
 						}
 						catch
 						{
@@ -424,24 +395,24 @@ namespace DBUtility.PhoneInterface
 					}
 					try
 					{
-						byte[] array3 = global::System.Convert.FromBase64String(insertP.Img);
-						global::System.Data.SqlClient.SqlParameter[] array4 = new global::System.Data.SqlClient.SqlParameter[]
+						byte[] imageBytes = global::System.Convert.FromBase64String(insertP.Img);
+						global::System.Data.SqlClient.SqlParameter[] sqlParams = new global::System.Data.SqlClient.SqlParameter[]
 						{
-							new global::System.Data.SqlClient.SqlParameter("@Img", array3)
+							new global::System.Data.SqlClient.SqlParameter("@Img", imageBytes)
 						};
-						text6 = "update WL_ITEM_ORDER_ATTRIBUTE set image=@Img where id=" + dataTable5.Rows[0][0].ToString() + " and table_id=1";
-						int num5 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6, array4);
-						text6 = "select count(*) from WL_ITEM_ORDER_ATTRIBUTE where id=" + dataTable5.Rows[0][0].ToString() + " and table_id=1 and id=" + dataTable5.Rows[0][0].ToString() + " ";
-						int num6 = SQLDBManger.getDbHelper(DbName).ExecuteSql(text6.ToString());
+						sql = "update WL_ITEM_ORDER_ATTRIBUTE set image=@Img where id=" + securityTable.Rows[0][0].ToString() + " and table_id=1";
+						int rows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, sqlParams);
+						sql = "select count(*) from WL_ITEM_ORDER_ATTRIBUTE where id=" + securityTable.Rows[0][0].ToString() + " and table_id=1 and id=" + securityTable.Rows[0][0].ToString() + " ";
+						int countRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql.ToString());
 					}
 					catch
 					{
 					}
 				}
-				return dataTable5.Rows[0][0].ToString();
+				return securityTable.Rows[0][0].ToString();
 			}
-			text3 = dataTable5.Rows[0][0].ToString();
-			return text3;
+			priceText = securityTable.Rows[0][0].ToString();
+			return priceText;
 		}
 	}
 }
