@@ -15,123 +15,123 @@ namespace DBUtility.PhoneInterface
         public override string UpdatePtypeFZ(string DbName, string BelratorValue)
         {
             string str = "";
-            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            Dictionary<string, object> userParams = new Dictionary<string, object>();
             DataTable table = new DataTable();
             UpdatePFZ pfz = (UpdatePFZ)JsonConvert.DeserializeObject(BelratorValue, typeof(UpdatePFZ));
-            Dictionary<string, object> dictionary2 = new Dictionary<string, object>();
+            Dictionary<string, object> procParams = new Dictionary<string, object>();
             try
             {
-                string[] textArray1 = new string[] { "SELECT COUNT(PTypeID_) FROM dbo.BAN WHERE	UserCode='", EscapeLiteral(pfz.UserCode), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "' AND TypeID_='22'" };
-                string str2 = string.Concat(textArray1);
-                DataTable table2 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
-                if (int.Parse(table2.Rows[0][0].ToString()) > 0)
+                string[] sqlParts = new string[] { "SELECT COUNT(PTypeID_) FROM dbo.BAN WHERE	UserCode='", EscapeLiteral(pfz.UserCode), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "' AND TypeID_='22'" };
+                string sql = string.Concat(sqlParts);
+                DataTable queryTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+                if (int.Parse(queryTable.Rows[0][0].ToString()) > 0)
                 {
                     return ("此品牌已经存在，请在左上角选择'商品档案-->拆分管理-->更新拆分货品'上传数据！");
                 }
-                string str3 = "";
-                string str4 = "";
-                str2 = "SELECT ClientID,Explain from dbo.TempBAN where PTypeID_='" + EscapeLiteral(pfz.PTypeID_) + "' AND TypeID_='22'";
-                table2 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
-                if (table2.Rows.Count > 0)
+                string clientId = "";
+                string explain = "";
+                sql = "SELECT ClientID,Explain from dbo.TempBAN where PTypeID_='" + EscapeLiteral(pfz.PTypeID_) + "' AND TypeID_='22'";
+                queryTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+                if (queryTable.Rows.Count > 0)
                 {
-                    str3 = table2.Rows[0]["ClientID"].ToString();
-                    str4 = table2.Rows[0]["Explain"].ToString();
+                    clientId = queryTable.Rows[0]["ClientID"].ToString();
+                    explain = queryTable.Rows[0]["Explain"].ToString();
                 }
-                string[] textArray2 = new string[] { "SELECT count(1 ) FROM dbo.PType WHERE PTypeID_='", EscapeLiteral(pfz.PTypeID_), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "'" };
-                str2 = string.Concat(textArray2);
-                table2 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
-                if (int.Parse(table2.Rows[0][0].ToString()) > 0)
+                string[] ptypeCountParts = new string[] { "SELECT count(1 ) FROM dbo.PType WHERE PTypeID_='", EscapeLiteral(pfz.PTypeID_), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "'" };
+                sql = string.Concat(ptypeCountParts);
+                queryTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+                if (int.Parse(queryTable.Rows[0][0].ToString()) > 0)
                 {
                     return ("此编码已经存在，保存失败");
                 }
                 if (!string.IsNullOrEmpty(pfz.UserCode.ToString()))
                 {
-                    str2 = "UPDATE PType SET UserCode=@UserCode WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
+                    sql = "UPDATE PType SET UserCode=@UserCode WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
                     SqlParameter[] userCodeParameters = new SqlParameter[] { new SqlParameter("@UserCode", pfz.UserCode), new SqlParameter("@PTypeID_", pfz.PTypeID_) };
-                    int num2 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, userCodeParameters);
+                    int userCodeRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, userCodeParameters);
                 }
                 if (!string.IsNullOrEmpty(pfz.FullName.ToString()))
                 {
-                    str2 = "UPDATE PType SET FullName=@FullName WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
+                    sql = "UPDATE PType SET FullName=@FullName WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
                     SqlParameter[] fullNameParameters = new SqlParameter[] { new SqlParameter("@FullName", pfz.FullName), new SqlParameter("@PTypeID_", pfz.PTypeID_) };
-                    int num3 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, fullNameParameters);
+                    int fullNameRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, fullNameParameters);
                 }
                 if (!string.IsNullOrEmpty(pfz.Barcode.ToString()))
                 {
-                    str2 = "UPDATE PType SET Barcode=@Barcode WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
+                    sql = "UPDATE PType SET Barcode=@Barcode WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
                     SqlParameter[] barcodeParameters = new SqlParameter[] { new SqlParameter("@Barcode", pfz.Barcode), new SqlParameter("@PTypeID_", pfz.PTypeID_) };
-                    int num4 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, barcodeParameters);
+                    int barcodeRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, barcodeParameters);
                 }
                 try
                 {
-                    dictionary.Clear();
-                    dictionary["@userid"] = "admin";
-                    dictionary["@password"] = "";
-                    DataTable table3 = new DataTable();
-                    table3 = SQLDBManger.getDbHelper(DbName).sql_table_updatebtype("ygz", table3, dictionary).Copy();
-                    str2 = "UPDATE BAN SET TypeID_=@NewTypeID_ WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
-                    SqlParameter[] banParameters = new SqlParameter[] { new SqlParameter("@NewTypeID_", table3.Rows[0][0].ToString()), new SqlParameter("@PTypeID_", pfz.PTypeID_) };
-                    int num5 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, banParameters);
+                    userParams.Clear();
+                    userParams["@userid"] = "admin";
+                    userParams["@password"] = "";
+                    DataTable newTypeTable = new DataTable();
+                    newTypeTable = SQLDBManger.getDbHelper(DbName).sql_table_updatebtype("ygz", newTypeTable, userParams).Copy();
+                    sql = "UPDATE BAN SET TypeID_=@NewTypeID_ WHERE PTypeID_=@PTypeID_ AND TypeID_='22'";
+                    SqlParameter[] banParameters = new SqlParameter[] { new SqlParameter("@NewTypeID_", newTypeTable.Rows[0][0].ToString()), new SqlParameter("@PTypeID_", pfz.PTypeID_) };
+                    int banRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, banParameters);
                 }
                 catch
                 {
                 }
-                string str5 = "";
-                string s = "";
+                string seal = "";
+                string barPlanColumn = "";
                 if (pfz.BarPlan == "")
                 {
-                    s = "Barcode";
+                    barPlanColumn = "Barcode";
                 }
                 else if (pfz.BarPlan == "0")
                 {
-                    s = "Sizegroupid_";
+                    barPlanColumn = "Sizegroupid_";
                 }
                 else if (pfz.BarPlan == "3")
                 {
-                    s = "RestrictionID_";
+                    barPlanColumn = "RestrictionID_";
                 }
-                DataTable table4 = SQLDBManger.getDbHelper(DbName).Query("select " + s + "')").Tables[0];
-                if (table4.Rows.Count > 0)
+                DataTable sealTable = SQLDBManger.getDbHelper(DbName).Query("select " + barPlanColumn + "')").Tables[0];
+                if (sealTable.Rows.Count > 0)
                 {
-                    if (string.IsNullOrEmpty(table4.Rows[0][0].ToString()))
+                    if (string.IsNullOrEmpty(sealTable.Rows[0][0].ToString()))
                     {
-                        str5 = "";
+                        seal = "";
                     }
                     else
                     {
-                        str5 = table4.Rows[0][0].ToString();
+                        seal = sealTable.Rows[0][0].ToString();
                     }
                 }
                 else
                 {
-                    str5 = "";
+                    seal = "";
                 }
-                string str6 = "0";
-                string str7 = "";
+                string unusedCode = "0";
+                string barPlan = "";
                 if (pfz.ColorIdList.Length == 0)
                 {
                     if (pfz.SizeIdList.Length == 0)
                     {
-                        str7 = "";
-                        str6 = "0";
+                        barPlan = "";
+                        unusedCode = "0";
                     }
                     else
                     {
-                        str7 = "";
-                        str6 = "0";
+                        barPlan = "";
+                        unusedCode = "0";
                     }
                 }
                 else if (pfz.SizeIdList.Length == 0)
                 {
-                    str7 = "";
-                    str6 = "";
+                    barPlan = "";
+                    unusedCode = "";
                 }
                 else
                 {
-                    str7 = "";
-                    str6 = "0";
+                    barPlan = "";
+                    unusedCode = "0";
                 }
-                string str8 = "Null";
+                string checkStandardCost = "Null";
                 if (pfz.ColorIdList.ToString().Trim().Equals(""))
                 {
                     pfz.ColorIdList = "";
@@ -144,109 +144,109 @@ namespace DBUtility.PhoneInterface
                 {
                     if (pfz.SizeIdList.Equals(""))
                     {
-                        str8 = "3";
+                        checkStandardCost = "3";
                     }
                     else
                     {
-                        str8 = "0";
+                        checkStandardCost = "0";
                     }
                 }
                 else if (pfz.SizeIdList.Equals(""))
                 {
-                    str8 = "";
+                    checkStandardCost = "";
                 }
                 try
                 {
-                    dictionary2["@PTypeID_"] = pfz.PTypeID_;
-                    dictionary2["@TypeID_"] = "020107";
-                    dictionary2["@FullName"] = pfz.FullName;
-                    dictionary2["@NamePy"] = pfz.NamePy;
-                    dictionary2["@UserCode"] = pfz.UserCode;
-                    dictionary2["@Standard"] = pfz.Standard;
-                    dictionary2["@Type"] = pfz.Type;
-                    dictionary2["@Area"] = pfz.Area;
-                    dictionary2["@Unit1"] = pfz.Unit1;
-                    dictionary2["@Unit2"] = pfz.Unit2;
-                    dictionary2["@UnitRate2_"] = "";
-                    dictionary2["@UnitRate2"] = pfz.UnitRate2;
-                    dictionary2["@SalePrice1"] = pfz.SalePrice1;
-                    dictionary2["@SalePrice2"] = pfz.SalePrice2;
-                    dictionary2["@SalePrice3"] = pfz.SalePrice3;
-                    dictionary2["@SalePrice4"] = pfz.SalePrice4;
-                    dictionary2["@RetailPrice"] = pfz.RetailPrice == "" ? "Null" : pfz.RetailPrice;
-                    dictionary2["@LowSalePrice"] = pfz.RetailPrice == "" ? "Null" : pfz.LowSalePrice;
-                    dictionary2["@OrderQty"] = 1;
-                    dictionary2["@IsSales_"] = 1;
-                    dictionary2["@IsCost_"] = 0;
-                    dictionary2["@Comment"] = pfz.Comment;
-                    dictionary2["@NamePy"] = pfz.NamePy;
-                    dictionary2["@Barcode"] = pfz.Barcode;
-                    dictionary2["@Sizegroupid_"] = pfz.Sizegroupid;
-                    dictionary2["@BarPlan"] = str7;
-                    dictionary2["@CheckStandardSale_"] = 0;
-                    dictionary2["@CheckStandardCost_"] = str8;
-                    dictionary2["@IsAsPurchasingUnit"] = 0;
-                    dictionary2["@Deleted"] = 0;
-                    dictionary2["@OnlyCT_"] = 0;
-                    dictionary2["@PrjID_"] = 0;
-                    dictionary2["@Seal"] = str5;
-                    dictionary2["@PrtLimit"] = 1;
-                    dictionary2["@InValideDays"] = 0;
-                    dictionary2["@CreateDate"] = 0;
-                    dictionary2["@uptTime"] = 0;
-                    dictionary2["@InCarID_"] = 0;
-                    dictionary2["@OutCarID_"] = 0;
-                    dictionary2["@GsId_"] = 0;
-                    dictionary2["Explain"] = "普通商品";
-                    dictionary2["@ColorIdList"] = pfz.ColorIdList;
-                    dictionary2["@SizeIdList"] = pfz.SizeIdList;
-                    dictionary2["@isTD"] = 0;
-                    dictionary2["@Secflag"] = 0;
-                    dictionary2["@Gysdj"] = 0;
-                    dictionary2["@Sdlx"] = 0;
-                    dictionary2["ClientID"] = str3;
-                    dictionary2["@RestrictionID_"] = "";
-                    dictionary2["@MaterielonCarId"] = "";
-                    dictionary2["@FirsttoNextDate"] = "";
-                    dictionary2["@DisableDate"] = "";
-                    dictionary2["@EnableDate"] = "";
-                    dictionary2["@BTypeID_"] = pfz.BTypeID_;
-                    dictionary2["@IsKeyProperty_"] = 3;
-                    dictionary2["@DefaultBuyTaxRate"] = 0;
-                    dictionary2["@IfOpen"] = 1;
-                    dictionary2["@IfTBD"] = 1;
-                    dictionary2["@IfMerge"] = 1;
-                    dictionary2["@IfTempFile"] = 1;
-                    dictionary2["@IfPause"] = 0;
-                    dictionary2["@StartDate"] = 0;
-                    dictionary2["@EndDate"] = 0;
-                    dictionary2["@StartChangeDate"] = 0;
-                    dictionary2["@EndChangeDate"] = 0;
-                    dictionary2["@LimitForEvery"] = 0;
-                    dictionary2["@IsCostTips"] = 0;
-                    dictionary2["@IsSaleTips"] = 0;
-                    dictionary2["@IsSys_"] = 0;
-                    dictionary2["@PolicyGroupid_"] = "Null";
-                    dictionary2["@PolicyCost_"] = "Null";
-                    dictionary2["@PolicySale_"] = "Null";
-                    table = SQLDBManger.getDbHelper(DbName).sql_table_fzBanUpdate("p_FzWrite", table, dictionary2).Copy();
-                    textArray1 = new string[] { "INSERT dbo.ClientBType(BTypeID_,PTypeID_) VALUES('", EscapeLiteral(pfz.BTypeID_), "','", EscapeLiteral(pfz.PTypeID_), "')" };
-                    str2 = string.Concat(textArray1);
-                    int num6 = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(str2);
+                    procParams["@PTypeID_"] = pfz.PTypeID_;
+                    procParams["@TypeID_"] = "020107";
+                    procParams["@FullName"] = pfz.FullName;
+                    procParams["@NamePy"] = pfz.NamePy;
+                    procParams["@UserCode"] = pfz.UserCode;
+                    procParams["@Standard"] = pfz.Standard;
+                    procParams["@Type"] = pfz.Type;
+                    procParams["@Area"] = pfz.Area;
+                    procParams["@Unit1"] = pfz.Unit1;
+                    procParams["@Unit2"] = pfz.Unit2;
+                    procParams["@UnitRate2_"] = "";
+                    procParams["@UnitRate2"] = pfz.UnitRate2;
+                    procParams["@SalePrice1"] = pfz.SalePrice1;
+                    procParams["@SalePrice2"] = pfz.SalePrice2;
+                    procParams["@SalePrice3"] = pfz.SalePrice3;
+                    procParams["@SalePrice4"] = pfz.SalePrice4;
+                    procParams["@RetailPrice"] = pfz.RetailPrice == "" ? "Null" : pfz.RetailPrice;
+                    procParams["@LowSalePrice"] = pfz.RetailPrice == "" ? "Null" : pfz.LowSalePrice;
+                    procParams["@OrderQty"] = 1;
+                    procParams["@IsSales_"] = 1;
+                    procParams["@IsCost_"] = 0;
+                    procParams["@Comment"] = pfz.Comment;
+                    procParams["@NamePy"] = pfz.NamePy;
+                    procParams["@Barcode"] = pfz.Barcode;
+                    procParams["@Sizegroupid_"] = pfz.Sizegroupid;
+                    procParams["@BarPlan"] = barPlan;
+                    procParams["@CheckStandardSale_"] = 0;
+                    procParams["@CheckStandardCost_"] = checkStandardCost;
+                    procParams["@IsAsPurchasingUnit"] = 0;
+                    procParams["@Deleted"] = 0;
+                    procParams["@OnlyCT_"] = 0;
+                    procParams["@PrjID_"] = 0;
+                    procParams["@Seal"] = seal;
+                    procParams["@PrtLimit"] = 1;
+                    procParams["@InValideDays"] = 0;
+                    procParams["@CreateDate"] = 0;
+                    procParams["@uptTime"] = 0;
+                    procParams["@InCarID_"] = 0;
+                    procParams["@OutCarID_"] = 0;
+                    procParams["@GsId_"] = 0;
+                    procParams["Explain"] = "普通商品";
+                    procParams["@ColorIdList"] = pfz.ColorIdList;
+                    procParams["@SizeIdList"] = pfz.SizeIdList;
+                    procParams["@isTD"] = 0;
+                    procParams["@Secflag"] = 0;
+                    procParams["@Gysdj"] = 0;
+                    procParams["@Sdlx"] = 0;
+                    procParams["ClientID"] = clientId;
+                    procParams["@RestrictionID_"] = "";
+                    procParams["@MaterielonCarId"] = "";
+                    procParams["@FirsttoNextDate"] = "";
+                    procParams["@DisableDate"] = "";
+                    procParams["@EnableDate"] = "";
+                    procParams["@BTypeID_"] = pfz.BTypeID_;
+                    procParams["@IsKeyProperty_"] = 3;
+                    procParams["@DefaultBuyTaxRate"] = 0;
+                    procParams["@IfOpen"] = 1;
+                    procParams["@IfTBD"] = 1;
+                    procParams["@IfMerge"] = 1;
+                    procParams["@IfTempFile"] = 1;
+                    procParams["@IfPause"] = 0;
+                    procParams["@StartDate"] = 0;
+                    procParams["@EndDate"] = 0;
+                    procParams["@StartChangeDate"] = 0;
+                    procParams["@EndChangeDate"] = 0;
+                    procParams["@LimitForEvery"] = 0;
+                    procParams["@IsCostTips"] = 0;
+                    procParams["@IsSaleTips"] = 0;
+                    procParams["@IsSys_"] = 0;
+                    procParams["@PolicyGroupid_"] = "Null";
+                    procParams["@PolicyCost_"] = "Null";
+                    procParams["@PolicySale_"] = "Null";
+                    table = SQLDBManger.getDbHelper(DbName).sql_table_fzBanUpdate("p_FzWrite", table, procParams).Copy();
+                    sqlParts = new string[] { "INSERT dbo.ClientBType(BTypeID_,PTypeID_) VALUES('", EscapeLiteral(pfz.BTypeID_), "','", EscapeLiteral(pfz.PTypeID_), "')" };
+                    sql = string.Concat(sqlParts);
+                    int clientBTypeRows = SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql);
                 }
                 catch
                 {
                     throw;
                 }
-                textArray1 = new string[] { "SELECT TypeID_,ClientID_,FullName,UserCode FROM dbo.Type WHERE ClientID_='1' AND DepthID_='1' AND TypeID_='", EscapeLiteral(pfz.UserCode), "' AND FullName='", EscapeLiteral(pfz.FullName), "'" };
-                str2 = string.Concat(textArray1);
-                DataTable table5 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
-                if (table5.Rows.Count == 1)
+                sqlParts = new string[] { "SELECT TypeID_,ClientID_,FullName,UserCode FROM dbo.Type WHERE ClientID_='1' AND DepthID_='1' AND TypeID_='", EscapeLiteral(pfz.UserCode), "' AND FullName='", EscapeLiteral(pfz.FullName), "'" };
+                sql = string.Concat(sqlParts);
+                DataTable typeTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+                if (typeTable.Rows.Count == 1)
                 {
-                    textArray1 = new string[] { "SELECT count(1 ) FROM dbo.PType WHERE PTypeID_='", EscapeLiteral(table5.Rows[0][0].ToString()), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "'" };
-                    str2 = string.Concat(textArray1);
-                    DataTable table6 = SQLDBManger.getDbHelper(DbName).Query(str2).Tables[0];
-                    if (int.Parse(table6.Rows[0][0].ToString()) > 0)
+                    sqlParts = new string[] { "SELECT count(1 ) FROM dbo.PType WHERE PTypeID_='", EscapeLiteral(typeTable.Rows[0][0].ToString()), "' AND PTypeID_='", EscapeLiteral(pfz.PTypeID_), "'" };
+                    sql = string.Concat(sqlParts);
+                    DataTable ptypeCountTable = SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+                    if (int.Parse(ptypeCountTable.Rows[0][0].ToString()) > 0)
                     {
                         str = "单品档案已经存在！不允许重复添加";
                     }
@@ -254,26 +254,26 @@ namespace DBUtility.PhoneInterface
                     {
                         try
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@ClientID_"] = str5;
-                            dictionary2["@TypeID_"] = table5.Rows[0][0].ToString();
-                            dictionary2["@CheckStandardCost_"] = str8;
-                            dictionary2["@Barcode"] = pfz.Barcode;
-                            dictionary2["@ColorIdList"] = pfz.ColorIdList.ToString().Equals("") ? "" : pfz.ColorIdList.ToString();
-                            dictionary2["@SizeIdList"] = pfz.SizeIdList.Equals("") ? "" : pfz.SizeIdList.ToString();
-                            dictionary2["@IfPause"] = "Null";
-                            dictionary2["@StartDate"] = "Null";
-                            dictionary2["@EndDate"] = "Null";
-                            dictionary2["@StartChangeDate"] = "Null";
-                            dictionary2["@EndChangeDate"] = "Null";
-                            dictionary2["@LimitForEvery"] = "Null";
-                            dictionary2["@IsCostTips"] = "Null";
-                            dictionary2["@IsSaleTips"] = "Null";
-                            dictionary2["@SaleLowPrice"] = "";
-                            dictionary2["@SaleRate"] = "";
-                            dictionary2["@Standard"] = "";
-                            dictionary2["@Model_"] = "";
-                            bool flag2 = SQLDBManger.getDbHelper(DbName).sql_table_runfz("p_addFz", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@ClientID_"] = seal;
+                            procParams["@TypeID_"] = typeTable.Rows[0][0].ToString();
+                            procParams["@CheckStandardCost_"] = checkStandardCost;
+                            procParams["@Barcode"] = pfz.Barcode;
+                            procParams["@ColorIdList"] = pfz.ColorIdList.ToString().Equals("") ? "" : pfz.ColorIdList.ToString();
+                            procParams["@SizeIdList"] = pfz.SizeIdList.Equals("") ? "" : pfz.SizeIdList.ToString();
+                            procParams["@IfPause"] = "Null";
+                            procParams["@StartDate"] = "Null";
+                            procParams["@EndDate"] = "Null";
+                            procParams["@StartChangeDate"] = "Null";
+                            procParams["@EndChangeDate"] = "Null";
+                            procParams["@LimitForEvery"] = "Null";
+                            procParams["@IsCostTips"] = "Null";
+                            procParams["@IsSaleTips"] = "Null";
+                            procParams["@SaleLowPrice"] = "";
+                            procParams["@SaleRate"] = "";
+                            procParams["@Standard"] = "";
+                            procParams["@Model_"] = "";
+                            bool added = SQLDBManger.getDbHelper(DbName).sql_table_runfz("p_addFz", procParams);
                         }
                         catch
                         {
@@ -285,19 +285,19 @@ namespace DBUtility.PhoneInterface
                         {
                             if (pfz.SizeIdList.Contains(","))
                             {
-                                string[] strArray2 = pfz.SizeIdList.Split(new char[] { ',' });
-                                for (int i = 0; i < strArray2.Length; i++)
+                                string[] sizeIds = pfz.SizeIdList.Split(new char[] { ',' });
+                                for (int i = 0; i < sizeIds.Length; i++)
                                 {
-                                    string[] strArray3 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
-                                    SqlParameter[] resParameters = new SqlParameter[] { new SqlParameter("@PTypeID_", pfz.PTypeID_), new SqlParameter("@RestrictionID_", strArray2[i].ToString()), new SqlParameter("@Barcode", strArray2[i].ToString()) };
-                                    SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray3), resParameters);
+                                    string[] deleteResParts = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", typeTable.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
+                                    SqlParameter[] resParameters = new SqlParameter[] { new SqlParameter("@PTypeID_", pfz.PTypeID_), new SqlParameter("@RestrictionID_", sizeIds[i].ToString()), new SqlParameter("@Barcode", sizeIds[i].ToString()) };
+                                    SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(deleteResParts), resParameters);
                                 }
                             }
                             else
                             {
-                                string[] strArray4 = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", table5.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
+                                string[] deleteResParts = new string[] { "DELETE dbo.PTypeRes WHERE PTypeID_=@PTypeID_ AND RestrictionID_=@RestrictionID_ AND TypeID_='", typeTable.Rows[0][0].ToString(), "' AND Barcode=@Barcode" };
                                 SqlParameter[] resParameters = new SqlParameter[] { new SqlParameter("@PTypeID_", pfz.PTypeID_), new SqlParameter("@RestrictionID_", pfz.ColorIdList), new SqlParameter("@Barcode", pfz.SizeIdList) };
-                                SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray4), resParameters);
+                                SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(deleteResParts), resParameters);
                             }
                         }
                     }
@@ -310,19 +310,19 @@ namespace DBUtility.PhoneInterface
                         {
                             if (pfz.SizeIdList.Contains(","))
                             {
-                                string[] strArray2 = pfz.SizeIdList.Split(new char[] { ',' });
-                                for (int i = 0; i < strArray2.Length; i++)
+                                string[] sizeIds = pfz.SizeIdList.Split(new char[] { ',' });
+                                for (int i = 0; i < sizeIds.Length; i++)
                                 {
-                                    string[] strArray6 = new string[] { "DELETE dbo.TypeDepart where TypeID_=@TypeID_ AND Barcode=@Barcode" };
-                                    SqlParameter[] departParameters = new SqlParameter[] { new SqlParameter("@TypeID_", table5.Rows[0][0].ToString()), new SqlParameter("@Barcode", strArray2[i].ToString()) };
-                                    SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray6), departParameters);
+                                    string[] deleteDepartParts = new string[] { "DELETE dbo.TypeDepart where TypeID_=@TypeID_ AND Barcode=@Barcode" };
+                                    SqlParameter[] departParameters = new SqlParameter[] { new SqlParameter("@TypeID_", typeTable.Rows[0][0].ToString()), new SqlParameter("@Barcode", sizeIds[i].ToString()) };
+                                    SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(deleteDepartParts), departParameters);
                                 }
                             }
                             else
                             {
-                                string[] strArray7 = new string[] { "DELETE dbo.TypeDepart where TypeID_=@TypeID_ AND Barcode=@Barcode" };
-                                SqlParameter[] departParameters = new SqlParameter[] { new SqlParameter("@TypeID_", table5.Rows[0][0].ToString()), new SqlParameter("@Barcode", pfz.SizeIdList) };
-                                SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(strArray7), departParameters);
+                                string[] deleteDepartParts = new string[] { "DELETE dbo.TypeDepart where TypeID_=@TypeID_ AND Barcode=@Barcode" };
+                                SqlParameter[] departParameters = new SqlParameter[] { new SqlParameter("@TypeID_", typeTable.Rows[0][0].ToString()), new SqlParameter("@Barcode", pfz.SizeIdList) };
+                                SQLDBManger.getDbHelper(DbName).ExecuteSql(string.Concat(deleteDepartParts), departParameters);
                             }
                         }
                     }
@@ -331,72 +331,72 @@ namespace DBUtility.PhoneInterface
                     }
                     try
                     {
-                        dictionary2 = new Dictionary<string, object>();
-                        dictionary2["@DepartID_"] = pfz.PTypeID_;
-                        bool flag = SQLDBManger.getDbHelper(DbName).sql_table_runfz("p_DelTypeFz", dictionary2);
+                        procParams = new Dictionary<string, object>();
+                        procParams["@DepartID_"] = pfz.PTypeID_;
+                        bool ok = SQLDBManger.getDbHelper(DbName).sql_table_runfz("p_DelTypeFz", procParams);
                         if (pfz.RetailPrice != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "唯品会";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.RetailPrice;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "唯品会";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.RetailPrice;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice1 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "原价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice1;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "原价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice1;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice2 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "档口价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice2;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "档口价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice2;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice3 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "标准价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice3;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "标准价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice3;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice4 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "供货价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice4;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "供货价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice4;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice5 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "零售价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice5;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "零售价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice5;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.SalePrice6 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "零售价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.SalePrice6;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "零售价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.SalePrice6;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                         if (pfz.BuyPrice1 != "")
                         {
-                            dictionary2 = new Dictionary<string, object>();
-                            dictionary2["@PriceItemTypeName"] = "进价";
-                            dictionary2["@DepartID_"] = pfz.PTypeID_;
-                            dictionary2["@Price"] = pfz.BuyPrice1;
-                            flag = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", dictionary2);
+                            procParams = new Dictionary<string, object>();
+                            procParams["@PriceItemTypeName"] = "进价";
+                            procParams["@DepartID_"] = pfz.PTypeID_;
+                            procParams["@Price"] = pfz.BuyPrice1;
+                            ok = SQLDBManger.getDbHelper(DbName).sql_table_runfzz("p_AddTypeFzJg", procParams);
                         }
                     }
                     catch
@@ -407,16 +407,16 @@ namespace DBUtility.PhoneInterface
                     {
                         try
                         {
-                            byte[] array = Convert.FromBase64String(pfz.Img);
-                            MemoryStream ms = new MemoryStream(array);
+                            byte[] imageBytes = Convert.FromBase64String(pfz.Img);
+                            MemoryStream ms = new MemoryStream(imageBytes);
                             Bitmap image = (Bitmap)System.Drawing.Image.FromStream(ms);
                             string path = HttpRuntime.AppDomainAppPath + "img/download";
                             if (!Directory.Exists(path))
                             {
                                 DirectoryInfo info = Directory.CreateDirectory(path);
                             }
-                            string[] textArray3 = new string[] { HttpRuntime.AppDomainAppPath, "img/download/", Path.GetFileName(pfz.FullName), Path.GetFileName(pfz.UserCode), ".jpg" };
-                            string filename = string.Concat(textArray3);
+                            string[] fileNameParts = new string[] { HttpRuntime.AppDomainAppPath, "img/download/", Path.GetFileName(pfz.FullName), Path.GetFileName(pfz.UserCode), ".jpg" };
+                            string filename = string.Concat(fileNameParts);
                             string[] list = new string[] { "../img/download/", Path.GetFileName(pfz.FullName), Path.GetFileName(pfz.UserCode), ".jpg" };
                             image.Save(HttpContext.Current.Server.MapPath(string.Concat(list)));
                             image.Dispose();
@@ -427,19 +427,19 @@ namespace DBUtility.PhoneInterface
                             reader.Close();
                             try
                             {
-                                object[] objArray2 = new object[] { "select * from picture where FileId_= ", table5.Rows[0][0].ToString(), " AND TypeID_='", 1, "'" };
-                                string str10 = string.Concat(objArray2);
-                                DataTable table7 = SQLDBManger.getDbHelper(DbName).Query(str10).Tables[0];
-                                if (table7.Rows.Count <= 0)
+                                object[] pictureSqlParts = new object[] { "select * from picture where FileId_= ", typeTable.Rows[0][0].ToString(), " AND TypeID_='", 1, "'" };
+                                string pictureSql = string.Concat(pictureSqlParts);
+                                DataTable pictureTable = SQLDBManger.getDbHelper(DbName).Query(pictureSql).Tables[0];
+                                if (pictureTable.Rows.Count <= 0)
                                 {
-                                    str10 = string.Format("INSERT dbo.picture(FileId_,FileName,TypeID_,FilePath,[Image],Mark,lastUpdate) VALUES('{0}','图片01','{1}','图片01',@img,'原始图片','{2}')", table5.Rows[0][0].ToString(), 1, DateTime.Now.ToString());
+                                    pictureSql = string.Format("INSERT dbo.picture(FileId_,FileName,TypeID_,FilePath,[Image],Mark,lastUpdate) VALUES('{0}','图片01','{1}','图片01',@img,'原始图片','{2}')", typeTable.Rows[0][0].ToString(), 1, DateTime.Now.ToString());
                                 }
                                 else
                                 {
-                                    object[] objArray3 = new object[] { "update picture set [Image]=@img where FileId_='", table5.Rows[0][0].ToString(), "' AND TypeID_='", 1, "'" };
-                                    str10 = string.Concat(objArray3);
+                                    object[] updatePictureParts = new object[] { "update picture set [Image]=@img where FileId_='", typeTable.Rows[0][0].ToString(), "' AND TypeID_='", 1, "'" };
+                                    pictureSql = string.Concat(updatePictureParts);
                                 }
-                                int num7 = SQLDBManger.getDbHelper(DbName).Writre(str10, writeBuf);
+                                int writtenRows = SQLDBManger.getDbHelper(DbName).Writre(pictureSql, writeBuf);
                             }
                             catch
                             {
@@ -450,14 +450,14 @@ namespace DBUtility.PhoneInterface
                         }
                         try
                         {
-                            byte[] buffer4 = Convert.FromBase64String(pfz.Img);
-                            SqlParameter[] parameterArray1 = new SqlParameter[] { new SqlParameter("@img", buffer4) };
-                            textArray1 = new string[] { "select * from picture where FileId_= '", table5.Rows[0][0].ToString(), "' ORDER BY lastUpdate DESC" };
-                            str2 = string.Concat(textArray1);
-                            int num8 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2);
-                            textArray1 = new string[] { "UPDATE Type SET ImgType=1 WHERE ClientID_='", table5.Rows[0][0].ToString(), "' AND TypeID_='", table5.Rows[0][0].ToString(), "'" };
-                            str2 = string.Concat(textArray1);
-                            int num9 = SQLDBManger.getDbHelper(DbName).ExecuteSql(str2, parameterArray1);
+                            byte[] imgBytes = Convert.FromBase64String(pfz.Img);
+                            SqlParameter[] imgParameters = new SqlParameter[] { new SqlParameter("@img", imgBytes) };
+                            sqlParts = new string[] { "select * from picture where FileId_= '", typeTable.Rows[0][0].ToString(), "' ORDER BY lastUpdate DESC" };
+                            sql = string.Concat(sqlParts);
+                            int selectRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql);
+                            sqlParts = new string[] { "UPDATE Type SET ImgType=1 WHERE ClientID_='", typeTable.Rows[0][0].ToString(), "' AND TypeID_='", typeTable.Rows[0][0].ToString(), "'" };
+                            sql = string.Concat(sqlParts);
+                            int imgTypeRows = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql, imgParameters);
                         }
                         catch
                         {
