@@ -16,40 +16,40 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder stringBuilder = new StringBuilder();
             DataTable dataTable = new DataTable();
-            string text = "";
+            string filterSql = "";
             PTypeID = PTypeID.Replace("'", "''");
             BTypeID = BTypeID.Replace("'", "''");
             if (PTypeID.Trim().ToString() != "")
             {
                 try
                 {
-                    string text2 = PTypeID;
+                    string idList = PTypeID;
                     char[] separators = new char[1];
                     separators[0] = ',';
-                    string[] array = text2.Split(separators);
-                    if (array.Length == 1)
+                    string[] ids = idList.Split(separators);
+                    if (ids.Length == 1)
                     {
-                        text = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
+                        filterSql = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
                     }
                     else
                     {
-                        text = StringTable.GetString2(1306561) + PTypeID + StringTable.GetString2(193504);
+                        filterSql = StringTable.GetString2(1306561) + PTypeID + StringTable.GetString2(193504);
                     }
                 }
                 catch
                 {
-                    text = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
+                    filterSql = StringTable.GetString2(1306526) + PTypeID + StringTable.GetString2(3548);
                 }
             }
             if (BTypeID.Trim().ToString() != "")
             {
-                text = text + StringTable.GetString2(1306598) + BTypeID + StringTable.GetString2(3548);
+                filterSql = filterSql + StringTable.GetString2(1306598) + BTypeID + StringTable.GetString2(3548);
             }
             StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1306631));
             StringBuilder stringBuilder3 = stringBuilder.Append(StringTable.GetString2(1975762));
             StringBuilder stringBuilder4 = stringBuilder.Append(StringTable.GetString2(1976024));
             StringBuilder stringBuilder5 = stringBuilder.Append(StringTable.GetString2(1307251));
-            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1976204) + text);
+            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1976204) + filterSql);
             StringBuilder stringBuilder7 = stringBuilder.Append(StringTable.GetString2(1307412));
             StringBuilder stringBuilder8 = stringBuilder.Append(StringTable.GetString2(1307558));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dataTable);
