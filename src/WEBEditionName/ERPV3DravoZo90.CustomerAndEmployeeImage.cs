@@ -10,35 +10,35 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override System.Collections.Generic.List<Model.Belrator_UpimageModel> GetDataByCusDetail(string bTypeid, string dateType, string pagetype, string DbName)
         {
-            string text = "";
+            string periodFilter = "";
             // The period filter is chosen by comparing dateType with one stored value; any other
             // value, including null, takes the second filter.
             if (Support.StringEquality.AreEqual(dateType, Support.StringTable.GetString2(346124)))
             {
-                text = Support.StringTable.GetString2(346135);
+                periodFilter = Support.StringTable.GetString2(346135);
             }
             else
             {
-                text = Support.StringTable.GetString2(346210);
+                periodFilter = Support.StringTable.GetString2(346210);
             }
             string[] cmdText = Support.StringArrayFactory.CreateStringArray(5);
             cmdText[0] = Support.StringTable.GetString2(346285);
-            cmdText[1] = text;
+            cmdText[1] = periodFilter;
             cmdText[2] = Support.StringTable.GetString2(346419);
             // bTypeid is spliced into the SQL text, so its single quotes are doubled first; the
             // first query and every staged insert depend on this escaping.
             cmdText[3] = EscapeSqlLiteral(bTypeid);
             cmdText[4] = Support.StringTable.GetString2(495816);
             string sql = Support.StringArrayConcat.Concatenate(cmdText);
-            System.Data.DataTable dataTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+            System.Data.DataTable sourceTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
-            string text2 = Support.StringTable.GetString2(3441);
+            string lookupResult = Support.StringTable.GetString2(3441);
             // This lookup result decides whether a leftover work table from an earlier call is
             // cleared before staging.
-            string obj_Text = Support.StringTable.GetString2(347251);
-            text2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sqltoname((string)obj_Text, 0);
-            if (Support.StringEquality.AreEqual(text2, Support.StringTable.GetString2(13187)))
+            string lookupSql = Support.StringTable.GetString2(347251);
+            lookupResult = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sqltoname(lookupSql, 0);
+            if (Support.StringEquality.AreEqual(lookupResult, Support.StringTable.GetString2(13187)))
             {
                 builder = new System.Text.StringBuilder();
                 System.Text.StringBuilder objA = builder.Append(Support.StringTable.GetString2(347356));
@@ -46,11 +46,11 @@ namespace DBUtility.WEBEditionName
                 // affects nothing does not stop the method.
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString()) > 0)
                 {
-                    bool flag = true;
+                    bool leftoverCleared = true;
                 }
                 else
                 {
-                    bool flag = false;
+                    bool leftoverCleared = false;
                 }
             }
             // The work-table definition is assembled from twelve pieces in a fixed order; a piece
@@ -73,51 +73,51 @@ namespace DBUtility.WEBEditionName
             // One builder collects an insert per source row, so the staging is sent in a single
             // batch; with no source rows no batch is sent and the work table stays as left above.
             builder = new System.Text.StringBuilder();
-            if (dataTable.Rows.Count > 0)
+            if (sourceTable.Rows.Count > 0)
             {
-                for (int i = 0; i < dataTable.Rows.Count; i++)
+                for (int i = 0; i < sourceTable.Rows.Count; i++)
                 {
                     System.Text.StringBuilder objA14 = builder.Append(Support.StringTable.GetString2(347815));
-                    System.Text.StringBuilder builder3 = builder;
+                    System.Text.StringBuilder insertBatch = builder;
                     // Twenty-one slots give nine escaped column values and bTypeid, each separated
                     // by the same fixed piece, with an opening piece and a closing piece. For
                     // example, 3 source rows give 3 inserts in one batch.
-                    string[] objArray = Support.StringArrayFactory.CreateStringArray(21);
-                    objArray[0] = Support.StringTable.GetString2(348011);
-                    objArray[1] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348034)].ToString());
-                    objArray[2] = Support.StringTable.GetString2(13943);
-                    objArray[3] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348045)].ToString());
-                    objArray[4] = Support.StringTable.GetString2(13943);
-                    objArray[5] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(149126)].ToString());
-                    objArray[6] = Support.StringTable.GetString2(13943);
-                    objArray[7] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(283694)].ToString());
-                    objArray[8] = Support.StringTable.GetString2(13943);
-                    objArray[9] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348054)].ToString());
-                    objArray[10] = Support.StringTable.GetString2(13943);
-                    objArray[11] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
-                    objArray[12] = Support.StringTable.GetString2(13943);
-                    objArray[13] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(179055)].ToString());
-                    objArray[14] = Support.StringTable.GetString2(13943);
-                    objArray[15] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348090)].ToString());
-                    objArray[16] = Support.StringTable.GetString2(13943);
+                    string[] insertParts = Support.StringArrayFactory.CreateStringArray(21);
+                    insertParts[0] = Support.StringTable.GetString2(348011);
+                    insertParts[1] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348034)].ToString());
+                    insertParts[2] = Support.StringTable.GetString2(13943);
+                    insertParts[3] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348045)].ToString());
+                    insertParts[4] = Support.StringTable.GetString2(13943);
+                    insertParts[5] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(149126)].ToString());
+                    insertParts[6] = Support.StringTable.GetString2(13943);
+                    insertParts[7] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(283694)].ToString());
+                    insertParts[8] = Support.StringTable.GetString2(13943);
+                    insertParts[9] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348054)].ToString());
+                    insertParts[10] = Support.StringTable.GetString2(13943);
+                    insertParts[11] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
+                    insertParts[12] = Support.StringTable.GetString2(13943);
+                    insertParts[13] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(179055)].ToString());
+                    insertParts[14] = Support.StringTable.GetString2(13943);
+                    insertParts[15] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348090)].ToString());
+                    insertParts[16] = Support.StringTable.GetString2(13943);
                     // The ninth staged value here is a different column from the one in
                     // GetDataByEmpDetail, which repeats its login column; that value later forms
                     // the first half of each group's viewName.
-                    objArray[17] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348105)].ToString());
-                    objArray[18] = Support.StringTable.GetString2(13943);
-                    objArray[19] = EscapeSqlLiteral(bTypeid);
-                    objArray[20] = Support.StringTable.GetString2(97386);
-                    System.Text.StringBuilder objA15 = builder3.Append(Support.StringArrayConcat.Concatenate(objArray));
+                    insertParts[17] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348105)].ToString());
+                    insertParts[18] = Support.StringTable.GetString2(13943);
+                    insertParts[19] = EscapeSqlLiteral(bTypeid);
+                    insertParts[20] = Support.StringTable.GetString2(97386);
+                    System.Text.StringBuilder objA15 = insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
                 }
                 // Every value in the batch is escaped, so a quote in any source field cannot end
                 // the literal early.
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
                 {
-                    bool flag2 = true;
+                    bool staged = true;
                 }
                 else
                 {
-                    bool flag2 = false;
+                    bool staged = false;
                 }
             }
             builder = new System.Text.StringBuilder();
@@ -126,63 +126,63 @@ namespace DBUtility.WEBEditionName
             System.Text.StringBuilder objA16 = builder.Append(Support.StringTable.GetString2(348120));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
-                bool flag3 = true;
+                bool grouped = true;
             }
             else
             {
-                bool flag3 = false;
+                bool grouped = false;
             }
             builder = new System.Text.StringBuilder();
             System.Text.StringBuilder objA17 = builder.Append(Support.StringTable.GetString2(348450));
             // Reads the grouped rows; each row becomes one result item unless its column equals
             // the excluded value checked below.
-            System.Data.DataTable dataTable2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
+            System.Data.DataTable groupTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
             System.Collections.Generic.List<Model.Belrator_UpimageModel> list = new System.Collections.Generic.List<Model.Belrator_UpimageModel>();
-            if (dataTable2 != null && dataTable2.Rows.Count != 0)
+            if (groupTable != null && groupTable.Rows.Count != 0)
             {
                 // The value taken before the loop is replaced before it is used, since every kept
                 // row creates a new item.
                 Model.Belrator_UpimageModel item = Support.UpimageHolder.Upimage;
-                for (int j = 0; j < dataTable2.Rows.Count; j++)
+                for (int j = 0; j < groupTable.Rows.Count; j++)
                 {
                     // Rows whose column equals this value are skipped and add no item, so the
                     // result can have fewer entries than rows read.
-                    if (Support.StringInequality.NotEquals(dataTable2.Rows[j][Support.StringTable.GetString2(283694)].ToString(), Support.StringTable.GetString2(13187)))
+                    if (Support.StringInequality.NotEquals(groupTable.Rows[j][Support.StringTable.GetString2(283694)].ToString(), Support.StringTable.GetString2(13187)))
                     {
                         item = new Model.Belrator_UpimageModel();
-                        item.viewId = dataTable2.Rows[j][Support.StringTable.GetString2(348523)].ToString();
+                        item.viewId = groupTable.Rows[j][Support.StringTable.GetString2(348523)].ToString();
                         // viewName joins the staged name column, a fixed separator and the date,
                         // in that order.
-                        item.viewName = Support.StringConcat3.Concatenate(dataTable2.Rows[j][Support.StringTable.GetString2(348105)].ToString(), Support.StringTable.GetString2(348534), dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString());
+                        item.viewName = Support.StringConcat3.Concatenate(groupTable.Rows[j][Support.StringTable.GetString2(348105)].ToString(), Support.StringTable.GetString2(348534), groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString());
                         // A detail query runs once per kept group row, so N groups cost N extra
                         // round trips. The date is escaped before it is placed in the query.
-                        string sql2 = Support.StringConcat3.Concatenate(Support.StringTable.GetString2(348553), EscapeSqlLiteral(dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString()), Support.StringTable.GetString2(348630));
-                        System.Data.DataTable dataTable3 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
-                        System.Collections.Generic.List<Model.Belrator_UpimageDetaModel> list3 = new System.Collections.Generic.List<Model.Belrator_UpimageDetaModel>();
-                        Model.Belrator_UpimageDetaModel item2 = Support.UpimageDetaHolder.UpimageDeta;
+                        string detailSql = Support.StringConcat3.Concatenate(Support.StringTable.GetString2(348553), EscapeSqlLiteral(groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString()), Support.StringTable.GetString2(348630));
+                        System.Data.DataTable detailTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(detailSql).Tables[0];
+                        System.Collections.Generic.List<Model.Belrator_UpimageDetaModel> details = new System.Collections.Generic.List<Model.Belrator_UpimageDetaModel>();
+                        Model.Belrator_UpimageDetaModel detail = Support.UpimageDetaHolder.UpimageDeta;
                         // With no detail rows the item still gets an empty list and is still
                         // added.
-                        if (dataTable3 != null && dataTable3.Rows.Count != 0)
+                        if (detailTable != null && detailTable.Rows.Count != 0)
                         {
-                            for (int k = 0; k < dataTable3.Rows.Count; k++)
+                            for (int k = 0; k < detailTable.Rows.Count; k++)
                             {
-                                item2 = new Model.Belrator_UpimageDetaModel();
-                                item2.ImgIn = dataTable3.Rows[k][Support.StringTable.GetString2(348034)].ToString();
-                                item2.typename = dataTable3.Rows[k][Support.StringTable.GetString2(348054)].ToString();
-                                item2.loginname = dataTable3.Rows[k][Support.StringTable.GetString2(348071)].ToString();
-                                item2.times = dataTable3.Rows[k][Support.StringTable.GetString2(179055)].ToString();
-                                item2.address = dataTable3.Rows[k][Support.StringTable.GetString2(348090)].ToString();
+                                detail = new Model.Belrator_UpimageDetaModel();
+                                detail.ImgIn = detailTable.Rows[k][Support.StringTable.GetString2(348034)].ToString();
+                                detail.typename = detailTable.Rows[k][Support.StringTable.GetString2(348054)].ToString();
+                                detail.loginname = detailTable.Rows[k][Support.StringTable.GetString2(348071)].ToString();
+                                detail.times = detailTable.Rows[k][Support.StringTable.GetString2(179055)].ToString();
+                                detail.address = detailTable.Rows[k][Support.StringTable.GetString2(348090)].ToString();
                                 // billdate is set inside the detail loop, so an item with no
                                 // detail rows keeps billdate unset.
-                                item.billdate = dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString();
+                                item.billdate = groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString();
                                 // Each detail carries the caller's id and page type unchanged, so
                                 // a detail can be traced back to the request that made it.
-                                item2.publicId = bTypeid;
-                                item2.pageType = pagetype;
-                                list3.Add(item2);
+                                detail.publicId = bTypeid;
+                                detail.pageType = pagetype;
+                                details.Add(detail);
                             }
                         }
-                        item.Lupimage = list3;
+                        item.Lupimage = details;
                         list.Add(item);
                     }
                 }
@@ -193,11 +193,11 @@ namespace DBUtility.WEBEditionName
             System.Text.StringBuilder objA18 = builder.Append(Support.StringTable.GetString2(347356));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
-                bool flag4 = true;
+                bool cleared = true;
             }
             else
             {
-                bool flag4 = false;
+                bool cleared = false;
             }
             // The result is empty, never null, when nothing is staged or every row is skipped.
             return list;
@@ -209,44 +209,44 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override System.Collections.Generic.List<Model.Belrator_UpimageModel> GetDataByEmpDetail(string eTypeid, string dateType, string pagetype, string DbName)
         {
-            string text = "";
+            string periodFilter = "";
             // Period choice is the same as for customers; any value other than the single match
             // takes the second filter.
             if (Support.StringEquality.AreEqual(dateType, Support.StringTable.GetString2(346124)))
             {
-                text = Support.StringTable.GetString2(346135);
+                periodFilter = Support.StringTable.GetString2(346135);
             }
             else
             {
-                text = Support.StringTable.GetString2(346210);
+                periodFilter = Support.StringTable.GetString2(346210);
             }
             string[] cmdText = Support.StringArrayFactory.CreateStringArray(5);
             cmdText[0] = Support.StringTable.GetString2(348661);
-            cmdText[1] = text;
+            cmdText[1] = periodFilter;
             cmdText[2] = Support.StringTable.GetString2(348817);
             // eTypeid is escaped before it is spliced into the source query and each staged
             // insert.
             cmdText[3] = EscapeSqlLiteral(eTypeid);
             cmdText[4] = Support.StringTable.GetString2(349397);
             string sql = Support.StringArrayConcat.Concatenate(cmdText);
-            System.Data.DataTable dataTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
+            System.Data.DataTable sourceTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql).Tables[0];
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
-            string text2 = Support.StringTable.GetString2(3441);
-            string obj_Text = Support.StringTable.GetString2(347251);
-            text2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sqltoname((string)obj_Text, 0);
+            string lookupResult = Support.StringTable.GetString2(3441);
+            string lookupSql = Support.StringTable.GetString2(347251);
+            lookupResult = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sqltoname(lookupSql, 0);
             // A leftover work table is cleared only when the lookup gives the match value.
-            if (Support.StringEquality.AreEqual(text2, Support.StringTable.GetString2(13187)))
+            if (Support.StringEquality.AreEqual(lookupResult, Support.StringTable.GetString2(13187)))
             {
                 builder = new System.Text.StringBuilder();
                 System.Text.StringBuilder objA = builder.Append(Support.StringTable.GetString2(347356));
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString()) > 0)
                 {
-                    bool flag = true;
+                    bool leftoverCleared = true;
                 }
                 else
                 {
-                    bool flag = false;
+                    bool leftoverCleared = false;
                 }
             }
             builder = new System.Text.StringBuilder();
@@ -265,47 +265,47 @@ namespace DBUtility.WEBEditionName
             // The result of creating the work table is ignored here as well.
             DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
             builder = new System.Text.StringBuilder();
-            if (dataTable.Rows.Count > 0)
+            if (sourceTable.Rows.Count > 0)
             {
-                for (int i = 0; i < dataTable.Rows.Count; i++)
+                for (int i = 0; i < sourceTable.Rows.Count; i++)
                 {
                     System.Text.StringBuilder objA14 = builder.Append(Support.StringTable.GetString2(347815));
-                    System.Text.StringBuilder builder3 = builder;
-                    string[] objArray = Support.StringArrayFactory.CreateStringArray(21);
-                    objArray[0] = Support.StringTable.GetString2(348011);
-                    objArray[1] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348034)].ToString());
-                    objArray[2] = Support.StringTable.GetString2(13943);
-                    objArray[3] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348045)].ToString());
-                    objArray[4] = Support.StringTable.GetString2(13943);
-                    objArray[5] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(149126)].ToString());
-                    objArray[6] = Support.StringTable.GetString2(13943);
-                    objArray[7] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(283694)].ToString());
-                    objArray[8] = Support.StringTable.GetString2(13943);
-                    objArray[9] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348054)].ToString());
-                    objArray[10] = Support.StringTable.GetString2(13943);
-                    objArray[11] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
-                    objArray[12] = Support.StringTable.GetString2(13943);
-                    objArray[13] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(179055)].ToString());
-                    objArray[14] = Support.StringTable.GetString2(13943);
-                    objArray[15] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348090)].ToString());
-                    objArray[16] = Support.StringTable.GetString2(13943);
+                    System.Text.StringBuilder insertBatch = builder;
+                    string[] insertParts = Support.StringArrayFactory.CreateStringArray(21);
+                    insertParts[0] = Support.StringTable.GetString2(348011);
+                    insertParts[1] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348034)].ToString());
+                    insertParts[2] = Support.StringTable.GetString2(13943);
+                    insertParts[3] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348045)].ToString());
+                    insertParts[4] = Support.StringTable.GetString2(13943);
+                    insertParts[5] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(149126)].ToString());
+                    insertParts[6] = Support.StringTable.GetString2(13943);
+                    insertParts[7] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(283694)].ToString());
+                    insertParts[8] = Support.StringTable.GetString2(13943);
+                    insertParts[9] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348054)].ToString());
+                    insertParts[10] = Support.StringTable.GetString2(13943);
+                    insertParts[11] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
+                    insertParts[12] = Support.StringTable.GetString2(13943);
+                    insertParts[13] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(179055)].ToString());
+                    insertParts[14] = Support.StringTable.GetString2(13943);
+                    insertParts[15] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348090)].ToString());
+                    insertParts[16] = Support.StringTable.GetString2(13943);
                     // The login column is staged twice, once in the eleventh slot and once in the
                     // seventeenth, so each group's viewName starts with the login.
-                    objArray[17] = EscapeSqlLiteral(dataTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
-                    objArray[18] = Support.StringTable.GetString2(13943);
-                    objArray[19] = EscapeSqlLiteral(eTypeid);
-                    objArray[20] = Support.StringTable.GetString2(97386);
-                    System.Text.StringBuilder objA15 = builder3.Append(Support.StringArrayConcat.Concatenate(objArray));
+                    insertParts[17] = EscapeSqlLiteral(sourceTable.Rows[i][Support.StringTable.GetString2(348071)].ToString());
+                    insertParts[18] = Support.StringTable.GetString2(13943);
+                    insertParts[19] = EscapeSqlLiteral(eTypeid);
+                    insertParts[20] = Support.StringTable.GetString2(97386);
+                    System.Text.StringBuilder objA15 = insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
                 }
                 // The batch result is kept only in an unused local and has no effect on the
                 // method.
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
                 {
-                    bool flag2 = true;
+                    bool staged = true;
                 }
                 else
                 {
-                    bool flag2 = false;
+                    bool staged = false;
                 }
             }
             builder = new System.Text.StringBuilder();
@@ -314,50 +314,50 @@ namespace DBUtility.WEBEditionName
             System.Text.StringBuilder objA16 = builder.Append(Support.StringTable.GetString2(349520));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
-                bool flag3 = true;
+                bool grouped = true;
             }
             else
             {
-                bool flag3 = false;
+                bool grouped = false;
             }
             builder = new System.Text.StringBuilder();
             System.Text.StringBuilder objA17 = builder.Append(Support.StringTable.GetString2(348450));
-            System.Data.DataTable dataTable2 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
+            System.Data.DataTable groupTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
             System.Collections.Generic.List<Model.Belrator_UpimageModel> list = new System.Collections.Generic.List<Model.Belrator_UpimageModel>();
-            if (dataTable2 != null && dataTable2.Rows.Count != 0)
+            if (groupTable != null && groupTable.Rows.Count != 0)
             {
                 Model.Belrator_UpimageModel item = Support.UpimageHolder.Upimage;
-                for (int j = 0; j < dataTable2.Rows.Count; j++)
+                for (int j = 0; j < groupTable.Rows.Count; j++)
                 {
                     // Rows matching the excluded value produce no item.
-                    if (Support.StringInequality.NotEquals(dataTable2.Rows[j][Support.StringTable.GetString2(283694)].ToString(), Support.StringTable.GetString2(13187)))
+                    if (Support.StringInequality.NotEquals(groupTable.Rows[j][Support.StringTable.GetString2(283694)].ToString(), Support.StringTable.GetString2(13187)))
                     {
                         item = new Model.Belrator_UpimageModel();
-                        item.viewId = dataTable2.Rows[j][Support.StringTable.GetString2(348523)].ToString();
-                        item.viewName = Support.StringConcat3.Concatenate(dataTable2.Rows[j][Support.StringTable.GetString2(348105)].ToString(), Support.StringTable.GetString2(348534), dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString());
+                        item.viewId = groupTable.Rows[j][Support.StringTable.GetString2(348523)].ToString();
+                        item.viewName = Support.StringConcat3.Concatenate(groupTable.Rows[j][Support.StringTable.GetString2(348105)].ToString(), Support.StringTable.GetString2(348534), groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString());
                         // This is one query per kept group, with the date escaped.
-                        string sql2 = Support.StringConcat3.Concatenate(Support.StringTable.GetString2(348553), EscapeSqlLiteral(dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString()), Support.StringTable.GetString2(348630));
-                        System.Data.DataTable dataTable3 = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(sql2).Tables[0];
-                        System.Collections.Generic.List<Model.Belrator_UpimageDetaModel> list3 = new System.Collections.Generic.List<Model.Belrator_UpimageDetaModel>();
-                        Model.Belrator_UpimageDetaModel item2 = Support.UpimageDetaHolder.UpimageDeta;
-                        if (dataTable3 != null && dataTable3.Rows.Count != 0)
+                        string detailSql = Support.StringConcat3.Concatenate(Support.StringTable.GetString2(348553), EscapeSqlLiteral(groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString()), Support.StringTable.GetString2(348630));
+                        System.Data.DataTable detailTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(detailSql).Tables[0];
+                        System.Collections.Generic.List<Model.Belrator_UpimageDetaModel> details = new System.Collections.Generic.List<Model.Belrator_UpimageDetaModel>();
+                        Model.Belrator_UpimageDetaModel detail = Support.UpimageDetaHolder.UpimageDeta;
+                        if (detailTable != null && detailTable.Rows.Count != 0)
                         {
-                            for (int k = 0; k < dataTable3.Rows.Count; k++)
+                            for (int k = 0; k < detailTable.Rows.Count; k++)
                             {
-                                item2 = new Model.Belrator_UpimageDetaModel();
-                                item2.ImgIn = dataTable3.Rows[k][Support.StringTable.GetString2(348034)].ToString();
-                                item2.typename = dataTable3.Rows[k][Support.StringTable.GetString2(348054)].ToString();
-                                item2.loginname = dataTable3.Rows[k][Support.StringTable.GetString2(348071)].ToString();
-                                item2.times = dataTable3.Rows[k][Support.StringTable.GetString2(179055)].ToString();
-                                item2.address = dataTable3.Rows[k][Support.StringTable.GetString2(348090)].ToString();
+                                detail = new Model.Belrator_UpimageDetaModel();
+                                detail.ImgIn = detailTable.Rows[k][Support.StringTable.GetString2(348034)].ToString();
+                                detail.typename = detailTable.Rows[k][Support.StringTable.GetString2(348054)].ToString();
+                                detail.loginname = detailTable.Rows[k][Support.StringTable.GetString2(348071)].ToString();
+                                detail.times = detailTable.Rows[k][Support.StringTable.GetString2(179055)].ToString();
+                                detail.address = detailTable.Rows[k][Support.StringTable.GetString2(348090)].ToString();
                                 // billdate is set only when the group has at least one detail row.
-                                item.billdate = dataTable2.Rows[j][Support.StringTable.GetString2(149126)].ToString();
-                                item2.publicId = eTypeid;
-                                item2.pageType = pagetype;
-                                list3.Add(item2);
+                                item.billdate = groupTable.Rows[j][Support.StringTable.GetString2(149126)].ToString();
+                                detail.publicId = eTypeid;
+                                detail.pageType = pagetype;
+                                details.Add(detail);
                             }
                         }
-                        item.Lupimage = list3;
+                        item.Lupimage = details;
                         list.Add(item);
                     }
                 }
@@ -368,11 +368,11 @@ namespace DBUtility.WEBEditionName
             System.Text.StringBuilder objA18 = builder.Append(Support.StringTable.GetString2(347356));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
-                bool flag4 = true;
+                bool cleared = true;
             }
             else
             {
-                bool flag4 = false;
+                bool cleared = false;
             }
             return list;
         }
