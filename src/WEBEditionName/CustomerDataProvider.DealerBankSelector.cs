@@ -8,8 +8,8 @@ namespace DBUtility.WEBEditionName
     {
         public override DataTable GetDealerBankSelector(string typeId, string UserId, string aparidd, string DBName)
         {
-            string text = "";
-            string text2 = "";
+            string sql = "";
+            string typeFilter = "";
             string sk = "";
             string text3 = "";
             string text4 = "";
@@ -18,46 +18,46 @@ namespace DBUtility.WEBEditionName
             string typeIdSql = EscapeSqlText(typeId);
             if (typeId != "")
             {
-                text2 = string.Concat(StringTable.GetString2(42375), typeIdSql, StringTable.GetString2(75));
+                typeFilter = string.Concat(StringTable.GetString2(42375), typeIdSql, StringTable.GetString2(75));
             }
             if (typeId == "")
             {
-                text2 = StringTable.GetString2(42404);
+                typeFilter = StringTable.GetString2(42404);
             }
             if (typeId != "")
             {
-                text2 = string.Concat(StringTable.GetString2(42375), typeIdSql, StringTable.GetString2(75));
+                typeFilter = string.Concat(StringTable.GetString2(42375), typeIdSql, StringTable.GetString2(75));
             }
             sk = StringTable.GetString2(403379);
             text3 = StringTable.GetString2(42495);
             text4 = StringTable.GetString2(42514);
             text6 = StringTable.GetString2(39022);
-            string text7 = StringTable.GetString2(1223026);
+            string queryTail = StringTable.GetString2(1223026);
             if (typeId == StringTable.GetString2(28461))
             {
-                text2 = string.Concat(text2, StringTable.GetString2(401745));
+                typeFilter = string.Concat(typeFilter, StringTable.GetString2(401745));
             }
             else if (typeId.Length >= 5 && typeId.Length < 10)
             {
-                text2 = string.Concat(text2, StringTable.GetString2(1223164));
-                text2 = string.Concat(text2, StringTable.GetString2(1223312));
+                typeFilter = string.Concat(typeFilter, StringTable.GetString2(1223164));
+                typeFilter = string.Concat(typeFilter, StringTable.GetString2(1223312));
             }
             else if (typeId.Length >= 10)
             {
                 if (typeId == StringTable.GetString2(43034))
                 {
-                    text7 = "";
-                    text2 = StringTable.GetString2(1223452);
+                    queryTail = "";
+                    typeFilter = StringTable.GetString2(1223452);
                 }
                 else
                 {
-                    text7 = "";
-                    text2 = string.Concat(text2, StringTable.GetString2(1223841));
+                    queryTail = "";
+                    typeFilter = string.Concat(typeFilter, StringTable.GetString2(1223841));
                 }
             }
             if (UserId == StringTable.GetString2(39039))
             {
-                string[] params_ = new string[]{
+                string[] sqlParts = new string[]{
                     StringTable.GetString2(901165),
                     sk,
                     StringTable.GetString2(45181),
@@ -71,21 +71,21 @@ namespace DBUtility.WEBEditionName
                     StringTable.GetString2(41672),
                     userIdSql,
                     StringTable.GetString2(45414),
-                    text2,
+                    typeFilter,
                     StringTable.GetString2(45463),
-                    text7
+                    queryTail
                 };
-                text = string.Concat(params_);
+                sql = string.Concat(sqlParts);
             }
             else
             {
-                string text8 = string.Concat(StringTable.GetString2(45466), userIdSql, StringTable.GetString2(39533));
-                string text9 = SQLDBManger.getDbHelper(DBName).sqltoname(text8, 0);
-                if (text9 == StringTable.GetString2(14213))
+                string userLookupSql = string.Concat(StringTable.GetString2(45466), userIdSql, StringTable.GetString2(39533));
+                string userLookup = SQLDBManger.getDbHelper(DBName).sqltoname(userLookupSql, 0);
+                if (userLookup == StringTable.GetString2(14213))
                 {
                     if (typeId.Length == 0)
                     {
-                        string[] params_2 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -99,13 +99,13 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(45796),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2
+                            typeFilter
                         };
-                        text = string.Concat(params_2);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId == StringTable.GetString2(28461))
                     {
-                        string[] params_3 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -119,29 +119,29 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(45796),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2,
+                            typeFilter,
                             StringTable.GetString2(1224428)
                         };
-                        text = string.Concat(params_3);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        text = string.Concat(StringTable.GetString2(1224642), typeIdSql, StringTable.GetString2(1225258));
+                        sql = string.Concat(StringTable.GetString2(1224642), typeIdSql, StringTable.GetString2(1225258));
                     }
                     else if (typeId == StringTable.GetString2(46915))
                     {
-                        string[] params_4 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1225440),
                             userIdSql,
                             StringTable.GetString2(1225804),
                             typeIdSql,
                             StringTable.GetString2(1225893)
                         };
-                        text = string.Concat(params_4);
+                        sql = string.Concat(sqlParts);
                     }
                     else
                     {
-                        text = string.Concat(new string[]{
+                        sql = string.Concat(new string[]{
                             StringTable.GetString2(1225440),
                             userIdSql,
                             StringTable.GetString2(1225804),
@@ -150,11 +150,11 @@ namespace DBUtility.WEBEditionName
                         });
                     }
                 }
-                else if (text9 == StringTable.GetString2(2997))
+                else if (userLookup == StringTable.GetString2(2997))
                 {
                     if (typeId.Length == 0)
                     {
-                        string[] params_5 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -168,13 +168,13 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(45796),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2
+                            typeFilter
                         };
-                        text = string.Concat(params_5);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId == StringTable.GetString2(28461))
                     {
-                        string[] params_6 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -188,29 +188,29 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(45796),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2,
+                            typeFilter,
                             StringTable.GetString2(1226387)
                         };
-                        text = string.Concat(params_6);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        text = string.Concat(StringTable.GetString2(1226595), typeIdSql, StringTable.GetString2(1227181));
+                        sql = string.Concat(StringTable.GetString2(1226595), typeIdSql, StringTable.GetString2(1227181));
                     }
                     else if (typeId == StringTable.GetString2(48853))
                     {
-                        string[] params_7 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1227361),
                             userIdSql,
                             StringTable.GetString2(1225804),
                             typeIdSql,
                             StringTable.GetString2(1225893)
                         };
-                        text = string.Concat(params_7);
+                        sql = string.Concat(sqlParts);
                     }
                     else
                     {
-                        text = string.Concat(new string[]{
+                        sql = string.Concat(new string[]{
                             StringTable.GetString2(1227361),
                             userIdSql,
                             StringTable.GetString2(1227725),
@@ -223,7 +223,7 @@ namespace DBUtility.WEBEditionName
                 {
                     if (typeId.Length == 0)
                     {
-                        string[] params_8 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -237,14 +237,14 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(41672),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2,
+                            typeFilter,
                             StringTable.GetString2(3522)
                         };
-                        text = string.Concat(params_8);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId == StringTable.GetString2(28461))
                     {
-                        string[] params_9 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1224209),
                             text3,
                             StringTable.GetString2(45200),
@@ -258,29 +258,29 @@ namespace DBUtility.WEBEditionName
                             StringTable.GetString2(41672),
                             userIdSql,
                             StringTable.GetString2(45414),
-                            text2,
+                            typeFilter,
                             StringTable.GetString2(1228282)
                         };
-                        text = string.Concat(params_9);
+                        sql = string.Concat(sqlParts);
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        text = string.Concat(StringTable.GetString2(1228476), typeIdSql, StringTable.GetString2(1229122));
+                        sql = string.Concat(StringTable.GetString2(1228476), typeIdSql, StringTable.GetString2(1229122));
                     }
                     else if (typeId == StringTable.GetString2(46915))
                     {
-                        string[] params_10 = new string[]{
+                        string[] sqlParts = new string[]{
                             StringTable.GetString2(1229298),
                             userIdSql,
                             StringTable.GetString2(1225804),
                             typeIdSql,
                             StringTable.GetString2(1225893)
                         };
-                        text = string.Concat(params_10);
+                        sql = string.Concat(sqlParts);
                     }
                     else
                     {
-                        text = string.Concat(new string[]{
+                        sql = string.Concat(new string[]{
                             StringTable.GetString2(1229298),
                             userIdSql,
                             StringTable.GetString2(1225804),
@@ -290,7 +290,7 @@ namespace DBUtility.WEBEditionName
                     }
                 }
             }
-            return SQLDBManger.getDbHelper(DBName).Query(text).Tables[0];
+            return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
     }
 }
