@@ -10,41 +10,41 @@ namespace DBUtility.WEBEditionName
 		public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
 		{
 			sort = EscapeSqlLiteral(sort);
-			string text = StringConcat3.Concatenate(StringTable.GetString2(57964), sort, StringTable.GetString2(75));
-			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(text);
+			string countSql = StringConcat3.Concatenate(StringTable.GetString2(57964), sort, StringTable.GetString2(75));
+			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(countSql);
 			string s = StringTable.GetString2(58079);
 			object[] args = ObjectArrayFactory.CreateObjectArray(4);
 			args[0] = sort;
 			args[1] = page + 1;
 			args[2] = page + pagesize;
 			args[3] = LimitId;
-			string text2 = string.Format(s, args);
-			return SQLDBManger.getDbHelper(DBName).Query(text2).Tables[0];
+			string pageSql = string.Format(s, args);
+			return SQLDBManger.getDbHelper(DBName).Query(pageSql).Tables[0];
 		}
 		public override bool UpdateLimitGroupSet(string LimitValue, string LimitId, string Sort, string LimitType, string DBName)
 		{
-			string text = string.Format(StringTable.GetString2(58741), new object[]
+			string sql = string.Format(StringTable.GetString2(58741), new object[]
 			{
 				EscapeSqlLiteral(LimitValue),
 				EscapeSqlLiteral(LimitId),
 				EscapeSqlLiteral(Sort),
 				EscapeSqlLiteral(LimitType)
 			});
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 		}
 		public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
 		{
 			LimitType = EscapeSqlLiteral(LimitType).Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
 			LimitType = StringConcat3.Concatenate(StringTable.GetString2(75), LimitType, StringTable.GetString2(75));
-			string text = string.Format(StringTable.GetString2(58955), EscapeSqlLiteral(LimitValue), EscapeSqlLiteral(LimitId), LimitType);
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+			string sql = string.Format(StringTable.GetString2(58955), EscapeSqlLiteral(LimitValue), EscapeSqlLiteral(LimitId), LimitType);
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 		}
 		public override DataTable GetPtypeGroup(int pagesize, int page, ref int count, string DBName)
 		{
 			string sqlString = StringTable.GetString2(59147);
 			count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sqlString);
-			string sqlString2 = string.Format(StringTable.GetString2(59260), page + 1, page + pagesize);
-			return SQLDBManger.getDbHelper(DBName).Query(sqlString2).Tables[0];
+			string pageSql = string.Format(StringTable.GetString2(59260), page + 1, page + pagesize);
+			return SQLDBManger.getDbHelper(DBName).Query(pageSql).Tables[0];
 		}
 		public override DataTable GetPtypeGroupSet(string PtypeCode, int pagesize, int page, ref int count, string DBName)
 		{
@@ -68,7 +68,7 @@ namespace DBUtility.WEBEditionName
 		}
 		public override bool AddPtypeGroup(string ptypeCode, string ptypeName, string comment, string DBName)
 		{
-			string text = string.Format(StringTable.GetString2(60787), new object[]
+			string sql = string.Format(StringTable.GetString2(60787), new object[]
 			{
 				EscapeSqlLiteral(ptypeCode),
 				EscapeSqlLiteral(ptypeName),
@@ -76,7 +76,7 @@ namespace DBUtility.WEBEditionName
 				EscapeSqlLiteral(comment),
 				DateTime.Now.ToString()
 			});
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 		}
 		public override bool EditCheckPtypeCode(string ptypeId, string ptypeCode, string ptypeName, string DBName)
 		{
@@ -94,64 +94,64 @@ namespace DBUtility.WEBEditionName
 		}
 		public override bool EditPtypeGroup(string ptypeId, string ptypeCode, string ptypeName, string comment, string DBName)
 		{
-			string text = string.Format(StringTable.GetString2(61002), new object[]
+			string sql = string.Format(StringTable.GetString2(61002), new object[]
 			{
 				EscapeSqlLiteral(ptypeCode),
 				EscapeSqlLiteral(ptypeName),
 				EscapeSqlLiteral(comment),
 				EscapeSqlLiteral(ptypeId)
 			});
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 		}
 		public override bool DelPtypeGroup(string ptypeId, string DBName)
 		{
 			ptypeId = EscapeSqlLiteral(ptypeId);
-			string text = StringConcat3.Concatenate(StringTable.GetString2(61188), ptypeId, StringTable.GetString2(16329));
-			text = StringConcat4.Concatenate(text, StringTable.GetString2(61291), ptypeId, StringTable.GetString2(16329));
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(text) > 0;
+			string sql = StringConcat3.Concatenate(StringTable.GetString2(61188), ptypeId, StringTable.GetString2(16329));
+			sql = StringConcat4.Concatenate(sql, StringTable.GetString2(61291), ptypeId, StringTable.GetString2(16329));
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
 		}
 		public override bool AddPtypeGroupSet(string ptypeid, string commodityBtypeid, string DBName)
 		{
-			string[] array = commodityBtypeid.Split(new char[]
+			string[] entries = commodityBtypeid.Split(new char[]
 			{
 				';'
 			}, StringSplitOptions.RemoveEmptyEntries);
-			string text = StringTable.GetString2(548196);
+			string idSelect = StringTable.GetString2(548196);
 			ptypeid = EscapeSqlLiteral(ptypeid);
-			string text2 = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
-			for (int i = 0; i < array.Length; i++)
+			string insertSql = string.Format(StringTable.GetString2(548289), ptypeid, DateTime.Now);
+			for (int i = 0; i < entries.Length; i++)
 			{
-				string text3 = EscapeSqlLiteral(array[i].Split(',')[0]);
-				if (string.Equals(text3, StringTable.GetString2(28461)))
+				string id = EscapeSqlLiteral(entries[i].Split(',')[0]);
+				if (string.Equals(id, StringTable.GetString2(28461)))
 				{
-					text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61683), 0));
-					text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61683), 0));
+					idSelect = StringConcat2.Concatenate(idSelect, string.Format(StringTable.GetString2(61683), 0));
+					insertSql = StringConcat2.Concatenate(insertSql, string.Format(StringTable.GetString2(61683), 0));
 				}
 				else
 				{
 					if (i == 0)
 					{
-						text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61714), text3));
-						text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61714), text3));
+						idSelect = StringConcat2.Concatenate(idSelect, string.Format(StringTable.GetString2(61714), id));
+						insertSql = StringConcat2.Concatenate(insertSql, string.Format(StringTable.GetString2(61714), id));
 					}
 					else
 					{
-						text = StringConcat2.Concatenate(text, string.Format(StringTable.GetString2(61793), text3));
-						text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61793), text3));
+						idSelect = StringConcat2.Concatenate(idSelect, string.Format(StringTable.GetString2(61793), id));
+						insertSql = StringConcat2.Concatenate(insertSql, string.Format(StringTable.GetString2(61793), id));
 					}
 				}
 			}
-			text2 = StringConcat2.Concatenate(text2, string.Format(StringTable.GetString2(61876), ptypeid));
-			string sqlString = string.Format(StringTable.GetString2(62150), text, ptypeid);
-			string sqlString2 = string.Format(StringTable.GetString2(62408), text2);
+			insertSql = StringConcat2.Concatenate(insertSql, string.Format(StringTable.GetString2(61876), ptypeid));
+			string sqlString = string.Format(StringTable.GetString2(62150), idSelect, ptypeid);
+			string insertStatement = string.Format(StringTable.GetString2(62408), insertSql);
 			SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString);
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlString2) > 0;
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(insertStatement) > 0;
 		}
 		public override DataTable GetFastCommodities(string DBName)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(StringTable.GetString2(38796));
-			return SQLDBManger.getDbHelper(DBName).Query(stringBuilder.ToString()).Tables[0];
+			StringBuilder sqlBuilder = new StringBuilder();
+			sqlBuilder.Append(StringTable.GetString2(38796));
+			return SQLDBManger.getDbHelper(DBName).Query(sqlBuilder.ToString()).Tables[0];
 		}
 		public override bool DelPtypeGroupSet(string ptypeId, string typeid, string DBName)
 		{
@@ -172,25 +172,25 @@ namespace DBUtility.WEBEditionName
 		public override int DeleteUserRights(string LoginID, int Num, string DBName)
 		{
 			LoginID = EscapeSqlLiteral(LoginID);
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62849), LoginID, StringTable.GetString2(22884)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62938), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63037), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63154), LoginID, StringTable.GetString2(75)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63253), LoginID, StringTable.GetString2(75)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63370), LoginID, StringTable.GetString2(16180)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63578), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63677), LoginID, StringTable.GetString2(16180)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63907), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64012), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64101), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64190), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64279), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64368), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64457), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64546), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64663), LoginID, StringTable.GetString2(16329)));
-			stringBuilder.Append(StringArrayConcat.Concatenate(new string[]
+			StringBuilder sqlBuilder = new StringBuilder();
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62849), LoginID, StringTable.GetString2(22884)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(62938), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63037), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63154), LoginID, StringTable.GetString2(75)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63253), LoginID, StringTable.GetString2(75)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63370), LoginID, StringTable.GetString2(16180)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63578), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63677), LoginID, StringTable.GetString2(16180)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(63907), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64012), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64101), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64190), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64279), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64368), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64457), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64546), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64663), LoginID, StringTable.GetString2(16329)));
+			sqlBuilder.Append(StringArrayConcat.Concatenate(new string[]
 			{
 				StringTable.GetString2(64762),
 				LoginID,
@@ -198,13 +198,13 @@ namespace DBUtility.WEBEditionName
 				LoginID,
 				StringTable.GetString2(22884)
 			}));
-			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(stringBuilder.ToString());
+			return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sqlBuilder.ToString());
 		}
 		public override int RepeatLoginID(string LoginID, string DBName)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64890), EscapeSqlLiteral(LoginID), StringTable.GetString2(64977)));
-			return SQLDBManger.getDbHelper(DBName).Query(stringBuilder.ToString()).Tables[0].Rows.Count;
+			StringBuilder sqlBuilder = new StringBuilder();
+			sqlBuilder.Append(StringConcat3.Concatenate(StringTable.GetString2(64890), EscapeSqlLiteral(LoginID), StringTable.GetString2(64977)));
+			return SQLDBManger.getDbHelper(DBName).Query(sqlBuilder.ToString()).Tables[0].Rows.Count;
 		}
 		public override int OnlineVerificationAndRevOrStop(string loginsetOrIsStop, string LoginID, string OperationType, string DBName)
 		{
