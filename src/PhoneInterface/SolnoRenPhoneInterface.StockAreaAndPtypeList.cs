@@ -131,11 +131,10 @@ namespace DBUtility.PhoneInterface
             string Piren = "";
             string Perm = "";
             string sql1 = "Select * From T_Sys_Power_Setting Where Power_ID=15005 and Power_Set=1 ";
-            DataTable dataTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
-            if (dataTable != null && dataTable.Rows.Count != 0)
+            DataTable powerTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
+            if (powerTable != null && powerTable.Rows.Count != 0)
             {
-                bool flag = dataTable.Rows[0]["FMAdd_Flag"].ToString().Equals("1");
-                if (flag)
+                if (powerTable.Rows[0]["FMAdd_Flag"].ToString().Equals("1"))
                 {
                     Pitung = "1";
                 }
@@ -150,9 +149,8 @@ namespace DBUtility.PhoneInterface
                 EscapeSql(loginid),
                 "' and Power_Set=1 "
             });
-            dataTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
-            bool flag2 = dataTable == null || dataTable.Rows.Count == 0;
-            if (flag2)
+            powerTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
+            if (powerTable == null || powerTable.Rows.Count == 0)
             {
                 Piren = "0";
             }
@@ -166,11 +164,10 @@ namespace DBUtility.PhoneInterface
                 EscapeSql(loginid),
                 "' and Power_Set=1 "
             });
-            dataTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
-            if (dataTable != null && dataTable.Rows.Count != 0)
+            powerTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(sql1).Tables[0];
+            if (powerTable != null && powerTable.Rows.Count != 0)
             {
-                bool flag3 = dataTable.Rows[0]["Power_Set"].ToString().Equals("1");
-                if (flag3)
+                if (powerTable.Rows[0]["Power_Set"].ToString().Equals("1"))
                 {
                     Perm = "1";
                 }
@@ -180,8 +177,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
             string strsql = "Select *  From T_BAS_Stock_Product_Info";
-            bool flag4 = !string.IsNullOrEmpty(Parid);
-            if (flag4)
+            if (!string.IsNullOrEmpty(Parid))
             {
                 strsql = string.Concat(new string[]
                 {
@@ -192,14 +188,12 @@ namespace DBUtility.PhoneInterface
                     EscapeSql(Parid),
                     "'"
                 });
-                bool flag5 = Parid.Equals("2997");
-                if (flag5)
+                if (Parid.Equals("2997"))
                 {
                     strsql = "Select *  From T_BAS_Stock_Product_Info";
                 }
             }
-            bool flag6 = !string.IsNullOrEmpty(UserCode.Trim());
-            if (flag6)
+            if (!string.IsNullOrEmpty(UserCode.Trim()))
             {
                 strsql = "Select *  From T_BAS_Stock_Product_Info";
                 strsql = string.Concat(new string[]
@@ -216,12 +210,11 @@ namespace DBUtility.PhoneInterface
                     "'"
                 });
             }
-            bool flag7 = Pitung.Equals("1") && !Perm.Equals("1");
+            bool limitByUser = Pitung.Equals("1") && !Perm.Equals("1");
             string strSql1;
-            if (flag7)
+            if (limitByUser)
             {
-                bool flag8 = Piren.Equals("1");
-                if (flag8)
+                if (Piren.Equals("1"))
                 {
                     strSql1 = string.Concat(new object[]
                     {
