@@ -10,7 +10,7 @@ namespace DBUtility.PhoneInterface
     {
         public override DataTable GetPayableList(string DbName, string STypeID_, string starttime, string endtime, string BTypeID_)
         {
-            DataTable dataTable = new DataTable();
+            DataTable listTable = new DataTable();
             StringBuilder sqlCount = new StringBuilder();
             // Every value that is spliced into the SQL text goes through EscapeSqlLiteral first,
             // including values later used inside quotes. Any new parameter needs the same
@@ -59,7 +59,7 @@ namespace DBUtility.PhoneInterface
             sqlCount.Append(StringTable.GetString2(2008383));
             sqlCount.Append(StringTable.GetString2(1360163));
             sqlCount.Append(StringTable.GetString2(1360395));
-            dataTable = SQLDBManger.getDbHelper(DbName).sql_table(sqlCount.ToString(), dataTable);
+            listTable = SQLDBManger.getDbHelper(DbName).sql_table(sqlCount.ToString(), listTable);
             // This query shares the type id with the other two and must run before the fold below,
             // because its first cell is the opening value of the balance.
             string strSQL = StringTable.GetString2(1368623) + typeId + StringTable.GetString2(75);
@@ -94,23 +94,23 @@ namespace DBUtility.PhoneInterface
             sqlCount.Append(StringTable.GetString2(1373026));
             DataTable overTable = new DataTable();
             overTable = SQLDBManger.getDbHelper(DbName).sql_table(sqlCount.ToString(), overTable);
-            decimal num4 = 0m;
+            decimal balance = 0m;
             // The two columns are added only when the query did not already return them, so the
             // table can be reused without a duplicate-column error. FAMOUNTLXOVER is only added;
             // nothing in this method fills it.
-            if (!dataTable.Columns.Contains("FAMOUNTLXOVER"))
+            if (!listTable.Columns.Contains("FAMOUNTLXOVER"))
             {
-                DataColumn column = dataTable.Columns.Add("FAMOUNTLXOVER", typeof(decimal));
+                DataColumn lxOverColumn = listTable.Columns.Add("FAMOUNTLXOVER", typeof(decimal));
             }
-            if (!dataTable.Columns.Contains("FAMOUNTOVER"))
+            if (!listTable.Columns.Contains("FAMOUNTOVER"))
             {
-                DataColumn column2 = dataTable.Columns.Add("FAMOUNTOVER", typeof(decimal));
+                DataColumn overColumn = listTable.Columns.Add("FAMOUNTOVER", typeof(decimal));
             }
             if (tongzhangmubiao.Rows.Count > 0)
             {
                 if (tongzhangmubiao.Rows[0][0].ToString() != "")
                 {
-                    num4 = decimal.Parse(tongzhangmubiao.Rows[0][0].ToString());
+                    balance = decimal.Parse(tongzhangmubiao.Rows[0][0].ToString());
                 }
             }
             foreach (DataRow row in overTable.Rows)
@@ -119,11 +119,11 @@ namespace DBUtility.PhoneInterface
                 // tongzhangmubiao query and then adds ROVERFOR minus ROVER for every row of
                 // overTable. An empty first cell leaves the start at zero. A null or non-numeric
                 // cell in overTable is not caught here, so it throws out of the method.
-                num4 = num4 + decimal.Parse(row["ROVERFOR"].ToString()) - decimal.Parse(row["ROVER"].ToString());
+                balance = balance + decimal.Parse(row["ROVERFOR"].ToString()) - decimal.Parse(row["ROVER"].ToString());
             }
-            if (dataTable.Rows.Count > 0)
+            if (listTable.Rows.Count > 0)
             {
-                foreach (DataRow row2 in dataTable.Rows)
+                foreach (DataRow listRow in listTable.Rows)
                 {
                     // If a row fails to parse, the catch skips it. That row's FAMOUNTOVER stays
                     // unset, and the row adds nothing to the balance, so the rows after it are
@@ -133,124 +133,124 @@ namespace DBUtility.PhoneInterface
                         // Empty ROVERFOR and ROVER cells are written back as 0. This makes the
                         // returned table show zero instead of a blank, and it also lets the next
                         // line's parse succeed.
-                        if (row2["ROVERFOR"].ToString() == "")
+                        if (listRow["ROVERFOR"].ToString() == "")
                         {
-                            row2["ROVERFOR"] = 0;
+                            listRow["ROVERFOR"] = 0;
                         }
-                        if (row2["ROVER"].ToString() == "")
+                        if (listRow["ROVER"].ToString() == "")
                         {
-                            row2["ROVER"] = 0;
+                            listRow["ROVER"] = 0;
                         }
                         // The balance carries forward from row to row in the order the first query
                         // returned them. Each row's FAMOUNTOVER is the total so far, not that
                         // row's own amount. For example, a start of 100 with rows (50, 20) then
                         // (0, 30) gives 130 and then 100. Reordering or filtering the rows changes
                         // every value after the change.
-                        num4 = num4 + decimal.Parse(row2["ROVERFOR"].ToString()) - decimal.Parse(row2["ROVER"].ToString());
-                        row2["FAMOUNTOVER"] = num4;
+                        balance = balance + decimal.Parse(listRow["ROVERFOR"].ToString()) - decimal.Parse(listRow["ROVER"].ToString());
+                        listRow["FAMOUNTOVER"] = balance;
                     }
                     catch
                     {
                     }
                 }
             }
-            return dataTable;
+            return listTable;
         }
 
         public override DataTable GetXuyifang(string ename, string edate, string DbName)
         {
-            DataTable dataTable = new DataTable();
-            string sQL = "";
-            string str2 = "";
-            string str3 = "";
+            DataTable table = new DataTable();
+            string sql = "";
+            string secondFilter = "";
+            string firstFilter = "";
             string dateValue = EscapeSqlLiteral(edate);
             // A blank ename leaves both filter fragments empty, so the query runs for every
             // representative. A null ename throws at Trim.
             if (ename.Trim() != "")
             {
-                str3 = StringTable.GetString2(1373063) + EscapeSqlLiteral(ename) + StringTable.GetString2(4510);
-                str2 = StringTable.GetString2(1373096) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
+                firstFilter = StringTable.GetString2(1373063) + EscapeSqlLiteral(ename) + StringTable.GetString2(4510);
+                secondFilter = StringTable.GetString2(1373096) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
             }
             string[] components = new string[9];
             components[0] = StringTable.GetString2(1373135);
             components[1] = dateValue;
             components[2] = StringTable.GetString2(3548);
-            components[3] = str3;
+            components[3] = firstFilter;
             components[4] = StringTable.GetString2(1373767);
             components[5] = dateValue;
             components[6] = StringTable.GetString2(3548);
-            components[7] = str2;
+            components[7] = secondFilter;
             components[8] = StringTable.GetString2(1374061);
-            sQL = string.Concat(components);
-            return SQLDBManger.getDbHelper(DbName).sql_table(sQL.ToString(), dataTable);
+            sql = string.Concat(components);
+            return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), table);
         }
 
         public override DataTable GetWeifang(string ename, string edate, string DbName)
         {
-            DataTable dataTable = new DataTable();
-            string sQL = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
+            DataTable table = new DataTable();
+            string sql = "";
+            string secondFilter = "";
+            string firstFilter = "";
+            string checkFilter = "";
             string dateValue = EscapeSqlLiteral(edate);
             if (ename.Trim() != "")
             {
-                str3 = StringTable.GetString2(1374527) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
-                str4 = StringTable.GetString2(1374564) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
-                str2 = StringTable.GetString2(1373096) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
+                firstFilter = StringTable.GetString2(1374527) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
+                checkFilter = StringTable.GetString2(1374564) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
+                secondFilter = StringTable.GetString2(1373096) + EscapeSqlLiteral(ename) + StringTable.GetString2(3548);
             }
             string[] components = new string[5];
             components[0] = StringTable.GetString2(1374601);
             components[1] = dateValue;
             components[2] = StringTable.GetString2(4510);
-            components[3] = str4;
+            components[3] = checkFilter;
             components[4] = StringTable.GetString2(1374739);
-            sQL = string.Concat(components);
-            DataTable dataTable2 = new DataTable();
-            dataTable2 = SQLDBManger.getDbHelper(DbName).sql_table(sQL.ToString(), dataTable2);
+            sql = string.Concat(components);
+            DataTable checkTable = new DataTable();
+            checkTable = SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), checkTable);
             // A first query decides which of three SQL forms is built. If it returns no rows, the
-            // components5 form is used. If it returns a row whose first cell is empty, the
-            // components3 form is used. Otherwise the full form with str2 is used.
-            if (dataTable2.Rows.Count > 0)
+            // noRowComponents form is used. If it returns a row whose first cell is empty, the
+            // emptyCellComponents form is used. Otherwise the full form with secondFilter is used.
+            if (checkTable.Rows.Count > 0)
             {
-                if (dataTable2.Rows[0][0].ToString() != "")
+                if (checkTable.Rows[0][0].ToString() != "")
                 {
-                    string[] components1 = new string[11];
-                    components1[0] = StringTable.GetString2(1374776);
-                    components1[1] = str3;
-                    components1[2] = StringTable.GetString2(1375232);
-                    components1[3] = dateValue;
-                    components1[4] = StringTable.GetString2(1375271);
-                    components1[5] = dateValue;
-                    components1[6] = StringTable.GetString2(4510);
-                    components1[7] = str2;
-                    components1[8] = StringTable.GetString2(1375465);
-                    components1[9] = dateValue;
-                    components1[10] = StringTable.GetString2(1375841);
-                    sQL = string.Concat(components1);
+                    string[] fullComponents = new string[11];
+                    fullComponents[0] = StringTable.GetString2(1374776);
+                    fullComponents[1] = firstFilter;
+                    fullComponents[2] = StringTable.GetString2(1375232);
+                    fullComponents[3] = dateValue;
+                    fullComponents[4] = StringTable.GetString2(1375271);
+                    fullComponents[5] = dateValue;
+                    fullComponents[6] = StringTable.GetString2(4510);
+                    fullComponents[7] = secondFilter;
+                    fullComponents[8] = StringTable.GetString2(1375465);
+                    fullComponents[9] = dateValue;
+                    fullComponents[10] = StringTable.GetString2(1375841);
+                    sql = string.Concat(fullComponents);
                 }
                 else
                 {
-                    string[] components3 = new string[5];
-                    components3[0] = StringTable.GetString2(1374776);
-                    components3[1] = str3;
-                    components3[2] = StringTable.GetString2(1376003);
-                    components3[3] = dateValue;
-                    components3[4] = StringTable.GetString2(1376040);
-                    sQL = string.Concat(components3);
+                    string[] emptyCellComponents = new string[5];
+                    emptyCellComponents[0] = StringTable.GetString2(1374776);
+                    emptyCellComponents[1] = firstFilter;
+                    emptyCellComponents[2] = StringTable.GetString2(1376003);
+                    emptyCellComponents[3] = dateValue;
+                    emptyCellComponents[4] = StringTable.GetString2(1376040);
+                    sql = string.Concat(emptyCellComponents);
                 }
             }
             else
             {
-                string[] components5 = new string[5];
-                components5[0] = StringTable.GetString2(1376368);
-                components5[1] = str3;
-                components5[2] = StringTable.GetString2(1376003);
-                components5[3] = dateValue;
-                components5[4] = StringTable.GetString2(1376826);
-                sQL = string.Concat(components5);
+                string[] noRowComponents = new string[5];
+                noRowComponents[0] = StringTable.GetString2(1376368);
+                noRowComponents[1] = firstFilter;
+                noRowComponents[2] = StringTable.GetString2(1376003);
+                noRowComponents[3] = dateValue;
+                noRowComponents[4] = StringTable.GetString2(1376826);
+                sql = string.Concat(noRowComponents);
             }
-            return SQLDBManger.getDbHelper(DbName).sql_table(sQL.ToString(), dataTable);
+            return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), table);
         }
     }
 }
