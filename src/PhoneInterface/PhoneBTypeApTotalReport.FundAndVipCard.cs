@@ -16,80 +16,80 @@ namespace DBUtility.PhoneInterface
 		{
 			this.getUserPower(DbName, UserID, ref this.PNum, ref this.BNum, ref this.KNum, ref this.ANum, ref this.SNum, ref this.ENum);
 			StringBuilder sql = new StringBuilder();
-			string s = "";
-			string s2 = "";
+			string defaultATypeSql = "";
+			string cbTypeFilter = "";
 			if (UserID == Convert.ToString(1))
 			{
-				s2 = " ";
+				cbTypeFilter = " ";
 			}
 			else if (this.ANum == Convert.ToString(2))
 			{
-				s2 = " ";
+				cbTypeFilter = " ";
 			}
 			else
 			{
-				s2 = " and CBTypeID in (";
-				s = "SELECT DefaultValue FROM userset WHERE Omit=0 AND ModuleNo='F_ATYPEID' AND InterID=" + SqlEscape(UserID) + StringTable.GetString2(4510);
+				cbTypeFilter = " and CBTypeID in (";
+				defaultATypeSql = "SELECT DefaultValue FROM userset WHERE Omit=0 AND ModuleNo='F_ATYPEID' AND InterID=" + SqlEscape(UserID) + StringTable.GetString2(4510);
 			}
 			sql.Append("    SELECT '1' ItemType,a.BTypeID,ThisMoney,DealDate,a.ETypeID,a.STypeID ");
-			sql.Append("    FROM rps a WHERE  (a.Template=0 OR a.Template=1)  AND (a.FundMode=1 OR (a.Fundmode=0 AND a.STypeID=2 ))  " + s2);
+			sql.Append("    FROM rps a WHERE  (a.Template=0 OR a.Template=1)  AND (a.FundMode=1 OR (a.Fundmode=0 AND a.STypeID=2 ))  " + cbTypeFilter);
 			sql.Append(StringTable.GetString2(2150384));
 			sql.Append(StringTable.GetString2(2150439) + SqlEscape(UserID) + StringTable.GetString2(2150506));
 			sql.Append(StringTable.GetString2(2150531));
-			sql.Append(StringTable.GetString2(2150604) + SqlEscape(BeginDate) + StringTable.GetString2(3548) + s);
+			sql.Append(StringTable.GetString2(2150604) + SqlEscape(BeginDate) + StringTable.GetString2(3548) + defaultATypeSql);
 			sql.Append(StringTable.GetString2(2150637) + SqlEscape(ATypeID_) + StringTable.GetString2(2150690) + SqlEscape(ATypeID_) + StringTable.GetString2(3548));
 			SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dtTotal);
 			sql = new StringBuilder();
 			sql.Append("  SELECT a.ETypeID,ETypeNumber,ETypeName,");
 			sql.Append("  sum(Case WHEN a.ItemType=1 AND   a.ThisMoney>0 THEN a.ThisMoney ELSE 0 END) SaleMoney,  ");
 			sql.Append("  SUM(CASE WHEN a.ItemType=5  AND a.ThisMoney<0 THEN -a.ThisMoney ELSE 0  END) ZFJEZ,  ");
-			sql.Append(StringTable.GetString2(2151759) + s2);
-			sql.Append(StringTable.GetString2(2151969) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(4510) + s + StringTable.GetString2(2152047));
+			sql.Append(StringTable.GetString2(2151759) + cbTypeFilter);
+			sql.Append(StringTable.GetString2(2151969) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(4510) + defaultATypeSql + StringTable.GetString2(2152047));
 			sql.Append(StringTable.GetString2(2152162) + SqlEscape(EndDate) + StringTable.GetString2(2152012) + SqlEscape(BeginDate) + StringTable.GetString2(2152265));
 			sql.Append(StringTable.GetString2(2152280));
 			sql.Append(StringTable.GetString2(2152488) + SqlEscape(ATypeID_) + StringTable.GetString2(2152555) + SqlEscape(ATypeID_) + StringTable.GetString2(151433));
 			sql.Append(StringTable.GetString2(2152576));
 			sql.Append("  AND a.STypeID IN (" + SqlEscape(STypeID_) + ") GROUP BY a.ETypeID,ETypeNumber,ETypeName ORDER BY  a.ETypeID,ETypeNumber,ETypeName  ");
 			sql.Append(StringTable.GetString2(2443495));
-			DataTable dataTable = new DataTable();
-			return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+			DataTable table = new DataTable();
+			return SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), table);
 		}
 		public override DataTable GetVipCard(string DbName, string VipCardCode, string VipCardName, string VipCardPhone, string BeginDate, string EndDate, string STypeID_, string CardType, string CardZT)
 		{
-			DataTable dataTable = new DataTable();
+			DataTable table = new DataTable();
 			StringBuilder sql = new StringBuilder();
-			string text = string.Empty;
+			string conditions = string.Empty;
 			if (VipCardCode.Trim().Length != 0)
 			{
-				text += string.Format("  and a.VipCardCode='{0}' ", SqlEscape(VipCardCode));
+				conditions += string.Format("  and a.VipCardCode='{0}' ", SqlEscape(VipCardCode));
 			}
 			if (VipCardName.Trim().Length != 0)
 			{
-				text += string.Format(" and b.VipCardName='{0}' ", SqlEscape(VipCardName));
+				conditions += string.Format(" and b.VipCardName='{0}' ", SqlEscape(VipCardName));
 			}
 			if (VipCardPhone.Trim().Length != 0)
 			{
-				text += string.Format(" and b.VipCardPhone1='{0}' ", SqlEscape(VipCardPhone));
+				conditions += string.Format(" and b.VipCardPhone1='{0}' ", SqlEscape(VipCardPhone));
 			}
 			if (BeginDate.Trim().Length != 0)
 			{
-				text += string.Format("  and date(a.ApproveDate)>='{0}'  ", SqlEscape(BeginDate));
+				conditions += string.Format("  and date(a.ApproveDate)>='{0}'  ", SqlEscape(BeginDate));
 			}
 			if (EndDate.Trim().Length != 0)
 			{
-				text += string.Format("  and date(a.ApproveDate)<='{0}' ", SqlEscape(EndDate));
+				conditions += string.Format("  and date(a.ApproveDate)<='{0}' ", SqlEscape(EndDate));
 			}
 			if (CardZT.Trim().Length != 0)
 			{
-				text += string.Format("  and  b.CardZT ={0}", SqlEscape(CardZT));
+				conditions += string.Format("  and  b.CardZT ={0}", SqlEscape(CardZT));
 			}
 			if (CardType.Trim().Length != 0)
 			{
-				text += string.Format("  and b.CardType={0} ", SqlEscape(CardType));
+				conditions += string.Format("  and b.CardType={0} ", SqlEscape(CardType));
 			}
 			if (STypeID_.Trim().Length != 0)
 			{
-				text += string.Format("  and a.STypeID={0} ", SqlEscape(STypeID_));
+				conditions += string.Format("  and a.STypeID={0} ", SqlEscape(STypeID_));
 			}
 			sql.Append(" select a.VipCardCode,b.VipCardName,c1.TypeName CardType,d111.CardZT,b.VipCardPhone1,round(b.CardMoney,2) CardMoney ");
 			sql.Append(" ,round(ifnull(e1.CZMONEY,0),2) CZMONEY,d1.STORENAME ");
@@ -102,56 +102,56 @@ namespace DBUtility.PhoneInterface
 			sql.Append(StringTable.GetString2(2455403));
 			sql.Append(StringTable.GetString2(2455510));
 			sql.Append(StringTable.GetString2(2427328));
-			sql.Append(string.Format("   ){0}  ", text));
-			DataTable result = SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), dataTable);
+			sql.Append(string.Format("   ){0}  ", conditions));
+			DataTable result = SQLDBManger.getDbHelper(DbName).sql_table(sql.ToString(), table);
 			return result;
 		}
 		public override string VipCardRecharge(string DbName, string CardNO, string ETypeID_, string STypeID_, string PayAtypeID_, string PayMoney, string Preferential, string Comment, string LoginID, string BillCode)
 		{
-			string text = "0";
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			DataTable dataTable = new DataTable();
-			dictionary["LoginDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-			dictionary["p_cardno"] = CardNO;
-			dictionary["p_operator"] = ETypeID_;
-			dictionary["p_payatypeid"] = PayAtypeID_;
-			dictionary["p_storeid"] = STypeID_;
-			dictionary["p_value"] = PayMoney;
-			dictionary["p_flag"] = "1";
-			dictionary["p_comment"] = Comment;
-			dictionary["p_receivedby"] = "1";
-			dictionary["p_handle"] = ETypeID_;
-			dictionary["p_memo"] = BillCode;
-			dictionary["p_point"] = Preferential;
-			dictionary["Userid"] = "1";
-			dataTable = SQLDBManger.getDbHelper(DbName).sql_table_cz("vipcard_prestore", dataTable, dictionary).Copy();
-			text = "1";
-			return text;
+			string result = "0";
+			Dictionary<string, object> parameters = new Dictionary<string, object>();
+			DataTable table = new DataTable();
+			parameters["LoginDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			parameters["p_cardno"] = CardNO;
+			parameters["p_operator"] = ETypeID_;
+			parameters["p_payatypeid"] = PayAtypeID_;
+			parameters["p_storeid"] = STypeID_;
+			parameters["p_value"] = PayMoney;
+			parameters["p_flag"] = "1";
+			parameters["p_comment"] = Comment;
+			parameters["p_receivedby"] = "1";
+			parameters["p_handle"] = ETypeID_;
+			parameters["p_memo"] = BillCode;
+			parameters["p_point"] = Preferential;
+			parameters["Userid"] = "1";
+			table = SQLDBManger.getDbHelper(DbName).sql_table_cz("vipcard_prestore", table, parameters).Copy();
+			result = "1";
+			return result;
 		}
 		public override DataTable GetPhotoList(string DbName, string bdate, string edate, string imagetype, string userid, string btypeid, string sortid)
 		{
-			DataTable dataTable = new DataTable();
-			string text = "";
-			string text2 = "";
-			string text3 = "";
+			DataTable table = new DataTable();
+			string sql = "";
+			string imageTypeFilter = "";
+			string conditions = "";
 			if (bdate.Trim() != "" || edate.Trim() != "")
 			{
-				text3 = (bdate.Trim() != "" ? "and a.DealDate>='" + SqlEscape(bdate) + "' " : "") + (edate.Trim() != "" ? "and a.DealDate<='" + SqlEscape(edate) + "'" : "");
+				conditions = (bdate.Trim() != "" ? "and a.DealDate>='" + SqlEscape(bdate) + "' " : "") + (edate.Trim() != "" ? "and a.DealDate<='" + SqlEscape(edate) + "'" : "");
 			}
 			if (btypeid.Trim() != "")
 			{
-				text3 = text3 + " and BTypeID=" + SqlEscape(btypeid) + StringTable.GetString2(3548);
+				conditions = conditions + " and BTypeID=" + SqlEscape(btypeid) + StringTable.GetString2(3548);
 			}
 			if (userid.Trim() != "")
 			{
-				text3 = text3 + " and a.LoginID=" + SqlEscape(userid) + StringTable.GetString2(3548);
+				conditions = conditions + " and a.LoginID=" + SqlEscape(userid) + StringTable.GetString2(3548);
 			}
 			if (imagetype.Trim() != "")
 			{
-				text2 = "  and  imagetype =" + SqlEscape(imagetype) + StringTable.GetString2(3548);
+				imageTypeFilter = "  and  imagetype =" + SqlEscape(imagetype) + StringTable.GetString2(3548);
 			}
-			text = StringTable.GetString2(2152906) + text2 + text3 + StringTable.GetString2(2154236);
-			return SQLDBManger.getDbHelper(DbName).sql_table(text, dataTable);
+			sql = StringTable.GetString2(2152906) + imageTypeFilter + conditions + StringTable.GetString2(2154236);
+			return SQLDBManger.getDbHelper(DbName).sql_table(sql, table);
 		}
 	}
 }
