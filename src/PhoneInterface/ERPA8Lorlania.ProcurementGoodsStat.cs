@@ -28,20 +28,20 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                string[] array = KTypeID_.Split(',');
-                for (int i = 0; i < array.Length; i++)
+                string[] kTypeIds = KTypeID_.Split(',');
+                for (int i = 0; i < kTypeIds.Length; i++)
                 {
                     if (i == 0)
                     {
-                        K = string.Concat(K, StringTable.GetString2(1479522), array[i], StringTable.GetString2(470777));
+                        K = string.Concat(K, StringTable.GetString2(1479522), kTypeIds[i], StringTable.GetString2(470777));
                     }
-                    else if (i == (array.Length - 1))
+                    else if (i == (kTypeIds.Length - 1))
                     {
-                        K = string.Concat(K, StringTable.GetString2(1383876), array[i], StringTable.GetString2(1293065));
+                        K = string.Concat(K, StringTable.GetString2(1383876), kTypeIds[i], StringTable.GetString2(1293065));
                     }
                     else
                     {
-                        K = string.Concat(K, StringTable.GetString2(1383876), array[i], StringTable.GetString2(470777));
+                        K = string.Concat(K, StringTable.GetString2(1383876), kTypeIds[i], StringTable.GetString2(470777));
                     }
                 }
             }
@@ -57,20 +57,20 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string[] array = STypeID_.Split(',');
-                    for (int i = 0; i < array.Length; i++)
+                    string[] sTypeIds = STypeID_.Split(',');
+                    for (int i = 0; i < sTypeIds.Length; i++)
                     {
                         if (i == 0)
                         {
-                            S = string.Concat(S, StringTable.GetString2(1383919), array[i], StringTable.GetString2(470777));
+                            S = string.Concat(S, StringTable.GetString2(1383919), sTypeIds[i], StringTable.GetString2(470777));
                         }
-                        else if (i == (array.Length - 1))
+                        else if (i == (sTypeIds.Length - 1))
                         {
-                            S = string.Concat(S, StringTable.GetString2(1383968), array[i], StringTable.GetString2(1293065));
+                            S = string.Concat(S, StringTable.GetString2(1383968), sTypeIds[i], StringTable.GetString2(1293065));
                         }
                         else
                         {
-                            S = string.Concat(S, StringTable.GetString2(1383968), array[i], StringTable.GetString2(470777));
+                            S = string.Concat(S, StringTable.GetString2(1383968), sTypeIds[i], StringTable.GetString2(470777));
                         }
                     }
                 }
@@ -96,13 +96,13 @@ namespace DBUtility.PhoneInterface
                 }
                 else
                 {
-                    string[] array1 = new string[5];
-                    array1[0] = StringTable.GetString2(1479692);
-                    array1[1] = UserId;
-                    array1[2] = StringTable.GetString2(1395773);
-                    array1[3] = UserId;
-                    array1[4] = StringTable.GetString2(1389901);
-                    Power_b = string.Concat(array1);
+                    string[] powerBParts = new string[5];
+                    powerBParts[0] = StringTable.GetString2(1479692);
+                    powerBParts[1] = UserId;
+                    powerBParts[2] = StringTable.GetString2(1395773);
+                    powerBParts[3] = UserId;
+                    powerBParts[4] = StringTable.GetString2(1389901);
+                    Power_b = string.Concat(powerBParts);
                 }
             }
             if (ENum == StringTable.GetString2(13187))
