@@ -303,15 +303,15 @@ offset ({1}) row fetch next ({2}) row only ", whereB, page, pageSize);
         {
             try
             {
-                string[] strArray = btypeid.Split(';');
+                string[] entries = btypeid.Split(';');
                 // The condition starts as "where 1=0" so every customer can be appended with "or".
                 // If nothing is appended, no rows are selected.
                 string strSql = @" select btypeid,[fullname],UID from  btype  where 1=0 "; ;
-                for (int i = 0; i < strArray.Length; i++)
+                for (int i = 0; i < entries.Length; i++)
                 {
                     // Entries are separated by ';' and each one is read up to its first comma. An
                     // entry without a comma throws, and the catch below turns that into false.
-                    string le = strArray[i].Substring(0, strArray[i].IndexOf(','));
+                    string le = entries[i].Substring(0, entries[i].IndexOf(','));
                     if (le.Equals("null"))
                     {
                         // The entry "null" adds a match on btypeid 0 instead of a real customer
