@@ -21,7 +21,7 @@ namespace DBUtility.PhoneInterface
                 StringBuilder strSql1 = strSql.Append("insert into BELRATOR_GPSINFO(");
                 StringBuilder strSql2 = strSql;
                 string[] strArray = new string[] { "values(", "@btypeid", ",", "@Longitude", ",", "@Latitude", ",'", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), "')" };
-                StringBuilder strSql3 = strSql2.Append(string.Concat(strArray));
+                strSql2.Append(string.Concat(strArray));
                 SqlParameter[] parameters = new SqlParameter[] {
                     new SqlParameter("@btypeid", SqlDbType.VarChar),
                     new SqlParameter("@Longitude", SqlDbType.VarChar),
@@ -52,7 +52,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder strSql1 = strSql.Append("select 1 from Belrator_Signing");
             StringBuilder strSql2 = strSql;
             string[] strArray = new string[] { " where EmployeeID='", QuoteLiteralText(Signing.EmployeeID), "' and Time>='", Convert.ToDateTime(Signing.Time).ToString("yyyy-MM-dd"), "' and Time<=dateadd(day,1,getdate())" };
-            StringBuilder strSql3 = strSql2.Append(string.Concat(strArray));
+            strSql2.Append(string.Concat(strArray));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).GetCounts(strSql.ToString());
         }
         /// <summary>
@@ -117,13 +117,13 @@ namespace DBUtility.PhoneInterface
                                              THEN a.InterName
                                              ELSE t.postiondesc
                                          END as portion");
-            StringBuilder strSql3 = strSql.Append(" from Belrator_Signing t left join  Belrator_Business a on t.BtypeId=a.itemid");
+            strSql.Append(" from Belrator_Signing t left join  Belrator_Business a on t.BtypeId=a.itemid");
             if (strWhere.Trim() != "")
             {
-                StringBuilder strSql4 = strSql.Append(" where " + strWhere);
+                strSql.Append(" where " + strWhere);
             }
-            StringBuilder strSql5 = strSql.Append("  order by t.EmployeeID  asc");
-            StringBuilder strSql6 = strSql.Append("  ,Time asc ");
+            strSql.Append("  order by t.EmployeeID  asc");
+            strSql.Append("  ,Time asc ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(strSql.ToString());
         }
         /// <summary>
@@ -200,7 +200,7 @@ namespace DBUtility.PhoneInterface
             strArray[2] = "' and time='";
             strArray[3] = QuoteLiteralText(model.Time);
             strArray[4] = "' ";
-            StringBuilder strSql3 = strSql2.Append(string.Concat(strArray));
+            strSql2.Append(string.Concat(strArray));
             return  DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).GetCounts(strSql.ToString());
         }
         #endregion
@@ -269,7 +269,7 @@ namespace DBUtility.PhoneInterface
             DateTime time1 = Convert.ToDateTime(model.Time);
             strArray[3] = time1.ToString("yyyy-MM-dd");
             strArray[4] = "' and endTime<=dateadd(day,1,getdate())";
-            StringBuilder strSql3 = strSql2.Append(string.Concat(strArray));
+            strSql2.Append(string.Concat(strArray));
             return DBManager.SQLDBManger.getDbHelper(DbName).GetCounts(strSql.ToString());
         }
         /// <summary>

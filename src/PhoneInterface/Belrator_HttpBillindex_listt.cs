@@ -18,7 +18,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder cmdText = new StringBuilder();
             // The output column esu_check_date is the esu_time value, while the filter runs on the
             // table's own esu_check_date. Only states 2 and 3 are returned, oldest esu_time first.
-            StringBuilder StringBuilder1 = cmdText.Append(
+            cmdText.Append(
                " select t.esu_id,t.esu_coding,t.esu_bill,t.esu_type,t.sgs_id,t.sto_id_order,t.esu_time,t.esu_check,t.esu_state,t.esu_note" +
               " ,t.esu_coding esu_check_name,t.esu_time esu_check_date,t.esu_check esu_check_user" +
               " FROM xmwh.dbo.x_esu as t where t.esu_check in(2,3) and t.esu_check_date >'" + EscapeSqlLiteral(xiwamaxtime) + "'" +

@@ -18,7 +18,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder cmdText = new StringBuilder();
             // Only rows created strictly after xiwamaxtime are returned. Rows stamped exactly at
             // that time are excluded, and auditStatue is 0 when DJStatus is null.
-            StringBuilder StringBuilder1 = cmdText.Append(
+            cmdText.Append(
                 " SELECT MasterID asp_id,Credate  esu_time,''"
                 + "	sgsbh_id,isnull(DJStatus,0) auditStatue,BillType bill_type "
                 + " FROM " + DBUtility.DBConnectionSuibian.DbDbName.xiamen_ralmevel + ".dbo.WMSStorage(NOLOCK) t1 WHERE   Credate>'" + EscapeSqlLiteral(xiwamaxtime) + "' "

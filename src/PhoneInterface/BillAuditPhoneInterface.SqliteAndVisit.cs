@@ -102,21 +102,21 @@ namespace DBUtility.PhoneInterface
             StringBuilder cmd = new StringBuilder();
 
             StringBuilder s1 = cmd.Append(StringTable.GetString2(1324147));
-            StringBuilder s2 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s3 = cmd.Append(StringTable.GetString2(1647703));
-            StringBuilder s4 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s5 = cmd.Append(StringTable.GetString2(1647788));
-            StringBuilder s6 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s7 = cmd.Append(StringTable.GetString2(1647873));
-            StringBuilder s8 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s9 = cmd.Append(StringTable.GetString2(1647958));
-            StringBuilder s10 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s11 = cmd.Append(StringTable.GetString2(1648043));
-            StringBuilder s12 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s13 = cmd.Append(StringTable.GetString2(1648128));
-            StringBuilder s14 = cmd.Append(StringTable.GetString2(1324219));
-            StringBuilder s15 = cmd.Append(StringTable.GetString2(1324932));
-            StringBuilder s16 = cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1647703));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1647788));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1647873));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1647958));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1648043));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1648128));
+            cmd.Append(StringTable.GetString2(1324219));
+            cmd.Append(StringTable.GetString2(1324932));
+            cmd.Append(StringTable.GetString2(1324219));
             StringBuilder s17 = cmd.Append(StringTable.GetString2(1648219));
 
             // A negative result from ExecuteSql is treated as failure; zero affected rows is still
@@ -130,38 +130,38 @@ namespace DBUtility.PhoneInterface
             // Setting Length to 0 clears cmd for reuse; s1 to s17 keep pointing at this cleared
             // builder.
             cmd.Length = 0;
-            StringBuilder dbSql_Insert = cmd.Append(StringTable.GetString2(1325110));
+            cmd.Append(StringTable.GetString2(1325110));
             flag = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(cmd.ToString());
             if (flag < 0)
             {
                 return bResult;
             }
             cmd = new StringBuilder();
-            StringBuilder dbSql_Insert1 = cmd.Append(StringTable.GetString2(1648302));
-            StringBuilder dbSql_Insert1a = cmd.Append(StringTable.GetString2(1325588));
-            StringBuilder dbSql_Insert1b = cmd.Append(StringTable.GetString2(1325726));
+            cmd.Append(StringTable.GetString2(1648302));
+            cmd.Append(StringTable.GetString2(1325588));
+            cmd.Append(StringTable.GetString2(1325726));
             // This result is stored in returnValue but never checked, so a failure here does not
             // stop the method.
             int returnValue = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(cmd.ToString());
             cmd = new StringBuilder();
-            StringBuilder dbSql_Insert2 = cmd.Append(StringTable.GetString2(1648425));
+            cmd.Append(StringTable.GetString2(1648425));
             // DateTime.Now is read separately here and again in the next batch, so the two stamped
             // times can differ by the time taken between the calls.
-            StringBuilder dbSql_Insert5 = cmd.Append(StringTable.GetString2(1648561) + DateTime.Now.ToString(StringTable.GetString2(21939)) + StringTable.GetString2(1648719));
-            StringBuilder dbSql_Insert6 = cmd.Append(StringTable.GetString2(1648744));
-            StringBuilder dbSql_Insert7 = cmd.Append(StringTable.GetString2(1648855));
-            StringBuilder dbSql_Insert8 = cmd.Append(StringTable.GetString2(1648950));
+            cmd.Append(StringTable.GetString2(1648561) + DateTime.Now.ToString(StringTable.GetString2(21939)) + StringTable.GetString2(1648719));
+            cmd.Append(StringTable.GetString2(1648744));
+            cmd.Append(StringTable.GetString2(1648855));
+            cmd.Append(StringTable.GetString2(1648950));
             flag = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(cmd.ToString());
             if (flag < 0)
             {
                 return bResult;
             }
             cmd.Length = 0;
-            StringBuilder dbSql_Insert9 = cmd.Append(StringTable.GetString2(1648425));
-            StringBuilder dbSql_Insert10 = cmd.Append(StringTable.GetString2(1649011) + DateTime.Now.ToString(StringTable.GetString2(21939)) + StringTable.GetString2(1648719));
-            StringBuilder dbSql_Insert11 = cmd.Append(StringTable.GetString2(1649169));
-            StringBuilder dbSql_Insert11a = cmd.Append(StringTable.GetString2(1648855));
-            StringBuilder dbSql_Insert12 = cmd.Append(StringTable.GetString2(1649280));
+            cmd.Append(StringTable.GetString2(1648425));
+            cmd.Append(StringTable.GetString2(1649011) + DateTime.Now.ToString(StringTable.GetString2(21939)) + StringTable.GetString2(1648719));
+            cmd.Append(StringTable.GetString2(1649169));
+            cmd.Append(StringTable.GetString2(1648855));
+            cmd.Append(StringTable.GetString2(1649280));
             flag = DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(cmd.ToString());
             if (flag < 0)
             {

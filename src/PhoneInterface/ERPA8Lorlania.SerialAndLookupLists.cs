@@ -166,23 +166,23 @@ namespace DBUtility.PhoneInterface
 
             // ISNULL turns a missing price into 0. Only the agg column is returned, with no
             // product code beside it.
-            StringBuilder sqlbuider = sb.Append(" select agg from (select ISNULL(FLPRICE,0) ");
-            StringBuilder sqlbuider1 = sb.Append(" as ");
-            StringBuilder sqlbuider2 = sb.Append(" agg ");
+            sb.Append(" select agg from (select ISNULL(FLPRICE,0) ");
+            sb.Append(" as ");
+            sb.Append(" agg ");
             // Retail rows, and type-2 rows marked quoted, use FLPRICE. Other rows use the
             // tax-inclusive price when Fpricemode is 19, and the original tax-inclusive price
             // otherwise.
-            StringBuilder sqlbuider3 = sb.Append(" from (select FinvCode, case when (x.Fisretail = '1' or (x.Fisretail = '2' and  x.Fisquoted='1' )) then FLPRICE else (case when Fpricemode =19 then FLpriceintax else FLpriceintaxoriginal end) end FLPRICE ");
+            sb.Append(" from (select FinvCode, case when (x.Fisretail = '1' or (x.Fisretail = '2' and  x.Fisquoted='1' )) then FLPRICE else (case when Fpricemode =19 then FLpriceintax else FLpriceintaxoriginal end) end FLPRICE ");
             // ROW_NUMBER ranks the rows of each product by highest Fpricemode, then Finvcode, then
             // latest Fstarttime. The outer filter decisionid = 1 keeps exactly one price row per
             // product. The join accepts a price row either for the same customer or with no
             // customer.
-            StringBuilder sqlbuider4 = sb.Append(" from (Select t.*,r.FLPRICE,r.Fsquareid, r.FLpriceintax, r.FLpriceintaxoriginal,decisionid= ROW_NUMBER() over(partition by t.Finvcode order by r.Fpricemode desc,r.Finvcode desc,r.Fstarttime desc)from FS_F2_Pricemode_P t left join FS_F2_Pricemode_R r on r.FPRICEID = t.FPRICEID left join v_customersl g on g.FCusCode = t.FCusVencode where isnull(t.FVerifyState, 0) = 1	and isnull(t.Finvalid, 0) = 0 and isnull(r.fsotype, 0) = 0 and (r.fcusvencode = t.fcusvencode or isnull(r.fcusvencode, '') = '') " + wheresql);
+            sb.Append(" from (Select t.*,r.FLPRICE,r.Fsquareid, r.FLpriceintax, r.FLpriceintaxoriginal,decisionid= ROW_NUMBER() over(partition by t.Finvcode order by r.Fpricemode desc,r.Finvcode desc,r.Fstarttime desc)from FS_F2_Pricemode_P t left join FS_F2_Pricemode_R r on r.FPRICEID = t.FPRICEID left join v_customersl g on g.FCusCode = t.FCusVencode where isnull(t.FVerifyState, 0) = 1	and isnull(t.Finvalid, 0) = 0 and isnull(r.fsotype, 0) = 0 and (r.fcusvencode = t.fcusvencode or isnull(r.fcusvencode, '') = '') " + wheresql);
             // A price row applies when it has no date option, or when option 0 has today's date
             // between the start and end dates. Comparison is by date only, so both end days count.
             // The customer type must match, or the row must have no type.
-            StringBuilder sqlbuider5 = sb.Append(" and (nullif(r.fdateoption, '') is null or ((r.fdateoption = 0 and convert(date, r.fstarttime) <= convert(date,getdate()) and  convert(date, getdate()) <= convert(date, r.fendtime)))) and (t.fcusvencode = r.fcusvencode or nullif(r.fcusvencode, '') is null) and (t.ftype = g.FCusType or nullif(t.ftype, '') is null)");
-            StringBuilder sqlbuider6 = sb.Append(")x where decisionid = 1)a ");
+            sb.Append(" and (nullif(r.fdateoption, '') is null or ((r.fdateoption = 0 and convert(date, r.fstarttime) <= convert(date,getdate()) and  convert(date, getdate()) <= convert(date, r.fendtime)))) and (t.fcusvencode = r.fcusvencode or nullif(r.fcusvencode, '') is null) and (t.ftype = g.FCusType or nullif(t.ftype, '') is null)");
+            sb.Append(")x where decisionid = 1)a ");
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
         }
 

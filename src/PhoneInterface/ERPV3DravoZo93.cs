@@ -45,13 +45,13 @@ namespace DBUtility.PhoneInterface
             {
                 filterSql = filterSql + StringTable.GetString2(1306598) + BTypeID + StringTable.GetString2(3548);
             }
-            StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1306631));
-            StringBuilder stringBuilder3 = stringBuilder.Append(StringTable.GetString2(1975762));
-            StringBuilder stringBuilder4 = stringBuilder.Append(StringTable.GetString2(1976024));
-            StringBuilder stringBuilder5 = stringBuilder.Append(StringTable.GetString2(1307251));
-            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1976204) + filterSql);
-            StringBuilder stringBuilder7 = stringBuilder.Append(StringTable.GetString2(1307412));
-            StringBuilder stringBuilder8 = stringBuilder.Append(StringTable.GetString2(1307558));
+            stringBuilder.Append(StringTable.GetString2(1306631));
+            stringBuilder.Append(StringTable.GetString2(1975762));
+            stringBuilder.Append(StringTable.GetString2(1976024));
+            stringBuilder.Append(StringTable.GetString2(1307251));
+            stringBuilder.Append(StringTable.GetString2(1976204) + filterSql);
+            stringBuilder.Append(StringTable.GetString2(1307412));
+            stringBuilder.Append(StringTable.GetString2(1307558));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dataTable);
         }
 
@@ -132,19 +132,19 @@ namespace DBUtility.PhoneInterface
             BTypeID_ = (BTypeID_ ?? "").Replace("'", "''");
             PTypeID_ = PTypeID_.Replace(StringTable.GetString2(64), StringTable.GetString2(13943));
             PTypeID_ = StringTable.GetString2(75) + PTypeID_ + StringTable.GetString2(75);
-            StringBuilder stringBuilder2 = stringBuilder.Append(StringTable.GetString2(1976229));
-            StringBuilder stringBuilder3 = stringBuilder.Append(StringTable.GetString2(1976663));
-            StringBuilder stringBuilder4 = stringBuilder.Append(StringTable.GetString2(1258388));
-            StringBuilder stringBuilder5 = stringBuilder.Append(StringTable.GetString2(1976935) + BTypeID_ + StringTable.GetString2(1976980) + PTypeID_ + StringTable.GetString2(1977025));
-            StringBuilder stringBuilder6 = stringBuilder.Append(StringTable.GetString2(1977038));
-            StringBuilder stringBuilder7 = stringBuilder.Append(StringTable.GetString2(1559581));
-            StringBuilder stringBuilder8 = stringBuilder.Append(StringTable.GetString2(1258939));
-            StringBuilder stringBuilder9 = stringBuilder.Append(StringTable.GetString2(1259014));
-            StringBuilder stringBuilder10 = stringBuilder.Append(StringTable.GetString2(1559731));
-            StringBuilder stringBuilder11 = stringBuilder.Append(StringTable.GetString2(1259460));
-            StringBuilder stringBuilder12 = stringBuilder.Append(StringTable.GetString2(1977190) + BTypeID_ + StringTable.GetString2(1977233) + PTypeID_ + StringTable.GetString2(1559983));
-            StringBuilder stringBuilder13 = stringBuilder.Append(StringTable.GetString2(1259629));
-            StringBuilder stringBuilder14 = stringBuilder.Append(StringTable.GetString2(1559998));
+            stringBuilder.Append(StringTable.GetString2(1976229));
+            stringBuilder.Append(StringTable.GetString2(1976663));
+            stringBuilder.Append(StringTable.GetString2(1258388));
+            stringBuilder.Append(StringTable.GetString2(1976935) + BTypeID_ + StringTable.GetString2(1976980) + PTypeID_ + StringTable.GetString2(1977025));
+            stringBuilder.Append(StringTable.GetString2(1977038));
+            stringBuilder.Append(StringTable.GetString2(1559581));
+            stringBuilder.Append(StringTable.GetString2(1258939));
+            stringBuilder.Append(StringTable.GetString2(1259014));
+            stringBuilder.Append(StringTable.GetString2(1559731));
+            stringBuilder.Append(StringTable.GetString2(1259460));
+            stringBuilder.Append(StringTable.GetString2(1977190) + BTypeID_ + StringTable.GetString2(1977233) + PTypeID_ + StringTable.GetString2(1559983));
+            stringBuilder.Append(StringTable.GetString2(1259629));
+            stringBuilder.Append(StringTable.GetString2(1559998));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(stringBuilder.ToString(), dataTable);
         }
 

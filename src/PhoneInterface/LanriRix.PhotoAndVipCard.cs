@@ -281,9 +281,9 @@ WHERE        (MState IN (0, 2)) AND (ETypeID = " + BType);
             {
                 sqlwhere = string.Concat(sqlwhere, " and btypeid1 = '", EscapeSqlValue(BtypeId), "'");
             }
-            StringBuilder strbWhere = strbSql.Append("SELECT  TZK,TNumber,TID as TID2,MKhMoney,BillType,CASE when MTotal <'0' THEN '退货' ELSE '销售' END THE_TYPE,case when TMemberNO<>'' then '会员消费' else '一般消费' end VipType,TMemberNO,TName,TID,BTypeName,BtypeID1,MSaleMoney,TTJ,TYU,TMJ,ETypeID,SignUrl,strftime('%Y-%m-%d %H:%M:%S',createdate) as createdate,strftime('%Y-%m-%d %H:%M:%S',MaketDate) as MaketDate,HXAmt,sId_Name2,BTypeName2,tState  ");
-            StringBuilder strbFrom = strbSql.Append(" FROM [sum_saleorder] where BillMaker like '%自动签收%'");
-            StringBuilder strbWhere1 = strbSql.Append(string.Concat(" and ( maketdate between '", EscapeSqlValue(BeginTime), "' and '", EscapeSqlValue(EndTime), "')", sqlwhere, sqlwhere1, "  "));
+            strbSql.Append("SELECT  TZK,TNumber,TID as TID2,MKhMoney,BillType,CASE when MTotal <'0' THEN '退货' ELSE '销售' END THE_TYPE,case when TMemberNO<>'' then '会员消费' else '一般消费' end VipType,TMemberNO,TName,TID,BTypeName,BtypeID1,MSaleMoney,TTJ,TYU,TMJ,ETypeID,SignUrl,strftime('%Y-%m-%d %H:%M:%S',createdate) as createdate,strftime('%Y-%m-%d %H:%M:%S',MaketDate) as MaketDate,HXAmt,sId_Name2,BTypeName2,tState  ");
+            strbSql.Append(" FROM [sum_saleorder] where BillMaker like '%自动签收%'");
+            strbSql.Append(string.Concat(" and ( maketdate between '", EscapeSqlValue(BeginTime), "' and '", EscapeSqlValue(EndTime), "')", sqlwhere, sqlwhere1, "  "));
             return SQLDBManger.getDbHelper(DbName).sql_table(strbSql.ToString(), dt);
         }
 

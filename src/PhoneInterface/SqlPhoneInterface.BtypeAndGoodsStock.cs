@@ -423,7 +423,7 @@ namespace DBUtility.PhoneInterface
             StringBuilder BillDetail = new StringBuilder();
             // Thumbnail bytes are included for every product, so this first-sync list grows with
             // the image data.
-            StringBuilder sqll = BillDetail.Append("select PTypeID,SizeGroupID,GTypeID,(isnull(UserCode, '') + '_' + isnull(FullName, '')) as FullName,IfUseBatch,Thumbnail,IsComboGoods,isnull(RetailPrice2,0) as RetailPrice2,isnull(Price2,0) as Price2 from Goods order by PTypeID desc ");
+            BillDetail.Append("select PTypeID,SizeGroupID,GTypeID,(isnull(UserCode, '') + '_' + isnull(FullName, '')) as FullName,IfUseBatch,Thumbnail,IsComboGoods,isnull(RetailPrice2,0) as RetailPrice2,isnull(Price2,0) as Price2 from Goods order by PTypeID desc ");
             return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(BillDetail.ToString(), tablename);
         }
         /// <summary>

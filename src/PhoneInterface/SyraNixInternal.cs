@@ -205,18 +205,18 @@ namespace DBUtility.PhoneInterface
 
          // When the customer is not listed in S_PriceTrackBtypeOnLine, the first result row carries
          // Execute '1' and no term data, ahead of the term rows, which carry Execute 0.
-         StringBuilder sb2 = sql.Append("SELECT '1' [Execute], NULL StartTime, NULL EndTime, NULL SumCount, NULL SumCountCost, NULL SumMoney, NULL CDAvgPrice, NULL FinishAvgPrice, NULL lastDate, NULL CreateDate");
+         sql.Append("SELECT '1' [Execute], NULL StartTime, NULL EndTime, NULL SumCount, NULL SumCountCost, NULL SumMoney, NULL CDAvgPrice, NULL FinishAvgPrice, NULL lastDate, NULL CreateDate");
 
-         StringBuilder sb1 = sql.Append(string.Format(@" WHERE NOT EXISTS (SELECT 1 FROM S_PriceTrackBtypeOnLine WHERE PTypeID='{0}' AND PType=7)"
+         sql.Append(string.Format(@" WHERE NOT EXISTS (SELECT 1 FROM S_PriceTrackBtypeOnLine WHERE PTypeID='{0}' AND PType=7)"
          , EscapeSql(BTypeID)));
 
-         StringBuilder sb3 = sql.Append(@" UNION ALL
+         sql.Append(@" UNION ALL
 ");
-         StringBuilder sb4 = sql.Append(string.Format(@"SELECT '0' [Execute]
+         sql.Append(string.Format(@"SELECT '0' [Execute]
           , StartTime, EndTime,
             SumCount = (SELECT SUM(dbo.t_SaleOrder.SumCount) FROM dbo.t_SaleOrder WHERE DepartmentID IN({0})),", objsqlm));
 
-         StringBuilder sb5 = sql.Append(@"
+         sql.Append(@"
             SumCountCost = (SELECT SUM(dbo.t_SaleOrder.SumCountCost)  FROM dbo.t_SaleOrder),
             SumMoney = (SELECT SUM(dbo.t_SaleOrder.SumMoney)  FROM dbo.t_SaleOrder),
             CDAvgPrice = (SELECT AVG(dbo.t_SaleOrder.SumMoney)  FROM dbo.t_SaleOrder),
@@ -225,31 +225,31 @@ namespace DBUtility.PhoneInterface
             CreateDate
           ");
 
-         StringBuilder sb6 = sql.Append(@"
+         sql.Append(@"
           FROM (SELECT StartTime, CreateDate, EndTime,TypeIDB, TypeIDP
         FROM dbo.S_PriceTrackOnLine WITH (NOLOCK)");
 
          // Terms are split by StartTime: older ones take their totals from t_SaleOrder, newer ones
          // from rp_SaleOut further down. Both halves keep only in-period, undeleted terms with
          // BatchState 0.
-         StringBuilder sb7 = sql.Append(@"
+         sql.Append(@"
         WHERE StartTime<'2015-01-01' AND Inperiod=1 AND IsDelete=0 AND BatchState=0");
 
-         StringBuilder sb8 = sql.Append(string.Format(@"
+         sql.Append(string.Format(@"
         AND (TypeID<>'' AND TypeID IN({0}))
         ) TABLE_a", objsqlp));
 
          // Only terms whose TypeIDP belongs to S_TypeGroup with GroupFlag 51 are kept, in this
          // half and again in the second half.
-         StringBuilder sb9 = sql.Append(@"
+         sql.Append(@"
 JOIN (
 SELECT TypeID 
 FROM S_TypeGroup WHERE GroupFlag=51 )TABLE_b  ON TABLE_a.TypeIDP=TABLE_b.TypeID");
 
          // Plain UNION drops rows that repeat exactly across the two halves.
-         StringBuilder sb10 = sql.Append(@"
+         sql.Append(@"
 UNION");
-         StringBuilder sb11 = sql.Append(@"
+         sql.Append(@"
 select 0 [Execute], StartTime, EndTime,
 SumCount = (SELECT SUM(FSaleCount) FROM dbo.rp_SaleOut),
 SumCountCost = (SELECT SUM(FSaleCount1)  FROM dbo.rp_SaleOut),
@@ -261,15 +261,15 @@ CreateDate");
 
          // The IN list is closed by the parentheses appended in the next step, so these two
          // appends must stay together.
-         StringBuilder sb12 = sql.Append(string.Format(@"
+         sql.Append(string.Format(@"
           FROM  (SELECT StartTime, CreateDate, EndTime,TypeIDB, TypeIDP
         FROM dbo.S_PriceTrackOnLine WITH (NOLOCK)
         WHERE StartTime>'2015-01-01' AND Inperiod=1 and IsDelete=0 AND BatchState=0
         AND (TypeID<>'' AND TypeID IN({0}", objsqlp));
 
-         StringBuilder sb13 = sql.Append(@"))) TABLE_a");
+         sql.Append(@"))) TABLE_a");
 
-         StringBuilder sb14 = sql.Append(@"
+         sql.Append(@"
 
         JOIN (SELECT TypeID  FROM   S_TypeGroup WHERE GroupFlag=51) TABLE_b      ON TABLE_a.TypeIDP=TABLE_b.TypeID");
 

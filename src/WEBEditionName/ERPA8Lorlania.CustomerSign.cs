@@ -110,30 +110,30 @@ namespace DBUtility.WEBEditionName
                 strWhere += " and Accuracy <= '" + EscapeSqlValue(maxAccuracy) + "'";
             }
 
-            StringBuilder sStrSql = strSql.Append(@"select count(1)");
-            StringBuilder sFrom = strSql.Append(@" from [dbo].[Plugin_Location_Records] t left join [dbo].[Sys_Customer] c on t.[BusinessUnitID]=c.[id]
+            strSql.Append(@"select count(1)");
+            strSql.Append(@" from [dbo].[Plugin_Location_Records] t left join [dbo].[Sys_Customer] c on t.[BusinessUnitID]=c.[id]
                 left join [dbo].[Sys_Employee] s on s.[EmployeeID] = t.[Creator] ");
 
-            StringBuilder sWhere = strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
-            StringBuilder sEName = strSql.Append(@" ");
+            strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
+            strSql.Append(@" ");
 
             dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
 
             count = Convert.ToInt32(dt.Rows[0][0]);
 
             strSql = new StringBuilder();
-            StringBuilder sStart = strSql.Append(@"select t.creator,t.LocatiTime,t.Address,t.Remark,t.cname,t.ename,
+            strSql.Append(@"select t.creator,t.LocatiTime,t.Address,t.Remark,t.cname,t.ename,
                                                 t.BusinessUnitID,t.Abstract,BusinessUnitName,t.Remark,t.Id,t.[Accuracy],t.CreationTime,'' as ENename  ");
-            StringBuilder s1Start = strSql.Append(@"     from (select ROW_NUMBER() OVER (ORDER BY t.CreationTime desc) AS Row_number, 
+            strSql.Append(@"     from (select ROW_NUMBER() OVER (ORDER BY t.CreationTime desc) AS Row_number, 
                                                 t.creator,t.LocatiTime,t.Address,t.Remark,c.customer_name as cname,s.EmployeeName as ename,
                                                 t.Id,t.CreationTime,t.BusinessUnitID,t.Abstract,s.EmployeeID ,BusinessUnitName,c.ShortCode,t.[Accuracy] ");
-            StringBuilder sFrom1 = strSql.Append(@"
+            strSql.Append(@"
                 from [dbo].[Plugin_Location_Records] t left join [dbo].[Sys_Customer] tl on t.[BusinessUnitID]=tl.[id]
                 left join [dbo].[Sys_Employee] s on s.[EmployeeID] = t.[Creator]  
                 left join [dbo].[Plugin_Location_Records01] c on t.[BusinessUnitID]=c.[BusinessUnitID] 
                 and t.CreationTime>=c.InBusinessTime and (t.CreationTime<=c.OutBusinessTime or c.OutBusinessTime is null)");
-            StringBuilder sWhere1 = strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
-            StringBuilder sEnd = strSql.Append(@"  ) t 
+            strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
+            strSql.Append(@"  ) t 
                where Row_number>=" + (page + 1) + " and Row_number<=" + (page + pagesize) + " order by t.CreationTime desc  ");
 
             dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
@@ -194,10 +194,10 @@ namespace DBUtility.WEBEditionName
             }
 
             StringBuilder strSql = new StringBuilder();
-            StringBuilder sStrSql = strSql.Append(@"select  [id],[customer_no],[CustomerNo],[customer_name],[Address1]
+            strSql.Append(@"select  [id],[customer_no],[CustomerNo],[customer_name],[Address1]
                                                   ,[Email] ,dbo.[fn_GetDictionary](Creator) as CreatorName
                                                   ,Convert(varchar(10),[ModifiedOn],120) as CreationTime,[img_src],[phone_office] from [dbo].[Sys_Customer]");
-            StringBuilder sWhere = strSql.Append(@" where 1=1 " + strWhere);
+            strSql.Append(@" where 1=1 " + strWhere);
 
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }

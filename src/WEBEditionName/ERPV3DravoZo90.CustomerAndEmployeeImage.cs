@@ -41,7 +41,7 @@ namespace DBUtility.WEBEditionName
             if (Support.StringEquality.AreEqual(lookupResult, Support.StringTable.GetString2(13187)))
             {
                 builder = new System.Text.StringBuilder();
-                System.Text.StringBuilder objA = builder.Append(Support.StringTable.GetString2(347356));
+                builder.Append(Support.StringTable.GetString2(347356));
                 // The clear statement's row count is kept only in an unused local, so a clear that
                 // affects nothing does not stop the method.
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString()) > 0)
@@ -56,18 +56,18 @@ namespace DBUtility.WEBEditionName
             // The work-table definition is assembled from twelve pieces in a fixed order; a piece
             // out of place breaks the whole statement.
             builder = new System.Text.StringBuilder();
-            System.Text.StringBuilder objA2 = builder.Append(Support.StringTable.GetString2(347397));
-            System.Text.StringBuilder objA3 = builder.Append(Support.StringTable.GetString2(179277));
-            System.Text.StringBuilder objA4 = builder.Append(Support.StringTable.GetString2(347444));
-            System.Text.StringBuilder objA5 = builder.Append(Support.StringTable.GetString2(347495));
-            System.Text.StringBuilder objA6 = builder.Append(Support.StringTable.GetString2(129193));
-            System.Text.StringBuilder objA7 = builder.Append(Support.StringTable.GetString2(347544));
-            System.Text.StringBuilder objA8 = builder.Append(Support.StringTable.GetString2(347599));
-            System.Text.StringBuilder objA9 = builder.Append(Support.StringTable.GetString2(224524));
-            System.Text.StringBuilder objA10 = builder.Append(Support.StringTable.GetString2(347656));
-            System.Text.StringBuilder objA11 = builder.Append(Support.StringTable.GetString2(129529));
-            System.Text.StringBuilder objA12 = builder.Append(Support.StringTable.GetString2(347707));
-            System.Text.StringBuilder objA13 = builder.Append(Support.StringTable.GetString2(347762));
+            builder.Append(Support.StringTable.GetString2(347397));
+            builder.Append(Support.StringTable.GetString2(179277));
+            builder.Append(Support.StringTable.GetString2(347444));
+            builder.Append(Support.StringTable.GetString2(347495));
+            builder.Append(Support.StringTable.GetString2(129193));
+            builder.Append(Support.StringTable.GetString2(347544));
+            builder.Append(Support.StringTable.GetString2(347599));
+            builder.Append(Support.StringTable.GetString2(224524));
+            builder.Append(Support.StringTable.GetString2(347656));
+            builder.Append(Support.StringTable.GetString2(129529));
+            builder.Append(Support.StringTable.GetString2(347707));
+            builder.Append(Support.StringTable.GetString2(347762));
             // The statement's result is ignored, so later steps run whether or not it succeeded.
             DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
             // One builder collects an insert per source row, so the staging is sent in a single
@@ -77,7 +77,7 @@ namespace DBUtility.WEBEditionName
             {
                 for (int i = 0; i < sourceTable.Rows.Count; i++)
                 {
-                    System.Text.StringBuilder objA14 = builder.Append(Support.StringTable.GetString2(347815));
+                    builder.Append(Support.StringTable.GetString2(347815));
                     System.Text.StringBuilder insertBatch = builder;
                     // Twenty-one slots give nine escaped column values and bTypeid, each separated
                     // by the same fixed piece, with an opening piece and a closing piece. For
@@ -107,7 +107,7 @@ namespace DBUtility.WEBEditionName
                     insertParts[18] = Support.StringTable.GetString2(13943);
                     insertParts[19] = EscapeSqlLiteral(bTypeid);
                     insertParts[20] = Support.StringTable.GetString2(97386);
-                    System.Text.StringBuilder objA15 = insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
+                    insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
                 }
                 // Every value in the batch is escaped, so a quote in any source field cannot end
                 // the literal early.
@@ -123,7 +123,7 @@ namespace DBUtility.WEBEditionName
             builder = new System.Text.StringBuilder();
             // Runs after staging and before reading, so the read below sees the work table after
             // this statement has changed it.
-            System.Text.StringBuilder objA16 = builder.Append(Support.StringTable.GetString2(348120));
+            builder.Append(Support.StringTable.GetString2(348120));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
                 bool grouped = true;
@@ -133,7 +133,7 @@ namespace DBUtility.WEBEditionName
                 bool grouped = false;
             }
             builder = new System.Text.StringBuilder();
-            System.Text.StringBuilder objA17 = builder.Append(Support.StringTable.GetString2(348450));
+            builder.Append(Support.StringTable.GetString2(348450));
             // Reads the grouped rows; each row becomes one result item unless its column equals
             // the excluded value checked below.
             System.Data.DataTable groupTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
@@ -190,7 +190,7 @@ namespace DBUtility.WEBEditionName
             // The work table is cleared only on this normal path; an exception in any step above
             // leaves it filled until a later call clears it at the start.
             builder = new System.Text.StringBuilder();
-            System.Text.StringBuilder objA18 = builder.Append(Support.StringTable.GetString2(347356));
+            builder.Append(Support.StringTable.GetString2(347356));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
                 bool cleared = true;
@@ -239,7 +239,7 @@ namespace DBUtility.WEBEditionName
             if (Support.StringEquality.AreEqual(lookupResult, Support.StringTable.GetString2(13187)))
             {
                 builder = new System.Text.StringBuilder();
-                System.Text.StringBuilder objA = builder.Append(Support.StringTable.GetString2(347356));
+                builder.Append(Support.StringTable.GetString2(347356));
                 if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString()) > 0)
                 {
                     bool leftoverCleared = true;
@@ -250,18 +250,18 @@ namespace DBUtility.WEBEditionName
                 }
             }
             builder = new System.Text.StringBuilder();
-            System.Text.StringBuilder objA2 = builder.Append(Support.StringTable.GetString2(347397));
-            System.Text.StringBuilder objA3 = builder.Append(Support.StringTable.GetString2(179277));
-            System.Text.StringBuilder objA4 = builder.Append(Support.StringTable.GetString2(347444));
-            System.Text.StringBuilder objA5 = builder.Append(Support.StringTable.GetString2(347495));
-            System.Text.StringBuilder objA6 = builder.Append(Support.StringTable.GetString2(129193));
-            System.Text.StringBuilder objA7 = builder.Append(Support.StringTable.GetString2(347544));
-            System.Text.StringBuilder objA8 = builder.Append(Support.StringTable.GetString2(347599));
-            System.Text.StringBuilder objA9 = builder.Append(Support.StringTable.GetString2(224524));
-            System.Text.StringBuilder objA10 = builder.Append(Support.StringTable.GetString2(347656));
-            System.Text.StringBuilder objA11 = builder.Append(Support.StringTable.GetString2(129529));
-            System.Text.StringBuilder objA12 = builder.Append(Support.StringTable.GetString2(347707));
-            System.Text.StringBuilder objA13 = builder.Append(Support.StringTable.GetString2(347762));
+            builder.Append(Support.StringTable.GetString2(347397));
+            builder.Append(Support.StringTable.GetString2(179277));
+            builder.Append(Support.StringTable.GetString2(347444));
+            builder.Append(Support.StringTable.GetString2(347495));
+            builder.Append(Support.StringTable.GetString2(129193));
+            builder.Append(Support.StringTable.GetString2(347544));
+            builder.Append(Support.StringTable.GetString2(347599));
+            builder.Append(Support.StringTable.GetString2(224524));
+            builder.Append(Support.StringTable.GetString2(347656));
+            builder.Append(Support.StringTable.GetString2(129529));
+            builder.Append(Support.StringTable.GetString2(347707));
+            builder.Append(Support.StringTable.GetString2(347762));
             // The result of creating the work table is ignored here as well.
             DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExecuteSql(builder.ToString());
             builder = new System.Text.StringBuilder();
@@ -269,7 +269,7 @@ namespace DBUtility.WEBEditionName
             {
                 for (int i = 0; i < sourceTable.Rows.Count; i++)
                 {
-                    System.Text.StringBuilder objA14 = builder.Append(Support.StringTable.GetString2(347815));
+                    builder.Append(Support.StringTable.GetString2(347815));
                     System.Text.StringBuilder insertBatch = builder;
                     string[] insertParts = Support.StringArrayFactory.CreateStringArray(21);
                     insertParts[0] = Support.StringTable.GetString2(348011);
@@ -295,7 +295,7 @@ namespace DBUtility.WEBEditionName
                     insertParts[18] = Support.StringTable.GetString2(13943);
                     insertParts[19] = EscapeSqlLiteral(eTypeid);
                     insertParts[20] = Support.StringTable.GetString2(97386);
-                    System.Text.StringBuilder objA15 = insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
+                    insertBatch.Append(Support.StringArrayConcat.Concatenate(insertParts));
                 }
                 // The batch result is kept only in an unused local and has no effect on the
                 // method.
@@ -311,7 +311,7 @@ namespace DBUtility.WEBEditionName
             builder = new System.Text.StringBuilder();
             // The grouping statement differs from the customer one; it must run after staging and
             // before the read below.
-            System.Text.StringBuilder objA16 = builder.Append(Support.StringTable.GetString2(349520));
+            builder.Append(Support.StringTable.GetString2(349520));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
                 bool grouped = true;
@@ -321,7 +321,7 @@ namespace DBUtility.WEBEditionName
                 bool grouped = false;
             }
             builder = new System.Text.StringBuilder();
-            System.Text.StringBuilder objA17 = builder.Append(Support.StringTable.GetString2(348450));
+            builder.Append(Support.StringTable.GetString2(348450));
             System.Data.DataTable groupTable = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).Query(builder.ToString()).Tables[0];
             System.Collections.Generic.List<Model.Belrator_UpimageModel> list = new System.Collections.Generic.List<Model.Belrator_UpimageModel>();
             if (groupTable != null && groupTable.Rows.Count != 0)
@@ -365,7 +365,7 @@ namespace DBUtility.WEBEditionName
             builder = new System.Text.StringBuilder();
             // Clears the work table so the next call for this DbName starts empty; an exception
             // earlier skips this step.
-            System.Text.StringBuilder objA18 = builder.Append(Support.StringTable.GetString2(347356));
+            builder.Append(Support.StringTable.GetString2(347356));
             if (DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).ExcueNoQuery(builder.ToString()) > 0)
             {
                 bool cleared = true;

@@ -129,7 +129,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetCustomeresByLode(string strWhere, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            var strReturn = strSql.Append(string.Format("select * from t_btype_customers where localId={0} order by Sort", SqlNumber(strWhere)));
+            strSql.Append(string.Format("select * from t_btype_customers where localId={0} order by Sort", SqlNumber(strWhere)));
             return SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
         }
 

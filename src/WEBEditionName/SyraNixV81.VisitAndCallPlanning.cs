@@ -106,26 +106,26 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
                 if (string.Equals(isold_, "updateGrade"))
                 {
                     isold = new StringBuilder();
-                    StringBuilder sb18 = isold.Append(@"CREATE TABLE 'updateGrade' ([Id] INT(9),[NewNum] varchar(25))");
+                    isold.Append(@"CREATE TABLE 'updateGrade' ([Id] INT(9),[NewNum] varchar(25))");
                     int aa = SQLDBManger.getDbHelper(DBName).ExecuteSql(isold.ToString());
                 }
 
 
                 isold = new StringBuilder();
-                StringBuilder sb1 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
-                StringBuilder sb2 = isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
-                StringBuilder sb3 = isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
-                StringBuilder sb4 = isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
-                StringBuilder sb5 = isold.Append(@"[createby]                     VARCHAR (100)    NULL,");
-                StringBuilder sb6 = isold.Append(@"[earlyInTime]                  VARCHAR (100)    NULL,");
-                StringBuilder sb7 = isold.Append(@"[lateOutTime]                  VARCHAR (100)    NULL, [flag] VARCHAR(100) NULL, [newmarket] VARCHAR(25) NULL, [fieldmarket] VARCHAR(25) NULL,");
-                StringBuilder sb8 = isold.Append(@"PRIMARY KEY ([billid]))");
+                isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
+                isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
+                isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
+                isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
+                isold.Append(@"[createby]                     VARCHAR (100)    NULL,");
+                isold.Append(@"[earlyInTime]                  VARCHAR (100)    NULL,");
+                isold.Append(@"[lateOutTime]                  VARCHAR (100)    NULL, [flag] VARCHAR(100) NULL, [newmarket] VARCHAR(25) NULL, [fieldmarket] VARCHAR(25) NULL,");
+                isold.Append(@"PRIMARY KEY ([billid]))");
 
-                StringBuilder sb9 = isold.Append(@" insert into TEMD_Sales_Call_Planning(billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket)");
-                StringBuilder sb10 = isold.Append(@" select billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket from Sales_Call_Planning");
-                StringBuilder sb11 = isold.Append(@" drop table Sales_Call_Planning");
-                StringBuilder sb12 = isold.Append(@" EXEC sp_rename 'TEMD_Sales_Call_Planning' , 'Sales_Call_Planning' ");
-                StringBuilder sb13 = isold.Append(@" end");
+                isold.Append(@" insert into TEMD_Sales_Call_Planning(billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket)");
+                isold.Append(@" select billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket from Sales_Call_Planning");
+                isold.Append(@" drop table Sales_Call_Planning");
+                isold.Append(@" EXEC sp_rename 'TEMD_Sales_Call_Planning' , 'Sales_Call_Planning' ");
+                isold.Append(@" end");
 
 
                 int a = SQLDBManger.getDbHelper(DBName).ExecuteSql(isold.ToString());
@@ -137,7 +137,7 @@ where b.createdate>='" + begindate + "' and b.createdate<='" + enddate + "' " + 
                 sbsale.Append(@"select count(111) from Sales_record_detail");
                 count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sbsale.ToString());
                 StringBuilder sb24 = new StringBuilder();
-                StringBuilder sb25 = sb24.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
+                sb24.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
 (
 select top {1} createDateTime from Sales_record_detail order by createDateTime
 )
@@ -159,24 +159,24 @@ order by createDateTime
                 if (string.Equals(isold_, "updateGrade"))
                 {
                     isold = new StringBuilder();
-                    StringBuilder sb18 = isold.Append(@"CREATE TABLE 'updateGrade' ([Id] INT(9),[NewNum] varchar(25))");
+                    isold.Append(@"CREATE TABLE 'updateGrade' ([Id] INT(9),[NewNum] varchar(25))");
                     int aa = SQLDBManger.getDbHelper(DBName).ExecuteSql(isold.ToString());
                 }
 
                 isold = new StringBuilder();
-                StringBuilder sb2 = isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
-                StringBuilder sb3 = isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
-                StringBuilder sb4 = isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
-                StringBuilder sb5 = isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
-                StringBuilder sb6 = isold.Append(@"[createby]                     VARCHAR (100)    NULL,");
-                StringBuilder sb7 = isold.Append(@"[earlyInTime]                  VARCHAR (100)    NULL,");
-                StringBuilder sb8 = isold.Append(@"[lateOutTime]                  VARCHAR (100)    NULL, [flag] VARCHAR(100) NULL, [newmarket] VARCHAR(25) NULL, [fieldmarket] VARCHAR(25) NULL,");
-                StringBuilder sb9 = isold.Append(@"PRIMARY KEY ([billid]))");
-                StringBuilder sb10 = isold.Append(@" insert into TEMD_Sales_Call_Planning(billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket)");
-                StringBuilder sb11 = isold.Append(@" select billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket from Sales_Call_Planning");
-                StringBuilder sb12 = isold.Append(@" drop table Sales_Call_Planning");
-                StringBuilder sb13 = isold.Append(@" EXEC sp_rename 'TEMD_Sales_Call_Planning' , 'Sales_Call_Planning' ");
-                StringBuilder sb14 = isold.Append(@" end");
+                isold.Append(@"IF(SELECT  name FROM   syscolumns WHERE    id=object_id(N'Sales_Call_Planning') and  name = 'Id' ) = 'Id' begin");
+                isold.Append(@" create table [dbo].[TEMD_Sales_Call_Planning]");
+                isold.Append(@"([billid]                      VARCHAR (100)    NOT NULL,");
+                isold.Append(@"[etypeid]                      INT              NULL, [planTime]        VARCHAR(100)    NULL, [createdate] VARCHAR(100) NULL,");
+                isold.Append(@"[createby]                     VARCHAR (100)    NULL,");
+                isold.Append(@"[earlyInTime]                  VARCHAR (100)    NULL,");
+                isold.Append(@"[lateOutTime]                  VARCHAR (100)    NULL, [flag] VARCHAR(100) NULL, [newmarket] VARCHAR(25) NULL, [fieldmarket] VARCHAR(25) NULL,");
+                isold.Append(@"PRIMARY KEY ([billid]))");
+                isold.Append(@" insert into TEMD_Sales_Call_Planning(billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket)");
+                isold.Append(@" select billid,etypeid,planTime,createdate,createby,earlyInTime,lateOutTime,flag,newmarket,fieldmarket from Sales_Call_Planning");
+                isold.Append(@" drop table Sales_Call_Planning");
+                isold.Append(@" EXEC sp_rename 'TEMD_Sales_Call_Planning' , 'Sales_Call_Planning' ");
+                isold.Append(@" end");
 
                 int a = SQLDBManger.getDbHelper(DBName).ExecuteSql(isold.ToString());
                 StringBuilder sbDelete = new StringBuilder();
@@ -187,7 +187,7 @@ order by createDateTime
                 sb19.Append(@"select count(111) from Sales_record_detail");
                 count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(sb19.ToString());
                 StringBuilder sb20 = new StringBuilder();
-                StringBuilder sb21 = sb20.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
+                sb20.Append(string.Format(@"select top {0}* from Sales_record_detail where createDateTime not in
 (
 select top {1} createDateTime from Sales_record_detail order by createDateTime
 )

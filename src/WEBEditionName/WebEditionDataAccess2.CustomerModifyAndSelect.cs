@@ -49,13 +49,13 @@ namespace DBUtility.WEBEditionName
                 sqlStrWhere = sqlStrWhere + " and pda.uploadTime <='" + EscapeSqlText(enddate) + "'";
             }
             if (!string.IsNullOrEmpty(customerId)) sqlStrWhere = sqlStrWhere + " and pda.cid=" + ToSqlInteger(customerId) + " ";
-            System.Text.StringBuilder StrCaseCustomerName = strSql.Append(" customerName = ");
-            System.Text.StringBuilder StrCaseTelephone = strSql.Append(" Telephone = ");
-            System.Text.StringBuilder StrCaseCellPhone = strSql.Append(" CellPhone = ");
-            System.Text.StringBuilder StrCaseAdress = strSql.Append(" Adress = ");
-            System.Text.StringBuilder StrIsUploadImg = strSql.Append(" IsUploadImg = ");
-            System.Text.StringBuilder StrCaseIssh = strSql.Append(" issh = ");
-            System.Text.StringBuilder StrCaseList = strSql.Append("case when b.typemessage is not null  and b.typemessage <> '' then b.typemessage else a.customerName end customerName,"
+            strSql.Append(" customerName = ");
+            strSql.Append(" Telephone = ");
+            strSql.Append(" CellPhone = ");
+            strSql.Append(" Adress = ");
+            strSql.Append(" IsUploadImg = ");
+            strSql.Append(" issh = ");
+            strSql.Append("case when b.typemessage is not null  and b.typemessage <> '' then b.typemessage else a.customerName end customerName,"
                                 + "case when b.ExtensionPersonnel is not null  and b.ExtensionPersonnel <> '' then b.ExtensionPersonnel else a.ExtensionPersonnel end ExtensionPersonnel,"
                                 + "case when b.Telephone is not null  and b.Telephone <> '' then b.Telephone else a.Telephone end Telephone,"
                                 + "case when b.CellPhone is not null  and b.CellPhone <> '' then b.CellPhone else a.CellPhone end CellPhone,"
@@ -104,14 +104,14 @@ namespace DBUtility.WEBEditionName
         {
             System.Data.DataTable jsonAllSub = new System.Data.DataTable();
             System.Text.StringBuilder strSql = new System.Text.StringBuilder();
-            System.Text.StringBuilder StrCaseCustomerName = strSql.Append(" select customerName = ");
-            System.Text.StringBuilder StrCaseExtensionPersonnel = strSql.Append(" ExtensionPersonnel = ");
-            System.Text.StringBuilder StrCaseTelephone = strSql.Append(" Telephone = ");
-            System.Text.StringBuilder StrCaseCellPhone = strSql.Append(" CellPhone = ");
-            System.Text.StringBuilder StrCaseAdress = strSql.Append(" Adress = ");
-            System.Text.StringBuilder StrCaseIssh = strSql.Append(" issh = ");
-            System.Text.StringBuilder StrCaseuploadname = strSql.Append(" uploadname = ");
-            System.Text.StringBuilder StrCaseList = strSql.Append("case when typemessage <> '' then typemessage else( select customerName from  btype where Id=pdaupload.cid ) "
+            strSql.Append(" select customerName = ");
+            strSql.Append(" ExtensionPersonnel = ");
+            strSql.Append(" Telephone = ");
+            strSql.Append(" CellPhone = ");
+            strSql.Append(" Adress = ");
+            strSql.Append(" issh = ");
+            strSql.Append(" uploadname = ");
+            strSql.Append("case when typemessage <> '' then typemessage else( select customerName from  btype where Id=pdaupload.cid ) "
                                 + "end customerName,case when ExtensionPersonnel <> '' then ExtensionPersonnel else( select ExtensionPersonnel from  btype where Id=pdaupload.cid ) "
                                 + "end,case when Telephone <> '' then Telephone else( select Telephone from  btype where Id=pdaupload.cid ) "
                                 + "end,case when CellPhone <> '' then CellPhone else( select CellPhone from  btype where Id=pdaupload.cid ) "

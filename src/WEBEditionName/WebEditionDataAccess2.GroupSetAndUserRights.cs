@@ -56,7 +56,7 @@ namespace DBUtility.WEBEditionName
             // Both group subqueries keep only groups with PGroupFlagTypeUse = 0 and Status = 0
             // whose isLastData is a real date. A product in several groups comes back once per
             // group. The pric column numbers rows within one product by descending group price.
-            StringBuilder sef = sb.Append("select distinct p.Id,p.Bdm,p.fullname,p.unitname1,p.Price4,row_number() over(partition by p.ptypeid order by m.Price4 desc) as pric,ox.shortname AS Spno,ptypeGroupSet.GroupName as Gname FROM ptype p left join ptypeGR m on p.id=m.ptypeId left join(SELECT  ptypeGroupSet.* FROM PtypeGroupSet ptypeGroupSet LEFT JOIN PtypeGroup PtypeGroup ON PtypeGroup.Id = ptypeGroupSet.PtypeId   WHERE PtypeGroup.PGroupFlagTypeUse = 0 and ptypeGroupSet.isLastData >='1900-01-01 00:00:00' and PtypeGroup.Status =0)a on a.PtypeId=p.id left join  (SELECT ptypeGroupSet.typeid,ptypeGroupSet.PtypeId,PtypeGroup.fullname as GroupName FROM PtypeGroupSet ptypeGroupSet LEFT JOIN PtypeGroup PtypeGroup ON PtypeGroup.Id = ptypeGroupSet.PtypeId   WHERE PtypeGroup.PGroupFlagTypeUse = 0 and ptypeGroupSet.isLastData >='1900-01-01 00:00:00' and PtypeGroup.Status =0 and PtypeGroup.fullname!='0') ptypeGroupSet on ptypeGroupSet.PtypeId=p.id left join ptypemore ox on ox.ptypeid=p.id where len(p.TP1)<3  order by spno asc,Gname asc,pric desc,p.Price4 desc");
+            sb.Append("select distinct p.Id,p.Bdm,p.fullname,p.unitname1,p.Price4,row_number() over(partition by p.ptypeid order by m.Price4 desc) as pric,ox.shortname AS Spno,ptypeGroupSet.GroupName as Gname FROM ptype p left join ptypeGR m on p.id=m.ptypeId left join(SELECT  ptypeGroupSet.* FROM PtypeGroupSet ptypeGroupSet LEFT JOIN PtypeGroup PtypeGroup ON PtypeGroup.Id = ptypeGroupSet.PtypeId   WHERE PtypeGroup.PGroupFlagTypeUse = 0 and ptypeGroupSet.isLastData >='1900-01-01 00:00:00' and PtypeGroup.Status =0)a on a.PtypeId=p.id left join  (SELECT ptypeGroupSet.typeid,ptypeGroupSet.PtypeId,PtypeGroup.fullname as GroupName FROM PtypeGroupSet ptypeGroupSet LEFT JOIN PtypeGroup PtypeGroup ON PtypeGroup.Id = ptypeGroupSet.PtypeId   WHERE PtypeGroup.PGroupFlagTypeUse = 0 and ptypeGroupSet.isLastData >='1900-01-01 00:00:00' and PtypeGroup.Status =0 and PtypeGroup.fullname!='0') ptypeGroupSet on ptypeGroupSet.PtypeId=p.id left join ptypemore ox on ox.ptypeid=p.id where len(p.TP1)<3  order by spno asc,Gname asc,pric desc,p.Price4 desc");
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0];
         }
 
@@ -79,7 +79,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             // nub must be a number or a quoted literal. The result is the number of rows the
             // helper reports.
-            StringBuilder sef = sb.Append(string.Format("{0}{1}{2}", "delete from pggr where ptypeid =", RequireSqlLiteral(nub), " "));
+            sb.Append(string.Format("{0}{1}{2}", "delete from pggr where ptypeid =", RequireSqlLiteral(nub), " "));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
@@ -92,30 +92,30 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             // All statements are joined into one batch and sent in a single call. The count
             // returned is whatever the helper reports for the whole batch.
-            StringBuilder btt = sb.Append("delete from nboUserRights2 where usersid='" + LoginID + "' and supplyNum=" + Num + " ");
-            StringBuilder btt1 = sb.Append("update nboUserRights2 set variable1=null where variable1='" + LoginID + "' ");
-            StringBuilder btt2 = sb.Append("update nboUserRights2 set variable2=null where variable2='" + LoginID + "' ");
-            StringBuilder btt3 = sb.Append("update nboUserRights2 set variable3=null where variable3='" + LoginID + "'");
-            StringBuilder btt4 = sb.Append(" update nboUserRights2 set variable4=null where variable4='" + LoginID + "'");
+            sb.Append("delete from nboUserRights2 where usersid='" + LoginID + "' and supplyNum=" + Num + " ");
+            sb.Append("update nboUserRights2 set variable1=null where variable1='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable2=null where variable2='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable3=null where variable3='" + LoginID + "'");
+            sb.Append(" update nboUserRights2 set variable4=null where variable4='" + LoginID + "'");
             // This clears the sub rows that belong to the login's UserCreateSet entries. It must
             // run before UserCreateSet itself is deleted, or those ids can no longer be found.
-            StringBuilder btt5 = sb.Append(" delete from userCreateSetSub where userCreateSetId in (select convert(nvarchar(36), Id) from UserCreateSet where UserId='" + LoginID + "') ");
-            StringBuilder btt6 = sb.Append("update nboUserRights2 set variable7=null where variable7='" + LoginID + "' ");
+            sb.Append(" delete from userCreateSetSub where userCreateSetId in (select convert(nvarchar(36), Id) from UserCreateSet where UserId='" + LoginID + "') ");
+            sb.Append("update nboUserRights2 set variable7=null where variable7='" + LoginID + "' ");
             // This reads userCreateSetSub rows keyed by the login, so it has to stay ahead of the
             // delete that removes them.
-            StringBuilder btt7 = sb.Append("delete from nboUserRights2 where BtypeId in (select valueStr from userCreateSetSub where userCreateSetId='" + LoginID + "') ");
-            StringBuilder btt8 = sb.Append("update nboUserRights2 set variable9=null where variable9='" + LoginID + "' ");
-            StringBuilder btt9 = sb.Append("update nboUserRights2 set variable13=null where variable13='" + LoginID + "' ");
-            StringBuilder btt10 = sb.Append("update nboUserRights2 set variable15=null where variable15='" + LoginID + "' ");
-            StringBuilder btt11 = sb.Append("update nboUserRights2 set variable16=null where variable16='" + LoginID + "' ");
-            StringBuilder btt12 = sb.Append("update nboUserRights2 set variable31=null where variable31='" + LoginID + "' ");
-            StringBuilder btt13 = sb.Append("update nboUserRights2 set variable33=null where variable33='" + LoginID + "' ");
-            StringBuilder btt14 = sb.Append("update nboUserRights2 set variable57=null where variable57='" + LoginID + "' ");
-            StringBuilder btt15 = sb.Append("delete from userCreateSetSub where userCreateSetId='" + LoginID + "' ");
-            StringBuilder btt16 = sb.Append("delete from UserCreateSet where UserId='" + LoginID + "' ");
+            sb.Append("delete from nboUserRights2 where BtypeId in (select valueStr from userCreateSetSub where userCreateSetId='" + LoginID + "') ");
+            sb.Append("update nboUserRights2 set variable9=null where variable9='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable13=null where variable13='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable15=null where variable15='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable16=null where variable16='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable31=null where variable31='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable33=null where variable33='" + LoginID + "' ");
+            sb.Append("update nboUserRights2 set variable57=null where variable57='" + LoginID + "' ");
+            sb.Append("delete from userCreateSetSub where userCreateSetId='" + LoginID + "' ");
+            sb.Append("delete from UserCreateSet where UserId='" + LoginID + "' ");
             // This removes rows whose usersid is exactly the login, or starts with the login
             // followed by a comma.
-            StringBuilder btt17 = sb.Append("delete from nboUserRights2 where usersid='" + LoginID + "' or usersid like '" + LoginID + ",%'");
+            sb.Append("delete from nboUserRights2 where usersid='" + LoginID + "' or usersid like '" + LoginID + ",%'");
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
         }
 
@@ -125,7 +125,7 @@ namespace DBUtility.WEBEditionName
             StringBuilder sb = new StringBuilder();
             // This is a substring match, so it also counts rows where the login appears inside a
             // longer usersid. A % or _ in LoginID acts as a LIKE wildcard.
-            StringBuilder stn = sb.Append("select * from nboUserRights2 where usersid like '%" + LoginID + "%'");
+            sb.Append("select * from nboUserRights2 where usersid like '%" + LoginID + "%'");
             return SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0].Rows.Count;
         }
 
@@ -138,11 +138,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (loginsetOrIsStop == "是")
                 {
-                    StringBuilder sfh11 = sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable33=0 where usersid='" + LoginID + "' ", "", ""));
+                    sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable33=0 where usersid='" + LoginID + "' ", "", ""));
                 }
                 else
                 {
-                    StringBuilder sfh11 = sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable33=1 where usersid='" + LoginID + "' ", "", ""));
+                    sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable33=1 where usersid='" + LoginID + "' ", "", ""));
                 }
             }
             // If OperationType matches neither name, the batch stays empty and that empty text is
@@ -151,11 +151,11 @@ namespace DBUtility.WEBEditionName
             {
                 if (loginsetOrIsStop == "是")
                 {
-                    StringBuilder sfh11 = sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable57=0 where usersid='" + LoginID + "' ", "", ""));
+                    sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable57=0 where usersid='" + LoginID + "' ", "", ""));
                 }
                 else
                 {
-                    StringBuilder sfh11 = sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable57=1 where usersid='" + LoginID + "' ", "", ""));
+                    sb.Append(string.Format("{0}{1}{2}", "update nboUserRights2 set variable57=1 where usersid='" + LoginID + "' ", "", ""));
                 }
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb.ToString());
