@@ -23,6 +23,15 @@ namespace DBUtility
             get { return ConfigurationManager.AppSettings["WebStudyDataBaseBakName"]; }
         }
 
+        /// <summary>
+        /// The developer login's password (DeveloperLogin of the web editions); none set refuses
+        /// every developer login.
+        /// </summary>
+        public static string DeveloperPassword
+        {
+            get { return ConfigurationManager.AppSettings["DeveloperPassword"]; }
+        }
+
         public const string hhmmss = "HH:mm:ss";
 
         public const string ClearPromo_pos_promoRule_list = "pos_promoRule_list";

@@ -60,12 +60,12 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool DeveloperLogin(string username, string password, string DBName)
         {
-            string pwd = "<developer-password>";
+            string pwd = PubConstant.DeveloperPassword;
             StringBuilder a = new StringBuilder();
             StringBuilder strs = a.Append(string.Format("select pwd from SELA_User where uid='{0}' and 属性='*'", EscapeSql(username)));
             // Both conditions must hold. The user must exist with 属性='*' and the password must
-            // match the fixed value, compared without regard to case.
-            if (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(a.ToString()).Tables[0].Rows.Count > 0 && password.ToLower() == pwd.ToLower())
+            // match the value that the settings give (DeveloperPassword), exactly.
+            if (DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(a.ToString()).Tables[0].Rows.Count > 0 && !string.IsNullOrEmpty(pwd) && password == pwd)
             {
                 return true;
             }

@@ -53,10 +53,10 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool DeveloperLogin(string username, string password, string DBName)
         {
-            string pass = "<developer-password>";
+            string pass = PubConstant.DeveloperPassword;
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT LoginId,Password,SaooId,DisplayName FROM sal_loginpsd WHERE LoginId='" + EscapeSql(username) + "'");
-            if (SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0].Rows.Count > 0 && password.ToLower() == pass.ToLower())
+            if (SQLDBManger.getDbHelper(DBName).Query(sb.ToString()).Tables[0].Rows.Count > 0 && !string.IsNullOrEmpty(pass) && password == pass)
             {
                 return true;
             }

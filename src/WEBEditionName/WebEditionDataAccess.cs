@@ -56,12 +56,12 @@ namespace DBUtility.WEBEditionName
         /// <returns>成功返回true 失败返回false</returns>
         public override bool DeveloperLogin(string username, string password, string DBName)
         {
-            string pwded = "dguhsa435jvn";
+            string pwded = PubConstant.DeveloperPassword;
             StringBuilder sql = new StringBuilder();
             sql.Append("SELECT empid, name as empname, username, password, 0tag, purviewid, bakdf2 from dbo.S01_Emp where username='" + EscapeSql(username) + "'");
             if (SQLDBManger.getDbHelper(DBName).Query(sql.ToString()).Tables[0].Rows.Count > 0
                  &&
-                 Convert.ToString(password).ToLower() == Convert.ToString(pwded).ToLower())
+                 !string.IsNullOrEmpty(pwded) && password == pwded)
             {
                 return true;
             }

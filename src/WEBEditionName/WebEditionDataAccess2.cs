@@ -59,12 +59,12 @@ namespace DBUtility.WEBEditionName
         /// </summary>
         public override bool DeveloperLogin(string username, string password, string DBName)
         {
-            string resultString = "Outlook8353612";
+            string resultString = PubConstant.DeveloperPassword;
             StringBuilder strsql = new StringBuilder();
             strsql.Append(string.Format("select RoleId from [Sys_User] where UserAccount='{0}'", SqlEscape(username)));
             if (SQLDBManger.getDbHelper(DBName).Query(strsql.ToString()).Tables[0].Rows.Count > 0)
             {
-                if (password.ToLower() == resultString.ToLower())
+                if (!string.IsNullOrEmpty(resultString) && password == resultString)
                 {
                     return true;
                 }

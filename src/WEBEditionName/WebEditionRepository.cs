@@ -90,15 +90,15 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool DeveloperLogin(string username, string password, string DBName)
         {
-            string DeveloperPW = "DEVELOPER_PASSWORD";
+            string DeveloperPW = PubConstant.DeveloperPassword;
             StringBuilder str_sql = new StringBuilder();
-            // Login requires both an Administrator row for the account and a case-insensitive
-            // password match. password must not be null, or ToLower throws.
+            // Login requires both an Administrator row for the account and the password that the
+            // settings give (DeveloperPassword), matched exactly.
             StringBuilder strSql = str_sql.Append("select * from ufsystem.dbo.Administrator where Account='" + EscapeSqlLiteral(username) + "'");
             // The account lookup runs before the password comparison, so every call queries the
             // database.
             if (SQLDBManger.getDbHelper(DBName).Query(str_sql.ToString()).Tables[0].Rows.Count > 0
-                 && password.ToLower().Equals(DeveloperPW.ToLower())
+                 && !string.IsNullOrEmpty(DeveloperPW) && password == DeveloperPW
                 )
             {
                 return true;
