@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
@@ -33,6 +34,7 @@ namespace DBUtility.PhoneInterface
             string sDepId = "";
             string sDepNo = "";
             string DepartmentNo = "";
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "@BTypeID", BTypeID_ }, { "@UserId", UserId } };
 
             if (STypeID_.ToString().Trim() == "")
             {
@@ -44,23 +46,25 @@ namespace DBUtility.PhoneInterface
 
                 if (arrStypeNumber.Length == 1)
                 {
-                    DepartmentNo = "SELECT DepartmentNo FROM sys_users WHERE Id=" + STypeID_ + "";
+                    DepartmentNo = "SELECT DepartmentNo FROM sys_users WHERE Id=@STypeID";
+                    parameters.Add("@STypeID", STypeID_);
                 }
                 else
                 {
                     for (int i = 0; i < arrStypeNumber.Length; i++)
                     {
+                        parameters.Add("@STypeID" + i, arrStypeNumber[i]);
                         if (i == 0)
                         {
-                            DepartmentNo = DepartmentNo + "(" + " ('" + arrStypeNumber[i] + "') ";
+                            DepartmentNo = DepartmentNo + "(" + " (@STypeID" + i + ") ";
                         }
                         else if (i == arrStypeNumber.Length - 1)
                         {
-                            DepartmentNo = DepartmentNo + ",('" + arrStypeNumber[i] + "') " + ")";
+                            DepartmentNo = DepartmentNo + ",(@STypeID" + i + ") " + ")";
                         }
                         else
                         {
-                            DepartmentNo = DepartmentNo + ",('" + arrStypeNumber[i] + "') ";
+                            DepartmentNo = DepartmentNo + ",(@STypeID" + i + ") ";
                         }
                     }
                 }
@@ -79,8 +83,8 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                sDepId = ",(select DepartmentId from Sys_Users where id=" + UserId + ") as DepId";
-                sDepNo = " and A.Remark in(select Id from sys_users where DepartmentNo in(select DepartmentNo from Sys_Users where id=" + UserId + "))";
+                sDepId = ",(select DepartmentId from Sys_Users where id=@UserId) as DepId";
+                sDepNo = " and A.Remark in(select Id from sys_users where DepartmentNo in(select DepartmentNo from Sys_Users where id=@UserId))";
             }
 
             if (BTypeID_ == "0")
@@ -101,14 +105,14 @@ namespace DBUtility.PhoneInterface
             SB.Append("\r\n replace(convert(varchar(100), sum(Orderlist.PayMent), 1),'.00','') as PayMent, ");
             SB.Append("\r\n replace(convert(varchar(100), sum(Orderlist.Balance), 1),'.00','') as Balance ");
             SB.Append("\r\n " + sDepId + " ");
-            SB.Append("\r\n from( Select a.Id,a.BType,a.AMountPayable,a.FavourPrice,a.OrderMoney,a.AMountPaid as PayMent,a.Remark , round((a.AMountPayable-a.FavourPrice)-a.AMountPaid,2) As Balance from fun_QueryListPayableSuppliSettlemen(0, '1900-01-01', GetDate() )  A where (A.BType=  " + BTypeID_ + " or " + j + "=0) " + sDepNo + " and A.Remark in(select Id from sys_users where DepartmentNo in(" + DepartmentNo);
-            SB.Append(")) UNION ALL Select a.Id,a.BType,0-a.AMountPayable as AMountPayable,0-a.FavourPrice as FavourPrice,0-a.OrderMoney as OrderMoney,0-a.AMountPaid as PayMent,0 as Remark, 0-round(a.AMountPayable-a.FavourPrice-a.AMountPaid,2) As Balance from fun_QueryListPayableSuppliSettlemen_Reverse(0, '1900-01-01', GetDate() )  A where (A.BType=" + BTypeID_ + " or " + j + "=0) )Orderlist ");
+            SB.Append("\r\n from( Select a.Id,a.BType,a.AMountPayable,a.FavourPrice,a.OrderMoney,a.AMountPaid as PayMent,a.Remark , round((a.AMountPayable-a.FavourPrice)-a.AMountPaid,2) As Balance from fun_QueryListPayableSuppliSettlemen(0, '1900-01-01', GetDate() )  A where (A.BType=  @BTypeID or " + j + "=0) " + sDepNo + " and A.Remark in(select Id from sys_users where DepartmentNo in(" + DepartmentNo);
+            SB.Append(")) UNION ALL Select a.Id,a.BType,0-a.AMountPayable as AMountPayable,0-a.FavourPrice as FavourPrice,0-a.OrderMoney as OrderMoney,0-a.AMountPaid as PayMent,0 as Remark, 0-round(a.AMountPayable-a.FavourPrice-a.AMountPaid,2) As Balance from fun_QueryListPayableSuppliSettlemen_Reverse(0, '1900-01-01', GetDate() )  A where (A.BType=@BTypeID or " + j + "=0) )Orderlist ");
             SB.Append("\r\n INNER JOIN sys_users ON Orderlist.Remark = sys_users.Id ");
             SB.Append("\r\n INNER JOIN ETser_Type BType ON Orderlist.BType = BType.Id ");
-            SB.Append("\r\n where 1=1 and (BType.Id=" + BTypeID_ + " or '" + BTypeID_ + "'='0') ");
+            SB.Append("\r\n where 1=1 and (BType.Id=@BTypeID or @BTypeID='0') ");
             SB.Append("\r\n Group By BType.Id, BType.FullName, BType.Tel,BType.Data4,  BType.Status,BType.Code, Orderlist.Remark,sys_users.Name,sys_users.DepartmentId,  sys_users.departmentNo, sys_users.DepartmentName having round(SUM(Orderlist.AMountPayable),2)- round(SUM(Orderlist.PayMent),2) - round(SUM(Orderlist.FavourPrice),2)!=0 ");
             SB.Append("\r\n order by sys_users.departmentNo * 1 asc , BType.Code asc, FullName1 asc ");
-            dt = SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
+            dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(SB.ToString(), dt, parameters);
             return dt;
 
         }
