@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
@@ -97,25 +98,27 @@ namespace DBUtility.PhoneInterface
                 type = "p_II_CMAuditing";
             }
             string strs9 = "";
-            strs9 = "Select sb.FOptionModel From t_SaleByPhone as sb left join t_BillApproveIDList as hr on sb.OperatorID=hr.ID where sb.OperatorID=" + OperatorId + " and hr.BillType='" + BillType + "' and hr.BillNumber=" + BillNumberId + "";
+            strs9 = "Select sb.FOptionModel From t_SaleByPhone as sb left join t_BillApproveIDList as hr on sb.OperatorID=hr.ID where sb.OperatorID=@OperatorId and hr.BillType=@BillType and hr.BillNumber=@BillNumberId";
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "@OperatorId", OperatorId }, { "@BillType", BillType }, { "@BillNumberId", BillNumberId } };
+            string table = "[" + BillType.Replace("]", "]]") + "]";
             DataTable datatable = null;
-            datatable = DBManager.SQLDBManger.getDbHelper(DbName).Query(strs9).Tables[0];
+            datatable = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(strs9, new DataTable(), parameters);
             if (datatable.Rows.Count > 0)
             {
                 isn = this.CMAuditing(DbName, BillNumberId, BillType, OperatorId, type);
             }
             else
             {
-                string stsr = "select ParentID from " + BillType + " where Status=1";
+                string stsr = "select ParentID from " + table + " where Status=1";
                 DataTable datatab = DBManager.SQLDBManger.getDbHelper(DbName).Query(stsr).Tables[0];
                 if (datatab.Rows.Count > 0)
                 {
                     if (datatab.Rows.Count >= 1)
                     {
-                        string sttr = "Select parentID from " + BillType + "  where Status=1 and FID=" + BillNumberId + "";
-                        DataTable dataTable = DBManager.SQLDBManger.getDbHelper(DbName).Query(sttr).Tables[0];
-                        string stsrs = "Select FOptionModel from " + BillType + " where Status=1 and fid=" + BillNumberId + " and parentid=" + dataTable.Rows[0][0].ToString() + "";
-                        DataTable datataber = DBManager.SQLDBManger.getDbHelper(DbName).Query(stsrs).Tables[0];
+                        string sttr = "Select parentID from " + table + "  where Status=1 and FID=@BillNumberId";
+                        DataTable dataTable = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sttr, new DataTable(), parameters);
+                        string stsrs = "Select FOptionModel from " + table + " where Status=1 and fid=@BillNumberId and parentid=" + dataTable.Rows[0][0].ToString() + "";
+                        DataTable datataber = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(stsrs, new DataTable(), parameters);
                         if (datataber.Rows.Count > 0)
                         {
                             string ss = System.DateTime.Now.ToString();
@@ -130,7 +133,7 @@ namespace DBUtility.PhoneInterface
                         }
                         else
                         {
-                            string stktr = "Select FOptionModel from " + BillType + " where status=1 and fid=" + dataTable.Rows[0][0].ToString() + "";
+                            string stktr = "Select FOptionModel from " + table + " where status=1 and fid=" + dataTable.Rows[0][0].ToString() + "";
                             DataTable dataTablr = DBManager.SQLDBManger.getDbHelper(DbName).Query(stktr).Tables[0];
                             if (dataTablr.Rows.Count > 0)
                             {
@@ -142,8 +145,8 @@ namespace DBUtility.PhoneInterface
                                 {
                                     string operator1 = "select hr.Name,hr.ID,sb.OperatorID,sb.OperatorIDB from t_SaleByPhone as" +
                                         " sb left join t_BillApproveIDList as hr on sb.OperatorID=hr.ID " +
-                                        "where sb.OperatorID=" + OperatorId + " and hr.BillType='" + BillType + "'" + " and hr.BillNumber= "+BillNumberId;
-                                    DataTable dataTables = DBManager.SQLDBManger.getDbHelper(DbName).Query(operator1).Tables[0];
+                                        "where sb.OperatorID=@OperatorId and hr.BillType=@BillType and hr.BillNumber= @BillNumberId";
+                                    DataTable dataTables = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(operator1, new DataTable(), parameters);
                                     if (dataTables.Rows.Count > 0)
                                     {
                                         if (dataTables.Rows[0][0].ToString() == "A")
@@ -170,7 +173,7 @@ namespace DBUtility.PhoneInterface
                     }
                     if (datatab.Rows.Count == 1)
                     {
-                        string sstt = "Select FOptionModel from " + BillType + " where Status=1";
+                        string sstt = "Select FOptionModel from " + table + " where Status=1";
                         DataTable datataber = DBManager.SQLDBManger.getDbHelper(DbName).Query(sstt).Tables[0];
                         if (datataber.Rows.Count > 0)
                         {
@@ -183,8 +186,8 @@ namespace DBUtility.PhoneInterface
                             {
                                 string operator1 = "select hr.Name,hr.ID,sb.OperatorID,sb.OperatorIDB from t_SaleByPhone as" +
                                     " sb left join t_BillApproveIDList as hr on sb.OperatorID=hr.ID " +
-                                    "where sb.OperatorID=" + OperatorId + " and hr.BillType='" + BillType + "'" + " and hr.BillNumber= " + BillNumberId;
-                                DataTable dataTables = DBManager.SQLDBManger.getDbHelper(DbName).Query(operator1).Tables[0];
+                                    "where sb.OperatorID=@OperatorId and hr.BillType=@BillType and hr.BillNumber= @BillNumberId";
+                                DataTable dataTables = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(operator1, new DataTable(), parameters);
                                 if (dataTables.Rows.Count > 0)
                                 {
                                     if (dataTables.Rows[0][0].ToString() == "A")

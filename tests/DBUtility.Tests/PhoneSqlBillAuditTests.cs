@@ -537,6 +537,19 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void IsAuditTakesABillNumberThatIsACode()
+        {
+            TestDb.Run("pa_isaudit_code",
+                "create table t_SaleByPhone (OperatorID int, OperatorIDB int, FOptionModel nvarchar(5))",
+                "create table t_BillApproveIDList (ID int, Name nvarchar(10), BillType nvarchar(20), BillNumber nvarchar(10))",
+                "create table Sale (FID nvarchar(10), ParentID int, Status int, FOptionModel nvarchar(5))",
+                "insert into Sale values ('XS-1', 0, 1, 'B')");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
+
+            Assert.True(phone.IsAudit("pa_isaudit_code", "", "3", "XS-1", "Sale"));
+        }
+
+        [Fact]
         public void IsAnditsRefusesAnOperatorThatIsNoNumber()
         {
             BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
