@@ -324,9 +324,9 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        // The two branches are joined by OR with their own brackets, so this
+                        // The two branches are joined by OR and the whole is bracketed, so this
                         // clause can be placed after AND as one condition.
-                        strKnum = string.Format(@"(isnull((select sum(l.FDeptValue) FDeptValue from T_BillDataLimit l(nolock)
+                        strKnum = string.Format(@"((isnull((select sum(l.FDeptValue) FDeptValue from T_BillDataLimit l(nolock)
                                             where l.FBillFormID in ('CGFP004','CGFP003','CGFP002','CGFP001') 
                                             and l.FTypeID='KTypeID'
                                             group by l.FDImpowerID
@@ -334,7 +334,7 @@ namespace DBUtility.PhoneInterface
                                         (isnull((select top 1 1 from T_BillMaster b(nolock) 
                                             inner join T_Object o(nolock) on  b.FObjectID=o.FObjectID 
                                             where b.FBillFormID in ('CGFP004','CGFP003','CGFP002','CGFP001')
-                                            and b.FQualifier=0 and o.FTypeID='{1}' and b.FTradeID='{0}'),0)>0)", userKey, userKey);
+                                            and b.FQualifier=0 and o.FTypeID='{1}' and b.FTradeID='{0}'),0)>0))", userKey, userKey);
                     }
                 }
 
