@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using DBUtility.DBManager;
@@ -61,8 +62,9 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                string checkuserhigh = string.Format("select b.ContractTypeId from sysAdmin a left join DealerLinkMan b on a.Aparid=b.ContractId where a.messageNo={0}", UserId);
-                string actypeid = DBManager.SQLDBManger.getDbHelper(DBName).sqltoname(checkuserhigh, 0);
+                string checkuserhigh = "select b.ContractTypeId from sysAdmin a left join DealerLinkMan b on a.Aparid=b.ContractId where a.messageNo=@UserId";
+                DataTable dtuser = DBManager.SQLDBManger.getDbHelper(DBName).sql_table_cm(checkuserhigh, new DataTable(), new Dictionary<string, object> { { "@UserId", UserId } });
+                string actypeid = dtuser.Rows.Count > 0 ? dtuser.Rows[0][0].ToString() : "";
                 if (actypeid == "Dealer")
                 {
                     sqlselect = StringTable.GetString2(51580) + CSEX + StringTable.GetString2(403435) + vstr
