@@ -385,9 +385,9 @@ namespace DBUtility.WEBEditionName
         public override int DelDealerEditions(string num, string loginid, string DBName)
         {
             StringBuilder str = new StringBuilder();
-            str.Append("UPDATE tb_attribute SET editionid=(replace(editionid,'{0}','')) WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND attributeid IN ( " + EscapeSqlValue(loginid) + " SELECT attributeid FROM tb_attribute_btype_sort WHERE category='员工' AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%') AND editionid LIKE '%{1}%' " + EscapeSqlValue(num) + "'");
-            str.Append("UPDATE tb_attribute SET editionid=(replace(editionid,'{0}','')) WHERE  editionid LIKE '%{0}%' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) " + EscapeSqlValue(loginid) + "'");
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            str.Append("UPDATE tb_attribute SET editionid=(replace(editionid,'{0}','')) WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND attributeid IN ( @loginid SELECT attributeid FROM tb_attribute_btype_sort WHERE category='员工' AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%') AND editionid LIKE '%{1}%' @num'");
+            str.Append("UPDATE tb_attribute SET editionid=(replace(editionid,'{0}','')) WHERE  editionid LIKE '%{0}%' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) @loginid'");
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@loginid", loginid), new SqlParameter("@num", num));
         }
         /// <summary>
         /// 中小店账户进入账套列表里拿报表数量；
