@@ -194,8 +194,8 @@ namespace DBUtility.WEBEditionName
                 StrWheres = string.Format("");
             }
 
-            string sql = "SELECT " + typeid + ".dbo.SubFIDBName(a.id) AS id,exp1,phone,realname " +
-                                " FROM " + typeid +".dbo.[user]a "+ StrWheres + " order by a.id";
+            string sql = "SELECT " + QuoteSqlIdentifier(typeid) + ".dbo.SubFIDBName(a.id) AS id,exp1,phone,realname " +
+                                " FROM " + QuoteSqlIdentifier(typeid) +".dbo.[user]a "+ StrWheres + " order by a.id";
           DataTable dt = DBManager.SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
           return dt;
         }
