@@ -23,7 +23,7 @@ namespace DBUtility.WEBEditionName
             string strAllocateBusinessName ="";
             string parSQL = string.Empty;
             if (!string.IsNullOrEmpty(ParId))
-                parSQL = string.Format(" and AllocateBusinessId in ({0}) ", ParId);
+                parSQL = string.Format(" and AllocateBusinessId in ({0}) ", SqlLiteralList(ParId));
             else
                 parSQL = " and AllocateBusinessId!='3D6AC52C713C4FB59C6AFB39F1785676'";
             strStationName = "名称($)";

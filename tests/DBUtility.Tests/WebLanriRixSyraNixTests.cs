@@ -1777,6 +1777,19 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void GetRALMEVELStaffMemberRightsListsTheRightsOfTheCategoriesOfTheIdList()
+        {
+            string db = "g4_37_staffrights";
+            TestDb.Run(db,
+                "create table Sys_PZ_CL (Id nvarchar(10), AllocateBusinessName nvarchar(20), Name nvarchar(20), Level_Id int, MenuRightLimit nvarchar(20), PZY nvarchar(10), State int, AllocateBusinessId nvarchar(10), type nvarchar(10))",
+                "insert into Sys_PZ_CL values ('M1', N'销售', N'订单', 1, 'R', 'P1', 0, 'B1', 'mu1'), ('M2', N'库存', N'盘点', 1, 'R', 'P1', 0, 'B2', 'mu1'), ('M3', N'财务', N'凭证', 1, 'R', 'P1', 0, 'B3', 'mu1')");
+
+            DataTable dt = Repository.GetRALMEVELStaffMemberRights("B1,B2", "-1", db);
+
+            Assert.Equal(new[] { "M1", "M2" }, TestDb.Column(dt, "Id").OrderBy(i => i).ToArray());
+        }
+
+        [Fact]
         public void V3UpdateImage2StoresTheImageInTheNewestRow()
         {
             byte[] image = { 0x89, 0x50, 0x4e, 0x47, 1, 2 };
