@@ -569,6 +569,17 @@ namespace DBUtility.Tests
             Assert.Equal(new object[] { "zs", "张三" }, row.ItemArray);
         }
 
+        // W19 开发者登录: the password comes from the settings, which the tests leave unset
+        [Fact]
+        public void DeveloperLoginRefusesEveryPasswordWhenTheSettingsGiveNone()
+        {
+            TestDb.Run("wa_w19_developer",
+                "create table Sys_User (RoleId int, UserAccount nvarchar(20))",
+                "insert into Sys_User values (1, 'wang')");
+
+            Assert.False(WebEditionDataAccessDb.Edition("WebEditionDataAccess2").DeveloperLogin("wang", "Outlook8353612", "wa_w19_developer"));
+        }
+
         // W20 注册信息: a registered machine is left alone, a new one takes over the directory's row
         [Fact]
         public void UpdateRegisterDataKeepsARegisteredMachineAndMovesTheDirectoryToANewOne()
