@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
@@ -68,13 +69,13 @@ namespace DBUtility.WEBEditionName
                 {
                     if (EtypeId.Equals(loginid))
                     {
-                        str_EtypeID = string.Format(" {0}", EtypeId);
+                        str_EtypeID = " and t.EmployeeID = @EtypeId";
                         string str = @"('" + EscapeSqlValue(loginid) + "',t.Creator,(SELECT ot.succ from Sys_ObjectAll ot where ot.ObjectName = 'OrganizationInfo' and ot.ObjectId = '" + EscapeSqlValue(loginid) + "'))" + str_EtypeID;
                         strWhere += @" and ( t.EmployeeID in " + str + ")";
                     }
                     else
                     {
-                        str_EtypeID = string.Format(" {0}", EtypeId);
+                        str_EtypeID = " and t.EmployeeID = @EtypeId";
                         string str = @"(t.EmployeeID,t.Creator,(SELECT ot.succ from Sys_ObjectAll ot where ot.ObjectName = 'OrganizationInfo' and ot.ObjectId = '" + EscapeSqlValue(loginid) + "'))" + str_EtypeID;
                         strWhere += @" and ( t.EmployeeID in " + str + ")";
                     }
@@ -117,7 +118,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
             strSql.Append(@" ");
 
-            dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
+            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", (object)EtypeId ?? DBNull.Value } });
 
             count = Convert.ToInt32(dt.Rows[0][0]);
 
@@ -136,7 +137,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(@"  ) t 
                where Row_number>=" + (page + 1) + " and Row_number<=" + (page + pagesize) + " order by t.CreationTime desc  ");
 
-            dt = SQLDBManger.getDbHelper(DBName).Query(strSql.ToString()).Tables[0];
+            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", (object)EtypeId ?? DBNull.Value } });
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
