@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 
@@ -371,8 +372,10 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(@"insert into dmnoticesdealer(noticeid,logpeopleid,createtime,begindate,enddate,title,content,imageBytes,updatedate)values(");
-            strSql.Append(CommonFunc.StringFormat(@"'{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}')", noticeid, loginid, createtime, begindate, enddate, title, content, imageBytes, DateTime.Now.ToString(EnumKeyWord.Format.yyyyMMddHHmmss)));
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
+            strSql.Append(@"@noticeid,@loginid,@createtime,@begindate,@enddate,@title,@content,@imageBytes,@updatedate)");
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql.ToString(), new SqlParameter("@noticeid", noticeid), new SqlParameter("@loginid", loginid), new SqlParameter("@createtime", createtime),
+                new SqlParameter("@begindate", begindate), new SqlParameter("@enddate", enddate), new SqlParameter("@title", title), new SqlParameter("@content", content),
+                new SqlParameter("@imageBytes", imageBytes), new SqlParameter("@updatedate", DateTime.Now.ToString(EnumKeyWord.Format.yyyyMMddHHmmss)));
         }
         #endregion
     }

@@ -275,6 +275,9 @@ namespace DBUtility.Tests
             Assert.Equal("国庆放假", rows.Rows[0]["title"].ToString());
             Assert.Equal("2024-10-01", rows.Rows[0]["begindate"].ToString());
             Assert.Equal("U1", rows.Rows[0]["logpeopleid"].ToString());
+            // A title with an apostrophe is stored as typed.
+            Assert.Equal(1, V3.NewNotice("N2", "O'Neil 的通知", "2024-10-01", "2024-10-07", "2024-09-20", "放假", "U1", "", "wb_newnotice"));
+            Assert.Equal("O'Neil 的通知", TestDb.Rows(db, "select title from dmnoticesdealer where noticeid = 'N2'").Rows[0][0].ToString());
         }
 
         [Fact]
