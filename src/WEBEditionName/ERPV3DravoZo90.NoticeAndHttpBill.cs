@@ -17,13 +17,13 @@ namespace DBUtility.WEBEditionName
                 {
                     sql.Append(string.Concat(new string[]
                     {
-                        StringTable.GetString2(326987), loginid,
-                        StringTable.GetString2(327076), begindate,
-                        StringTable.GetString2(327103), enddate,
-                        StringTable.GetString2(327126), title,
-                        StringTable.GetString2(327157), content,
+                        StringTable.GetString2(326987), EscapeSql(loginid),
+                        StringTable.GetString2(327076), EscapeSql(begindate),
+                        StringTable.GetString2(327103), EscapeSql(enddate),
+                        StringTable.GetString2(327126), EscapeSql(title),
+                        StringTable.GetString2(327157), EscapeSql(content),
                         StringTable.GetString2(327192), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                        StringTable.GetString2(327245), noticeid,
+                        StringTable.GetString2(327245), EscapeSql(noticeid),
                         StringTable.GetString2(75)
                     }));
                     return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
@@ -32,14 +32,14 @@ namespace DBUtility.WEBEditionName
                 {
                     sql.Append(string.Concat(new string[]
                     {
-                        StringTable.GetString2(326987), loginid,
-                        StringTable.GetString2(327076), begindate,
-                        StringTable.GetString2(327103), enddate,
-                        StringTable.GetString2(327126), title,
-                        StringTable.GetString2(327157), content,
+                        StringTable.GetString2(326987), EscapeSql(loginid),
+                        StringTable.GetString2(327076), EscapeSql(begindate),
+                        StringTable.GetString2(327103), EscapeSql(enddate),
+                        StringTable.GetString2(327126), EscapeSql(title),
+                        StringTable.GetString2(327157), EscapeSql(content),
                         StringTable.GetString2(327282), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                        StringTable.GetString2(327313), imageBytes,
-                        StringTable.GetString2(327245), noticeid,
+                        StringTable.GetString2(327313), EscapeSql(imageBytes),
+                        StringTable.GetString2(327245), EscapeSql(noticeid),
                         StringTable.GetString2(75)
                     }));
                     return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
@@ -49,14 +49,14 @@ namespace DBUtility.WEBEditionName
             {
                 sql.Append(string.Concat(new string[]
                 {
-                    StringTable.GetString2(326987), loginid,
-                    StringTable.GetString2(327076), begindate,
-                    StringTable.GetString2(327103), enddate,
-                    StringTable.GetString2(327126), title,
-                    StringTable.GetString2(327157), content,
-                    StringTable.GetString2(327313), imageBytes,
+                    StringTable.GetString2(326987), EscapeSql(loginid),
+                    StringTable.GetString2(327076), EscapeSql(begindate),
+                    StringTable.GetString2(327103), EscapeSql(enddate),
+                    StringTable.GetString2(327126), EscapeSql(title),
+                    StringTable.GetString2(327157), EscapeSql(content),
+                    StringTable.GetString2(327313), EscapeSql(imageBytes),
                     StringTable.GetString2(327282), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                    StringTable.GetString2(327245), noticeid,
+                    StringTable.GetString2(327245), EscapeSql(noticeid),
                     StringTable.GetString2(75)
                 }));
                 return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
@@ -68,13 +68,13 @@ namespace DBUtility.WEBEditionName
             StringBuilder sql = new StringBuilder();
             sql.Append(string.Concat(new string[]
             {
-                StringTable.GetString2(326987), loginid,
-                StringTable.GetString2(327076), begindate,
-                StringTable.GetString2(327103), enddate,
-                StringTable.GetString2(327126), title,
-                StringTable.GetString2(327157), content,
+                StringTable.GetString2(326987), EscapeSql(loginid),
+                StringTable.GetString2(327076), EscapeSql(begindate),
+                StringTable.GetString2(327103), EscapeSql(enddate),
+                StringTable.GetString2(327126), EscapeSql(title),
+                StringTable.GetString2(327157), EscapeSql(content),
                 StringTable.GetString2(327282), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                StringTable.GetString2(327245), noticeid,
+                StringTable.GetString2(327245), EscapeSql(noticeid),
                 StringTable.GetString2(75)
             }));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
