@@ -231,23 +231,23 @@ namespace DBUtility.WEBEditionName
             string strsql = "";
             if (!string.IsNullOrEmpty(name))
             {
-                strsql = string.Concat(strsql, StringTable.GetString2(274214), name.Trim(), StringTable.GetString2(166931));
+                strsql = string.Concat(strsql, StringTable.GetString2(274214), EscapeSqlValue(name.Trim()), StringTable.GetString2(166931));
             }
             if (!string.IsNullOrEmpty(type))
             {
-                strsql = string.Concat(strsql, StringTable.GetString2(274259), type.Trim(), StringTable.GetString2(166931));
+                strsql = string.Concat(strsql, StringTable.GetString2(274259), EscapeSqlValue(type.Trim()), StringTable.GetString2(166931));
             }
             if (!string.IsNullOrEmpty(tel))
             {
-                strsql = string.Concat(strsql, StringTable.GetString2(274306), tel.Trim(), StringTable.GetString2(166931));
+                strsql = string.Concat(strsql, StringTable.GetString2(274306), EscapeSqlValue(tel.Trim()), StringTable.GetString2(166931));
             }
             if (!string.IsNullOrEmpty(imie))
             {
-                strsql = string.Concat(strsql, StringTable.GetString2(274351), imie.Trim(), StringTable.GetString2(166931));
+                strsql = string.Concat(strsql, StringTable.GetString2(274351), EscapeSqlValue(imie.Trim()), StringTable.GetString2(166931));
             }
             if (!string.IsNullOrEmpty(virualname))
             {
-                virualname = string.Concat(StringTable.GetString2(191603), virualname, StringTable.GetString2(3548));
+                virualname = string.Concat(StringTable.GetString2(191603), EscapeSqlValue(virualname), StringTable.GetString2(3548));
             }
             else
             {
