@@ -341,15 +341,15 @@ namespace DBUtility.WEBEditionName
             StringBuilder str = new StringBuilder();
             if (loginset.Equals("2"))
             {
-                str.Append("UPDATE tb_attribute SET skilllevel='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) " + EscapeSqlValue(loginid) + "'");
+                str.Append("UPDATE tb_attribute SET skilllevel='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) @loginid'");
 
             }
             else if (loginset.Equals("1"))
             {
-                str.Append("UPDATE tb_attribute SET skilllevel='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) " + EscapeSqlValue(loginid) + "'");
+                str.Append("UPDATE tb_attribute SET skilllevel='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) @loginid'");
 
             }
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@loginid", loginid));
 
         }
         /// <summary>
@@ -364,15 +364,15 @@ namespace DBUtility.WEBEditionName
             StringBuilder str = new StringBuilder();
             if (isstop.Equals("2"))
             {
-                str.Append("UPDATE tb_attribute SET Responsibility='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) " + EscapeSqlValue(loginid) + "'");
+                str.Append("UPDATE tb_attribute SET Responsibility='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) @loginid'");
 
             }
             else if (isstop.Equals("1"))
             {
-                str.Append("UPDATE tb_attribute SET Responsibility='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) " + EscapeSqlValue(loginid) + "'");
+                str.Append("UPDATE tb_attribute SET Responsibility='{0}' WHERE category='员工' and attributeid in (SELECT attributeid FROM [tb_attribute] WHERE [category]='员工') AND fzUser IN ( SELECT fzUser FROM tb_attribute WHERE category='员工' AND editionid LIKE '%{0}%' ) @loginid'");
 
             }
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@loginid", loginid));
 
         }
         /// <summary>
