@@ -147,7 +147,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                DepartmentNo = "DepartmentNo in(select DepartmentNo from sys_users where id=" + BTypeID_ + ")";
+                DepartmentNo = "DepartmentNo in(select DepartmentNo from sys_users where id=@BTypeID)";
             }
 
 
@@ -159,8 +159,8 @@ namespace DBUtility.PhoneInterface
             else
             {
                 sEtypeNo = ",sys_users.DepartmentId";
-                sDepId = " and Remark='" + UserId + "' ";
-                sDepNo = "and a.Remark=" + UserId;
+                sDepId = " and Remark=@UserId ";
+                sDepNo = "and a.Remark=@UserId";
             }
             SB.Append("\r\n SELECT ");
             SB.Append("\r\n   DepartmentNo as EName,sum(cast(replace(totle,',','') as decimal(22,6))) as totle,FavourPrice,OrderMoney,sum(cast(replace(PayMent,',','') as decimal(22,6)))as PayMent,sum(cast(replace(Balance,',','') as decimal(22,6)))as Balance ");
@@ -187,7 +187,7 @@ namespace DBUtility.PhoneInterface
             SB.Append("\r\n WHERE " + DepartmentNo + sDepId + " ");
             SB.Append("\r\n GROUP BY DepartmentNo,FavourPrice,OrderMoney ");
 
-            dt = SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
+            dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(SB.ToString(), dt, new Dictionary<string, object> { { "@BTypeID", BTypeID_ }, { "@UserId", UserId } });
             return dt;
 
         }
