@@ -194,10 +194,19 @@ namespace DBUtility
         /// </summary>
         public string sqltoname(string SQLString, int a)
         {
+            return sqltoname(SQLString, a, null);
+        }
+
+        /// <summary>
+        /// sqltoname with the statement's parameters.
+        /// </summary>
+        public string sqltoname(string SQLString, int a, Dictionary<string, object> parameters)
+        {
             try
             {
                 return Run(SQLString, cmd =>
                 {
+                    AddParameters(cmd, parameters);
                     using (SqlDataReader reader = cmd.ExecuteReader())
                     {
                         return reader.Read() ? reader[a].ToString() : "";

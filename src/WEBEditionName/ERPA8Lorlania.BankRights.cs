@@ -84,8 +84,7 @@ namespace DBUtility.WEBEditionName
             {
                 string strSql = "select Isnull(objectvalue,'') from ";//--1.个人2.个人所在部门3.个人及所属子孙部门
                 strSql = strSql + "sa_ManagePortals where userid=0 and MangeID=3700 and MPGroupID=57 and ObjectId=@UserId and ObjectType=1";
-                DataTable objectRows = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql, new DataTable(), new System.Collections.Generic.Dictionary<string, object> { { "@UserId", (object)UserId ?? System.DBNull.Value } });
-                string objectvalue = objectRows.Rows.Count > 0 ? objectRows.Rows[0][0].ToString() : "";
+                string objectvalue = SQLDBManger.getDbHelper(DBName).sqltoname(strSql, 0, new System.Collections.Generic.Dictionary<string, object> { { "@UserId", UserId } });
                 if (objectvalue == "1")//个人
                 {
                     if (typeId.Length == 0)

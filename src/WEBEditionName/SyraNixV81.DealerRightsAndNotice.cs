@@ -63,8 +63,7 @@ namespace DBUtility.WEBEditionName
             else
             {
                 string checkuserhigh = "select b.ContractTypeId from sysAdmin a left join DealerLinkMan b on a.Aparid=b.ContractId where a.messageNo=@UserId";
-                DataTable dtuser = DBManager.SQLDBManger.getDbHelper(DBName).sql_table_cm(checkuserhigh, new DataTable(), new Dictionary<string, object> { { "@UserId", UserId } });
-                string actypeid = dtuser.Rows.Count > 0 ? dtuser.Rows[0][0].ToString() : "";
+                string actypeid = DBManager.SQLDBManger.getDbHelper(DBName).sqltoname(checkuserhigh, 0, new Dictionary<string, object> { { "@UserId", UserId } });
                 if (actypeid == "Dealer")
                 {
                     sqlselect = StringTable.GetString2(51580) + CSEX + StringTable.GetString2(403435) + vstr
