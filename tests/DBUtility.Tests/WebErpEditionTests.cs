@@ -640,9 +640,11 @@ namespace DBUtility.Tests
         private static readonly BaseWEBEditionName A8 = WebErpDb.Edition("ERPA8Lorlania");
 
         [Fact]
-        public void GetBtypeSignListCountsTheSignInsNotTheCountRow()
+        public void GetBtypeSignListCountsTheSignInsNotTheCountRowAndTakesTheLoginsOwnEmployeeId()
         {
             TestDb.Run("wl5_btypesignlist",
+                "create table Sys_ObjectAll (ObjectName nvarchar(30), ObjectId nvarchar(10), succ nvarchar(10))",
+                "insert into Sys_ObjectAll values ('OrganizationInfo', 'E01', 'E09')",
                 "create table Plugin_Location_Records (Id int, creator nvarchar(10), EmployeeID nvarchar(10), BusinessUnitID nvarchar(10), BusinessUnitName nvarchar(20), LocatiTime datetime, CreationTime datetime, Address nvarchar(20), Remark nvarchar(20), Abstract nvarchar(20), Accuracy int)",
                 "create table Sys_Customer (id nvarchar(10), customer_name nvarchar(20), ShortCode nvarchar(10))",
                 "create table Sys_Employee (EmployeeID nvarchar(10), EmployeeName nvarchar(20))",
@@ -656,24 +658,9 @@ namespace DBUtility.Tests
 
             Assert.Equal(3, count);
             Assert.Equal(3, page.Rows.Count);
-        }
 
-        [Fact]
-        public void GetBtypeSignListWithTheLoginsOwnEmployeeIdListsThatEmployeesSignIns()
-        {
-            TestDb.Run("wl5_btypesignetype",
-                "create table Plugin_Location_Records (Id int, creator nvarchar(10), EmployeeID nvarchar(10), BusinessUnitID nvarchar(10), BusinessUnitName nvarchar(20), LocatiTime datetime, CreationTime datetime, Address nvarchar(20), Remark nvarchar(20), Abstract nvarchar(20), Accuracy int)",
-                "create table Sys_Customer (id nvarchar(10), customer_name nvarchar(20), ShortCode nvarchar(10))",
-                "create table Sys_Employee (EmployeeID nvarchar(10), EmployeeName nvarchar(20))",
-                "create table Sys_ObjectAll (ObjectName nvarchar(30), ObjectId nvarchar(10), succ nvarchar(10))",
-                "insert into Sys_ObjectAll values ('OrganizationInfo', 'E01', 'E09')",
-                "create table Plugin_Location_Records01 (BusinessUnitID nvarchar(10), InBusinessTime datetime, OutBusinessTime datetime, customer_name nvarchar(20), ShortCode nvarchar(10))",
-                "insert into Plugin_Location_Records values (1, 'E01', 'E01', 'C1', N'甲店', null, '2024-03-01 09:00:00', '', '', '', 10)",
-                "insert into Plugin_Location_Records values (2, 'E01', 'E01', 'C2', N'乙店', null, '2024-03-01 10:00:00', '', '', '', 10)",
-                "insert into Plugin_Location_Records values (3, 'E02', 'E02', 'C1', N'甲店', null, '2024-03-02 09:00:00', '', '', '', 10)");
-            int count = 0;
-
-            DataTable page = A8.GetBtypeSignList("E01", "E01", "", "", "", 0, 10, ref count, "wl5_btypesignetype", "", "");
+            // With the login's own employee id, only that employee's sign-ins are listed.
+            page = A8.GetBtypeSignList("E01", "E01", "", "", "", 0, 10, ref count, "wl5_btypesignlist", "", "");
 
             Assert.Equal(2, count);
             Assert.Equal(2, page.Rows.Count);
