@@ -240,15 +240,15 @@ namespace DBUtility.PhoneInterface
             }
             if (btypeid.Trim() != "")
             {
-                str = str + " and t4.btypeid in (" + btypeid + ")";
+                str = str + " and t4.btypeid in (" + SqlInList(btypeid) + ")";
             }
             if (userid.Trim() != "")
             {
-                str = str + " and t3.userid in (" + userid + ")";
+                str = str + " and t3.userid in (" + SqlInList(userid) + ")";
             }
             if (imagetype.Trim() != "")
             {
-                strFilter = " and (t5.imagetype in (" + imagetype + ")) ";
+                strFilter = " and (t5.imagetype in (" + SqlInList(imagetype) + ")) ";
             }
             sql = " select * from (select t1.*,t2.Name as BName from humanresource t2 , (select " +
             "t5.sourceid,t5.sourceurl,t5.commonname,t5.uploaddate,t5.uploadtime,t5.datetimeid,t5.url," +

@@ -673,6 +673,34 @@ namespace DBUtility.Tests
             Assert.Equal(35m, Convert.ToDecimal(row["G2"]));
         }
 
+        // P25 photos
+        [Fact]
+        public void GetPhotoListTakesACustomerWhoseIdIsACode()
+        {
+            TestDb.Run("pa_photo_list",
+                "create table t_attach (SourceID nvarchar(10), sourceurl nvarchar(20), commonname nvarchar(10), uploaddate nvarchar(10), uploadtime nvarchar(10), datetimeid nvarchar(10), url nvarchar(20), uploadname nvarchar(10), uploadnamef nvarchar(10), note nvarchar(10), uploadurl nvarchar(20), UpDateTime nvarchar(10), imagetype int, SourceName nvarchar(20), tagname nvarchar(20))",
+                "create table t_signAttach (beiZhu nvarchar(10), id nvarchar(10))",
+                "create table t_signAttachSign (signid nvarchar(10))",
+                "create table pos_container (BillNumber nvarchar(10), TFID int, userid int, status int)",
+                "create table t_TranAccepted (FID int, btypeid nvarchar(10))",
+                "create table humanresource (id int, Name nvarchar(10))",
+                "insert into humanresource values (7, N'张三')",
+                "insert into pos_container values ('S1', 1, 7, 1)",
+                "insert into pos_container values ('S2', 2, 7, 1)",
+                "insert into pos_container values ('S3', 3, 7, 1)",
+                "insert into t_TranAccepted values (1, 'B1')",
+                "insert into t_TranAccepted values (2, 'B2')",
+                "insert into t_TranAccepted values (3, 'B3')",
+                "insert into t_attach (SourceID, url, UpDateTime, imagetype, SourceName, tagname) values ('S1', '/1.jpg', '2024-05-06', 1, 'pos_container', 'hinttypeid')",
+                "insert into t_attach (SourceID, url, UpDateTime, imagetype, SourceName, tagname) values ('S2', '/2.jpg', '2024-05-06', 1, 'pos_container', 'hinttypeid')",
+                "insert into t_attach (SourceID, url, UpDateTime, imagetype, SourceName, tagname) values ('S3', '/3.jpg', '2024-05-06', 1, 'pos_container', 'hinttypeid')");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
+
+            DataTable dt = phone.GetPhotoList("pa_photo_list", "", "", "1,2", "7", "B2", "");
+
+            Assert.Equal(new[] { "/2.jpg" }, TestDb.Column(dt, "url"));
+        }
+
         // P28 production bills
         [Fact]
         public void GetProductionBillListListsTheTasksInTheDates()
