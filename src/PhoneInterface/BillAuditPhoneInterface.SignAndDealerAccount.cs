@@ -71,7 +71,7 @@ namespace DBUtility.PhoneInterface
             }
             if (BtypeId != "")
             {
-                strWhere = strWhere + " and BTypeID in (" + BtypeId + ")";
+                strWhere = strWhere + " and BTypeID in (" + SqlInList(BtypeId) + ")";
             }
             strSql.Append(" select t.*,(STUFF((SELECT ','+ t1.BTypeID+'|'+b.FName  FROM STS_T_Client_Signing_Info as t1 left join [dbo].[t_Organization] as b on t1.[BTypeID]=b.FNumber  ");
             strSql.Append(" where t1.OrderID = t.OrderID  FOR XML PATH('')), 1, 1, '')) as FIDN  from STS_T_Client_Signing_Info as t");
@@ -105,6 +105,7 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetDealersBTypeAPTotalReport(string DbName, string STypeID_, string BTypeID_, int j, string UserId)
         {
             DataTable dt = new DataTable();
+            BTypeID_ = SqlInList(BTypeID_);
 
             StringBuilder strSql = new StringBuilder();
             string strrequ = "";
@@ -165,7 +166,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                FForderNum = " and t.BTypeID in (" + BTypeID_ + ")";
+                FForderNum = " and t.BTypeID in (" + SqlInList(BTypeID_) + ")";
             }
             if (UserId == "18142")
             {
