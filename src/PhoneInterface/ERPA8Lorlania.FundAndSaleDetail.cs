@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using Model;
@@ -27,23 +28,28 @@ namespace DBUtility.PhoneInterface
             int Scale = 5;
             getUserPower(DbName, UserID, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
             string WhereSTypeID = "";
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             if (STypeID_.ToString().Trim().Equals("") && !STypeID_.ToString().Trim().Contains("'"))
                 WhereSTypeID = ("and a.STypeID in (" + STypeID_ + ")");
             else
             {
                 string[] STypeID_s = STypeID_.Split(char.Parse(","));
                 if (STypeID_s.Length == 1)
-                    WhereSTypeID = ("and a.STypeID in (" + STypeID_ + ")");
+                {
+                    WhereSTypeID = ("and a.STypeID in (@STypeID)");
+                    parameters.Add("@STypeID", STypeID_.Trim());
+                }
                 else
                 {
                     for (int i = 0; i < STypeID_s.Length; i++)
                     {
+                        parameters.Add("@STypeID" + i, STypeID_s[i].Trim());
                         if (i == 0)
-                            WhereSTypeID = (WhereSTypeID + "and (a.STypeID in (" + STypeID_s[i] + ")");
+                            WhereSTypeID = (WhereSTypeID + "and (a.STypeID in (@STypeID" + i + ")");
                         else if (i == STypeID_s.Length - 1)
-                            WhereSTypeID = (WhereSTypeID + " or a.STypeID in (" + STypeID_s[i] + ")) ");
+                            WhereSTypeID = (WhereSTypeID + " or a.STypeID in (@STypeID" + i + ")) ");
                         else
-                            WhereSTypeID = (WhereSTypeID + " or a.STypeID in (" + STypeID_s[i] + ")");
+                            WhereSTypeID = (WhereSTypeID + " or a.STypeID in (@STypeID" + i + ")");
                     }
                 }
             }
@@ -59,6 +65,13 @@ namespace DBUtility.PhoneInterface
                     Users = "";
                 else
                     Users = ("and A.ManagerID='" + SqlEscape(UserID) + "'");
+            }
+            string WhereATypeID = "";
+            string[] ATypeID_s = ATypeID_.Split(char.Parse(","));
+            for (int i = 0; i < ATypeID_s.Length; i++)
+            {
+                parameters.Add("@ATypeID" + i, ATypeID_s[i].Trim());
+                WhereATypeID = (WhereATypeID + (i == 0 ? "" : ",") + "@ATypeID" + i);
             }
             sb.Append(" select ");
             sb.Append(" a.BillNumberID, ");
@@ -90,11 +103,11 @@ namespace DBUtility.PhoneInterface
             sb.Append(" where ");
             sb.Append(" convert(varchar(10),A.VchDate,120) between '" + SqlEscape(BeginDate) + "' and '" + SqlEscape(EndDate) + "'");
             sb.Append(" " + WhereSTypeID + "");
-            sb.Append(" and A.ATypeID in (" + ATypeID_ + ") ");
+            sb.Append(" and A.ATypeID in (" + WhereATypeID + ") ");
             sb.Append(" " + Users + "");
             sb.Append(" order by convert(varchar(10),A.VchDate,120),A.VchCode,A.SaveTime,A.BillNumberID ");
             DataTable tempDt = new DataTable();
-            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), tempDt);
+            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sb.ToString(), tempDt, parameters);
 
         }
         #endregion
