@@ -230,7 +230,7 @@ namespace DBUtility.PhoneInterface
             else
             {
                 FSecond = "0";
-                userid = "and ETemp5 = '" + loginid + "' ";
+                userid = "and ETemp5 = @loginid ";
             }
 
 
@@ -239,9 +239,18 @@ namespace DBUtility.PhoneInterface
             {
                 ATypeID_ = "8.4" + "," + "17.4";
             }
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "@loginid", loginid }, { "@StartTime", StartTime }, { "@EndTime", EndTime } };
+            string[] ATypeID_s = ATypeID_.Split(',');
+            string ATypeIDList = "";
+            for (int i = 0; i < ATypeID_s.Length; i++)
+            {
+                parameters.Add("@ATypeID" + i, ATypeID_s[i].Trim());
+                ATypeIDList = ATypeIDList + (i == 0 ? "" : ",") + "@ATypeID" + i;
+            }
 
             dt = new DataTable();
-            dt = SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
+            if (SB.Length > 0)
+                dt = SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
             if (dt.Rows.Count > 0)
             {
                 u9ATypeID = dt.Rows[0][0].ToString();
@@ -254,31 +263,38 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + Etypeid_ + "))";
+                string[] Etypeid_s = Etypeid_.Split(',');
+                string EtypeidList = "";
+                for (int i = 0; i < Etypeid_s.Length; i++)
+                {
+                    parameters.Add("@Etypeid" + i, Etypeid_s[i].Trim());
+                    EtypeidList = EtypeidList + (i == 0 ? "" : ",") + "@Etypeid" + i;
+                }
+                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + EtypeidList + "))";
             }
 
             SB.Append("\r\n CREATE TABLE #Table5 (UserID nvarchar(20) null,StaffName nvarchar(20) null,ATypeID nvarchar(50) null,ETemp4 nvarchar(50) null,FBillNo nvarchar(50) null,");
             SB.Append("\r\n SumTaxPrice decimal(22,6) null,CostPriceBillSum decimal(22,6) null,MaoLiLv decimal(7,2) null,FSecond nvarchar(50) null);");
             SB.Append("\r\n insert into #Table5 ");
-            SB.Append("\r\n Select Sys_users.Id,Staff.Code,A.ATypeID,A.ETemp4,A.FBillNo,case when A.ATypeID in(" + ATypeID_ + ") then A.SumTaxPrice else 0 end,case when A.ATypeID in(" + ATypeID_ + ") then A.CostPriceBillSum else 0 end,");
+            SB.Append("\r\n Select Sys_users.Id,Staff.Code,A.ATypeID,A.ETemp4,A.FBillNo,case when A.ATypeID in(" + ATypeIDList + ") then A.SumTaxPrice else 0 end,case when A.ATypeID in(" + ATypeIDList + ") then A.CostPriceBillSum else 0 end,");
             SB.Append("\r\n 0,'' ");
-            SB.Append("\r\n from Sal_Outstock A LEFT JOIN sys_users On A.Fsalerid=Sys_users.ID left join Staff ON Staff.Id=Sys_users.StaffId where A.ATypeID in(" + ATypeID_ + ") ");
+            SB.Append("\r\n from Sal_Outstock A LEFT JOIN sys_users On A.Fsalerid=Sys_users.ID left join Staff ON Staff.Id=Sys_users.StaffId where A.ATypeID in(" + ATypeIDList + ") ");
             SB.Append("\r\n and ");
             SB.Append("A.ATypeID<>'" + u9ATypeID + "' ");
-            SB.Append("\r\n and A.FDateTime >= '" + StartTime + "' AND A.FDateTime < '" + EndTime + "';");
+            SB.Append("\r\n and A.FDateTime >= @StartTime AND A.FDateTime < @EndTime;");
             SB.Append("\r\n update #Table5 set MaoLiLv=case when SumTaxPrice<>0 then (SumTaxPrice-CostPriceBillSum)/SumTaxPrice*100 else 0 end;");
             SB.Append("\r\n Select UserID,StaffName,ATypeID,FBillNo,SumTaxPrice,CostPriceBillSum,MaoLiLv,");
             SB.Append("\r\n " + FSecond);
-            SB.Append(" as FSecond from #Table5 A where 1=1 " + ETempsql + " " + (userid == "" ? "" : "and A.UserID = '" + loginid + "' "));
+            SB.Append(" as FSecond from #Table5 A where 1=1 " + ETempsql + " " + (userid == "" ? "" : "and A.UserID = @loginid "));
             SB.Append("\r\n union all ");
-            SB.Append("\r\n Select Sys_users.Id,Staff.Code,A.ATypeID,A.FBillNo,A.SumTaxPrice,A.CostPriceBillSum,0,'0' from Sal_ChangePiceVoucher_Out A LEFT JOIN sys_users On A.FSaler=Sys_users.ID left join Staff ON Staff.Id=Sys_users.StaffId where A.ATypeID in(" + ATypeID_ + ") ");
+            SB.Append("\r\n Select Sys_users.Id,Staff.Code,A.ATypeID,A.FBillNo,A.SumTaxPrice,A.CostPriceBillSum,0,'0' from Sal_ChangePiceVoucher_Out A LEFT JOIN sys_users On A.FSaler=Sys_users.ID left join Staff ON Staff.Id=Sys_users.StaffId where A.ATypeID in(" + ATypeIDList + ") ");
             SB.Append("\r\n and Isnull(A.Deleted,0) <> '1' ");
             SB.Append("\r\n and 1=1 " + ETempsql + " ");
-            SB.Append("\r\n " + userid + " and A.FDateTime >= '" + StartTime + "' AND A.FDateTime < '" + EndTime + "' and A.ATypeID in(" + ATypeID_ + ") ");
+            SB.Append("\r\n " + userid + " and A.FDateTime >= @StartTime AND A.FDateTime < @EndTime and A.ATypeID in(" + ATypeIDList + ") ");
             SB.Append("\r\n drop table #Table5;");
 
             dt = new DataTable();
-            return SQLDBManger.getDbHelper(DbName).sql_table(SB.ToString(), dt);
+            return SQLDBManger.getDbHelper(DbName).sql_table_cm(SB.ToString(), dt, parameters);
         }
 
     }
