@@ -12,6 +12,17 @@ namespace DBUtility.PhoneInterface
         public override DataTable GetProcurementGoodsStat(string DbName, string BeginDate, string EndDate, string PTypeID_, string BTypeID_, string ETypeID, string KTypeID_, string STypeID_, string DTypeID_, int j, string UserId)
         {
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            // The values go into the report's hidden statement text, so their quotes are doubled
+            // here, after the rights look-up and before any splitting.
+            BeginDate = EscapeSqlLiteral(BeginDate);
+            EndDate = EscapeSqlLiteral(EndDate);
+            PTypeID_ = EscapeSqlLiteral(PTypeID_);
+            BTypeID_ = EscapeSqlLiteral(BTypeID_);
+            ETypeID = EscapeSqlLiteral(ETypeID);
+            KTypeID_ = EscapeSqlLiteral(KTypeID_);
+            STypeID_ = EscapeSqlLiteral(STypeID_);
+            DTypeID_ = EscapeSqlLiteral(DTypeID_);
+            UserId = EscapeSqlLiteral(UserId);
             DataTable dt = new DataTable();
             StringBuilder sb = new StringBuilder();
             string Power_p = "";
