@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using DBUtility.DBManager;
@@ -11,7 +12,9 @@ namespace DBUtility.PhoneInterface
         public override System.Data.DataTable GetSaleOrderPTypeSumReport(string DbName, string LoginID, string BeginDate, string EndDate, string JHBeginDate, string JHEndDate, string STypeID_, string KTypeID_, string BTypeID_, string ETypeID_, string PTypeID_, int CountNub, int NotZreo, int j)
         {
             getUserPower(DbName, LoginID, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            PTypeID_ = SqlText(PTypeID_);
             System.Data.DataTable dt = new System.Data.DataTable();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             System.Text.StringBuilder strSql = new StringBuilder();
             string stockCom = "";
             string bCom = "";
@@ -96,9 +99,10 @@ namespace DBUtility.PhoneInterface
                 string[] tempsqlTpye=new string[6];
                 tempsqlTpye[0]=skrdb;
                 tempsqlTpye[1]=" ( (SELECT [FullName] FROM [dbo].[TBSupplier] where STypeID=";
-                tempsqlTpye[2]=STypeID_;
+                tempsqlTpye[2]="@STypeID";
                 tempsqlTpye[3]="  and FullName like ";
-                tempsqlTpye[4]=STypeID_;
+                tempsqlTpye[4]="@STypeID";
+                parameters["STypeID"] = STypeID_;
                 tempsqlTpye[5]=StringTable.GetString2(2303330);
                 skrdb = string.Concat(tempsqlTpye);
             }
@@ -130,7 +134,7 @@ namespace DBUtility.PhoneInterface
             {
                 strSql.Append(StringTable.GetString2(2306304));
             }
-            dt = SQLDBManger.getDbHelper(DbName).Query(strSql.ToString()).Tables[0];
+            dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql.ToString(), dt, parameters);
             return dt;
         }
     }
