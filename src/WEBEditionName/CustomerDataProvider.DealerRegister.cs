@@ -19,7 +19,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(195834), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(195834), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
@@ -56,7 +56,7 @@ namespace DBUtility.WEBEditionName
             string wherestr = "";
             if (!string.IsNullOrEmpty(virtualname))
             {
-                wherestr = string.Concat(StringTable.GetString2(191603), virtualname, StringTable.GetString2(75));
+                wherestr = string.Concat(StringTable.GetString2(191603), EscapeSqlValue(virtualname), StringTable.GetString2(75));
             }
             else
             {
@@ -64,17 +64,17 @@ namespace DBUtility.WEBEditionName
             }
             bool r = false;
             var sql = string.Concat(new string[] {
-                StringTable.GetString2(342357), Cusercode,
-                StringTable.GetString2(193178), Company,
-                StringTable.GetString2(193201), Sheng,
-                StringTable.GetString2(193220), Shi,
-                StringTable.GetString2(193235), RegisterType,
-                StringTable.GetString2(193268), Person,
-                StringTable.GetString2(193289), Tel,
-                StringTable.GetString2(193306), Usercount,
-                StringTable.GetString2(193333), Payfor,
-                StringTable.GetString2(193354), banben,
-                StringTable.GetString2(193375), id,
+                StringTable.GetString2(342357), EscapeSqlValue(Cusercode),
+                StringTable.GetString2(193178), EscapeSqlValue(Company),
+                StringTable.GetString2(193201), EscapeSqlValue(Sheng),
+                StringTable.GetString2(193220), EscapeSqlValue(Shi),
+                StringTable.GetString2(193235), EscapeSqlValue(RegisterType),
+                StringTable.GetString2(193268), EscapeSqlValue(Person),
+                StringTable.GetString2(193289), EscapeSqlValue(Tel),
+                StringTable.GetString2(193306), EscapeSqlValue(Usercount),
+                StringTable.GetString2(193333), EscapeSqlValue(Payfor),
+                StringTable.GetString2(193354), EscapeSqlValue(banben),
+                StringTable.GetString2(193375), EscapeSqlValue(id),
                 StringTable.GetString2(193489), wherestr,
                 StringTable.GetString2(193504) });
             if (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql) < 0)
@@ -100,7 +100,7 @@ namespace DBUtility.WEBEditionName
             string wherestr = "";
             if (!string.IsNullOrEmpty(virtualname))
             {
-                wherestr = string.Concat(StringTable.GetString2(191603), virtualname, StringTable.GetString2(75));
+                wherestr = string.Concat(StringTable.GetString2(191603), EscapeSqlValue(virtualname), StringTable.GetString2(75));
             }
             else
             {
@@ -124,7 +124,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(191603), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(191603), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
@@ -145,7 +145,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(193704), VirualName, StringTable.GetString2(75));
+                VirualName = string.Concat(StringTable.GetString2(193704), EscapeSqlValue(VirualName), StringTable.GetString2(75));
             }
             else
             {
@@ -168,7 +168,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(193704), VirualName, StringTable.GetString2(75));
+                VirualName = string.Concat(StringTable.GetString2(193704), EscapeSqlValue(VirualName), StringTable.GetString2(75));
             }
             else
             {
@@ -197,7 +197,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(195644), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(195644), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
@@ -206,7 +206,7 @@ namespace DBUtility.WEBEditionName
             //设置返回bool值
             bool r = false;
             //这是用来执行sql语句
-            var sql = string.Concat(StringTable.GetString2(343079), VirualName, StringTable.GetString2(195825));
+            var sql = string.Concat(StringTable.GetString2(343079), EscapeSqlValue(VirualName), StringTable.GetString2(195825));
             if (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql) <= 0)
             {
                 return r = false;
@@ -267,7 +267,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(192995), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(192995), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
@@ -289,7 +289,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(192995), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(192995), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
@@ -313,7 +313,7 @@ namespace DBUtility.WEBEditionName
         {
             if (!string.IsNullOrEmpty(VirualName))
             {
-                VirualName = string.Concat(StringTable.GetString2(192995), VirualName, StringTable.GetString2(3548));
+                VirualName = string.Concat(StringTable.GetString2(192995), EscapeSqlValue(VirualName), StringTable.GetString2(3548));
             }
             else
             {
