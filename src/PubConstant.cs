@@ -32,6 +32,20 @@ namespace DBUtility
             get { return ConfigurationManager.AppSettings["DeveloperPassword"]; }
         }
 
+        /// <summary>
+        /// The account and password that the replication snapshot job runs as
+        /// (ERPV3DravoZo90.GetPunchListByUser adds the job while sysConfig's isexpr is 0).
+        /// </summary>
+        public static string SnapshotJobLogin
+        {
+            get { return ConfigurationManager.AppSettings["SnapshotJobLogin"]; }
+        }
+
+        public static string SnapshotJobPassword
+        {
+            get { return ConfigurationManager.AppSettings["SnapshotJobPassword"]; }
+        }
+
         public const string hhmmss = "HH:mm:ss";
 
         public const string ClearPromo_pos_promoRule_list = "pos_promoRule_list";

@@ -323,10 +323,10 @@ overTime,ReportID,CreateTime,Whencreate,Whendel,ReportTitnum,handlednum,CircleCr
             {
                 m = new StringBuilder();
                 m.Append(@"EXEC sp_addpublication_snapshot @publication=N'Top90admin',@frequency_type=1,@frequency_interval=1,@frequency_relative_interval=1,@frequency_recurrence_factor=0,
-                           @frequency_subday=8,@frequency_subday_interval=1,@active_start_time_of_day=0,@active_end_time_of_day=0,@job_login=N'EXAMPLEDOMAIN\Administrator',
-                           @job_password=N'<JOB_PASSWORD>'");
+                           @frequency_subday=8,@frequency_subday_interval=1,@active_start_time_of_day=0,@active_end_time_of_day=0,@job_login=@JobLogin,
+                           @job_password=@JobPassword");
 
-                SQLDBManger.getDbHelper(DBName).ExecuteSql(m.ToString());
+                SQLDBManger.getDbHelper(DBName).ExecuteSql(m.ToString(), new SqlParameter("@JobLogin", PubConstant.SnapshotJobLogin), new SqlParameter("@JobPassword", PubConstant.SnapshotJobPassword));
             }
             //处理工作日志 
             m = new StringBuilder();
