@@ -174,7 +174,7 @@ namespace DBUtility.WEBEditionName
             _LoginID = EscapeSqlLiteral(_LoginID);
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select * from FirstRight where  LoginFromID='0' and (LoginToid ='" + _LoginID + "') ");
-            strSql.Append("delete from FirstRight where LoginToID= '" + _LoginID + "' and FromID in (select id from Sys_PZ_CL Where Id in( " + FromID + ")) ");
+            strSql.Append("delete from FirstRight where LoginToID= '" + _LoginID + "' and FromID in (select id from Sys_PZ_CL Where Id in( " + SqlLiteralList(FromID) + ")) ");
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }

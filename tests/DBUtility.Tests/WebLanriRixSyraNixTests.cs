@@ -1801,5 +1801,21 @@ namespace DBUtility.Tests
 
             Assert.Equal(image, (byte[])db.GetSingle("select 截图2 from XSE_retail where ID_IDENTITY = 2"));
         }
+
+        [Fact]
+        public void DeleteRALMEVELRightsDeletesTheRightsOfEachIdOfTheList()
+        {
+            string db = "g43_42_deleterights";
+            TestDb.Run(db,
+                "create table Sys_PZ_CL (id nvarchar(10))",
+                "insert into Sys_PZ_CL values ('M1'), ('M2'), ('M3')",
+                "create table FirstRight (LoginFromID nvarchar(10), LoginToID nvarchar(10), FromID nvarchar(10))",
+                "insert into FirstRight values ('0', 'U1', 'M1'), ('0', 'U1', 'M2'), ('0', 'U1', 'M3'), ('0', 'U2', 'M1')");
+
+            Repository.DeleteRALMEVELRights("U1", "M1,M2", db);
+
+            DataTable left = TestDb.Rows(db, "select LoginToID + ':' + FromID as r from FirstRight");
+            Assert.Equal(new[] { "U1:M3", "U2:M1" }, TestDb.Column(left, "r").OrderBy(r => r).ToArray());
+        }
     }
 }
