@@ -173,9 +173,9 @@ namespace DBUtility.WEBEditionName
         {
 
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(string.Format("delete from 操作员交易时可选择的账户 where loginid={0}", loginid));
-            strSql.Append("insert into 操作员交易时可选择的账户 " + "select " + loginid + ",[TypeId] ,[ContractTypeId],[Balance] ,[Quantity] ,[MaxBalance] ,[MaxQuantity] ,[AlarmBalance] ,[AlarmQuantity],[DealerBalance],[DealerQuantity],[ServerBalance]  ,[ServerQuantity],Validated,CreatedBy,CreateTime,LastUpdatedBy,LastUpdateTime from 操作员交易时可选择的账户 where loginid=" + fromid + "");
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
+            strSql.Append("delete from 操作员交易时可选择的账户 where loginid=@loginid ");
+            strSql.Append("insert into 操作员交易时可选择的账户 " + "select @loginid,[TypeId] ,[ContractTypeId],[Balance] ,[Quantity] ,[MaxBalance] ,[MaxQuantity] ,[AlarmBalance] ,[AlarmQuantity],[DealerBalance],[DealerQuantity],[ServerBalance]  ,[ServerQuantity],Validated,CreatedBy,CreateTime,LastUpdatedBy,LastUpdateTime from 操作员交易时可选择的账户 where loginid=@fromid");
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExecuteSql(strSql.ToString(), new SqlParameter("@loginid", loginid), new SqlParameter("@fromid", fromid));
         }
 
 

@@ -1596,6 +1596,21 @@ namespace DBUtility.Tests
 
             Assert.Equal(new[] { "b", "a" }, TestDb.Column(TestDb.Rows("g1_savesetting", "select [Values] from sysfrontdesk order by Tpye"), "Values"));
         }
+
+        [Fact]
+        public void DeleteCopyRightsReplacesTheAccountsOfTheLoginWithThoseOfTheSource()
+        {
+            string db = "g43_40_copyrights";
+            TestDb.Run(db,
+                "create table 操作员交易时可选择的账户 (loginid nvarchar(10), TypeId nvarchar(10), ContractTypeId nvarchar(10), Balance int, Quantity int, MaxBalance int, MaxQuantity int, AlarmBalance int, AlarmQuantity int, DealerBalance int, DealerQuantity int, ServerBalance int, ServerQuantity int, Validated int, CreatedBy nvarchar(10), CreateTime nvarchar(20), LastUpdatedBy nvarchar(10), LastUpdateTime nvarchar(20))",
+                "insert into 操作员交易时可选择的账户 (loginid, TypeId) values ('U01', 'A1'), ('U01', 'A2'), ('U02', 'A9')");
+
+            Syra.DeleteCopyRights("U02", "U01", db);
+
+            // the stand-in fills an insert without a column list by the selected names, so the copied rows' login id is not checked
+            DataTable dt = TestDb.Rows(db, "select TypeId from 操作员交易时可选择的账户");
+            Assert.Equal(new[] { "A1", "A1", "A2", "A2" }, TestDb.Column(dt, "TypeId").OrderBy(r => r).ToArray());
+        }
     }
 
     /// <summary>
