@@ -2,6 +2,7 @@ using DBUtility.DBManager;
 using System;
 using System.Linq;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq.Expressions;
 namespace DBUtility.WEBEditionName
 {
@@ -24,38 +25,38 @@ namespace DBUtility.WEBEditionName
 
             if (!string.IsNullOrEmpty(DefaultStock))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(DefaultStock), GetVarName(p => DefaultStock));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => DefaultStock));
             }
             if (!string.IsNullOrEmpty(UsePriceTrack))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(UsePriceTrack), GetVarName(p => UsePriceTrack));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => UsePriceTrack));
             }
             if (!string.IsNullOrEmpty(IfNewDataUpdate))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(IfNewDataUpdate), GetVarName(p => IfNewDataUpdate));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => IfNewDataUpdate));
             }
             if (!string.IsNullOrEmpty(DefaultPriceWay))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(DefaultPriceWay), GetVarName(p => DefaultPriceWay));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => DefaultPriceWay));
             }
             if (!string.IsNullOrEmpty(Defaultpriceset))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(Defaultpriceset), GetVarName(p => Defaultpriceset));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => Defaultpriceset));
             }
             if (!string.IsNullOrEmpty(UserPower))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(UserPower), GetVarName(p => UserPower));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => UserPower));
             }
             if (!string.IsNullOrEmpty(StockStandards))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(StockStandards), GetVarName(p => StockStandards));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => StockStandards));
             }
             if (!string.IsNullOrEmpty(IsDefaultPrice))
             {
-                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}{1}", EscapeSql(IsDefaultPrice), GetVarName(p => IsDefaultPrice));
+                strUpdateSql += string.Format("update BasicUserConfiguration  set {0}=@{0} ", GetVarName(p => IsDefaultPrice));
             }
 
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strUpdateSql) > 0 ? true : false;
+            return SQLDBManger.getDbHelper(DBName).ExecuteSql(strUpdateSql, new SqlParameter("@DefaultStock", DefaultStock), new SqlParameter("@UsePriceTrack", UsePriceTrack), new SqlParameter("@IfNewDataUpdate", IfNewDataUpdate), new SqlParameter("@DefaultPriceWay", DefaultPriceWay), new SqlParameter("@Defaultpriceset", Defaultpriceset), new SqlParameter("@UserPower", UserPower), new SqlParameter("@StockStandards", StockStandards), new SqlParameter("@IsDefaultPrice", IsDefaultPrice)) > 0 ? true : false;
         }
         public override string GetVarName(System.Linq.Expressions.Expression<Func<string, string>> exp)
         {

@@ -1684,6 +1684,20 @@ namespace DBUtility.Tests
 
             Assert.Equal(new[] { "E1" }, TestDb.Column(Lanri.GetEmployeeList("query", "张", null, "t3_employees"), "ENo"));
         }
+
+        [Fact]
+        public void SaveUserConfigurationSetsEachGivenSettingByItsName()
+        {
+            string db = "g43_39_userconfig";
+            TestDb.Run(db,
+                "create table BasicUserConfiguration (DefaultStock nvarchar(10), UsePriceTrack nvarchar(10), IfNewDataUpdate nvarchar(10), DefaultPriceWay nvarchar(10), Defaultpriceset nvarchar(10), UserPower nvarchar(10), StockStandards nvarchar(10), IsDefaultPrice nvarchar(10))",
+                "insert into BasicUserConfiguration values ('0', '0', '0', '0', '0', '0', '0', '0')");
+
+            Assert.True(Lanri.SaveUserConfiguration("1", "", null, "2", "", "", "", "1", db));
+
+            DataRow row = TestDb.Rows(db, "select * from BasicUserConfiguration").Rows[0];
+            Assert.Equal(new[] { "1", "0", "0", "2", "0", "0", "0", "1" }, row.ItemArray.Select(v => v.ToString()).ToArray());
+        }
     }
 
     /// <summary>
