@@ -193,7 +193,7 @@ namespace DBUtility.WEBEditionName
                         i++;
                         sb.Append(
                             StringTable.GetString2(145311) + i.ToString() +
-                            StringTable.GetString2(107866) + Billid + StringTable.GetString2(69400) + dt.Rows[j]["Code"].ToString() + StringTable.GetString2(22884)
+                            StringTable.GetString2(107866) + Billid + StringTable.GetString2(69400) + EscapeSqlLiteral(dt.Rows[j]["Code"].ToString()) + StringTable.GetString2(22884)
                         );
                     }
                 }
@@ -302,7 +302,7 @@ namespace DBUtility.WEBEditionName
                         i++;
                         sb1.Append(
                             StringTable.GetString2(150181) + i.ToString() +
-                            StringTable.GetString2(150264) + dt.Rows[j]["Code"].ToString() + StringTable.GetString2(150291) + strWhere + StringTable.GetString2(150304)
+                            StringTable.GetString2(150264) + EscapeSqlLiteral(dt.Rows[j]["Code"].ToString()) + StringTable.GetString2(150291) + strWhere + StringTable.GetString2(150304)
                         );
                     }
                     int count = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sb1.ToString());
