@@ -37,13 +37,13 @@ namespace DBUtility.PhoneInterface
                 if (STypeID_s.Length == 1)
                 {
                     WhereSTypeID = ("and a.STypeID in (@STypeID)");
-                    parameters.Add("@STypeID", STypeID_.Trim());
+                    parameters.Add("@STypeID", STypeID_.Trim().Trim('\''));
                 }
                 else
                 {
                     for (int i = 0; i < STypeID_s.Length; i++)
                     {
-                        parameters.Add("@STypeID" + i, STypeID_s[i].Trim());
+                        parameters.Add("@STypeID" + i, STypeID_s[i].Trim().Trim('\''));
                         if (i == 0)
                             WhereSTypeID = (WhereSTypeID + "and (a.STypeID in (@STypeID" + i + ")");
                         else if (i == STypeID_s.Length - 1)
@@ -65,13 +65,6 @@ namespace DBUtility.PhoneInterface
                     Users = "";
                 else
                     Users = ("and A.ManagerID='" + SqlEscape(UserID) + "'");
-            }
-            string WhereATypeID = "";
-            string[] ATypeID_s = ATypeID_.Split(char.Parse(","));
-            for (int i = 0; i < ATypeID_s.Length; i++)
-            {
-                parameters.Add("@ATypeID" + i, ATypeID_s[i].Trim());
-                WhereATypeID = (WhereATypeID + (i == 0 ? "" : ",") + "@ATypeID" + i);
             }
             sb.Append(" select ");
             sb.Append(" a.BillNumberID, ");
@@ -103,7 +96,7 @@ namespace DBUtility.PhoneInterface
             sb.Append(" where ");
             sb.Append(" convert(varchar(10),A.VchDate,120) between '" + SqlEscape(BeginDate) + "' and '" + SqlEscape(EndDate) + "'");
             sb.Append(" " + WhereSTypeID + "");
-            sb.Append(" and A.ATypeID in (" + WhereATypeID + ") ");
+            sb.Append(" and A.ATypeID in (" + ParameterList(ATypeID_, "@ATypeID", parameters) + ") ");
             sb.Append(" " + Users + "");
             sb.Append(" order by convert(varchar(10),A.VchDate,120),A.VchCode,A.SaveTime,A.BillNumberID ");
             DataTable tempDt = new DataTable();

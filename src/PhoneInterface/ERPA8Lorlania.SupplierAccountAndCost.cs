@@ -240,13 +240,7 @@ namespace DBUtility.PhoneInterface
                 ATypeID_ = "8.4" + "," + "17.4";
             }
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "@loginid", loginid }, { "@StartTime", StartTime }, { "@EndTime", EndTime } };
-            string[] ATypeID_s = ATypeID_.Split(',');
-            string ATypeIDList = "";
-            for (int i = 0; i < ATypeID_s.Length; i++)
-            {
-                parameters.Add("@ATypeID" + i, ATypeID_s[i].Trim());
-                ATypeIDList = ATypeIDList + (i == 0 ? "" : ",") + "@ATypeID" + i;
-            }
+            string ATypeIDList = ParameterList(ATypeID_, "@ATypeID", parameters);
 
             dt = new DataTable();
             if (SB.Length > 0)
@@ -263,14 +257,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                string[] Etypeid_s = Etypeid_.Split(',');
-                string EtypeidList = "";
-                for (int i = 0; i < Etypeid_s.Length; i++)
-                {
-                    parameters.Add("@Etypeid" + i, Etypeid_s[i].Trim());
-                    EtypeidList = EtypeidList + (i == 0 ? "" : ",") + "@Etypeid" + i;
-                }
-                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + EtypeidList + "))";
+                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + ParameterList(Etypeid_, "@Etypeid", parameters) + "))";
             }
 
             SB.Append("\r\n CREATE TABLE #Table5 (UserID nvarchar(20) null,StaffName nvarchar(20) null,ATypeID nvarchar(50) null,ETemp4 nvarchar(50) null,FBillNo nvarchar(50) null,");
