@@ -206,24 +206,6 @@ namespace DBUtility.PhoneInterface
         }
 
         /// <summary>
-        /// The prefixes must differ between calls on the same dictionary, or Add throws on a
-        /// duplicate key. An empty item between commas still adds a parameter with an empty value.
-        /// </summary>
-        private static string BuildInList(string values, string prefix, Dictionary<string, object> pardir)
-        {
-            List<string> names = new List<string>();
-            foreach (string item in values.Split(','))
-            {
-                string name = prefix + names.Count;
-                // Surrounding spaces and single quotes are removed, so callers may pass either
-                // quoted or bare values.
-                pardir.Add(name, item.Trim().Trim('\''));
-                names.Add("@" + name);
-            }
-            return string.Join(",", names);
-        }
-
-        /// <summary>
         /// 获得未审批单据
         /// </summary>
         /// <param name="OperatorId">人员ID</param>

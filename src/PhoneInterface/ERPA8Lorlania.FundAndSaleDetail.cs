@@ -96,7 +96,7 @@ namespace DBUtility.PhoneInterface
             sb.Append(" where ");
             sb.Append(" convert(varchar(10),A.VchDate,120) between '" + SqlEscape(BeginDate) + "' and '" + SqlEscape(EndDate) + "'");
             sb.Append(" " + WhereSTypeID + "");
-            sb.Append(" and A.ATypeID in (" + ParameterList(ATypeID_, "@ATypeID", parameters) + ") ");
+            sb.Append(" and A.ATypeID in (" + BuildInList(ATypeID_, "ATypeID", parameters) + ") ");
             sb.Append(" " + Users + "");
             sb.Append(" order by convert(varchar(10),A.VchDate,120),A.VchCode,A.SaveTime,A.BillNumberID ");
             DataTable tempDt = new DataTable();

@@ -22,11 +22,11 @@ namespace DBUtility.PhoneInterface
 
       if (PTypeid.ToString().Trim()!="")
       {
-          isHave = isHave + " AND t_Material.FNumber in (" + ParameterList(PTypeid, "@PTypeid", parameters) + ") ";
+          isHave = isHave + " AND t_Material.FNumber in (" + BuildInList(PTypeid, "PTypeid", parameters) + ") ";
       }
             if (KTypeid.ToString().Trim()!="")
               {
-                  isHave = isHave + " AND t_Stock.FNumber in (" + ParameterList(KTypeid, "@KTypeid", parameters) + ") ";
+                  isHave = isHave + " AND t_Stock.FNumber in (" + BuildInList(KTypeid, "KTypeid", parameters) + ") ";
               }
             strSql.Append("  select  t_Stock.FID kcid,t_Stock.FNumber kcbm,t_Stock.FName kcmc,t_Item.FName,t_Mat.FName as ckh_name,t_Item.FItemID typeid,t_Mat.FNumber typebm,t_Mat.FName types,t_Item.FModel num,cast(t_Item_3004.F_IDPP as int) as goodsid,t_Item.FName as name,t_Unit.FName uni ,  ");
             strSql.Append("   FLot.FNumber pihao, FLot.FName kctype, t_Stock.FName stype, t_Mat.FNumber ckbm,FLot.FNumber pch,FLot.FName pchname, ");
@@ -61,21 +61,6 @@ namespace DBUtility.PhoneInterface
       strSql.Append("ORDER BY t_Item.FName desc ");
 
       return SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql.ToString(), GoodsNumber_, parameters);
-        }
-
-        /// <summary>
-        /// One parameter per code of a comma list (name0, name1, ...), for an IN list; a code may
-        /// come quoted ('01') or bare (01).
-        /// </summary>
-        private static string ParameterList(string list, string name, Dictionary<string, object> parameters)
-        {
-            string[] codes = list.Split(',');
-            for (int i = 0; i < codes.Length; i++)
-            {
-                parameters.Add(name + i, codes[i].Trim().Trim('\''));
-                codes[i] = name + i;
-            }
-            return string.Join(",", codes);
         }
 
 

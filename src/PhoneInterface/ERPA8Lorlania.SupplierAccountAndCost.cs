@@ -240,7 +240,7 @@ namespace DBUtility.PhoneInterface
                 ATypeID_ = "8.4" + "," + "17.4";
             }
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "@loginid", loginid }, { "@StartTime", StartTime }, { "@EndTime", EndTime } };
-            string ATypeIDList = ParameterList(ATypeID_, "@ATypeID", parameters);
+            string ATypeIDList = BuildInList(ATypeID_, "ATypeID", parameters);
 
             dt = new DataTable();
             if (SB.Length > 0)
@@ -257,7 +257,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + ParameterList(Etypeid_, "@Etypeid", parameters) + "))";
+                ETempsql = "and A.ETemp4 in (select ETemp4 from Staff where ETypeid in (" + BuildInList(Etypeid_, "Etypeid", parameters) + "))";
             }
 
             SB.Append("\r\n CREATE TABLE #Table5 (UserID nvarchar(20) null,StaffName nvarchar(20) null,ATypeID nvarchar(50) null,ETemp4 nvarchar(50) null,FBillNo nvarchar(50) null,");
