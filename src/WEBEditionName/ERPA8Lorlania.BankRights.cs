@@ -18,6 +18,8 @@ namespace DBUtility.WEBEditionName
         {
 
             string sql = "";
+            string safeUserId = EscapeSqlLiteral(UserId);
+            string safeTypeId = EscapeSqlLiteral(typeId);
 
             string WhereCondition = "";
             string strOutWarehouse = "";
@@ -29,7 +31,7 @@ namespace DBUtility.WEBEditionName
             //根据类型
             if (typeId != "103")
             {
-                WhereCondition = StringTable.GetString2(42375) + EscapeSqlLiteral(typeId) + StringTable.GetString2(75);
+                WhereCondition = StringTable.GetString2(42375) + safeTypeId + StringTable.GetString2(75);
             }
             //付款单
             if (typeId == "20302")
@@ -38,7 +40,7 @@ namespace DBUtility.WEBEditionName
             }
             if (typeId != "303")
             {
-                WhereCondition = StringTable.GetString2(42441) + EscapeSqlLiteral(typeId) + StringTable.GetString2(75);
+                WhereCondition = StringTable.GetString2(42441) + safeTypeId + StringTable.GetString2(75);
             }
             strOutWarehouse = " Isnull(OutWarehouse,'') OutWarehouse,'' otherOutID";
             strMODIFIERID = "MODIFIERID";
@@ -62,12 +64,12 @@ namespace DBUtility.WEBEditionName
                 if (typeId == "1020103")//委托采购
                 {
                     strOutWarehouse = "";
-                    WhereCondition = StringTable.GetString2(43055) + EscapeSqlLiteral(typeId) + StringTable.GetString2(43895);
+                    WhereCondition = StringTable.GetString2(43055) + safeTypeId + StringTable.GetString2(43895);
                 }
                 else
                 {
                     strOutWarehouse = "";
-                    WhereCondition += StringTable.GetString2(44106) + EscapeSqlLiteral(typeId) + StringTable.GetString2(44974);
+                    WhereCondition += StringTable.GetString2(44106) + safeTypeId + StringTable.GetString2(44974);
                 }
             }
             #endregion
@@ -77,7 +79,7 @@ namespace DBUtility.WEBEditionName
             {
                 sql = StringTable.GetString2(45138) + strMODIFIERID + StringTable.GetString2(45181) + strPOOrderID;
                 sql = sql + StringTable.GetString2(45200) + strOrderDate + StringTable.GetString2(45219) + strCREATORID;
-                sql = sql + StringTable.GetString2(45242) + strMODIFIERID + StringTable.GetString2(41672) + EscapeSqlLiteral(UserId);
+                sql = sql + StringTable.GetString2(45242) + strMODIFIERID + StringTable.GetString2(41672) + safeUserId;
                 sql = sql + StringTable.GetString2(45414) + WhereCondition + StringTable.GetString2(45463) + strOutWarehouse;
             }
             else
@@ -91,27 +93,27 @@ namespace DBUtility.WEBEditionName
                     {
                         sql = StringTable.GetString2(45567) + strPOOrderID + StringTable.GetString2(45200) + strOrderDate;
                         sql = sql + StringTable.GetString2(45219) + strMODIFIERID + StringTable.GetString2(45181) + strCREATORID;
-                        sql = sql + StringTable.GetString2(45638) + strMODIFIERID + StringTable.GetString2(45796) + EscapeSqlLiteral(UserId);
+                        sql = sql + StringTable.GetString2(45638) + strMODIFIERID + StringTable.GetString2(45796) + safeUserId;
                         sql = sql + StringTable.GetString2(45414) + WhereCondition;
                     }
                     else if (typeId == StringTable.GetString2(28461))
                     {
                         sql = StringTable.GetString2(45567) + strPOOrderID + StringTable.GetString2(45200) + strOrderDate;
                         sql = sql + StringTable.GetString2(45219) + strMODIFIERID + StringTable.GetString2(45181) + strCREATORID;
-                        sql = sql + StringTable.GetString2(45638) + strMODIFIERID + StringTable.GetString2(45796) + EscapeSqlLiteral(UserId);
+                        sql = sql + StringTable.GetString2(45638) + strMODIFIERID + StringTable.GetString2(45796) + safeUserId;
                         sql = sql + StringTable.GetString2(45414) + WhereCondition + StringTable.GetString2(45835);
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        sql = StringTable.GetString2(46055) + EscapeSqlLiteral(UserId) + StringTable.GetString2(46441) + EscapeSqlLiteral(typeId) + StringTable.GetString2(46727);
+                        sql = StringTable.GetString2(46055) + safeUserId + StringTable.GetString2(46441) + safeTypeId + StringTable.GetString2(46727);
                     }
                     else if (typeId == StringTable.GetString2(46915))
                     {
-                        sql = StringTable.GetString2(46936) + EscapeSqlLiteral(UserId) + StringTable.GetString2(47312) + EscapeSqlLiteral(typeId) + StringTable.GetString2(47403);
+                        sql = StringTable.GetString2(46936) + safeUserId + StringTable.GetString2(47312) + safeTypeId + StringTable.GetString2(47403);
                     }
                     else
                     {
-                        sql = StringTable.GetString2(46936) + EscapeSqlLiteral(UserId) + StringTable.GetString2(47312) + EscapeSqlLiteral(typeId) + StringTable.GetString2(47611);
+                        sql = StringTable.GetString2(46936) + safeUserId + StringTable.GetString2(47312) + safeTypeId + StringTable.GetString2(47611);
                     }
                 }
                 else if (objectvalue == "2")//个人所在部门
@@ -120,20 +122,20 @@ namespace DBUtility.WEBEditionName
                     {
                         sql = StringTable.GetString2(45567) + strPOOrderID + StringTable.GetString2(45200) + strOrderDate;
                         sql = sql + StringTable.GetString2(45219) + strMODIFIERID + StringTable.GetString2(45181) + strCREATORID;
-                        sql = sql + StringTable.GetString2(47757) + strMODIFIERID + StringTable.GetString2(45796) + EscapeSqlLiteral(UserId);
+                        sql = sql + StringTable.GetString2(47757) + strMODIFIERID + StringTable.GetString2(45796) + safeUserId;
                         sql = sql + StringTable.GetString2(45414) + WhereCondition;
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        sql = StringTable.GetString2(47913) + EscapeSqlLiteral(UserId) + StringTable.GetString2(48333) + EscapeSqlLiteral(typeId) + StringTable.GetString2(48553);
+                        sql = StringTable.GetString2(47913) + safeUserId + StringTable.GetString2(48333) + safeTypeId + StringTable.GetString2(48553);
                     }
                     else if (typeId == StringTable.GetString2(48853))
                     {
-                        sql = StringTable.GetString2(48874) + EscapeSqlLiteral(UserId) + StringTable.GetString2(47312) + EscapeSqlLiteral(typeId) + StringTable.GetString2(47403);
+                        sql = StringTable.GetString2(48874) + safeUserId + StringTable.GetString2(47312) + safeTypeId + StringTable.GetString2(47403);
                     }
                     else
                     {
-                        sql = StringTable.GetString2(48874) + EscapeSqlLiteral(UserId) + StringTable.GetString2(49250) + EscapeSqlLiteral(typeId) + StringTable.GetString2(49341);
+                        sql = StringTable.GetString2(48874) + safeUserId + StringTable.GetString2(49250) + safeTypeId + StringTable.GetString2(49341);
                     }
                 }
                 else
@@ -142,27 +144,27 @@ namespace DBUtility.WEBEditionName
                     {
                         sql = StringTable.GetString2(45567) + strPOOrderID + StringTable.GetString2(45200) + strOrderDate;
                         sql = sql + StringTable.GetString2(45219) + strMODIFIERID + StringTable.GetString2(45181) + strCREATORID;
-                        sql = sql + StringTable.GetString2(49501) + strMODIFIERID + StringTable.GetString2(41672) + EscapeSqlLiteral(UserId);
+                        sql = sql + StringTable.GetString2(49501) + strMODIFIERID + StringTable.GetString2(41672) + safeUserId;
                         sql = sql + StringTable.GetString2(45414) + WhereCondition + StringTable.GetString2(3522);
                     }
                     else if (typeId == StringTable.GetString2(28461))
                     {
                         sql = StringTable.GetString2(45567) + strPOOrderID + StringTable.GetString2(45200) + strOrderDate;
                         sql = sql + StringTable.GetString2(45219) + strMODIFIERID + StringTable.GetString2(45181) + strCREATORID;
-                        sql = sql + StringTable.GetString2(49657) + strMODIFIERID + StringTable.GetString2(41672) + EscapeSqlLiteral(UserId);
+                        sql = sql + StringTable.GetString2(49657) + strMODIFIERID + StringTable.GetString2(41672) + safeUserId;
                         sql = sql + StringTable.GetString2(45414) + WhereCondition + StringTable.GetString2(49825);
                     }
                     else if (typeId != StringTable.GetString2(28461) && typeId.Length == 5)
                     {
-                        sql = StringTable.GetString2(50025) + EscapeSqlLiteral(UserId) + StringTable.GetString2(50447) + EscapeSqlLiteral(typeId) + StringTable.GetString2(50729);
+                        sql = StringTable.GetString2(50025) + safeUserId + StringTable.GetString2(50447) + safeTypeId + StringTable.GetString2(50729);
                     }
                     else if (typeId == StringTable.GetString2(46915))
                     {
-                        sql = StringTable.GetString2(50911) + EscapeSqlLiteral(UserId) + StringTable.GetString2(47312) + EscapeSqlLiteral(typeId) + StringTable.GetString2(47403);
+                        sql = StringTable.GetString2(50911) + safeUserId + StringTable.GetString2(47312) + safeTypeId + StringTable.GetString2(47403);
                     }
                     else
                     {
-                        sql = StringTable.GetString2(50911) + EscapeSqlLiteral(UserId) + StringTable.GetString2(47312) + EscapeSqlLiteral(typeId) + StringTable.GetString2(51321);
+                        sql = StringTable.GetString2(50911) + safeUserId + StringTable.GetString2(47312) + safeTypeId + StringTable.GetString2(51321);
                     }
                 }
             }
