@@ -118,7 +118,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(string.Format(@" where 1=1 {0} ", strWhere));
             strSql.Append(@" ");
 
-            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", (object)EtypeId ?? DBNull.Value } });
+            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", EtypeId } });
 
             count = Convert.ToInt32(dt.Rows[0][0]);
 
@@ -137,7 +137,7 @@ namespace DBUtility.WEBEditionName
             strSql.Append(@"  ) t 
                where Row_number>=" + (page + 1) + " and Row_number<=" + (page + pagesize) + " order by t.CreationTime desc  ");
 
-            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", (object)EtypeId ?? DBNull.Value } });
+            dt = SQLDBManger.getDbHelper(DBName).sql_table_cm(strSql.ToString(), new DataTable(), new Dictionary<string, object> { { "@EtypeId", EtypeId } });
 
             for (int i = 0; i < dt.Rows.Count; i++)
             {
