@@ -177,7 +177,7 @@ namespace DBUtility.WEBEditionName
             //设置返回bool值
             bool result = false;
             //这是用来执行sql语句
-            var sql = string.Concat(new string[] { StringTable.GetString2(342929), uniqueid, StringTable.GetString2(3548), VirualName, StringTable.GetString2(195639) });
+            var sql = string.Concat(new string[] { StringTable.GetString2(342929), EscapeSqlValue(uniqueid), StringTable.GetString2(3548), VirualName, StringTable.GetString2(195639) });
             if (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql.ToString()) <= 0)
             {
                 return result = false;
