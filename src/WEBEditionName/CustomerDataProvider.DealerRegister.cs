@@ -273,7 +273,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = StringTable.GetString2(343538);
             }
-            var sql = string.Concat(new string[] { StringTable.GetString2(343613), upid, StringTable.GetString2(195944), Guid, StringTable.GetString2(75), VirualName });
+            var sql = string.Concat(new string[] { StringTable.GetString2(343613), EscapeSqlValue(upid), StringTable.GetString2(195944), EscapeSqlValue(Guid), StringTable.GetString2(75), VirualName });
             int result = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql);
 
             return (result <= 0 ? false : true);
