@@ -296,7 +296,7 @@ namespace DBUtility.WEBEditionName
                 VirualName = StringTable.GetString2(343538);
             }
 
-            var sql = string.Concat(StringTable.GetString2(343708), imie, StringTable.GetString2(3548), VirualName);
+            var sql = string.Concat(StringTable.GetString2(343708), EscapeSqlValue(imie), StringTable.GetString2(3548), VirualName);
 
             int result = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql);
             return (result <= 0 ? false : true);
