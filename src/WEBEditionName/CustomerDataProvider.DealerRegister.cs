@@ -319,7 +319,7 @@ namespace DBUtility.WEBEditionName
             {
                 VirualName = StringTable.GetString2(343538);
             }
-            var sql = string.Concat(new string[] { StringTable.GetString2(343817), deleted, StringTable.GetString2(195944), Guid, StringTable.GetString2(3548), VirualName });
+            var sql = string.Concat(new string[] { StringTable.GetString2(343817), EscapeSqlValue(deleted), StringTable.GetString2(195944), EscapeSqlValue(Guid), StringTable.GetString2(3548), VirualName });
             int result = SQLDBManger.getDbHelper(DbName).ExecuteSql(sql);
             return (result <= 0 ? false : true);
         }
