@@ -206,7 +206,7 @@ namespace DBUtility.WEBEditionName
             //设置返回bool值
             bool r = false;
             //这是用来执行sql语句
-            var sql = string.Concat(StringTable.GetString2(343079), EscapeSqlValue(VirualName), StringTable.GetString2(195825));
+            var sql = string.Concat(StringTable.GetString2(343079), VirualName, StringTable.GetString2(195825));
             if (SQLDBManger.getDbHelper(DbName).ExcueNoQuery(sql) <= 0)
             {
                 return r = false;
