@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
         {
             //查询语句
-            string SearchData = string.Format(@"SELECT limittype FROM  Belrator_UserLimitType WHERE sort = {0}", sort);
+            string SearchData = string.Format(@"SELECT COUNT(*) FROM  Belrator_UserLimitType WHERE sort = {0}", sort);
             //得到一共有几条数据
             count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(SearchData));
 
