@@ -25,7 +25,7 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetBelrator_UserLimitType(string sort, string DBName, ref int count, int pagesize, int page, string LimitId)
         {
             //查询语句
-            string SearchData = string.Format(@"SELECT COUNT(*) FROM  Belrator_UserLimitType WHERE sort = {0}", sort);
+            string SearchData = string.Format(@"SELECT COUNT(*) FROM  Belrator_UserLimitType WHERE sort = {0}", SqlNumber(sort));
             //得到一共有几条数据
             count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(SearchData));
 
@@ -37,7 +37,7 @@ namespace DBUtility.WEBEditionName
                                                       ) AS a
                                               WHERE   Row BETWEEN {1} AND {2}
 
-                                          ",         sort, (page + 1), (page + pagesize), LimitId);
+                                          ",         SqlNumber(sort), (page + 1), (page + pagesize), LimitId);
             return SQLDBManger.getDbHelper(DBName).Query(cmdText).Tables[0];
         }
 
