@@ -53,7 +53,7 @@ namespace DBUtility.WEBEditionName
         {
             string UpdateSql = string.Format(@"UPDATE Belrator_UserLimitType SET check_option ={0} WHERE 
                                               LimitId ={1} AND Sort={2} AND LimitType={3}
-                                        ",LimitValue,LimitId,Sort,LimitType);
+                                        ",SqlNumber(LimitValue),SqlNumber(LimitId),SqlNumber(Sort),SqlNumber(LimitType));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(UpdateSql) > 0 ? true : false;
         }
 
@@ -67,9 +67,9 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool UpdateLimitGroupSetList(string LimitValue, string LimitId, string LimitType, string DBName)
         {
-            string strWhere = LimitType.Replace(";", ",");
+            string strWhere = SqlNumberList(LimitType.Replace(";", ","));
 
-            string UpdateSql = string.Format(@" UPDATE Belrator_UserLimitType SET check_option ={0} WHERE LimitId ={1} AND LimitType in({2}) ", LimitValue, LimitId, strWhere);
+            string UpdateSql = string.Format(@" UPDATE Belrator_UserLimitType SET check_option ={0} WHERE LimitId ={1} AND LimitType in({2}) ", SqlNumber(LimitValue), SqlNumber(LimitId), strWhere);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(UpdateSql) > 0 ? true : false;
         }
 
