@@ -83,14 +83,14 @@ namespace DBUtility.WEBEditionName
         public override DataTable GetNoticeById(string noticeid, string DBName)
         {
             StringBuilder sql = new StringBuilder();
-            sql.Append(StringTable.GetString2(327332) + noticeid + StringTable.GetString2(75));
+            sql.Append(StringTable.GetString2(327332) + EscapeSql(noticeid) + StringTable.GetString2(75));
             return SQLDBManger.getDbHelper(DBName).Query(sql.ToString()).Tables[0];
         }
 
         public override int DelNotice(string noticeid, string DBName)
         {
             StringBuilder sql = new StringBuilder();
-            sql.Append(StringTable.GetString2(327439) + noticeid + StringTable.GetString2(75));
+            sql.Append(StringTable.GetString2(327439) + EscapeSql(noticeid) + StringTable.GetString2(75));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql.ToString());
         }
 
