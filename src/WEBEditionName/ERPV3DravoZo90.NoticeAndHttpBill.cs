@@ -251,7 +251,7 @@ namespace DBUtility.WEBEditionName
 
         public override bool SetPriceOrQtyOrComment(string value, string field, string tyepid, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(335493), field, value, tyepid);
+            string sql = string.Format(StringTable.GetString2(335493), SqlColumnName(field), EscapeSql(value), EscapeSql(tyepid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
