@@ -270,15 +270,15 @@ namespace DBUtility.WEBEditionName
 
                     if (ts == 30)
                     {
-                        wuqi = StringTable.GetString2(6082) + dr[StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(180122)].ToString().Trim() + StringTable.GetString2(75);
+                        wuqi = StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(180117)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(180122)].ToString().Trim()) + StringTable.GetString2(75);
                     }
                     else if (ts == 29)
                     {
-                        wuqi = StringTable.GetString2(6082) + dr[StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(75);
+                        wuqi = StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(180117)].ToString().Trim()) + StringTable.GetString2(75);
                     }
                     else if (ts == 31)
                     {
-                        wuqi = StringTable.GetString2(6082) + dr[StringTable.GetString2(180117)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(180122)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(180127)].ToString().Trim() + StringTable.GetString2(75);
+                        wuqi = StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(180117)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(180122)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(180127)].ToString().Trim()) + StringTable.GetString2(75);
                     }
                     zl = new StringBuilder();
                     zsjstr = dr[StringTable.GetString2(180132)].ToString().Trim();
@@ -289,26 +289,26 @@ namespace DBUtility.WEBEditionName
                     {
                         zl.Append(StringTable.GetString2(180569) + siqi + StringTable.GetString2(180865));
                     }
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(179025)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181005)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(180132)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181030)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181035)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181040)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181045)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181050)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181055)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181060)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181065)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181070)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(601)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(2462)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181075)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181080)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181085)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(2307)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(753)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181090)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(2327)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(181095) + dr[StringTable.GetString2(181102)].ToString().Trim() + StringTable.GetString2(5383));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(775)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181107)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181112)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(2457)].ToString().Trim() + StringTable.GetString2(3553));
-                    zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181117)].ToString().Trim() + StringTable.GetString2(13943) + dr[StringTable.GetString2(181122)].ToString().Trim() + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(179025)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181005)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(180132)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181030)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181035)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181040)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181045)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181050)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181055)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181060)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181065)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181070)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(601)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(2462)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181075)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181080)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181085)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(2307)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(753)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181090)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(2327)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(181095) + EscapeSql(dr[StringTable.GetString2(181102)].ToString().Trim()) + StringTable.GetString2(5383));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(775)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181107)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181112)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(2457)].ToString().Trim()) + StringTable.GetString2(3553));
+                    zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181117)].ToString().Trim()) + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181122)].ToString().Trim()) + StringTable.GetString2(3553));
 
                     if (string.IsNullOrEmpty(wuqi))
                     {
-                        zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181127)].ToString().Trim()
-                            + StringTable.GetString2(13943) + dr[StringTable.GetString2(181132)].ToString().Trim()
+                        zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181127)].ToString().Trim())
+                            + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181132)].ToString().Trim())
                             + StringTable.GetString2(13943) + k2.ToString()
                             + StringTable.GetString2(13943) + k3
                             + StringTable.GetString2(13943) + zgs
@@ -319,8 +319,8 @@ namespace DBUtility.WEBEditionName
                     }
                     else
                     {
-                        zl.Append(StringTable.GetString2(6082) + dr[StringTable.GetString2(181127)].ToString().Trim()
-                            + StringTable.GetString2(13943) + dr[StringTable.GetString2(181132)].ToString().Trim()
+                        zl.Append(StringTable.GetString2(6082) + EscapeSql(dr[StringTable.GetString2(181127)].ToString().Trim())
+                            + StringTable.GetString2(13943) + EscapeSql(dr[StringTable.GetString2(181132)].ToString().Trim())
                             + StringTable.GetString2(5383) + wuqi
                             + StringTable.GetString2(65804) + k2.ToString()
                             + StringTable.GetString2(13943) + k3
