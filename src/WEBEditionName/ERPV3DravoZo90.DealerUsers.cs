@@ -180,10 +180,10 @@ namespace DBUtility.WEBEditionName
                 {
                     sb = sb.Append(" insert into T_ERPV3DravoZo90User(select_login_name,select_login_stop,customerid,select_login,update_login_date,user_power,EditionID,ClientID_Invoice) select '"
                         + EscapeSql(dt.Rows[i][StringTable.GetString2(249565)].ToString()) + StringTable.GetString2(315136)
-                        + dt.Rows[i][StringTable.GetString2(315147)].ToString() + StringTable.GetString2(315166)
+                        + EscapeSql(dt.Rows[i][StringTable.GetString2(315147)].ToString()) + StringTable.GetString2(315166)
                         + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + StringTable.GetString2(315231)
-                        + dt.Rows[i][StringTable.GetString2(229287)].ToString() + StringTable.GetString2(13943)
-                        + dt.Rows[i][StringTable.GetString2(614872)].ToString() + StringTable.GetString2(315240));
+                        + EscapeSql(dt.Rows[i][StringTable.GetString2(229287)].ToString()) + StringTable.GetString2(13943)
+                        + EscapeSql(dt.Rows[i][StringTable.GetString2(614872)].ToString()) + StringTable.GetString2(315240));
                     //设置账户库应用
                     sb = sb.Append(" insert into T_ERPV3DravoZo90UserDBName(select_login_name,ERPDBName) select '"
                         + EscapeSql(dt.Rows[i][StringTable.GetString2(249565)].ToString()) + StringTable.GetString2(315382)
