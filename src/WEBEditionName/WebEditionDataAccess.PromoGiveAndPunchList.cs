@@ -414,11 +414,11 @@ namespace DBUtility.WEBEditionName
                 string[] arrName = Name.Split(',');
                 if (arrName[1].Equals("2"))
                 {
-                    mm += "SELECT '{0}' $$ FROM tb_Relationship WHERE elation='file' " + EscapeSqlValue(arrName[0]) + "$$BBB";
+                    mm += "SELECT '{0}' $$ FROM tb_Relationship WHERE elation='file' '" + EscapeSqlValue(arrName[0]) + "'$$BBB";
                 }
                 else
                 {
-                    mm += "SELECT '{0}' $$ FROM tb_Relationship WHERE elation='file' " + EscapeSqlValue(arrName[0]) + "$$﻿";
+                    mm += "SELECT '{0}' $$ FROM tb_Relationship WHERE elation='file' '" + EscapeSqlValue(arrName[0]) + "'$$﻿";
                 }
             }
             mm = mm.Remove(mm.Length - 2, 2);
