@@ -263,7 +263,7 @@ namespace DBUtility.WEBEditionName
 
         public override bool SaveAddHttpBill(string billnumberId, string httpBillName, string btypeid, string staDate, string endDate, string LoginID, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(336246), billnumberId, httpBillName, btypeid, staDate, endDate, LoginID, DateTime.Now);
+            string sql = string.Format(StringTable.GetString2(336246), billnumberId, EscapeSql(httpBillName), btypeid, staDate, endDate, LoginID, DateTime.Now);
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0)
             {
                 string detailSql = string.Format(StringTable.GetString2(336620), DateTime.Now, billnumberId);
@@ -277,7 +277,7 @@ namespace DBUtility.WEBEditionName
 
         public override bool SaveUpdateHttpBill(string billnumberId, string httpBillName, string btypeid, string staDate, string endDate, string LoginID, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(337498), billnumberId, httpBillName, btypeid, staDate, endDate, LoginID);
+            string sql = string.Format(StringTable.GetString2(337498), billnumberId, EscapeSql(httpBillName), btypeid, staDate, endDate, LoginID);
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0)
             {
                 string deleteSql = string.Format(StringTable.GetString2(337888), billnumberId);
