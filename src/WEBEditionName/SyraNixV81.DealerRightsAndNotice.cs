@@ -30,7 +30,7 @@ namespace DBUtility.WEBEditionName
             //账户授权
             if (typeId != "")
             {
-                strWhere = string.Format("where 1=1 and a.Typeid in ("+accountID + ") and id <>{0} and isa {1}",typeId, ">3");
+                strWhere = string.Format("where 1=1 and a.Typeid in ("+accountID + ") and id <>@typeId and isa {0}", ">3");
 
             }
             if (typeId == "Prevending" || typeId == "AccBalance")
@@ -47,7 +47,7 @@ namespace DBUtility.WEBEditionName
             }
             else
             {
-                strWhere = string.Format("where 1=1 and a.Typeid in (" + accountID + ") and id <>{0} and isa > 3", typeId);
+                strWhere = "where 1=1 and a.Typeid in (" + accountID + ") and id <>@typeId and isa > 3";
             }
             string IDS = StringTable.GetString2(403379);
             string CSEX = StringTable.GetString2(42495);
@@ -84,7 +84,7 @@ namespace DBUtility.WEBEditionName
                         + StringTable.GetString2(403658) + strWhere;
                 }
             }
-            return DBManager.SQLDBManger.getDbHelper(DBName).sql_table(sqlselect, dt);
+            return DBManager.SQLDBManger.getDbHelper(DBName).sql_table_cm(sqlselect, dt, new Dictionary<string, object> { { "@typeId", typeId } });
         }
         #endregion
 
