@@ -80,7 +80,7 @@ namespace DBUtility.WEBEditionName
                 {
                     sqlselect = StringTable.GetString2(51580) + CSEX + StringTable.GetString2(403435) + vstr
                         + StringTable.GetString2(403956) + IDS + StringTable.GetString2(45181) + kstr
-                        + StringTable.GetString2(768735) + IDS + StringTable.GetString2(41672) + UserId
+                        + StringTable.GetString2(768735) + IDS + StringTable.GetString2(41672) + SqlEscape(UserId)
                         + StringTable.GetString2(403658) + strWhere;
                 }
             }
