@@ -218,7 +218,7 @@ namespace DBUtility.WEBEditionName
         public override int UpdateDealerRights(string userid, string limittype, string limitvalue, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(StringTable.GetString2(324801) + limitvalue + StringTable.GetString2(37522) + userid + StringTable.GetString2(37557) + limittype + StringTable.GetString2(16329));
+            strSql.Append(StringTable.GetString2(324801) + SqlEscape(limitvalue) + StringTable.GetString2(37522) + SqlEscape(userid) + StringTable.GetString2(37557) + SqlEscape(limittype) + StringTable.GetString2(16329));
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
