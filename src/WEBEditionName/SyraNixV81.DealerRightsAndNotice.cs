@@ -186,18 +186,18 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append(string.Concat(new string[] {
-                StringTable.GetString2(323401), loginid,
-                StringTable.GetString2(323504), loginid,
-                StringTable.GetString2(323613), loginid,
-                StringTable.GetString2(323722), loginid,
+                StringTable.GetString2(323401), SqlEscape(loginid),
+                StringTable.GetString2(323504), SqlEscape(loginid),
+                StringTable.GetString2(323613), SqlEscape(loginid),
+                StringTable.GetString2(323722), SqlEscape(loginid),
                 StringTable.GetString2(323890), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                StringTable.GetString2(323927), fromid,
-                StringTable.GetString2(324018), loginid,
+                StringTable.GetString2(323927), SqlEscape(fromid),
+                StringTable.GetString2(324018), SqlEscape(loginid),
                 StringTable.GetString2(323890), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                StringTable.GetString2(324186), fromid,
-                StringTable.GetString2(324277), loginid,
+                StringTable.GetString2(324186), SqlEscape(fromid),
+                StringTable.GetString2(324277), SqlEscape(loginid),
                 StringTable.GetString2(323890), DateTime.Now.ToString(StringTable.GetString2(21939)),
-                StringTable.GetString2(324445), fromid,
+                StringTable.GetString2(324445), SqlEscape(fromid),
                 StringTable.GetString2(16329) }));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
@@ -208,7 +208,7 @@ namespace DBUtility.WEBEditionName
         public override int CopyDealerPariceRights(string loginid, string fromid, string DBName)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append(StringTable.GetString2(324536) + loginid + StringTable.GetString2(324645) + loginid + StringTable.GetString2(56688) + fromid + StringTable.GetString2(16329));
+            strSql.Append(StringTable.GetString2(324536) + SqlEscape(loginid) + StringTable.GetString2(324645) + SqlEscape(loginid) + StringTable.GetString2(56688) + SqlEscape(fromid) + StringTable.GetString2(16329));
 
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
