@@ -253,15 +253,15 @@ namespace DBUtility.WEBEditionName
             StringBuilder strSql = new StringBuilder();
             if (!string.IsNullOrEmpty(begindate) && string.IsNullOrEmpty(enddate))
             {
-                strSql.Append("where Createtime>=" + begindate + " ");
+                strSql.Append("where Createtime>='" + SqlEscape(begindate) + "' ");
             }
             else if (string.IsNullOrEmpty(begindate) && !string.IsNullOrEmpty(enddate))
             {
-                strSql.Append("where Createtime<=" + enddate + " ");
+                strSql.Append("where Createtime<='" + SqlEscape(enddate) + "' ");
             }
             else if (!string.IsNullOrEmpty(begindate) && !string.IsNullOrEmpty(enddate))
             {
-                strSql.Append("where Createtime>=" + begindate + " and Createtime<=" + enddate + " ");
+                strSql.Append("where Createtime>='" + SqlEscape(begindate) + "' and Createtime<='" + SqlEscape(enddate) + "' ");
             }
             if (!string.IsNullOrEmpty(title))
             {
