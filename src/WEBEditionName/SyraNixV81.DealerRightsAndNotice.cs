@@ -275,8 +275,8 @@ namespace DBUtility.WEBEditionName
             builder.Append(StringTable.GetString2(325888) + strSql);
             count = (int)DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).GetFirstCell(builder.ToString());
             StringBuilder strSql1 = new StringBuilder();
-            strSql1.Append(string.Format(@"Select top {0} Row_Number() OVER (ORDER BY No desc) RowNumber,[No] 编号 ,[Title] 标题  ,convert(nvarchar(10),[Begindate],111) as 起始时间  ,convert(nvarchar(10), [Enddate],111)  as 终止时间,convert(nvarchar(10), CreateTime,112) as 创建时间 
-            from [DealerLinkNotice] {2}", pagesize, page, strSql));
+            strSql1.Append(string.Format(@"select * from (Select Row_Number() OVER (ORDER BY No desc) RowNumber,[No] 编号 ,[Title] 标题  ,convert(nvarchar(10),[Begindate],111) as 起始时间  ,convert(nvarchar(10), [Enddate],111)  as 终止时间,convert(nvarchar(10), CreateTime,112) as 创建时间 
+            from [DealerLinkNotice] {2}) t where t.RowNumber>({1}-1)*{0} and t.RowNumber<={1}*{0} order by t.RowNumber", pagesize, page, strSql));
             return DBUtility.DBManager.SQLDBManger.getDbHelper(DBName).Query(strSql1.ToString()).Tables[0];
         }
         #endregion
