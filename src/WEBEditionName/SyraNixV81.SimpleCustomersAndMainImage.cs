@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Text;
 using DBUtility.DBManager;
@@ -69,30 +70,30 @@ namespace DBUtility.WEBEditionName {
         public override bool SaveUserConfiguration(string DefaultStock, string UsePriceTrack, string IfNewDataUpdate, string DefaultPriceWay, string Defaultpriceset, string UserPower, string StockStandards, string IsDefaultPrice, string DBName) {
             string strsql = "";
             if (!string.IsNullOrEmpty(DefaultStock)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(DefaultStock), GetVarName((m) => DefaultStock));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => DefaultStock));
             }
             if (!string.IsNullOrEmpty(UsePriceTrack)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(UsePriceTrack), GetVarName((m) => UsePriceTrack));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => UsePriceTrack));
             }
             if (!string.IsNullOrEmpty(IfNewDataUpdate)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(IfNewDataUpdate), GetVarName((m) => IfNewDataUpdate));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => IfNewDataUpdate));
             }
             if (!string.IsNullOrEmpty(DefaultPriceWay)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(DefaultPriceWay), GetVarName((m) => DefaultPriceWay));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => DefaultPriceWay));
             }
             if (!string.IsNullOrEmpty(Defaultpriceset)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(Defaultpriceset), GetVarName((m) => Defaultpriceset));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => Defaultpriceset));
             }
             if (!string.IsNullOrEmpty(UserPower)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(UserPower), GetVarName((m) => UserPower));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => UserPower));
             }
             if (!string.IsNullOrEmpty(StockStandards)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(StockStandards), GetVarName((m) => StockStandards));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => StockStandards));
             }
             if (!string.IsNullOrEmpty(IsDefaultPrice)) {
-                strsql += string.Format(@"UPDATE HSYS3 SET ** = {0} WHERE (SCODE='00007')", EscapeSql(IsDefaultPrice), GetVarName((m) => IsDefaultPrice));
+                strsql += string.Format(@"UPDATE HSYS3 SET {0} = @{0} WHERE (SCODE='00007') ", GetVarName((m) => IsDefaultPrice));
             }
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strsql) > 0 ? true : false;
+            return SQLDBManger.getDbHelper(DBName).ExecuteSql(strsql, new SqlParameter("@DefaultStock", DefaultStock), new SqlParameter("@UsePriceTrack", UsePriceTrack), new SqlParameter("@IfNewDataUpdate", IfNewDataUpdate), new SqlParameter("@DefaultPriceWay", DefaultPriceWay), new SqlParameter("@Defaultpriceset", Defaultpriceset), new SqlParameter("@UserPower", UserPower), new SqlParameter("@StockStandards", StockStandards), new SqlParameter("@IsDefaultPrice", IsDefaultPrice)) > 0 ? true : false;
         }
         public override string GetVarName(Expression<Func<string, string>> exp) {
             MemberExpression mem = (MemberExpression)exp.Body;

@@ -1611,6 +1611,21 @@ namespace DBUtility.Tests
             DataTable dt = TestDb.Rows(db, "select TypeId from 操作员交易时可选择的账户");
             Assert.Equal(new[] { "A1", "A1", "A2", "A2" }, TestDb.Column(dt, "TypeId").OrderBy(r => r).ToArray());
         }
+
+        [Fact]
+        public void SaveUserConfigurationSetsEachGivenSettingOfTheSettingsRowToItsCode()
+        {
+            string db = "gC_65_syrauserconfig";
+            TestDb.Run(db,
+                "create table HSYS3 (SCODE nvarchar(10), DefaultStock nvarchar(10), UsePriceTrack nvarchar(10), IfNewDataUpdate nvarchar(10), DefaultPriceWay nvarchar(10), Defaultpriceset nvarchar(10), UserPower nvarchar(10), StockStandards nvarchar(10), IsDefaultPrice nvarchar(10))",
+                "insert into HSYS3 values ('00007', '0', '0', '0', '0', '0', '0', '0', '0'), ('00008', '0', '0', '0', '0', '0', '0', '0', '0')");
+
+            Assert.True(Syra.SaveUserConfiguration("S1", "", null, "2", "", "", "", "1", db));
+
+            DataTable dt = TestDb.Rows(db, "select * from HSYS3 order by SCODE");
+            Assert.Equal(new[] { "00007", "S1", "0", "0", "2", "0", "0", "0", "1" }, dt.Rows[0].ItemArray.Select(v => v.ToString()).ToArray());
+            Assert.Equal(new[] { "00008", "0", "0", "0", "0", "0", "0", "0", "0" }, dt.Rows[1].ItemArray.Select(v => v.ToString()).ToArray());
+        }
     }
 
     /// <summary>
