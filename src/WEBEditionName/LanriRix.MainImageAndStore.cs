@@ -230,7 +230,7 @@ INSERT INTO BasicCashMemoLogoImage(WMainPhoto)" +
                                           set @begin = Convert(int,{1})
                                           DECLARE @pagesize as int
                                           set @pagesize = Convert(int,{0})
-                                        SELECT top (@pagesize-@begin) * FROM BasicEmployee AS a where a.ptype ='23' or a.ptype='22'
+                                        SELECT top (@pagesize-@begin) * FROM BasicEmployee AS a where (a.ptype ='23' or a.ptype='22')
                                         and a.ENo not in 
                                         (select top (0+@begin) e.ENo from BasicEmployee e order by {2}) order by a.plano asc", pagesize, page, QuoteSqlIdentifier(parid));
             return SQLDBManger.getDbHelper(DBName).Query(strcondition).Tables[0];
