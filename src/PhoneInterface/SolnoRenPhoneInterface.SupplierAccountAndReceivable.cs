@@ -12,6 +12,7 @@ namespace DBUtility.PhoneInterface
             base.getUserPower(DbName, UserId, ref this.PNum, ref BNum, ref this.KNum, ref this.ANum, ref this.SNum, ref this.ENum);
             DataTable dt = new DataTable();
             StringBuilder sbSql = new StringBuilder();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             string PIDs = "";
             string BIDs = "";
             string KIDs = "";
@@ -22,8 +23,9 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                PIDs = string.Concat(" m.fzrid not in ", UserId, " ");
-                BIDs = string.Concat(" m.BTypeID in ", UserId, " ");
+                PIDs = " m.fzrid not in (@UserId) ";
+                BIDs = " m.BTypeID in (@UserId) ";
+                parameters["UserId"] = UserId;
             }
             string typeids = "";
             STypeID_ = STypeID_.Replace("'", "''");
@@ -78,7 +80,7 @@ namespace DBUtility.PhoneInterface
             sbSql.Append(") group by m.BTypeID,m.fzrid ");
             sbSql.Append(string.Concat(" having 1=1 ", KIDs));
             string Strsql = sbSql.ToString();
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(Strsql.ToString(), dt);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(Strsql.ToString(), dt, parameters);
         }
 
         public override DataTable GetReceivableListfz(string DbName, string STypeID_, string starttime, string endtime, string BTypeID_, ref DataTable dtTotal)
@@ -141,6 +143,7 @@ namespace DBUtility.PhoneInterface
             base.getUserPower(DbName, UserId, ref PNum, ref BNum, ref this.KNum, ref this.ANum, ref this.SNum, ref ENum);
             DataTable dt = new DataTable();
             StringBuilder sbSql = new StringBuilder();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             string NIDs = "";
             string PIDs = "";
             string BIDs = "";
@@ -153,7 +156,8 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                PIDs = string.Concat("s.PosID in ", UserId, " ");
+                PIDs = "s.PosID in (@UserId) ";
+                parameters["UserId"] = UserId;
                 SIDs = " and s.SortID>0 ";
             }
             if (BNum == "1000")
@@ -163,7 +167,8 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                BIDs = string.Concat(" and m.KindID in ", UserId, " ");
+                BIDs = " and m.KindID in (@UserId) ";
+                parameters["UserId"] = UserId;
                 KIDs = " and b.ItemID>0 ";
             }
             sbSql.Append("select * ");
@@ -184,7 +189,7 @@ namespace DBUtility.PhoneInterface
             sbSql.Append("	group by m.billnumber,p.Number,p.FullName,p.Specification,e.SecCoefficient,e.beforprice,e.Amount,b.Number,b.FullName,k.Name,org.FullName,p.ext2,m.boxDate,p.VipColor,p.Barcode ");
             sbSql.Append(string.Concat(")m where m.[数量]>0 ", NIDs));
             string Strsql = sbSql.ToString();
-            dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(Strsql.ToString(), dt);
+            dt = DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(Strsql.ToString(), dt, parameters);
             return dt;
         }
     }

@@ -374,6 +374,24 @@ namespace DBUtility.Tests
             Assert.True(edition.ifztExists("pb_ifzt", "9999", "V1"));
             Assert.False(edition.ifztExists("pb_ifzt", "9999", "V2"));
         }
+
+        [Fact]
+        public void GetBTypeAPTotalLinerReportGivesAUserWithoutFullRightsTheLinesOfHisId()
+        {
+            TestDb.RightsTables("pb_liner_user");
+            TestDb.Run("pb_liner_user",
+                "create table View_GatheringDetail (rpAmount decimal(18,2), rpBTypeID varchar(10), fzrid varchar(10), rpDate varchar(20))",
+                "create table View_ARInvoiceentry (TotalAmount decimal(18,2), BTypeID varchar(10), STypeID varchar(10), boxDate varchar(20))",
+                "create table t_Organization (ItemID varchar(10), FullName nvarchar(20), Number varchar(10))",
+                "create table t_StaffGroup (ItemID varchar(10), FullName nvarchar(20))",
+                "insert into View_GatheringDetail values (100, '7', '0', '2024-05-02'), (50, '8', '0', '2024-05-02')",
+                "insert into View_ARInvoiceentry values (300, '7', '', '2024-05-03')",
+                "insert into t_Organization values ('7', N'城南超市', 'C7')");
+
+            DataTable rows = PhoneEditionSetup.Edition("SolnoRenPhoneInterface").GetBTypeAPTotalLinerReport("pb_liner_user", "", "1001", 0, "7", "");
+
+            Assert.Equal(new[] { "C7" }, PhoneEditionSetup.Column(rows, "客户编码"));
+        }
     }
 
     [Collection("Database")]
