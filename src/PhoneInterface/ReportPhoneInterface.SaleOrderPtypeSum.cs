@@ -12,6 +12,7 @@ namespace DBUtility.PhoneInterface
         public override System.Data.DataTable GetSaleOrderPTypeSumReport(string DbName, string LoginID, string BeginDate, string EndDate, string JHBeginDate, string JHEndDate, string STypeID_, string KTypeID_, string BTypeID_, string ETypeID_, string PTypeID_, int CountNub, int NotZreo, int j)
         {
             getUserPower(DbName, LoginID, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
+            LoginID = SqlText(LoginID);
             PTypeID_ = SqlText(PTypeID_);
             System.Data.DataTable dt = new System.Data.DataTable();
             Dictionary<string, object> parameters = new Dictionary<string, object>();
