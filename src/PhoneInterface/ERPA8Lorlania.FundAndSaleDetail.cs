@@ -115,6 +115,7 @@ namespace DBUtility.PhoneInterface
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
             DataTable tempdt = new DataTable();
             StringBuilder sb = new StringBuilder();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
             string Where_SearchUserID = string.Empty;
 
             string Where_SearchPTypeID = "";
@@ -240,7 +241,7 @@ namespace DBUtility.PhoneInterface
             sb.Append("WHERE convert(varchar(10),A.Vchdate,120)  between '" + SqlEscape(BeginDate) + "'  AND '" + SqlEscape(EndDate) + "' ");
             sb.Append("" + Where_SearchUserID + " ");
             if (!ETypeID.Trim().Equals(""))
-                sb.Append("AND ET.Num IN " + ETypeID + " ");
+                sb.Append("AND ET.Num IN (" + BuildInList(ETypeID.Trim().Trim('(', ')'), "ETypeID", parameters) + ") ");
             sb.Append("" + Where_SearchPTypeID + Where_STypeID + " ");
             sb.Append("" + sWhere_DTypeID + ") be ");
             sb.Append(" LEFT OUTER JOIN ( ");
@@ -250,7 +251,7 @@ namespace DBUtility.PhoneInterface
             sb.Append(" LEFT OUTER JOIN ( ");
             sb.Append("      SELECT SUM(ATypeAmount) AS ATypeAmount,BillNumberID,ATypeID FROM PubCashFlow WITH(NOLOCK) GROUP BY BillNumberID,ATypeID ");
             sb.Append(" ) C ON be.BillNumberID = C.BillNumberID ");
-            tempdt = DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), tempdt);
+            tempdt = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sb.ToString(), tempdt, parameters);
             return tempdt;
         }
         #endregion
