@@ -244,11 +244,11 @@ namespace DBUtility.PhoneInterface
             strSql.Append(string.Concat(columnParts));
             object[] fromParts = new object[] { 
                 "from [t_ProductBill] as f,[t_ConversionReceipts] as b,[t_ConversionPayment] as c,[s_Users] as m where b.ID = c.ID and c.SupplierID=f.ParentCode and ifnull(f.Modifier,'admin')=m.[LoginName] and b.IsDelete=0 and ", 
-                BTypeID_, "=(case when b.BillType in('3301','3302','3304','3307','3308','3311') then '3351' else b.BillType end) and b.BranchNumber like '%", str,
+                "@BTypeID=(case when b.BillType in('3301','3302','3304','3307','3308','3311') then '3351' else b.BillType end) and b.BranchNumber like '%", str,
                 "%'", stateFilter, " and (c.Balance>0 or f.Number-f.BackNumber>0) and b.isretailsales=0"
              };
             strSql.Append(string.Concat(fromParts));
-            dt = SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), dt);
+            dt = SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql.ToString(), dt, new Dictionary<string, object> { { "@BTypeID", BTypeID_ } });
             return dt;
         }
 
