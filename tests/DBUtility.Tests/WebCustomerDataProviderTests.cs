@@ -774,6 +774,23 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void GetBelratorUserLimitTypeCountsTheTypesOfTheLogin()
+        {
+            string db = "ga_limittypecount";
+            TestDb.Run(db,
+                "create table Belrator_UserLimitType (LimitId int, LimitType int, Sort int, check_option int)",
+                "insert into Belrator_UserLimitType values (5, 7, 1, 0)",
+                "insert into Belrator_UserLimitType values (5, 8, 1, 0)",
+                "insert into Belrator_UserLimitType values (5, 7, 2, 0)");
+            int count = 0;
+
+            DataTable types = WebCustomerDataEditions.Edition("CustomerDataProvider").GetBelrator_UserLimitType("1", db, ref count, 10, 0, "");
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "7", "8" }, TestDb.Column(types, "LimitType"));
+        }
+
+        [Fact]
         public void AddFastSetRightsGroupTakesOnlyNumbers()
         {
             BaseWEBEditionName edition = WebCustomerDataEditions.Edition("CustomerDataProvider");
@@ -1243,35 +1260,6 @@ namespace DBUtility.Tests
 
             Assert.Equal(new[] { "u1" }, TestDb.Column(list, "user_id"));
             Assert.Equal(new[] { "0" }, TestDb.Column(list, "band_rest"));
-        }
-    }
-
-    /// <summary>
-    /// CustomerDataProvider's limit types: the count of a login's types, a login id that is a code.
-    /// </summary>
-    [Collection("Database")]
-    public class CustomerDataProviderLimitTypeFaults
-    {
-        private static BaseWEBEditionName Provider
-        {
-            get { return WebCustomerDataEditions.Edition("CustomerDataProvider"); }
-        }
-
-        [Fact]
-        public void GetBelratorUserLimitTypeCountsTheTypesOfTheLogin()
-        {
-            string db = "ga_limittypecount";
-            TestDb.Run(db,
-                "create table Belrator_UserLimitType (LimitId int, LimitType int, Sort int, check_option int)",
-                "insert into Belrator_UserLimitType values (5, 7, 1, 0)",
-                "insert into Belrator_UserLimitType values (5, 8, 1, 0)",
-                "insert into Belrator_UserLimitType values (5, 7, 2, 0)");
-            int count = 0;
-
-            DataTable types = Provider.GetBelrator_UserLimitType("1", db, ref count, 10, 0, "");
-
-            Assert.Equal(2, count);
-            Assert.Equal(new[] { "7", "8" }, TestDb.Column(types, "LimitType"));
         }
     }
 }
