@@ -113,7 +113,7 @@ namespace DBUtility.WEBEditionName
 
         public override bool delHttpBill(string billid, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(329288), billid);
+            string sql = string.Format(StringTable.GetString2(329288), EscapeSql(billid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
