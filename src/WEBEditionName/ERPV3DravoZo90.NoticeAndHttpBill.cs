@@ -263,10 +263,10 @@ namespace DBUtility.WEBEditionName
 
         public override bool SaveAddHttpBill(string billnumberId, string httpBillName, string btypeid, string staDate, string endDate, string LoginID, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(336246), billnumberId, EscapeSql(httpBillName), btypeid, staDate, endDate, LoginID, DateTime.Now);
+            string sql = string.Format(StringTable.GetString2(336246), EscapeSql(billnumberId), EscapeSql(httpBillName), EscapeSql(btypeid), EscapeSql(staDate), EscapeSql(endDate), EscapeSql(LoginID), DateTime.Now);
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0)
             {
-                string detailSql = string.Format(StringTable.GetString2(336620), DateTime.Now, billnumberId);
+                string detailSql = string.Format(StringTable.GetString2(336620), DateTime.Now, EscapeSql(billnumberId));
                 if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(detailSql) > 0)
                 {
                     return ClearHttpPromoPtype(DBName);
@@ -277,12 +277,12 @@ namespace DBUtility.WEBEditionName
 
         public override bool SaveUpdateHttpBill(string billnumberId, string httpBillName, string btypeid, string staDate, string endDate, string LoginID, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(337498), billnumberId, EscapeSql(httpBillName), btypeid, staDate, endDate, LoginID);
+            string sql = string.Format(StringTable.GetString2(337498), EscapeSql(billnumberId), EscapeSql(httpBillName), EscapeSql(btypeid), EscapeSql(staDate), EscapeSql(endDate), EscapeSql(LoginID));
             if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0)
             {
-                string deleteSql = string.Format(StringTable.GetString2(337888), billnumberId);
+                string deleteSql = string.Format(StringTable.GetString2(337888), EscapeSql(billnumberId));
                 SQLDBManger.getDbHelper(DBName).ExcueNoQuery(deleteSql);
-                string detailSql = string.Format(StringTable.GetString2(336620), DateTime.Now, billnumberId);
+                string detailSql = string.Format(StringTable.GetString2(336620), DateTime.Now, EscapeSql(billnumberId));
                 if (SQLDBManger.getDbHelper(DBName).ExcueNoQuery(detailSql) > 0)
                 {
                     return ClearHttpPromoPtype(DBName);
