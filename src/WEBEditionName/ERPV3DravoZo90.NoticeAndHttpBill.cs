@@ -315,21 +315,21 @@ namespace DBUtility.WEBEditionName
             string where = string.Empty;
             if (!string.IsNullOrEmpty(staDate))
             {
-                where = where + StringTable.GetString2(617581) + staDate + StringTable.GetString2(3548);
+                where = where + StringTable.GetString2(617581) + EscapeSql(staDate) + StringTable.GetString2(3548);
             }
             if (!string.IsNullOrEmpty(endDate))
             {
-                where = where + StringTable.GetString2(339518) + endDate + StringTable.GetString2(3548);
+                where = where + StringTable.GetString2(339518) + EscapeSql(endDate) + StringTable.GetString2(3548);
             }
             if (!string.IsNullOrEmpty(btypeid))
             {
-                where = where + StringTable.GetString2(339607) + btypeid + StringTable.GetString2(3548);
+                where = where + StringTable.GetString2(339607) + EscapeSql(btypeid) + StringTable.GetString2(3548);
             }
             else
             {
                 return false;
             }
-            string sql = string.Format(StringTable.GetString2(617668), billNid, where, staDate);
+            string sql = string.Format(StringTable.GetString2(617668), EscapeSql(billNid), where, EscapeSql(staDate));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
