@@ -122,15 +122,15 @@ namespace DBUtility.WEBEditionName
             string where = string.Empty;
             if (!string.IsNullOrEmpty(btypeid))
             {
-                where += string.Format(StringTable.GetString2(329648), btypeid);
+                where += string.Format(StringTable.GetString2(329648), EscapeSql(btypeid));
             }
             if (!string.IsNullOrEmpty(date))
             {
-                where += string.Format(StringTable.GetString2(329687), date);
+                where += string.Format(StringTable.GetString2(329687), EscapeSql(date));
             }
             if (!string.IsNullOrEmpty(endate))
             {
-                where += string.Format(StringTable.GetString2(329766), endate);
+                where += string.Format(StringTable.GetString2(329766), EscapeSql(endate));
             }
             string sql = string.Format(StringTable.GetString2(329843), page + 1, page + pageSize, where);
             string countSql = string.Format(StringTable.GetString2(331269), where);
