@@ -96,7 +96,7 @@ namespace DBUtility.WEBEditionName
 
         public override DataTable GetInOutImg(string loginID, string aQDate, string aFlag, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(614891), loginID, aFlag, aQDate);
+            string sql = string.Format(StringTable.GetString2(614891), EscapeSql(loginID), EscapeSql(aFlag), EscapeSql(aQDate));
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
