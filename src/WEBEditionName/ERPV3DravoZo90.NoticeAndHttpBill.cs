@@ -151,11 +151,11 @@ namespace DBUtility.WEBEditionName
                 }
                 else if (o == 0)
                 {
-                    filter += string.Format(StringTable.GetString2(252350), id);
+                    filter += string.Format(StringTable.GetString2(252350), EscapeSql(id));
                 }
                 else
                 {
-                    filter += string.Format(StringTable.GetString2(252427), id);
+                    filter += string.Format(StringTable.GetString2(252427), EscapeSql(id));
                 }
             }
             string sql = string.Format(StringTable.GetString2(331415), filter);
@@ -164,7 +164,7 @@ namespace DBUtility.WEBEditionName
             {
                 foreach (DataRow row in table.Rows)
                 {
-                    string insert = string.Format(StringTable.GetString2(331484), billNid, row[StringTable.GetString2(29300)], DateTime.Now, CreateNewID());
+                    string insert = string.Format(StringTable.GetString2(331484), EscapeSql(billNid), row[StringTable.GetString2(29300)], DateTime.Now, CreateNewID());
                     SQLDBManger.getDbHelper(DBName).ExcueNoQuery(insert);
                 }
             }
@@ -208,14 +208,14 @@ namespace DBUtility.WEBEditionName
                     }
                     else if (o == 0)
                     {
-                        filter += string.Format(StringTable.GetString2(252350), id);
+                        filter += string.Format(StringTable.GetString2(252350), EscapeSql(id));
                     }
                     else
                     {
-                        filter += string.Format(StringTable.GetString2(252427), id);
+                        filter += string.Format(StringTable.GetString2(252427), EscapeSql(id));
                     }
                 }
-                string select = string.Format(StringTable.GetString2(333415), filter, billNid);
+                string select = string.Format(StringTable.GetString2(333415), filter, EscapeSql(billNid));
                 string sql = string.Format(StringTable.GetString2(333669), select);
                 SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql);
                 return true;
@@ -237,15 +237,15 @@ namespace DBUtility.WEBEditionName
                 }
             }
             CreateHttpPromoPtype(DBName);
-            string sql = string.Format(StringTable.GetString2(333847), page + 1, page + pagesize, billNid);
-            string countSql = string.Format(StringTable.GetString2(334767), billNid);
+            string sql = string.Format(StringTable.GetString2(333847), page + 1, page + pagesize, EscapeSql(billNid));
+            string countSql = string.Format(StringTable.GetString2(334767), EscapeSql(billNid));
             count = (int)SQLDBManger.getDbHelper(DBName).GetFirstCell(countSql);
             return SQLDBManger.getDbHelper(DBName).Query(sql).Tables[0];
         }
 
         public override bool SethttpPricQty(string price, string qty, string billNid, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(335343), qty, price, billNid);
+            string sql = string.Format(StringTable.GetString2(335343), EscapeSql(qty), EscapeSql(price), EscapeSql(billNid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
@@ -257,7 +257,7 @@ namespace DBUtility.WEBEditionName
 
         public override bool BoolHttpBillBtype(string billnumberId, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(335604), billnumberId);
+            string sql = string.Format(StringTable.GetString2(335604), EscapeSql(billnumberId));
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(sql)) > 0;
         }
 
@@ -294,13 +294,13 @@ namespace DBUtility.WEBEditionName
         public override bool SavePromoHttpPtpype(string billNid, string DBName)
         {
             CreateHttpPromoPtype(DBName);
-            string sql = string.Format(StringTable.GetString2(616631), billNid);
+            string sql = string.Format(StringTable.GetString2(616631), EscapeSql(billNid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
         public override bool DelHttpPtype(string typeid, string billnid, string DBName)
         {
-            string sql = string.Format(StringTable.GetString2(338947), billnid, typeid);
+            string sql = string.Format(StringTable.GetString2(338947), EscapeSql(billnid), EscapeSql(typeid));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(sql) > 0;
         }
 
