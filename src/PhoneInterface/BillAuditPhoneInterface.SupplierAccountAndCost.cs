@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Text;
 
@@ -18,7 +19,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                pwStr = pwStr + @" and a.PTypeID in (select TypeID from t_Base_TypeList where TypeNumber like '%' + (select TypeNumber  from t_Base_TypeList where State = 0 and (TypeID in (SELECT [PTypeId] FROM [dbo].[t_Power_Product] where [UserId]='" + UserId + "')) and TypeLevel = '1' and TypeName = '未分类' and TypeType = '2' ) + '%')";
+                pwStr = pwStr + @" and a.PTypeID in (select TypeID from t_Base_TypeList where TypeNumber like '%' + (select TypeNumber  from t_Base_TypeList where State = 0 and (TypeID in (SELECT [PTypeId] FROM [dbo].[t_Power_Product] where [UserId]=@UserId)) and TypeLevel = '1' and TypeName = '未分类' and TypeType = '2' ) + '%')";
             }
             if (BNum.Equals("1"))
             {
@@ -26,7 +27,7 @@ namespace DBUtility.PhoneInterface
             }
             else
             {
-                pwStr = pwStr + @" and a.BTypeID in (select TypeID from t_Base_TypeList where TypeNumber like '%' + (select TypeNumber  from t_Base_TypeList where State = 0 and (TypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]='" + UserId + "')) and TypeLevel = '1' and TypeName = '未分类' and TypeType = '1' ) + '%')";
+                pwStr = pwStr + @" and a.BTypeID in (select TypeID from t_Base_TypeList where TypeNumber like '%' + (select TypeNumber  from t_Base_TypeList where State = 0 and (TypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]=@UserId)) and TypeLevel = '1' and TypeName = '未分类' and TypeType = '1' ) + '%')";
             }
             sb.Append(" Select PTypeID");
             sb.Append(" , BTypeID");
@@ -62,12 +63,12 @@ namespace DBUtility.PhoneInterface
             sb.Append(" left join dbo.t_Ic_HisPrice c on A.PTypeID=c.PTypeID and a.KTypeID=c.KTypeID ");
             sb.Append(" Where 1=1");
             sb.Append(pwStr);
-            sb.Append(" and a.HappenDate >= '" + BeginDate + "' and a.HappenDate <= '" + EndDate + "'");
-            sb.Append(" and a.PTypeID in (" + PTypeID_ + ") and a.BTypeID in (" + BTypeID_ + ") and  KTypeID in( " + KTypeID_ + ") and ETypeID in (" + ETypeID + ")");
+            sb.Append(" and a.HappenDate >= @BeginDate and a.HappenDate <= @EndDate");
+            sb.Append(" and a.PTypeID in (" + SqlInList(PTypeID_) + ") and a.BTypeID in (" + SqlInList(BTypeID_) + ") and  KTypeID in( " + SqlInList(KTypeID_) + ") and ETypeID in (" + SqlInList(ETypeID) + ")");
             sb.Append(" )T");
             sb.Append(" where 1 = 1");
             sb.Append(" group by T.PTypeID,T.BTypeID,T.KTypeID");
-            BoList = DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), BoList);
+            BoList = DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sb.ToString(), BoList, new Dictionary<string, object> { { "@UserId", UserId }, { "@BeginDate", BeginDate }, { "@EndDate", EndDate } });
             return BoList;
 
         }
