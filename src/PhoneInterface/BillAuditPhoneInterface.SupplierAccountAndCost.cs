@@ -142,7 +142,7 @@ namespace DBUtility.PhoneInterface
             else
             {
                 pwStr = " AND A.ATypeID >= 0 ";
-                pwStrp = @" AND A.ATypeID in (SELECT [ATypeId] FROM [dbo].[t_Power_AType] where [UserId]='" + UserID + "')";
+                pwStrp = @" AND A.ATypeID in (SELECT [ATypeId] FROM [dbo].[t_Power_AType] where [UserId]=@UserId)";
             }
             strSql.Append(" SELECT A.HappenDate");
             strSql.Append(" ,c.HisPurPrice*ISNULL(A.qty,0) as PurPrice");
@@ -159,12 +159,12 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" left join dbo.t_Base_Product B on a.ptypeid=B.TypeID ");
             strSql.Append(" Where 1=1" + pwStr);
             strSql.Append(" and ATypeID>=0 " + pwStrp);
-            strSql.Append(" and HappenDate >= '" + BeginDate + "'");
-            strSql.Append(" and HappenDate <= '" + EndDate + "'");
-            strSql.Append(" and ATypeID in (" + ATypeID_ + ")");
+            strSql.Append(" and HappenDate >= @BeginDate");
+            strSql.Append(" and HappenDate <= @EndDate");
+            strSql.Append(" and ATypeID in (" + SqlInList(ATypeID_) + ")");
             strSql.Append(" order by A.HappenDate");
             DataTable BoList = new System.Data.DataTable();
-            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), BoList);
+            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql.ToString(), BoList, new Dictionary<string, object> { { "@UserId", UserID }, { "@BeginDate", BeginDate }, { "@EndDate", EndDate } });
 
         }
         public override System.Data.DataTable GetCostReport(string DbName, string STypeid, string StartTime, string EndTime, string Etypeid_, string ATypeID_, string loginid, string ANum)
