@@ -79,6 +79,7 @@ namespace DBUtility.PhoneInterface
                 StringBuilder sb = new StringBuilder();
                 string pwStr = "";
                 string pwStrp = "";
+                BTypeID_ = SqlInList(BTypeID_);
                 if (UserId.Equals("A1"))
                 {
                     pwStr = " and b.BTypeID>0 ";
@@ -93,8 +94,8 @@ namespace DBUtility.PhoneInterface
                     }
                     else
                     {
-                        pwStr = @" and b.BTypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]='" + UserId + "')";
-                        pwStrp = @" and BTypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]='" + UserId + "')";
+                        pwStr = @" and b.BTypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]=@UserId)";
+                        pwStrp = @" and BTypeID in (SELECT [BTypeId] FROM [dbo].[t_Power_Supp] where [UserId]=@UserId)";
                     }
                 }
                 sb.Append(" Select ");
@@ -121,7 +122,7 @@ namespace DBUtility.PhoneInterface
                 sb.Append(" and b.BTypeID in (" + BTypeID_ + ") and b.HappenDate >= dateadd(day,-" + j + ",getdate()) Group by b.BTypeID )t left join (select BTypeId,count(1) cnt from (select distinct VchCode,BTypeId from dbo.t_Ck_Sale Where 1=1" + pwStrp + " and HappenDate <= getdate()");
                 sb.Append(" and BTypeID in (" + BTypeID_ + ") and HappenDate >= dateadd(day,-" + j + ",getdate()))aa group by BTypeId)cc on t.BTypeID = cc.BTypeId");
                 sb.Append(" left join dbo.t_Com_Company Company on t.BTypeId = Company.TypeId where t.BTypeID in (" + BTypeID_ + ") or Company.TypeId in (" + BTypeID_ + ")");
-            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), BoList);
+            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sb.ToString(), BoList, new Dictionary<string, object> { { "@UserId", UserId } });
         }
         public override System.Data.DataTable GetATypeTotalDetailList(string DbName, string BeginDate, string EndDate, string STypeID_, string ATypeID_, string UserID, ref System.Data.DataTable dtTotal)
         {
