@@ -188,7 +188,7 @@ namespace DBUtility.PhoneInterface
             {
 
                 pwStr = " AND ATypeID >= 0 ";
-                pwStrp = @" AND ATypeID in (SELECT [ATypeId] FROM [dbo].[t_Power_AType] where [UserId]='" + loginid + "')";
+                pwStrp = @" AND ATypeID in (SELECT [ATypeId] FROM [dbo].[t_Power_AType] where [UserId]=@UserId)";
             }
 
             if (ATypeID_ == "") { ATypeID_ = " And ETypeID<>0"; }
@@ -203,7 +203,7 @@ namespace DBUtility.PhoneInterface
             strSql.Append(" Where 1=1" + pwStr + " and A.ATypeID>=0 " + ATypeID_ + " " + pwStrp);
             strSql.Append(" and A.HappenDate in (select HappenDate from dbo.t_Ck_Sale where 1=1" + ATypeID_ + ") and A.VchCode in (select VchCode from dbo.t_Ck_Sale where 1=1" + ATypeID_ + ") group by A.HappenDate");
             DataTable BoList = new System.Data.DataTable();
-            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(strSql.ToString(), BoList);
+            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(strSql.ToString(), BoList, new Dictionary<string, object> { { "@UserId", loginid } });
         }
         public override System.Data.DataTable GetGoodsNumber(string DbName, string KTypeid, string PTypeid)
         {

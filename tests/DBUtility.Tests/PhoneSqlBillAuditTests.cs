@@ -664,6 +664,23 @@ namespace DBUtility.Tests
             Assert.Equal("V1", Assert.Single(dt.Rows.Cast<DataRow>())["VchCode"]);
         }
 
+        [Fact]
+        public void GetCostReportTakesAUserWhoseIdHasAnApostrophe()
+        {
+            TestDb.RightsTables("pa_cost_quote");
+            TestDb.Run("pa_cost_quote",
+                "create table t_Ck_Sale (HappenDate datetime, KTypeID int, ATypeID int, ETypeID int, [Total] decimal(18,2), Rebate decimal(18,2), CostTax decimal(18,2), VchCode nvarchar(10))",
+                "create table t_Power_AType (ATypeId int, UserId nvarchar(10))",
+                "insert into t_Power_AType values (1, 'O''Neil')",
+                "insert into t_Ck_Sale values ('2024-05-06', 2, 1, 3, 50, 5, 5, 'V1')",
+                "insert into t_Ck_Sale values ('2024-05-06', 2, 2, 3, 99, 0, 0, 'V2')");
+            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
+
+            DataTable dt = phone.GetCostReport("pa_cost_quote", "", "2024-05-01", "2024-05-31", "", "", "O'Neil", "");
+
+            Assert.Equal(40m, Convert.ToDecimal(Assert.Single(dt.Rows.Cast<DataRow>())["LSCash"]));
+        }
+
         // P21 purchasing
         [Fact]
         public void GetProcurementSupplierStatSumsTheCheckedPurchaseBills()
