@@ -212,18 +212,18 @@ namespace DBUtility.PhoneInterface
             StringBuilder sb = new StringBuilder();
             if (PTypeid.ToString().Trim() != "")
             {
-                where = where + " and a.PTypeID in (" + PTypeid + ")";
+                where = where + " and a.PTypeID in (" + SqlInList(PTypeid) + ")";
             }
             if (KTypeid.ToString().Trim() != "")
             {
-                where = where + " and a.KTypeID=" + KTypeid + "";
+                where = where + " and a.KTypeID=@KTypeID";
             }
             sb.Append(" select sum(( CASE c.InvalidDate WHEN '' THEN '2010-01-01' ELSE Convert(varchar(20),dateadd(day, cast(c.InvalidDate as int), IsDate))END) - getdate()) as ValidDateNumber");
             sb.Append(" ,sum( CASE when ((( CASE c.InvalidDate WHEN '' THEN '2010-01-01' ELSE Convert(varchar(20),dateadd(day, cast(c.InvalidDate as int), IsDate))END) - getdate())<30 and (( CASE c.InvalidDate WHEN '' THEN '2010-01-01' ELSE Convert(varchar(20),dateadd(day, cast(c.InvalidDate as int), IsDate))END) - getdate())>0) THEN Quantity else 0 end ) as Goodsnumber from dbo.t_Ic_Batch a  ");
             sb.Append(" left join dbo.t_Base_Product c on a.PTypeID = c.TypeID");
             sb.Append(" left join [dbo].[t_Power_Product] PowerProduct on c.TypeId = PowerProduct.PTypeId");
             sb.Append(" where 1=1"+where);
-            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table(sb.ToString(), dt);
+            return DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(sb.ToString(), dt, new Dictionary<string, object> { { "@KTypeID", KTypeid } });
 
         }
 
