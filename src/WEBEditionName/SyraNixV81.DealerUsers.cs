@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using DBUtility.DBManager;
 using System.Data;
+using System.Data.SqlClient;
 
 namespace DBUtility.WEBEditionName
 {    
@@ -59,10 +60,10 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder str = new StringBuilder();
             str.Append("insert into ptype(ID,FULLNAME,PRANK,PID,PATH,CDATE,STATUS,COMMENT,NUMBER)");
-            str.Append("select " + id + ",'" + EscapeSqlLiteral(name) + "', 1, 1, -100,CURDATE(),1,'" + EscapeSqlLiteral(name) + "','0'");
-            str.Append("from DUAL where not exists(SELECT ID FROM ptype WHERE ID=" + id + ");");
-            str.Append("update ptype set fullname='" + EscapeSqlLiteral(name) + "' where id=" + id + ";");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            str.Append("select @id,'" + EscapeSqlLiteral(name) + "', 1, 1, -100,CURDATE(),1,'" + EscapeSqlLiteral(name) + "','0'");
+            str.Append("from DUAL where not exists(SELECT ID FROM ptype WHERE ID=@id);");
+            str.Append("update ptype set fullname='" + EscapeSqlLiteral(name) + "' where id=@id;");
+            return SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@id", id));
         }
 
         public override int SetDealerProducer(string btypeid, string fullname, string DBName)
