@@ -70,8 +70,8 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder str = new StringBuilder();
             str.Append("insert into btype (id,fullname,prank,pid,path,cdate,status,customertype) ");
-            str.Append("select " + btypeid + ",'" + EscapeSqlLiteral(fullname) + "',1,1,-100,now(),1,1 from dual ");
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            str.Append("select @btypeid,'" + EscapeSqlLiteral(fullname) + "',1,1,-100,now(),1,1 from dual ");
+            return SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@btypeid", btypeid));
         }
 
         public override int UpdateDealerUserRights(string LoginName, string empid, string empname, string salid, string salname, string clientid, string clientname, string password, string comment, string DBName)
