@@ -77,8 +77,8 @@ namespace DBUtility.WEBEditionName
         public override int UpdateDealerUserRights(string LoginName, string empid, string empname, string salid, string salname, string clientid, string clientname, string password, string comment, string DBName)
         {
             StringBuilder str = new StringBuilder();
-            str.Append(string.Format("update userstable set clientname='{0}',clientid={1},empname='{2}',empid={3},salname='{4}',salid={5},pass='{6}',comment='{7}' where  loginname='{8}';", EscapeSqlLiteral(clientname), clientid, EscapeSqlLiteral(empname), empid, EscapeSqlLiteral(salname), salid, EscapeSqlLiteral(password), EscapeSqlLiteral(comment), EscapeSqlLiteral(LoginName)));
-            return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(str.ToString());
+            str.Append(string.Format("update userstable set clientname='{0}',clientid=@clientid,empname='{1}',empid=@empid,salname='{2}',salid=@salid,pass='{3}',comment='{4}' where  loginname='{5}';", EscapeSqlLiteral(clientname), EscapeSqlLiteral(empname), EscapeSqlLiteral(salname), EscapeSqlLiteral(password), EscapeSqlLiteral(comment), EscapeSqlLiteral(LoginName)));
+            return SQLDBManger.getDbHelper(DBName).ExecuteSql(str.ToString(), new SqlParameter("@clientid", clientid), new SqlParameter("@empid", empid), new SqlParameter("@salid", salid));
         }
 
         public override DataTable GetRightsTableLists(string SetUserTypeID, string parid, string DBName)
