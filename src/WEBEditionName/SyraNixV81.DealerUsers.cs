@@ -93,7 +93,7 @@ namespace DBUtility.WEBEditionName
             }
             if (SetUserTypeID.Trim() != "")
             {
-                strwhere.Append(string.Format(" and bt.pid in({0}) ", SetUserTypeID));
+                strwhere.Append(string.Format(" and bt.pid in({0}) ", ToSqlInList(SetUserTypeID)));
                 str.Append("select DISTINCT b.id,b.fullname,b.prank,b.standard,bt.fullname ptype,b.markettotalsell note from btype b left join ptype bt on bt.id=b.pid ");
                 str.Append("where 1=1 and b.status='1' " + strwhere + agwhere + "");
             }
