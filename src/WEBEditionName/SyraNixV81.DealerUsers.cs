@@ -114,9 +114,9 @@ namespace DBUtility.WEBEditionName
             string strCplj = "";
             string strOnBoard = "";
 
-            if (parid != "" || parid == null)
+            if (!string.IsNullOrEmpty(parid))
             {
-                strUserCp = string.Format(" and bt.pid in({0}) ", parid);
+                strUserCp = string.Format(" and bt.pid in({0}) ", ToSqlInList(parid));
             }
             if (parid == "" || parid == null)
             {
