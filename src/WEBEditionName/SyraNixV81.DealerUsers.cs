@@ -134,8 +134,8 @@ namespace DBUtility.WEBEditionName
             else
             {
                 StringBuilder strjs = new StringBuilder();
-                strjs.Append(string.Format(" select h2.levelid from hr h inner join hr2 h2 on h2.id = h.appointsid where h2.isnow=1 and h.isnow=1 and h.userid={0}", userid));
-                string fuserid = SQLDBManger.getDbHelper(DBName).sqltoname(strjs.ToString(), 0);
+                strjs.Append(" select h2.levelid from hr h inner join hr2 h2 on h2.id = h.appointsid where h2.isnow=1 and h.isnow=1 and h.userid=@userid");
+                string fuserid = SQLDBManger.getDbHelper(DBName).sqltoname(strjs.ToString(), 0, new Dictionary<string, object> { { "@userid", userid } });
                 if (fuserid == "115")
                 {
                     Query = @"select b.id, b.fullname,b.cptrademark as barcode,b.barcode as barcode2,bt.fullname as ptype,b.standard,b.prank,b.basicunit,c.regulationsdg regulations,
