@@ -48,8 +48,8 @@ namespace DBUtility.WEBEditionName
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    str.Append("insert into PTYPE(ID,FULLNAME,PRANK,PID,PATH,CDATE,STATUS,COMMENT,NUMBER) select " + dt.Rows[i]["fId"].ToString() + ",'" + EscapeSqlLiteral(dt.Rows[i]["fName"].ToString()) + "',0,-100,-100,'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', " + dt.Rows[i]["fStatus"].ToString() + ",'" + EscapeSqlLiteral(dt.Rows[i]["fName"].ToString()) + "','0'");
-                    str.Append("from DUAL where not exists (	select* from ptype c where c.id = " + dt.Rows[i]["fId"].ToString() + ");");
+                    str.Append("insert into PTYPE(ID,FULLNAME,PRANK,PID,PATH,CDATE,STATUS,COMMENT,NUMBER) select " + SqlNumber(dt.Rows[i]["fId"].ToString()) + ",'" + EscapeSqlLiteral(dt.Rows[i]["fName"].ToString()) + "',0,-100,-100,'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "', " + SqlNumber(dt.Rows[i]["fStatus"].ToString()) + ",'" + EscapeSqlLiteral(dt.Rows[i]["fName"].ToString()) + "','0'");
+                    str.Append("from DUAL where not exists (	select* from ptype c where c.id = " + SqlNumber(dt.Rows[i]["fId"].ToString()) + ");");
 
                 }
             }
