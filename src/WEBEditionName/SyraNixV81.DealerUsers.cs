@@ -36,7 +36,7 @@ namespace DBUtility.WEBEditionName
                 }
             }
             BTypeList = BTypeList.TrimEnd(',');
-            str.Append(string.Format(" select bt.id,bt.fullname,case bt.number when '1' then '样例详情' else '样例用户' end number from ptype bt where bt.id in({0}){1}", BTypeList, " order by bt.pid "));
+            str.Append(string.Format(" select bt.id,bt.fullname,case bt.number when '1' then '样例详情' else '样例用户' end number from ptype bt where bt.id in({0}){1}", ToSqlInList(BTypeList), " order by bt.pid "));
             return SQLDBManger.getDbHelper(DBName).Query(str.ToString()).Tables[0];
         }
 
