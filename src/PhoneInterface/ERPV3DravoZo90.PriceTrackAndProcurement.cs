@@ -2,6 +2,7 @@ namespace DBUtility.PhoneInterface
 {
     using DBUtility.DBManager;
     using System;
+    using System.Collections.Generic;
     using System.Data;
     using System.Text;
 
@@ -14,6 +15,7 @@ namespace DBUtility.PhoneInterface
         {
             StringBuilder WhereQuery = new StringBuilder();
             DataTable Dt = new DataTable();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             //商品检索条件
             PTypeID_ = PTypeID_.Replace("%", "");
@@ -32,7 +34,7 @@ namespace DBUtility.PhoneInterface
             WhereQuery.Append("(select TActionType,'Sp' as IvType, maa100 as CreationDate,maa01 as VoucherType,maa02 as BillNo,ubb04 as UName,ubb05 as HBUnit,ubb15 as PBarcode,ubb35 as HOrgPrice,ubb07  as HQty,ubb16 as AFormUCodeR_,ubb16 as InitPeiQty,");
             WhereQuery.Append("ubb03 as PType_,ubb09 as PRemark,ubb10 as PSpecification_,maa03 as VoucherRemark,maa23 as VType,(SELECT TOP 1 smydesc from smy_file WHERE maa23 = smy01 and smysys = 'ART' and smyslip=substring(maa01, 1, 3)) as VTypeName,maa05 as BType,(SELECT TOP 1 pmc03 FROM pmc_file WHERE pmc01 = maa05) AS BTypeName,'' as STypeID,'' as STypeName,maa14 as ETypeID,(SELECT TOP 1 gen02 FROM gen_file WHERE gen01 = maa14) AS ETypeName,'' as KTypeID,'' as KTypeName,ubb36 as HCostPrice,ubb07 *  ubb35 as HSumCost from ");
             WhereQuery.Append("(SELECT [TActionType], maa100, maa01, maa02, maa05, maa14, maa23, maa03 from  ");
-            WhereQuery.Append("(select [TActionType],maa100, maa01, maa02, maa05, maa14, maa23, maa03 ,ISNULL((SELECT top 1 '1' from imaa_file where maa01=ubb03 and (maa918='1' OR maa919='1')),'0') AS maa918 FROM artt400_file INNER JOIN ubb_file ON maa01 = ubb01 WHERE maa05 in (" + BTypeID_ + ") ");
+            WhereQuery.Append("(select [TActionType],maa100, maa01, maa02, maa05, maa14, maa23, maa03 ,ISNULL((SELECT top 1 '1' from imaa_file where maa01=ubb03 and (maa918='1' OR maa919='1')),'0') AS maa918 FROM artt400_file INNER JOIN ubb_file ON maa01 = ubb01 WHERE maa05 in (" + BuildInList(BTypeID_, "BTypeID", parameters) + ") ");
             WhereQuery.Append("AND ubb03 in (" + PTypeID_ + ")) A ");
             WhereQuery.Append("WHERE A.maa918='1') artt400_file ");
             WhereQuery.Append("INNER JOIN ubb_file ON maa01 = ubb01 ");
@@ -40,7 +42,7 @@ namespace DBUtility.PhoneInterface
 
             WhereQuery.Append("  ) Result ");
             WhereQuery.Append(" ORDER BY HPrice Desc ");
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(WhereQuery.ToString(), Dt, parameters);
         }
         /// <summary>
         ///浏览采购商品统计-财务版
