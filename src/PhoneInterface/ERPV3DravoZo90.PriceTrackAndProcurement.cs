@@ -53,6 +53,8 @@ namespace DBUtility.PhoneInterface
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
 
             DataTable Dt = new DataTable();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            string PTypeIDList = BuildInList(PTypeID_, "PTypeID", parameters);
 
             System.Text.StringBuilder WhereQuery = new System.Text.StringBuilder();
             string BTypeID = "";
@@ -115,17 +117,19 @@ namespace DBUtility.PhoneInterface
             WhereQuery.Append(" where maa_file.maa23 in (" + BTypeID + ")");
             WhereQuery.Append(" GROUP BY pmn04,pmm04,maa02,maa01,maa97,pmm13,pmn011,ubb05,ubb07 ) a1");
             WhereQuery.Append(" LEFT OUTER JOIN ");
-            WhereQuery.Append("(SELECT pmn04,(pmn33*pmn09) AS UnitCost from pmm_file LEFT OUTER JOIN pmn_file ON pmm_file.pmm01=pmn_file.pmn01 WHERE pmm22>0 AND pmn33>0 AND pmn04 in (" + PTypeID_ + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc)) a2 ON ISNULL(a1.pmn04,0)=ISNULL(a2.pmn04,0)");
-            WhereQuery.Append(" LEFT OUTER JOIN imaa_file ON ISNULL(a1.pmn04, 0) = ISNULL(imaa_file.maa01, 0) LEFT OUTER JOIN pmc_file ON a1.pmm04 = pmc_file.pmc01 WHERE (a1.RQty + a1.TQty > 0)" + STypeID + " AND a1.pmm09 in (" + ETypeID_ + ") AND a1.pmn04 in (" + PTypeID_ + ")");
+            WhereQuery.Append("(SELECT pmn04,(pmn33*pmn09) AS UnitCost from pmm_file LEFT OUTER JOIN pmn_file ON pmm_file.pmm01=pmn_file.pmn01 WHERE pmm22>0 AND pmn33>0 AND pmn04 in (" + PTypeIDList + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc)) a2 ON ISNULL(a1.pmn04,0)=ISNULL(a2.pmn04,0)");
+            WhereQuery.Append(" LEFT OUTER JOIN imaa_file ON ISNULL(a1.pmn04, 0) = ISNULL(imaa_file.maa01, 0) LEFT OUTER JOIN pmc_file ON a1.pmm04 = pmc_file.pmc01 WHERE (a1.RQty + a1.TQty > 0)" + STypeID + " AND a1.pmm09 in (" + ETypeID_ + ") AND a1.pmn04 in (" + PTypeIDList + ")");
             WhereQuery.Append(" " + KTypeID2);
-            WhereQuery.Append(" AND a1.maa01 in (SELECT maa01 FROM maa_file WHERE maa100>='" + BeginDate + "' and maa100<='" + EndDate + "' and maa05 in (" + BTypeID_ + ")");
-            WhereQuery.Append(" and maa10 in (" + KTypeID_ + ") and maa14 in (" + ETypeID + ") and maa15 in (" + DTypeID_ + "))");
-            WhereQuery.Append(" AND a1.pmn04 in (SELECT pmn04 FROM pmn_file WHERE pmn04 in (" + PTypeID_ + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc))");
+            WhereQuery.Append(" AND a1.maa01 in (SELECT maa01 FROM maa_file WHERE maa100>=@BeginDate and maa100<=@EndDate and maa05 in (" + BuildInList(BTypeID_, "BTypeID", parameters) + ")");
+            WhereQuery.Append(" and maa10 in (" + BuildInList(KTypeID_, "KTypeID", parameters) + ") and maa14 in (" + BuildInList(ETypeID, "ETypeID", parameters) + ") and maa15 in (" + BuildInList(DTypeID_, "DTypeID", parameters) + "))");
+            WhereQuery.Append(" AND a1.pmn04 in (SELECT pmn04 FROM pmn_file WHERE pmn04 in (" + PTypeIDList + ") AND pmn33 in (SELECT TOP(" + j + ") pmn33 FROM pmn_file ORDER BY pmn33 Desc))");
             WhereQuery.Append(" AND (ISNULL(imaa_file.maa919,0) = '1' OR ISNULL(imaa_file.maa918,0) = '1')");
-            WhereQuery.Append(" AND a1.pmn04 in (SELECT ubb03 FROM ubb_file WHERE ubb03 in (" + PTypeID_ + ") AND ubb35 in (SELECT TOP(" + j + ") ubb35 FROM ubb_file ORDER BY ubb35 Desc))");
+            WhereQuery.Append(" AND a1.pmn04 in (SELECT ubb03 FROM ubb_file WHERE ubb03 in (" + PTypeIDList + ") AND ubb35 in (SELECT TOP(" + j + ") ubb35 FROM ubb_file ORDER BY ubb35 Desc))");
             WhereQuery.Append(" GROUP BY a1.pmm09,a1.pmn04,RQty,TQty,a1.pmm04,pmc03,a1.maa97,pmm13,pmc081,a1.maa02,a1.maa01,a2.UnitCost");
-            WhereQuery.Append(" HAVING a1.pmn04 in (" + PTypeID_ + ") OR a1.pmn04 in (" + PTypeID_ + ")" + ETypeID2);
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
+            WhereQuery.Append(" HAVING a1.pmn04 in (" + PTypeIDList + ") OR a1.pmn04 in (" + PTypeIDList + ")" + ETypeID2);
+            parameters.Add("BeginDate", BeginDate);
+            parameters.Add("EndDate", EndDate);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(WhereQuery.ToString(), Dt, parameters);
         }
         /// <summary>
         ///  Description 浏览采购供应商统计(财务版)
