@@ -140,6 +140,7 @@ namespace DBUtility.PhoneInterface
             getUserPower(DbName, UserId, ref PNum, ref BNum, ref KNum, ref ANum, ref SNum, ref ENum);
 
             DataTable Dt = new DataTable();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             System.Text.StringBuilder WhereQuery = new System.Text.StringBuilder();
             string BTypeID = "";
@@ -198,6 +199,7 @@ namespace DBUtility.PhoneInterface
                 }
             }
 
+            string BTypeIDList = BuildInList(BTypeID_, "BTypeID", parameters);
             WhereQuery.Append(" SELECT pmm09,a1.BTypeID,ISNULL(a2.UnitCost,0) as UnitCost,maa01 AS pmm02,maa01 AS pmm01,RQty,TQty,(RQty + TQty) as Qty,SUM(RQty)+SUM(TQty) as SumMoneyQty,a1.BTypeID AS pmm04,pmc03,maa97,pmm13,pmc081, maa02 AS pmn011");
             WhereQuery.Append("  from (select case pmn011 WHEN 1 THEN '采购进货' WHEN 2 THEN '采购退货' WHEN 3 THEN '采购订单' WHEN 4 THEN '采购入库' WHEN 5 THEN '委外入库' WHEN 6 THEN '询价采购' WHEN 7 THEN '报价比价' WHEN 8 THEN '询价单' WHEN 9 THEN '请购单' END AS pmm09,maa05 AS BTypeID,pmn20,sum(ISNULL(ubb07, 0)) as RQty,0 as TQty");
             WhereQuery.Append(" ,SUM(ubb07*ubb35) as SumCost,maa02,maa01,maa97,pmm13,ubb07 as ")
@@ -205,18 +207,20 @@ namespace DBUtility.PhoneInterface
                 .Append(@" from ")
                 .Append("ubb_file ").Append(Contant.ContantStr.NoLock).Append(@" left outer join ").Append("maa_file").Append(@" ON ")
                 .Append("ubb_file.ubb01=maa_file.maa01 left outer join ").Append("pmn_file").Append(@" ON ").Append("maa_file.maa03=pmn_file.pmn01  left outer join ").Append("pmm_file").Append(@" ON ").Append("maa_file.maa03=pmm_file.pmm01");
-            WhereQuery.Append(" where maa_file.maa23 in (" + BTypeID + ") and maa_file.maa05 in (" + BTypeID_ + ") and maa_file.maa05 in (SELECT TOP(" + j + ") pmm04 FROM pmm_file ORDER BY pmm22 Desc)");
+            WhereQuery.Append(" where maa_file.maa23 in (" + BTypeID + ") and maa_file.maa05 in (" + BTypeIDList + ") and maa_file.maa05 in (SELECT TOP(" + j + ") pmm04 FROM pmm_file ORDER BY pmm22 Desc)");
             WhereQuery.Append(" GROUP BY maa05,maa02,maa01,maa97,pmm13,pmn011,pmn20,ubb07 ) a1");
             WhereQuery.Append(" LEFT OUTER JOIN (SELECT pmm04 AS maa05,MAX(pmn33*pmn09) AS UnitCost from pmm_file LEFT OUTER JOIN pmn_file ON pmm_file.pmm01=pmn_file.pmn01 WHERE pmm22>0 AND pmn33>0 GROUP BY pmm04) a2 ON ISNULL(a1.BTypeID,0)=ISNULL(a2.maa05,0)"
                 + " LEFT OUTER JOIN pmc_file ON a1.BTypeID = pmc_file.pmc01 WHERE (SUBSTRING(a1.BTypeID, 1, 1) = N'S') AND (a1.RQty + a1.TQty > 0)" + STypeID + " AND a1.pmm09 in (" + ETypeID_ + ")");
             WhereQuery.Append(" " + KTypeID2);
             WhereQuery.Append(" AND a1.maa01 in ");
-            WhereQuery.Append("(SELECT maa01 FROM maa_file INNER JOIN ubb_file ON maa01 = ubb01 WHERE maa100>='" + BeginDate + "' and maa100<='" + EndDate + "' and ubb03 in (" + PTypeID_ + ")");
-            WhereQuery.Append(" and maa10 in (" + KTypeID_ + ") and maa15 in (" + DTypeID_ + ") and maa14 in (" + ETypeID + ") and maa05 in (" + BTypeID_ + ") and maa05 in (SELECT TOP(" + j + ") pmm04 FROM pmm_file ORDER BY pmm22 Desc))");
-            WhereQuery.Append(" AND a1.BTypeID in (" + BTypeID_ + ") AND a1.BTypeID in (SELECT TOP(" + j + ") pmm04 FROM pmm_file WHERE pmm04 in (" + BTypeID_ + ") ORDER BY pmm22 Desc) AND a1.BTypeID in (" + BTypeID_ + ")"
+            WhereQuery.Append("(SELECT maa01 FROM maa_file INNER JOIN ubb_file ON maa01 = ubb01 WHERE maa100>=@BeginDate and maa100<=@EndDate and ubb03 in (" + BuildInList(PTypeID_, "PTypeID", parameters) + ")");
+            WhereQuery.Append(" and maa10 in (" + BuildInList(KTypeID_, "KTypeID", parameters) + ") and maa15 in (" + BuildInList(DTypeID_, "DTypeID", parameters) + ") and maa14 in (" + BuildInList(ETypeID, "ETypeID", parameters) + ") and maa05 in (" + BTypeIDList + ") and maa05 in (SELECT TOP(" + j + ") pmm04 FROM pmm_file ORDER BY pmm22 Desc))");
+            WhereQuery.Append(" AND a1.BTypeID in (" + BTypeIDList + ") AND a1.BTypeID in (SELECT TOP(" + j + ") pmm04 FROM pmm_file WHERE pmm04 in (" + BTypeIDList + ") ORDER BY pmm22 Desc) AND a1.BTypeID in (" + BTypeIDList + ")"
                 + " GROUP BY pmm09,a1.BTypeID,a2.UnitCost,maa01,RQty,TQty,pmc03,maa97,pmm13,pmc081,maa02 HAVING SUM(RQty)+SUM(TQty) > 0" + ETypeID2);
 
-            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table(WhereQuery.ToString(), Dt);
+            parameters.Add("BeginDate", BeginDate);
+            parameters.Add("EndDate", EndDate);
+            return DBUtility.DBManager.SQLDBManger.getDbHelper(DbName).sql_table_cm(WhereQuery.ToString(), Dt, parameters);
         }
     }
 }

@@ -502,6 +502,32 @@ namespace DBUtility.Tests
             Assert.Equal(new[] { "XS-1" }, TestDb.Column(dt, "BillCode"));
         }
 
+        // P18: the purchase statistics by supplier, with the supplier, product, warehouse,
+        // department and employee given as bare codes: the supplier's purchase lines in the period.
+        [Fact]
+        public void GetProcurementSupplierStatTakesBareCodes()
+        {
+            TestDb.RightsTables("pc_procsupplier");
+            TestDb.Run("pc_procsupplier",
+                "create table ubb_file (ubb01 nvarchar(10), ubb03 nvarchar(10), ubb05 nvarchar(10), ubb07 decimal(18,2), ubb35 decimal(18,2))",
+                "create table maa_file (maa01 nvarchar(10), maa02 nvarchar(10), maa03 nvarchar(10), maa05 nvarchar(10), maa10 nvarchar(10), maa14 nvarchar(10), maa15 nvarchar(10), maa23 nvarchar(10), maa97 nvarchar(10), maa100 nvarchar(20))",
+                "create table pmn_file (pmn01 nvarchar(10), pmn04 nvarchar(10), pmn011 int, pmn09 decimal(18,2), pmn20 decimal(18,2), pmn33 decimal(18,2))",
+                "create table pmm_file (pmm01 nvarchar(10), pmm04 nvarchar(10), pmm13 nvarchar(10), pmm22 decimal(18,2))",
+                "create table pmc_file (pmc01 nvarchar(10), pmc03 nvarchar(20), pmc081 nvarchar(20))",
+                "insert into ubb_file values ('M1', 'P1', 'U1', 2, 12.5)",
+                "insert into ubb_file values ('M2', 'P1', 'U1', 3, 12.5)",
+                "insert into maa_file values ('M1', 'B1', 'O1', 'S001', 'K1', 'E1', 'D1', N'采购进货', '', '2024-05-02')",
+                "insert into maa_file values ('M2', 'B2', 'O1', 'S001', 'K1', 'E1', 'D1', N'采购进货', '', '2024-06-02')",
+                "insert into pmn_file values ('O1', 'P1', 1, 1, 5, 12.5)",
+                "insert into pmm_file values ('O1', 'S001', '', 100)",
+                "insert into pmc_file values ('S001', N'城南供应', '')");
+
+            DataTable dt = PhoneErpEditions.Edition("ERPV3DravoZo90").GetProcurementSupplierStat("pc_procsupplier", "", "2024-05-01", "2024-05-31", "K1", "P1", "E1", "S001", "D1", 10, "10000");
+
+            Assert.Equal(new[] { "M1" }, TestDb.Column(dt, "pmm01"));
+            Assert.Equal("城南供应", dt.Rows[0]["pmc03"]);
+        }
+
         // P19: what a partner still owes on posted sales bills less what it paid on account: the
         // payables of the bills and the quantity shipped on them.
         [Fact]
