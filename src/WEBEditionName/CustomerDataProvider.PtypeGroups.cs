@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
@@ -111,9 +112,9 @@ namespace DBUtility.WEBEditionName
             string SearchData = string.Format(@"SELECT COUNT(*) from Belrator_PtypeGroup as a
                                                 LEFT JOIN  dbo.Belrator_PtypeGroupSet as b
                                                 ON a.PtypeId=b.PtypeId
-                                                WHERE a.PtypeCode={0}",PtypeCode);
+                                                WHERE a.PtypeCode=@PtypeCode");
             //得到一共有几条数据
-            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(SearchData));
+            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), new Dictionary<string, object> { { "@PtypeCode", PtypeCode } }).Rows[0][0]);
 
             SearchData = string.Format(@"
                                          SELECT  *
@@ -121,12 +122,12 @@ namespace DBUtility.WEBEditionName
                                                     FROM    Belrator_PtypeGroup as a
                                                     LEFT JOIN  dbo.Belrator_PtypeGroupSet as b
                                                     ON a.PtypeId=b.PtypeId
-                                                    WHERE a.PtypeCode={2}
+                                                    WHERE a.PtypeCode=@PtypeCode
                                                   ) AS a
                                           WHERE   Row BETWEEN {0} AND {1}
 
-                                      ", (page + 1), (page + pagesize), PtypeCode);
-            return SQLDBManger.getDbHelper(DBName).Query(SearchData).Tables[0];
+                                      ", (page + 1), (page + pagesize));
+            return SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), new Dictionary<string, object> { { "@PtypeCode", PtypeCode } });
         }
         #endregion
 

@@ -412,6 +412,26 @@ namespace DBUtility.Tests
         }
 
         [Fact]
+        public void GetPtypeGroupSetCountsAndListsTheItemsOfTheGroupByItsCode()
+        {
+            string db = "g1_ptypegroupset";
+            TestDb.Run(db,
+                "create table Belrator_PtypeGroup (PtypeId int, PTypeCode nvarchar(20), PTypeName nvarchar(50))",
+                "insert into Belrator_PtypeGroup values (1, 'G1', N'饮料')",
+                "insert into Belrator_PtypeGroup values (2, 'G2', N'零食')",
+                "create table Belrator_PtypeGroupSet (PtypeId int, PtypeCode nvarchar(20), CommodityCode int)",
+                "insert into Belrator_PtypeGroupSet values (1, 'G1', 10)",
+                "insert into Belrator_PtypeGroupSet values (1, 'G1', 11)",
+                "insert into Belrator_PtypeGroupSet values (2, 'G2', 12)");
+            int count = 0;
+
+            DataTable items = WebCustomerDataEditions.Edition("CustomerDataProvider").GetPtypeGroupSet("G1", 10, 0, ref count, db);
+
+            Assert.Equal(2, count);
+            Assert.Equal(new[] { "10", "11" }, TestDb.Column(items, "CommodityCode").OrderBy(c => c).ToArray());
+        }
+
+        [Fact]
         public void UpdatePtypeAlarmSetValueSetsTheAmountsTheTypeNamesAndCheckCusPtypeAlarmSetReadsThem()
         {
             string db = "wd_alarmset";
