@@ -173,7 +173,7 @@ namespace DBUtility.WEBEditionName
         {
             string SearchData = string.Format(@"Select COUNT(*) from Belrator_PtypeGroup 
                                                 WHERE (ptypeCode= '{0}' OR ptypeName = '{1}') AND PtypeId !={2}
-                                               ", EscapeText(ptypeCode), EscapeText(ptypeName), ptypeId);
+                                               ", EscapeText(ptypeCode), EscapeText(ptypeName), SqlNumber(ptypeId));
             return Convert.ToInt32(SQLDBManger.getDbHelper(DBName).GetFirstCell(SearchData)) > 0 ? true : false;
         }
         #endregion
@@ -187,7 +187,7 @@ namespace DBUtility.WEBEditionName
                                                        Comment='{2}',
                                                        UpdateTime =getdate()
                                                     WHERE PtypeId={3}
-                                        ", EscapeText(ptypeCode), EscapeText(ptypeName), EscapeText(comment), ptypeId);
+                                        ", EscapeText(ptypeCode), EscapeText(ptypeName), EscapeText(comment), SqlNumber(ptypeId));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(AddSql) > 0 ? true : false;
         }
         #endregion
@@ -201,8 +201,8 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override bool DelPtypeGroup(string ptypeId, string DBName)
         {
-            string DelSql = string.Format(@"DELETE FROM Belrator_PtypeGroup WHERE PtypeId={0} ", ptypeId);
-            DelSql = string.Format(@"{0}DELETE FROM dbo.Belrator_PtypeGroupSet WHERE PtypeId={1} ", DelSql, ptypeId);
+            string DelSql = string.Format(@"DELETE FROM Belrator_PtypeGroup WHERE PtypeId={0} ", SqlNumber(ptypeId));
+            DelSql = string.Format(@"{0}DELETE FROM dbo.Belrator_PtypeGroupSet WHERE PtypeId={1} ", DelSql, SqlNumber(ptypeId));
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(DelSql) > 0 ? true : false;
         }
         #endregion       
@@ -221,7 +221,7 @@ namespace DBUtility.WEBEditionName
             string AddSql = string.Format(@" INSERT INTO Belrator_PtypeGroupSet (PtypeId,PtypeCode,CommodityCode,UpdateTime)
                                             SELECT {0},b.PtypeCode,a.CommodityId,'{1}'
                                             FROM dbo.Belrator_Commodity AS a, dbo.Belrator_PtypeGroup AS b
-                                            WHERE a.CommodityId IN ", ptypeid, DateTime.Now);
+                                            WHERE a.CommodityId IN ", SqlNumber(ptypeid), DateTime.Now);
             for (int i = 0; i < list.Length; i++)
             {
                 string st = list[i].Split(',')[0];
@@ -245,8 +245,8 @@ namespace DBUtility.WEBEditionName
                 }
 
             }
-            AddSql = string.Format(@"{0} AND b.PtypeId = {1} ", AddSql, ptypeid);
-            string SQL3 = string.Format(@"{0}{1})", DelSql, ptypeid);
+            AddSql = string.Format(@"{0} AND b.PtypeId = {1} ", AddSql, SqlNumber(ptypeid));
+            string SQL3 = string.Format(@"{0}{1})", DelSql, SqlNumber(ptypeid));
             string SQL2 = string.Format(@" {0} ", AddSql);
             int DelTwice = SQLDBManger.getDbHelper(DBName).ExcueNoQuery(SQL3);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(SQL2) > 0 ? true : false;
@@ -270,7 +270,7 @@ namespace DBUtility.WEBEditionName
         public override bool DelPtypeGroupSet(string ptypeId, string typeid, string DBName)
         {
             string SQl = string.Format(@" DELETE FROM Belrator_PtypeGroupSet WHERE PtypeId={0}
-                                          AND CommodityCode = {1}", ptypeId, typeid);
+                                          AND CommodityCode = {1}", SqlNumber(ptypeId), typeid);
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(SQl) > 0 ? true : false;
         }
         #endregion
