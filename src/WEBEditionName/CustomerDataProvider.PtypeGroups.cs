@@ -287,7 +287,7 @@ namespace DBUtility.WEBEditionName
         {
             StringBuilder strSql = new StringBuilder();
 
-            strSql.Append(string.Format(@"Delete FROM      [Belrator_UserFastCollectOperate]  WHERE  [Nub] ={0}", nub));
+            strSql.Append(string.Format(@"Delete FROM      [Belrator_UserFastCollectOperate]  WHERE  [Nub] ={0}", SqlNumber(nub)));
 
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
         }
