@@ -301,6 +301,7 @@ namespace DBUtility.WEBEditionName
         /// <returns></returns>
         public override int DeleteUserRights(string LoginID, int Num, string DBName)
         {
+            LoginID = SqlNumber(LoginID);
             StringBuilder strSql = new StringBuilder();
 
             strSql.Append(string.Format(@"Delete FROM dbo.Belrator_UserPower  WHERE  LoginID ={0} ", LoginID));
@@ -342,7 +343,7 @@ namespace DBUtility.WEBEditionName
         public override int RepeatLoginID(string LoginID, string DBName)
         {
             StringBuilder strSb = new StringBuilder();
-            strSb.Append(string.Format(@" SELECT LoginID FROM dbo.Belrator_UserPower WHERE LoginID = {0} AND LoginType != 1 ", LoginID));
+            strSb.Append(string.Format(@" SELECT LoginID FROM dbo.Belrator_UserPower WHERE LoginID = {0} AND LoginType != 1 ", SqlNumber(LoginID)));
             return SQLDBManger.getDbHelper(DBName).Query(strSb.ToString()).Tables[0].Rows.Count;
         }
 
@@ -358,22 +359,22 @@ namespace DBUtility.WEBEditionName
             {
                 if (loginsetOrIsStop == "2")
                 {
-                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=0 WHERE [LoginID] ={0}   ", LoginID));
+                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=0 WHERE [LoginID] ={0}   ", SqlNumber(LoginID)));
                 }
                 else
                 {
-                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=1 WHERE [LoginID] ={0}   ", LoginID));
+                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=1 WHERE [LoginID] ={0}   ", SqlNumber(LoginID)));
                 }
             }
             if (!string.IsNullOrEmpty(OperationType) && OperationType == "管理员")
             {
                 if (loginsetOrIsStop == "2")
                 {
-                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=0 WHERE LoginType=1 and [LoginID] ={0}   ", LoginID));
+                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=0 WHERE LoginType=1 and [LoginID] ={0}   ", SqlNumber(LoginID)));
                 }
                 else
                 {
-                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=1 WHERE LoginType=1 and [LoginID] ={0}   ", LoginID));
+                    strSql.Append(string.Format(@"UPDATE [dbo].[Belrator_UserPower] SET IsState=1 WHERE LoginType=1 and [LoginID] ={0}   ", SqlNumber(LoginID)));
                 }
             }
             return SQLDBManger.getDbHelper(DBName).ExcueNoQuery(strSql.ToString());
