@@ -628,6 +628,7 @@ namespace DBUtility.Tests
                 "create table t_Base_Product (TypeID int)",
                 "create table t_Power_AType (ATypeId int, UserId nvarchar(10))",
                 "insert into t_Power_AType values (1, 'U1')",
+                "insert into t_Power_AType values (2, 'O''Neil')",
                 "insert into t_Ic_HisPrice values (5, 1, 10)",
                 "insert into t_Ck_Sale values ('2024-05-06', 2, 1, 1, 30, 40, 'V1', 5, 1)",
                 "insert into t_Ck_Sale values ('2024-05-07', 1, 1, 2, 99, 99, 'V2', 5, 1)",
@@ -642,26 +643,9 @@ namespace DBUtility.Tests
             Assert.Equal(20m, Convert.ToDecimal(row["PurPrice"]));
             Assert.Equal(15m, Convert.ToDecimal(row["CashPrice"]));
             Assert.Equal(20m, Convert.ToDecimal(row["RetailPrice"]));
-        }
-
-        [Fact]
-        public void GetATypeTotalDetailListTakesAUserWhoseIdHasAnApostrophe()
-        {
-            TestDb.RightsTables("pa_atype_quote");
-            TestDb.Run("pa_atype_quote",
-                "create table t_Ck_Sale (HappenDate datetime, qty int, STypeID int, ATypeID int, [Total] decimal(18,2), Money decimal(18,2), VchCode nvarchar(10), PTypeID int, KTypeID int)",
-                "create table t_Ic_HisPrice (PTypeID int, KTypeID int, HisPurPrice decimal(18,2))",
-                "create table t_Base_Product (TypeID int)",
-                "create table t_Power_AType (ATypeId int, UserId nvarchar(10))",
-                "insert into t_Power_AType values (1, 'O''Neil')",
-                "insert into t_Ck_Sale values ('2024-05-06', 2, 1, 1, 30, 40, 'V1', 5, 1)",
-                "insert into t_Ck_Sale values ('2024-05-07', 1, 1, 2, 99, 99, 'V2', 5, 1)");
-            BasePhoneInterface phone = PhoneEditions.Edition("BillAuditPhoneInterface");
-            DataTable total = new DataTable();
-
-            DataTable dt = phone.GetATypeTotalDetailList("pa_atype_quote", "2024-05-01", "2024-05-31", "", "1,2", "O'Neil", ref total);
-
-            Assert.Equal("V1", Assert.Single(dt.Rows.Cast<DataRow>())["VchCode"]);
+            // A user id with an apostrophe sees the accounts of its own rights.
+            dt = phone.GetATypeTotalDetailList("pa_atype", "2024-05-01", "2024-05-31", "", "1,2", "O'Neil", ref total);
+            Assert.Equal("V2", Assert.Single(dt.Rows.Cast<DataRow>())["VchCode"]);
         }
 
         [Fact]
