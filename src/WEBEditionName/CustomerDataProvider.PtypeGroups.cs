@@ -113,8 +113,9 @@ namespace DBUtility.WEBEditionName
                                                 LEFT JOIN  dbo.Belrator_PtypeGroupSet as b
                                                 ON a.PtypeId=b.PtypeId
                                                 WHERE a.PtypeCode=@PtypeCode");
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "@PtypeCode", PtypeCode } };
             //得到一共有几条数据
-            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), new Dictionary<string, object> { { "@PtypeCode", PtypeCode } }).Rows[0][0]);
+            count = Convert.ToInt32(SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), parameters).Rows[0][0]);
 
             SearchData = string.Format(@"
                                          SELECT  *
@@ -127,7 +128,7 @@ namespace DBUtility.WEBEditionName
                                           WHERE   Row BETWEEN {0} AND {1}
 
                                       ", (page + 1), (page + pagesize));
-            return SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), new Dictionary<string, object> { { "@PtypeCode", PtypeCode } });
+            return SQLDBManger.getDbHelper(DBName).sql_table_cm(SearchData, new DataTable(), parameters);
         }
         #endregion
 
